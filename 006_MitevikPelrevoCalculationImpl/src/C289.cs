@@ -1,0 +1,278 @@
+using System;
+using System.Globalization;
+using Mitevik.UnitConverter;
+using Mitevik.Pelrevo.ICalculation;
+
+namespace Mitevik.Pelrevo.Calculation.Impl
+{
+	/// <summary>
+	/// Encapsulates calculation C289
+    /// <para />
+    /// ISO 5167-5:2016 - Cone Totalisation
+	/// </summary>
+    /// <remarks>
+    /// Last modified: 11/04/2017.
+    /// </remarks>
+    public class C289 : C288
+    {
+        /// <summary>
+        /// Identity constants are copied into the base properties by the constructor, so a change
+        /// here changes the title, references and revision shown for this calculation.
+        /// </summary>
+        public const string CalcTitle = "ISO 5167-5:2016 - Cone Totalisation";
+        public const string CalcCRef = "C289";
+        public const string CalcFRef = null;
+        public const string CalcKRef = "K243";
+        public const int CalcRevision = 1;
+        /// <summary>
+        /// Parsed with the en-GB culture as day/month/year; the value must stay in that form or the
+        /// parse gives another date or throws.
+        /// </summary>
+        public const string CalcLastModified = "11/04/2017";
+
+        /// <summary>
+        /// Private C203 instance doing the totalising; its option groups and inputs are added to
+        /// this calculation as the same objects, so user settings reach it directly.
+        /// </summary>
+        private C203 c203 = new C203();
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="C289"/> class.
+        /// <para/>
+        /// ISO 5167-5:2016 - Cone Totalisation
+        /// </summary>
+        public C289()
+            : base()
+        {
+            Title = CalcTitle;
+            CRef = CalcCRef;
+            FRef = CalcFRef;
+            KRef = CalcKRef;
+            Revision = CalcRevision;
+            // Fixed en-GB culture keeps the parse independent of the machine's regional settings.
+            LastModified = DateTime.Parse(CalcLastModified, new CultureInfo("en-GB", false));
+
+            // Set solve for flow by default (and exclude activation for this parameter)
+            GetOptionGroup("SolveFor").GetOption("Flow").Value = true;
+            // Solving for flow is fixed here because totals are built from the flow outputs routed
+            // into C203.
+            ExcludeActivation(GetOptionGroup("SolveFor"));
+
+            // Exclude observed volume calculation outside of the totalisation routine
+            c203.GetOptionGroup("CalculateFor").GetOption("ObVol").Value = false;
+        }
+
+        /// <summary>
+        /// C203's elapsed-time and totals groups are registered here so that InitActivations can
+        /// look them up by name.
+        /// </summary>
+        protected override void InitOptionGroups()
+        {
+            base.InitOptionGroups();
+
+            AddOptionGroup(c203.GetOptionGroup("ElapsedTime"));
+            AddOptionGroup(c203.GetOptionGroup("Totals"));
+        }
+
+        protected override void InitInputs()
+        {
+            base.InitInputs();
+
+            // Start, end and duration are shared with C203, so values entered here are the ones it
+            // totals over.
+            AddInput(c203.GetInput("Duration"), "Time");
+
+            AddInput(c203.GetInput("Start"), "Time");
+
+            AddInput(c203.GetInput("End"), "Time");
+
+            AddInput(c203.GetInput("StartMass"), "Start total");
+
+            AddInput(c203.GetInput("StartVolume"), "Start total");
+            // The name is changed after adding, so it affects the shared C203 input object too.
+            GetInput("StartVolume").Name = "Observed volume";
+
+            AddInput(c203.GetInput("StartStdVolume"), "Start total");
+
+            AddInput(c203.GetInput("StartNormVolume"), "Start total");
+
+            AddInput(c203.GetInput("StartEnergy"), "Start total");
+
+            AddInput(c203.GetInput("EndMass"), "End total");
+
+            AddInput(c203.GetInput("EndVolume"), "End total");
+            GetInput("EndVolume").Name = "Observed volume";
+
+            AddInput(c203.GetInput("EndStdVolume"), "End total");
+
+            AddInput(c203.GetInput("EndNormVolume"), "End total");
+
+            AddInput(c203.GetInput("EndEnergy"), "End total");
+        }
+
+        protected override void InitConstants()
+        {
+            base.InitConstants();
+        }
+
+        protected override void InitIntermediates()
+        {
+            base.InitIntermediates();
+        }
+
+        protected override void InitOutputs()
+        {
+            base.InitOutputs();
+
+            // Each delegate runs ConfigureC203 before reading, so totals always use the current
+            // flow outputs at the moment the output is evaluated.
+            Func<double> duration = () => Get203Output("Duration");
+
+            Func<double> tMass = () => Get203Output("TotalMass");
+
+            Func<double> tMassAir = () => Qm_airTotal();
+
+            Func<double> tVol = () => Get203Output("TotalVolume");
+
+            Func<double> tStdVol = () => Get203Output("TotalStdVolume");
+
+            Func<double> tNormVol = () => Get203Output("TotalNormVolume");
+
+            Func<double> tEnergy = () => Get203Output("TotalEnergy");
+
+            Func<double> dMass = () => Get203Output("DisplayedMass");
+
+            Func<double> dVol = () => Get203Output("DisplayedVolume");
+
+            Func<double> dStdVol = () => Get203Output("DisplayedStdVolume");
+
+            Func<double> dNormVol = () => Get203Output("DisplayedNormVolume");
+
+            Func<double> dEnergy = () => Get203Output("DisplayedEnergy");
+
+
+            AddOutput("Duration", "Duration", duration, false, new UTTime(), TimeUnits.second);
+
+            AddOutput("Totals", "TotalMass", "Mass", tMass, false, new UTMass(), MassUnits.kg);
+
+            // Mass in air is not produced by C203; it is derived from the mass total in
+            // Qm_airTotal.
+            AddOutput("Totals", "TotalMassInAir", "Mass in air", tMassAir, false, new UTMass(), MassUnits.kg);
+
+            AddOutput("Totals", "TotalVolume", "Observed volume", tVol, false, new UTVolume(), VolumeUnits.cub_m);
+
+            AddOutput("Totals", "TotalStdVolume", "Standard volume", tStdVol, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+
+            AddOutput("Totals", "TotalNormVolume", "Normal volume", tNormVol, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+
+            AddOutput("Totals", "TotalEnergy", "Energy", tEnergy, false, new UTEnergy(), EnergyUnits.kWh);
+
+
+            AddOutput("Displayed Totals", "DisplayedMass", "Mass", dMass, false, new UTMass(), MassUnits.kg);
+
+            AddOutput("Displayed Totals", "DisplayedVolume", "Observed volume", dVol, false, new UTVolume(), VolumeUnits.cub_m);
+
+            AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", dStdVol, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+
+            AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", dNormVol, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+
+            AddOutput("Displayed Totals", "DisplayedEnergy", "Energy", dEnergy, false, new UTEnergy(), EnergyUnits.kWh);
+        }
+
+        /// <summary>
+        /// Scales total mass by the ratio of the two densities. For example, 1000 kg with densities
+        /// 1.2 and 800 gives 1000 * 1.2 / 800 = 1.5 kg. A zero standard density would give infinity
+        /// or NaN.
+        /// </summary>
+        private double Qm_airTotal()
+        {
+            // Reads the TotalMass output, which reconfigures C203 through its delegate before the
+            // mass is returned.
+            return (double)GetOutput("TotalMass").OutputUnit * rhos_air_262() / standardDen_262();
+        }
+
+        protected override void InitActivations()
+        {
+            base.InitActivations();
+
+            GetOptionGroup("ElapsedTime").GetOption("Duration").Activates(GetInput("Duration"));
+
+            Option elTimeStartEnd = GetOptionGroup("ElapsedTime").GetOption("StartEnd");
+            elTimeStartEnd.Activates(GetInput("Start"));
+            elTimeStartEnd.Activates(GetInput("End"));
+            // The duration output is shown only for start/end timing, since with a duration option
+            // the value is already entered.
+            elTimeStartEnd.Activates(GetOutput("Duration"));
+
+            Option observed = GetOptionGroup("CalcFor").GetOption("Observed");
+            // Start and end readings and displayed totals need both the quantity option and the
+            // Totals StartEnd option; the plain total needs only the quantity option.
+            observed.Activates(GetInput("StartVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            observed.Activates(GetInput("EndVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            observed.Activates(GetOutput("TotalVolume"));
+            observed.Activates(GetOutput("DisplayedVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+
+            Option mass = GetOptionGroup("CalcFor").GetOption("Mass");
+            mass.Activates(GetInput("StartMass"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            mass.Activates(GetInput("EndMass"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            mass.Activates(GetOutput("TotalMass"));
+            mass.Activates(GetOutput("DisplayedMass"), GetOptionGroup("Totals").GetOption("StartEnd"));
+
+            Option std = GetOptionGroup("CalcFor").GetOption("Standard");
+            std.Activates(GetInput("StartStdVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            std.Activates(GetInput("EndStdVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            std.Activates(GetOutput("TotalStdVolume"));
+            std.Activates(GetOutput("DisplayedStdVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+
+            Option normal = GetOptionGroup("CalcFor").GetOption("Normal");
+            normal.Activates(GetInput("StartNormVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            normal.Activates(GetInput("EndNormVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            normal.Activates(GetOutput("TotalNormVolume"));
+            normal.Activates(GetOutput("DisplayedNormVolume"), GetOptionGroup("Totals").GetOption("StartEnd"));
+
+            Option energy = GetOptionGroup("CalcFor").GetOption("Energy");
+            energy.Activates(GetInput("StartEnergy"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            energy.Activates(GetInput("EndEnergy"), GetOptionGroup("Totals").GetOption("StartEnd"));
+            energy.Activates(GetOutput("TotalEnergy"));
+            energy.Activates(GetOutput("DisplayedEnergy"), GetOptionGroup("Totals").GetOption("StartEnd"));
+
+            // Mass in air is offered only for liquids.
+            GetOptionGroup("CalcFor").GetOption("Mass in air").Activates(GetOutput("TotalMassInAir"), GetOptionGroup("o_flOptnGp").GetOption("LiquidOptn"));
+        }
+
+        /// <summary>
+        /// Reconfigures on every read, so several outputs evaluated together each push the same
+        /// inputs again.
+        /// </summary>
+        private double Get203Output(string id)
+        {
+            ConfigureC203();
+            return (double)c203.GetOutput(id).OutputUnit;
+        }
+
+        /// <summary>
+        /// The gas option picks the C261 outputs and any other state picks the C262 outputs; mass
+        /// always comes from C276qm.
+        /// </summary>
+        private void ConfigureC203()
+        {
+            // Route output values to the 203 calculation
+            c203.GetInput("Mass").Value = (double)GetOutput("C276qm").OutputUnit;
+
+            if (GetOptionGroup("o_flOptnGp").GetOption("GasOptn").BoolValue)
+            {
+                c203.GetInput("Volume").Value = (double)GetOutput("C261QvOutput").OutputUnit;
+                c203.GetInput("StdVolume").Value = (double)GetOutput("C261QsOutput").OutputUnit;
+                c203.GetInput("NormVolume").Value = (double)GetOutput("C261QnOutput").OutputUnit;
+                c203.GetInput("Energy").Value = (double)GetOutput("C261QeOutput").OutputUnit;
+            }
+            else
+            {
+                c203.GetInput("Volume").Value = (double)GetOutput("C262Observed").OutputUnit;
+                c203.GetInput("StdVolume").Value = (double)GetOutput("C262Standard").OutputUnit;
+                c203.GetInput("NormVolume").Value = (double)GetOutput("C262Normal").OutputUnit;
+                c203.GetInput("Energy").Value = (double)GetOutput("C262Energy").OutputUnit;
+            }
+        }
+    }
+}

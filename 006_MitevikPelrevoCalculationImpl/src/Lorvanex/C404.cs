@@ -1,0 +1,147 @@
+using Mitevik.Pelrevo.Calculation.Impl.Misc;
+using Mitevik.UnitConverter;
+using System;
+using System.Linq;
+
+namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
+{
+    /// <summary>
+    /// Net heating value of the combustion zone gas: heat from vent gas plus any supplemental gas,
+    /// divided by the total of vent gas, steam and premix assist air.
+    /// </summary>
+    [CalcDetail(DetailType.Title, "Net heating value of combustion zone gas")]
+    [CalcDetail(DetailType.CRef, "C404")]
+    [CalcDetail(DetailType.FRef, "F404")]
+    [CalcDetail(DetailType.KRef, "")]
+    [CalcDetail(DetailType.Revision, 1)]
+    [CalcDetail(DetailType.LastModified, "2023-06-21")]
+    public class C404 : CalculationInDetails
+    {
+        private const string MODES = "Modes";
+        private const string VOL_FLOW = "Cumulative volumetric flow";
+        private const string VOL_FLOW_FLARE_VENT_GAS = "Cumulative volumetric flow of flare vent gas";
+        private const string VOL_FLOW_FLARE_SUPPLEMENTAL_GAS = "Cumulative volumetric flow of flare supplemental gas";
+        private const string VOL_FLOW_FLARE_SUPPLEMENTAL_GAS_PREV = "Cumulative volumetric flow of flare supplemental gas during the previous 15-min block period";
+        private const string VOL_FLOW_TOTAL_STEAM = "Cumulative volumetric flow of total steam";
+        private const string VOL_FLOW_PREMIX_ASSIST_AIR = "Cumulative volumetric flow of premix assist air";
+        private const string NET_HEATING_VALUE = "Net heating value";
+        private const string NET_HEATING_VALUE_FLARE_VENT_GAS = "Net heating value of flare vent gas";
+        private const string NET_HEATING_VALUE_FLARE_SUPPLEMENTAL_GAS = "Net heating value of flare supplemental gas";
+        private const string NET_HEATING_VALUE_COMBUSTION_ZONE_GAS = "Net heating value of combustion zone gas";
+
+        protected override void InitOptionGroups()
+        {
+            OptionGroup opt = AddOptionGroup(OptionGroupType.Exclusive, MODES, "Mode", true);
+            var modes = Enum.GetValues(typeof(NetHeatingValueMode)).Cast<NetHeatingValueMode>().ToList();
+            foreach (var m in modes)
+            {
+                // Only the first mode in the enum starts selected, so the exclusive group opens
+                // with exactly one choice.
+                bool isSelected = modes.IndexOf(m) == 0;
+                opt.AddOption(m.ToString(), isSelected, true, m.GetDescription());
+            }
+            opt.PropertyChanged += (s, e) =>
+            {
+                Input supplFlowInput = GetInput(VOL_FLOW_FLARE_SUPPLEMENTAL_GAS);
+
+                // The chained assignment gives all three supplemental-gas inputs the same active
+                // state, so they switch on and off together when the mode changes.
+                bool isActive = GetInput(VOL_FLOW_FLARE_SUPPLEMENTAL_GAS_PREV).IsActive = GetInput(NET_HEATING_VALUE_FLARE_SUPPLEMENTAL_GAS).IsActive = IsFeedForward;
+                supplFlowInput.IsActive = isActive;
+            };
+        }
+
+        protected override void InitConstants() { }
+
+        protected override void InitIntermediates() { }
+
+        protected override void InitInputs()
+        {
+            // The feed-forward inputs below read IsFeedForward, so the option groups must be built
+            // before the inputs.
+            AddInput(VOL_FLOW, VOL_FLOW_FLARE_VENT_GAS, "Qvg", 0,
+                isActive: true,
+                type: new UTStandardVolume(),
+                unit: StandardVolumeUnits.MSCF);
+            AddInput(VOL_FLOW, VOL_FLOW_FLARE_SUPPLEMENTAL_GAS, "QNG2", 0,
+                isActive: IsFeedForward,
+                type: new UTStandardVolume(),
+                unit: StandardVolumeUnits.MSCF);
+            AddInput(VOL_FLOW, VOL_FLOW_FLARE_SUPPLEMENTAL_GAS_PREV, "QNG1", 0,
+                isActive: IsFeedForward,
+                type: new UTStandardVolume(),
+                unit: StandardVolumeUnits.MSCF);
+            AddInput(VOL_FLOW, VOL_FLOW_TOTAL_STEAM, "Qs", 0,
+                isActive: true,
+                type: new UTStandardVolume(),
+                unit: StandardVolumeUnits.MSCF);
+            AddInput(VOL_FLOW, VOL_FLOW_PREMIX_ASSIST_AIR, "Qapremix", 0,
+                isActive: true,
+                type: new UTStandardVolume(),
+                unit: StandardVolumeUnits.MSCF);
+            AddInput(NET_HEATING_VALUE, NET_HEATING_VALUE_FLARE_VENT_GAS, "NHVvg", 0,
+                isActive: true,
+                type: new UTEnergyPerStandardVolume(),
+                unit: EnergyPerStandardVolumeUnits.BTUPerSCF);
+            AddInput(NET_HEATING_VALUE, NET_HEATING_VALUE_FLARE_SUPPLEMENTAL_GAS, "NHVNG", 0,
+                isActive: IsFeedForward,
+                type: new UTEnergyPerStandardVolume(),
+                unit: EnergyPerStandardVolumeUnits.BTUPerSCF);
+        }
+
+        protected override void InitActivations() { }
+
+        protected override void InitOutputs()
+        {
+            var energyPerVol = new UTEnergyPerStandardVolume();
+
+            // Output result of calculation:
+            AddOutput(
+                "Default",
+                NET_HEATING_VALUE_COMBUSTION_ZONE_GAS,
+                "NHVcz",
+                () =>
+                {
+                    double getValueInMSCF(string id) => GetInput(id).InputUnit[StandardVolumeUnits.MSCF];
+                    double getValueInBTUPerSCF(string id) => GetInput(id).InputUnit[EnergyPerStandardVolumeUnits.BTUPerSCF];
+
+                    // Supplemental gas is not added to the denominator, because it is treated as
+                    // part of the vent gas flow.
+                    double sum = getValueInMSCF(VOL_FLOW_FLARE_VENT_GAS) +
+                        getValueInMSCF(VOL_FLOW_TOTAL_STEAM) +
+                        getValueInMSCF(VOL_FLOW_PREMIX_ASSIST_AIR);
+                    // With no flow at all, return 0 so the division below never runs with a zero
+                    // denominator.
+                    if (sum == 0)
+                    {
+                        return 0;
+                    }
+
+                    // In feed-forward mode, the supplemental share of the vent gas is this block's
+                    // cumulative supplemental flow minus the previous block's. In other modes it
+                    // is 0, so the vent gas uses its own heating value throughout.
+                    double supplPortionOfFlareVentGas = IsFeedForward ? getValueInMSCF(VOL_FLOW_FLARE_SUPPLEMENTAL_GAS) - getValueInMSCF(VOL_FLOW_FLARE_SUPPLEMENTAL_GAS_PREV) : 0;
+                    // Example: Qvg 10, Qs 5, Qapremix 5, QNG2 3, QNG1 1 gives a supplemental share
+                    // of 2. The result is (8 × 100 + 2 × 900) / 20 = 130 BTU/scf.
+                    double result =
+                        ((getValueInMSCF(VOL_FLOW_FLARE_VENT_GAS) - supplPortionOfFlareVentGas) * getValueInBTUPerSCF(NET_HEATING_VALUE_FLARE_VENT_GAS) +
+                            supplPortionOfFlareVentGas * getValueInBTUPerSCF(NET_HEATING_VALUE_FLARE_SUPPLEMENTAL_GAS)) / sum;
+
+                    return energyPerVol.Convert(
+                        result,
+                        EnergyPerStandardVolumeUnits.BTUPerSCF);
+
+                },
+                isActive: true,
+
+                type: energyPerVol,
+                unit: EnergyPerStandardVolumeUnits.BTUPerSCF);
+        }
+
+        /// <summary>
+        /// First() throws if no option is selected, so this relies on the exclusive group always
+        /// holding exactly one selected option.
+        /// </summary>
+        private bool IsFeedForward => GetOptionGroup(MODES).Options.First(o => o.BoolValue).Id == NetHeatingValueMode.FeedForward.ToString();
+    }
+}

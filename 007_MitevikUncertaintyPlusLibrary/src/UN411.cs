@@ -1,0 +1,24 @@
+using Mitevik.UnitConverter;
+using Mitevik.UncertaintyPlus.Model;
+using System.Linq;
+
+namespace Mitevik.UncertaintyPlus.Library
+{
+    /// <summary>
+    /// Ultrasonic meter variant with a prover; calculation is inherited from UN401 and only titles
+    /// change.
+    /// </summary>
+    public class UN411 : UN401
+    {
+        public const string CalcTitle = "Liquid USM (Density based water cut, prover)";
+        public const string UncertaintyCalcRef = "UN-411";
+
+        public UN411()
+        {
+            Title = CalcTitle;
+            UncertaintyRef = UncertaintyCalcRef;
+			// Throws if no block has reference BL-401, since FirstOrDefault then yields null.
+			Blocks.FirstOrDefault(b => b.UncertaintyRef == "BL-401").Title = "Liquid USM with Oil Prover";
+        }
+    }
+}

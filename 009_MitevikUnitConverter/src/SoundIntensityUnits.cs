@@ -1,0 +1,11 @@
+namespace Mitevik.UnitConverter
+{
+	/// <summary>
+	/// The label is lowercase db.
+	/// </summary>
+	public enum SoundIntensityUnits
+	{
+		[EnumDescription("db")]
+		Decibel
+	}
+}
