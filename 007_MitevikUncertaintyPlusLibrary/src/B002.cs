@@ -1685,29 +1685,29 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.00, true,
-                      new UTScalar(), ScalarUnits.Unit);
+                      new UTScalar(), ScalarUnits.Scalar);
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 500, true, new UTPressureU(),
                            PressureUUnits.bar);
             AddInput("Inputs", "Inputs", "Span", "Span", 500, true, new UTPressureU(), PressureUUnits.bar, SpanMessage);
 
-            AddInput("Inputs", "RefUnc", "Calibration uncertainty", 0.1, true, new UTFactor(), unit: FactorUnits.Percent);
-            AddInput("Inputs", "CalTol", "Calibration tolerance", 0.25, true, new UTFactor(), unit: FactorUnits.Percent);
+            AddInput("Inputs", "RefUnc", "Calibration uncertainty", 0.1, true, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Inputs", "CalTol", "Calibration tolerance", 0.25, true, new UTFactor(), unit: FactorUnits.PerCent);
             AddInput("Inputs", "CalInt", "Calibration interval", 12, true, new UTInterval(), unit: IntervalUnits.Month);
-            AddInput("Inputs", "Pressure", 50, true, new UTPressureU(), PressureUUnits.barg);
-            AddInput("Inputs", "CalPress", "Calibration pressure", 30, true, new UTPressureU(), PressureUUnits.barg);
-            AddInput("Inputs", "TempDiff", "ΔT ambient", 10, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.degC);
-            AddInput("Inputs", "VoltDiff", "Voltage difference", 5, true, new UTVoltage(), VoltageUnits.Volt);
+            AddInput("Inputs", "Pressure", 50, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "CalPress", "Calibration pressure", 30, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "TempDiff", "ΔT ambient", 10, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Inputs", "VoltDiff", "Voltage difference", 5, true, new UTVoltage(), VoltageUnits.V);
 
-            AddInput("Inputs", "Urestol", "Detector resistor tolerance", 0, false, new UTFactor(), unit: FactorUnits.Percent);
-            AddInput("Inputs", "Uadcres", "ADC resolution", 0, false, new UTFactor(), unit: FactorUnits.Percent);
+            AddInput("Inputs", "Urestol", "Detector resistor tolerance", 0, false, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Inputs", "Uadcres", "ADC resolution", 0, false, new UTFactor(), unit: FactorUnits.PerCent);
 
-            AddInput("Transmitter", "URL", "Upper range limit", 4.0, false, new UTPressureU(), PressureUUnits.barg);
-            AddInput("Transmitter", "Ref_Acc_Hspan", "Reference accuracy (% Span)", 0.04, false, new UTFactor(), unit: FactorUnits.Percent);
-            AddInput("Transmitter", "Drift", "Drift (% URL/year)", 0.1, false, new UTFactor(), unit: FactorUnits.Percent);
-            AddInput("Transmitter", "Volt_eff", "Voltage effect (% span/V)", 0.005, false, new UTFactor(), unit: FactorUnits.Percent);
-            AddInput("Transmitter", "Amb_temp_eff_span", "Ambient temperature effect (% span/°C)", 0.04, false, new UTFactor(), unit: FactorUnits.Percent);
-            AddInput("Transmitter", "Stat_P_eff_span", "Static pressure effect (% span/bar)", 0.075, false, new UTFactor(), unit: FactorUnits.Percent);
-            AddInput("Transmitter", "Conf", "Coverage factor (k)", 2.00, false, new UTScalar(), ScalarUnits.Unit);
+            AddInput("Transmitter", "URL", "Upper range limit", 4.0, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Transmitter", "Ref_Acc_Hspan", "Reference accuracy (% Span)", 0.04, false, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Transmitter", "Drift", "Drift (% URL/year)", 0.1, false, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Transmitter", "Volt_eff", "Voltage effect (% span/V)", 0.005, false, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Transmitter", "Amb_temp_eff_span", "Ambient temperature effect (% span/°C)", 0.04, false, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Transmitter", "Stat_P_eff_span", "Static pressure effect (% span/bar)", 0.075, false, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Transmitter", "Conf", "Coverage factor (k)", 2.00, false, new UTScalar(), ScalarUnits.Scalar);
 
 
 
@@ -1744,49 +1744,49 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             string transmitter_data_results = "Transmitter Data";
             AddOutput(transmitter_data_results, "inuse[0]", "URL (bar)",
-                      () => AlteredRow()[0], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[0], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[1]", "Ref. Acc high span (% span)",
-                      () => AlteredRow()[1], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[1], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[2]", "Ref. Acc change span (URL:span)",
-                      () => AlteredRow()[2], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[2], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[3]", "Ref. Acc low span (% span)",
-                      () => AlteredRow()[3], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[3], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[4]", "Drift (60 months) (% URL)",
-                      () => AlteredRow()[4], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[4], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[5]", "Power supply effect per V (% span)",
-                      () => AlteredRow()[5], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[5], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[6]", "Amb temp effect /28C (% URL)",
-                      () => AlteredRow()[6], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[6], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[7]", "Amb temp effect /28C (% span)",
-                      () => AlteredRow()[7], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[7], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[8]", "Amb temp effect /28C (URL:span)",
-                      () => AlteredRow()[8], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[8], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[9]", "Amb temp effect /28C (% URL)",
-                      () => AlteredRow()[9], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[9], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[10]", "Amb temp effect /28C (% span)",
-                      () => AlteredRow()[10], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[10], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[11]", "Stat press eff. /1000psi (% URL)",
-                      () => AlteredRow()[11], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[11], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[12]", "Stat press eff. /1000psi (% span)",
-                      () => AlteredRow()[12], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[12], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[13]", "Stat press change span (URL:span)",
-                      () => AlteredRow()[13], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[13], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[14]", "Stat press eff. /1000psi (% URL)",
-                      () => AlteredRow()[14], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[14], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[15]", "Stat press eff. /1000psi (% span)",
-                      () => AlteredRow()[15], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[15], false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput(transmitter_data_results, "inuse[16]", "Confidence level (k)",
-                      () => AlteredRow()[16], false, new UTScalar(), ScalarUnits.Unit);
-            AddOutput(transmitter_data_results, "inuse[17]", () => AlteredRow()[17], false, new UTScalar(), ScalarUnits.Unit);
-            AddOutput(transmitter_data_results, "inuse[18]", () => AlteredRow()[18], false, new UTScalar(), ScalarUnits.Unit);
-            AddOutput(transmitter_data_results, "inuse[19]", () => AlteredRow()[19], false, new UTScalar(), ScalarUnits.Unit);
-            AddOutput(transmitter_data_results, "inuse[20]", () => AlteredRow()[20], false, new UTScalar(), ScalarUnits.Unit);
-            AddOutput(transmitter_data_results, "inuse[21]", () => AlteredRow()[21], false, new UTScalar(), ScalarUnits.Unit);
+                      () => AlteredRow()[16], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput(transmitter_data_results, "inuse[17]", () => AlteredRow()[17], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput(transmitter_data_results, "inuse[18]", () => AlteredRow()[18], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput(transmitter_data_results, "inuse[19]", () => AlteredRow()[19], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput(transmitter_data_results, "inuse[20]", () => AlteredRow()[20], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput(transmitter_data_results, "inuse[21]", () => AlteredRow()[21], false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Outputs", "DiffPressure", "Differential pressure", () => GetInput("DiffPressure").InputUnit, false, new UTPressureU(), PressureUUnits.bar);
             AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], true, new UTPressureU(), PressureUUnits.bar);
             AddOutput("Outputs", "ExpAbsUnc", "Differential pressure", () => CalculateOutputs()[0][0], true, new UTPressureU(), PressureUUnits.bar);
-            AddOutput("Outputs", "ExpRelUnc", "Differential pressure", () => CalculateOutputs()[0][1], true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "ExpRelUnc", "Differential pressure", () => CalculateOutputs()[0][1], true, new UTFactor(), FactorUnits.PerCent);
         }
 
         #endregion
@@ -1892,7 +1892,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private string SpanMessage()
         {
             double[] inuse = AlteredRow();
-            if (GetInput("Span").InputUnit[PressureUUnits.barg] > inuse[0])
+            if (GetInput("Span").InputUnit[PressureUUnits.bar] > inuse[0])
                 return "Span is greater than upper range limit";
             else
                 return string.Empty;
@@ -2017,10 +2017,10 @@ namespace Mitevik.UncertaintyPlus.Library
             if (inuse != null)
             {
                 double deltaP = GetInput("DiffPressure").InputUnit;
-                double deltaP_barg = GetInput("DiffPressure").InputUnit[PressureUUnits.barg];
-                double pressure_barg = GetInput("Pressure").InputUnit[PressureUUnits.barg];
+                double deltaP_barg = GetInput("DiffPressure").InputUnit[PressureUUnits.bar];
+                double pressure_barg = GetInput("Pressure").InputUnit[PressureUUnits.bar];
                 double span = GetInput("Span").InputUnit;
-                double span_barg = GetInput("Span").InputUnit[PressureUUnits.barg];
+                double span_barg = GetInput("Span").InputUnit[PressureUUnits.bar];
 
                 if (RosemountOption.BoolValue)
                 {
@@ -2502,22 +2502,22 @@ namespace Mitevik.UncertaintyPlus.Library
                 // equals URL. Since span above URL is already rejected, the low-span entries are
                 // always used, and they are filled with the same values as the high-span ones.
                 return new[]{
-                                GetInput("URL").InputUnit[PressureUUnits.barg],
-                                GetInput("Ref_Acc_Hspan").InputUnit[FactorUnits.Percent],
+                                GetInput("URL").InputUnit[PressureUUnits.bar],
+                                GetInput("Ref_Acc_Hspan").InputUnit[FactorUnits.PerCent],
                                 1,
-                                GetInput("Ref_Acc_Hspan").InputUnit[FactorUnits.Percent],
-                                GetInput("Drift").InputUnit[FactorUnits.Percent]*5,
-                                GetInput("Volt_eff").InputUnit[FactorUnits.Percent],
+                                GetInput("Ref_Acc_Hspan").InputUnit[FactorUnits.PerCent],
+                                GetInput("Drift").InputUnit[FactorUnits.PerCent]*5,
+                                GetInput("Volt_eff").InputUnit[FactorUnits.PerCent],
                                 0.0,
-                                GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.Percent]*28,
+                                GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent]*28,
                                 1.0,
                                 0.0,
-                                GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.Percent]*28,
+                                GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent]*28,
                                 0.0,
-                                GetInput("Stat_P_eff_span").InputUnit[FactorUnits.Percent]*0.01450377377302092,
+                                GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PerCent]*0.01450377377302092,
                                 1.0,
                                 0.0,
-                                GetInput("Stat_P_eff_span").InputUnit[FactorUnits.Percent]*0.01450377377302092,
+                                GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PerCent]*0.01450377377302092,
 
                                 GetInput("Conf").InputUnit
                 };
@@ -2640,7 +2640,7 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 // Every entry, including the relative result at index 1, goes through the pressure
                 // conversion. Only indexes 3 and above are shown as pressures here.
-                orgUncIn[i] = new UTPressureU().Convert(orgUncIn[i], PressureUUnits.barg, orgUnit);
+                orgUncIn[i] = new UTPressureU().Convert(orgUncIn[i], PressureUUnits.bar, orgUnit);
             }
 
             DataRow row = dt.NewRow();
@@ -2780,7 +2780,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = $"{(double)GetOutput("ExpAbsUnc").OutputUnit[orgUnit]} {unit}";
-            row[7] = $"{(double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.Percent]} %";
+            row[7] = $"{(double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             dt.Rows.Add(row);
 
             OutputTable = dt;

@@ -559,35 +559,35 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			// The coverage factor is passed to the combination routine for the expanded
 			// uncertainty.
-			kfactor = (Input)this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.none);
-			temperatureInput = (Input)this.AddInput("Inputs", CalcTitle, 50, true, new UTTemperature(), TemperatureUnits.degC);
+			kfactor = (Input)this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
+			temperatureInput = (Input)this.AddInput("Inputs", CalcTitle, 50, true, new UTTemperature(), TemperatureUnits.Celcius);
 			temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
-			this.AddInput("Inputs", "Span", 100, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.degC);
-			this.AddInput("Inputs", "LRV", "Lower range value", 0, false, new UTTemperature(), TemperatureUnits.degC);
+			this.AddInput("Inputs", "Span", 100, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+			this.AddInput("Inputs", "LRV", "Lower range value", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
 
 
-			this.AddInput("Inputs", "VoltDiff", "Voltage difference", 5, true, new UTVoltage(), VoltageUnits.v).Description = "The difference in supply voltage between transmitter calibration and operation";
+			this.AddInput("Inputs", "VoltDiff", "Voltage difference", 5, true, new UTVoltage(), VoltageUnits.V).Description = "The difference in supply voltage between transmitter calibration and operation";
 
-			this.AddInput("Inputs", "TempDiff", "ΔT ambient", 10, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.degC);
-			this.AddInput("Inputs", "Inst", "Installation effect", 0.1, true, new UTTemperature(), TemperatureUnits.degC).Description  = "Installation effects due to thermal gradients and immersion errors";
+			this.AddInput("Inputs", "TempDiff", "ΔT ambient", 10, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+			this.AddInput("Inputs", "Inst", "Installation effect", 0.1, true, new UTTemperature(), TemperatureUnits.Celcius).Description  = "Installation effects due to thermal gradients and immersion errors";
 
 
-			this.AddInput("Inputs", "Ucalref", "Calibration uncertainty", 0.1, true, new UTFactor(), FactorUnits.percent).Description = "The calibration uncertainty in the calibration of the temperature elemet";
-			this.AddInput("Inputs", "Ucaltol", "Calibration tolerance", 0.25, true, new UTFactor(), FactorUnits.percent).Description = "The tolerance/acceptance limit for the temperature element calibration";
-			this.AddInput("Inputs", "CalInt", "Calibration interval", 12, true, new UTInterval(), IntervalUnits.months).Description = "The interval between temperature element calibrations";
+			this.AddInput("Inputs", "Ucalref", "Calibration uncertainty", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "The calibration uncertainty in the calibration of the temperature elemet";
+			this.AddInput("Inputs", "Ucaltol", "Calibration tolerance", 0.25, true, new UTFactor(), FactorUnits.PerCent).Description = "The tolerance/acceptance limit for the temperature element calibration";
+			this.AddInput("Inputs", "CalInt", "Calibration interval", 12, true, new UTInterval(), IntervalUnits.Month).Description = "The interval between temperature element calibrations";
 
-			this.AddInput("Inputs", "Urestol", "Detector resistor tolerance", 0.01, false, new UTFactor(), FactorUnits.percent).Description = "Detector resistance tolerance";
-			this.AddInput("Inputs", "Uadcres", "ADC resolution", 0.05, false, new UTFactor(), FactorUnits.percent).Description = "The tolerance/resolution of the ADC";
+			this.AddInput("Inputs", "Urestol", "Detector resistor tolerance", 0.01, false, new UTFactor(), FactorUnits.PerCent).Description = "Detector resistance tolerance";
+			this.AddInput("Inputs", "Uadcres", "ADC resolution", 0.05, false, new UTFactor(), FactorUnits.PerCent).Description = "The tolerance/resolution of the ADC";
 
 			/* Transmitter parameters not provided*/
-			this.AddInput("Transmitter", "T_max", "Maximum Temperature", 850.0, false, new UTTemperature(), TemperatureUnits.degC);
-			this.AddInput("Transmitter", "Dig_Acc", "Digital Accuracy (°C)", 0.1, false, new UTTemperature(), TemperatureUnits.degC);
+			this.AddInput("Transmitter", "T_max", "Maximum Temperature", 850.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+			this.AddInput("Transmitter", "Dig_Acc", "Digital Accuracy (°C)", 0.1, false, new UTTemperature(), TemperatureUnits.Celcius);
 			// Entered per year. GetRowFromTable multiplies it by 5 to match the 60-month drift
 			// column of the tables.
-			this.AddInput("Transmitter", "Drift", "Drift/year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.degC);
-			this.AddInput("Transmitter", "Volt_eff", "Voltage effect/V (% span)", 0.005, false, new UTFactor(), FactorUnits.percent);
-			this.AddInput("Transmitter", "Amb_temp_DA_Acc", "Ambient Temperature Digital Accuracy per °C (% span)", 0.001, false, new UTFactor(), FactorUnits.percent);
+			this.AddInput("Transmitter", "Drift", "Drift/year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.Celcius);
+			this.AddInput("Transmitter", "Volt_eff", "Voltage effect/V (% span)", 0.005, false, new UTFactor(), FactorUnits.PerCent);
+			this.AddInput("Transmitter", "Amb_temp_DA_Acc", "Ambient Temperature Digital Accuracy per °C (% span)", 0.001, false, new UTFactor(), FactorUnits.PerCent);
 		}
 
 		protected override void InitConstants()
@@ -605,19 +605,19 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			 // These read AlteredRow, so they show the model-adjusted values, or zeros when no row
 			 // applies.
-			 this.AddOutput("Transmitter Data", "inuse[0]", "Max temp (°C)", () => AlteredRow()[0], false, new UTScalar(), ScalarUnits.none);
-			this.AddOutput("Transmitter Data", "inuse[1]", "Digital accuracy (°C)", () => AlteredRow()[1], false, new UTScalar(), ScalarUnits.none);
-			this.AddOutput("Transmitter Data", "inuse[2]", "D/A accuracy (% span)", () => AlteredRow()[2], false, new UTScalar(), ScalarUnits.none);
-			this.AddOutput("Transmitter Data", "inuse[3]", "Drift (60 months) (°C)", () => AlteredRow()[3], false, new UTScalar(), ScalarUnits.none);
-			this.AddOutput("Transmitter Data", "inuse[4]", "Voltage effect /V (% span)", () => AlteredRow()[4], false, new UTScalar(), ScalarUnits.none);
-			this.AddOutput("Transmitter Data", "inuse[5]", "Amb temp dig acc (°C/°C)", () => AlteredRow()[5], false, new UTScalar(), ScalarUnits.none);
-			this.AddOutput("Transmitter Data", "inuse[6]", "Amb temp D/A acc (% span)", () => AlteredRow()[6], false, new UTScalar(), ScalarUnits.none);
+			 this.AddOutput("Transmitter Data", "inuse[0]", "Max temp (°C)", () => AlteredRow()[0], false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Transmitter Data", "inuse[1]", "Digital accuracy (°C)", () => AlteredRow()[1], false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Transmitter Data", "inuse[2]", "D/A accuracy (% span)", () => AlteredRow()[2], false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Transmitter Data", "inuse[3]", "Drift (60 months) (°C)", () => AlteredRow()[3], false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Transmitter Data", "inuse[4]", "Voltage effect /V (% span)", () => AlteredRow()[4], false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Transmitter Data", "inuse[5]", "Amb temp dig acc (°C/°C)", () => AlteredRow()[5], false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Transmitter Data", "inuse[6]", "Amb temp D/A acc (% span)", () => AlteredRow()[6], false, new UTScalar(), ScalarUnits.Scalar);
 
-			this.AddOutput("Outputs", CalcTitle, () => temperatureInput.InputUnit, false, new UTTemperature(), TemperatureUnits.degC);
+			this.AddOutput("Outputs", CalcTitle, () => temperatureInput.InputUnit, false, new UTTemperature(), TemperatureUnits.Celcius);
 			// Standard is element 2 and expanded is element 0 of CalculateOutputs. That order must
 			// match the array returned from Fun_TT_Unc.
-			this.AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[2], false, new UTTemperatureDifference(), TemperatureDifferenceUnits.degK);
-			this.AddOutput("Outputs", "ExpAbsUnc", CalcTitle, () => CalculateOutputs()[0], false, new UTTemperatureDifference(), TemperatureDifferenceUnits.degK);
+			this.AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[2], false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
+			this.AddOutput("Outputs", "ExpAbsUnc", CalcTitle, () => CalculateOutputs()[0], false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
 
 		}
 
@@ -800,7 +800,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				double TSpan = this.GetInput("Span").InputUnit;
 				double T = temperatureInput.InputUnit;
 				// TLRV here is the temperature input expressed in °C, not the LRV input.
-				double TLRV =   temperatureInput.InputUnit[TemperatureUnits.degC];
+				double TLRV =   temperatureInput.InputUnit[TemperatureUnits.Celcius];
 				if (RosemountOption.BoolValue)
 				{
 					if(Rosemount_244R.BoolValue)
@@ -919,7 +919,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			{
 				// Built in the seven-column layout of the tables. Column 2 and column 5 are zero,
 				// and drift per year × 5 fills the 60-month column.
-				return new double[] { this.GetInput("T_max").InputUnit[TemperatureUnits.degC], this.GetInput("Dig_Acc").Value, 0, this.GetInput("Drift").Value * 5, this.GetInput("Volt_eff").InputUnit[FactorUnits.percent], 0, this.GetInput("Amb_temp_DA_Acc").InputUnit[FactorUnits.percent] };
+				return new double[] { this.GetInput("T_max").InputUnit[TemperatureUnits.Celcius], this.GetInput("Dig_Acc").Value, 0, this.GetInput("Drift").Value * 5, this.GetInput("Volt_eff").InputUnit[FactorUnits.PerCent], 0, this.GetInput("Amb_temp_DA_Acc").InputUnit[FactorUnits.PerCent] };
 			}
 			double[][] TransmitterChosen = GetDataTable();
 			if (TransmitterChosen != null)
@@ -1049,7 +1049,7 @@ namespace Mitevik.UncertaintyPlus.Library
 						Outputs[i] = new UTTemperatureDifference().Convert(Outputs[i], commonUnitType, tempdiffUnit);
 						break;
 					default:
-						Outputs[i] = new UTTemperatureDifference().Convert(Outputs[i],  TemperatureDifferenceUnits.degK, tempdiffUnit);
+						Outputs[i] = new UTTemperatureDifference().Convert(Outputs[i],  TemperatureDifferenceUnits.Kelvin, tempdiffUnit);
 						break;
 				}
 			}

@@ -64,16 +64,16 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Unitless);
-            ueosInput = AddInput("Inputs", "U_EOS", "Uncertainty in equation of state for line density", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            ueosInput = AddInput("Inputs", "U_EOS", "Uncertainty in equation of state for line density", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             ueosInput.Description = "Uncertainty in equation of state";
-            pressureInput = AddInput("Inputs", "Pressure", 0, false, new UTPressureU(), PressureUUnits.Pascals_g);
+            pressureInput = AddInput("Inputs", "Pressure", 0, false, new UTPressureU(), PressureUUnits.Pa);
             pressureInput.Description = "** Would normally be hidden **";
-            uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, false, new UTPressureU(), PressureUUnits.Pascals_g);
+            uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, false, new UTPressureU(), PressureUUnits.Pa);
             uncertaintyPressureInput.Description = "** Would normally be hidden **";
             temperatureInput = AddInput("Inputs", "Temperature", 0, false, new UTTemperature(), TemperatureUnits.Kelvin);
             temperatureInput.Description = "** Would normally be hidden **";
-            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
             uncertaintyTemperatureInput.Description = "** Would normally be hidden **";
             base.InitInputs();
         }
@@ -99,39 +99,39 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "LineDensity", "Line density", CalculateLineDensity, true, new UTDensity(), DensityUnits.Kgm3);
-            AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density (Standard)", () => { return BlockCalculations()[2]; }, true, new UTDensity(), DensityUnits.Kgm3);
-            AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density (Expanded)", () => { return BlockCalculations()[0]; }, true, new UTDensity(), DensityUnits.Kgm3);
-            AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density (Expanded)", () => { return BlockCalculations()[1]; }, true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "LineDensity", "Line density", CalculateLineDensity, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density (Standard)", () => { return BlockCalculations()[2]; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density (Expanded)", () => { return BlockCalculations()[0]; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density (Expanded)", () => { return BlockCalculations()[1]; }, true, new UTFactor(), FactorUnits.PerCent);
 
             // Each coefficient perturbs the c156 input named by the id string. The id must match
             // that component's name in c156, or GetInput cannot find it.
-            AddOutput("Coefficients", "c1", () => { return CalculateSensitivityCoefficient(methaneInput.InputUnit[FactorUnits.Percent], methaneMolInput.InputUnit[FactorUnits.Percent], "CH4", PD_Div[0]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c2", () => { return CalculateSensitivityCoefficient(ethaneInput.InputUnit[FactorUnits.Percent], ethaneMolInput.InputUnit[FactorUnits.Percent], "C2H6", PD_Div[1]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c3", () => { return CalculateSensitivityCoefficient(propaneInput.InputUnit[FactorUnits.Percent], propaneMolInput.InputUnit[FactorUnits.Percent], "C3H8", PD_Div[2]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c4", () => { return CalculateSensitivityCoefficient(nButaneInput.InputUnit[FactorUnits.Percent], nButaneMolInput.InputUnit[FactorUnits.Percent], "C4H10_n", PD_Div[3]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c5", () => { return CalculateSensitivityCoefficient(iButaneInput.InputUnit[FactorUnits.Percent], iButaneMolInput.InputUnit[FactorUnits.Percent], "C4H10_iso", PD_Div[4]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c6", () => { return CalculateSensitivityCoefficient(nPentaneInput.InputUnit[FactorUnits.Percent], nPentaneMolInput.InputUnit[FactorUnits.Percent], "C5H12_n", PD_Div[5]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c7", () => { return CalculateSensitivityCoefficient(iPentaneInput.InputUnit[FactorUnits.Percent], iPentaneMolInput.InputUnit[FactorUnits.Percent], "C5H12_iso", PD_Div[6]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c8", () => { return CalculateSensitivityCoefficient(neoPentaneInput.InputUnit[FactorUnits.Percent], neoPentaneMolInput.InputUnit[FactorUnits.Percent], "C5H12_neo", PD_Div[7]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c9", () => { return CalculateSensitivityCoefficient(nHexaneInput.InputUnit[FactorUnits.Percent], nHexaneMolInput.InputUnit[FactorUnits.Percent], "C6H14_n", PD_Div[8]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c10", () => { return CalculateSensitivityCoefficient(nHeptaneInput.InputUnit[FactorUnits.Percent], nHeptaneMolInput.InputUnit[FactorUnits.Percent], "C7H16_n", PD_Div[9]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c11", () => { return CalculateSensitivityCoefficient(nOctaneInput.InputUnit[FactorUnits.Percent], nOctaneMolInput.InputUnit[FactorUnits.Percent], "C8H18_n", PD_Div[10]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c12", () => { return CalculateSensitivityCoefficient(nNonaneInput.InputUnit[FactorUnits.Percent], nNonaneMolInput.InputUnit[FactorUnits.Percent], "C9H20_n", PD_Div[11]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c13", () => { return CalculateSensitivityCoefficient(nDecaneInput.InputUnit[FactorUnits.Percent], nDecaneMolInput.InputUnit[FactorUnits.Percent], "C10H22_n", PD_Div[12]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c14", () => { return CalculateSensitivityCoefficient(nitrogenInput.InputUnit[FactorUnits.Percent], nitrogenMolInput.InputUnit[FactorUnits.Percent], "N2", PD_Div[13]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c15", () => { return CalculateSensitivityCoefficient(carbonDioxideInput.InputUnit[FactorUnits.Percent], carbonDioxideMolInput.InputUnit[FactorUnits.Percent], "CO2", PD_Div[14]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c16", () => { return CalculateSensitivityCoefficient(hydrogenInput.InputUnit[FactorUnits.Percent], hydrogenMolInput.InputUnit[FactorUnits.Percent], "H2", PD_Div[15]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c17", () => { return CalculateSensitivityCoefficient(waterInput.InputUnit[FactorUnits.Percent], waterMolInput.InputUnit[FactorUnits.Percent], "H2O", PD_Div[16]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c18", () => { return CalculateSensitivityCoefficient(hydrogenSulphideInput.InputUnit[FactorUnits.Percent], hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent], "H2S", PD_Div[17]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c19", () => { return CalculateSensitivityCoefficient(heliumInput.InputUnit[FactorUnits.Percent], heliumMolInput.InputUnit[FactorUnits.Percent], "He", PD_Div[18]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c20", () => { return CalculateSensitivityCoefficient(argonInput.InputUnit[FactorUnits.Percent], argonMolInput.InputUnit[FactorUnits.Percent], "Ar", PD_Div[19]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c21", () => { return CalculateSensitivityCoefficient(carbonMonoxideInput.InputUnit[FactorUnits.Percent], carbonMonoxideMolInput.InputUnit[FactorUnits.Percent], "CO", PD_Div[20]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c22", () => { return CalculateSensitivityCoefficient(oxygenInput.InputUnit[FactorUnits.Percent], oxygenMolInput.InputUnit[FactorUnits.Percent], "O2", PD_Div[21]); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c23", () => { return CalculateSensitivityCoefficient((double)pressureInput.InputUnit, (double)uncertaintyPressureInput.InputUnit, "LinePressure", pressureKfactor); }, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c24", () => { return CalculateSensitivityCoefficient((double)temperatureInput.InputUnit, (double)uncertaintyTemperatureInput.InputUnit, "LineTemp", temperatureKfactor); }, false, new UTScalar(), ScalarUnits.Unitless);
+            AddOutput("Coefficients", "c1", () => { return CalculateSensitivityCoefficient(methaneInput.InputUnit[FactorUnits.PerCent], methaneMolInput.InputUnit[FactorUnits.PerCent], "CH4", PD_Div[0]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => { return CalculateSensitivityCoefficient(ethaneInput.InputUnit[FactorUnits.PerCent], ethaneMolInput.InputUnit[FactorUnits.PerCent], "C2H6", PD_Div[1]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => { return CalculateSensitivityCoefficient(propaneInput.InputUnit[FactorUnits.PerCent], propaneMolInput.InputUnit[FactorUnits.PerCent], "C3H8", PD_Div[2]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => { return CalculateSensitivityCoefficient(nButaneInput.InputUnit[FactorUnits.PerCent], nButaneMolInput.InputUnit[FactorUnits.PerCent], "C4H10_n", PD_Div[3]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => { return CalculateSensitivityCoefficient(iButaneInput.InputUnit[FactorUnits.PerCent], iButaneMolInput.InputUnit[FactorUnits.PerCent], "C4H10_iso", PD_Div[4]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => { return CalculateSensitivityCoefficient(nPentaneInput.InputUnit[FactorUnits.PerCent], nPentaneMolInput.InputUnit[FactorUnits.PerCent], "C5H12_n", PD_Div[5]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => { return CalculateSensitivityCoefficient(iPentaneInput.InputUnit[FactorUnits.PerCent], iPentaneMolInput.InputUnit[FactorUnits.PerCent], "C5H12_iso", PD_Div[6]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => { return CalculateSensitivityCoefficient(neoPentaneInput.InputUnit[FactorUnits.PerCent], neoPentaneMolInput.InputUnit[FactorUnits.PerCent], "C5H12_neo", PD_Div[7]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => { return CalculateSensitivityCoefficient(nHexaneInput.InputUnit[FactorUnits.PerCent], nHexaneMolInput.InputUnit[FactorUnits.PerCent], "C6H14_n", PD_Div[8]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => { return CalculateSensitivityCoefficient(nHeptaneInput.InputUnit[FactorUnits.PerCent], nHeptaneMolInput.InputUnit[FactorUnits.PerCent], "C7H16_n", PD_Div[9]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => { return CalculateSensitivityCoefficient(nOctaneInput.InputUnit[FactorUnits.PerCent], nOctaneMolInput.InputUnit[FactorUnits.PerCent], "C8H18_n", PD_Div[10]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => { return CalculateSensitivityCoefficient(nNonaneInput.InputUnit[FactorUnits.PerCent], nNonaneMolInput.InputUnit[FactorUnits.PerCent], "C9H20_n", PD_Div[11]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => { return CalculateSensitivityCoefficient(nDecaneInput.InputUnit[FactorUnits.PerCent], nDecaneMolInput.InputUnit[FactorUnits.PerCent], "C10H22_n", PD_Div[12]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => { return CalculateSensitivityCoefficient(nitrogenInput.InputUnit[FactorUnits.PerCent], nitrogenMolInput.InputUnit[FactorUnits.PerCent], "N2", PD_Div[13]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => { return CalculateSensitivityCoefficient(carbonDioxideInput.InputUnit[FactorUnits.PerCent], carbonDioxideMolInput.InputUnit[FactorUnits.PerCent], "CO2", PD_Div[14]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => { return CalculateSensitivityCoefficient(hydrogenInput.InputUnit[FactorUnits.PerCent], hydrogenMolInput.InputUnit[FactorUnits.PerCent], "H2", PD_Div[15]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => { return CalculateSensitivityCoefficient(waterInput.InputUnit[FactorUnits.PerCent], waterMolInput.InputUnit[FactorUnits.PerCent], "H2O", PD_Div[16]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => { return CalculateSensitivityCoefficient(hydrogenSulphideInput.InputUnit[FactorUnits.PerCent], hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent], "H2S", PD_Div[17]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => { return CalculateSensitivityCoefficient(heliumInput.InputUnit[FactorUnits.PerCent], heliumMolInput.InputUnit[FactorUnits.PerCent], "He", PD_Div[18]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => { return CalculateSensitivityCoefficient(argonInput.InputUnit[FactorUnits.PerCent], argonMolInput.InputUnit[FactorUnits.PerCent], "Ar", PD_Div[19]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => { return CalculateSensitivityCoefficient(carbonMonoxideInput.InputUnit[FactorUnits.PerCent], carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent], "CO", PD_Div[20]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c22", () => { return CalculateSensitivityCoefficient(oxygenInput.InputUnit[FactorUnits.PerCent], oxygenMolInput.InputUnit[FactorUnits.PerCent], "O2", PD_Div[21]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c23", () => { return CalculateSensitivityCoefficient((double)pressureInput.InputUnit, (double)uncertaintyPressureInput.InputUnit, "LinePressure", pressureKfactor); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c24", () => { return CalculateSensitivityCoefficient((double)temperatureInput.InputUnit, (double)uncertaintyTemperatureInput.InputUnit, "LineTemp", temperatureKfactor); }, false, new UTScalar(), ScalarUnits.Scalar);
             // The equation of state term is already in density units, so its sensitivity is 1.
-            AddOutput("Coefficients", "c25", () => { return 1; }, false, new UTScalar(), ScalarUnits.Unitless);
+            AddOutput("Coefficients", "c25", () => { return 1; }, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         /// <summary>
@@ -163,12 +163,12 @@ namespace Mitevik.UncertaintyPlus.Library
             // components in c1–c22 order, 22 is pressure, 23 is temperature and 24 is the equation
             // of state. Adding or reordering an entry in one array requires the same change in the
             // other two.
-            double[] X = { methaneMolInput.InputUnit[FactorUnits.Percent], ethaneMolInput.InputUnit[FactorUnits.Percent], propaneMolInput.InputUnit[FactorUnits.Percent], nButaneMolInput.InputUnit[FactorUnits.Percent], iButaneMolInput.InputUnit[FactorUnits.Percent], 
-                            nPentaneMolInput.InputUnit[FactorUnits.Percent], iPentaneMolInput.InputUnit[FactorUnits.Percent], neoPentaneMolInput.InputUnit[FactorUnits.Percent],
-                            nHexaneMolInput.InputUnit[FactorUnits.Percent], nHeptaneMolInput.InputUnit[FactorUnits.Percent], nOctaneMolInput.InputUnit[FactorUnits.Percent], nNonaneMolInput.InputUnit[FactorUnits.Percent],
-                            nDecaneMolInput.InputUnit[FactorUnits.Percent], nitrogenMolInput.InputUnit[FactorUnits.Percent], carbonDioxideMolInput.InputUnit[FactorUnits.Percent], hydrogenMolInput.InputUnit[FactorUnits.Percent],
-                            waterMolInput.InputUnit[FactorUnits.Percent], hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent], heliumMolInput.InputUnit[FactorUnits.Percent], argonMolInput.InputUnit[FactorUnits.Percent],
-                            carbonMonoxideMolInput.InputUnit[FactorUnits.Percent], oxygenMolInput.InputUnit[FactorUnits.Percent], (double)GetInput("UPress").InputUnit, (double)GetInput("UTemp").InputUnit, U_EOS * Density };
+            double[] X = { methaneMolInput.InputUnit[FactorUnits.PerCent], ethaneMolInput.InputUnit[FactorUnits.PerCent], propaneMolInput.InputUnit[FactorUnits.PerCent], nButaneMolInput.InputUnit[FactorUnits.PerCent], iButaneMolInput.InputUnit[FactorUnits.PerCent], 
+                            nPentaneMolInput.InputUnit[FactorUnits.PerCent], iPentaneMolInput.InputUnit[FactorUnits.PerCent], neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                            nHexaneMolInput.InputUnit[FactorUnits.PerCent], nHeptaneMolInput.InputUnit[FactorUnits.PerCent], nOctaneMolInput.InputUnit[FactorUnits.PerCent], nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+                            nDecaneMolInput.InputUnit[FactorUnits.PerCent], nitrogenMolInput.InputUnit[FactorUnits.PerCent], carbonDioxideMolInput.InputUnit[FactorUnits.PerCent], hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+                            waterMolInput.InputUnit[FactorUnits.PerCent], hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent], heliumMolInput.InputUnit[FactorUnits.PerCent], argonMolInput.InputUnit[FactorUnits.PerCent],
+                            carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent], oxygenMolInput.InputUnit[FactorUnits.PerCent], (double)GetInput("UPress").InputUnit, (double)GetInput("UTemp").InputUnit, U_EOS * Density };
 
             double[] cArray = { (double)GetOutput("c1").OutputUnit, (double)GetOutput("c2").OutputUnit, (double)GetOutput("c3").OutputUnit, (double)GetOutput("c4").OutputUnit, (double)GetOutput("c5").OutputUnit,
                                 (double)GetOutput("c6").OutputUnit, (double)GetOutput("c7").OutputUnit, (double)GetOutput("c8").OutputUnit, (double)GetOutput("c9").OutputUnit, (double)GetOutput("c10").OutputUnit,
@@ -192,7 +192,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // overridden, so these two lines must come after AllInputsToSiUnit.
             calculation.AllInputsToSiUnit();
             calculation.GetInput("BaseTemp").Units = TemperatureUnits.Kelvin;
-            calculation.GetInput("BasePressure").Units = PressureUnits.Barg;
+            calculation.GetInput("BasePressure").Units = PressureUnits.barg;
             (calculation.GetInput("LineTemp")).Value = (double)GetInput("Temperature").InputUnit;
             (calculation.GetInput("LinePressure")).Value = (double)GetInput("Pressure").InputUnit;
 
@@ -242,7 +242,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // their steps are in those inputs' own units.
                 if (aga8InputId != "LinePressure" && aga8InputId != "LineTemp")
                 {
-                    inputObj.Units = FactorUnits.Percent;
+                    inputObj.Units = FactorUnits.PerCent;
                 }
                 // Dividing by the divisor turns the expanded uncertainty into a standard
                 // uncertainty. A divisor of zero would make the step and the coefficient
@@ -265,7 +265,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 if (aga8InputId != "LinePressure" && aga8InputId != "LineTemp")
                 {
                     // Composition units are set back to unitless after the perturbation.
-                    inputObj.Units = FactorUnits.Unitless;
+                    inputObj.Units = FactorUnits.Decimal;
                 }
             }
             return c;
@@ -278,139 +278,139 @@ namespace Mitevik.UncertaintyPlus.Library
         {        
             String percentSuffix = " %";
             System.Data.DataTable table = CommonFunctions.CreateInputTableAndColumns();
-            String t2Suffix = " " + EnumHelper.GetDescription(DensityUnits.Kgm3);
+            String t2Suffix = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
             DataRow row;
             row = table.NewRow();
-            row[0] = "CH₄"; row[1] = methaneInput.Name; row[2] = methaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[0]; row[5] = (methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0]) + percentSuffix;
-            row[6] = (double)GetOutput("c1").OutputUnit; row[7] = (methaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c1").OutputUnit) + t2Suffix;
+            row[0] = "CH₄"; row[1] = methaneInput.Name; row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[0]; row[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + percentSuffix;
+            row[6] = (double)GetOutput("c1").OutputUnit; row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c1").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "C₂H₆"; row[1] = ethaneInput.Name; row[2] = ethaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[1]; row[5] = (ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1]) + percentSuffix;
-            row[6] = (double)GetOutput("c2").OutputUnit; row[7] = (ethaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c2").OutputUnit) + t2Suffix;
+            row[0] = "C₂H₆"; row[1] = ethaneInput.Name; row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[1]; row[5] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + percentSuffix;
+            row[6] = (double)GetOutput("c2").OutputUnit; row[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c2").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "C₃H₈"; row[1] = propaneInput.Name; row[2] = propaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[2]; row[5] = (propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2]) + percentSuffix;
-            row[6] = (double)GetOutput("c3").OutputUnit; row[7] = (propaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c3").OutputUnit) + t2Suffix;
+            row[0] = "C₃H₈"; row[1] = propaneInput.Name; row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[2]; row[5] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) + percentSuffix;
+            row[6] = (double)GetOutput("c3").OutputUnit; row[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c3").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "nC₄H₁₀"; row[1] = nButaneInput.Name; row[2] = nButaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[3]; row[5] = (nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3]) + percentSuffix;
-            row[6] = (double)GetOutput("c4").OutputUnit; row[7] = (nButaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c4").OutputUnit) + t2Suffix;
+            row[0] = "nC₄H₁₀"; row[1] = nButaneInput.Name; row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[3]; row[5] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + percentSuffix;
+            row[6] = (double)GetOutput("c4").OutputUnit; row[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c4").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "iC₄H₁₀"; row[1] = iButaneInput.Name; row[2] = iButaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[4]; row[5] = (iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4]) + percentSuffix;
-            row[6] = (double)GetOutput("c5").OutputUnit; row[7] = (iButaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c5").OutputUnit) + t2Suffix;
+            row[0] = "iC₄H₁₀"; row[1] = iButaneInput.Name; row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[4]; row[5] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + percentSuffix;
+            row[6] = (double)GetOutput("c5").OutputUnit; row[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c5").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "nC₅H₁₂"; row[1] = nPentaneInput.Name; row[2] = nPentaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[5]; row[5] = (nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5]) + percentSuffix;
-            row[6] = (double)GetOutput("c6").OutputUnit; row[7] = (nPentaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c6").OutputUnit) + t2Suffix;
+            row[0] = "nC₅H₁₂"; row[1] = nPentaneInput.Name; row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[5]; row[5] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + percentSuffix;
+            row[6] = (double)GetOutput("c6").OutputUnit; row[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c6").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "iC₅H₁₂"; row[1] = iPentaneInput.Name; row[2] = iPentaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[6]; row[5] = (iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6]) + percentSuffix;
-            row[6] = (double)GetOutput("c7").OutputUnit; row[7] = (iPentaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c7").OutputUnit) + t2Suffix;
+            row[0] = "iC₅H₁₂"; row[1] = iPentaneInput.Name; row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[6]; row[5] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + percentSuffix;
+            row[6] = (double)GetOutput("c7").OutputUnit; row[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c7").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "neoC₅H₁₂"; row[1] = neoPentaneInput.Name; row[2] = neoPentaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[7]; row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7]) + percentSuffix;
-            row[6] = (double)GetOutput("c8").OutputUnit; row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c8").OutputUnit) + t2Suffix;
+            row[0] = "neoC₅H₁₂"; row[1] = neoPentaneInput.Name; row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[7]; row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + percentSuffix;
+            row[6] = (double)GetOutput("c8").OutputUnit; row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c8").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "nC₆H₁₄"; row[1] = nHexaneInput.Name; row[2] = nHexaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[8]; row[5] = (nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8]) + percentSuffix;
-            row[6] = (double)GetOutput("c9").OutputUnit; row[7] = (nHexaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c9").OutputUnit) + t2Suffix;
+            row[0] = "nC₆H₁₄"; row[1] = nHexaneInput.Name; row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[8]; row[5] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + percentSuffix;
+            row[6] = (double)GetOutput("c9").OutputUnit; row[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c9").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "nC₇H₁₆"; row[1] = nHeptaneInput.Name; row[2] = nHeptaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[9]; row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9]) + percentSuffix;
-            row[6] = (double)GetOutput("c10").OutputUnit; row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c10").OutputUnit) + t2Suffix;
+            row[0] = "nC₇H₁₆"; row[1] = nHeptaneInput.Name; row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[9]; row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + percentSuffix;
+            row[6] = (double)GetOutput("c10").OutputUnit; row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c10").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "nC₈H₁₈"; row[1] = nOctaneInput.Name; row[2] = nOctaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[10]; row[5] = (nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10]) + percentSuffix;
-            row[6] = (double)GetOutput("c11").OutputUnit; row[7] = (nOctaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c11").OutputUnit) + t2Suffix;
+            row[0] = "nC₈H₁₈"; row[1] = nOctaneInput.Name; row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[10]; row[5] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + percentSuffix;
+            row[6] = (double)GetOutput("c11").OutputUnit; row[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c11").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "nC₉H₂₀"; row[1] = nNonaneInput.Name; row[2] = nNonaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[11]; row[5] = (nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11]) + percentSuffix;
-            row[6] = (double)GetOutput("c12").OutputUnit; row[7] = (nNonaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c12").OutputUnit) + t2Suffix;
+            row[0] = "nC₉H₂₀"; row[1] = nNonaneInput.Name; row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[11]; row[5] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + percentSuffix;
+            row[6] = (double)GetOutput("c12").OutputUnit; row[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c12").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "nC₁₀H₂₂"; row[1] = nDecaneInput.Name; row[2] = nDecaneMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[12]; row[5] = (nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12]) + percentSuffix;
-            row[6] = (double)GetOutput("c13").OutputUnit; row[7] = (nDecaneMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c13").OutputUnit) + t2Suffix;
+            row[0] = "nC₁₀H₂₂"; row[1] = nDecaneInput.Name; row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[12]; row[5] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + percentSuffix;
+            row[6] = (double)GetOutput("c13").OutputUnit; row[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c13").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "N₂"; row[1] = nitrogenInput.Name; row[2] = nitrogenMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[13]; row[5] = (nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13]) + percentSuffix;
-            row[6] = (double)GetOutput("c14").OutputUnit; row[7] = (nitrogenMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c14").OutputUnit) + t2Suffix;
+            row[0] = "N₂"; row[1] = nitrogenInput.Name; row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[13]; row[5] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + percentSuffix;
+            row[6] = (double)GetOutput("c14").OutputUnit; row[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c14").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "CO₂"; row[1] = carbonDioxideInput.Name; row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[14]; row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14]) + percentSuffix;
-            row[6] = (double)GetOutput("c15").OutputUnit; row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c15").OutputUnit) + t2Suffix;
+            row[0] = "CO₂"; row[1] = carbonDioxideInput.Name; row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[14]; row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + percentSuffix;
+            row[6] = (double)GetOutput("c15").OutputUnit; row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c15").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "H₂"; row[1] = hydrogenInput.Name; row[2] = hydrogenMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[15]; row[5] = (hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15]) + percentSuffix;
-            row[6] = (double)GetOutput("c16").OutputUnit; row[7] = (hydrogenMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c16").OutputUnit) + t2Suffix;
+            row[0] = "H₂"; row[1] = hydrogenInput.Name; row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[15]; row[5] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + percentSuffix;
+            row[6] = (double)GetOutput("c16").OutputUnit; row[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c16").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "H₂O"; row[1] = waterInput.Name; row[2] = waterMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[16]; row[5] = (waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16]) + percentSuffix;
-            row[6] = (double)GetOutput("c17").OutputUnit; row[7] = (waterMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c17").OutputUnit) + t2Suffix;
+            row[0] = "H₂O"; row[1] = waterInput.Name; row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[16]; row[5] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + percentSuffix;
+            row[6] = (double)GetOutput("c17").OutputUnit; row[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c17").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "H₂S"; row[1] = hydrogenSulphideInput.Name; row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[17]; row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17]) + percentSuffix;
-            row[6] = (double)GetOutput("c18").OutputUnit; row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c18").OutputUnit) + t2Suffix;
+            row[0] = "H₂S"; row[1] = hydrogenSulphideInput.Name; row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[17]; row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + percentSuffix;
+            row[6] = (double)GetOutput("c18").OutputUnit; row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c18").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "He"; row[1] = heliumInput.Name; row[2] = heliumMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[18]; row[5] = (heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18]) + percentSuffix;
-            row[6] = (double)GetOutput("c19").OutputUnit; row[7] = (heliumMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c19").OutputUnit) + t2Suffix;
+            row[0] = "He"; row[1] = heliumInput.Name; row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[18]; row[5] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + percentSuffix;
+            row[6] = (double)GetOutput("c19").OutputUnit; row[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c19").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "Ar"; row[1] = argonInput.Name; row[2] = argonMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[19]; row[5] = (argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19]) + percentSuffix;
-            row[6] = (double)GetOutput("c20").OutputUnit; row[7] = (argonMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c20").OutputUnit) + t2Suffix;
+            row[0] = "Ar"; row[1] = argonInput.Name; row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[19]; row[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + percentSuffix;
+            row[6] = (double)GetOutput("c20").OutputUnit; row[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c20").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "CO"; row[1] = carbonMonoxideInput.Name; row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[20]; row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20]) + percentSuffix;
-            row[6] = (double)GetOutput("c21").OutputUnit; row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c21").OutputUnit) + t2Suffix;
+            row[0] = "CO"; row[1] = carbonMonoxideInput.Name; row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[20]; row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) + percentSuffix;
+            row[6] = (double)GetOutput("c21").OutputUnit; row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c21").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row[0] = "O₂"; row[1] = oxygenInput.Name; row[2] = oxygenMolInput.InputUnit[FactorUnits.Percent] + percentSuffix; row[3] = "Normal";
-            row[4] = PD_Div[21]; row[5] = (oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21]) + percentSuffix;
-            row[6] = (double)GetOutput("c22").OutputUnit; row[7] = (oxygenMolInput.InputUnit[FactorUnits.Percent] * (double)GetOutput("c22").OutputUnit) + t2Suffix;
+            row[0] = "O₂"; row[1] = oxygenInput.Name; row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
+            row[4] = PD_Div[21]; row[5] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + percentSuffix;
+            row[6] = (double)GetOutput("c22").OutputUnit; row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c22").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             Enum unit = pressureInput.Units;
@@ -418,7 +418,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double U_P = uncertaintyPressureInput.InputUnit[unit];
             // The pressure coefficient is converted from per pascal to per display unit. This lets
             // it be multiplied by U_P, which is in the display unit.
-            double c_x_pressure = new UTPressureU().Convert((double)GetOutput("c23").OutputUnit, (PressureUUnits)unit, PressureUUnits.Pascals);
+            double c_x_pressure = new UTPressureU().Convert((double)GetOutput("c23").OutputUnit, (PressureUUnits)unit, PressureUUnits.Pa);
             row = table.NewRow();
             row[0] = "P"; row[1] = "Pressure"; row[2] = U_P + percentSuffix; row[3] = "Normal";
             row[4] = pressureKfactor; row[5] = (U_P / pressureKfactor) + percentSuffix;
@@ -454,7 +454,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = "√Σ(ci·ui)²";
             // The square root of a square is the absolute value of the standard density
             // uncertainty.
-            row[7] = Math.Sqrt(Math.Pow(GetOutput("StdAbsDensity").OutputUnit[DensityUnits.Kgm3], 2)) + t2Suffix;
+            row[7] = Math.Sqrt(Math.Pow(GetOutput("StdAbsDensity").OutputUnit[DensityUnits.Kgperm3], 2)) + t2Suffix;
             table.Rows.Add(row);
 
             InputTables = new List<UncertaintyTable>
@@ -485,7 +485,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = (double)GetOutput("ExpAbsDensity").OutputUnit[unit] + " " + suffix;
             // The expanded relative uncertainty is always shown in percent, whatever unit the
             // density uses.
-            row[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.Percent]).ToString() + " " + "%";
+            row[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " " + "%";
             table.Rows.Add(row);
 
             OutputTable = table;

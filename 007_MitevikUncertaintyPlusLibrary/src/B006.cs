@@ -117,12 +117,12 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor scales the standard uncertainty to the expanded uncertainty, and
             // it also fills the last divisor slot.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.unity);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(), TemperatureUnits.Celcius);
             // This is a percentage of the density; BlockCalculations multiplies it by the standard
             // density.
-            ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.pct);
+            ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
 
             // The base call runs after these inputs are added, so they come first in the Inputs
             // group.
@@ -146,42 +146,42 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Each coefficient is computed lazily from that component's uncertainty input. The
             // index must match the component's position in PD_Div and GetSubCalcId.
-            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
-            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.unity);
+            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
             // The equation-of-state term is already expressed in density units, so its coefficient
             // is fixed at 1.
-            AddOutput("Coefficients", "c22", () => 1, false, new UTScalar(), ScalarUnits.unity);
+            AddOutput("Coefficients", "c22", () => 1, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Outputs", "StdDensity", "Standard density", CalculateStdDensity,
-                true, new UTStandardDensity(), StandardDensityUnits.Kg_cub_m);
+                true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             // Each of these three outputs calls BlockCalculations separately, so the whole
             // uncertainty chain is evaluated once per output.
             AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in standard density (Standard)",
-                () => BlockCalculations()[0][2], true, new UTDensity(), DensityUnits.Kg_cub_m);
+                () => BlockCalculations()[0][2], true, new UTDensity(), DensityUnits.Kgperm3);
             AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in standard density (Expanded)",
-                () => BlockCalculations()[0][0], true, new UTDensity(), DensityUnits.Kg_cub_m);
+                () => BlockCalculations()[0][0], true, new UTDensity(), DensityUnits.Kgperm3);
             AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in standard density (Expanded)",
-                () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.pct);
+                () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
         }
 
         // Method: InitActivations
@@ -214,28 +214,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // combination pairs these arrays by position.
             var cp = new[]
             {
-                methaneMolInput.InputUnit[FactorUnits.pct],
-                ethaneMolInput.InputUnit[FactorUnits.pct],
-                propaneMolInput.InputUnit[FactorUnits.pct],
-                nButaneMolInput.InputUnit[FactorUnits.pct],
-                iButaneMolInput.InputUnit[FactorUnits.pct],
-                nPentaneMolInput.InputUnit[FactorUnits.pct],
-                iPentaneMolInput.InputUnit[FactorUnits.pct],
-                neoPentaneMolInput.InputUnit[FactorUnits.pct],
-                nHexaneMolInput.InputUnit[FactorUnits.pct],
-                nHeptaneMolInput.InputUnit[FactorUnits.pct],
-                nOctaneMolInput.InputUnit[FactorUnits.pct],
-                nNonaneMolInput.InputUnit[FactorUnits.pct],
-                nDecaneMolInput.InputUnit[FactorUnits.pct],
-                nitrogenMolInput.InputUnit[FactorUnits.pct],
-                carbonDioxideMolInput.InputUnit[FactorUnits.pct],
-                hydrogenMolInput.InputUnit[FactorUnits.pct],
-                waterMolInput.InputUnit[FactorUnits.pct],
-                hydrogenSulphideMolInput.InputUnit[FactorUnits.pct],
-                heliumMolInput.InputUnit[FactorUnits.pct],
-                argonMolInput.InputUnit[FactorUnits.pct],
-                carbonMonoxideMolInput.InputUnit[FactorUnits.pct],
-                oxygenMolInput.InputUnit[FactorUnits.pct],
+                methaneMolInput.InputUnit[FactorUnits.PerCent],
+                ethaneMolInput.InputUnit[FactorUnits.PerCent],
+                propaneMolInput.InputUnit[FactorUnits.PerCent],
+                nButaneMolInput.InputUnit[FactorUnits.PerCent],
+                iButaneMolInput.InputUnit[FactorUnits.PerCent],
+                nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+                nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+                nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+                nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+                nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+                nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+                carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+                hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+                waterMolInput.InputUnit[FactorUnits.PerCent],
+                hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+                heliumMolInput.InputUnit[FactorUnits.PerCent],
+                argonMolInput.InputUnit[FactorUnits.PerCent],
+                carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+                oxygenMolInput.InputUnit[FactorUnits.PerCent],
                 ueosOutput * stdDensityOutput
             };
 
@@ -468,8 +468,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // These units are fixed before any value is assigned, so that the sub-calculation
             // reads its temperatures and pressures in these units.
-            c156.GetInput("LineTemp").Units = TemperatureUnits.C;
-            c156.GetInput("LinePressure").Units = PressureUnits.mpaa;
+            c156.GetInput("LineTemp").Units = TemperatureUnits.Celcius;
+            c156.GetInput("LinePressure").Units = PressureUnits.MPa;
 
             c156.GetInput("BaseTemp").Value = GetInput("BaseTemp").InputUnit;
             c156.GetInput("BasePressure").Value = GetInput("BasePress").InputUnit;
@@ -546,268 +546,268 @@ namespace Mitevik.UncertaintyPlus.Library
             var dataRow = dataTable.NewRow();
             dataRow[0] = "CH₄";
             dataRow[1] = methaneInput.Name;
-            dataRow[2] = methaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[0];
-            dataRow[5] = (methaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[0]) + percent;
+            dataRow[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + percent;
             dataRow[6] = sc[0];
-            dataRow[7] = (methaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[0] * sc[0]) + eosRow;
+            dataRow[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * sc[0]) + eosRow;
             dataTable.Rows.Add(dataRow);
             // The squares of the contributions are summed so that their square root can be shown
             // as the combined standard uncertainty.
-            negSqrtSum += Math.Pow((methaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[0] * sc[0]), 2);
+            negSqrtSum += Math.Pow((methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * sc[0]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "C₂H₆";
             dataRow[1] = ethaneInput.Name;
-            dataRow[2] = ethaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[1];
-            dataRow[5] = (ethaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[1]) + percent;
+            dataRow[5] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + percent;
             dataRow[6] = sc[1];
-            dataRow[7] = (ethaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[1] * sc[1]) + eosRow;
+            dataRow[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * sc[1]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[1] * sc[1]), 2);
+            negSqrtSum += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * sc[1]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "C₃H₈";
             dataRow[1] = propaneInput.Name;
-            dataRow[2] = propaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[2];
-            dataRow[5] = (propaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[2]) + percent;
+            dataRow[5] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) + percent;
             dataRow[6] = sc[2];
-            dataRow[7] = (propaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[2] * sc[2]) + eosRow;
+            dataRow[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * sc[2]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((propaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[2] * sc[2]), 2);
+            negSqrtSum += Math.Pow((propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * sc[2]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "nC₄H₁₀";
             dataRow[1] = nButaneInput.Name;
-            dataRow[2] = nButaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[3];
-            dataRow[5] = (nButaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[3]) + percent;
+            dataRow[5] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + percent;
             dataRow[6] = sc[3];
-            dataRow[7] = (nButaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[3] * sc[3]) + eosRow;
+            dataRow[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * sc[3]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[3] * sc[3]), 2);
+            negSqrtSum += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * sc[3]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "iC₄H₁₀";
             dataRow[1] = iButaneInput.Name;
-            dataRow[2] = iButaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[4];
-            dataRow[5] = (iButaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[4]) + percent;
+            dataRow[5] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + percent;
             dataRow[6] = sc[4];
-            dataRow[7] = (iButaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[4] * sc[4]) + eosRow;
+            dataRow[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * sc[4]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[4] * sc[4]), 2);
+            negSqrtSum += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * sc[4]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "nC₅H₁₂";
             dataRow[1] = nPentaneInput.Name;
-            dataRow[2] = nPentaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[5];
-            dataRow[5] = (nPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[5]) + percent;
+            dataRow[5] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + percent;
             dataRow[6] = sc[5];
-            dataRow[7] = (nPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[5] * sc[5]) + eosRow;
+            dataRow[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * sc[5]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[5] * sc[5]), 2);
+            negSqrtSum += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * sc[5]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "iC₅H₁₂";
             dataRow[1] = iPentaneInput.Name;
-            dataRow[2] = iPentaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[6];
-            dataRow[5] = (iPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[6]) + percent;
+            dataRow[5] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + percent;
             dataRow[6] = sc[6];
-            dataRow[7] = (iPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[6] * sc[6]) + eosRow;
+            dataRow[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * sc[6]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[6] * sc[6]), 2);
+            negSqrtSum += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * sc[6]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "neoC₅H₁₂";
             dataRow[1] = neoPentaneInput.Name;
-            dataRow[2] = neoPentaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[7];
-            dataRow[5] = (neoPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[7]) + percent;
+            dataRow[5] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + percent;
             dataRow[6] = sc[7];
-            dataRow[7] = (neoPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[7] * sc[7]) + eosRow;
+            dataRow[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * sc[7]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[7] * sc[7]), 2);
+            negSqrtSum += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * sc[7]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "nC₆H₁₄";
             dataRow[1] = nHexaneInput.Name;
-            dataRow[2] = nHexaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[8];
-            dataRow[5] = (nHexaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[8]) + percent;
+            dataRow[5] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + percent;
             dataRow[6] = sc[8];
-            dataRow[7] = (nHexaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[8] * sc[8]) + eosRow;
+            dataRow[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * sc[8]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[8] * sc[8]), 2);
+            negSqrtSum += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * sc[8]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "nC₇H₁₆";
             dataRow[1] = nHeptaneInput.Name;
-            dataRow[2] = nHeptaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[9];
-            dataRow[5] = (nHeptaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[9]) + percent;
+            dataRow[5] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + percent;
             dataRow[6] = sc[9];
-            dataRow[7] = (nHeptaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[9] * sc[9]) + eosRow;
+            dataRow[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * sc[9]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[9] * sc[9]), 2);
+            negSqrtSum += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * sc[9]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "nC₈H₁₈";
             dataRow[1] = nOctaneInput.Name;
-            dataRow[2] = nOctaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[10];
-            dataRow[5] = (nOctaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[10]) + percent;
+            dataRow[5] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + percent;
             dataRow[6] = sc[10];
-            dataRow[7] = (nOctaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[10] * sc[10]) + eosRow;
+            dataRow[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * sc[10]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[10] * sc[10]), 2);
+            negSqrtSum += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * sc[10]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "nC₉H₂₀";
             dataRow[1] = nNonaneInput.Name;
-            dataRow[2] = nNonaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[11];
-            dataRow[5] = (nNonaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[11]) + percent;
+            dataRow[5] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + percent;
             dataRow[6] = sc[11];
-            dataRow[7] = (nNonaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[11] * sc[11]) + eosRow;
+            dataRow[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * sc[11]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[11] * sc[11]), 2);
+            negSqrtSum += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * sc[11]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "nC₁₀H₂₂";
             dataRow[1] = nDecaneInput.Name;
-            dataRow[2] = nDecaneMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[12];
-            dataRow[5] = (nDecaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[12]) + percent;
+            dataRow[5] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + percent;
             dataRow[6] = sc[12];
-            dataRow[7] = (nDecaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[12] * sc[12]) + eosRow;
+            dataRow[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * sc[12]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.pct] / PD_Div[12] * sc[12]), 2);
+            negSqrtSum += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * sc[12]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "N₂";
             dataRow[1] = nitrogenInput.Name;
-            dataRow[2] = nitrogenMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[13];
-            dataRow[5] = (nitrogenMolInput.InputUnit[FactorUnits.pct] / PD_Div[13]) + percent;
+            dataRow[5] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + percent;
             dataRow[6] = sc[13];
-            dataRow[7] = (nitrogenMolInput.InputUnit[FactorUnits.pct] / PD_Div[13] * sc[13]) + eosRow;
+            dataRow[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * sc[13]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.pct] / PD_Div[13] * sc[13]), 2);
+            negSqrtSum += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * sc[13]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "CO₂";
             dataRow[1] = carbonDioxideInput.Name;
-            dataRow[2] = carbonDioxideMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[14];
-            dataRow[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.pct] / PD_Div[14]) + percent;
+            dataRow[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + percent;
             dataRow[6] = sc[14];
-            dataRow[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.pct] / PD_Div[14] * sc[14]) + eosRow;
+            dataRow[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * sc[14]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.pct] / PD_Div[14] * sc[14]), 2);
+            negSqrtSum += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * sc[14]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "H₂";
             dataRow[1] = hydrogenInput.Name;
-            dataRow[2] = hydrogenMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[15];
-            dataRow[5] = (hydrogenMolInput.InputUnit[FactorUnits.pct] / PD_Div[15]) + percent;
+            dataRow[5] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + percent;
             dataRow[6] = sc[15];
-            dataRow[7] = (hydrogenMolInput.InputUnit[FactorUnits.pct] / PD_Div[15] * sc[15]) + eosRow;
+            dataRow[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * sc[15]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.pct] / PD_Div[15] * sc[15]), 2);
+            negSqrtSum += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * sc[15]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "H₂O";
             dataRow[1] = waterInput.Name;
-            dataRow[2] = waterMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[16];
-            dataRow[5] = (waterMolInput.InputUnit[FactorUnits.pct] / PD_Div[16]) + percent;
+            dataRow[5] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + percent;
             dataRow[6] = sc[16];
-            dataRow[7] = (waterMolInput.InputUnit[FactorUnits.pct] / PD_Div[16] * sc[16]) + eosRow;
+            dataRow[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * sc[16]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((waterMolInput.InputUnit[FactorUnits.pct] / PD_Div[16] * sc[16]), 2);
+            negSqrtSum += Math.Pow((waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * sc[16]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "H₂S";
             dataRow[1] = hydrogenSulphideInput.Name;
-            dataRow[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[17];
-            dataRow[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.pct] / PD_Div[17]) + percent;
+            dataRow[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + percent;
             dataRow[6] = sc[17];
-            dataRow[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.pct] / PD_Div[17] * sc[17]) + eosRow;
+            dataRow[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * sc[17]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.pct] / PD_Div[17] * sc[17]), 2);
+            negSqrtSum += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * sc[17]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "He";
             dataRow[1] = heliumInput.Name;
-            dataRow[2] = heliumMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[18];
-            dataRow[5] = (heliumMolInput.InputUnit[FactorUnits.pct] / PD_Div[18]) + percent;
+            dataRow[5] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + percent;
             dataRow[6] = sc[18];
-            dataRow[7] = (heliumMolInput.InputUnit[FactorUnits.pct] / PD_Div[18] * sc[18]) + eosRow;
+            dataRow[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * sc[18]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((heliumMolInput.InputUnit[FactorUnits.pct] / PD_Div[18] * sc[18]), 2);
+            negSqrtSum += Math.Pow((heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * sc[18]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "Ar";
             dataRow[1] = argonInput.Name;
-            dataRow[2] = argonMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[19];
-            dataRow[5] = (argonMolInput.InputUnit[FactorUnits.pct] / PD_Div[19]) + percent;
+            dataRow[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + percent;
             dataRow[6] = sc[19];
-            dataRow[7] = (argonMolInput.InputUnit[FactorUnits.pct] / PD_Div[19] * sc[19]) + eosRow;
+            dataRow[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * sc[19]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((argonMolInput.InputUnit[FactorUnits.pct] / PD_Div[19] * sc[19]), 2);
+            negSqrtSum += Math.Pow((argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * sc[19]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "CO";
             dataRow[1] = carbonMonoxideInput.Name;
-            dataRow[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[20];
-            dataRow[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.pct] / PD_Div[20]) + percent;
+            dataRow[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) + percent;
             dataRow[6] = sc[20];
-            dataRow[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.pct] / PD_Div[20] * sc[20]) + eosRow;
+            dataRow[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * sc[20]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.pct] / PD_Div[20] * sc[20]), 2);
+            negSqrtSum += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * sc[20]), 2);
 
             dataRow = dataTable.NewRow();
             dataRow[0] = "O₂";
             dataRow[1] = oxygenInput.Name;
-            dataRow[2] = oxygenMolInput.InputUnit[FactorUnits.pct] + percent;
+            dataRow[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + percent;
             dataRow[3] = "Normal";
             dataRow[4] = PD_Div[21];
-            dataRow[5] = (oxygenMolInput.InputUnit[FactorUnits.pct] / PD_Div[21]) + percent;
+            dataRow[5] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + percent;
             dataRow[6] = sc[21];
-            dataRow[7] = (oxygenMolInput.InputUnit[FactorUnits.pct] / PD_Div[21] * sc[21]) + eosRow;
+            dataRow[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * sc[21]) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.pct] / PD_Div[21] * sc[21]), 2);
+            negSqrtSum += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * sc[21]), 2);
 
             // The equation-of-state row uses a literal divisor of 2 and a coefficient of 1,
             // independent of PD_Div.
@@ -853,7 +853,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dataRow[4] = "Normal";
             dataRow[5] = (double)kfactor.InputUnit;
             dataRow[6] = (double)GetOutput("ExpAbsStdDensity").OutputUnit + eosRow;
-            dataRow[7] = (double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.pct] + " %";
+            dataRow[7] = (double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent] + " %";
             dataTable.Rows.Add(dataRow);
 
             OutputTable = dataTable;
@@ -895,7 +895,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The value is read before the units switch so that it is captured in the fraction
                 // form the sub-calculation already holds. The perturbed values below are written
                 // in percent, so the switch must come before them.
-                subCalcInput.Units = FactorUnits.pct;
+                subCalcInput.Units = FactorUnits.PerCent;
 
                 // Calculate u & dy
                 var u = uncertaintyValue * 100 / PD_Div[index];
@@ -919,7 +919,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The original value and the unity units must both be restored. Otherwise the next
                 // coefficient, or the next density evaluation, would run on a perturbed
                 // composition.
-                subCalcInput.Units = FactorUnits.unity;
+                subCalcInput.Units = FactorUnits.Decimal;
             }
             return sensitivity;
         }

@@ -110,21 +110,21 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bara);
-            AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(), TemperatureUnits.C);
-            ueosLineInput = AddInput("Inputs", "UEOS_lpc", "Uncertainty in equation of state for line density", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            ueosStdInput = AddInput("Inputs", "UEOS_bpc", "Uncertainty in equation of state for standard density", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(), TemperatureUnits.Celcius);
+            ueosLineInput = AddInput("Inputs", "UEOS_lpc", "Uncertainty in equation of state for line density", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            ueosStdInput = AddInput("Inputs", "UEOS_bpc", "Uncertainty in equation of state for standard density", 0.1, true, new UTFactor(), FactorUnits.PerCent);
 
-            Input fromParent = AddInput("Inputs", "LinePress", "Line pressure", 0, true, new UTPressureU(), PressureUUnits.bara);
+            Input fromParent = AddInput("Inputs", "LinePress", "Line pressure", 0, true, new UTPressureU(), PressureUUnits.bar);
             fromParent.Description = "** Will come from B001 **";
 
-            fromParent = AddInput("Inputs", "LineTemp", "Line temperature", 0, true, new UTTemperature(), TemperatureUnits.C);
+            fromParent = AddInput("Inputs", "LineTemp", "Line temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
             fromParent.Description = "** Will come from B003 **";
 
-            uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, true, new UTPressureU(), PressureUUnits.bara);
+            uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, true, new UTPressureU(), PressureUUnits.bar);
             uncertaintyPressureInput.Description = "** Will come from B001 **";
 
-            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.C);
+            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             uncertaintyTemperatureInput.Description = "** Will come from B003 **";
 
             base.InitInputs();
@@ -140,28 +140,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOutputs()
         {
-            AddOutput("Coefficients", "c0", () => { return CalculateSensitivity(0, (double)methaneInput.InputUnit[FactorUnits.Percent], (double)methaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c1", () => { return CalculateSensitivity(1, (double)ethaneInput.InputUnit[FactorUnits.Percent], (double)ethaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c2", () => { return CalculateSensitivity(2, (double)propaneInput.InputUnit[FactorUnits.Percent], (double)propaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c3", () => { return CalculateSensitivity(3, (double)nButaneInput.InputUnit[FactorUnits.Percent], (double)nButaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c4", () => { return CalculateSensitivity(4, (double)iButaneInput.InputUnit[FactorUnits.Percent], (double)iButaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c5", () => { return CalculateSensitivity(5, (double)nPentaneInput.InputUnit[FactorUnits.Percent], (double)nPentaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c6", () => { return CalculateSensitivity(6, (double)iPentaneInput.InputUnit[FactorUnits.Percent], (double)iPentaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c7", () => { return CalculateSensitivity(7, (double)neoPentaneInput.InputUnit[FactorUnits.Percent], (double)neoPentaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c8", () => { return CalculateSensitivity(8, (double)nHexaneInput.InputUnit[FactorUnits.Percent], (double)nHexaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c9", () => { return CalculateSensitivity(9, (double)nHeptaneInput.InputUnit[FactorUnits.Percent], (double)nHeptaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c10", () => { return CalculateSensitivity(10, (double)nOctaneInput.InputUnit[FactorUnits.Percent], (double)nOctaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c11", () => { return CalculateSensitivity(11, (double)nNonaneInput.InputUnit[FactorUnits.Percent], (double)nNonaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c12", () => { return CalculateSensitivity(12, (double)nDecaneInput.InputUnit[FactorUnits.Percent], (double)nDecaneMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c13", () => { return CalculateSensitivity(13, (double)nitrogenInput.InputUnit[FactorUnits.Percent], (double)nitrogenMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c14", () => { return CalculateSensitivity(14, (double)carbonDioxideInput.InputUnit[FactorUnits.Percent], (double)carbonDioxideMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c15", () => { return CalculateSensitivity(15, (double)hydrogenInput.InputUnit[FactorUnits.Percent], (double)hydrogenMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c16", () => { return CalculateSensitivity(16, (double)waterInput.InputUnit[FactorUnits.Percent], (double)waterMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c17", () => { return CalculateSensitivity(17, (double)hydrogenSulphideInput.InputUnit[FactorUnits.Percent], (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c18", () => { return CalculateSensitivity(18, (double)heliumInput.InputUnit[FactorUnits.Percent], (double)heliumMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c19", () => { return CalculateSensitivity(19, (double)argonInput.InputUnit[FactorUnits.Percent], (double)argonMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c20", () => { return CalculateSensitivity(20, (double)carbonMonoxideInput.InputUnit[FactorUnits.Percent], (double)carbonMonoxideMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c21", () => { return CalculateSensitivity(21, (double)oxygenInput.InputUnit[FactorUnits.Percent], (double)oxygenMolInput.InputUnit[FactorUnits.Percent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c0", () => { return CalculateSensitivity(0, (double)methaneInput.InputUnit[FactorUnits.PerCent], (double)methaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => { return CalculateSensitivity(1, (double)ethaneInput.InputUnit[FactorUnits.PerCent], (double)ethaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => { return CalculateSensitivity(2, (double)propaneInput.InputUnit[FactorUnits.PerCent], (double)propaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => { return CalculateSensitivity(3, (double)nButaneInput.InputUnit[FactorUnits.PerCent], (double)nButaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => { return CalculateSensitivity(4, (double)iButaneInput.InputUnit[FactorUnits.PerCent], (double)iButaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => { return CalculateSensitivity(5, (double)nPentaneInput.InputUnit[FactorUnits.PerCent], (double)nPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => { return CalculateSensitivity(6, (double)iPentaneInput.InputUnit[FactorUnits.PerCent], (double)iPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => { return CalculateSensitivity(7, (double)neoPentaneInput.InputUnit[FactorUnits.PerCent], (double)neoPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => { return CalculateSensitivity(8, (double)nHexaneInput.InputUnit[FactorUnits.PerCent], (double)nHexaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => { return CalculateSensitivity(9, (double)nHeptaneInput.InputUnit[FactorUnits.PerCent], (double)nHeptaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => { return CalculateSensitivity(10, (double)nOctaneInput.InputUnit[FactorUnits.PerCent], (double)nOctaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => { return CalculateSensitivity(11, (double)nNonaneInput.InputUnit[FactorUnits.PerCent], (double)nNonaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => { return CalculateSensitivity(12, (double)nDecaneInput.InputUnit[FactorUnits.PerCent], (double)nDecaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => { return CalculateSensitivity(13, (double)nitrogenInput.InputUnit[FactorUnits.PerCent], (double)nitrogenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => { return CalculateSensitivity(14, (double)carbonDioxideInput.InputUnit[FactorUnits.PerCent], (double)carbonDioxideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => { return CalculateSensitivity(15, (double)hydrogenInput.InputUnit[FactorUnits.PerCent], (double)hydrogenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => { return CalculateSensitivity(16, (double)waterInput.InputUnit[FactorUnits.PerCent], (double)waterMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => { return CalculateSensitivity(17, (double)hydrogenSulphideInput.InputUnit[FactorUnits.PerCent], (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => { return CalculateSensitivity(18, (double)heliumInput.InputUnit[FactorUnits.PerCent], (double)heliumMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => { return CalculateSensitivity(19, (double)argonInput.InputUnit[FactorUnits.PerCent], (double)argonMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => { return CalculateSensitivity(20, (double)carbonMonoxideInput.InputUnit[FactorUnits.PerCent], (double)carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => { return CalculateSensitivity(21, (double)oxygenInput.InputUnit[FactorUnits.PerCent], (double)oxygenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput("Coefficients", "c22", () => { return CalculateSensitivity(22, (double)GetInput("LinePress").InputUnit, (double)uncertaintyPressureInput.InputUnit); }, false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput("Coefficients", "c23", () => { return CalculateSensitivity(23, (double)GetInput("LineTemp").InputUnit, (double)uncertaintyTemperatureInput.InputUnit); }, false, new UTScalar(), ScalarUnits.Scalar);
             // The equation-of-state term already carries VCF units, so its coefficient is fixed at
@@ -172,7 +172,7 @@ namespace Mitevik.UncertaintyPlus.Library
             AddOutput("Outputs", "VCF", () => { return BlockCalculations()[0][3]; }, true, new UTScalar(), ScalarUnits.Scalar);
             AddOutput("Outputs", "StdAbsVCF", "Absolute uncertainty in VCF (Standard)", () => { return BlockCalculations()[0][2]; }, true, new UTScalar(), ScalarUnits.Scalar);
             AddOutput("Outputs", "ExpAbsVCF", "Absolute uncertainty in VCF (Expanded)", () => { return BlockCalculations()[0][0]; }, true, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Outputs", "RelAbsVCF", "Relative uncertainty in VCF (Expanded)", () => { return BlockCalculations()[0][1]; }, true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "RelAbsVCF", "Relative uncertainty in VCF (Expanded)", () => { return BlockCalculations()[0][1]; }, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -215,28 +215,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double[] inputs = new double[]
             {
-                (double)methaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)ethaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)propaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)nButaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)iButaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)nPentaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)iPentaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)neoPentaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)nHexaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)nHeptaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)nOctaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)nNonaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)nDecaneMolInput.InputUnit[FactorUnits.Percent],
-                (double)nitrogenMolInput.InputUnit[FactorUnits.Percent],
-                (double)carbonDioxideMolInput.InputUnit[FactorUnits.Percent],
-                (double)hydrogenMolInput.InputUnit[FactorUnits.Percent],
-                (double)waterMolInput.InputUnit[FactorUnits.Percent],
-                (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent],
-                (double)heliumMolInput.InputUnit[FactorUnits.Percent],
-                (double)argonMolInput.InputUnit[FactorUnits.Percent],
-                (double)carbonMonoxideMolInput.InputUnit[FactorUnits.Percent],
-                (double)oxygenMolInput.InputUnit[FactorUnits.Percent],
+                (double)methaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)ethaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)propaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)nButaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)iButaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+                (double)nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+                (double)carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+                (double)hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+                (double)waterMolInput.InputUnit[FactorUnits.PerCent],
+                (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+                (double)heliumMolInput.InputUnit[FactorUnits.PerCent],
+                (double)argonMolInput.InputUnit[FactorUnits.PerCent],
+                (double)carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+                (double)oxygenMolInput.InputUnit[FactorUnits.PerCent],
                 (double)uncertaintyPressureInput.InputUnit,
                 (double)uncertaintyTemperatureInput.InputUnit,
                 ueoslpc
@@ -567,266 +567,266 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = table.NewRow();
             row[0] = "CH₄";
             row[1] = methaneInput.Name;
-            row[2] = methaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[0];
-            row[5] = methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0] + expandedUnit;
+            row[5] = methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] + expandedUnit;
             row[6] = coefficients[0];
-            row[7] = (methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0] * coefficients[0]) + expandedUnit;
+            row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * coefficients[0]) + expandedUnit;
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0] * coefficients[0], 2);
+            basicUncertainty += Math.Pow(methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * coefficients[0], 2);
 
             row = table.NewRow();
             row[0] = "C₂H₆";
             row[1] = ethaneInput.Name;
-            row[2] = ethaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[1];
-            row[5] = ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1] + expandedUnit;
+            row[5] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] + expandedUnit;
             row[6] = coefficients[1];
-            row[7] = ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1] * coefficients[1];
+            row[7] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * coefficients[1];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1] * coefficients[1], 2);
+            basicUncertainty += Math.Pow(ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * coefficients[1], 2);
 
             row = table.NewRow();
             row[0] = "C₃H₈";
             row[1] = propaneInput.Name;
-            row[2] = propaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[2];
-            row[5] = propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2] + expandedUnit;
+            row[5] = propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] + expandedUnit;
             row[6] = coefficients[2];
-            row[7] = propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2] * coefficients[2];
+            row[7] = propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * coefficients[2];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2] * coefficients[2], 2);
+            basicUncertainty += Math.Pow(propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * coefficients[2], 2);
 
             row = table.NewRow();
             row[0] = "nC₄H₁₀";
             row[1] = nButaneInput.Name;
-            row[2] = nButaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[3];
-            row[5] = nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3] + expandedUnit;
+            row[5] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] + expandedUnit;
             row[6] = coefficients[3];
-            row[7] = nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3] * coefficients[3];
+            row[7] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * coefficients[3];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3] * coefficients[3], 2);
+            basicUncertainty += Math.Pow(nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * coefficients[3], 2);
 
             row = table.NewRow();
             row[0] = "iC₄H₁₀";
             row[1] = iButaneInput.Name;
-            row[2] = iButaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[4];
-            row[5] = iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4] + expandedUnit;
+            row[5] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] + expandedUnit;
             row[6] = coefficients[4];
-            row[7] = iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4] * coefficients[4];
+            row[7] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * coefficients[4];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4] * coefficients[4], 2);
+            basicUncertainty += Math.Pow(iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * coefficients[4], 2);
 
             row = table.NewRow();
             row[0] = "nC₅H₁₂";
             row[1] = nPentaneInput.Name;
-            row[2] = nPentaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[5];
-            row[5] = nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5] + expandedUnit;
+            row[5] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] + expandedUnit;
             row[6] = coefficients[5];
-            row[7] = nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5] * coefficients[5];
+            row[7] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * coefficients[5];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5] * coefficients[5], 2);
+            basicUncertainty += Math.Pow(nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * coefficients[5], 2);
 
             row = table.NewRow();
             row[0] = "iC₅H₁₂";
             row[1] = iPentaneInput.Name;
-            row[2] = iPentaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[6];
-            row[5] = iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6] + expandedUnit;
+            row[5] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] + expandedUnit;
             row[6] = coefficients[6];
-            row[7] = iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6] * coefficients[6];
+            row[7] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * coefficients[6];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6] * coefficients[6], 2);
+            basicUncertainty += Math.Pow(iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * coefficients[6], 2);
 
             row = table.NewRow();
             row[0] = "neoC₅H₁₂";
             row[1] = neoPentaneInput.Name;
-            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[7];
-            row[5] = neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7] + expandedUnit;
+            row[5] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] + expandedUnit;
             row[6] = coefficients[7];
-            row[7] = neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7] * coefficients[7];
+            row[7] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * coefficients[7];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7] * coefficients[7], 2);
+            basicUncertainty += Math.Pow(neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * coefficients[7], 2);
 
             row = table.NewRow();
             row[0] = "nC₆H₁₄";
             row[1] = nHexaneInput.Name;
-            row[2] = nHexaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[8];
-            row[5] = nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8] + expandedUnit;
+            row[5] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] + expandedUnit;
             row[6] = coefficients[8];
-            row[7] = nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8] * coefficients[8];
+            row[7] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * coefficients[8];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8] * coefficients[8], 2);
+            basicUncertainty += Math.Pow(nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * coefficients[8], 2);
 
             row = table.NewRow();
             row[0] = "nC₇H₁₆";
             row[1] = nHeptaneInput.Name;
-            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[9];
-            row[5] = nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9] + expandedUnit;
+            row[5] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] + expandedUnit;
             row[6] = coefficients[9];
-            row[7] = nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9] * coefficients[9];
+            row[7] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * coefficients[9];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9] * coefficients[9], 2);
+            basicUncertainty += Math.Pow(nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * coefficients[9], 2);
 
             row = table.NewRow();
             row[0] = "nC₈H₁₈";
             row[1] = nOctaneInput.Name;
-            row[2] = nOctaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[10];
-            row[5] = nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10] + expandedUnit;
+            row[5] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] + expandedUnit;
             row[6] = coefficients[10];
-            row[7] = nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10] * coefficients[10];
+            row[7] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * coefficients[10];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10] * coefficients[10], 2);
+            basicUncertainty += Math.Pow(nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * coefficients[10], 2);
 
             row = table.NewRow();
             row[0] = "nC₉H₂₀";
             row[1] = nNonaneInput.Name;
-            row[2] = nNonaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[11];
-            row[5] = nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11] + expandedUnit;
+            row[5] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] + expandedUnit;
             row[6] = coefficients[11];
-            row[7] = nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11] * coefficients[11];
+            row[7] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * coefficients[11];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11] * coefficients[11], 2);
+            basicUncertainty += Math.Pow(nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * coefficients[11], 2);
 
             row = table.NewRow();
             row[0] = "nC₁₀H₂₂";
             row[1] = nDecaneInput.Name;
-            row[2] = nDecaneMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[12];
-            row[5] = nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12] + expandedUnit;
+            row[5] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] + expandedUnit;
             row[6] = coefficients[12];
-            row[7] = nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12] * coefficients[12];
+            row[7] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * coefficients[12];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12] * coefficients[12], 2);
+            basicUncertainty += Math.Pow(nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * coefficients[12], 2);
 
             row = table.NewRow();
             row[0] = "N₂";
             row[1] = nitrogenInput.Name;
-            row[2] = nitrogenMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[13];
-            row[5] = nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13] + expandedUnit;
+            row[5] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] + expandedUnit;
             row[6] = coefficients[13];
-            row[7] = nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13] * coefficients[13];
+            row[7] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * coefficients[13];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13] * coefficients[13], 2);
+            basicUncertainty += Math.Pow(nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * coefficients[13], 2);
 
             row = table.NewRow();
             row[0] = "CO₂";
             row[1] = carbonDioxideInput.Name;
-            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[14];
-            row[5] = carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14] + expandedUnit;
+            row[5] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] + expandedUnit;
             row[6] = coefficients[14];
-            row[7] = carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14] * coefficients[14];
+            row[7] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * coefficients[14];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14] * coefficients[14], 2);
+            basicUncertainty += Math.Pow(carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * coefficients[14], 2);
 
             row = table.NewRow();
             row[0] = "H₂";
             row[1] = hydrogenInput.Name;
-            row[2] = hydrogenMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[15];
-            row[5] = hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15] + expandedUnit;
+            row[5] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] + expandedUnit;
             row[6] = coefficients[15];
-            row[7] = hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15] * coefficients[15];
+            row[7] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * coefficients[15];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15] * coefficients[15], 2);
+            basicUncertainty += Math.Pow(hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * coefficients[15], 2);
 
             row = table.NewRow();
             row[0] = "H₂O";
             row[1] = waterInput.Name;
-            row[2] = waterMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[16];
-            row[5] = waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16] + expandedUnit;
+            row[5] = waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] + expandedUnit;
             row[6] = coefficients[16];
-            row[7] = waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16] * coefficients[16];
+            row[7] = waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * coefficients[16];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16] * coefficients[16], 2);
+            basicUncertainty += Math.Pow(waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * coefficients[16], 2);
 
             row = table.NewRow();
             row[0] = "H₂S";
             row[1] = hydrogenSulphideInput.Name;
-            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[17];
-            row[5] = hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17] + expandedUnit;
+            row[5] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] + expandedUnit;
             row[6] = coefficients[17];
-            row[7] = hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17] * coefficients[17];
+            row[7] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * coefficients[17];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17] * coefficients[17], 2);
+            basicUncertainty += Math.Pow(hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * coefficients[17], 2);
 
             row = table.NewRow();
             row[0] = "He";
             row[1] = heliumInput.Name;
-            row[2] = heliumMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[18];
-            row[5] = heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18] + expandedUnit;
+            row[5] = heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] + expandedUnit;
             row[6] = coefficients[18];
-            row[7] = heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18] * coefficients[18];
+            row[7] = heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * coefficients[18];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18] * coefficients[18], 2);
+            basicUncertainty += Math.Pow(heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * coefficients[18], 2);
 
             row = table.NewRow();
             row[0] = "Ar";
             row[1] = argonInput.Name;
-            row[2] = argonMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[19];
-            row[5] = argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19] + expandedUnit;
+            row[5] = argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] + expandedUnit;
             row[6] = coefficients[19];
-            row[7] = argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19] * coefficients[19];
+            row[7] = argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * coefficients[19];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19] * coefficients[19], 2);
+            basicUncertainty += Math.Pow(argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * coefficients[19], 2);
 
             row = table.NewRow();
             row[0] = "CO";
             row[1] = carbonMonoxideInput.Name;
-            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[20];
-            row[5] = carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20] + expandedUnit;
+            row[5] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] + expandedUnit;
             row[6] = coefficients[20];
-            row[7] = carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20] * coefficients[20];
+            row[7] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * coefficients[20];
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20] * coefficients[20], 2);
+            basicUncertainty += Math.Pow(carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * coefficients[20], 2);
 
             row = table.NewRow();
             row[0] = "O₂";
             row[1] = oxygenInput.Name;
-            row[2] = oxygenMolInput.InputUnit[FactorUnits.Percent] + expandedUnit;
+            row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + expandedUnit;
             row[3] = "Normal";
             row[4] = PD_Div[21];
-            row[5] = oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21] + expandedUnit;
+            row[5] = oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] + expandedUnit;
             row[6] = coefficients[21];
-            row[7] = (oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21] * coefficients[21]);
+            row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * coefficients[21]);
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow((double)oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21] * coefficients[21], 2);
+            basicUncertainty += Math.Pow((double)oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * coefficients[21], 2);
 
             Enum linePressureUnits = GetInput("LinePress").Units;
             expandedUnit = string.Format(" {0}", EnumHelper.GetDescription(linePressureUnits));
@@ -901,7 +901,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = (double)GetOutput("ExpAbsVCF").OutputUnit;
-            row[7] = ((double)GetOutput("RelAbsVCF").OutputUnit[FactorUnits.Percent]) + " %";
+            row[7] = ((double)GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent]) + " %";
             table.Rows.Add(row);
 
             OutputTable = table;
@@ -960,7 +960,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     // The perturbed values are in percent, so the sub-calculation input is
                     // switched to percent before they are written; lines 917 and 919 switch it
                     // back to fraction afterwards.
-                    subcalcInput.Units = FactorUnits.Percent;
+                    subcalcInput.Units = FactorUnits.PerCent;
 
                     // The step uses this component's divisor; PD_Div must therefore have at least
                     // 22 entries, one for each component index.
@@ -979,7 +979,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     calcInputId = GetSubCalcId(index, 0);
                     Input realInput = c156.GetInput(calcInputId);
                     var originalCaclValue = realInput.Value;
-                    realInput.Units = FactorUnits.Percent;
+                    realInput.Units = FactorUnits.PerCent;
                     realInput.Value = negativeInput;
 
                     // The line density is read after C156's input has been set to the lower value,
@@ -997,9 +997,9 @@ namespace Mitevik.UncertaintyPlus.Library
                     // The units are set to fraction rather than restored to what they were before,
                     // so these inputs are assumed to be held in fraction.
                     subcalcInput.Value = orignalValue;
-                    subcalcInput.Units = FactorUnits.Fraction;
+                    subcalcInput.Units = FactorUnits.Decimal;
                     realInput.Value = originalCaclValue;
-                    realInput.Units = FactorUnits.Fraction;
+                    realInput.Units = FactorUnits.Decimal;
                 }
                 else if (index == 22 || index == 23) // Line pressure or temperature
                 {

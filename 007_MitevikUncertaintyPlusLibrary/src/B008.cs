@@ -158,9 +158,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Factor);
-            ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            basePressure = AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.KiloPascal);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            basePressure = AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.kPa);
 
             base.InitInputs();
         }
@@ -179,42 +179,42 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Each coefficient is evaluated lazily by perturbing the matching component. c22 is
             // the fixed unit coefficient of the equation-of-state term.
-            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, (double)methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, (double)ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, (double)propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, (double)nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, (double)iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, (double)nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, (double)iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, (double)neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, (double)nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, (double)nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, (double)nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, (double)nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, (double)nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, (double)nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, (double)carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, (double)hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, (double)waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, (double)hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, (double)heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, (double)argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, (double)carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
-            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, (double)oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Factor);
+            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, (double)methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, (double)ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, (double)propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, (double)nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, (double)iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, (double)nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, (double)iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, (double)neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, (double)nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, (double)nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, (double)nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, (double)nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, (double)nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, (double)nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, (double)carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, (double)hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, (double)waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, (double)hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, (double)heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, (double)argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, (double)carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, (double)oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
             // The equation-of-state term enters the budget directly, so its sensitivity is 1.
-            AddOutput("Coefficients", "c22", () => 1d, false, new UTScalar(), ScalarUnits.Factor);
+            AddOutput("Coefficients", "c22", () => 1d, false, new UTScalar(), ScalarUnits.Scalar);
 
             // CVvol and CVmass share the same calculation. Which quantity is returned depends on
             // the CalVal option; only the unit tag differs.
-            AddOutput("Outputs", "CVvol", "CV volume", () => CalculateCalorificValue(), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre);
-            AddOutput("Outputs", "StdAbsCVvol", "Absolute uncertainty in volumetric calorfic value", () => BlockCalculations()[0][2], true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre);
-            AddOutput("Outputs", "ExpAbsCVvol", "Absolute uncertainty in volumetric calorfic value", () => BlockCalculations()[0][0], true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre);
-            AddOutput("Outputs", "ExpRelCVvol", "Relative uncertainty in volumetric calorfic value", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "CVvol", "CV volume", () => CalculateCalorificValue(), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+            AddOutput("Outputs", "StdAbsCVvol", "Absolute uncertainty in volumetric calorfic value", () => BlockCalculations()[0][2], true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+            AddOutput("Outputs", "ExpAbsCVvol", "Absolute uncertainty in volumetric calorfic value", () => BlockCalculations()[0][0], true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+            AddOutput("Outputs", "ExpRelCVvol", "Relative uncertainty in volumetric calorfic value", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "CVmass", "CV mass", () => CalculateCalorificValue(), false, new UTEnergyPerMass(), EnergyPerMassUnits.KiloJoulePerKilogram);
-            AddOutput("Outputs", "StdAbsCVmass", "Absolute uncertainty in mass calorfic value", () => BlockCalculations()[0][2], true, new UTEnergyPerMass(), EnergyPerMassUnits.KiloJoulePerKilogram);
-            AddOutput("Outputs", "ExpAbsCVmass", "Absolute uncertainty in mass calorfic value", () => BlockCalculations()[0][0], true, new UTEnergyPerMass(), EnergyPerMassUnits.KiloJoulePerKilogram);
-            AddOutput("Outputs", "RelAbsCVmass", "Relative uncertainty in mass calorfic value", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "CVmass", "CV mass", () => CalculateCalorificValue(), false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "StdAbsCVmass", "Absolute uncertainty in mass calorfic value", () => BlockCalculations()[0][2], true, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "ExpAbsCVmass", "Absolute uncertainty in mass calorfic value", () => BlockCalculations()[0][0], true, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "RelAbsCVmass", "Relative uncertainty in mass calorfic value", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <summary>
@@ -263,10 +263,10 @@ namespace Mitevik.UncertaintyPlus.Library
             // The percentage equation-of-state uncertainty is scaled by this value so it becomes
             // an absolute term.
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue){
-                value = GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre];
+                value = GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.KJperm3];
             }
             else {
-                value = GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.KiloJoulePerKilogram];
+                value = GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.KJperKg];
             }
   
 
@@ -276,28 +276,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Position 22 holds the equation-of-state term. Its coefficient c22 is fixed at 1, and
             // its divisor is taken as the coverage factor rather than a PD_Div entry.
-            double[] uiarray = new double[] { methaneMolInput.InputUnit[FactorUnits.Percent],
-                                                ethaneMolInput.InputUnit[FactorUnits.Percent],
-                                                propaneMolInput.InputUnit[FactorUnits.Percent],
-                                                nButaneMolInput.InputUnit[FactorUnits.Percent],
-                                                iButaneMolInput.InputUnit[FactorUnits.Percent],
-                                                nPentaneMolInput.InputUnit[FactorUnits.Percent],
-                                                iPentaneMolInput.InputUnit[FactorUnits.Percent],
-                                                neoPentaneMolInput.InputUnit[FactorUnits.Percent],
-                                                nHexaneMolInput.InputUnit[FactorUnits.Percent],
-                                                nHeptaneMolInput.InputUnit[FactorUnits.Percent],
-                                                nOctaneMolInput.InputUnit[FactorUnits.Percent],
-                                                nNonaneMolInput.InputUnit[FactorUnits.Percent],
-                                                nDecaneMolInput.InputUnit[FactorUnits.Percent],
-                                                nitrogenMolInput.InputUnit[FactorUnits.Percent],
-                                                carbonDioxideMolInput.InputUnit[FactorUnits.Percent],
-                                                hydrogenMolInput.InputUnit[FactorUnits.Percent],
-                                                waterMolInput.InputUnit[FactorUnits.Percent],
-                                                hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent],
-                                                heliumMolInput.InputUnit[FactorUnits.Percent],
-                                                argonMolInput.InputUnit[FactorUnits.Percent],
-                                                carbonMonoxideMolInput.InputUnit[FactorUnits.Percent],
-                                                oxygenMolInput.InputUnit[FactorUnits.Percent],
+            double[] uiarray = new double[] { methaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                ethaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                propaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                nButaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                iButaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+                                                carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+                                                hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+                                                waterMolInput.InputUnit[FactorUnits.PerCent],
+                                                hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+                                                heliumMolInput.InputUnit[FactorUnits.PerCent],
+                                                argonMolInput.InputUnit[FactorUnits.PerCent],
+                                                carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+                                                oxygenMolInput.InputUnit[FactorUnits.PerCent],
                                               eos_uncertainty * value};
             // The order must match uiarray and pdarray element for element, because Fun_Comb_Unc
             // pairs them by position.
@@ -724,277 +724,277 @@ namespace Mitevik.UncertaintyPlus.Library
             // The API choice is labelled per standard volume even when mass is selected.
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue || GetOptionGroup("Calc").GetOption("API").BoolValue)
             {
-                enstd = " " + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre);
+                enstd = " " + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.KJperm3);
             }
             else
             {
-                enstd = " " + EnumHelper.GetDescription(EnergyPerMassUnits.KiloJoulePerKilogram);
+                enstd = " " + EnumHelper.GetDescription(EnergyPerMassUnits.KJperKg);
             }
 
             DataRow row;
             row = result.NewRow();
             row[0] = "CH₄";
             row[1] = methaneInput.Name;
-            row[2] = methaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[0];
-            row[5] = (methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0]) + pcnt;
+            row[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + pcnt;
             row[6] = cix[0];
-            row[7] = (methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0] * cix[0]) + enstd;
+            row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * cix[0]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0]) * cix[0], 2);
+            rssub += Math.Pow((methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) * cix[0], 2);
 
             row = result.NewRow();
             row[0] = "C₂H₆";
             row[1] = ethaneInput.Name;
-            row[2] = ethaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[1];
-            row[5] = (ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1]) + pcnt;
+            row[5] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + pcnt;
             row[6] = cix[1];
-            row[7] = (ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1] * cix[1]) + enstd;
+            row[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * cix[1]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1]) * cix[1], 2);
+            rssub += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) * cix[1], 2);
 
             row = result.NewRow();
             row[0] = "C₃H₈";
             row[1] = propaneInput.Name;
-            row[2] = propaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[2];
-            row[5] = (propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2]) + pcnt;
+            row[5] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) + pcnt;
             row[6] = cix[2];
-            row[7] = (propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2] * cix[2]) + enstd;
+            row[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * cix[2]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2]) * cix[2], 2);
+            rssub += Math.Pow((propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) * cix[2], 2);
 
             row = result.NewRow();
             row[0] = "nC₄H₁₀";
             row[1] = nButaneInput.Name;
-            row[2] = nButaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[3];
-            row[5] = (nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3]) + pcnt;
+            row[5] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + pcnt;
             row[6] = cix[3];
-            row[7] = (nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3] * cix[3]) + enstd;
+            row[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * cix[3]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3]) * cix[3], 2);
+            rssub += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) * cix[3], 2);
 
             row = result.NewRow();
             row[0] = "iC₄H₁₀";
             row[1] = iButaneInput.Name;
-            row[2] = iButaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[4];
-            row[5] = (iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4]) + pcnt;
+            row[5] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + pcnt;
             row[6] = cix[4];
-            row[7] = (iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4] * cix[4]) + enstd;
+            row[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * cix[4]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4]) * cix[4], 2);
+            rssub += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) * cix[4], 2);
 
             row = result.NewRow();
             row[0] = "nC₅H₁₂";
             row[1] = nPentaneInput.Name;
-            row[2] = nPentaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[5];
-            row[5] = (nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5]) + pcnt;
+            row[5] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + pcnt;
             row[6] = cix[5];
-            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5] * cix[5]) + enstd;
+            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * cix[5]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5]) * cix[5], 2);
+            rssub += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) * cix[5], 2);
 
             row = result.NewRow();
             row[0] = "iC₅H₁₂";
             row[1] = iPentaneInput.Name;
-            row[2] = iPentaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[6];
-            row[5] = (iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6]) + pcnt;
+            row[5] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + pcnt;
             row[6] = cix[6];
-            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6] * cix[6]) + enstd;
+            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * cix[6]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6]) * cix[6], 2);
+            rssub += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) * cix[6], 2);
 
             row = result.NewRow();
             row[0] = "neoC₅H₁₂";
             row[1] = neoPentaneInput.Name;
-            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[7];
-            row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7]) + pcnt;
+            row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + pcnt;
             row[6] = cix[7];
-            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7] * cix[7]) + enstd;
+            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * cix[7]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7]) * cix[7], 2);
+            rssub += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) * cix[7], 2);
 
             row = result.NewRow();
             row[0] = "nC₆H₁₄";
             row[1] = nHexaneInput.Name;
-            row[2] = nHexaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[8];
-            row[5] = (nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8]) + pcnt;
+            row[5] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + pcnt;
             row[6] = cix[8];
-            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8] * cix[8]) + enstd;
+            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * cix[8]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8]) * cix[8], 2);
+            rssub += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) * cix[8], 2);
 
             row = result.NewRow();
             row[0] = "nC₇H₁₆";
             row[1] = nHeptaneInput.Name;
-            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[9];
-            row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9]) + pcnt;
+            row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + pcnt;
             row[6] = cix[9];
-            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9] * cix[9]) + enstd;
+            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * cix[9]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9]) * cix[9], 2);
+            rssub += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) * cix[9], 2);
 
             row = result.NewRow();
             row[0] = "nC₈H₁₈";
             row[1] = nOctaneInput.Name;
-            row[2] = nOctaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[10];
-            row[5] = (nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10]) + pcnt;
+            row[5] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + pcnt;
             row[6] = cix[10];
-            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10] * cix[10]) + enstd;
+            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * cix[10]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10]) * cix[10], 2);
+            rssub += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) * cix[10], 2);
 
             row = result.NewRow();
             row[0] = "nC₉H₂₀";
             row[1] = nNonaneInput.Name;
-            row[2] = nNonaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[11];
-            row[5] = (nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11]) + pcnt;
+            row[5] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + pcnt;
             row[6] = cix[11];
-            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11] * cix[11]) + enstd;
+            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * cix[11]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11]) * cix[11], 2);
+            rssub += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) * cix[11], 2);
 
             row = result.NewRow();
             row[0] = "nC₁₀H₂₂";
             row[1] = nDecaneInput.Name;
-            row[2] = nDecaneMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[12];
-            row[5] = (nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12]) + pcnt;
+            row[5] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + pcnt;
             row[6] = cix[12];
-            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12] * cix[12]) + enstd;
+            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * cix[12]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12]) * cix[12], 2);
+            rssub += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) * cix[12], 2);
 
             row = result.NewRow();
             row[0] = "N₂";
             row[1] = nitrogenInput.Name;
-            row[2] = nitrogenMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[13];
-            row[5] = (nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13]) + pcnt;
+            row[5] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + pcnt;
             row[6] = cix[13];
-            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13] * cix[13]) + enstd;
+            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * cix[13]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13]) * cix[13], 2);
+            rssub += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) * cix[13], 2);
 
             row = result.NewRow();
             row[0] = "CO₂";
             row[1] = carbonDioxideInput.Name;
-            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[14];
-            row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14]) + pcnt;
+            row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + pcnt;
             row[6] = cix[14];
-            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14] * cix[14]) + enstd;
+            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * cix[14]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14]) * cix[14], 2);
+            rssub += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) * cix[14], 2);
 
             row = result.NewRow();
             row[0] = "H₂";
             row[1] = hydrogenInput.Name;
-            row[2] = hydrogenMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[15];
-            row[5] = (hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15]) + pcnt;
+            row[5] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + pcnt;
             row[6] = cix[15];
-            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15] * cix[15]) + enstd;
+            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * cix[15]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15]) * cix[15], 2);
+            rssub += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) * cix[15], 2);
 
             row = result.NewRow();
             row[0] = "H₂O";
             row[1] = waterInput.Name;
-            row[2] = waterMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[16];
-            row[5] = (waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16]) + pcnt;
+            row[5] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + pcnt;
             row[6] = cix[16];
-            row[7] = (waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16] * cix[16]) + enstd;
+            row[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * cix[16]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16]) * cix[16], 2);
+            rssub += Math.Pow((waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) * cix[16], 2);
 
             row = result.NewRow();
             row[0] = "H₂S";
             row[1] = hydrogenSulphideInput.Name;
-            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[17];
-            row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17]) + pcnt;
+            row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + pcnt;
             row[6] = cix[17];
-            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17] * cix[17]) + enstd;
+            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * cix[17]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17]) * cix[17], 2);
+            rssub += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) * cix[17], 2);
 
             row = result.NewRow();
             row[0] = "He";
             row[1] = heliumInput.Name;
-            row[2] = heliumMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[18];
-            row[5] = (heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18]) + pcnt;
+            row[5] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + pcnt;
             row[6] = cix[18];
-            row[7] = (heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18] * cix[18]) + enstd;
+            row[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * cix[18]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18]) * cix[18], 2);
+            rssub += Math.Pow((heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) * cix[18], 2);
 
             row = result.NewRow();
             row[0] = "Ar";
             row[1] = argonInput.Name;
-            row[2] = argonMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[19];
-            row[5] = (argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19]) + pcnt;
+            row[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + pcnt;
             row[6] = cix[19];
-            row[7] = (argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19] * cix[19]) + enstd;
+            row[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * cix[19]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19]) * cix[19], 2);
+            rssub += Math.Pow((argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) * cix[19], 2);
 
             row = result.NewRow();
             row[0] = "CO";
             row[1] = carbonMonoxideInput.Name;
-            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[20];
-            row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20]) + pcnt;
+            row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) + pcnt;
             row[6] = cix[20];
-            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20] * cix[20]) + enstd;
+            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * cix[20]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20]) * cix[20], 2);
+            rssub += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) * cix[20], 2);
 
             row = result.NewRow();
             row[0] = "O₂";
             row[1] = oxygenInput.Name;
-            row[2] = oxygenMolInput.InputUnit[FactorUnits.Percent] + pcnt;
+            row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + pcnt;
             row[3] = "Normal";
             row[4] = PD_Div[21];
-            row[5] = (oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21]) + pcnt;
+            row[5] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + pcnt;
             row[6] = cix[21];
-            row[7] = (oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21] * cix[21]) + enstd;
+            row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * cix[21]) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21]) * cix[21], 2);
+            rssub += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) * cix[21], 2);
 
             double eos_uncertainty = output[2][0];
             row = result.NewRow();
@@ -1040,33 +1040,33 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue || GetOptionGroup("Calc").GetOption("API").BoolValue)
             {
-                enunits = EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre);
+                enunits = EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.KJperm3);
                 DataRow row = result.NewRow();
 
                 row[0] = "U(CVv)";
                 row[1] = "Volumetric calorific value";
-                row[2] = (double)GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre] + " " + enunits;
-                row[3] = this.GetOutput("StdAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre] + " " + enunits;
+                row[2] = (double)GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.KJperm3] + " " + enunits;
+                row[3] = this.GetOutput("StdAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.KJperm3] + " " + enunits;
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = this.GetOutput("ExpAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.KiloJoulePerNormalCubicMetre] + " " + enunits;
-                row[7] = this.GetOutput("ExpRelCVvol").OutputUnit[FactorUnits.Percent] + " %";
+                row[6] = this.GetOutput("ExpAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.KJperm3] + " " + enunits;
+                row[7] = this.GetOutput("ExpRelCVvol").OutputUnit[FactorUnits.PerCent] + " %";
 
                 result.Rows.Add(row);
             }
             else
             {
-                enunits = EnumHelper.GetDescription(EnergyPerMassUnits.KiloJoulePerKilogram);
+                enunits = EnumHelper.GetDescription(EnergyPerMassUnits.KJperKg);
                 DataRow row = result.NewRow();
 
                 row[0] = "U(CVm)";
                 row[1] = "Mass calorific value";
-                row[2] = (double)GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.KiloJoulePerKilogram] + " " + enunits;
-                row[3] = (double)GetOutput("StdAbsCVmass").OutputUnit[EnergyPerMassUnits.KiloJoulePerKilogram] + " " + enunits;
+                row[2] = (double)GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
+                row[3] = (double)GetOutput("StdAbsCVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = (double)GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.KiloJoulePerKilogram] + " " + enunits;
-                row[7] = (double)GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.Percent] + " %";
+                row[6] = (double)GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
+                row[7] = (double)GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.PerCent] + " %";
 
                 result.Rows.Add(row);
             }
@@ -1121,7 +1121,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The sub-calculation input is switched to percent so that the perturbed values
                 // below are read as percentages. It is switched back to Fraction after the probe,
                 // so every exit from this block must restore both the units and the value.
-                inp.Units = FactorUnits.Percent;
+                inp.Units = FactorUnits.PerCent;
                 // Central-difference step: the input's uncertainty in percent is divided by this
                 // component's divisor and applied both ways around the current value. For example,
                 // a 0.5 % uncertainty with divisor 2 gives diff 25, so the input is set to
@@ -1143,7 +1143,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The original value is restored before the units go back to Fraction, so a later
                 // CalculateCalorificValue sees the unperturbed composition.
                 inp.Value = originalValue;
-                inp.Units = FactorUnits.Fraction;
+                inp.Units = FactorUnits.Decimal;
             }
 
             return partialDiff;

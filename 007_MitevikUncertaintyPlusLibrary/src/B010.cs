@@ -146,22 +146,22 @@ namespace Mitevik.UncertaintyPlus.Library
             base.InitInputs();
 
             // Coverage factor of the result; also used as divisor for the equation-of-state entry.
-            kfactor = AddInput("Inputs", "B010_KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Unitless);
+            kfactor = AddInput("Inputs", "B010_KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
 
             basePressure = AddInput("Inputs", "B010_BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.kPa);
 
-            ueosInput = AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.NotApplicable);
+            ueosInput = AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
 
-            Input VCFInput = AddInput("Inputs", "B010_VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Unitless);
+            Input VCFInput = AddInput("Inputs", "B010_VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Scalar);
             VCFInput.Description = "** For B010 - Will come from B007 **";
 
-            Input UEOSInput = AddInput("Inputs", "B010_U_EOS_den", "Uncertainty in VCF equation", 0.1, true, new UTFactor(), FactorUnits.NotApplicable);
+            Input UEOSInput = AddInput("Inputs", "B010_U_EOS_den", "Uncertainty in VCF equation", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             UEOSInput.Description = "** For B010 -  Will come from B007 **";
 
             Input uPressInput = AddInput("Inputs", "B010_U_press", "Uncertainty in pressure", 0, true, new UTPressureU(), PressureUUnits.kPa);
             uPressInput.Description = "** For B010 -  Will come from B001 **";
 
-            Input tempInput = AddInput("Inputs", "B010_U_temp", "Uncertainty in temperature", 0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.KelvinRankine);
+            Input tempInput = AddInput("Inputs", "B010_U_temp", "Uncertainty in temperature", 0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
             tempInput.Description = "** For B010 -  Will come from B003 **";
         }
 
@@ -177,40 +177,40 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             base.InitOutputs();
 
-            AddOutput("Coefficients", "B010_c0", () => CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.NotApplicable], methaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c1", () => CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.NotApplicable], ethaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c2", () => CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.NotApplicable], propaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c3", () => CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.NotApplicable], nButaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c4", () => CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.NotApplicable], iButaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c5", () => CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.NotApplicable], nPentaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c6", () => CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.NotApplicable], iPentaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c7", () => CalculateSensitivity(7, neoPentaneInput.InputUnit[FactorUnits.NotApplicable], neoPentaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c8", () => CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.NotApplicable], nHexaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c9", () => CalculateSensitivity(9, nHeptaneInput.InputUnit[FactorUnits.NotApplicable], nHeptaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c10", () => CalculateSensitivity(10, nOctaneInput.InputUnit[FactorUnits.NotApplicable], nOctaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c11", () => CalculateSensitivity(11, nNonaneInput.InputUnit[FactorUnits.NotApplicable], nNonaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c12", () => CalculateSensitivity(12, nDecaneInput.InputUnit[FactorUnits.NotApplicable], nDecaneMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c13", () => CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.NotApplicable], nitrogenMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c14", () => CalculateSensitivity(14, carbonDioxideInput.InputUnit[FactorUnits.NotApplicable], carbonDioxideMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c15", () => CalculateSensitivity(15, hydrogenInput.InputUnit[FactorUnits.NotApplicable], hydrogenMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c16", () => CalculateSensitivity(16, waterInput.InputUnit[FactorUnits.NotApplicable], waterMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c17", () => CalculateSensitivity(17, hydrogenSulphideInput.InputUnit[FactorUnits.NotApplicable], hydrogenSulphideMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c18", () => CalculateSensitivity(18, heliumInput.InputUnit[FactorUnits.NotApplicable], heliumMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c19", () => CalculateSensitivity(19, argonInput.InputUnit[FactorUnits.NotApplicable], argonMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c20", () => CalculateSensitivity(20, carbonMonoxideInput.InputUnit[FactorUnits.NotApplicable], carbonMonoxideMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c21", () => CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.NotApplicable], oxygenMolInput.InputUnit[FactorUnits.NotApplicable]), false, new UTScalar(), ScalarUnits.Unitless);
+            AddOutput("Coefficients", "B010_c0", () => CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.PerCent], methaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c1", () => CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.PerCent], ethaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c2", () => CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.PerCent], propaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c3", () => CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.PerCent], nButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c4", () => CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.PerCent], iButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c5", () => CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.PerCent], nPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c6", () => CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.PerCent], iPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c7", () => CalculateSensitivity(7, neoPentaneInput.InputUnit[FactorUnits.PerCent], neoPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c8", () => CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.PerCent], nHexaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c9", () => CalculateSensitivity(9, nHeptaneInput.InputUnit[FactorUnits.PerCent], nHeptaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c10", () => CalculateSensitivity(10, nOctaneInput.InputUnit[FactorUnits.PerCent], nOctaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c11", () => CalculateSensitivity(11, nNonaneInput.InputUnit[FactorUnits.PerCent], nNonaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c12", () => CalculateSensitivity(12, nDecaneInput.InputUnit[FactorUnits.PerCent], nDecaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c13", () => CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.PerCent], nitrogenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c14", () => CalculateSensitivity(14, carbonDioxideInput.InputUnit[FactorUnits.PerCent], carbonDioxideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c15", () => CalculateSensitivity(15, hydrogenInput.InputUnit[FactorUnits.PerCent], hydrogenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c16", () => CalculateSensitivity(16, waterInput.InputUnit[FactorUnits.PerCent], waterMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c17", () => CalculateSensitivity(17, hydrogenSulphideInput.InputUnit[FactorUnits.PerCent], hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c18", () => CalculateSensitivity(18, heliumInput.InputUnit[FactorUnits.PerCent], heliumMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c19", () => CalculateSensitivity(19, argonInput.InputUnit[FactorUnits.PerCent], argonMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c20", () => CalculateSensitivity(20, carbonMonoxideInput.InputUnit[FactorUnits.PerCent], carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c21", () => CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.PerCent], oxygenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
             // Uses the line pressure in kPa; CalculateSensitivity then perturbs it in the density
             // sub-calculation.
-            AddOutput("Coefficients", "B010_c22", () => CalculateSensitivity(22, GetInput("LinePress").InputUnit[PressureUUnits.kPa], GetInput("B010_U_press").InputUnit[PressureUUnits.kPa]), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "B010_c23", () => CalculateSensitivity(23, GetInput("LineTemp").InputUnit, GetInput("B010_U_temp").InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
+            AddOutput("Coefficients", "B010_c22", () => CalculateSensitivity(22, GetInput("LinePress").InputUnit[PressureUUnits.kPa], GetInput("B010_U_press").InputUnit[PressureUUnits.kPa]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "B010_c23", () => CalculateSensitivity(23, GetInput("LineTemp").InputUnit, GetInput("B010_U_temp").InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
             // The equation-of-state term already has ECF units, so its coefficient is 1.
-            AddOutput("Coefficients", "B010_c24", () => 1, false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Outputs", "B010_CVvol", "Calorific Value (Volumetric)", () => CalculateCalorificValue(), false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulesPerCubicMeter);
+            AddOutput("Coefficients", "B010_c24", () => 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "B010_CVvol", "Calorific Value (Volumetric)", () => CalculateCalorificValue(), false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
             // ECF and its uncertainties each rerun the full block calculation when read.
-            AddOutput("Outputs", CalcTitle, () => BlockCalculations()[0][3], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulesPerCubicMeter);
-            AddOutput("Outputs", "StdAbsECF", "Absolute uncertainty in ECF (Standard)", () => BlockCalculations()[0][2], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulesPerCubicMeter);
-            AddOutput("Outputs", "ExpAbsECF", "Absolute uncertainty in ECF (Expanded)", () => BlockCalculations()[0][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulesPerCubicMeter);
-            AddOutput("Outputs", "RelAbsECF", "Relative uncertainty in ECF (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.NotApplicable);
+            AddOutput("Outputs", CalcTitle, () => BlockCalculations()[0][3], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddOutput("Outputs", "StdAbsECF", "Absolute uncertainty in ECF (Standard)", () => BlockCalculations()[0][2], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddOutput("Outputs", "ExpAbsECF", "Absolute uncertainty in ECF (Expanded)", () => BlockCalculations()[0][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddOutput("Outputs", "RelAbsECF", "Relative uncertainty in ECF (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -258,28 +258,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // sensDiv.
             double[] compositions = new double[25]
            {
-               methaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               ethaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               propaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               nButaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               iButaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               nPentaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               iPentaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               neoPentaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               nHexaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               nHeptaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               nOctaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               nNonaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               nDecaneMolInput.InputUnit[FactorUnits.NotApplicable],
-               nitrogenMolInput.InputUnit[FactorUnits.NotApplicable],
-               carbonDioxideMolInput.InputUnit[FactorUnits.NotApplicable],
-               hydrogenMolInput.InputUnit[FactorUnits.NotApplicable],
-               waterMolInput.InputUnit[FactorUnits.NotApplicable],
-               hydrogenSulphideMolInput.InputUnit[FactorUnits.NotApplicable],
-               heliumMolInput.InputUnit[FactorUnits.NotApplicable],
-               argonMolInput.InputUnit[FactorUnits.NotApplicable],
-               carbonMonoxideMolInput.InputUnit[FactorUnits.NotApplicable],
-               oxygenMolInput.InputUnit[FactorUnits.NotApplicable],
+               methaneMolInput.InputUnit[FactorUnits.PerCent],
+               ethaneMolInput.InputUnit[FactorUnits.PerCent],
+               propaneMolInput.InputUnit[FactorUnits.PerCent],
+               nButaneMolInput.InputUnit[FactorUnits.PerCent],
+               iButaneMolInput.InputUnit[FactorUnits.PerCent],
+               nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+               iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+               neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+               nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+               nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+               nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+               nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+               nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+               nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+               carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+               hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+               waterMolInput.InputUnit[FactorUnits.PerCent],
+               hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+               heliumMolInput.InputUnit[FactorUnits.PerCent],
+               argonMolInput.InputUnit[FactorUnits.PerCent],
+               carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+               oxygenMolInput.InputUnit[FactorUnits.PerCent],
                GetInput("B010_U_press").InputUnit[PressureUUnits.kPa],
                GetInput("B010_U_temp").InputUnit,
                uEOS_Conv_Rho / Math.Pow(10, 6)
@@ -733,7 +733,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     double originalCompositionHV = compositionHV.Value;
                     // Switched to a plain factor so the perturbed value is taken as written and
                     // not converted from a mole-fraction unit.
-                    compositionHV.Units = FactorUnits.NotApplicable;
+                    compositionHV.Units = FactorUnits.PerCent;
                     // Divisor is indexed by the same position as the component, so PD_Div must
                     // hold at least 22 entries in composition order.
                     double deltaHV = uncertaintyValue / PD_Div[index];
@@ -776,7 +776,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     var composition = activeCalcMD.GetInput(subCalcInputId);
                     double originalComposition = composition.Value;
-                    composition.Units = FactorUnits.NotApplicable;
+                    composition.Units = FactorUnits.PerCent;
                     // Same step as the heating-value pass, so both factors of the product are
                     // evaluated at the same x − δ and x + δ.
                     deltaHV = uncertaintyValue / PD_Div[index];
@@ -789,7 +789,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     subCalcInputId = GetSubCalcId(index, 0);
                     var pressureMD = c156.GetInput(subCalcInputId);
                     double originalPressureMD = pressureMD.Value;
-                    pressureMD.Units = FactorUnits.NotApplicable;
+                    pressureMD.Units = FactorUnits.PerCent;
                     pressureMD.Value = valueHVMinusDelta;
                     // Line density over standard density is the volume correction evaluated at the
                     // lower point.
@@ -812,11 +812,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     // Resetting the original values
                     compositionHV.Value = originalCompositionHV;
-                    compositionHV.Units = FactorUnits.MolFraction;
+                    compositionHV.Units = FactorUnits.Decimal;
                     composition.Value = originalComposition;
-                    composition.Units = FactorUnits.MolFraction;
+                    composition.Units = FactorUnits.Decimal;
                     pressureMD.Value = originalPressureMD;
-                    pressureMD.Units = FactorUnits.MolFraction;
+                    pressureMD.Units = FactorUnits.Decimal;
                 }
                 // For B010_c22 and B010_c23
                 else if (index == 22 || index == 23)
@@ -836,7 +836,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         pressureOrTempDiv = pressureKfactor;
                         // Line pressure is perturbed in MPa here and set back to kPa afterwards;
                         // the value passed in must be in the unit set at this point.
-                        pressureOrTemp.Units = PressureUnits.MegaPascal;
+                        pressureOrTemp.Units = PressureUnits.MPa;
                     }
                     else
                     {
@@ -1030,269 +1030,269 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = inputTable.NewRow();
             row[0] = "CH₄";
             row[1] = methaneInput.Name;
-            row[2] = methaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[0];
             // Standard uncertainty is expanded uncertainty divided by the divisor. Example: 0.2 %
             // with divisor 2 gives 0.1 %.
-            row[5] = (methaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[0]) + uncertaintyUnit;
+            row[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + uncertaintyUnit;
             row[6] = coefficients[0];
-            row[7] = (methaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[0]) * coefficients[0];
+            row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) * coefficients[0];
             inputTable.Rows.Add(row);
             // Sum of squared contributions; rooted only once at the end.
-            sumOfSquaresWithoutSquareRoot += Math.Pow((methaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[0]) * coefficients[0], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) * coefficients[0], 2);
 
             row = inputTable.NewRow();
             row[0] = "C₂H₆";
             row[1] = ethaneInput.Name;
-            row[2] = ethaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[1];
-            row[5] = (ethaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[1]) + uncertaintyUnit;
+            row[5] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + uncertaintyUnit;
             row[6] = coefficients[1];
-            row[7] = (ethaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[1]) * coefficients[1];
+            row[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) * coefficients[1];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[1]) * coefficients[1], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) * coefficients[1], 2);
 
             row = inputTable.NewRow();
             row[0] = "C₃H₈";
             row[1] = propaneInput.Name;
-            row[2] = propaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[2];
-            row[5] = (propaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[2]) + uncertaintyUnit;
+            row[5] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) + uncertaintyUnit;
             row[6] = coefficients[2];
-            row[7] = (propaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[2]) * coefficients[2];
+            row[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) * coefficients[2];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((propaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[2]) * coefficients[2], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) * coefficients[2], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₄H₁₀";
             row[1] = nButaneInput.Name;
-            row[2] = nButaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[3];
-            row[5] = (nButaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[3]) + uncertaintyUnit;
+            row[5] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + uncertaintyUnit;
             row[6] = coefficients[3];
-            row[7] = (nButaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[3]) * coefficients[3];
+            row[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) * coefficients[3];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[3]) * coefficients[3], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) * coefficients[3], 2);
 
             row = inputTable.NewRow();
             row[0] = "iC₄H₁₀";
             row[1] = iButaneInput.Name;
-            row[2] = iButaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[4];
-            row[5] = (iButaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[4]) + uncertaintyUnit;
+            row[5] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + uncertaintyUnit;
             row[6] = coefficients[4];
-            row[7] = (iButaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[4]) * coefficients[4];
+            row[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) * coefficients[4];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[4]) * coefficients[4], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) * coefficients[4], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₅H₁₂";
             row[1] = nPentaneInput.Name;
-            row[2] = nPentaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[5];
-            row[5] = (nPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[5]) + uncertaintyUnit;
+            row[5] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + uncertaintyUnit;
             row[6] = coefficients[5];
-            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[5]) * coefficients[5];
+            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) * coefficients[5];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[5]) * coefficients[5], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) * coefficients[5], 2);
 
             row = inputTable.NewRow();
             row[0] = "iC₅H₁₂";
             row[1] = iPentaneInput.Name;
-            row[2] = iPentaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[6];
-            row[5] = (iPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[6]) + uncertaintyUnit;
+            row[5] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + uncertaintyUnit;
             row[6] = coefficients[6];
-            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[6]) * coefficients[6];
+            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) * coefficients[6];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[6]) * coefficients[6], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) * coefficients[6], 2);
 
             row = inputTable.NewRow();
             row[0] = "neoC₅H₁₂";
             row[1] = neoPentaneInput.Name;
-            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[7];
-            row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[7]) + uncertaintyUnit;
+            row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + uncertaintyUnit;
             row[6] = coefficients[7];
-            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[7]) * coefficients[7];
+            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) * coefficients[7];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[7]) * coefficients[7], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) * coefficients[7], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₆H₁₄";
             row[1] = nHexaneInput.Name;
-            row[2] = nHexaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[8];
-            row[5] = (nHexaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[8]) + uncertaintyUnit;
+            row[5] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + uncertaintyUnit;
             row[6] = coefficients[8];
-            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[8]) * coefficients[8];
+            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) * coefficients[8];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[8]) * coefficients[8], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) * coefficients[8], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₇H₁₆";
             row[1] = nHeptaneInput.Name;
-            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[9];
-            row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[9]) + uncertaintyUnit;
+            row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + uncertaintyUnit;
             row[6] = coefficients[9];
-            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[9]) * coefficients[9];
+            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) * coefficients[9];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[9]) * coefficients[9], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) * coefficients[9], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₈H₁₈";
             row[1] = nOctaneInput.Name;
-            row[2] = nOctaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[10];
-            row[5] = (nOctaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[10]) + uncertaintyUnit;
+            row[5] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + uncertaintyUnit;
             row[6] = coefficients[10];
-            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[10]) * coefficients[10];
+            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) * coefficients[10];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[10]) * coefficients[10], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) * coefficients[10], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₉H₂₀";
             row[1] = nNonaneInput.Name;
-            row[2] = nNonaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[11];
-            row[5] = (nNonaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[11]) + uncertaintyUnit;
+            row[5] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + uncertaintyUnit;
             row[6] = coefficients[11];
-            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[11]) * coefficients[11];
+            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) * coefficients[11];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[11]) * coefficients[11], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) * coefficients[11], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₁₀H₂₂";
             row[1] = nDecaneInput.Name;
-            row[2] = nDecaneMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[12];
-            row[5] = (nDecaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[12]) + uncertaintyUnit;
+            row[5] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + uncertaintyUnit;
             row[6] = coefficients[12];
-            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[12]) * coefficients[12];
+            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) * coefficients[12];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[12]) * coefficients[12], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) * coefficients[12], 2);
 
             row = inputTable.NewRow();
             row[0] = "N₂";
             row[1] = nitrogenInput.Name;
-            row[2] = nitrogenMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[13];
-            row[5] = (nitrogenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[13]) + uncertaintyUnit;
+            row[5] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + uncertaintyUnit;
             row[6] = coefficients[13];
-            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[13]) * coefficients[13];
+            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) * coefficients[13];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[13]) * coefficients[13], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) * coefficients[13], 2);
 
             row = inputTable.NewRow();
             row[0] = "CO₂";
             row[1] = carbonDioxideInput.Name;
-            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[14];
-            row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[14]) + uncertaintyUnit;
+            row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + uncertaintyUnit;
             row[6] = coefficients[14];
-            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[14]) * coefficients[14];
+            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) * coefficients[14];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[14]) * coefficients[14], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) * coefficients[14], 2);
 
             row = inputTable.NewRow();
             row[0] = "H₂";
             row[1] = hydrogenInput.Name;
-            row[2] = hydrogenMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[15];
-            row[5] = (hydrogenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[15]) + uncertaintyUnit;
+            row[5] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + uncertaintyUnit;
             row[6] = coefficients[15];
-            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[15]) * coefficients[15];
+            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) * coefficients[15];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[15]) * coefficients[15], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) * coefficients[15], 2);
 
             row = inputTable.NewRow();
             row[0] = "H₂O";
             row[1] = waterInput.Name;
-            row[2] = waterMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[16];
-            row[5] = (waterMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[16]) + uncertaintyUnit;
+            row[5] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + uncertaintyUnit;
             row[6] = coefficients[16];
-            row[7] = (waterMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[16]) * coefficients[16];
+            row[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) * coefficients[16];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((waterMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[16]) * coefficients[16], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) * coefficients[16], 2);
 
             row = inputTable.NewRow();
             row[0] = "H₂S";
             row[1] = hydrogenSulphideInput.Name;
-            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[17];
-            row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[17]) + uncertaintyUnit;
+            row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + uncertaintyUnit;
             row[6] = coefficients[17];
-            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[17]) * coefficients[17];
+            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) * coefficients[17];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[17]) * coefficients[17], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) * coefficients[17], 2);
 
             row = inputTable.NewRow();
             row[0] = "He";
             row[1] = heliumInput.Name;
-            row[2] = heliumMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[18];
-            row[5] = (heliumMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[18]) + uncertaintyUnit;
+            row[5] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + uncertaintyUnit;
             row[6] = coefficients[18];
-            row[7] = (heliumMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[18]) * coefficients[18];
+            row[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) * coefficients[18];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((heliumMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[18]) * coefficients[18], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) * coefficients[18], 2);
 
             row = inputTable.NewRow();
             row[0] = "Ar";
             row[1] = argonInput.Name;
-            row[2] = argonMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[19];
-            row[5] = (argonMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[19]) + uncertaintyUnit;
+            row[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + uncertaintyUnit;
             row[6] = coefficients[19];
-            row[7] = (argonMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[19]) * coefficients[19];
+            row[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) * coefficients[19];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((argonMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[19]) * coefficients[19], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) * coefficients[19], 2);
 
             row = inputTable.NewRow();
             row[0] = "CO";
             row[1] = carbonMonoxideInput.Name;
-            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[20];
-            row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[20]) + uncertaintyUnit;
+            row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) + uncertaintyUnit;
             row[6] = coefficients[20];
-            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[20]) * coefficients[20];
+            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) * coefficients[20];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[20]) * coefficients[20], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) * coefficients[20], 2);
 
             row = inputTable.NewRow();
             row[0] = "O₂";
             row[1] = oxygenInput.Name;
-            row[2] = oxygenMolInput.InputUnit[FactorUnits.NotApplicable] + uncertaintyUnit;
+            row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + uncertaintyUnit;
             row[3] = "Normal";
             row[4] = PD_Div[21];
-            row[5] = (oxygenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[21]) + uncertaintyUnit;
+            row[5] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + uncertaintyUnit;
             row[6] = coefficients[21];
-            row[7] = (oxygenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[21]) * coefficients[21];
+            row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) * coefficients[21];
             inputTable.Rows.Add(row);
-            sumOfSquaresWithoutSquareRoot += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.NotApplicable] / PD_Div[21]) * coefficients[21], 2);
+            sumOfSquaresWithoutSquareRoot += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) * coefficients[21], 2);
 
             // Pressure and temperature rows are shown in the units chosen for line pressure and
             // temperature.
@@ -1370,17 +1370,17 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            string uncertaintyUnit = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.MegaJoulesPerCubicMeter);
+            string uncertaintyUnit = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3);
 
             DataRow row = outputTable.NewRow();
             row[0] = CalcTitle;
             row[1] = CalcTitle;
-            row[2] = ((double)GetOutput(CalcTitle).OutputUnit[EnergyPerVolumeUnits.MegaJoulesPerCubicMeter]) + uncertaintyUnit;
-            row[3] = ((double)GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MegaJoulesPerCubicMeter]) + uncertaintyUnit;
+            row[2] = ((double)GetOutput(CalcTitle).OutputUnit[EnergyPerVolumeUnits.MJperm3]) + uncertaintyUnit;
+            row[3] = ((double)GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3]) + uncertaintyUnit;
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = ((double)GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MegaJoulesPerCubicMeter]) + uncertaintyUnit;
-            row[7] = ((double)GetOutput("RelAbsECF").OutputUnit[FactorUnits.NotApplicable]) + " %";
+            row[6] = ((double)GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3]) + uncertaintyUnit;
+            row[7] = ((double)GetOutput("RelAbsECF").OutputUnit[FactorUnits.PerCent]) + " %";
             outputTable.Rows.Add(row);
             OutputTable = outputTable;
         }

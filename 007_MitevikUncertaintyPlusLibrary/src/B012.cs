@@ -475,19 +475,19 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // The user inputs
-            AddInput("Inputs", "Dens", "Density value", 800, true, new UTDensity(), DensityUnits.kilogram_per_cubic_metre).Description = "The density at which the uncertainty is estimated";
-            AddInput("Inputs", "Ucalref", "Reference uncertainty", 0.01, true, new UTFactor(), FactorUnits.x_1).Description = "The reference uncertainty in the calibration of the density transducer";
-            AddInput("Inputs", "Ucaltol", "Calibration tolerance", 0.02, true, new UTFactor(), FactorUnits.x_1).Description = "The tolerance/acceptance limit for the temperature element calibration";
-            AddInput("Inputs", "Drift", 0.02, true, new UTFactor(), FactorUnits.x_1).Description = "The interval between density transducer calibrations (based on calibrations not the manufacturer's specification)";
-            AddInput("Inputs", "TempDiff", "Temperature difference", 50, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.degree_Celsius).Description = "Difference in process temperature between transmitter calibration and operation";
-            AddInput("Inputs", "PressDiff", "Pressure difference", 20, true, new UTPressureU(), PressureUUnits.kilopascal).Description = "Difference in process pressure between transmitter calibration and operation.  For Coriolis meters this can be corrected out";
-            AddInput("Inputs", "Inst", "Installation effect", 0.02, true, new UTFactor(), FactorUnits.x_1).Description = "The additional uncertainty due to installation effects (vibration, insulation levels, etc)";
-            AddInput("Inputs", "Usig", "Signal conversion", 0.01, true, new UTFactor(), FactorUnits.x_1).Description = "Frequency signal conversion";
+            AddInput("Inputs", "Dens", "Density value", 800, true, new UTDensity(), DensityUnits.Kgperm3).Description = "The density at which the uncertainty is estimated";
+            AddInput("Inputs", "Ucalref", "Reference uncertainty", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "The reference uncertainty in the calibration of the density transducer";
+            AddInput("Inputs", "Ucaltol", "Calibration tolerance", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "The tolerance/acceptance limit for the temperature element calibration";
+            AddInput("Inputs", "Drift", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "The interval between density transducer calibrations (based on calibrations not the manufacturer's specification)";
+            AddInput("Inputs", "TempDiff", "Temperature difference", 50, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius).Description = "Difference in process temperature between transmitter calibration and operation";
+            AddInput("Inputs", "PressDiff", "Pressure difference", 20, true, new UTPressureU(), PressureUUnits.kPa).Description = "Difference in process pressure between transmitter calibration and operation.  For Coriolis meters this can be corrected out";
+            AddInput("Inputs", "Inst", "Installation effect", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "The additional uncertainty due to installation effects (vibration, insulation levels, etc)";
+            AddInput("Inputs", "Usig", "Signal conversion", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "Frequency signal conversion";
 
             // Inputs set by the transmitter chosen
-            AddInput("Transmitter", "Acc", "Accuracy", 0.025, false, new UTFactor(), FactorUnits.x_1);
-            AddInput("Transmitter", "T_eff", "Temperature effect", 0.005, false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
-            AddInput("Transmitter", "P_eff", "Pressure effect", 0.005, false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
+            AddInput("Transmitter", "Acc", "Accuracy", 0.025, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "T_eff", "Temperature effect", 0.005, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Transmitter", "P_eff", "Pressure effect", 0.005, false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitConstants()
@@ -501,12 +501,12 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             // Define the output
-            AddOutput("Outputs", "Dens", () => (double)GetInput("Dens").InputUnit, false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
+            AddOutput("Outputs", "Dens", () => (double)GetInput("Dens").InputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
             // Each output calls CalculateOutputs again, so the full calculation runs once per
             // output read.
-            AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
-            AddOutput("Outputs", "ExpAbsUnc", "Density", () => CalculateOutputs()[0][0], false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
-            AddOutput("Outputs", "ExpRelUnc", "Density", () => CalculateOutputs()[0][1], false, new UTFactor(), FactorUnits.x_1);
+            AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], false, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpAbsUnc", "Density", () => CalculateOutputs()[0][0], false, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpRelUnc", "Density", () => CalculateOutputs()[0][1], false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -565,7 +565,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double deltaT = (double)GetInput("TempDiff").InputUnit;
             // Pressure is read explicitly in kPa because the pressure coefficients in the tables
             // are per kPa. The other inputs are read in their input units.
-            double deltaP = GetInput("PressDiff").InputUnit[PressureUUnits.kilopascal];
+            double deltaP = GetInput("PressDiff").InputUnit[PressureUUnits.kPa];
             double Uinst = (double)GetInput("Inst").InputUnit;
             double Usig = (double)GetInput("Usig").InputUnit;
 
@@ -709,7 +709,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The Unspecified row has only four elements and no fifth column. AlterRow leaves
                 // it untouched because Unspecified matches none of its branches. Accuracy is read
                 // explicitly in x_1 so that a user's unit choice does not rescale the percentage.
-                return new double[4] { (double)GetInput("Acc").InputUnit[FactorUnits.x_1], (double)GetInput("T_eff").InputUnit, (double)GetInput("P_eff").InputUnit, 2 };
+                return new double[4] { (double)GetInput("Acc").InputUnit[FactorUnits.PerCent], (double)GetInput("T_eff").InputUnit, (double)GetInput("P_eff").InputUnit, 2 };
             }
 
             double[][] rowValues = GetDataTable();
@@ -806,7 +806,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable inputTable = CommonFunctions.CreateInputTableAndColumns();
 
-            string densityUnits = $" {EnumHelper.GetDescription(DensityUnits.kilogram_per_cubic_metre)}";
+            string densityUnits = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
 
             double[][] outputs = CalculateOutputs();
             // Index 1 holds the per-source uncertainties and index 2 holds their divisors, in the
@@ -948,7 +948,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = $"{(double)(GetOutput("ExpAbsUnc").OutputUnit[densityActiveUnit])} {densityUnits}";
             // The relative output is read in x_1 and given a % suffix. This assumes the combining
             // function already returns it as a percentage.
-            row[7] = Convert.ToString((double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.x_1]) + " %";
+            row[7] = Convert.ToString((double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             outputTable.Rows.Add(row);
             
             OutputTable = outputTable;

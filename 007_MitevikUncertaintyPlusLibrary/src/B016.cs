@@ -120,27 +120,27 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // The block's k divides both model uncertainties and also expands the combined result.
-            this.kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Generic);
-            this.AddInput("Inputs", "Fp", "Compressibility", 0, false, new UTPerPressure(), PerPressureUnits.PerKPa);
-            this.AddInput("Inputs", "Omega", "Thermal expansion coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.PerC);
+            this.kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "Fp", "Compressibility", 0, false, new UTPerPressure(), PerPressureUnits.KPascal);
+            this.AddInput("Inputs", "Omega", "Thermal expansion coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
             // K0 to K2 are only passed to the API1980 and IP sub-calculations. They are activated
             // by the "Other" product group.
-            this.AddInput("Inputs", "K0", 0, false, new UTScalar(), ScalarUnits.Generic);
-            this.AddInput("Inputs", "K1", 0, false, new UTScalar(), ScalarUnits.Generic);
-            this.AddInput("Inputs", "K2", 0, false, new UTScalar(), ScalarUnits.Generic);
-            this.AddInput("Inputs", "Pe", "Vapour pressure", 1.01325, false, new UTPressureU(), PressureUUnits.Bara);
-            this.AddInput("Inputs", "Pd", "Densitometer pressure", 0, true, new UTPressureU(), PressureUUnits.Bara);
-            this.AddInput("Inputs", "Td", "Densitometer temperature", 0, true, new UTTemperature(), TemperatureUnits.Celsius);
-            this.AddInput("Inputs", "U_Ctl", "Ctl model uncertainty", 0, false, new UTFactor(), FactorUnits.PercentGain).Description = "Uncertainty in temperature correction on fluid volume";
-            this.AddInput("Inputs", "U_Cpl", "Cpl model uncertainty", 0, false, new UTFactor(), FactorUnits.PercentGain).Description = "Uncertainty in pressure correction on fluid volume";
-            this.AddInput("Inputs", "Pm", "Line pressure", 0f, false, new UTPressureU(), PressureUUnits.Bara).Description = "** Will come from B001 **";
-            this.AddInput("Inputs", "Tm", "Line temperature", 0f, false, new UTTemperature(), TemperatureUnits.Celsius).Description = "** Will come from B003 **";
-            this.AddInput("Inputs", "pd", "Measured density", 800f, false, new UTDensity(), DensityUnits.KgPerCubicM).Description = "** Will come from B012 **";
-            this.AddInput("Inputs", "U_pressm", "Uncertainty in pressure", 0, false, new UTPressureU(), PressureUUnits.Bara).Description = "** Will come from B001 **";
-            this.AddInput("Inputs", "U_tempm", "Uncertainty in temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius).Description = "** Will come from B003 **";
-            this.AddInput("Inputs", "U_Mden", "Uncertainty in density", 0, false, new UTDensity(), DensityUnits.KgPerCubicM).Description = "** Will come from B012 **";
-            this.AddInput("Inputs", "U_pressd", "Uncertainty in densitometer pressure", 0, false, new UTPressureU(), PressureUUnits.Bara).Description = "** Will come from B001 **";
-            this.AddInput("Inputs", "U_tempd", "Uncertainty in densitometer temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius).Description = "** Will come from B003 **";
+            this.AddInput("Inputs", "K0", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "K1", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "K2", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "Pe", "Vapour pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            this.AddInput("Inputs", "Pd", "Densitometer pressure", 0, true, new UTPressureU(), PressureUUnits.bar);
+            this.AddInput("Inputs", "Td", "Densitometer temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            this.AddInput("Inputs", "U_Ctl", "Ctl model uncertainty", 0, false, new UTFactor(), FactorUnits.PerCent).Description = "Uncertainty in temperature correction on fluid volume";
+            this.AddInput("Inputs", "U_Cpl", "Cpl model uncertainty", 0, false, new UTFactor(), FactorUnits.PerCent).Description = "Uncertainty in pressure correction on fluid volume";
+            this.AddInput("Inputs", "Pm", "Line pressure", 0f, false, new UTPressureU(), PressureUUnits.bar).Description = "** Will come from B001 **";
+            this.AddInput("Inputs", "Tm", "Line temperature", 0f, false, new UTTemperature(), TemperatureUnits.Celcius).Description = "** Will come from B003 **";
+            this.AddInput("Inputs", "pd", "Measured density", 800f, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            this.AddInput("Inputs", "U_pressm", "Uncertainty in pressure", 0, false, new UTPressureU(), PressureUUnits.bar).Description = "** Will come from B001 **";
+            this.AddInput("Inputs", "U_tempm", "Uncertainty in temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius).Description = "** Will come from B003 **";
+            this.AddInput("Inputs", "U_Mden", "Uncertainty in density", 0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            this.AddInput("Inputs", "U_pressd", "Uncertainty in densitometer pressure", 0, false, new UTPressureU(), PressureUUnits.bar).Description = "** Will come from B001 **";
+            this.AddInput("Inputs", "U_tempd", "Uncertainty in densitometer temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius).Description = "** Will come from B003 **";
         }
 
         protected override void InitConstants() {}
@@ -151,20 +151,20 @@ namespace Mitevik.UncertaintyPlus.Library
             // Every output lambda runs the whole of BlockCalculations again, including all
             // sub-calculations. Reading the twelve outputs therefore repeats that work twelve
             // times.
-            this.AddOutput("Outputs", "VCF", () => BlockCalculations()[0][3], false, new UTScalar(), ScalarUnits.Generic);
-            this.AddOutput("Outputs", "VCFStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false, new UTScalar(), ScalarUnits.Generic);
-            this.AddOutput("Outputs", "VCFExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[0][0], false, new UTScalar(), ScalarUnits.Generic);
-            this.AddOutput("Outputs", "VCFExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.PercentGain);
+            this.AddOutput("Outputs", "VCF", () => BlockCalculations()[0][3], false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Outputs", "VCFStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Outputs", "VCFExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[0][0], false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Outputs", "VCFExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.PerCent);
 
-            this.AddOutput("Outputs", "LineDen", "Line density", () => BlockCalculations()[1][3], false, new UTDensity(), DensityUnits.KgPerCubicM);
-            this.AddOutput("Outputs", "LineDenStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTDensity(), DensityUnits.KgPerCubicM);
-            this.AddOutput("Outputs", "LineDenExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[1][0], false, new UTDensity(), DensityUnits.KgPerCubicM);
-            this.AddOutput("Outputs", "LineDenExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.PercentGain);
+            this.AddOutput("Outputs", "LineDen", "Line density", () => BlockCalculations()[1][3], false, new UTDensity(), DensityUnits.Kgperm3);
+            this.AddOutput("Outputs", "LineDenStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTDensity(), DensityUnits.Kgperm3);
+            this.AddOutput("Outputs", "LineDenExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[1][0], false, new UTDensity(), DensityUnits.Kgperm3);
+            this.AddOutput("Outputs", "LineDenExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.PerCent);
 
-            this.AddOutput("Outputs", "StdDen", "Standard density", () => BlockCalculations()[7][3], false, new UTStandardDensity(), StandardDensityUnits.Kgm3);
-            this.AddOutput("Outputs", "StdDenStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[7][2], false, new UTStandardDensity(), StandardDensityUnits.Kgm3);
-            this.AddOutput("Outputs", "StdDenExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[7][0], false, new UTStandardDensity(), StandardDensityUnits.Kgm3);
-            this.AddOutput("Outputs", "StdDenExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[7][1], false, new UTFactor(), FactorUnits.PercentGain);
+            this.AddOutput("Outputs", "StdDen", "Standard density", () => BlockCalculations()[7][3], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            this.AddOutput("Outputs", "StdDenStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[7][2], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            this.AddOutput("Outputs", "StdDenExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[7][0], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            this.AddOutput("Outputs", "StdDenExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[7][1], false, new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <summary>
@@ -761,8 +761,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
             // Process first input
-            var uncValue1 = this.GetInput("U_pressm").InputUnit[PressureUUnits.Bara];
-            var uncUnitAbbr1 = " " + EnumHelper.GetDescription(PressureUUnits.Bara);
+            var uncValue1 = this.GetInput("U_pressm").InputUnit[PressureUUnits.bar];
+            var uncUnitAbbr1 = " " + EnumHelper.GetDescription(PressureUUnits.bar);
 
             DataRow dr = Main_Table.NewRow();
             dr["Par"] = "Pm";
@@ -790,8 +790,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sumSDen = sumSDen + Math.Pow(uncValue1 / input1[0] * input4[0], 2);
 
             // Process second input
-            var uncValue2 = this.GetInput("U_tempm").InputUnit[TemperatureDifferenceUnits.Celsius];
-            var uncUnitAbbr2 = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celsius);
+            var uncValue2 = this.GetInput("U_tempm").InputUnit[TemperatureDifferenceUnits.Celcius];
+            var uncUnitAbbr2 = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celcius);
 
             dr = Main_Table.NewRow();
             dr["Par"] = "Tm";
@@ -814,8 +814,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sumSDen = sumSDen + Math.Pow(uncValue2 / input1[1] * input4[1], 2);
 
             // Process third input
-            var uncValue3 = this.GetInput("U_Mden").InputUnit[DensityUnits.KgPerCubicM];
-            var uncUnitAbbr3 = " " + EnumHelper.GetDescription(DensityUnits.KgPerCubicM);
+            var uncValue3 = this.GetInput("U_Mden").InputUnit[DensityUnits.Kgperm3];
+            var uncUnitAbbr3 = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
             dr = Main_Table.NewRow();
             dr["Par"] = "pd";
@@ -838,8 +838,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sumSDen = sumSDen + Math.Pow(uncValue3 / input1[2] * input4[2], 2);
 
             // Process fourth input
-            var uncValue4 = this.GetInput("U_pressd").InputUnit[PressureUUnits.Bara];
-            var uncUnitAbbr4 = " " + EnumHelper.GetDescription(PressureUUnits.Bara);
+            var uncValue4 = this.GetInput("U_pressd").InputUnit[PressureUUnits.bar];
+            var uncUnitAbbr4 = " " + EnumHelper.GetDescription(PressureUUnits.bar);
 
             dr = Main_Table.NewRow();
             dr["Par"] = "Pd";
@@ -862,8 +862,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sumSDen = sumSDen + Math.Pow(uncValue4 / input1[3] * input4[3], 2);
 
             // Process fifth input
-            var uncValue5 = this.GetInput("U_tempd").InputUnit[TemperatureDifferenceUnits.Celsius];
-            var uncUnitAbbr5 = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celsius);
+            var uncValue5 = this.GetInput("U_tempd").InputUnit[TemperatureDifferenceUnits.Celcius];
+            var uncUnitAbbr5 = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celcius);
 
             dr = Main_Table.NewRow();
             dr["Par"] = "Td";
@@ -996,7 +996,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr["Dist"] = "Normal";
             dr["CovFact"] = (double)this.kfactor.InputUnit;
             dr["AbsUncK"] = string.Format("{0} {1}", (double)this.GetOutput("LineDenExpAbsUnc").OutputUnit, su);
-            dr["RelUncK"] = this.GetOutput("LineDenExpRelUnc").OutputUnit[FactorUnits.PercentGain].ToString() + " %";
+            dr["RelUncK"] = this.GetOutput("LineDenExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             tblOut.Rows.Add(dr);
 
             if (GetOptionGroup("FRT").GetOption("Volume").BoolValue)
@@ -1011,7 +1011,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr["Dist"] = "Normal";
                 dr["CovFact"] = (double)this.kfactor.InputUnit;
                 dr["AbsUncK"] = (double)this.GetOutput("VCFExpAbsUnc").OutputUnit;
-                dr["RelUncK"] = this.GetOutput("VCFExpRelUnc").OutputUnit[FactorUnits.PercentGain].ToString() + " %";
+                dr["RelUncK"] = this.GetOutput("VCFExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 tblOut.Rows.Add(dr);
             }
             else
@@ -1026,7 +1026,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr["Dist"] = "Normal";
                 dr["CovFact"] = (double)this.kfactor.InputUnit;
                 dr["AbsUncK"] = string.Format("{0} {1}", (double)this.GetOutput("StdDenExpAbsUnc").OutputUnit, su);
-                dr["RelUncK"] = this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PercentGain].ToString() + " %";
+                dr["RelUncK"] = this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 tblOut.Rows.Add(dr);
             }
             this.OutputTable = tblOut;

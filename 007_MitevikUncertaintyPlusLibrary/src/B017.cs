@@ -94,15 +94,15 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             kfactor =
                 AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(),
-                         ScalarUnits.UnitIsDimensionless);
+                         ScalarUnits.Scalar);
 
-            densityInput = AddInput("Inputs", "Density", 0.0, true, new UTDensity(), DensityUnits.KgPerCubicMetre);
+            densityInput = AddInput("Inputs", "Density", 0.0, true, new UTDensity(), DensityUnits.Kgperm3);
 
             standardDensityInput = AddInput("Inputs", "Standard density", 0.0, true, new UTStandardDensity(),
-                                            StandardDensityUnits.StandardKgPerCubicMetre);
+                                            StandardDensityUnits.Kgperm3);
 
             uncertaintyInCalcInput = AddInput("Inputs", "Uncertainty in calculation method", 0.0, true, new UTFactor(),
-                                              FactorUnits.Percent);
+                                              FactorUnits.PerCent);
 
             pressureInput = AddInput("Inputs", "Pressure", 0.0, true, new UTPressureU(), PressureUUnits.kPa);
             pressureInput.Description = "** Would normally be hidden **";
@@ -110,10 +110,10 @@ namespace Mitevik.UncertaintyPlus.Library
             uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0.0, true, new UTPressureU(), PressureUUnits.kPa);
             uncertaintyPressureInput.Description = "** Would normally be hidden **";
 
-            temperatureInput = AddInput("Inputs", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+            temperatureInput = AddInput("Inputs", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "** Would normally be hidden **";
 
-            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegreeCelsius);
+            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             uncertaintyTemperatureInput.Description = "** Would normally be hidden **";
         }
 
@@ -130,22 +130,22 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each output calls BlockCalculations again and picks one element by index, so the
             // whole block is recomputed for every output read.
             AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density",
-                       () => BlockCalculations()[2], false, new UTDensity(), DensityUnits.KgPerCubicMetre);
+                       () => BlockCalculations()[2], false, new UTDensity(), DensityUnits.Kgperm3);
 
             AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density",
-                       () => BlockCalculations()[0], false, new UTDensity(), DensityUnits.KgPerCubicMetre);
+                       () => BlockCalculations()[0], false, new UTDensity(), DensityUnits.Kgperm3);
 
             AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density",
-                       () => BlockCalculations()[1], false, new UTFactor(), FactorUnits.Percent);
+                       () => BlockCalculations()[1], false, new UTFactor(), FactorUnits.PerCent);
 
             AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in density",
-                       () => BlockCalculations()[3], false, new UTStandardDensity(), StandardDensityUnits.StandardKgPerCubicMetre);
+                       () => BlockCalculations()[3], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in density",
-                       () => BlockCalculations()[4], false, new UTStandardDensity(), StandardDensityUnits.StandardKgPerCubicMetre);
+                       () => BlockCalculations()[4], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in density",
-                       () => BlockCalculations()[5], false, new UTFactor(), FactorUnits.Percent);
+                       () => BlockCalculations()[5], false, new UTFactor(), FactorUnits.PerCent);
         }
         protected override void InitActivations()
         {
@@ -232,7 +232,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // formatted text.
             expAbsDensityDR[5] = (double)kfactor.InputUnit;
             expAbsDensityDR[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsDensity").OutputUnit[outputUnit], unitLabel);
-            expAbsDensityDR[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            expAbsDensityDR[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             expAbsDensityTable.Rows.Add(expAbsDensityDR);
 
@@ -249,7 +249,7 @@ namespace Mitevik.UncertaintyPlus.Library
             expAbsDensityDR[4] = "Normal";
             expAbsDensityDR[5] = (double)kfactor.InputUnit;
             expAbsDensityDR[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsStdDensity").OutputUnit[outputUnit], unitLabel);
-            expAbsDensityDR[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            expAbsDensityDR[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             expAbsDensityTable.Rows.Add(expAbsDensityDR);
 

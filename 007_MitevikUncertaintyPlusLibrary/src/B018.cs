@@ -212,28 +212,28 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             #region Left panel
 
-            this.kfactor = AddInput("Inputs", "KFactor", string.Format("{0} ({1})", "Coverage factor", "k"), 2d, true, new UTScalar(), ScalarUnits.k);//default display on
+            this.kfactor = AddInput("Inputs", "KFactor", string.Format("{0} ({1})", "Coverage factor", "k"), 2d, true, new UTScalar(), ScalarUnits.Scalar);//default display on
             AddInput("Inputs", "LvL", string.Format("{0}", "Level"), 4.11, false, new UTLength(), LengthUnits.m);//default display off
-            AddInput("Inputs", "LvP", string.Format("{0}", "Level"), 69.7, false, new UTFactor(), FactorUnits.PercentFactor);//default display off
+            AddInput("Inputs", "LvP", string.Format("{0}", "Level"), 69.7, false, new UTFactor(), FactorUnits.PerCent);//default display off
             AddInput("Inputs", "MaxLv", string.Format("{0}", "Maximum level"), 15, false, new UTLength(), LengthUnits.m);//default display off
-            AddInput("Inputs", "ULv", string.Format("{0} in {1}", "Uncertainty", "level"), 0.5, false, new UTFactor(), FactorUnits.PercentFactor);//default display off
+            AddInput("Inputs", "ULv", string.Format("{0} in {1}", "Uncertainty", "level"), 0.5, false, new UTFactor(), FactorUnits.PerCent);//default display off
             AddInput("Inputs", "PL", string.Format("{0}", "Probe length"), 4.5, false, new UTLength(), LengthUnits.m);//default display off
-            AddInput("Inputs", "T", string.Format("{0}", "Temperature"), 35, false, new UTTemperature(), TemperatureUnits.degC);//default display off
-            AddInput("Inputs", "Prod", string.Format("{0} {1}", "Product build up", "effect"), 0.0, false, new UTFactor(), FactorUnits.PercentFactor);//default display off
+            AddInput("Inputs", "T", string.Format("{0}", "Temperature"), 35, false, new UTTemperature(), TemperatureUnits.Celcius);//default display off
+            AddInput("Inputs", "Prod", string.Format("{0} {1}", "Product build up", "effect"), 0.0, false, new UTFactor(), FactorUnits.PerCent);//default display off
             AddInput("Inputs", "UBZ", string.Format("{0} {1}", "Transition zone", "effect"), 0.0, false, new UTLength(), LengthUnits.mm);//default display off
-            AddInput("Inputs", "DiE", string.Format("{0} {1}", "Dielectric", "effect"), 0.0, false, new UTFactor(), FactorUnits.PercentFactor);//default display off
-            AddInput("Inputs", "Lin", string.Format("{0}", "Linearity"), 0.05, false, new UTFactor(), FactorUnits.PercentFactor);//default display off
-            AddInput("Inputs", "Res", string.Format("{0}", "Resolution"), 0.05, false, new UTFactor(), FactorUnits.PercentFactor);//default display off
+            AddInput("Inputs", "DiE", string.Format("{0} {1}", "Dielectric", "effect"), 0.0, false, new UTFactor(), FactorUnits.PerCent);//default display off
+            AddInput("Inputs", "Lin", string.Format("{0}", "Linearity"), 0.05, false, new UTFactor(), FactorUnits.PerCent);//default display off
+            AddInput("Inputs", "Res", string.Format("{0}", "Resolution"), 0.05, false, new UTFactor(), FactorUnits.PerCent);//default display off
 
             #endregion
 
             #region Right Panel
-            AddInput("Pressure Transmitter", "DP", string.Format("{0}", "Differential pressure"), 1.025285258, false, new UTPressureU(), PressureUUnits.mmwg);//default display off
-            AddInput("Pressure Transmitter", "U_DP", string.Format("{0} in {1}", "Uncertainty", "differential pressure"), 0.00448, false, new UTPressureU(), PressureUUnits.mmwg);//default display off
-            AddInput("Pressure Transmitter", "g", string.Format("{0}", "Local gravity"), 9.80665, false, new UTAcceleration(), AccelerationUnits.ms2);//default display off
-            AddInput("Pressure Transmitter", "U_g", string.Format("{0} in {1}", "Uncertainty", "local gravity"), 0.00980665, false, new UTAcceleration(), AccelerationUnits.ms2);//default display off
-            AddInput("Pressure Transmitter", "p", string.Format("{0}", "Fluid density"), 1000, false, new UTDensity(), DensityUnits.kgm3);//default display off
-            AddInput("Pressure Transmitter", "U_p", string.Format("{0} in {1}", "Uncertainty", "fluid density"), 1, false, new UTDensity(), DensityUnits.kgm3);//default display off
+            AddInput("Pressure Transmitter", "DP", string.Format("{0}", "Differential pressure"), 1.025285258, false, new UTPressureU(), PressureUUnits.mmH2O);//default display off
+            AddInput("Pressure Transmitter", "U_DP", string.Format("{0} in {1}", "Uncertainty", "differential pressure"), 0.00448, false, new UTPressureU(), PressureUUnits.mmH2O);//default display off
+            AddInput("Pressure Transmitter", "g", string.Format("{0}", "Local gravity"), 9.80665, false, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);//default display off
+            AddInput("Pressure Transmitter", "U_g", string.Format("{0} in {1}", "Uncertainty", "local gravity"), 0.00980665, false, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);//default display off
+            AddInput("Pressure Transmitter", "p", string.Format("{0}", "Fluid density"), 1000, false, new UTDensity(), DensityUnits.Kgperm3);//default display off
+            AddInput("Pressure Transmitter", "U_p", string.Format("{0} in {1}", "Uncertainty", "fluid density"), 1, false, new UTDensity(), DensityUnits.Kgperm3);//default display off
             #endregion
         }
 
@@ -281,7 +281,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             AddOutput("Outputs", "StdAbsLevel", "Level", () => { return CalculateOutputs()[0][2]; }, true, new UTLength(), LengthUnits.m);//default display on
             AddOutput("Outputs", "ExpAbsLevel", "Level", () => { return CalculateOutputs()[0][0]; }, true, new UTLength(), LengthUnits.m);//default display on
-            AddOutput("Outputs", "ExpRelLevel", "Level", () => { return CalculateOutputs()[0][1]; }, true, new UTFactor(), FactorUnits.PercentFactor);//default display on
+            AddOutput("Outputs", "ExpRelLevel", "Level", () => { return CalculateOutputs()[0][1]; }, true, new UTFactor(), FactorUnits.PerCent);//default display on
         }
 
         #region Activation and Calculation
@@ -400,7 +400,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     {
                         if (this.Rosemount_3300.BoolValue) // Rosemount 3300 series
                         {
-                            double t = this.GetInput("T").InputUnit[TemperatureUnits.degC];
+                            double t = this.GetInput("T").InputUnit[TemperatureUnits.Celcius];
                             // For the 3300, the percentage-of-reading accuracy replaces the fixed
                             // value only when the probe is longer than 5 m. Otherwise the
                             // tabulated value is kept.
@@ -416,7 +416,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         else if (this.Rosemount_5300.BoolValue) // Rosemount 5300 series
                         {
                             double d = (inuse[1] / 100) * output;
-                            double t = this.GetInput("T").InputUnit[TemperatureUnits.degC];
+                            double t = this.GetInput("T").InputUnit[TemperatureUnits.Celcius];
 
                             // The larger of the fixed and percentage accuracies is used.
                             if (d > inuse[0])
@@ -438,7 +438,7 @@ namespace Mitevik.UncertaintyPlus.Library
                             // For the Eclipse 705, the probe length (mm) is used rather than the
                             // level, despite the local name.
                             double maxLevel = this.GetInput("PL").InputUnit[LengthUnits.mm];
-                            double t = this.GetInput("T").InputUnit[TemperatureUnits.degC];
+                            double t = this.GetInput("T").InputUnit[TemperatureUnits.Celcius];
                             // An extra 2.5 mm is added in both branches, so the accuracy always
                             // includes it.
                             double d = (inuse[1] / 100) * maxLevel + 2.5;
@@ -493,7 +493,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         }
                         else if (this.EndressHauser_FMP51.BoolValue) // Endress Hauser FMP51
                         {
-                            double t = this.GetInput("T").InputUnit[TemperatureUnits.degC];
+                            double t = this.GetInput("T").InputUnit[TemperatureUnits.Celcius];
 
                             if (rangeChoice == 1)
                             {
@@ -997,7 +997,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     double[] cItem = data[3];
                     double sum_all_2 = 0;
 
-                    string unit = " " + DensityUnits.kgm3.GetDescription();
+                    string unit = " " + DensityUnits.Kgperm3.GetDescription();
                     var r = t.NewRow();
                     r[0] = "U(ρ)";
                     r[1] = "Uncertainty in fluid density";
@@ -1024,7 +1024,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     t.Rows.Add(r);
                     sum_all_2 = sum_all_2 + Math.Pow(div[1] / PD_Div[1] * cItem[1], 2);
 
-                    unit = " " + AccelerationUnits.ms2.GetDescription();
+                    unit = " " + AccelerationUnits.mPerSecPerSec.GetDescription();
                     r = t.NewRow();
                     r[0] = "U(g)";
                     r[1] = "Uncertainty in local gravity";
@@ -1069,7 +1069,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The reported k is fixed at 2, even though the calculation uses the KFactor input.
             r[5] = 2;// k factor always 2
             r[6] = string.Format("{0} {1}", (double)this.GetOutput("ExpAbsLevel").OutputUnit[levelUnit], unit);
-            r[7] = ((double)this.GetOutput("ExpRelLevel").OutputUnit[FactorUnits.PercentFactor]).ToString() + " %";
+            r[7] = ((double)this.GetOutput("ExpRelLevel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             t.Rows.Add(r);
             this.OutputTable = t;
         }

@@ -36,10 +36,10 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // Inputs start at 0, so both outputs are 0 until values are entered.
-            densityInput = AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            standardDensityInput = AddInput("Inputs", "Standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.kg_per_cubic_metre);
-            uncertainityDensityInput = AddInput("Inputs", "Uncertainty in density", 0, true, new UTFactor(), FactorUnits.coverage_factor);
-            uncertainityStdDensityInput = AddInput("Inputs", "Uncertainty in standard density", 0, true, new UTFactor(), FactorUnits.coverage_factor);
+            densityInput = AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
+            standardDensityInput = AddInput("Inputs", "Standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            uncertainityDensityInput = AddInput("Inputs", "Uncertainty in density", 0, true, new UTFactor(), FactorUnits.PerCent);
+            uncertainityStdDensityInput = AddInput("Inputs", "Uncertainty in standard density", 0, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -55,8 +55,8 @@ namespace Mitevik.UncertaintyPlus.Library
             // Absolute uncertainty is the coverage factor times the density, e.g. 0.002 × 850
             // kg/m³ = 1.7 kg/m³. The lambda reads the inputs when the output is evaluated, so
             // InitInputs must have set the fields first.
-            AddOutput("Outputs", "AbsDensity", "Absolute uncertainty in line density", () => (uncertainityDensityInput.InputUnit * densityInput.InputUnit), true, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddOutput("Outputs", "AbsStdDensity", "Absolute uncertainty in standard density", () => (uncertainityStdDensityInput.InputUnit * standardDensityInput.InputUnit), true, new UTStandardDensity(), StandardDensityUnits.kg_per_cubic_metre);
+            AddOutput("Outputs", "AbsDensity", "Absolute uncertainty in line density", () => (uncertainityDensityInput.InputUnit * densityInput.InputUnit), true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "AbsStdDensity", "Absolute uncertainty in standard density", () => (uncertainityStdDensityInput.InputUnit * standardDensityInput.InputUnit), true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         protected override void InitActivations()

@@ -54,67 +54,67 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",
                        2, true,
-                       new UTScalar(), ScalarUnits.None);
+                       new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "WC", "Water cut",
                        10, true,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
 
             // ISO 3171
             AddInput("ISO 3171 Sample Uncertainty", "grabs", "Number of grabs",
                        10000, false,
-                       new UTScalar(), ScalarUnits.None);
+                       new UTScalar(), ScalarUnits.Scalar);
             AddInput("ISO 3171 Sample Uncertainty", "analyses", "Number of analyses",
                        2, false,
-                       new UTScalar(), ScalarUnits.None);
+                       new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Relative Systematic Uncertainty", "as", "Non-homogeneity of water content",
                        1, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Systematic Uncertainty", "bs", "Effects of sampling method (Clause 8)",
                        1, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Systematic Uncertainty", "hs", "Effects of sampling method (Clause 11)",
                        2, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Systematic Uncertainty", "fs", "Sampling handling effects",
                        1, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Systematic Uncertainty", "gs", "Laboratory analysis effects",
                        1, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Relative Random Uncertainty", "ar", "Non-homogeneity of water content",
                        5, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Random Uncertainty", "br", "Effects of sampling method (Clause 8)",
                        2, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Random Uncertainty", "dr", "Uncertainty of volume in each grab",
                        10, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Random Uncertainty", "cr", "Non-proportional flow effects",
                        2, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Random Uncertainty", "hr", "Effects of sampling method (Clause 11)",
                        2, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Random Uncertainty", "fr", "Sampling handling effects",
                        1, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Relative Random Uncertainty", "gr", "Laboratory analysis effects",
                        8, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Manual Sample Uncertainty", "U_smp", "Sampling",
                        0.1, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Analysis Uncertainty", "U_rpt", "Repeatability",
                        1, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
             AddInput("Analysis Uncertainty", "U_rpd", "Reproducibility",
                        1, false,
-                       new UTFactor(), FactorUnits.Percent);
+                       new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -129,12 +129,12 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             AddOutput("Outputs", "Water Cut", "Water Cut",
                        () => { return (double)GetInput("WC").InputUnit; },
-                       false, new UTFactor(), FactorUnits.Percent);
+                       false, new UTFactor(), FactorUnits.PerCent);
             // CalculateOutputs runs again on every read of this output, so each read reflects the
             // current inputs and options.
             AddOutput("Outputs", "ExpRelUnc", "Water Cut",
                        () => { return CalculateOutputs()[0]; },
-                       false, new UTFactor(), FactorUnits.Percent);
+                       false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -277,12 +277,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Water Cut";
             // Both values are shown in percent through the OutputUnit indexer, not in the internal
             // factor unit.
-            row[2] = String.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.Percent], "%");
+            row[2] = String.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
             row[4] = "Normal";
             // The coverage factor is shown as entered, but CalculateOutputs never multiplies by
             // it.
             row[5] = (double)kfactor.InputUnit;
-            row[7] = String.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.Percent], "%");
+            row[7] = String.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
 
             table.Rows.Add(row);
             OutputTable = table;

@@ -995,23 +995,23 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             this.kfactor = base.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0d, true, new UTScalar(), ScalarUnits.Scalar);
 
-            base.AddInput("Inputs", "qm", "Mass flow rate", 5000d, true, new UTMassPerTime(), MassPerTimeUnits.KgPerHour);
-            base.AddInput("Inputs", "Pcal", "Calibration pressure", 1d, true, new UTPressureU(), PressureUUnits.Bar);
+            base.AddInput("Inputs", "qm", "Mass flow rate", 5000d, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            base.AddInput("Inputs", "Pcal", "Calibration pressure", 1d, true, new UTPressureU(), PressureUUnits.bar);
             base.AddInput("Inputs", "deltaT", "Temperature difference", 10d, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin).Description = "The maximum operational fluid temperature variation from meter zero";
-            base.AddInput("Inputs", "calref", "Reference uncertainty", 0.05d, true, new UTFactor(), FactorUnits.Percent).Description = "The reference uncertainty in calibration of coriolis meter";
-            base.AddInput("Inputs", "calerr", "Calibration error uncertainty", 0.05d, true, new UTFactor(), FactorUnits.Percent).Description = "The uncertainty due to uncorrected small errors observed in calibration process";
-            base.AddInput("Inputs", "drift", "Drift", 0.05d, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Inputs", "inst", "Installation effects", 0.1d, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Inputs", "comp", "Flow computer uncertainty", 0.01d, true, new UTFactor(), FactorUnits.Percent).Description = "The uncertainty due to flow computer calculations/ data logging";
-            base.AddInput("Inputs", "pb", "Standard density", 800d, true, new UTStandardDensity(), StandardDensityUnits.KgpercubicM);
-            base.AddInput("Inputs", "U_ps", "Uncertainty in standard density", 0.6d, true, new UTStandardDensity(), StandardDensityUnits.KgpercubicM);
-            base.AddInput("Inputs", "P", "Pressure", 50d, true, new UTPressureU(), PressureUUnits.Bar);
+            base.AddInput("Inputs", "calref", "Reference uncertainty", 0.05d, true, new UTFactor(), FactorUnits.PerCent).Description = "The reference uncertainty in calibration of coriolis meter";
+            base.AddInput("Inputs", "calerr", "Calibration error uncertainty", 0.05d, true, new UTFactor(), FactorUnits.PerCent).Description = "The uncertainty due to uncorrected small errors observed in calibration process";
+            base.AddInput("Inputs", "drift", "Drift", 0.05d, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Inputs", "inst", "Installation effects", 0.1d, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Inputs", "comp", "Flow computer uncertainty", 0.01d, true, new UTFactor(), FactorUnits.PerCent).Description = "The uncertainty due to flow computer calculations/ data logging";
+            base.AddInput("Inputs", "pb", "Standard density", 800d, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            base.AddInput("Inputs", "U_ps", "Uncertainty in standard density", 0.6d, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            base.AddInput("Inputs", "P", "Pressure", 50d, true, new UTPressureU(), PressureUUnits.bar);
 
-            base.AddInput("Transmitter", "QmMax", "Maximum flow rate", 100000d, false, new UTMassPerTime(), MassPerTimeUnits.KgPerHour);
-            base.AddInput("Transmitter", "Acc", "Flow accuracy", 0.1d, false, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Transmitter", "Zstab", "Zero stability", 10d, false, new UTMassPerTime(), MassPerTimeUnits.KgPerHour);
-            base.AddInput("Transmitter", "TE", "Temperature effect (% Qmax)", 0.0005d, false, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Transmitter", "PE", "Pressure effect (% readng/bar)", -0.005d, false, new UTFactor(), FactorUnits.Percent);
+            base.AddInput("Transmitter", "QmMax", "Maximum flow rate", 100000d, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            base.AddInput("Transmitter", "Acc", "Flow accuracy", 0.1d, false, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Transmitter", "Zstab", "Zero stability", 10d, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            base.AddInput("Transmitter", "TE", "Temperature effect (% Qmax)", 0.0005d, false, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Transmitter", "PE", "Pressure effect (% readng/bar)", -0.005d, false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -1026,14 +1026,14 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Every output calls CalculateOutputs separately and picks one element, so the indices
             // must follow the layout returned there.
-            base.AddOutput("Outputs", "MassFlowRate", "Mass", () => { return this.CalculateOutputs()[0][3]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-            base.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => { return this.CalculateOutputs()[0][2]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-            base.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => { return this.CalculateOutputs()[0][0]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-            base.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => { return this.CalculateOutputs()[0][1]; }, false, new UTFactor(), FactorUnits.Percent);
-            base.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => { return this.CalculateOutputs()[1][3]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetersPerSecond);
-            base.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => { return this.CalculateOutputs()[1][2]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetersPerSecond);
-            base.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => { return this.CalculateOutputs()[1][0]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetersPerSecond);
-            base.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => { return this.CalculateOutputs()[1][1]; }, false, new UTFactor(), FactorUnits.Percent);
+            base.AddOutput("Outputs", "MassFlowRate", "Mass", () => { return this.CalculateOutputs()[0][3]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => { return this.CalculateOutputs()[0][2]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => { return this.CalculateOutputs()[0][0]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => { return this.CalculateOutputs()[0][1]; }, false, new UTFactor(), FactorUnits.PerCent);
+            base.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => { return this.CalculateOutputs()[1][3]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            base.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => { return this.CalculateOutputs()[1][2]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            base.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => { return this.CalculateOutputs()[1][0]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            base.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => { return this.CalculateOutputs()[1][1]; }, false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -1131,7 +1131,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // qm above the meter's maximum flow Q1 leaves all three results NaN instead of
             // reporting an uncertainty outside the meter range.
             double[] qmUnc = new double[] { double.NaN, double.NaN, double.NaN };
-            if (qm_input.InputUnit[MassPerTimeUnits.KgPerHour] <= Q1)
+            if (qm_input.InputUnit[MassPerTimeUnits.KgPerhr] <= Q1)
             {
                 qmUnc = CommonFunctions.Fun_Comb_Unc(AbsUncompQm, qmDist, qmVar, qm, this.kfactor.InputUnit);
             }
@@ -1174,7 +1174,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The current flow in kg/h is used as the denominator in every "zero stability as % of
             // flow" term. A zero flow gives infinity, which then goes through the accuracy terms.
-            double LowFlow = this.GetInput("qm").InputUnit[MassPerTimeUnits.KgPerHour];
+            double LowFlow = this.GetInput("qm").InputUnit[MassPerTimeUnits.KgPerhr];
             if (inuse != null)
             {
                 if (this.MicroMotionOption.BoolValue)
@@ -1464,13 +1464,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 // tables. Columns 0, 4 and 5 are zero, so the low-flow band never applies.
                 return new double[] {
                     0,
-                    this.GetInput("QmMax").InputUnit[MassPerTimeUnits.KgPerHour],
-                    this.GetInput("Zstab").InputUnit[MassPerTimeUnits.KgPerHour],
-                    this.GetInput("Acc").InputUnit[FactorUnits.Percent],
+                    this.GetInput("QmMax").InputUnit[MassPerTimeUnits.KgPerhr],
+                    this.GetInput("Zstab").InputUnit[MassPerTimeUnits.KgPerhr],
+                    this.GetInput("Acc").InputUnit[FactorUnits.PerCent],
                     0,
                     0,
-                    this.GetInput("TE").InputUnit[FactorUnits.Percent],
-                    this.GetInput("PE").InputUnit[FactorUnits.Percent]
+                    this.GetInput("TE").InputUnit[FactorUnits.PerCent],
+                    this.GetInput("PE").InputUnit[FactorUnits.PerCent]
                 };
             }
             else
@@ -1569,7 +1569,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // call.
             for (int i = 0; i < abscomps.Length; i++)
             {
-                abscomps[i] = new UTMassPerTime().Convert(abscomps[i], MassPerTimeUnits.KgPerSecond, (MassPerTimeUnits)qm.Units);
+                abscomps[i] = new UTMassPerTime().Convert(abscomps[i], MassPerTimeUnits.KgPers, (MassPerTimeUnits)qm.Units);
             }
 
             DataRow row;
@@ -1683,7 +1683,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // From this point the unit string names density units, so any row added after this
                 // point would be labelled with density units.
-                unit = " " + EnumHelper.GetDescription(StandardDensityUnits.KgpercubicM);
+                unit = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
                 row = dt2.NewRow();
                 row[0] = "ρb";
                 row[1] = "Standard density";
@@ -1745,12 +1745,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)this.GetOutput("MassExpAbsUnc").OutputUnit[qm.Units], unit);
-            row[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dtOutput.Rows.Add(row);
 
             if (this.GetOptionGroup("ShowStdVol").GetOption("Yes").BoolValue)
             {
-                unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.CubicMetersPerSecond);
+                unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
                 row = dtOutput.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
@@ -1759,7 +1759,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)this.kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)this.GetOutput("StdExpAbsUnc").OutputUnit, unit);
-                row[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                row[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 dtOutput.Rows.Add(row);
             }
             this.OutputTable = dtOutput;

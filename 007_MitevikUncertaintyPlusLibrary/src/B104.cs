@@ -57,17 +57,17 @@ namespace Mitevik.UncertaintyPlus.Library
             // looked up by its key through GetInput, so the keys here must match those lookups
             // exactly.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
-            massFlowRate = AddInput("Inputs", "qm", "Mass flow rate", 200, true, new UTMassPerTime(), MassPerTimeUnits.TonneHour);
+            massFlowRate = AddInput("Inputs", "qm", "Mass flow rate", 200, true, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr);
             AddInput("Meter Proving Data", "Cal_runs", "Calibration runs", 5, true, new UTScalar(), ScalarUnits.Scalar).Description = "";
-            AddInput("Meter Proving Data", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Inputs", "StdDensity", "Standard density", 0, true,new UTStandardDensity(),StandardDensityUnits.KilogramPerCubicMetre).Description = "** Will come from B012 **";
-            AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMetre).Description = "** Will come from B012 **";
-            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "** Will come from B701 **";
+            AddInput("Meter Proving Data", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "StdDensity", "Standard density", 0, true,new UTStandardDensity(),StandardDensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "** Will come from B701 **";
         }
 
         protected override void InitConstants()
@@ -84,14 +84,14 @@ namespace Mitevik.UncertaintyPlus.Library
             // current inputs. The second index selects the value from the layout documented on
             // BlockCalculations: 0 is expanded absolute uncertainty, 1 is expanded relative
             // uncertainty, 2 is standard absolute uncertainty and 3 is the rate itself.
-            AddOutput("Outputs", "StdFlowRate", "Standard volume", delegate () { return BlockCalculations()[1][3]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerHour);
-            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", delegate () { return BlockCalculations()[1][2]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerHour);
-            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", delegate () { return BlockCalculations()[1][0]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerHour);
-            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", delegate () { return BlockCalculations()[1][1]; }, false, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "MassFlowRate", "Mass", delegate () { return BlockCalculations()[0][3]; }, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", delegate () { return BlockCalculations()[0][2]; }, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "MassExpAbsUnc", "Mass",delegate() { return BlockCalculations()[0][0]; }, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "MassExpRelUnc", "Mass", delegate () { return BlockCalculations()[0][1]; }, false, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "StdFlowRate", "Standard volume", delegate () { return BlockCalculations()[1][3]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", delegate () { return BlockCalculations()[1][2]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", delegate () { return BlockCalculations()[1][0]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", delegate () { return BlockCalculations()[1][1]; }, false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "MassFlowRate", "Mass", delegate () { return BlockCalculations()[0][3]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", delegate () { return BlockCalculations()[0][2]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassExpAbsUnc", "Mass",delegate() { return BlockCalculations()[0][0]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassExpRelUnc", "Mass", delegate () { return BlockCalculations()[0][1]; }, false, new UTFactor(), FactorUnits.PerCent);
 
         }
 
@@ -336,7 +336,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Only the mass flow rate row writes its value and standard uncertainty as text with
             // the unit appended. Every other row stores plain numbers.
-            string units = " " +EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond);
+            string units = " " +EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             newRow = inputTable2.NewRow();
             newRow["Input"] = "Qm";
             newRow["Description"] = "Mass flow rate";
@@ -394,7 +394,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
             
-            string units = EnumHelper.GetDescription(StandardVolumePerTimeUnits.MetreCubedPerHour);
+            string units = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             DataRow newRow = outputTable.NewRow();
             newRow["Output"] = "qs";
             newRow["Description"] = "Standard volume flow rate";
@@ -407,10 +407,10 @@ namespace Mitevik.UncertaintyPlus.Library
             newRow["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, units);
             // The relative uncertainty is read explicitly in percent so the " %" suffix stays
             // correct whatever unit the output holds.
-            newRow["Relative Uncertainty"] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            newRow["Relative Uncertainty"] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(newRow);
 
-            units = EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond);
+            units = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             newRow = outputTable.NewRow();
             newRow["Output"] = "qm";
             newRow["Description"] = "Mass flow rate";
@@ -419,7 +419,7 @@ namespace Mitevik.UncertaintyPlus.Library
             newRow["Distribution"] = "Normal";
             newRow["k Factor"] = (double)kfactor.InputUnit;
             newRow["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, units);
-            newRow["Relative Uncertainty"] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            newRow["Relative Uncertainty"] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(newRow);
             
             OutputTable = outputTable;

@@ -163,29 +163,29 @@ namespace Mitevik.UncertaintyPlus.Library
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
 
             //Inputs
-            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.Barg);
-            AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1, true, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.per_C);
+            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
             // K0–K2 are passed to the API1980 and IP sub-calculations and are user-editable only
             // for the Other product group.
             AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
 
             // Prerequisites
-            AddInput("Prerequisites", "Pm", "Meter pressure", 20, true, new UTPressureU(), PressureUUnits.Barg);
-            AddInput("Prerequisites", "Tm", "Meter temperature", 25, true, new UTTemperature(), TemperatureUnits.degC);
-            AddInput("Prerequisites", "Pd", "Measured mixture density", 916, true, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Prerequisites", "qm", "Mixture mass flow rate", 100000, true, new UTMassPerTime(), MassPerTimeUnits.kg_h);
-            AddInput("Prerequisites", "WC", "Measured water cut", 31.3188, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(), PressureUUnits.Barg);
-            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.400655712551, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
-            AddInput("Prerequisites", "U_Pd", "Uncertainty in measured density", 0.492368696541, true, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Prerequisites", "U_qm", "Uncertainty in mixture volume flow rate", 185.6824358329, true, new UTMassPerTime(), MassPerTimeUnits.kg_h);
-            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 2.009975124224, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Prerequisites", "Pm", "Meter pressure", 20, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "Tm", "Meter temperature", 25, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Pd", "Measured mixture density", 916, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "qm", "Mixture mass flow rate", 100000, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddInput("Prerequisites", "WC", "Measured water cut", 31.3188, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.400655712551, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
+            AddInput("Prerequisites", "U_Pd", "Uncertainty in measured density", 0.492368696541, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_qm", "Uncertainty in mixture volume flow rate", 185.6824358329, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 2.009975124224, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         #endregion Input
@@ -208,9 +208,9 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Each intermediate re-runs BlockCalculations and reads row 10. The whole calculation
             // is repeated per value.
-            AddIntermediate("Intermediates", "pwm", "Water density", () => { return BlockCalculations()[10][0]; }, true, new UTDensity(), DensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "pom", "Oil density", () => { return BlockCalculations()[10][1]; }, true, new UTDensity(), DensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "postd", "Oil standard density", () => { return BlockCalculations()[10][2]; }, true, new UTDensity(), DensityUnits.kg_m3);
+            AddIntermediate("Intermediates", "pwm", "Water density", () => { return BlockCalculations()[10][0]; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "pom", "Oil density", () => { return BlockCalculations()[10][1]; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "postd", "Oil standard density", () => { return BlockCalculations()[10][2]; }, true, new UTDensity(), DensityUnits.Kgperm3);
             AddIntermediate("Intermediates", "xmw", "Water mass fraction", () => { return BlockCalculations()[10][3]; }, true, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "xmo", "Oil mass fraction", () => { return BlockCalculations()[10][4]; }, true, new UTScalar(), ScalarUnits.Scalar);
         }
@@ -222,26 +222,26 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             //Output - Mass
-            AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => { return BlockCalculations()[0][3]; }, false, new UTMassPerTime(), MassPerTimeUnits.kg_s);
+            AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => { return BlockCalculations()[0][3]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
             // Every output also recomputes the full block; the inner index selects 0 expanded abs,
             // 1 expanded rel, 2 std abs, 3 value.
-            AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[0][2]; }, false, new UTMassPerTime(), MassPerTimeUnits.kg_s);
-            AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => { return BlockCalculations()[0][0]; }, false, new UTMassPerTime(), MassPerTimeUnits.kg_s);
-            AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass", () => { return BlockCalculations()[0][1]; }, false, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => { return BlockCalculations()[1][3]; }, false, new UTMassPerTime(), MassPerTimeUnits.kg_s);
-            AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[1][2]; }, false, new UTMassPerTime(), MassPerTimeUnits.kg_s);
-            AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => { return BlockCalculations()[1][0]; }, false, new UTMassPerTime(), MassPerTimeUnits.kg_s);
-            AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => { return BlockCalculations()[1][1]; }, false, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[0][2]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => { return BlockCalculations()[0][0]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass", () => { return BlockCalculations()[0][1]; }, false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => { return BlockCalculations()[1][3]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[1][2]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => { return BlockCalculations()[1][0]; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => { return BlockCalculations()[1][1]; }, false, new UTFactor(), FactorUnits.PerCent);
 
             //Output - Volume
-            AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => { return BlockCalculations()[2][3]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_h);
-            AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[2][2]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_h);
-            AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => { return BlockCalculations()[2][0]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_h);
-            AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => { return BlockCalculations()[2][1]; }, false, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => { return BlockCalculations()[3][3]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_h);
-            AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[3][2]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_h);
-            AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => { return BlockCalculations()[3][0]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_h);
-            AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => { return BlockCalculations()[3][1]; }, false, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => { return BlockCalculations()[2][3]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[2][2]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => { return BlockCalculations()[2][0]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => { return BlockCalculations()[2][1]; }, false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => { return BlockCalculations()[3][3]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[3][2]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => { return BlockCalculations()[3][0]; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => { return BlockCalculations()[3][1]; }, false, new UTFactor(), FactorUnits.PerCent);
         }
 
         #endregion Output
@@ -867,7 +867,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var pd11 = values[8];
             var pd01 = values[9];
 
-            var uom = " " + EnumHelper.GetDescription(PressureUUnits.Barg);
+            var uom = " " + EnumHelper.GetDescription(PressureUUnits.bar);
             var nr = dtablecls.NewRow();
             nr[0] = "Pm";
             nr[1] = "Coriolis meter pressure";
@@ -884,7 +884,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // standard uncertainty under the assumption of uncorrelated inputs.
             uncSum2 += Math.Pow((x[0] / PD_Div[0]) * pd00[0], 2);
 
-            uom = " " + EnumHelper.GetDescription(TemperatureUnits.degC);
+            uom = " " + EnumHelper.GetDescription(TemperatureUnits.Celcius);
             nr = dtablecls.NewRow();
             nr[0] = "Tm";
             nr[1] = "Coriolis meter temperature";
@@ -898,7 +898,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[1] / PD_Div[1]) * pd00[1], 2);
 
-            uom = " " + EnumHelper.GetDescription(DensityUnits.kg_m3);
+            uom = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             nr = dtablecls.NewRow();
             nr[0] = "P,mix,m";
             nr[1] = "Coriolis meter mixture density";
@@ -912,7 +912,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[2] / PD_Div[2]) * pd00[2], 2);
 
-            uom = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_h);
+            uom = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             nr = dtablecls.NewRow();
             nr[0] = "Qm,mix,m";
             nr[1] = "Coriolis meter mass flowrate";
@@ -940,7 +940,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[4] / PD_Div[4]) * pd00[4], 2);
 
-            uom = " " + EnumHelper.GetDescription(StandardDensityUnits.kg_m3);
+            uom = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
             nr = dtablecls.NewRow();
             nr[0] = "Pw,std";
             nr[1] = "Water standard density at at 15°C";
@@ -1019,7 +1019,7 @@ namespace Mitevik.UncertaintyPlus.Library
             #region input uncertainty settings for mass flow rate (water)
             uncSum2 = 0;
 
-            uom = " " + EnumHelper.GetDescription(PressureUUnits.Barg);
+            uom = " " + EnumHelper.GetDescription(PressureUUnits.bar);
             nr = dtablemas.NewRow();
             nr[0] = "Pm";
             nr[1] = "Coriolis meter pressure";
@@ -1033,7 +1033,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[0] / PD_Div[0]) * pd10[0], 2);
 
-            uom = " " + EnumHelper.GetDescription(TemperatureUnits.degC);
+            uom = " " + EnumHelper.GetDescription(TemperatureUnits.Celcius);
             nr = dtablemas.NewRow();
             nr[0] = "Tm";
             nr[1] = "Coriolis meter temperature";
@@ -1047,7 +1047,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[1] / PD_Div[1]) * pd10[1], 2);
 
-            uom = " " + EnumHelper.GetDescription(DensityUnits.kg_m3);
+            uom = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             nr = dtablemas.NewRow();
             nr[0] = "P,mix,m";
             nr[1] = "Coriolis meter mixture density";
@@ -1061,7 +1061,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[2] / PD_Div[2]) * pd10[2], 2);
 
-            uom = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_h);
+            uom = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             nr = dtablemas.NewRow();
             nr[0] = "Qm,mix,m";
             nr[1] = "Coriolis meter mass flowrate";
@@ -1088,7 +1088,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[4] / PD_Div[4]) * pd10[4], 2);
 
-            uom = " " + EnumHelper.GetDescription(StandardDensityUnits.kg_m3);
+            uom = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
             nr = dtablemas.NewRow();
             nr[0] = "Pw,std";
             nr[1] = "Water standard density at at 15°C";
@@ -1488,7 +1488,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}",
                                   (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[massInput.Units],
                                   uom);
-            dr[7] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            dr[7] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
 
             outputTable.Rows.Add(dr);
 
@@ -1507,12 +1507,12 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}",
                                   (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[massInput.Units],
                                   uom);
-            dr[7] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            dr[7] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
 
             outputTable.Rows.Add(dr);
 
             // Volume rows print OutputUnit directly, labelled m3/h.
-            uom = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_h);
+            uom = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             dr = outputTable.NewRow();
 
             dr[0] = "qso";
@@ -1528,7 +1528,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}",
                                   (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit,
                                   uom);
-            dr[7] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            dr[7] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
 
             outputTable.Rows.Add(dr);
 
@@ -1547,7 +1547,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}",
                                   (double)GetOutput("StdWaterExpAbsUnc").OutputUnit,
                                   uom);
-            dr[7] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            dr[7] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
 
             outputTable.Rows.Add(dr);
             #endregion Output uncertainty settings

@@ -66,48 +66,48 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Default);
-            this.AddInput("Inputs", "Din", "Internal meter diameter", 247.57, true, new UTLength(), LengthUnits.Millimeter);
-            this.AddInput("Inputs", "U_Din", "Uncertainty in internal meter diameter", 0.1, true, new UTLength(), LengthUnits.Millimeter);
-            this.AddInput("Inputs", "Dex", "External meter diameter", 301.2, true, new UTLength(), LengthUnits.Millimeter);
-            this.AddInput("Inputs", "U_Dex", "Uncertainty in external meter diameter", 6.2, true, new UTLength(), LengthUnits.Millimeter);
-            this.AddInput("Inputs", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Default);
-            this.AddInput("Inputs", "v", "Velocity", 30, true, new UTVelocity(), VelocityUnits.Default);
-            this.AddInput("Inputs", "Pcal", "Calibration pressure", 40, true, new UTPressureU(), PressureUUnits.PSIG);
-            this.AddInput("Inputs", "U_Pcal", "Uncertainty in calibration pressure", 0.4, true, new UTPressureU(), PressureUUnits.PSIG);
-            this.AddInput("Inputs", "Tcal", "Calibration temperature", 32, true, new UTTemperature(), TemperatureUnits.DegreeF);
-            this.AddInput("Inputs", "U_Tcal", "Uncertainty in calibration temperature", 1, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegreeF);
-            this.AddInput("Inputs", "TC", "Temperature coefficient", 0.00001093, true, new UTPerTemperature(), PerTemperatureUnits.PerDegreeF);
-            this.AddInput("Inputs", "U_TC", "Uncertainty in temperature coefficient", 0.000001093, true, new UTPerTemperature(), PerTemperatureUnits.PerDegreeF);
+            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "Din", "Internal meter diameter", 247.57, true, new UTLength(), LengthUnits.mm);
+            this.AddInput("Inputs", "U_Din", "Uncertainty in internal meter diameter", 0.1, true, new UTLength(), LengthUnits.mm);
+            this.AddInput("Inputs", "Dex", "External meter diameter", 301.2, true, new UTLength(), LengthUnits.mm);
+            this.AddInput("Inputs", "U_Dex", "Uncertainty in external meter diameter", 6.2, true, new UTLength(), LengthUnits.mm);
+            this.AddInput("Inputs", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "v", "Velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            this.AddInput("Inputs", "Pcal", "Calibration pressure", 40, true, new UTPressureU(), PressureUUnits.psia);
+            this.AddInput("Inputs", "U_Pcal", "Uncertainty in calibration pressure", 0.4, true, new UTPressureU(), PressureUUnits.psia);
+            this.AddInput("Inputs", "Tcal", "Calibration temperature", 32, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            this.AddInput("Inputs", "U_Tcal", "Uncertainty in calibration temperature", 1, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Fahrenheit);
+            this.AddInput("Inputs", "TC", "Temperature coefficient", 0.00001093, true, new UTPerTemperature(), PerTemperatureUnits.Fahrenheit);
+            this.AddInput("Inputs", "U_TC", "Uncertainty in temperature coefficient", 0.000001093, true, new UTPerTemperature(), PerTemperatureUnits.Fahrenheit);
             this.AddInput("Inputs", "E", "Young's modulus", 210, true, new UTPressureU(), PressureUUnits.GPa);
             this.AddInput("Inputs", "U_E", "Uncertainty in young's modulus", 6.3, true, new UTPressureU(), PressureUUnits.GPa);
-            this.AddInput("Inputs", "vega", "Poisson's ratio", 0.3, true, new UTScalar(), ScalarUnits.Default);
-            this.AddInput("Uncertainty parameters", "U_cal", "Calibration", 0.3, true, new UTFactor(), FactorUnits.Default);
-            this.AddInput("Uncertainty parameters", "U_lin", "Linearity", 0.2, true, new UTFactor(), FactorUnits.Default);
-            this.AddInput("Uncertainty parameters", "U_acc", "Accuracy", 0.1, true, new UTFactor(), FactorUnits.Default);
-            this.AddInput("Uncertainty parameters", "U_d", "Drift", 0.1, true, new UTFactor(), FactorUnits.Default);
-            this.AddInput("Uncertainty parameters", "U_comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Default);
-            this.AddInput("Uncertainty parameters", "U_rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.Default);
-            this.AddInput("Uncertainty parameters", "U_inst", "Installation effects", 0.3, true, new UTFactor(), FactorUnits.Default);
-            this.AddInput("Prerequisites", "P", "Meter pressure", 20, true, new UTPressureU(), PressureUUnits.PSIG);
-            this.AddInput("Prerequisites", "U_P", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(), PressureUUnits.PSIG);
-            this.AddInput("Prerequisites", "T", "Meter temperature", 25, true, new UTTemperature(), TemperatureUnits.DegreeF);
-            this.AddInput("Prerequisites", "U_T", "Uncertainty in meter temperature", 0.400655712551, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegreeFDifference);
-            this.AddInput("Prerequisites", "pl", "Density", 916, true, new UTDensity(), DensityUnits.Default);
-            this.AddInput("Prerequisites", "U_pl", "Uncertainty in line density", 0.492368696541, true, new UTDensity(), DensityUnits.Default);
+            this.AddInput("Inputs", "vega", "Poisson's ratio", 0.3, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Uncertainty parameters", "U_cal", "Calibration", 0.3, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "U_lin", "Linearity", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "U_acc", "Accuracy", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "U_d", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "U_comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "U_rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "U_inst", "Installation effects", 0.3, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Prerequisites", "P", "Meter pressure", 20, true, new UTPressureU(), PressureUUnits.psia);
+            this.AddInput("Prerequisites", "U_P", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(), PressureUUnits.psia);
+            this.AddInput("Prerequisites", "T", "Meter temperature", 25, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            this.AddInput("Prerequisites", "U_T", "Uncertainty in meter temperature", 0.400655712551, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Fahrenheit);
+            this.AddInput("Prerequisites", "pl", "Density", 916, true, new UTDensity(), DensityUnits.Kgperm3);
+            this.AddInput("Prerequisites", "U_pl", "Uncertainty in line density", 0.492368696541, true, new UTDensity(), DensityUnits.Kgperm3);
             // VCF and ECF start at 0, which zeroes the standard volume and energy results until
             // they are set.
-            this.AddInput("Prerequisites", "VCF", 00, true, new UTScalar(), ScalarUnits.Default);
-            this.AddInput("Prerequisites", "U_VCF", "Uncertainty in VCF ", 00, true, new UTScalar(), ScalarUnits.Default);
-            this.AddInput("Prerequisites", "ECF", 00, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MMBtuPerCubicFoot);
-            this.AddInput("Prerequisites", "U_ECF", "Uncertainty in ECF ", 00, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MMBtuPerCubicFoot);
+            this.AddInput("Prerequisites", "VCF", 00, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Prerequisites", "U_VCF", "Uncertainty in VCF ", 00, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Prerequisites", "ECF", 00, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MMBtuperft3);
+            this.AddInput("Prerequisites", "U_ECF", "Uncertainty in ECF ", 00, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MMBtuperft3);
 
         }
 
         protected override void InitConstants()
         {
-            this.AddConstant("C1", () => 443, true, new UTTemperature(), TemperatureUnits.DegreeR);
-            this.AddConstant("D1", () => 543, true, new UTTemperature(), TemperatureUnits.DegreeR);
+            this.AddConstant("C1", () => 443, true, new UTTemperature(), TemperatureUnits.Rankine);
+            this.AddConstant("D1", () => 543, true, new UTTemperature(), TemperatureUnits.Rankine);
         }
 
         protected override void InitIntermediates()
@@ -119,22 +119,22 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Each output lambda reruns the whole BlockCalculations, including the sensitivity
             // loop, so reading all sixteen outputs repeats it sixteen times.
-            this.AddOutput("Outputs", "VolumeFlow", "Volume flow rate", () => BlockCalculations()[0][3], false, new UTVolumePerTime(), VolumePerTimeUnits.Default);
-            this.AddOutput("Outputs", "ObVolStdAbs", "Volume absolute uncertainty", () => BlockCalculations()[0][2], false, new UTVolumePerTime(), VolumePerTimeUnits.Default);
-            this.AddOutput("Outputs", "ObVolExpAbs", "Mass", () => BlockCalculations()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.Default);
-            this.AddOutput("Outputs", "ObVolExpRel", "Mass", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.Default);
-            this.AddOutput("Outputs", "MassFlow", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(), MassPerTimeUnits.Default);
-            this.AddOutput("Outputs", "MassStdAbs", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTMassPerTime(), MassPerTimeUnits.Default);
-            this.AddOutput("Outputs", "MassExpAbs", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.Default);
-            this.AddOutput("Outputs", "MassExpRel", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.Default);
-            this.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[2][3], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Default);
-            this.AddOutput("Outputs", "StdStdAbs", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Default);
-            this.AddOutput("Outputs", "StdExpAbs", "Standard volume", () => BlockCalculations()[2][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Default);
-            this.AddOutput("Outputs", "StdExpRel", "Standard volume", () => BlockCalculations()[2][1], false, new UTFactor(), FactorUnits.Default);
-            this.AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[3][3], false, new UTEnergyPerTime(), EnergyPerTimeUnits.Default);
-            this.AddOutput("Outputs", "EnergyStdAbs", "Energy absolute uncertainty", () => BlockCalculations()[3][2], false, new UTEnergyPerTime(), EnergyPerTimeUnits.Default);
-            this.AddOutput("Outputs", "EnergyExpAbs", "Energy volume", () => BlockCalculations()[3][0], false, new UTEnergyPerTime(), EnergyPerTimeUnits.Default);
-            this.AddOutput("Outputs", "EnergyExpRel", "Energy volume", () => BlockCalculations()[3][1], false, new UTFactor(), FactorUnits.Default);
+            this.AddOutput("Outputs", "VolumeFlow", "Volume flow rate", () => BlockCalculations()[0][3], false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "ObVolStdAbs", "Volume absolute uncertainty", () => BlockCalculations()[0][2], false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "ObVolExpAbs", "Mass", () => BlockCalculations()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "ObVolExpRel", "Mass", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.PerCent);
+            this.AddOutput("Outputs", "MassFlow", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            this.AddOutput("Outputs", "MassStdAbs", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            this.AddOutput("Outputs", "MassExpAbs", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            this.AddOutput("Outputs", "MassExpRel", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.PerCent);
+            this.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[2][3], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "StdStdAbs", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "StdExpAbs", "Standard volume", () => BlockCalculations()[2][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "StdExpRel", "Standard volume", () => BlockCalculations()[2][1], false, new UTFactor(), FactorUnits.PerCent);
+            this.AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[3][3], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr);
+            this.AddOutput("Outputs", "EnergyStdAbs", "Energy absolute uncertainty", () => BlockCalculations()[3][2], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr);
+            this.AddOutput("Outputs", "EnergyExpAbs", "Energy volume", () => BlockCalculations()[3][0], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr);
+            this.AddOutput("Outputs", "EnergyExpRel", "Energy volume", () => BlockCalculations()[3][1], false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -572,7 +572,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var m_Excl_Unc2 = calculations[10];
             var DefDivisor2 = calculations[11];
             var val_excl2 = calculations[12];
-            string unitName = String.Concat(" ", EnumHelper.GetDescription(VolumePerTimeUnits.Default));
+            string unitName = String.Concat(" ", EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr));
 
             dr = dt1.NewRow();
             dr[0] = "Qv";
@@ -628,7 +628,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt2.Rows.Add(dr);
             Sum += Math.Pow(((m_Excl_Unc3[0] / DefDivisor3[0]) * val_excl3[0]), 2);
 
-            string densityUnitName = String.Concat(" ", EnumHelper.GetDescription(DensityUnits.Default));
+            string densityUnitName = String.Concat(" ", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dr = dt2.NewRow();
             dr[0] = "pl";
             dr[1] = "Line density";
@@ -676,7 +676,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt3.Rows.Add(dr);
             Sum += Math.Pow(((m_Excl_Unc4[0] / DefDivisor4[0]) * val_excl4[0]), 2);
 
-            string energyUnitName = String.Concat(" ", EnumHelper.GetDescription(EnergyPerVolumeUnits.MMBtuPerCubicFoot));
+            string energyUnitName = String.Concat(" ", EnumHelper.GetDescription(EnergyPerVolumeUnits.MMBtuperft3));
             dr = dt3.NewRow();
             dr[0] = "ECF";
             dr[1] = "Energy correction factor";
@@ -715,58 +715,58 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable dt = CommonFunctions.CreateOutputTableAndColumns();
             DataRow dr;
-            string unitName = EnumHelper.GetDescription(VolumePerTimeUnits.Default);
+            string unitName = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             dr = dt.NewRow();
             dr[0] = "qv";
             dr[1] = "Observed volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("VolumeFlow").OutputUnit[VolumePerTimeUnits.Default], unitName);
-            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("ObVolStdAbs").OutputUnit[VolumePerTimeUnits.Default], unitName);
+            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("VolumeFlow").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
+            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("ObVolStdAbs").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
             dr[4] = "Normal";
             // Shows the same k that Fun_Comb_Unc received for every flow.
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("ObVolExpAbs").OutputUnit[VolumePerTimeUnits.Default], unitName);
-            dr[7] = ((double)this.GetOutput("ObVolExpRel").OutputUnit[FactorUnits.Default]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("ObVolExpAbs").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
+            dr[7] = ((double)this.GetOutput("ObVolExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             dt.Rows.Add(dr);
             //standard value
-            unitName = EnumHelper.GetDescription(StandardVolumePerTimeUnits.Default);
+            unitName = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             dr = dt.NewRow();
             dr[0] = "qs";
             dr[1] = "Standard volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.Default], unitName);
-            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("StdStdAbs").OutputUnit[StandardVolumePerTimeUnits.Default], unitName);
+            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
+            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("StdStdAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("StdExpAbs").OutputUnit[StandardVolumePerTimeUnits.Default], unitName);
-            dr[7] = ((double)this.GetOutput("StdExpRel").OutputUnit[FactorUnits.Default]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("StdExpAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
+            dr[7] = ((double)this.GetOutput("StdExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dt.Rows.Add(dr);
 
             //mass value
-            unitName = EnumHelper.GetDescription(MassPerTimeUnits.Default);
+            unitName = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             dr = dt.NewRow();
 
             dr[0] = "qm";
             dr[1] = "Mass flow rate";
-            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.Default], unitName);
-            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("MassStdAbs").OutputUnit[MassPerTimeUnits.Default], unitName);
+            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
+            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("MassStdAbs").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("MassExpAbs").OutputUnit[MassPerTimeUnits.Default], unitName);
-            dr[7] = ((double)this.GetOutput("MassExpRel").OutputUnit[FactorUnits.Default]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("MassExpAbs").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
+            dr[7] = ((double)this.GetOutput("MassExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dt.Rows.Add(dr);
 
             //Energy value
-            unitName = EnumHelper.GetDescription(EnergyPerTimeUnits.Default);
+            unitName = EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr);
             dr = dt.NewRow();
 
             dr[0] = "qe";
             dr[1] = "Energy flow rate";
-            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.Default], unitName);
-            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("EnergyStdAbs").OutputUnit[EnergyPerTimeUnits.Default], unitName);
+            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
+            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("EnergyStdAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("EnergyExpAbs").OutputUnit[EnergyPerTimeUnits.Default], unitName);
-            dr[7] = ((double)this.GetOutput("EnergyExpRel").OutputUnit[FactorUnits.Default]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("EnergyExpAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
+            dr[7] = ((double)this.GetOutput("EnergyExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dt.Rows.Add(dr);
 
             this.OutputTable = dt;

@@ -85,24 +85,24 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Dimensionless);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_h);
-            maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_h);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
-            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.percent).Description = "";
-            AddInput("Inputs", "Rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.percent).Description = "";
-            AddInput("Inputs", "Lin", "Linearity", 0.15, true, new UTFactor(), FactorUnits.percent).Description = "";
-            AddInput("Inputs", "Proc", "Process effects", 0.02, true, new UTFactor(), FactorUnits.percent).Description = "";
-            AddInput("Inputs", "Drift", 0.1, true, new UTFactor(), FactorUnits.percent).Description = "";
-            AddInput("Inputs", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.percent).Description = "";
-            AddInput("Inputs", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.percent).Description = "";
-            AddInput("Inputs", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.percent).Description = "";
+            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Lin", "Linearity", 0.15, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Proc", "Process effects", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent).Description = "";
 
-            AddInput("Inputs", "Density", 0, false, new UTDensity(), DensityUnits.kg_per_m3).Description = "** Will come from B012 **";
-            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, false, new UTDensity(), DensityUnits.kg_per_m3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "Density", 0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
             
-            AddInput("Inputs", "VCF", 0, false, new UTScalar(), ScalarUnits.Dimensionless).Description = "** Will come from B016 **";
-            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, false, new UTScalar(), ScalarUnits.Dimensionless).Description = "** Will come from B016 **";
+            AddInput("Inputs", "VCF", 0, false, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
+            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, false, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
         }
 
         /// <summary>
@@ -126,20 +126,20 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Each output lambda below calls BlockCalculations again when it is read, so the
             // values always reflect the current inputs, at the cost of recomputing everything.
-            AddOutput("Outputs", "VolFlowRate", "Volume", () => { return (double)volumeFlowRate.InputUnit; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_s);
-            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[0][2]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_s);
-            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => { return BlockCalculations()[0][0]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_s);
-            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => { return BlockCalculations()[0][1]; }, true, new UTFactor(), FactorUnits.percent);
+            AddOutput("Outputs", "VolFlowRate", "Volume", () => { return (double)volumeFlowRate.InputUnit; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[0][2]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => { return BlockCalculations()[0][0]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => { return BlockCalculations()[0][1]; }, true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "StdFlowRate", "Standard volume", () => { return BlockCalculations()[1][3]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3_per_h);
-            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[1][2]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3_per_h);
-            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => { return BlockCalculations()[1][0]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3_per_h);
-            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => { return BlockCalculations()[1][1]; }, true, new UTFactor(), FactorUnits.percent);
+            AddOutput("Outputs", "StdFlowRate", "Standard volume", () => { return BlockCalculations()[1][3]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[1][2]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => { return BlockCalculations()[1][0]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => { return BlockCalculations()[1][1]; }, true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "MassFlowRate", "Mass", () => { return BlockCalculations()[2][3]; }, true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h);
-            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[2][2]; }, true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h);
-            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => { return BlockCalculations()[2][0]; }, true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h);
-            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => { return BlockCalculations()[2][1]; }, true, new UTFactor(), FactorUnits.percent);
+            AddOutput("Outputs", "MassFlowRate", "Mass", () => { return BlockCalculations()[2][3]; }, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[2][2]; }, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => { return BlockCalculations()[2][0]; }, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => { return BlockCalculations()[2][1]; }, true, new UTFactor(), FactorUnits.PerCent);
 
         }
 
@@ -355,7 +355,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] xix1 = vals[6];
                 double[] kxix1 = vals[7];
                 double[] cxix1 = vals[8];
-                unitsString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3_per_s);
+                unitsString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 row = qvxTable.NewRow();
                 row[0] = "Qv";
@@ -399,7 +399,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] xix2 = vals[9];
                 double[] kxix2 = vals[10];
                 double[] cxix2 = vals[11];
-                unitsString = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_per_h);
+                unitsString = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 
                 row = pmTable.NewRow();
                 row[0] = "Qv";
@@ -415,7 +415,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // The unit suffix is switched to density here because the second row describes
                 // line density, not flow.
-                unitsString = " " + EnumHelper.GetDescription(DensityUnits.kg_per_m3);
+                unitsString = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
                 row = pmTable.NewRow();
                 row[0] = "pm";
                 row[1] = "Line density";
@@ -452,7 +452,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The volume row is always present; the standard-volume and mass rows depend on output
             // activation, matching the input tables.
             var outputTable = CommonFunctions.CreateOutputTableAndColumns();
-            var unitsTxt = EnumHelper.GetDescription(VolumePerTimeUnits.m3_per_s);
+            var unitsTxt = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             var row = outputTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -464,12 +464,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unitsTxt);
             // The relative value is read explicitly in percent so the " %" suffix is correct
             // whatever the output's display unit is.
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
             if (GetOutput("StdFlowRate").IsActive)
             {
-                unitsTxt = EnumHelper.GetDescription(StandardVolumePerTimeUnits.Sm3_per_h);
+                unitsTxt = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
                 row = outputTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
@@ -478,13 +478,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unitsTxt);
-                row[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+                row[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 outputTable.Rows.Add(row);
             }
 
             if (GetOutput("MassFlowRate").IsActive)
             {
-                unitsTxt = EnumHelper.GetDescription(MassPerTimeUnits.kg_per_h);
+                unitsTxt = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
                 row = outputTable.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";
@@ -493,7 +493,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unitsTxt);
-                row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+                row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 outputTable.Rows.Add(row);
             }
             this.OutputTable = outputTable;

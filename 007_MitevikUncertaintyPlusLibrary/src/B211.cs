@@ -64,39 +64,39 @@ namespace Mitevik.UncertaintyPlus.Library
 			// The coverage factor defaults to 2. It is also used as the divisor for the combined
 			// volume flow term in the later stages.
 			this.kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)",
-				2.0, false, new UTScalar(), ScalarUnits.none);
+				2.0, false, new UTScalar(), ScalarUnits.Scalar);
 
 			this.AddInput("Inputs", "qv", "Volume flow rate",
-				1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3hr);
+				1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 			this.AddInput("Uncertainty Parameters", "Calref", "Calibration reference",
-				0.1, false, new UTFactor(), FactorUnits.Percentage);
+				0.1, false, new UTFactor(), FactorUnits.PerCent);
 			this.AddInput("Uncertainty Parameters", "Lin", "Linearity",
-				0.04, false, new UTFactor(), FactorUnits.Percentage);
+				0.04, false, new UTFactor(), FactorUnits.PerCent);
 			this.AddInput("Uncertainty Parameters", "Drift",
-				0.02, false, new UTFactor(), FactorUnits.Percentage);
+				0.02, false, new UTFactor(), FactorUnits.PerCent);
 			this.AddInput("Uncertainty Parameters", "Comp", "Computation",
-				0.001, false, new UTFactor(), FactorUnits.Percentage);
+				0.001, false, new UTFactor(), FactorUnits.PerCent);
 			this.AddInput("Uncertainty Parameters", "Rep", "Repeatability",
-				0.1, false, new UTFactor(), FactorUnits.Percentage);
+				0.1, false, new UTFactor(), FactorUnits.PerCent);
 			this.AddInput("Uncertainty Parameters", "Inst", "Installation effects",
-				0.1, false, new UTFactor(), FactorUnits.Percentage);
+				0.1, false, new UTFactor(), FactorUnits.PerCent);
 			this.AddInput("Inputs", "Density",
-				0.0, true, new UTDensity(), DensityUnits.Kilograms_per_Cubic_Metre).Description =
+				0.0, true, new UTDensity(), DensityUnits.Kgperm3).Description =
 				"** Will come from B005 **";
 			this.AddInput("Inputs", "U_Density", "Uncertainty in line density",
-				0.0, true, new UTDensity(), DensityUnits.Kilograms_per_Cubic_Metre).Description =
+				0.0, true, new UTDensity(), DensityUnits.Kgperm3).Description =
 				"** Will come from B005 **";
 			this.AddInput("Inputs", "VCF",
-				0.0, true, new UTScalar(), ScalarUnits.none).Description =
+				0.0, true, new UTScalar(), ScalarUnits.Scalar).Description =
 				"** Will come from B007 **";
 			this.AddInput("Inputs", "U_VCF", "Uncertainty in VCF",
-				0.0, true, new UTScalar(), ScalarUnits.none).Description =
+				0.0, true, new UTScalar(), ScalarUnits.Scalar).Description =
 				"** Will come from B007 **";
 			this.AddInput("Inputs", "ECF",
-				0.0, true, new UTScalar(), ScalarUnits.none).Description =
+				0.0, true, new UTScalar(), ScalarUnits.Scalar).Description =
 				"** Will come from B010 **";
 			this.AddInput("Inputs", "U_ECF", "Uncertainty in ECF",
-				0.0, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.kWhm3).Description =
+				0.0, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.KWHrperm3).Description =
 				"** Will come from B010 **";
 			
 		}
@@ -279,7 +279,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			vi = blockCalcArray[7];
 			ci = blockCalcArray[8];
 			
-			string unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(VolumePerTimeUnits.m3s);
+			string unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 			dr = table2.NewRow();
 			// Some cells are written as formatted strings with a unit suffix, others as raw
 			// doubles. The column types come from CreateInputTableAndColumns.
@@ -307,7 +307,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			vi = blockCalcArray[10];
 			ci = blockCalcArray[11];
 			
-			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(MassPerTimeUnits.kgs);
+			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 			dr = table3.NewRow();
 			dr[0] = "Qv"; dr[1] = "Volume flow rate"; dr[2] = ui[0].ToString() + unit;
 			dr[3] = "Normal"; dr[4] = vi[0];
@@ -315,7 +315,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			table3.Rows.Add(dr);
 			vUnc += Math.Pow(ui[0] / vi[0] * ci[0], 2);
 
-			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(DensityUnits.Kilograms_per_Cubic_Metre);
+			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(DensityUnits.Kgperm3);
 			dr = table3.NewRow();
 			dr[0] = "pm"; dr[1] = "Line density"; dr[2] = ui[1].ToString() + unit;
 			dr[3] = "Normal"; dr[4] = vi[1];
@@ -336,7 +336,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			vi = blockCalcArray[13];
 			ci = blockCalcArray[14];
 
-			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(EnergyPerTimeUnits.kW);
+			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(EnergyPerTimeUnits.KJpers);
 			dr = table4.NewRow();
 			dr[0] = "Qe"; dr[1] = "Energy flow rate"; dr[2] = ui[0].ToString() + unit;
 			dr[3] = "Normal"; dr[4] = vi[0];
@@ -344,7 +344,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			table4.Rows.Add(dr);
 			vUnc += Math.Pow(ui[0] / vi[0] * ci[0], 2);
 
-			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(EnergyPerVolumeUnits.kWhm3);
+			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(EnergyPerVolumeUnits.KWHrperm3);
 			dr = table4.NewRow();
 			dr[0] = "ECF"; dr[1] = "Energy correction factor"; dr[2] = ui[1].ToString() + unit;
 			dr[3] = "Normal"; dr[4] = vi[1];

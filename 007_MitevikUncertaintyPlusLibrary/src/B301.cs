@@ -127,156 +127,156 @@ namespace Mitevik.UncertaintyPlus.Library
                    "Pipe diameter (D)",
             300, true,
             new UTLength(),
-            LengthUnits.Millimetre);
+            LengthUnits.mm);
 
             // Pipe temperature coefficient
             Input pipeTempCo = base.AddInput("Pipe data", "PipeTempCo",
                    "Pipe temperature coefficient",
             1.1E-5, true,
             new UTPerTemperature(),
-            PerTemperatureUnits.PerDegreeCelciusOrKelvin);
+            PerTemperatureUnits.Celcius);
 
             // Pipe calibration temperature
             Input pipeCalTemp = base.AddInput("Pipe data", "PipeCalTemp",
                    "Pipe calibration temperature",
             20, true,
             new UTTemperature(),
-            TemperatureUnits.DegreeCelcius);
+            TemperatureUnits.Celcius);
 
             // Orifice diameter
             Input orificeDia = base.AddInput("Orifice data", "OrificeDia",
                    "Orifice diameter (d)",
             180, true,
             new UTLength(),
-            LengthUnits.Millimetre);
+            LengthUnits.mm);
 
             // Orifice temperature coefficient
             Input orificeTempCo = base.AddInput("Orifice data", "OrificeTempCo",
                    "Orifice temperature coefficient",
             1.6E-5, true,
             new UTPerTemperature(),
-            PerTemperatureUnits.PerDegreeCelciusOrKelvin);
+            PerTemperatureUnits.Celcius);
 
             // Orifice calibration temperature
             Input orificeCalTemp = base.AddInput("Orifice data", "OrificeCalTemp",
                    "Orifice calibration temperature",
             20, true,
             new UTTemperature(),
-            TemperatureUnits.DegreeCelcius);
+            TemperatureUnits.Celcius);
 
             // Drain hole diameter
             Input drainHoleDia = base.AddInput("Orifice data", "DrainHole",
                    "Drain hole diameter", 2, false,
             new UTLength(),
-            LengthUnits.Metre);
+            LengthUnits.m);
 
             // Dynamic viscosity
             Input viscosity = base.AddInput("Process data", "Viscosity",
                    "Dynamic viscosity",
             0.012, true,
             new UTViscosity(),
-            ViscosityUnits.PascalSecond);
+            ViscosityUnits.Pas);
 
             // Isentropic exponent
             Input IsentEx = base.AddInput("Process data", "IsentEx",
                    "Isentropic exponent",
             1.3, true,
             new UTScalar(),
-            ScalarUnits.Unitary);
+            ScalarUnits.Scalar);
 
             // Drift
             Input Drift = base.AddInput("Uncertainty parameters", "Drift",
                    0.1, true,
             new UTFactor(),
-            FactorUnits.Percent);
+            FactorUnits.PerCent);
 
             // Computation
             Input Computation = base.AddInput("Uncertainty parameters", "Computation",
                    0.01, true,
             new UTFactor(),
-            FactorUnits.Percent);
+            FactorUnits.PerCent);
 
             // Straight lengths
             Input strLengths = base.AddInput("Additional discharge coefficient uncertainty", "StrLengths",
                    "Straight lengths", 0, true,
             new UTFactor(),
-            FactorUnits.Percent);
+            FactorUnits.PerCent);
 
             // Pipe circularity
             Input pipeCircle = base.AddInput("Additional discharge coefficient uncertainty", "PipeCircle",
                    "Pipe circularity", 0, true,
             new UTFactor(),
-            FactorUnits.Percent);
+            FactorUnits.PerCent);
 
             // Pipe/orifice alignment
             Input alignment = base.AddInput("Additional discharge coefficient uncertainty", "Alignment",
                    "Pipe/orifice alignment", 0, true,
             new UTFactor(),
-            FactorUnits.Percent);
+            FactorUnits.PerCent);
 
 
             kfactor = base.AddInput("Inputs", "KFactor", "Coverage factor (k)",
-                2, false, new UTScalar(), ScalarUnits.Unitary);
+                2, false, new UTScalar(), ScalarUnits.Scalar);
             kfactor.Description = "** Will come from Input/Output block **";
 
             pressureInput = AddInput("Inputs", "Pressure",
                 0, false, new UTPressureU(),
-                PressureUUnits.MillibarGauge);
+                PressureUUnits.mbar);
             pressureInput.Description = "** Will come from Pressure **";
 
             diffPressureInput = base.AddInput("Inputs", "DiffPressure", "Differential pressure",
-                0, false, new UTPressureU(), PressureUUnits.Millibar);
+                0, false, new UTPressureU(), PressureUUnits.mbar);
             diffPressureInput.Description = "** Will come from DP block **";
 
             temperatureInput = base.AddInput("Inputs", "Temperature", 0, false,
-                new UTTemperature(), TemperatureUnits.DegreeCelcius);
+                new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "** Will come from Temperature block **";
 
             densityInput = AddInput("Inputs", "Density", 0, false,
-                new UTDensity(), DensityUnits.KilogramPerMetreCubed);
+                new UTDensity(), DensityUnits.Kgperm3);
             densityInput.Description = "** Will come from Density block **";
 
             standardDensityInput = base.AddInput("Inputs", "StdDensity", "Standard density",
-                0, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerMetreCubed);
+                0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             standardDensityInput.Description = "** Will come from Standard Density block **";
 
             Input calValV = base.AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)",
-                0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulePerStandardMetreCubed);
+                0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             calValV.Description = "** Will come from CV block **";
 
             Input calValM = base.AddInput("Inputs", "CVmass", "Calorific Value (Mass)",
-                0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulePerKilogram);
+                0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             calValM.Description = "** Will come from CV block **";
 
             uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure",
                 0, false, new UTPressureU(),
-                PressureUUnits.MillibarGauge);
+                PressureUUnits.mbar);
             uncertaintyPressureInput.Description = "** Will come from Pressure block **";
 
             uncertaintyDiffPressureInput = base.AddInput("Inputs", "UDiffPress", "Uncertainty in differential pressure",
-                0, false, new UTPressureU(), PressureUUnits.Millibar);
+                0, false, new UTPressureU(), PressureUUnits.mbar);
             uncertaintyDiffPressureInput.Description = "** Will come from DP block **";
 
             uncertaintyTemperatureInput = base.AddInput("Inputs", "UTemp", "Uncertainty in temperature",
-                0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegreeCelciusOrKelvin);
+                0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             uncertaintyTemperatureInput.Description = "** Will come from Temperature block **";
 
             uncertaintyDensityInput = AddInput("Inputs", "UDensity", "Uncertainty in density",
-                0, false, new UTDensity(), DensityUnits.KilogramPerMetreCubed);
+                0, false, new UTDensity(), DensityUnits.Kgperm3);
             uncertaintyDensityInput.Description = "** Will come from Density block **";
 
             uncertaintyStandardDensityInput = base.AddInput("Inputs", "UStdDensity", "Uncertainty in standard density",
-                0, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerMetreCubed);
+                0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             uncertaintyStandardDensityInput.Description = "** Will come from Standard Density block **";
 
             Input uncalValV = base.AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value",
-                0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulePerStandardMetreCubed);
+                0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             uncalValV.Description = "** Will come from CV block **";
 
             Input uncalValM = base.AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value",
-                0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulePerKilogram);
+                0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             uncalValM.Description = "** Will come from CV block **";
 
         }
@@ -295,66 +295,66 @@ namespace Mitevik.UncertaintyPlus.Library
             // is the flow value, [2] the standard absolute uncertainty, [0] the expanded absolute
             // and [1] the expanded relative.
             base.AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[0][3], false,
-            new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+            new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             base.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false,
-            new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+            new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             base.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], false,
-            new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+            new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             base.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[0][1], false,
-            new UTFactor(), FactorUnits.Percent);
+            new UTFactor(), FactorUnits.PerCent);
 
             base.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], false,
-            new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetreCubedPerSecond);
+            new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
 
             base.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false,
-            new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetreCubedPerSecond);
+            new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
 
             base.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], false,
-            new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetreCubedPerSecond);
+            new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
 
             base.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], false,
-            new UTFactor(), FactorUnits.Percent);
+            new UTFactor(), FactorUnits.PerCent);
 
             base.AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[2][3], false,
-            new UTEnergyPerTime(), EnergyPerTimeUnits.Megajoule);
+            new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr);
 
             base.AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false,
-            new UTEnergyPerTime(), EnergyPerTimeUnits.Megajoule);
+            new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr);
 
             base.AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => BlockCalculations()[2][0], false,
-            new UTEnergyPerTime(), EnergyPerTimeUnits.Megajoule);
+            new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr);
 
             base.AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => BlockCalculations()[2][1], false,
-            new UTFactor(), FactorUnits.Percent);
+            new UTFactor(), FactorUnits.PerCent);
 
             // Row 3 follows the order U_drain, U_addCd, U_cd, U_exp, U_orifice, U_pipe, U_drift,
             // U_comp.
             base.AddOutput("Outputs", "UDrain", "Uncertainty in drain hole", () => BlockCalculations()[3][0], false,
-            new UTFactor(), FactorUnits.Percent);
+            new UTFactor(), FactorUnits.PerCent);
 
             base.AddOutput("Outputs", "UAddCd", "Additional discharge coefficient uncertainty", () => BlockCalculations()[3][1], false,
-            new UTFactor(), FactorUnits.Percent);
+            new UTFactor(), FactorUnits.PerCent);
 
             base.AddOutput("Outputs", "UCd", "Uncertainty in discharge coefficient", () => BlockCalculations()[3][2], false,
-            new UTScalar(), ScalarUnits.Unitary);
+            new UTScalar(), ScalarUnits.Scalar);
 
             base.AddOutput("Outputs", "UExp", "Uncertainty in expansibility factor", () => BlockCalculations()[3][3], false,
-            new UTScalar(), ScalarUnits.Unitary);
+            new UTScalar(), ScalarUnits.Scalar);
 
             base.AddOutput("Outputs", "UOrifice", "Uncertainty in expansibility factor", () => BlockCalculations()[3][4], false,
-            new UTLength(), LengthUnits.Metre);
+            new UTLength(), LengthUnits.m);
 
             base.AddOutput("Outputs", "UPipe", "Uncertainty in expansibility factor", () => BlockCalculations()[3][5], false,
-            new UTLength(), LengthUnits.Metre);
+            new UTLength(), LengthUnits.m);
 
             base.AddOutput("Outputs", "UDrift", "Drift", () => BlockCalculations()[3][6], false,
-            new UTDensity(), DensityUnits.KilogramPerMetreCubed);
+            new UTDensity(), DensityUnits.Kgperm3);
 
             base.AddOutput("Outputs", "UComp", "Computation uncertainty", () => BlockCalculations()[3][7], false,
-            new UTDensity(), DensityUnits.KilogramPerMetreCubed);
+            new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitActivations()
@@ -394,7 +394,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Y1 = (double)c280.GetIntermediate("C270E1").OutputUnit;
                 qm = (double)c280.GetOutput("C270qm").OutputUnit;
                 qsv = (double)c280.GetOutput("C261QsOutput").OutputUnit;
-                qe = (double)c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.Megajoule];
+                qe = (double)c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJperhr];
             }
             else
             {
@@ -417,7 +417,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Y1 = (double)c.GetIntermediate("Y1").OutputUnit;
                 qm = (double)c.GetOutput("Qm").OutputUnit;
                 qsv = (double)c.GetOutput("C261QsOutput").OutputUnit;
-                qe = (double)c.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.Megajoule];
+                qe = (double)c.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJperhr];
 
             }
 
@@ -475,17 +475,17 @@ namespace Mitevik.UncertaintyPlus.Library
             // CV. The mass-based option uses the mass flow uncertainty and the mass CV.
             if (base.GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
             {
-                Double[] mnuncqem = { U_res_qsv[0], base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MegajoulePerStandardMetreCubed] };
+                Double[] mnuncqem = { U_res_qsv[0], base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MJperm3] };
                 double[] PDqem = { (double)kfactor.InputUnit, calorifcKfactor };
-                SENSqem = new double[] { base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MegajoulePerStandardMetreCubed], qsv };
+                SENSqem = new double[] { base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJperm3], qsv };
                 U_res_qe = CommonFunctions.Fun_Comb_Unc(mnuncqem, PDqem, SENSqem, qe, (double)kfactor.InputUnit);
             }
             else
             {
-                Double[] mnuncqem = { U_res_qm[0], base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MegajoulePerKilogram] };
+                Double[] mnuncqem = { U_res_qm[0], base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
                 double[] PDqem = { (double)kfactor.InputUnit, calorifcKfactor };
                 // The second sensitivity is qsv even in the mass-based branch.
-                SENSqem = new double[] { base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MegajoulePerKilogram], qsv };
+                SENSqem = new double[] { base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg], qsv };
                 U_res_qe = CommonFunctions.Fun_Comb_Unc(mnuncqem, PDqem, SENSqem, qe, (double)kfactor.InputUnit);
             }
 
@@ -716,13 +716,13 @@ namespace Mitevik.UncertaintyPlus.Library
 
             Double U;
             string Symbol;
-            string Units = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond)); ;
+            string Units = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers)); ;
 
             //Offset file if Bs drain hole 
             if (base.GetOptionGroup("Drain").GetOption("BS1042").BoolValue)
             {
                 Symbol = string.Format(" %");
-                U = (double)base.GetOutput("UDrain").OutputUnit[FactorUnits.Percent];
+                U = (double)base.GetOutput("UDrain").OutputUnit[FactorUnits.PerCent];
 
                 dr = DTqm.NewRow();
                 dr[0] = "U(drain)";
@@ -778,10 +778,10 @@ namespace Mitevik.UncertaintyPlus.Library
             DIQmSQrt += Math.Pow((U / 2) * BC[4][5], 2);
 
             Symbol = string.Format(" mm");
-            U = base.GetOutput("UOrifice").OutputUnit[LengthUnits.Millimetre];
+            U = base.GetOutput("UOrifice").OutputUnit[LengthUnits.mm];
             // This reverses a millimetre to metre conversion on the sensitivity. U is in mm, so
             // the sensitivity must be per mm to keep the product in kg/s.
-            BC[4][0] = new UTLength().Convert(BC[4][0], LengthUnits.Millimetre, LengthUnits.Metre);
+            BC[4][0] = new UTLength().Convert(BC[4][0], LengthUnits.mm, LengthUnits.m);
 
             dr = DTqm.NewRow();
             dr[0] = "U(d)";
@@ -796,8 +796,8 @@ namespace Mitevik.UncertaintyPlus.Library
             DTqm.Rows.Add(dr);
             DIQmSQrt += Math.Pow((U / 2) * BC[4][0], 2);
 
-            U = base.GetOutput("UPipe").OutputUnit[LengthUnits.Millimetre];
-            BC[4][1] = new UTLength().Convert(BC[4][1], LengthUnits.Millimetre, LengthUnits.Metre);
+            U = base.GetOutput("UPipe").OutputUnit[LengthUnits.mm];
+            BC[4][1] = new UTLength().Convert(BC[4][1], LengthUnits.mm, LengthUnits.m);
 
             dr = DTqm.NewRow();
             dr[0] = "U(D)";
@@ -813,10 +813,10 @@ namespace Mitevik.UncertaintyPlus.Library
             DIQmSQrt += Math.Pow((U / 2) * BC[4][1], 2);
 
             Symbol = string.Format(" mbar");
-            U = uncertaintyDiffPressureInput.InputUnit[PressureUUnits.Millibar];
+            U = uncertaintyDiffPressureInput.InputUnit[PressureUUnits.mbar];
             // The sensitivity is per Pa while U is in mbar, so it is converted to a per-mbar
             // value.
-            BC[4][2] = new UTPressureU().Convert(BC[4][2], PressureUUnits.Millibar, PressureUUnits.Pascal);
+            BC[4][2] = new UTPressureU().Convert(BC[4][2], PressureUUnits.mbar, PressureUUnits.Pa);
 
             dr = DTqm.NewRow();
             dr[0] = "U(Δp)";
@@ -831,7 +831,7 @@ namespace Mitevik.UncertaintyPlus.Library
             DTqm.Rows.Add(dr);
             DIQmSQrt += Math.Pow((U / 2) * BC[4][2], 2);
 
-            Symbol = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KilogramPerMetreCubed));
+            Symbol = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             U = (double)uncertaintyDensityInput.InputUnit;
 
             dr = DTqm.NewRow();
@@ -900,11 +900,11 @@ namespace Mitevik.UncertaintyPlus.Library
             DIQmSQrt = 0;
 
             U = (double)base.GetOutput("MassExpAbsUnc").OutputUnit;
-            Units = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond));
+            Units = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
 
             double Unc = (double)base.GetInput("UStdDensity").InputUnit;
-            string Units2 = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.KilogramPerMetreCubed));
-            string Units3 = string.Format(" {0}", EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardMetreCubedPerSecond));
+            string Units2 = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.Kgperm3));
+            string Units3 = string.Format(" {0}", EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers));
 
             dr = DTqs.NewRow();
             dr[0] = "U(Qm)";
@@ -959,17 +959,17 @@ namespace Mitevik.UncertaintyPlus.Library
             U = (double)base.GetOutput("StdExpAbsUnc").OutputUnit;
             if (base.GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
             {
-                Unc = base.GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MegajoulePerStandardMetreCubed];
-                Units2 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerVolumeUnits.MegajoulePerStandardMetreCubed));
+                Unc = base.GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJperm3];
+                Units2 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3));
             }
             else
             {
-                Unc = base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MegajoulePerKilogram];
-                Units2 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerMassUnits.MegajoulePerKilogram));
+                Unc = base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg];
+                Units2 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg));
             }
 
 
-            string Units4 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerTimeUnits.Megajoule));
+            string Units4 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr));
 
 
             dr = DTqe.NewRow();
@@ -1047,7 +1047,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = string.Format("{0} {1}", (double)base.GetOutput("MassExpAbsUnc").OutputUnit, EnumHelper.GetDescription(base.GetOutput("MassStdAbsUnc").Units));
-            dr[7] = (((double)base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %");
+            dr[7] = (((double)base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 
             DT.Rows.Add(dr);
 
@@ -1062,7 +1062,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = string.Format("{0} {1}", (double)base.GetOutput("StdExpAbsUnc").OutputUnit, Symbol);
 
-            dr[7] = (((double)base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %");
+            dr[7] = (((double)base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 
             DT.Rows.Add(dr);
 
@@ -1071,12 +1071,12 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = DT.NewRow();
             dr[0] = "qe";
             dr[1] = "Energy flow rate";
-            dr[2] = string.Format("{0} {1}",(double)base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.Megajoule], Symbol);
-            dr[3] = string.Format("{0} {1}", (double)base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.Megajoule], Symbol);
+            dr[2] = string.Format("{0} {1}",(double)base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
+            dr[3] = string.Format("{0} {1}", (double)base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.Megajoule], Symbol);
-            dr[7] = (((double)base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() +" %");
+            dr[6] = string.Format("{0} {1}", (double)base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
+            dr[7] = (((double)base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() +" %");
 
             DT.Rows.Add(dr);
 

@@ -109,24 +109,24 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300.0, true, new UTLength(), LengthUnits.mm);
-            AddInput("Pipe data", "PipeTempCo", "Pipe temperature coefficient", 0.000011, true, new UTPerTemperature(), PerTemperatureUnits.DegreeCelsius);
-            AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+            AddInput("Pipe data", "PipeTempCo", "Pipe temperature coefficient", 0.000011, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Orifice data", "OrificeDia", "Orifice diameter (d)", 180.0, true, new UTLength(), LengthUnits.mm);
-            AddInput("Orifice data", "OrificeTempCo", "Orifice temperature coefficient", 0.000016, true, new UTPerTemperature(), PerTemperatureUnits.DegreeCelsius);
-            AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+            AddInput("Orifice data", "OrificeTempCo", "Orifice temperature coefficient", 0.000016, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Orifice data", "DrainHole", "Drain hole diameter", 2.0, false, new UTLength(), default(LengthUnits));
-            AddInput("Process data", "Viscosity", "Dynamic viscosity", 0.012, true, new UTViscosity(), ViscosityUnits.centi_Poise);
-            AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/orifice alignment", 0.0, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Process data", "Viscosity", "Dynamic viscosity", 0.012, true, new UTViscosity(), ViscosityUnits.cP);
+            AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/orifice alignment", 0.0, true, new UTFactor(), FactorUnits.PerCent);
 
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), default(ScalarUnits));
             kfactor.Description = "** Will come from Input/Output block **";
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 0, false, new UTPressureU(), PressureUUnits.mbar);
             diffPressureInput.Description = "** Will come from DP block **";
-            temperatureInput = AddInput("Inputs", "Temperature", 0.0, false, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+            temperatureInput = AddInput("Inputs", "Temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "** Will come from Temperature block **";
             densityInput = AddInput("Inputs", "Density", 0.0, false, new UTDensity(), default(DensityUnits));
             densityInput.Description = "** Will come from Density block **";
@@ -135,7 +135,7 @@ namespace Mitevik.UncertaintyPlus.Library
             
             uncertaintyDiffPressureInput = AddInput("Inputs", "UDiffPress", "Uncertainty in differential pressure", 0.0, false, new UTPressureU(), PressureUUnits.mbar);
             uncertaintyDiffPressureInput.Description = "** Will come from DP block **";
-            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegreeCelsius);
+            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             uncertaintyTemperatureInput.Description = "** Will come from Temperature block **";
             uncertaintyDensityInput = AddInput("Inputs", "UDensity", "Uncertainty in density", 0.0, false, new UTDensity(), default(DensityUnits));
             uncertaintyDensityInput.Description = "** Will come from Density block **";
@@ -155,19 +155,19 @@ namespace Mitevik.UncertaintyPlus.Library
         {
              // Every output lambda runs the whole of BlockCalculations again. Row 0 holds the mass
              // budget as expanded absolute, expanded relative, standard absolute, then qm.
-             AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_s);
-             AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_s);
-             AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_s);
-             AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent);
+             AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+             AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+             AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+             AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
              // Row 1 holds the standard volume budget in the same order as row 0, with qs last.
              AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), default(StandardVolumePerTimeUnits));
              AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), default(StandardVolumePerTimeUnits));
              AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), default(StandardVolumePerTimeUnits));
-             AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent);
+             AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent);
              // Row 2 holds the component values in this order: drain, additional Cd term, U(Cd),
              // U(d), U(D), drift, computation.
-             AddOutput("Outputs", "UDrain", "Uncertainty in drain hole", () => BlockCalculations()[2][0], false, new UTFactor(), FactorUnits.Percent);
-             AddOutput("Outputs", "UAddCd", "Additional discharge coefficient uncertainty", () => BlockCalculations()[2][1], false, new UTFactor(), FactorUnits.Percent);
+             AddOutput("Outputs", "UDrain", "Uncertainty in drain hole", () => BlockCalculations()[2][0], false, new UTFactor(), FactorUnits.PerCent);
+             AddOutput("Outputs", "UAddCd", "Additional discharge coefficient uncertainty", () => BlockCalculations()[2][1], false, new UTFactor(), FactorUnits.PerCent);
              AddOutput("Outputs", "UCd", "Uncertainty in discharge coefficient", () => BlockCalculations()[2][2], false, new UTScalar(), default(ScalarUnits));
              AddOutput("Outputs", "UOrifice", "Uncertainty in expansibility factor", () => BlockCalculations()[2][3], false, new UTLength(), default(LengthUnits));
              AddOutput("Outputs", "UPipe", "Uncertainty in expansibility factor", () => BlockCalculations()[2][4], false, new UTLength(), default(LengthUnits));
@@ -210,14 +210,14 @@ namespace Mitevik.UncertaintyPlus.Library
             double sumCalc = 0;
             double value;
             string unit;
-            string monoMassPerTime = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.kg_per_s));
+            string monoMassPerTime = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
 
             // The drain hole row appears, and adds to the sum, only when the BS 1042 drain option
             // is on.
             if (GetOptionGroup("Drain").GetOption("BS1042").BoolValue)
             {
                 unit = string.Format(" {0}", "%");
-                value = GetOutput("UDrain").OutputUnit[FactorUnits.Percent];                
+                value = GetOutput("UDrain").OutputUnit[FactorUnits.PerCent];                
                 row = table.NewRow();
                 row["Index"] = "U(drain)";                
                 row["Parameter"] = "Drain hole";
@@ -358,7 +358,7 @@ namespace Mitevik.UncertaintyPlus.Library
             if (GetOutput("StdFlowRate").IsActive)
             {
                 double sumCalcStd = 0;
-                unit = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.kg_per_s));
+                unit = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
                 value = (double)GetOutput("MassExpAbsUnc").OutputUnit;
                 double stdDensity = (double)uncertaintyStandardDensityInput.InputUnit;
                 string monoStdDensity = string.Format(" {0}", EnumHelper.GetDescription(default(StandardDensityUnits)));
@@ -423,7 +423,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row["Distribution"] = "Normal";
             row["Coverage factor"] = (double)kfactor.InputUnit;
             row["Expanded Uncertainty"] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unit);
-            row["Relative Expanded Uncertainty"] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent].ToString() + " %";
+            row["Relative Expanded Uncertainty"] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(row);
 
             if (GetOutput("StdFlowRate").IsActive)
@@ -437,7 +437,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row["Distribution"] = "Normal";
                 row["Coverage factor"] = (double)kfactor.InputUnit;
                 row["Expanded Uncertainty"] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unit);
-                row["Relative Expanded Uncertainty"] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent].ToString() + " %";
+                row["Relative Expanded Uncertainty"] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 table.Rows.Add(row);
             }
 

@@ -123,55 +123,55 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // K factor Input
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.None);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
 
             // Standard Inputs
-            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.Bara);
+            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(),
-                StandardDensityUnits.KgPerMetreCubed);
+                StandardDensityUnits.Kgperm3);
             AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1.0, true, new UTStandardDensity(),
-                StandardDensityUnits.KgPerMetreCubed);
+                StandardDensityUnits.Kgperm3);
             AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(),
-                PerTemperatureUnits.PerKelvin);
-            AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.None);
+                PerTemperatureUnits.Kelvin);
+            AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
 
             // Mechanical Prerequisites
             AddInput("Prerequisites", "Pd", "Densitometer pressure", 10.0, true, new UTPressureU(),
-                PressureUUnits.Bara);
+                PressureUUnits.bar);
             AddInput("Prerequisites", "Td", "Densitometer temperature", 26.0, true, new UTTemperature(),
-                TemperatureUnits.Celsius);
-            AddInput("Prerequisites", "Pm", "Meter pressure", 20.0, true, new UTPressureU(), PressureUUnits.Bara);
+                TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Pm", "Meter pressure", 20.0, true, new UTPressureU(), PressureUUnits.bar);
             AddInput("Prerequisites", "Tm", "Meter temperature", 25.0, true, new UTTemperature(),
-                TemperatureUnits.Celsius);
+                TemperatureUnits.Celcius);
 
             // Soft Linking Prerequisites
             AddInput("Prerequisites", "pd", "Measured mixture density", 916.0, true, new UTDensity(),
-                DensityUnits.KilogramsPerMetreCubed);
+                DensityUnits.Kgperm3);
             AddInput("Prerequisites", "qm", "Mixture mass flow rate", 100000.0, true, new UTMassPerTime(),
-                MassPerTimeUnits.KilogramsPerHour);
-            AddInput("Prerequisites", "WC", "Measured water cut", 31.3188, true, new UTFactor(), FactorUnits.Percent);
+                MassPerTimeUnits.KgPerhr);
+            AddInput("Prerequisites", "WC", "Measured water cut", 31.3188, true, new UTFactor(), FactorUnits.PerCent);
 
             // Uncertainty Prerequisites
             AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, true,
-                new UTPressureU(), PressureUUnits.Bara);
+                new UTPressureU(), PressureUUnits.bar);
             AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, true,
                 new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
             AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(),
-                PressureUUnits.Bara);
+                PressureUUnits.bar);
             AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.400655712551, true,
                 new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
             AddInput("Prerequisites", "U_pd", "Uncertainty in measured density", 0.492368696541, true, new UTDensity(),
-                DensityUnits.KilogramsPerMetreCubed);
+                DensityUnits.Kgperm3);
             AddInput("Prerequisites", "U_qm", "Uncertainty in mixture volume flow rate", 185.6824358329, true,
-                new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour);
+                new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
             AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 2.009975124224, true, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -184,56 +184,56 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Intermediate Calculation Results
             AddIntermediate("Intermediates", "pwm", "Water density", () => BlockCalculations()[10][0], true, new UTDensity(),
-                DensityUnits.KilogramsPerMetreCubed);
+                DensityUnits.Kgperm3);
             AddIntermediate("Intermediates", "pmixm", "Mixture density", () => BlockCalculations()[10][1], true, new UTDensity(),
-                DensityUnits.KilogramsPerMetreCubed);
+                DensityUnits.Kgperm3);
             AddIntermediate("Intermediates", "pmixstd", "Mixture standard density", () => BlockCalculations()[10][2],
-                true, new UTDensity(), DensityUnits.KilogramsPerMetreCubed);
+                true, new UTDensity(), DensityUnits.Kgperm3);
             AddIntermediate("Intermediates", "pom", "Oil density", () => BlockCalculations()[10][3], true, new UTDensity(),
-                DensityUnits.KilogramsPerMetreCubed);
+                DensityUnits.Kgperm3);
             AddIntermediate("Intermediates", "postd", "Oil standard density", () => BlockCalculations()[10][4], true,
-                new UTDensity(), DensityUnits.KilogramsPerMetreCubed);
+                new UTDensity(), DensityUnits.Kgperm3);
             AddIntermediate("Intermediates", "xmw", "Water mass fraction", () => BlockCalculations()[10][5], true,
-                new UTScalar(), ScalarUnits.None);
+                new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "xmo", "Oil mass fraction", () => BlockCalculations()[10][6], true,
-                new UTScalar(), ScalarUnits.None);
+                new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
         {
             // ------- Calculation Results
             AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => BlockCalculations()[0][3], false,
-                new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
+                new UTMassPerTime(), MassPerTimeUnits.KgPers);
             AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false,
-                new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
+                new UTMassPerTime(), MassPerTimeUnits.KgPers);
             AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => BlockCalculations()[0][0], false, new UTMassPerTime(),
-                MassPerTimeUnits.KilogramsPerSecond);
+                MassPerTimeUnits.KgPers);
             AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass", () => BlockCalculations()[0][1], false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(),
-                MassPerTimeUnits.KilogramsPerSecond);
+                MassPerTimeUnits.KgPers);
             AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false,
-                new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
+                new UTMassPerTime(), MassPerTimeUnits.KgPers);
             AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(),
-                MassPerTimeUnits.KilogramsPerSecond);
+                MassPerTimeUnits.KgPers);
             AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => BlockCalculations()[2][3], false,
-                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
+                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false,
-                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
+                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], false,
-                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
+                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], false,
-                new UTFactor(), FactorUnits.Percent);
+                new UTFactor(), FactorUnits.PerCent);
             AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => BlockCalculations()[3][3], false,
-                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
+                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[3][2], false,
-                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
+                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => BlockCalculations()[3][0], false,
-                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
+                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => BlockCalculations()[3][1], false,
-                new UTFactor(), FactorUnits.Percent);
+                new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <summary>
@@ -1640,7 +1640,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double) (double) kfactor.InputUnit;
             row[6] = $"{(double) GetOutput("MassNetOilExpAbsUnc").OutputUnit[qm.Units]} {massUnit}";
-            row[7] = ((double) GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            row[7] = ((double) GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             resultsTable.Rows.Add(row);
 
             row = resultsTable.NewRow();
@@ -1651,10 +1651,10 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double) (double) kfactor.InputUnit;
             row[6] = $"{(double) GetOutput("MassWaterExpAbsUnc").OutputUnit[qm.Units]} {massUnit}";
-            row[7] = ((double) GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            row[7] = ((double) GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             resultsTable.Rows.Add(row);
 
-            string stdVolumeUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.MetreCubedPerSecond);
+            string stdVolumeUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 
             row = resultsTable.NewRow();
             row[0] = "qso";
@@ -1664,7 +1664,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double) (double) kfactor.InputUnit;
             row[6] = $"{(double) GetOutput("StdNetOilExpAbsUnc").OutputUnit} {stdVolumeUnit}";
-            row[7] = ((double) GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            row[7] = ((double) GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             resultsTable.Rows.Add(row);
 
             row = resultsTable.NewRow();
@@ -1675,7 +1675,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)(double)kfactor.InputUnit;
             row[6] = $"{(double)GetOutput("StdWaterExpAbsUnc").OutputUnit} {stdVolumeUnit}";
-            row[7] = ((double) GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            row[7] = ((double) GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             resultsTable.Rows.Add(row);
 
             OutputTable = resultsTable;

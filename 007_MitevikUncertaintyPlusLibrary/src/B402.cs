@@ -128,11 +128,11 @@ namespace Mitevik.UncertaintyPlus.Library
             Input pe = this.AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false,
                                      new UTPressureU(), PressureUUnits.kPa);
             Input wStdDen = this.AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true,
-                                          new UTStandardDensity(), StandardDensityUnits.kg_m3);
+                                          new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             Input U_wStdDen = this.AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1,
-                                            true, new UTStandardDensity(), StandardDensityUnits.U_kg_m3);
+                                            true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             Input thermal = this.AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669,
-                                          false, new UTPerTemperature(), PerTemperatureUnits.K_1);
+                                          false, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
             Input k0 = this.AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
             Input k1 = this.AddInput("Inputs", "K1", 0, false, new UTScalar(), ScalarUnits.Scalar);
             Input k2 = this.AddInput("Inputs", "K2", 0, false, new UTScalar(), ScalarUnits.Scalar);
@@ -140,48 +140,48 @@ namespace Mitevik.UncertaintyPlus.Library
             Input pd = this.AddInput("Prerequisites", "Pd", "Densitometer pressure", 10.0, true,
                                      new UTPressureU(), PressureUUnits.kPa);
             Input td = this.AddInput("Prerequisites", "Td", "Densitometer temperature", 26.0, true,
-                                     new UTTemperature(), TemperatureUnits.C);
+                                     new UTTemperature(), TemperatureUnits.Celcius);
             Input pm = this.AddInput("Prerequisites", "Pm", "Meter pressure", 9.0, true,
                                      new UTPressureU(), PressureUUnits.kPa);
             Input tm = this.AddInput("Prerequisites", "Tm", "Meter temperature", 25.0, true,
-                                     new UTTemperature(), TemperatureUnits.C);
+                                     new UTTemperature(), TemperatureUnits.Celcius);
             Input pdm = this.AddInput("Prerequisites", "pd", "Measured mixture density", 856.3, true,
-                                      new UTDensity(), DensityUnits.kg_m3);
+                                      new UTDensity(), DensityUnits.Kgperm3);
             Input pbstd = this.AddInput("Prerequisites", "pb", "Mixture standard density", 863.564, true,
-                                        new UTStandardDensity(), StandardDensityUnits.kg_m3);
+                                        new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             Input pmDen = this.AddInput("Prerequisites", "pm", "Mixture density at meter", 856.9864, true,
-                                        new UTDensity(), DensityUnits.kg_m3);
+                                        new UTDensity(), DensityUnits.Kgperm3);
             Input qv = this.AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.2, true,
-                                     new UTVolumePerTime(), VolumePerTimeUnits.m3_h);
+                                     new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
             Input wcm = this.AddInput("Prerequisites", "WCm", "Mass based water cut", 3.78, true,
-                                      new UTFactor(), FactorUnits.percent);
+                                      new UTFactor(), FactorUnits.PerCent);
             Input fp = this.AddInput("Prerequisites", "Fp", "Compressibility", 2.45E-05, true,
-                                     new UTPerPressure(), PerPressureUnits.kPa_1);
+                                     new UTPerPressure(), PerPressureUnits.KPascal);
             Input U_Pd = this.AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.0421549124900000, true,
-                                       new UTPressureU(), PressureUUnits.U_kPa);
+                                       new UTPressureU(), PressureUUnits.kPa);
             Input U_Td = this.AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.3587478222930420, true,
-                                       new UTTemperatureDifference(), TemperatureDifferenceUnits.U_C);
+                                       new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             Input U_Pm = this.AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.0421549124900000, true,
-                                       new UTPressureU(), PressureUUnits.U_kPa);
+                                       new UTPressureU(), PressureUUnits.kPa);
             Input U_Tm = this.AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.3587478222930420, true,
-                                       new UTTemperatureDifference(), TemperatureDifferenceUnits.U_C);
+                                       new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             Input U_pd = this.AddInput("Prerequisites", "U_pd", "Uncertainty in measured mixture density", 0.6344057409600000, true,
-                                       new UTDensity(), DensityUnits.U_kg_m3);
+                                       new UTDensity(), DensityUnits.Kgperm3);
             Input U_wc = this.AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 0.32925140634000000, true,
-                                       new UTFactor(), FactorUnits.U_percent);
+                                       new UTFactor(), FactorUnits.PerCent);
             Input U_qv = this.AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 0.4521031474700000, true,
-                                       new UTVolumePerTime(), VolumePerTimeUnits.U_m3_h);
+                                       new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
             Input U_Cplmo = this.AddInput("Prerequisites", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, true,
-                                          new UTFactor(), FactorUnits.U_percent);
+                                          new UTFactor(), FactorUnits.PerCent);
             Input U_Ctlmo = this.AddInput("Prerequisites", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, true,
-                                          new UTFactor(), FactorUnits.U_percent);
+                                          new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
         {
             // Passed to the flow functions at positions 13 and 14 of in_PG.
-            this.AddConstant("C1", () => 443, true, new UTTemperature(), TemperatureUnits.K);
-            this.AddConstant("D1", () => 543, true, new UTTemperature(), TemperatureUnits.K);
+            this.AddConstant("C1", () => 443, true, new UTTemperature(), TemperatureUnits.Kelvin);
+            this.AddConstant("D1", () => 543, true, new UTTemperature(), TemperatureUnits.Kelvin);
         }
 
         protected override void InitIntermediates()
@@ -196,40 +196,40 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             this.AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => BlockCalculations()[0][3], false,
-                           new UTMassPerTime(), MassPerTimeUnits.kg_h);
+                           new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
             this.AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false,
-                           new UTMassPerTime(), MassPerTimeUnits.U_kg_h);
+                           new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
             this.AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => BlockCalculations()[0][0], false,
-                           new UTMassPerTime(), MassPerTimeUnits.U_kg_h);
+                           new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
             this.AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass", () => BlockCalculations()[0][1], false,
-                           new UTFactor(), FactorUnits.percent);
+                           new UTFactor(), FactorUnits.PerCent);
 
             this.AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => BlockCalculations()[1][3], false,
-                           new UTMassPerTime(), MassPerTimeUnits.kg_h);
+                           new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
             this.AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false,
-                           new UTMassPerTime(), MassPerTimeUnits.U_kg_h);
+                           new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
             this.AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => BlockCalculations()[1][0], false,
-                           new UTMassPerTime(), MassPerTimeUnits.U_kg_h);
+                           new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
             this.AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => BlockCalculations()[1][1], false,
-                           new UTFactor(), FactorUnits.percent);
+                           new UTFactor(), FactorUnits.PerCent);
 
             this.AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => BlockCalculations()[2][3], false,
-                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_h);
+                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
             this.AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false,
-                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.U_m3_h);
+                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
             this.AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], false,
-                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.U_m3_h);
+                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
             this.AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], false,
-                           new UTFactor(), FactorUnits.percent);
+                           new UTFactor(), FactorUnits.PerCent);
 
             this.AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => BlockCalculations()[3][3], false,
-                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_h);
+                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
             this.AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[3][2], false,
-                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.U_m3_h);
+                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
             this.AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => BlockCalculations()[3][0], false,
-                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.U_m3_h);
+                           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
             this.AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => BlockCalculations()[3][1], false,
-                           new UTFactor(), FactorUnits.percent);
+                           new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <summary>
@@ -339,34 +339,34 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             DataTable table = CommonFunctions.CreateOutputTableAndColumns();
-            string mass_u_str = EnumHelper.GetDescription(MassPerTimeUnits.kg_s);
+            string mass_u_str = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             DataRow row;
 
             row = table.NewRow();
             row[0] = "qmo";
             row[1] = "Mass flow rate (Net Oil)";
-            row[2] = (((double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.kg_s])).ToString() + " " + mass_u_str;
-            row[3] = (((double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.kg_s])).ToString() + " " + mass_u_str;
+            row[2] = (((double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
+            row[3] = (((double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
             row[4] = "Normal";
             // The coverage factor shown is the same value passed to Fun_Comb_Unc for the expanded
             // uncertainty.
             row[5] = (double)kfactor.InputUnit;
-            row[6] = (((double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.kg_s])).ToString() + " " + mass_u_str;
-            row[7] = (((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.percent])).ToString() + " %";
+            row[6] = (((double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
+            row[7] = (((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "qmw";
             row[1] = "Mass flow rate (Water)";
-            row[2] = (((double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.kg_s])).ToString() + " " + mass_u_str;
-            row[3] = (((double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.kg_s])).ToString() + " " + mass_u_str;
+            row[2] = (((double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
+            row[3] = (((double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = (((double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.kg_s])).ToString() + " " + mass_u_str;
-            row[7] = (((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.percent])).ToString() + " %";
+            row[6] = (((double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
+            row[7] = (((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
             table.Rows.Add(row);
 
-            string vol_u_str = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_h);
+            string vol_u_str = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
 
             row = table.NewRow();
             row[0] = "qso";
@@ -376,7 +376,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = (((double)GetOutput("StdNetOilExpAbsUnc").OutputUnit)).ToString() + " " + vol_u_str;
-            row[7] = (((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.percent])).ToString() + " %";
+            row[7] = (((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
             table.Rows.Add(row);
 
             row = table.NewRow();
@@ -387,7 +387,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = (((double)GetOutput("StdWaterExpAbsUnc").OutputUnit)).ToString() + " " + vol_u_str;
-            row[7] = (((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.percent])).ToString() + " %";
+            row[7] = (((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
             table.Rows.Add(row);
 
             OutputTable = table;

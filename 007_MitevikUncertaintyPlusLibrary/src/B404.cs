@@ -123,31 +123,31 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor k is used to expand the combined standard uncertainty, and it is
             // shown as the divisor in the output table.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Unitary);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Inputs", "wStdDen", "Water standard density", 1040.00, true, new UTStandardDensity(), StandardDensityUnits.kilogramPerCubicMetre);
-            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1.000000, true, new UTStandardDensity(), StandardDensityUnits.kilogramPerCubicMetre);
-            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
-            AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Unitary);
-            AddInput("Inputs", "K1", 0.000000, false, new UTScalar(), ScalarUnits.Unitary);
-            AddInput("Inputs", "K2", 0.000000, false, new UTScalar(), ScalarUnits.Unitary);
-            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.PercentFactor);
-            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.PercentFactor);
+            AddInput("Inputs", "wStdDen", "Water standard density", 1040.00, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1.000000, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+            AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0.000000, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0.000000, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Prerequisites", "Pd", "Densitometer pressure", 10.00000, true, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Prerequisites", "Td", "Densitometer temperature", 26.00000, true, new UTTemperature(), TemperatureUnits.degreeCelsius);
+            AddInput("Prerequisites", "Td", "Densitometer temperature", 26.00000, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Prerequisites", "Pm", "Meter pressure", 9.00000, true, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Prerequisites", "Tm", "Meter temperature", 25.00000, true, new UTTemperature(), TemperatureUnits.degreeCelsius);
-            AddInput("Prerequisites", "pd", "Measured mixture density", 856.300000, true, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.200000, true, new UTVolumePerTime(), VolumePerTimeUnits.cubicMetrePerHour);
-            AddInput("Prerequisites", "WCv", "Volume based water cut", 3.780000, true, new UTFactor(), FactorUnits.PercentFactor);
+            AddInput("Prerequisites", "Tm", "Meter temperature", 25.00000, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "pd", "Measured mixture density", 856.300000, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.200000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Prerequisites", "WCv", "Volume based water cut", 3.780000, true, new UTFactor(), FactorUnits.PerCent);
             AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, true, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.DeltaKelvin);
+            AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
             AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.04215491249, true, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.DeltaKelvin);
-            AddInput("Prerequisites", "U_pd", "Uncertainty in measured mixture density", 0.63440574096, true, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 0.32925140634, true, new UTFactor(), FactorUnits.PercentFactor);
-            AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 0.45210314747, true, new UTVolumePerTime(), VolumePerTimeUnits.cubicMetrePerHour);
+            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
+            AddInput("Prerequisites", "U_pd", "Uncertainty in measured mixture density", 0.63440574096, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 0.32925140634, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 0.45210314747, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
         }
 
         protected override void InitConstants()
@@ -162,12 +162,12 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitIntermediates()
         {
-            AddIntermediate("Mixture density calculations", "MixDens", "Mixture density at meter", () => BlockCalculations()[9][4], true, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddIntermediate("Mixture density calculations", "Mixture standard density", () => BlockCalculations()[9][5], true, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddIntermediate("Mixture density calculations", "VCF", () => BlockCalculations()[9][6], true, new UTScalar(), ScalarUnits.Unitary);
-            AddIntermediate("Oil density calculations", "Oil density at meter", () => BlockCalculations()[9][7], true, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddIntermediate("Oil density calculations", "Oil standard density", () => BlockCalculations()[9][8], true, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddIntermediate("Oil density calculations", "Water density", () => BlockCalculations()[9][9], true, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
+            AddIntermediate("Mixture density calculations", "MixDens", "Mixture density at meter", () => BlockCalculations()[9][4], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Mixture density calculations", "Mixture standard density", () => BlockCalculations()[9][5], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Mixture density calculations", "VCF", () => BlockCalculations()[9][6], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Oil density calculations", "Oil density at meter", () => BlockCalculations()[9][7], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Oil density calculations", "Oil standard density", () => BlockCalculations()[9][8], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Oil density calculations", "Water density", () => BlockCalculations()[9][9], true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         /// <summary>
@@ -176,22 +176,22 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => BlockCalculations()[0][3], false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => BlockCalculations()[0][0], false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.PercentFactor);
-            AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.PercentFactor);
-            AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => BlockCalculations()[2][3], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicMetrePerSecond);
-            AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicMetrePerSecond);
-            AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicMetrePerSecond);
-            AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], false, new UTFactor(), FactorUnits.PercentFactor);
-            AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => BlockCalculations()[3][3], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicMetrePerSecond);
-            AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[3][2], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicMetrePerSecond);
-            AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => BlockCalculations()[3][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicMetrePerSecond);
-            AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => BlockCalculations()[3][1], false, new UTFactor(), FactorUnits.PercentFactor);
+            AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => BlockCalculations()[0][3], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => BlockCalculations()[0][0], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => BlockCalculations()[2][3], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => BlockCalculations()[3][3], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[3][2], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => BlockCalculations()[3][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => BlockCalculations()[3][1], false, new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <summary>
@@ -277,9 +277,9 @@ namespace Mitevik.UncertaintyPlus.Library
             }
 
             double[][] calBlock = dataForInputTable;
-            string mixDensSymbol = " " + EnumHelper.GetDescription(DensityUnits.kilogramPerCubicMetre);
-            string mixVolFlowSymbol = " " + EnumHelper.GetDescription(VolumePerTimeUnits.cubicMetrePerSecond);
-            string stdMixDensSymbol = " " + EnumHelper.GetDescription(StandardDensityUnits.kilogramPerCubicMetre);
+            string mixDensSymbol = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
+            string mixVolFlowSymbol = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
+            string stdMixDensSymbol = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
 
             double sumPow = 0;
 
@@ -922,30 +922,30 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             DataTable oTable = CommonFunctions.CreateOutputTableAndColumns();
-            string outputUnit = EnumHelper.GetDescription(MassPerTimeUnits.kilogramPerHour);
+            string outputUnit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             DataRow row = oTable.NewRow();
             row[(int)OutputTableColumns.Symbol] = "qmo";
             row[(int)OutputTableColumns.Quantity] = "Mass flow rate (Net Oil)";
-            row[(int)OutputTableColumns.Output] = String.Format("{0} {1}", (double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.kilogramPerHour], outputUnit);
-            row[(int)OutputTableColumns.StndAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.kilogramPerHour], outputUnit);
+            row[(int)OutputTableColumns.Output] = String.Format("{0} {1}", (double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.StndAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
             row[(int)OutputTableColumns.Distribution] = "Normal";
             row[(int)OutputTableColumns.Divisor] = (double)kfactor.InputUnit;
-            row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.kilogramPerHour], outputUnit);
-            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PercentFactor]) + " %";
+            row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             oTable.Rows.Add(row);
 
             row = oTable.NewRow();
             row[(int)OutputTableColumns.Symbol] = "qmw";
             row[(int)OutputTableColumns.Quantity] = "Mass flow rate (Water)";
-            row[(int)OutputTableColumns.Output] = String.Format("{0} {1}", (double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.kilogramPerHour], outputUnit);
-            row[(int)OutputTableColumns.StndAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.kilogramPerHour], outputUnit);
+            row[(int)OutputTableColumns.Output] = String.Format("{0} {1}", (double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.StndAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
             row[(int)OutputTableColumns.Distribution] = "Normal";
             row[(int)OutputTableColumns.Divisor] = (double)kfactor.InputUnit;
-            row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.kilogramPerHour], outputUnit);
-            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PercentFactor]) + " %";
+            row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             oTable.Rows.Add(row);
 
-            outputUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.cubicMetrePerSecond);
+            outputUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             row = oTable.NewRow();
             row[(int)OutputTableColumns.Symbol] = "qso";
             row[(int)OutputTableColumns.Quantity] = "Standard volume flow rate (Net Oil)";
@@ -954,7 +954,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[(int)OutputTableColumns.Distribution] = "Normal";
             row[(int)OutputTableColumns.Divisor] = (double)kfactor.InputUnit;
             row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit, outputUnit);
-            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PercentFactor]) + " %";
+            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             oTable.Rows.Add(row);
 
             row = oTable.NewRow();
@@ -965,7 +965,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[(int)OutputTableColumns.Distribution] = "Normal";
             row[(int)OutputTableColumns.Divisor] = (double)kfactor.InputUnit;
             row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("StdWaterExpAbsUnc").OutputUnit, outputUnit);
-            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PercentFactor]) + " %";
+            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             oTable.Rows.Add(row);
 
             OutputTable = oTable;

@@ -80,23 +80,23 @@ namespace Mitevik.UncertaintyPlus.Library
             // The kfactor, volumeFlowRate and maxVolumeFlowRate fields keep references to these
             // inputs. Other inputs are looked up by their short name, so those names must match
             // the GetInput calls.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Dimensionless);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerHour);
-            maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerHour);
-            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Inputs", "Rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Inputs", "Lin", "Linearity", 0.15, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Inputs", "Proc", "Process effects", 0.02, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Inputs", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Inputs", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Inputs", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Inputs", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent).Description = "";
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Lin", "Linearity", 0.15, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Proc", "Process effects", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Inputs", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent).Description = "";
             // Density, U_Density, VCF and U_VCF default to 0. Left at 0, they make the standard
             // volume and mass results 0.
-            AddInput("Inputs", "Density", 0, false, new UTDensity(), DensityUnits.KilogramPerMeterCubed).Description = "** Will come from B012 **";
-            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, false, new UTDensity(), DensityUnits.KilogramPerMeterCubed).Description = "** Will come from B012 **";
-            AddInput("Inputs", "VCF", 0, false, new UTScalar(), ScalarUnits.Dimensionless).Description = "** Will come from B016 **";
-            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, false, new UTScalar(), ScalarUnits.Dimensionless).Description = "** Will come from B016 **";
+            AddInput("Inputs", "Density", 0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "VCF", 0, false, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
+            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, false, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
 
         }
 
@@ -126,18 +126,18 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each output's lambda index selects an entry from the result rows of
             // BlockCalculations: [0] expanded absolute, [1] expanded relative, [2] standard
             // absolute, [3] flow rate.
-            AddOutput("Outputs", "VolFlowRate", "Volume", () => (double)volumeFlowRate.InputUnit, true, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerSecond);
-            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerSecond);
-            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerSecond);
-            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMeterCubedPerHour);
-            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMeterCubedPerHour);
-            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMeterCubedPerHour);
-            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[2][3], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
-            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
-            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
-            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "VolFlowRate", "Volume", () => (double)volumeFlowRate.InputUnit, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[2][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent);
         }
 
         #endregion InitOutputs
@@ -406,7 +406,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // The unit text is appended to the value, which turns these cells into strings.
                 // The other cells in the row stay numeric.
-                row = " " + EnumHelper.GetDescription(VolumePerTimeUnits.MeterCubedPerSecond);
+                row = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 dr = std.NewRow();
                 dr[0] = "Qv";
@@ -462,7 +462,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // The mass table appends the mass flow unit to the volume flow entry and the
                 // density unit to the density entry.
-                row = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
+                row = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 
                 dr = mass.NewRow();
                 dr[0] = "Qv";
@@ -477,7 +477,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 uncRss += Math.Pow(xxMass[0] / vcMass[0] * sMass[0], 2.0);
 
                 // The unit suffix switches to density for the line density row.
-                row = " " + EnumHelper.GetDescription(DensityUnits.KilogramPerMeterCubed);
+                row = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
                 dr = mass.NewRow();
                 dr[0] = "pm";
@@ -522,7 +522,7 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable table = CommonFunctions.CreateOutputTableAndColumns();
             // The volume outputs are reported in m³/s, so this unit label matches the VolFlowRate,
             // VolStdAbsUnc and VolExpAbsUnc outputs.
-            string row = EnumHelper.GetDescription(VolumePerTimeUnits.MeterCubedPerSecond);
+            string row = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
             DataRow dr = table.NewRow();
             dr[0] = "qv";
@@ -536,14 +536,14 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, row);
             // The relative uncertainty is read explicitly in percent, whatever display unit the
             // output carries.
-            dr[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            dr[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(dr);
 
             #region Standard Volume Outputs
             if (GetOutput("StdFlowRate").IsActive)
             {
                 // Standard volume outputs are in standard m³/h, so the label changes with them.
-                row = EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardMeterCubedPerHour);
+                row = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
 
                 dr = table.NewRow();
                 dr[0] = "qs";
@@ -553,7 +553,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, row);
-                dr[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                dr[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 table.Rows.Add(dr);
             }
 
@@ -564,7 +564,7 @@ namespace Mitevik.UncertaintyPlus.Library
             if (GetOutput("MassFlowRate").IsActive)
             {
                 // Mass outputs are in kg/h.
-                row = EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
+                row = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 
                 dr = table.NewRow();
                 dr[0] = "qm";
@@ -574,7 +574,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, row);
-                dr[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                dr[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 table.Rows.Add(dr);
             }
 

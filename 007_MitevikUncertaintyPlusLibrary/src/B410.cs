@@ -45,21 +45,21 @@ namespace Mitevik.UncertaintyPlus.Library
             // This field serves as the coverage factor for all three combined results. In the mass
             // and standard volume stages, it is also the divisor for the carried-in expanded
             // uncertainties.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Unitless);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.MetersCubedPerHour);
-            maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.MetersCubedPerHour);
-            AddInput("Inputs", "Density", 0d, true, new UTDensity(), DensityUnits.KilogramPerMetersCubed).Description = "";
-            AddInput("Inputs", "U_Density", "Uncertainty in line density",0.0, true, new UTDensity(), DensityUnits.KilogramPerMetersCubed).Description = "Combined expanded uncertainty in line density (absolute)";
-            AddInput("Inputs", "StdDensity", "Standard density", 0d, true, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardMetersCubed).Description = "";
-            AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density",0.0, true, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardMetersCubed).Description = "Combined expanded uncertainty in standard density (absolute)";
-            AddInput("Uncertainty Parameters", "Cal", "Calibration", 0.10, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Rep", "Repeatability", 0.10, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Lin", "Linearity", 0.15, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Proc", "Process effects", 0.02, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Drift", 0.10, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent).Description = "";
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Inputs", "Density", 0d, true, new UTDensity(), DensityUnits.Kgperm3).Description = "";
+            AddInput("Inputs", "U_Density", "Uncertainty in line density",0.0, true, new UTDensity(), DensityUnits.Kgperm3).Description = "Combined expanded uncertainty in line density (absolute)";
+            AddInput("Inputs", "StdDensity", "Standard density", 0d, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3).Description = "";
+            AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density",0.0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3).Description = "Combined expanded uncertainty in standard density (absolute)";
+            AddInput("Uncertainty Parameters", "Cal", "Calibration", 0.10, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Rep", "Repeatability", 0.10, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Lin", "Linearity", 0.15, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Proc", "Process effects", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Drift", 0.10, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent).Description = "";
         }
         
         protected override void InitConstants()
@@ -74,23 +74,23 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The flow rate itself, not a computed result. It is declared in m³/s, while the input
             // is entered in m³/h.
-            AddOutput("Outputs", "VolFlowRate", "Volume", () => (double)volumeFlowRate.InputUnit, false, new UTVolumePerTime(), VolumePerTimeUnits.MetersCubedPerSecond);
-            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false, new UTVolumePerTime(), VolumePerTimeUnits.MetersCubedPerSecond);
-            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.MetersCubedPerSecond);
-            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "VolFlowRate", "Volume", () => (double)volumeFlowRate.InputUnit, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.PerCent);
 
             // Indices match the BlockCalculations layout: [1][3] is qm, [1][2] is the standard
             // absolute uncertainty, [1][0] is the expanded absolute uncertainty and [1][1] is the
             // relative uncertainty.
-            AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
-            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
-            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
-            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[2][3], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetersCubedPerHour);
-            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetersCubedPerHour);
-            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetersCubedPerHour);
-            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], false, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[2][3], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], false, new UTFactor(), FactorUnits.PerCent);
         }
         
         protected override void InitActivations()
@@ -302,7 +302,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // This unit text is appended to turn the cell into a string. Only the quoted and
             // standard uncertainty columns get it, while the product column stays numeric.
-            formatting = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramsPerSecond);
+            formatting = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             dr = massBudget.NewRow();
             dr[0] = "Qv";
             dr[1] = "Volume flow rate";
@@ -315,7 +315,7 @@ namespace Mitevik.UncertaintyPlus.Library
             massBudget.Rows.Add(dr);
             output += Math.Pow(qm_c[0] / k_[0] * sens[0], 2);
 
-            formatting = " " + EnumHelper.GetDescription(DensityUnits.KilogramPerMetersCubed);
+            formatting = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             dr = massBudget.NewRow();
             dr[0] = "pm";
             dr[1] = "Line density";
@@ -344,7 +344,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] k__ = r[10];
             double[] sens_ = r[11];
 
-            formatting = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramsPerSecond);
+            formatting = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             dr = stdVolBudget.NewRow();
             dr[0] = "Qm";
             dr[1] = "Mass flow rate";
@@ -394,7 +394,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable dt = CommonFunctions.CreateOutputTableAndColumns();
 
-            string unit = EnumHelper.GetDescription(VolumePerTimeUnits.MetersCubedPerSecond);
+            string unit = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             DataRow dr = dt.NewRow();
             dr[0] = "qv";
             dr[1] = "Volume flow rate";
@@ -405,10 +405,10 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = $"{(double)GetOutput("VolExpAbsUnc").OutputUnit} {unit}";
-            dr[7] = (double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent] + " %";
+            dr[7] = (double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             dt.Rows.Add(dr);
 
-            unit = EnumHelper.GetDescription(MassPerTimeUnits.KilogramsPerSecond);
+            unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             dr = dt.NewRow();
             dr[0] = "qm";
             dr[1] = "Mass flow rate";
@@ -417,10 +417,10 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = $"{(double)GetOutput("MassExpAbsUnc").OutputUnit} {unit}";
-            dr[7] = (double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent] + " %";
+            dr[7] = (double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             dt.Rows.Add(dr);
 
-            unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardMetersCubedPerHour);
+            unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             dr = dt.NewRow();
             dr[0] = "qs";
             dr[1] = "Standard volume flow rate";
@@ -429,7 +429,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = $"{(double)GetOutput("StdExpAbsUnc").OutputUnit} {unit}";
-            dr[7] = (double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent] + " %";
+            dr[7] = (double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             dt.Rows.Add(dr);
 
             OutputTable = dt;

@@ -112,79 +112,79 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The k value entered here scales all four expanded results and the output table
             // column.
-            _kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.None);
-            AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true, new UTLength(), LengthUnits.Millimeter);
+            _kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true, new UTLength(), LengthUnits.mm);
             AddInput("Pipe data", "PipeTempCo", "Pipe temperature expansion coefficient", 0.000011, true,
-                new UTPerTemperature(), PerTemperatureUnits.OnePerDegC);
+                new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, new UTTemperature(),
-                TemperatureUnits.DegC);
+                TemperatureUnits.Celcius);
             AddInput("Venturi data", "VenturiDia", "Venturi throat diameter (d)", 180, true, new UTLength(),
-                LengthUnits.Millimeter);
+                LengthUnits.mm);
             AddInput("Venturi data", "VenturiTempCo", "Venturi thermal expansion coefficient", 0.000016, true,
-                new UTPerTemperature(), PerTemperatureUnits.OnePerDegC);
+                new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("Venturi data", "VenturiCalTemp", "Venturi calibration temperature", 20, true, new UTTemperature(),
-                TemperatureUnits.DegC);
+                TemperatureUnits.Celcius);
             AddInput("Process data", "ConRatio", "Condensate to gas mass ratio", 0.05, true, new UTScalar(),
-                ScalarUnits.None);
+                ScalarUnits.Scalar);
             AddInput("Process data", "U_CGMR", "Uncertainty in condensate to gas mass ratio", 0.005, true,
-                new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "pcon", "Condensate density", 800, true, new UTDensity(), DensityUnits.KgPerM3);
+                new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "pcon", "Condensate density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Process data", "U_con", "Uncertainty in condensate density", 8, true, new UTDensity(),
-                DensityUnits.KgPerM3);
-            AddInput("Process data", "pwat", "Water density", 1020, true, new UTDensity(), DensityUnits.KgPerM3);
+                DensityUnits.Kgperm3);
+            AddInput("Process data", "pwat", "Water density", 1020, true, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Process data", "U_wat", "Uncertainty in water density", 10, true, new UTDensity(),
-                DensityUnits.KgPerM3);
+                DensityUnits.Kgperm3);
             AddInput("Process data", "WaterRatio", "Water to gas mass ratio", 0, true, new UTScalar(),
-                ScalarUnits.None);
+                ScalarUnits.Scalar);
             AddInput("Process data", "U_WGMR", "Uncertainty in water to gas mass ratio", 0, true, new UTScalar(),
-                ScalarUnits.None);
-            AddInput("Process data", "pmet", "Methanol density", 805, false, new UTDensity(), DensityUnits.KgPerM3);
+                ScalarUnits.Scalar);
+            AddInput("Process data", "pmet", "Methanol density", 805, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Process data", "U_met", "Uncertainty in methanol density", 16, false, new UTDensity(),
-                DensityUnits.KgPerM3);
+                DensityUnits.Kgperm3);
             AddInput("Process data", "MethRatio", "Methanol to gas mass ratio", 0, false, new UTScalar(),
-                ScalarUnits.None);
+                ScalarUnits.Scalar);
             AddInput("Process data", "U_MGMR", "Uncertainty in methanol to gas mass ratio", 0, false, new UTScalar(),
-                ScalarUnits.None);
+                ScalarUnits.Scalar);
             AddInput("Process data", "u1", "Dynamic viscosity", 1.8E-02, true, new UTViscosity(),
-                ViscosityUnits.MPaS);
-            AddInput("Process data", "IsentEx", "Isentropic exponent", 1.3, true, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "g", "Gravity", 9.80665, true, new UTAcceleration(), AccelerationUnits.MPerS2);
+                ViscosityUnits.cP);
+            AddInput("Process data", "IsentEx", "Isentropic exponent", 1.3, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "g", "Gravity", 9.80665, true, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);
             AddInput("Uncertainty parameters", "U_WGC", "Uncertainty in wet gas correction", 2, false, new UTFactor(),
-                FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.Percent);
+                FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.PerCent);
             AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0, false, new UTScalar(),
-                ScalarUnits.None);
+                ScalarUnits.Scalar);
             AddInput("Discharge coefficient", "U_Cdin", "Uncertainty in discharge coefficient", 0, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true,
-                new UTFactor(), FactorUnits.Percent);
+                new UTFactor(), FactorUnits.PerCent);
             AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true,
-                new UTFactor(), FactorUnits.Percent);
+                new UTFactor(), FactorUnits.PerCent);
             AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/venturi alignment", 0, true,
-                new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "Pressure", 50, true, new UTPressureU(), PressureUUnits.BarA);
-            AddInput("Prerequisites", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.mBar);
-            AddInput("Prerequisites", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Prerequisites", "Density", 41.6732638604414, true, new UTDensity(), DensityUnits.KgPerM3);
+                new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "Pressure", 50, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.mbar);
+            AddInput("Prerequisites", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Density", 41.6732638604414, true, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Prerequisites", "StdDensity", "Standard density", 0.84148249, true, new UTStandardDensity(),
-                StandardDensityUnits.KgStdPerCumStd);
+                StandardDensityUnits.Kgperm3);
             AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 43.2699286, true, new UTEnergyPerStandardVolume(),
-                EnergyPerStandardVolumeUnits.MJStdPerCumStd);
+                EnergyPerStandardVolumeUnits.MJperm3);
             AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 51.4163181385905, true, new UTEnergyPerMass(),
-                EnergyPerMassUnits.MJPerKg);
-            AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, true, new UTPressureU(), PressureUUnits.BarA);
+                EnergyPerMassUnits.MJperKg);
+            AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, true, new UTPressureU(), PressureUUnits.bar);
             AddInput("Prerequisites", "UDiffPress", "Uncertainty in differential pressure", 0.319705715, true,
-                new UTPressureU(), PressureUUnits.mBar);
+                new UTPressureU(), PressureUUnits.mbar);
             AddInput("Prerequisites", "UTemp", "Uncertainty in temperature", 0.46306047, true,
-                new UTTemperatureDifference(), TemperatureDifferenceUnits.DegC);
-            AddInput("Prerequisites", "UDensity", "Uncertainty in density", 0.24823945, true, new UTDensity(), DensityUnits.KgPerM3);
+                new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "UDensity", "Uncertainty in density", 0.24823945, true, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Prerequisites", "UStdDensity", "Uncertainty in standard density", 0.00110635, true,
-                new UTStandardDensity(), StandardDensityUnits.KgStdPerCumStd);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0.05691286, true,
-                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJStdPerCumStd);
+                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0.06332791, true,
-                new UTEnergyPerMass(), EnergyPerMassUnits.MJPerKg);
+                new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
         }
 
         /// <summary>
@@ -201,10 +201,10 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // These intermediates come from a normal, unperturbed C026 run, so they reflect the
             // user's own options.
-            AddIntermediate("Calculation Parameters", "F", "Correction factor", () => GetC026Outputs(null)[3], true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Calculation Parameters", "Beta", "Beta ratio", () => GetC026Outputs(null)[4], true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Calculation Parameters", "Cd", "Discharge coefficient", () => GetC026Outputs(null)[5], true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Calculation Parameters", "Epsilon", "Expansibility factor", () => GetC026Outputs(null)[6], true, new UTScalar(), ScalarUnits.None);
+            AddIntermediate("Calculation Parameters", "F", "Correction factor", () => GetC026Outputs(null)[3], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Calculation Parameters", "Beta", "Beta ratio", () => GetC026Outputs(null)[4], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Calculation Parameters", "Cd", "Discharge coefficient", () => GetC026Outputs(null)[5], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Calculation Parameters", "Epsilon", "Expansibility factor", () => GetC026Outputs(null)[6], true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         /// <summary>
@@ -214,22 +214,22 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Each output lambda calls BlockCalculations again. Every evaluation reruns all C026
             // calls, including the numerical sensitivities.
-            AddOutput("Outputs", "UncorrMassFlow", "Uncorrected mass flow rate", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "UncorrMassStdAbsUnc", "Mass", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "UncorrMassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "UncorrMassExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "CorrMassFlow", "Corrected mass flow rate", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CumStdPerSecond);
-            AddOutput("Outputs", "StdVolStdAbsUnc", "Mass", () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CumStdPerSecond);
-            AddOutput("Outputs", "StdVolExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CumStdPerSecond);
-            AddOutput("Outputs", "StdVolExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "EnergyFlow", "Energy flow rate", () => BlockCalculations()[3][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaWatt);
-            AddOutput("Outputs", "EnergyStdAbsUnc", "Mass", () => BlockCalculations()[3][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaWatt);
-            AddOutput("Outputs", "EnergyExpAbsUnc", "Mass", () => BlockCalculations()[3][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaWatt);
-            AddOutput("Outputs", "EnergyExpRelUnc", "Mass", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "UncorrMassFlow", "Uncorrected mass flow rate", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "UncorrMassStdAbsUnc", "Mass", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "UncorrMassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "UncorrMassExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "CorrMassFlow", "Corrected mass flow rate", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdVolStdAbsUnc", "Mass", () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdVolExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdVolExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "EnergyFlow", "Energy flow rate", () => BlockCalculations()[3][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers);
+            AddOutput("Outputs", "EnergyStdAbsUnc", "Mass", () => BlockCalculations()[3][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers);
+            AddOutput("Outputs", "EnergyExpAbsUnc", "Mass", () => BlockCalculations()[3][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers);
+            AddOutput("Outputs", "EnergyExpRelUnc", "Mass", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <summary>
@@ -313,7 +313,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // same reason.
             var input = new double[]
                         {
-                UCd, UExpansibility, V_int * 1000, D_int * 1000, GetInput("UDiffPress").InputUnit[PressureUUnits.mBar],
+                UCd, UExpansibility, V_int * 1000, D_int * 1000, GetInput("UDiffPress").InputUnit[PressureUUnits.mbar],
                         (double) GetInput("UDensity").InputUnit,
                         U_inst,
                         U_comp
@@ -410,16 +410,16 @@ namespace Mitevik.UncertaintyPlus.Library
                 qs = UQsv * (double)GetInput("CVvol").InputUnit;
                 // The CV value and its uncertainty are read in the same unit, so the sensitivity
                 // and uncertainty pairs stay consistent.
-                qv = new[] { Res_comb_Qs[0], GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJPerCum] };
+                qv = new[] { Res_comb_Qs[0], GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJperm3] };
                 rl = new[] {(double) _kfactor.InputUnit, K008};
-                ur = Fun_Sens_qe(UQsv, GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJPerCum]);
+                ur = Fun_Sens_qe(UQsv, GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3]);
             }
             else
             {
                 qs = UCorrmassflow * (double)GetInput("CVmass").InputUnit;
-                qv = new[] { Res_comb_cor_M[0], GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJPerKg] };
+                qv = new[] { Res_comb_cor_M[0], GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
                 rl = new[] { (double)_kfactor.InputUnit, K008 };
-                ur = Fun_Sens_qe(UCorrmassflow, GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJPerKg]);
+                ur = Fun_Sens_qe(UCorrmassflow, GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
             }
 
             // The energy flow is divided by 1000 before combining. The results are scaled back
@@ -527,7 +527,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt1.Rows.Add(dr);
             sum += Math.Pow((inputp1[4]/units[4])*sensitiv[4], 2);
 
-            var dL = (" " + EnumHelper.GetDescription(DensityUnits.KgPerM3));
+            var dL = (" " + EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dr = dt1.NewRow();
             dr[0] = "U(Den)";
             dr[1] = "Density";
@@ -540,7 +540,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt1.Rows.Add(dr);
             sum += Math.Pow((inputp1[5]/units[5])*sensitiv[5], 2);
 
-            dL = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond);
+            dL = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             dr = dt1.NewRow();
             dr[0] = "U(Comp)";
             dr[1] = "Computation";
@@ -553,7 +553,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt1.Rows.Add(dr);
             sum += Math.Pow((inputp1[6]/units[6])*sensitiv[6], 2);
 
-            dL = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond);
+            dL = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             dr = dt1.NewRow();
             dr[0] = "U(d)";
             dr[1] = "Drift";
@@ -656,7 +656,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt2.Rows.Add(dr);
             sum += Math.Pow((inputp2[5]/units2[5])*Sens_comb_cor_M[5], 2);
 
-            dL = (" " + EnumHelper.GetDescription(DensityUnits.KgPerM3));
+            dL = (" " + EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dr = dt2.NewRow();
             dr[0] = "U(Den)";
             dr[1] = "Density";
@@ -669,7 +669,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt2.Rows.Add(dr);
             sum += Math.Pow((inputp2[6]/units2[6])*Sens_comb_cor_M[6], 2);
 
-            dL = (" " + EnumHelper.GetDescription(DensityUnits.KgPerM3));
+            dL = (" " + EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dr = dt2.NewRow();
             dr[0] = "U(con)";
             dr[1] = "Condensate density";
@@ -682,7 +682,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt2.Rows.Add(dr);
             sum += Math.Pow((inputp2[7]/units2[7])*Sens_comb_cor_M[7], 2);
 
-            dL = (" " + EnumHelper.GetDescription(DensityUnits.KgPerM3));
+            dL = (" " + EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dr = dt2.NewRow();
             dr[0] = "U(wat)";
             dr[1] = "Water density";
@@ -700,7 +700,7 @@ namespace Mitevik.UncertaintyPlus.Library
             if (GetOptionGroup("Meth").GetOption("Yes").BoolValue)
             {
                 double h291 = inputp2[9];
-                dL = (" " + EnumHelper.GetDescription(DensityUnits.KgPerM3));
+                dL = (" " + EnumHelper.GetDescription(DensityUnits.Kgperm3));
                 dr = dt2.NewRow();
                 dr[0] = "U(met)";
                 dr[1] = "Methanol density";
@@ -757,7 +757,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
 
             // This row uses the fixed sensitivity of 1 from CalculateSensitivity index 13.
-            dL = (" " + EnumHelper.GetDescription(DensityUnits.KgPerM3));
+            dL = (" " + EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dr = dt2.NewRow();
             dr[0] = "U(ϕ)";
             dr[1] = "Correction factor";
@@ -787,7 +787,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             sum = 0;
 
-            dL = (EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond));
+            dL = (EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dr = dt3.NewRow();
             dr[0] = "U(QMcorr)";
             dr[1] = "Mass flow rate";
@@ -802,7 +802,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt3.Rows.Add(dr);
             sum += Math.Pow((corr_density[0]/units3[0])*betaQsdiv[0], 2);
 
-            dL = (EnumHelper.GetDescription(StandardDensityUnits.KgStdPerCumStd));
+            dL = (EnumHelper.GetDescription(StandardDensityUnits.Kgperm3));
             dr = dt3.NewRow();
             dr[0] = "U(ps)";
             dr[1] = "Standard density";
@@ -831,8 +831,8 @@ namespace Mitevik.UncertaintyPlus.Library
             var Sens_Qe = printArray[15];
             sum = 0;
 
-            var dLVol = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.CumStdPerSecond);
-            var dLMass = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond);
+            var dLVol = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
+            var dLMass = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             dr = dt4.NewRow();
             // The first source follows the CalVal basis. It must match the flow that
             // BlockCalculations used for the energy calculation.
@@ -848,8 +848,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sum += Math.Pow((longinp[0]/units4[0])*Sens_Qe[0], 2);
 
             var dLCVpart = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue
-                ? EnumHelper.GetDescription(EnergyPerVolumeUnits.MJPerCum)
-                : EnumHelper.GetDescription(EnergyPerMassUnits.MJPerKg));
+                ? EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3)
+                : EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg));
             dr = dt4.NewRow();
             dr[0] = "U(CV)";
             dr[1] = "Calorific value";
@@ -892,17 +892,17 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Mass flows are shown per hour, while the outputs are stored per second. The
             // OutputUnit indexer does the conversion.
-            var dLMass = EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
+            var dLMass = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 
             var dr = outputTable.NewRow();
             dr[0] = "qm uncorr";
             dr[1] = "Uncorrected mass flow rate";
-            dr[2] = GetOutput("UncorrMassFlow").OutputUnit[MassPerTimeUnits.KilogramPerHour] + " " + dLMass;
-            dr[3] = GetOutput("UncorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerHour] + " " + dLMass;                          
+            dr[2] = GetOutput("UncorrMassFlow").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + dLMass;
+            dr[3] = GetOutput("UncorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + dLMass;                          
             dr[4] = "Normal";
             dr[5] = (double) _kfactor.InputUnit;
-            dr[6] = GetOutput("UncorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerHour] + " " + dLMass;
-            dr[7] = GetOutput("UncorrMassExpRelUnc").OutputUnit[FactorUnits.Percent] + " " + "%";
+            dr[6] = GetOutput("UncorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + dLMass;
+            dr[7] = GetOutput("UncorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " " + "%";
             outputTable.Rows.Add(dr);
             #endregion
 
@@ -911,44 +911,44 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = outputTable.NewRow();
             dr[0] = "qm";
             dr[1] = "Corrected mass flow rate";
-            dr[2] = GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KilogramPerHour] + " " + dLMass;
-            dr[3] = GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerHour] + " " + dLMass;
+            dr[2] = GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + dLMass;
+            dr[3] = GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + dLMass;
             dr[4] = "Normal";
             dr[5] = (double) _kfactor.InputUnit;
-            dr[6] = GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerHour] + " " + dLMass;
-            dr[7] = GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.Percent] + " " + "%";
+            dr[6] = GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + dLMass;
+            dr[7] = GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " " + "%";
             outputTable.Rows.Add(dr);
             #endregion
 
             #region qs
 
-            var dLM3 = EnumHelper.GetDescription(StandardVolumePerTimeUnits.CumStdPerSecond);
+            var dLM3 = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 
             dr = outputTable.NewRow();
             dr[0] = "qs";
             dr[1] = "Gas standard volume flow rate";
-            dr[2] = GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.CumStdPerSecond] + " " + dLM3;
-            dr[3] = GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.CumStdPerSecond] + " " + dLM3;          
+            dr[2] = GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3pers] + " " + dLM3;
+            dr[3] = GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers] + " " + dLM3;          
             dr[4] = "Normal";
             dr[5] = (double) _kfactor.InputUnit;
-            dr[6] = GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.CumStdPerSecond] + " " + dLM3;
-            dr[7] = GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.Percent] + " " + "%";
+            dr[6] = GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers] + " " + dLM3;
+            dr[7] = GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " " + "%";
             outputTable.Rows.Add(dr);
             #endregion
 
             #region qe
 
-            var dLMw = EnumHelper.GetDescription(EnergyPerTimeUnits.MegaWatt);
+            var dLMw = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
 
             dr = outputTable.NewRow();
             dr[0] = "qe";
             dr[1] = "Energy flow rate";
-            dr[2] = GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MegaWatt] + " " + dLMw;
-            dr[3] = GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MegaWatt] + " " + dLMw;
+            dr[2] = GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers] + " " + dLMw;
+            dr[3] = GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] + " " + dLMw;
             dr[4] = "Normal";
             dr[5] = (double) _kfactor.InputUnit;
-            dr[6] = GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MegaWatt] + " " + dLMw;
-            dr[7] = GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percent] + " " + "%";
+            dr[6] = GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] + " " + dLMw;
+            dr[7] = GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent] + " " + "%";
             outputTable.Rows.Add(dr);
             #endregion
 

@@ -65,36 +65,36 @@ namespace Mitevik.UncertaintyPlus.Library
             // output table.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", (double)2, true, new UTScalar(), ScalarUnits.Scalar);
 
-            var input1 = AddInput("Prover Uncertainty Parameters", "Calref_pr", "Calibration reference", 0.01, false, new UTFactor(), FactorUnits.Percent);
+            var input1 = AddInput("Prover Uncertainty Parameters", "Calref_pr", "Calibration reference", 0.01, false, new UTFactor(), FactorUnits.PerCent);
             input1.Description = "";
 
-            var input2 = AddInput("Prover Uncertainty Parameters", "TP_corr_pr", "T/P corrections", 0.02, false, new UTFactor(), FactorUnits.Percent);
+            var input2 = AddInput("Prover Uncertainty Parameters", "TP_corr_pr", "T/P corrections", 0.02, false, new UTFactor(), FactorUnits.PerCent);
             input2.Description = "";
 
-            var input3 = AddInput("Prover Uncertainty Parameters", "drift_pr", "Drift", 0.02, false, new UTFactor(), FactorUnits.Percent);
+            var input3 = AddInput("Prover Uncertainty Parameters", "drift_pr", "Drift", 0.02, false, new UTFactor(), FactorUnits.PerCent);
             input3.Description = "";
 
-            var input4 = AddInput("Prover Uncertainty Parameters", "Comp_pr", "Computation", 0.001, false, new UTFactor(), FactorUnits.Percent);
+            var input4 = AddInput("Prover Uncertainty Parameters", "Comp_pr", "Computation", 0.001, false, new UTFactor(), FactorUnits.PerCent);
             input4.Description = "";
 
             var input5 = AddInput("Prover Volume Calibration Data", "Cal_runs_pr", "Calibration runs", (double)3, false, new UTScalar(), ScalarUnits.Scalar);
             input5.Description = "";
 
-            var input6 = AddInput("Prover Volume Calibration Data", "Ror_pr", "Range of results", 0.01, false, new UTFactor(), FactorUnits.Percent);
+            var input6 = AddInput("Prover Volume Calibration Data", "Ror_pr", "Range of results", 0.01, false, new UTFactor(), FactorUnits.PerCent);
             input6.Description = "";
 
-            AddInput("Master Meter Uncertainty Parameters", "Calref_mm", "Calibration reference", 0.1, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Master Meter Uncertainty Parameters", "Lin_mm", "Linearity", 0.04, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Master Meter Uncertainty Parameters", "Inst_mm", "Installation effects", 0.1, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Master Meter Uncertainty Parameters", "TP_corr_mm", "T/P corrections", 0.02, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Master Meter Uncertainty Parameters", "drift_mm", "Drift", 0.02, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Master Meter Uncertainty Parameters", "Pul_mm", "Pulse count", 0.01, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Master Meter Uncertainty Parameters", "Comp_mm", "Computation", 0.001, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Master Meter Uncertainty Parameters", "Calref_mm", "Calibration reference", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Master Meter Uncertainty Parameters", "Lin_mm", "Linearity", 0.04, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Master Meter Uncertainty Parameters", "Inst_mm", "Installation effects", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Master Meter Uncertainty Parameters", "TP_corr_mm", "T/P corrections", 0.02, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Master Meter Uncertainty Parameters", "drift_mm", "Drift", 0.02, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Master Meter Uncertainty Parameters", "Pul_mm", "Pulse count", 0.01, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Master Meter Uncertainty Parameters", "Comp_mm", "Computation", 0.001, false, new UTFactor(), FactorUnits.PerCent);
 
             var input7 = AddInput("Master Meter Proving Data", "Cal_runs_mm", "Calibration runs", (double)5, false, new UTScalar(), ScalarUnits.Scalar);
             input7.Description = "";
 
-            var input8 = AddInput("Master Meter Proving Data", "Ror_mm", "Range of results", 0.05, false, new UTFactor(), FactorUnits.Percent);
+            var input8 = AddInput("Master Meter Proving Data", "Ror_mm", "Range of results", 0.05, false, new UTFactor(), FactorUnits.PerCent);
             input8.Description = "";
         }
 
@@ -110,10 +110,10 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // These outputs read index 2 of a combined result as the standard uncertainty and
             // index 0 as the expanded uncertainty. MM outputs use block 4 in the same way.
-            AddOutput("Outputs", "ProvStdAbsUnc", "Mass", () => BlockCalculations()[0][2], false, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "ProvExpAbsUnc", "Mass", () => BlockCalculations()[0][0], false, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "MMStdAbsUnc", "Mass", () => BlockCalculations()[4][2], false, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "MMExpAbsUnc", "Mass", () => BlockCalculations()[4][0], false, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "ProvStdAbsUnc", "Mass", () => BlockCalculations()[0][2], false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "ProvExpAbsUnc", "Mass", () => BlockCalculations()[0][0], false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "MMStdAbsUnc", "Mass", () => BlockCalculations()[4][2], false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "MMExpAbsUnc", "Mass", () => BlockCalculations()[4][0], false, new UTFactor(), FactorUnits.PerCent);
         }
         #endregion
 
@@ -540,12 +540,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[1] = "Prover volume flow rate";
                 // The value is formatted as text with a percent sign, so this cell holds a string,
                 // not a number.
-                row[2] = ((double)GetOutput("ProvStdAbsUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                row[2] = ((double)GetOutput("ProvStdAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
                 row[3] = "Normal";
                 // The coverage factor comes straight from the input. This is the same k used to
                 // expand both combined results.
                 row[4] = (double)kfactor.InputUnit;
-                row[5] = ((double)GetOutput("ProvExpAbsUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                row[5] = ((double)GetOutput("ProvExpAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
                 fillTable.Rows.Add(row);
             }
             if (GetOptionGroup("Prov").GetOption("MM").BoolValue || GetOptionGroup("Prov").GetOption("VolProvMM").BoolValue)
@@ -553,10 +553,10 @@ namespace Mitevik.UncertaintyPlus.Library
                 var row = fillTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Master meter volume flow rate";
-                row[2] = ((double)GetOutput("MMStdAbsUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                row[2] = ((double)GetOutput("MMStdAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
                 row[3] = "Normal";
                 row[4] = (double)kfactor.InputUnit;
-                row[5] = ((double)GetOutput("MMExpAbsUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                row[5] = ((double)GetOutput("MMExpAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
                 fillTable.Rows.Add(row);
             }
 

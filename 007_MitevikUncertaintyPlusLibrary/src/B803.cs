@@ -56,28 +56,28 @@ namespace Mitevik.UncertaintyPlus.Library
            // Coverage factor k. It is passed as the last argument to every combined-uncertainty
            // call, so it scales all four expanded results.
            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
-           this.AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.MeterPerSecond);
+           this.AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
            this.AddInput("Inputs", "Remin", "Minimum Reynolds number", 20000, true, new UTScalar(), ScalarUnits.Scalar);
            this.AddInput("Inputs", "Remax", "Maximum Reynolds number", 2000000, true, new UTScalar(), ScalarUnits.Scalar);
-           this.AddInput("Inputs", "u", "Viscosity", 0.020, true, new UTViscosity(), ViscosityUnits.PascalSecond);
+           this.AddInput("Inputs", "u", "Viscosity", 0.020, true, new UTViscosity(), ViscosityUnits.Pas);
            this.AddInput("Meter Data", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Scalar);
-           this.AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true,new UTLength(), LengthUnits.Millimeter);
-           this.AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.Millimeter);
-           this.AddInput("Uncertainty parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.Percent);
-           this.AddInput("Uncertainty parameters", "Acc", "Accuracy", 1, true, new UTFactor(), FactorUnits.Percent);
-           this.AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.Percent);
-           this.AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.Percent);
-           this.AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.Percent);
-           this.AddInput("Uncertainty parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent);
+           this.AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true,new UTLength(), LengthUnits.mm);
+           this.AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.mm);
+           this.AddInput("Uncertainty parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+           this.AddInput("Uncertainty parameters", "Acc", "Accuracy", 1, true, new UTFactor(), FactorUnits.PerCent);
+           this.AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+           this.AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+           this.AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+           this.AddInput("Uncertainty parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
 
             // Density feeds both the mass flow rate and the Reynolds number, so changing it can
             // move Re outside the Remin to Remax window.
-            this.AddInput("Inputs", "Density", 89.831614262, true, new UTDensity(), DensityUnits.KilognewtonPerMeterCubed).Description = "** Will come from B005 **";
-            this.AddInput("Inputs", "U_Density", "Uncertainty in line density", 0.4570379389, true, new UTDensity(), DensityUnits.KilognewtonPerMeterCubed).Description = "** Will come from B005 **";
+            this.AddInput("Inputs", "Density", 89.831614262, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B005 **";
+            this.AddInput("Inputs", "U_Density", "Uncertainty in line density", 0.4570379389, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B005 **";
             this.AddInput("Inputs", "VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B007 **";
             this.AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0.537453199, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B007 **";
-            this.AddInput("Inputs", "ECF", 4618.86516, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegajoulePerMeterCubed).Description = "** Will come from B010 **";
-            this.AddInput("Inputs", "U_ECF", "Uncertainty in ECF", 23.8176366702, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegajoulePerMeterCubed).Description = "** Will come from B010 **";
+            this.AddInput("Inputs", "ECF", 4618.86516, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3).Description = "** Will come from B010 **";
+            this.AddInput("Inputs", "U_ECF", "Uncertainty in ECF", 23.8176366702, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3).Description = "** Will come from B010 **";
         }
         protected override void InitConstants(){
             
@@ -92,25 +92,25 @@ namespace Mitevik.UncertaintyPlus.Library
             // standard absolute uncertainty, 0 the expanded absolute uncertainty and 1 the
             // expanded relative uncertainty. Each lambda runs the whole BlockCalculations again,
             // so sixteen outputs mean sixteen full recalculations.
-            this.AddOutput("Outputs", "VolFlowRate", "Volume", (Func<double>)(() => { return BlockCalculations()[0][3]; }), false, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerHour);
-            this.AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", (Func<double>)(() => { return BlockCalculations()[0][2]; }), false, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerHour);
-            this.AddOutput("Outputs", "VolExpAbsUnc", "Volume", (Func<double>)(() => { return BlockCalculations()[0][0]; }), false, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerHour);
-            this.AddOutput("Outputs", "VolExpRelUnc", "Volume", (Func<double>)(() => { return BlockCalculations()[0][1]; }), false, new UTFactor(), FactorUnits.Percent);
+            this.AddOutput("Outputs", "VolFlowRate", "Volume", (Func<double>)(() => { return BlockCalculations()[0][3]; }), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", (Func<double>)(() => { return BlockCalculations()[0][2]; }), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "VolExpAbsUnc", "Volume", (Func<double>)(() => { return BlockCalculations()[0][0]; }), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "VolExpRelUnc", "Volume", (Func<double>)(() => { return BlockCalculations()[0][1]; }), false, new UTFactor(), FactorUnits.PerCent);
             
-            this.AddOutput("Outputs", "StdFlowRate", "Standard volume", (Func<double>)(() => { return BlockCalculations()[1][3]; }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MeterCubedPerHourStandard);
-            this.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", (Func<double>)(() => { return BlockCalculations()[1][2]; }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MeterCubedPerHourStandard);
-            this.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", (Func<double>)(() => { return BlockCalculations()[1][0]; }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MeterCubedPerHourStandard);
-            this.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", (Func<double>)(() => { return BlockCalculations()[1][1]; }), false, new UTFactor(), FactorUnits.Percent);
+            this.AddOutput("Outputs", "StdFlowRate", "Standard volume", (Func<double>)(() => { return BlockCalculations()[1][3]; }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", (Func<double>)(() => { return BlockCalculations()[1][2]; }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", (Func<double>)(() => { return BlockCalculations()[1][0]; }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            this.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", (Func<double>)(() => { return BlockCalculations()[1][1]; }), false, new UTFactor(), FactorUnits.PerCent);
 
-            this.AddOutput("Outputs", "MassFlowRate", "Mass", (Func<double>)(() => { return BlockCalculations()[2][3]; }), false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
-            this.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", (Func<double>)(() => { return BlockCalculations()[2][2]; }), false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
-            this.AddOutput("Outputs", "MassExpAbsUnc", "Mass", (Func<double>)(() => { return BlockCalculations()[2][0]; }), false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
-            this.AddOutput("Outputs", "MassExpRelUnc", "Mass", (Func<double>)(() => { return BlockCalculations()[2][1]; }), false, new UTFactor(), FactorUnits.Percent);
+            this.AddOutput("Outputs", "MassFlowRate", "Mass", (Func<double>)(() => { return BlockCalculations()[2][3]; }), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            this.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", (Func<double>)(() => { return BlockCalculations()[2][2]; }), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            this.AddOutput("Outputs", "MassExpAbsUnc", "Mass", (Func<double>)(() => { return BlockCalculations()[2][0]; }), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            this.AddOutput("Outputs", "MassExpRelUnc", "Mass", (Func<double>)(() => { return BlockCalculations()[2][1]; }), false, new UTFactor(), FactorUnits.PerCent);
             
-            this.AddOutput("Outputs", "EnergyFlowRate", "Energy", (Func<double>)(() => { return BlockCalculations()[3][3]; }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.JoulePerSecond);
-            this.AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", (Func<double>)(() => { return BlockCalculations()[3][2]; }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.JoulePerSecond);
-            this.AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", (Func<double>)(() => { return BlockCalculations()[3][0]; }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.JoulePerSecond);
-            this.AddOutput("Outputs", "EnergyExpRelUnc", "Energy", (Func<double>)(() => { return BlockCalculations()[3][1]; }), false, new UTFactor(), FactorUnits.Percent);
+            this.AddOutput("Outputs", "EnergyFlowRate", "Energy", (Func<double>)(() => { return BlockCalculations()[3][3]; }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
+            this.AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", (Func<double>)(() => { return BlockCalculations()[3][2]; }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
+            this.AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", (Func<double>)(() => { return BlockCalculations()[3][0]; }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
+            this.AddOutput("Outputs", "EnergyExpRelUnc", "Energy", (Func<double>)(() => { return BlockCalculations()[3][1]; }), false, new UTFactor(), FactorUnits.PerCent);
         }
         protected override void InitActivations() { }
 
@@ -192,11 +192,11 @@ namespace Mitevik.UncertaintyPlus.Library
                 
             // ECF is read explicitly in MJ/m³, so Qe is in MJ per unit of Q's time base until it
             // is scaled below.
-            Qe = (double)Q * (double)GetInput("ECF").InputUnit[EnergyPerVolumeUnits.MegajoulePerMeterCubed];
+            Qe = (double)Q * (double)GetInput("ECF").InputUnit[EnergyPerVolumeUnits.MJperm3];
 
-            double[] ECF_uXi = new double[] { Vol_Result[0], (double)GetInput("U_ECF").InputUnit[EnergyPerVolumeUnits.MegajoulePerMeterCubed] };
+            double[] ECF_uXi = new double[] { Vol_Result[0], (double)GetInput("U_ECF").InputUnit[EnergyPerVolumeUnits.MJperm3] };
             double[] ECF_cXi = new double[] { (double)kfactor.InputUnit, ecfKfactor };
-            double[] ECF_sXi = new double[] { (double)GetInput("ECF").InputUnit[EnergyPerVolumeUnits.MegajoulePerMeterCubed], Q };
+            double[] ECF_sXi = new double[] { (double)GetInput("ECF").InputUnit[EnergyPerVolumeUnits.MJperm3], Q };
             var ECF_Result = CommonFunctions.Fun_Comb_Unc(ECF_uXi, ECF_cXi, ECF_sXi, Qe, (double)kfactor.InputUnit);
 
             // For energy, the absolute values are multiplied by 1E6 to turn MJ into J. The
@@ -346,7 +346,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Columns 2 and 5 of the derived tables hold the value formatted with its unit as
             // text, while the other value columns hold raw doubles. The table columns must
             // therefore accept both types.
-            string unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.MeterCubedPerHour);
+            string unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
 
             DataRow UDinRow2 = StdInputTable.NewRow();
             UDinRow2[0] = "qv";
@@ -388,7 +388,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The volume uncertainty in the mass table is labelled in m³/h, the same as in the
             // standard-volume table.
-            unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.MeterCubedPerHour);
+            unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
 
             DataRow UDinRow5 = MassInputTable.NewRow();
             UDinRow5[0] = "qv";
@@ -402,7 +402,7 @@ namespace Mitevik.UncertaintyPlus.Library
             MassInputTable.Rows.Add(UDinRow5);
             sum += Math.Pow(MassFlow_uXi[0] / MassFlow_cXi[0] * MassFlow_sXi[0], 2);
 
-            unitString = " " + EnumHelper.GetDescription(DensityUnits.KilognewtonPerMeterCubed);
+            unitString = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
             DataRow UDinRow6 = MassInputTable.NewRow();
             UDinRow6[0] = "ρl";
@@ -430,7 +430,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] EnergyFlow_cXi = results[14];
             double[] EnergyFlow_sXi = results[15];
 
-            unitString = " " + EnumHelper.GetDescription(EnergyPerTimeUnits.JoulePerSecond);
+            unitString = " " + EnumHelper.GetDescription(EnergyPerTimeUnits.Jpers);
 
             DataRow UDinRow7 = EnergyInputTable.NewRow();
             UDinRow7[0] = "qe";
@@ -446,7 +446,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The ECF uncertainty is shown in MJ/m³, which is the unit BlockCalculations reads it
             // in.
-            string unit = EnumHelper.GetDescription(EnergyPerVolumeUnits.MegajoulePerMeterCubed);
+            string unit = EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3);
 
             DataRow UDinRow8 = EnergyInputTable.NewRow();
             UDinRow8[0] = "ECF";
@@ -485,7 +485,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.MeterCubedPerHour);
+            string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             DataRow row = outputTable.NewRow();
             row["Symbol"] = "qv";
             row["Quantity Name"] = "Volume flow rate";
@@ -496,12 +496,12 @@ namespace Mitevik.UncertaintyPlus.Library
             // ECF are not shown here.
             row["Coverage Factor"] = (double)this.kfactor.InputUnit;
             row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unitString);
-            row["% Rel."] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row["% Rel."] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
 
 
-            unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.MeterCubedPerHourStandard);
+            unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             row = outputTable.NewRow();
             row["Symbol"] = "qs";
             row["Quantity Name"] = "Standard volume flow rate";
@@ -510,12 +510,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row["Distribution"] = "Normal";
             row["Coverage Factor"] = (double)this.kfactor.InputUnit;
             row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unitString);
-            row["% Rel."] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row["% Rel."] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
 
 
-            unitString = EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
+            unitString = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             row = outputTable.NewRow();
             row["Symbol"] = "qm";
             row["Quantity Name"] = "Mass flow rate";
@@ -524,7 +524,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row["Distribution"] = "Normal";
             row["Coverage Factor"] = (double)this.kfactor.InputUnit;
             row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unitString);
-            row["% Rel."] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row["% Rel."] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
 
@@ -535,12 +535,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row = outputTable.NewRow();
             row["Symbol"] = "qe";
             row["Quantity Name"] = "Energy flow rate";
-            row["Value"] = String.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.JoulePerSecond], unitString);
-            row["Standard Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.JoulePerSecond], unitString);
+            row["Value"] = String.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
+            row["Standard Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
             row["Distribution"] = "Normal";
             row["Coverage Factor"] = (double)this.kfactor.InputUnit;
-            row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.JoulePerSecond], unitString);
-            row["% Rel."] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
+            row["% Rel."] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
             this.OutputTable = outputTable;

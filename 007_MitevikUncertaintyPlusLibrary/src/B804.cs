@@ -39,27 +39,27 @@ namespace Mitevik.UncertaintyPlus.Library
             // The reference is kept because the coverage factor is used both to expand results and
             // to convert the expanded qv uncertainty back to a standard one in the second and
             // third budgets.
-            this.kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.unitless);
-            AddInput("Inputs", "Velocity", "Flow velocity", 30.0, true, new UTVelocity(), VelocityUnits.Metrespersecond);
-            AddInput("Inputs", "Remin", "Minimum Reynolds number", 20000.0, true, new UTScalar(), ScalarUnits.unitless);
-            AddInput("Inputs", "Remax", "Maximum Reynolds number", 2000000.0, true, new UTScalar(), ScalarUnits.unitless);
-            AddInput("Inputs", "u", "Viscosity", 0.41, true, new UTViscosity(), ViscosityUnits.PascalSeconds);
+            this.kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "Velocity", "Flow velocity", 30.0, true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Inputs", "Remin", "Minimum Reynolds number", 20000.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "Remax", "Maximum Reynolds number", 2000000.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "u", "Viscosity", 0.41, true, new UTViscosity(), ViscosityUnits.Pas);
 
-            AddInput("Meter Data", "MF", "Meter factor", 1.0, true, new UTScalar(), ScalarUnits.unitless);
-            AddInput("Meter Data", "Din", "Internal pipe diameter", 100.0, true, new UTLength(), LengthUnits.Millimetres);
-            AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.Millimetres);
+            AddInput("Meter Data", "MF", "Meter factor", 1.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Meter Data", "Din", "Internal pipe diameter", 100.0, true, new UTLength(), LengthUnits.mm);
+            AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.mm);
 
-            AddInput("Uncertainty parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Acc", "Accuracy", 1.0, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.percent);
+            AddInput("Uncertainty parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Acc", "Accuracy", 1.0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
 
-            AddInput("Inputs", "Density", 799.9157358, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre).Description = "** Will come from B012 **";
-            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0.45468069, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre).Description = "** Will come from B012 **";
-            AddInput("Inputs", "OilVCF", "Oil VCF", 1.00184196, true, new UTScalar(), ScalarUnits.unitless).Description = "** Will come from B016 **";
-            AddInput("Inputs", "U_OilVCF", "Uncertainty in Oil VCF", 0.000355784, true, new UTScalar(), ScalarUnits.unitless).Description = "** Will come from B016 **";
+            AddInput("Inputs", "Density", 799.9157358, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0.45468069, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "OilVCF", "Oil VCF", 1.00184196, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
+            AddInput("Inputs", "U_OilVCF", "Uncertainty in Oil VCF", 0.000355784, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
         }
 
         protected override void InitConstants()
@@ -68,27 +68,27 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitIntermediates()
         {
-            AddIntermediate("Calculation Parameters", "Calculation Parameters", "Re", "Reynold's number", ReynoldsNumber, true, new UTScalar(), ScalarUnits.unitless, ReynoldsNumberWarning);
+            AddIntermediate("Calculation Parameters", "Calculation Parameters", "Re", "Reynold's number", ReynoldsNumber, true, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
         }
 
         protected override void InitOutputs()
         {
             // Each output lambda calls BlockCalculations again, so every read of any output
             // repeats the whole calculation.
-            AddOutput("Outputs", "VolFlowRate", "Volume", () => { return BlockCalculations()[0][3]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.cubicmetrespersecond);
-            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[0][2]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.cubicmetrespersecond);
-            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => { return BlockCalculations()[0][0]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.cubicmetrespersecond);
-            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => { return BlockCalculations()[0][1]; }, true, new UTFactor(), FactorUnits.percent);
+            AddOutput("Outputs", "VolFlowRate", "Volume", () => { return BlockCalculations()[0][3]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[0][2]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => { return BlockCalculations()[0][0]; }, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => { return BlockCalculations()[0][1]; }, true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "StdFlowRate", "Standard volume", () => { return BlockCalculations()[1][3]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicmetrespersecond);
-            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[1][2]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicmetrespersecond);
-            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => { return BlockCalculations()[1][0]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.cubicmetrespersecond);
-            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => { return BlockCalculations()[1][1]; }, true, new UTFactor(), FactorUnits.percent);
+            AddOutput("Outputs", "StdFlowRate", "Standard volume", () => { return BlockCalculations()[1][3]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[1][2]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => { return BlockCalculations()[1][0]; }, true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => { return BlockCalculations()[1][1]; }, true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "MassFlowRate", "Mass", () => { return BlockCalculations()[2][3]; }, true, new UTMassPerTime(), MassPerTimeUnits.Kilogramspersecond);
-            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[2][2]; }, true, new UTMassPerTime(), MassPerTimeUnits.Kilogramspersecond);
-            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => { return BlockCalculations()[2][0]; }, true, new UTMassPerTime(), MassPerTimeUnits.Kilogramspersecond);
-            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => { return BlockCalculations()[2][1]; }, true, new UTFactor(), FactorUnits.percent);
+            AddOutput("Outputs", "MassFlowRate", "Mass", () => { return BlockCalculations()[2][3]; }, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => { return BlockCalculations()[2][2]; }, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => { return BlockCalculations()[2][0]; }, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => { return BlockCalculations()[2][1]; }, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -322,7 +322,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 table1 = bc[6]; table2 = bc[7]; table3 = bc[8];
 
-                labelSuffix = " " + EnumHelper.GetDescription(VolumePerTimeUnits.cubicmetrespersecond);
+                labelSuffix = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 DataRow qsInputRow = qsInputTable.NewRow();
                 qsInputRow[0] = "qv";
@@ -368,7 +368,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 table1 = bc[9]; table2 = bc[10]; table3 = bc[11];
 
-                labelSuffix = " " + EnumHelper.GetDescription(VolumePerTimeUnits.cubicmetrespersecond);
+                labelSuffix = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 DataRow qmInputRow = qmInputTable.NewRow();
                 qmInputRow[0] = "qv";
@@ -384,7 +384,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // The suffix switches to density units for the line density row. The qv row above
                 // keeps volume flow units.
-                labelSuffix = " " + EnumHelper.GetDescription(DensityUnits.KilogramsPerCubicMetre);
+                labelSuffix = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
                 qmInputRow = qmInputTable.NewRow();
                 qmInputRow[0] = "ρl";
@@ -418,7 +418,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The output table reports in fixed base units through these suffixes, whatever
             // display units the outputs use.
-            string labelSuffix = EnumHelper.GetDescription(VolumePerTimeUnits.cubicmetrespersecond);
+            string labelSuffix = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             DataRow row = outputTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -429,14 +429,14 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, labelSuffix);
             // The relative uncertainty is read explicitly in percent before " %" is appended, so
             // the text matches the unit.
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
             // Standard volume and mass rows appear only for active outputs, in the same way as the
             // input tables.
             if (GetOutput("StdFlowRate").IsActive)
             {
-                labelSuffix = EnumHelper.GetDescription(StandardVolumePerTimeUnits.cubicmetrespersecond);
+                labelSuffix = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
                 row = outputTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
@@ -445,13 +445,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, labelSuffix);
-                row[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+                row[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 outputTable.Rows.Add(row);
             }
 
             if (GetOutput("MassFlowRate").IsActive)
             {
-                labelSuffix = EnumHelper.GetDescription(MassPerTimeUnits.Kilogramspersecond);
+                labelSuffix = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
                 row = outputTable.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";
@@ -460,7 +460,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, labelSuffix);
-                row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+                row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 outputTable.Rows.Add(row);
             }
 

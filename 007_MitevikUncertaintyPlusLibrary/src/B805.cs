@@ -37,20 +37,20 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Create uncertainty inputs
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSecond);
-            AddInput("Inputs", "WaterDensity", "Water density", 1000, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-            AddInput("Inputs", "U_WaterDensity", "Uncertainty in water density", 1, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
+            AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Inputs", "WaterDensity", "Water density", 1000, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "U_WaterDensity", "Uncertainty in water density", 1, true, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Meter Data", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true, new UTLength(), LengthUnits.Millimetres);
-            AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.Millimetres);
-            AddInput("Uncertainty parameters", "Lin", "Linearity", 1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Acc", "Accuracy", 1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "TE", "Temperature effect", 0.25, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.25, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Dat", "Data logging", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "ADC", "ADC resolution", 0.05, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true, new UTLength(), LengthUnits.mm);
+            AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.mm);
+            AddInput("Uncertainty parameters", "Lin", "Linearity", 1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Acc", "Accuracy", 1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "TE", "Temperature effect", 0.25, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.25, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Dat", "Data logging", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "ADC", "ADC resolution", 0.05, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -64,14 +64,14 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             // Create uncertainty outputs
-            AddOutput("Outputs", "VolFlowRate", "Volume", () => BlockCalculations()[0][3], false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetresPerHour);
-            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetresPerHour);
-            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetresPerHour);
-            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour);
-            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour);
-            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour);
-            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "VolFlowRate", "Volume", () => BlockCalculations()[0][3], false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[1][3], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[1][1], false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -293,7 +293,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // This label is added to the volume-flow uncertainty and its standard value in the
                 // mass table.
-                string strunits = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramsPerHour);
+                string strunits = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
                 DataRow row = inputTableM.NewRow();
                 row[0] = "Qv";
                 row[1] = "Volume flow rate";
@@ -306,7 +306,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 inputTableM.Rows.Add(row);
 
                 apsc += Math.Pow(Xi[0] / ki[0] * ci[0], 2);
-                strunits = " " + EnumHelper.GetDescription(DensityUnits.KilogramsPerCubicMetre);
+                strunits = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
                 row = inputTableM.NewRow();
                 row[0] = "ρw";
                 row[1] = "Line density";
@@ -342,7 +342,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            string strunits = EnumHelper.GetDescription(VolumePerTimeUnits.CubicMetresPerHour);
+            string strunits = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             DataRow row = outputTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -353,10 +353,10 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, strunits);
             // Relative uncertainty is read explicitly in percent so that the " %" suffix stays
             // correct whatever unit the output holds.
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
-            strunits = EnumHelper.GetDescription(MassPerTimeUnits.KilogramsPerHour);
+            strunits = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             row = outputTable.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";
@@ -365,7 +365,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, strunits);
-            row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
             OutputTable = outputTable;

@@ -14,79 +14,79 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // Generic Inputs
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2d, false, new UTScalar(), ScalarUnits.scalar);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2d, false, new UTScalar(), ScalarUnits.Scalar);
 
             // Uses CalcTitle as its id so the matching intermediate and outputs below can share
             // the same key.
             pressureInput = AddInput("Inputs", CalcTitle, "Absolute pressure", 50d,
-                false, new UTPressureU(), PressureUUnits.BAR_A);
+                false, new UTPressureU(), PressureUUnits.bar);
 
             // Gauge pressure is held in a BAR_A unit type like the absolute input, so conversions
             // treat it the same way.
             gaugePressureInput = AddInput("Inputs", "GaugePressure", "Gauge pressure", 60d,
-                false, new UTPressureU(), PressureUUnits.BAR_A);
+                false, new UTPressureU(), PressureUUnits.bar);
 
-            pressureUnit = AddInput("Inputs", "PressureUnit", 0.0, false, new UTPressureU(), PressureUUnits.BAR_A);
+            pressureUnit = AddInput("Inputs", "PressureUnit", 0.0, false, new UTPressureU(), PressureUUnits.bar);
 
             // Span and LRV carry a message callback that is re-evaluated against the current
             // pressure to produce a range warning.
             AddInput("Inputs", "Inputs", "Span", "Span", 100d,
-                false, new UTPressureU(), PressureUUnits.BAR_A, SpanMessage);
+                false, new UTPressureU(), PressureUUnits.bar, SpanMessage);
 
             AddInput("Inputs", "Inputs", "LRV", "Lower range value", 0d, false, new UTPressureU(), 
-                PressureUUnits.BAR_A, LRVMessage);
+                PressureUUnits.bar, LRVMessage);
 
-            AddInput("Inputs", "VoltDiff", "Voltage difference", 5d, false, new UTVoltage(), VoltageUnits.VOLTS);
+            AddInput("Inputs", "VoltDiff", "Voltage difference", 5d, false, new UTVoltage(), VoltageUnits.V);
 
-            AddInput("Inputs", "TempDiff", "ΔT ambient", 10d, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.DEG_F);
+            AddInput("Inputs", "TempDiff", "ΔT ambient", 10d, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Fahrenheit);
 
             // These percentage inputs show a unit note saying whether the percent is of reading or
             // of span, and their warnings are only informational.
             AddInput("Inputs", "Inputs", "RefUnc", "Calibration uncertainty", 0.1, false,
-                new UTFactor(), FactorUnits.PERCENT, () => "(of reading)").WarningSeverity = WarningSeverity.Information ;
+                new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Information ;
 
             AddInput("Inputs", "Inputs", "CalTol", "Calibration tolerance", 0.25, false,
-                new UTFactor(), FactorUnits.PERCENT, () => "(of span)").WarningSeverity = WarningSeverity.Information;
+                new UTFactor(), FactorUnits.PerCent, () => "(of span)").WarningSeverity = WarningSeverity.Information;
 
             AddInput("Inputs", "CalInt", "Calibration interval", 12, false, new UTInterval(), 
-                IntervalUnits.MONTH);
+                IntervalUnits.Month);
 
             AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0.01, false,
-                new UTFactor(), FactorUnits.PERCENT, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
+                new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
 
             AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0.05, false,
-                new UTFactor(), FactorUnits.PERCENT, () => "(of span)").WarningSeverity = WarningSeverity.Information;
+                new UTFactor(), FactorUnits.PerCent, () => "(of span)").WarningSeverity = WarningSeverity.Information;
 
             // Only used for gauge measurements; see the gauge activation below.
             AddInput("Inputs", "Upambient", "Ambient pressure uncertainty", 0.02, false,
-                new UTPressureU(), PressureUUnits.BAR_A);
+                new UTPressureU(), PressureUUnits.bar);
 
             //User expanded uncertainty Item
             AddInput("Inputs", "UPress", "Expanded uncertainty in pressure (k = 2)", 1.0, false,
-                new UTPressureU(), PressureUUnits.BAR_A);
+                new UTPressureU(), PressureUUnits.bar);
 
 
             // Transmitter data for unspecified manufacturer
             AddInput("Transmitter", "P_URL", "Upper range limit", 320.0, false,
-                new UTPressureU(), PressureUUnits.BAR_A);
+                new UTPressureU(), PressureUUnits.bar);
 
             // These five inputs stand in for the datasheet row when no listed manufacturer is
             // selected; they are only activated by the unspecified option.
             AddInput("Transmitter", "Ref_Acc_hi_span", "Reference accuracy (% Span)", 0.1, false,
-                new UTFactor(), FactorUnits.PERCENT);
+                new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Transmitter", "Drift", "Drift (% URL/year)", 0.1, false,
-                new UTFactor(), FactorUnits.PERCENT);
+                new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Transmitter", "Volt_eff", "Voltage effect (% span/V)", 0.005, false,
-                new UTFactor(), FactorUnits.PERCENT);
+                new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Transmitter", "Amb_temp_eff_span", "Ambient temperature effect (% span/°C)", 0.14, false,
-                new UTFactor(), FactorUnits.PERCENT);
+                new UTFactor(), FactorUnits.PerCent);
 
             // Separate from the general KFactor input; this one describes the confidence of the
             // entered transmitter data.
-            AddInput("Transmitter", "Conf", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.scalar);
+            AddInput("Transmitter", "Conf", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
 
         }
 
@@ -101,10 +101,10 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitIntermediates()
         {
             AddIntermediate("Calculation Parameters", "Calculation Parameters", CalcTitle, "Pressure (Absolute)",
-                () => (double)pressureInput.InputUnit, false, new UTPressureU(), PressureUUnits.BAR_A, URLMessage);
+                () => (double)pressureInput.InputUnit, false, new UTPressureU(), PressureUUnits.bar, URLMessage);
 
             AddIntermediate("Calculation Parameters", "Calculation Parameters", "GaugePressure", "Pressure (Gauge)",
-                () => (double)gaugePressureInput.InputUnit, false, new UTPressureU(), PressureUUnits.BAR_A, URLMessage);
+                () => (double)gaugePressureInput.InputUnit, false, new UTPressureU(), PressureUUnits.bar, URLMessage);
 
 
             // URL for the selected manufacturer model comes from column 0 of AlteredRow(), which
@@ -112,7 +112,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // over as BAR_A, so the range check in URLMessage depends on this scaling matching
             // what AlteredRow returns.
             AddIntermediate("Calculation Parameters", "URL", "Upper range limit", () => AlteredRow()[0] * 100000, false,
-                new UTPressureU(), PressureUUnits.BAR_A);
+                new UTPressureU(), PressureUUnits.bar);
 
         }
 
@@ -124,42 +124,42 @@ namespace Mitevik.UncertaintyPlus.Library
             // The output id is the column index, so the ids, labels and AlteredRow() indices must
             // stay in step.
             AddOutput("Transmitter Data", "0", "URL (bar)", () => AlteredRow()[0], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "1", "Ref Acc high span (% span)", () => AlteredRow()[1], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "2", "Ref Acc change span (URL: span)", () => AlteredRow()[2], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "3", "Ref Acc low span (% span)", () => AlteredRow()[3], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             // Drift here is stated over 60 months, unlike the Drift input for an unspecified
             // manufacturer, which is per year.
             AddOutput("Transmitter Data", "4", "Drift (60 months) (% URL)", () => AlteredRow()[4], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "5", "Voltage effect /V (% span)", () => AlteredRow()[5], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "6", "Amb temp effect /28C (% URL)", () => AlteredRow()[6], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "7", "Amb temp effect /28C (% span)", () => AlteredRow()[7], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "8", "Amb temp change span (URL: span)", () => AlteredRow()[8], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "9", "Amb temp effect /28C (% URL)", () => AlteredRow()[9], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "10", "Amb temp effect /28C (% span)", () => AlteredRow()[10], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "11", "Confidence level (k)", () => AlteredRow()[11], false,
-                new UTScalar(), ScalarUnits.scalar);
+                new UTScalar(), ScalarUnits.Scalar);
 
 
             // One output set per calculated value: the pressure itself plus standard, expanded and
@@ -170,21 +170,21 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 // Calculated Pressure Value
                 Value = AddOutput("Outputs", CalcTitle, CalcTitle,
-                () => (double)pressureInput.InputUnit, true, new UTPressureU(), PressureUUnits.BAR_A),
+                () => (double)pressureInput.InputUnit, true, new UTPressureU(), PressureUUnits.bar),
 
                 //Standard Absolute Uncertainty
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsUnc",
-                "Standard absolute uncertainty", () => CalculateOutputs()[2], true, new UTPressureU(), PressureUUnits.BAR_A),
+                "Standard absolute uncertainty", () => CalculateOutputs()[2], true, new UTPressureU(), PressureUUnits.bar),
 
                 //Expanded Absolute Uncertainty
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsUnc",
-                CalcTitle, () => CalculateOutputs()[0], true, new UTPressureU(), PressureUUnits.BAR_A),
+                CalcTitle, () => CalculateOutputs()[0], true, new UTPressureU(), PressureUUnits.bar),
 
                 //Expanded Relative Uncertainty
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelUnc",
                 CalcTitle,
-                () => CalculateOutputs()[1], true, new UTFactor(), FactorUnits.PERCENT)
+                () => CalculateOutputs()[1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
         }
@@ -445,9 +445,9 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Both inputs are read in BAR_A so the comparisons with span, LRV and URL happen in
             // one unit whatever unit the user entered.
-            var pressure = gaugePressureInput.InputUnit[PressureUUnits.BAR_A];
+            var pressure = gaugePressureInput.InputUnit[PressureUUnits.bar];
             if(GetOptionGroup("Type").GetOption("Absolute").BoolValue)
-                pressure = pressureInput.InputUnit[PressureUUnits.BAR_A];
+                pressure = pressureInput.InputUnit[PressureUUnits.bar];
 
             return pressure;
         }
@@ -459,7 +459,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The upper end of the span is LRV plus span, so span is a width, not an end point.
             // With LRV 10 bar and span 100 bar the warning starts above 110 bar.
-            var span = GetInput("Span").InputUnit[PressureUUnits.BAR_A] + GetInput("LRV").InputUnit[PressureUUnits.BAR_A];
+            var span = GetInput("Span").InputUnit[PressureUUnits.bar] + GetInput("LRV").InputUnit[PressureUUnits.bar];
             // Strictly greater, so a pressure exactly at the top of the span is accepted.
             if (PressureValue() > span)
             {
@@ -473,7 +473,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private string LRVMessage()
         {
-            var lrv = GetInput("LRV").InputUnit[PressureUUnits.BAR_A];
+            var lrv = GetInput("LRV").InputUnit[PressureUUnits.bar];
             if (PressureValue() < lrv)
             {
                 return "Lower range value is greater than input pressure";
@@ -489,7 +489,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Reads the intermediate's output, not an input, so for the unspecified manufacturer
             // the P_URL input is not what this check uses.
-            var url = GetIntermediate("URL").OutputUnit[PressureUUnits.BAR_A];
+            var url = GetIntermediate("URL").OutputUnit[PressureUUnits.bar];
             if (PressureValue() > url)
             {
                 return "Pressure is greater than the upper range limit";

@@ -39,7 +39,7 @@ public partial class BL001 : UncertaintyCalculation
         // display unit.
         for (int i = 0; i < Uncertainty.Length; i++)
         {
-            Uncertainty[i] = new UTPressureU().Convert(Uncertainty[i], PressureUUnits.MPA, (PressureUUnits)unit);
+            Uncertainty[i] = new UTPressureU().Convert(Uncertainty[i], PressureUUnits.MPa, (PressureUUnits)unit);
         }
         System.Data.DataRow row = table.NewRow();
         row[0] = "U(ac)";
@@ -181,7 +181,7 @@ public partial class BL001 : UncertaintyCalculation
 		row[4] = "Normal";
 		row[5] = (double)kfactor.InputUnit;
 		row[6] = string.Format("{0} {1}", (double)(GetOutput("ExpAbsUnc").OutputUnit[unit]), theUnit);
-		row[7] = ((double)(GetOutput("ExpRelUnc").OutputUnit[FactorUnits.Percent])).ToString() + " %";
+		row[7] = ((double)(GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
 
 		table.Rows.Add(row);
 

@@ -1266,28 +1266,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Unitless);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 500, true, new UTPressureU(), PressureUUnits.Pa);
 
             AddInput("Inputs", "Inputs", "Span", "Span", 500, false, new UTPressureU(), PressureUUnits.Pa, () => SpanMessage());
-            AddInput("Inputs", "Inputs", "RefUnc", "Calibration uncertainty", 0.1, false, new UTFactor(), FactorUnits.PercentVariantA, () => "(of reading)").WarningSeverity = WarningSeverity.Yellow;
-            AddInput("Inputs", "Inputs", "CalTol", "Calibration tolerance", 0.25, false, new UTFactor(), FactorUnits.PercentVariantA, () => "(of span)").WarningSeverity = WarningSeverity.Yellow;
-            AddInput("Inputs", "CalInt", "Calibration interval", 12, false, new UTInterval(), IntervalUnits.Months);
+            AddInput("Inputs", "Inputs", "RefUnc", "Calibration uncertainty", 0.1, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Yellow;
+            AddInput("Inputs", "Inputs", "CalTol", "Calibration tolerance", 0.25, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)").WarningSeverity = WarningSeverity.Yellow;
+            AddInput("Inputs", "CalInt", "Calibration interval", 12, false, new UTInterval(), IntervalUnits.Month);
             AddInput("Inputs", "Pressure", 50, false, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "CalPress", "Calibration pressure", 30, false, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Inputs", "TempDiff", "ΔT ambient", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.C);
+            AddInput("Inputs", "TempDiff", "ΔT ambient", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             AddInput("Inputs", "VoltDiff", "Voltage difference", 5, false, new UTVoltage(), VoltageUnits.V);
-            AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0, false, new UTFactor(), FactorUnits.PercentVariantA, () => "(of reading)").WarningSeverity = WarningSeverity.Yellow;
-            AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0, false, new UTFactor(), FactorUnits.PercentVariantA, () => "(of span)").WarningSeverity = WarningSeverity.Yellow;
+            AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Yellow;
+            AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)").WarningSeverity = WarningSeverity.Yellow;
             AddInput("Inputs", "U_DP", "Expanded uncertainty in differential pressure (k = 2)", 1, false, new UTPressureU(), PressureUUnits.Pa);
 
             AddInput("Transmitter", "URL", "Upper range limit", 4, false, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Transmitter", "Ref_Acc_Hspan", "Reference accuracy (% Span)", 0.04, false, new UTFactor(), FactorUnits.PercentVariantA);
-            AddInput("Transmitter", "Drift", "Drift (% URL/year)", 0.1, false, new UTFactor(), FactorUnits.PercentVariantA);  
-            AddInput("Transmitter", "Volt_eff", "Voltage effect (% span/V)", 0.005, false, new UTFactor(), FactorUnits.PercentVariantA);
-            AddInput("Transmitter", "Amb_temp_eff_span", "Ambient temperature effect (% span/°C)", 0.04, false, new UTFactor(), FactorUnits.PercentVariantA);
-            AddInput("Transmitter", "Stat_P_eff_span", "Static pressure effect (% span/bar)", 0.075, false, new UTFactor(), FactorUnits.PercentVariantA);
-            AddInput("Transmitter", "Conf", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Unitless);
+            AddInput("Transmitter", "Ref_Acc_Hspan", "Reference accuracy (% Span)", 0.04, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "Drift", "Drift (% URL/year)", 0.1, false, new UTFactor(), FactorUnits.PerCent);  
+            AddInput("Transmitter", "Volt_eff", "Voltage effect (% span/V)", 0.005, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "Amb_temp_eff_span", "Ambient temperature effect (% span/°C)", 0.04, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "Stat_P_eff_span", "Static pressure effect (% span/bar)", 0.075, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "Conf", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             
         }
 
@@ -1304,32 +1304,32 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOutputs()
         {
-                AddOutput("Transmitter Data", "inuse[0]", "URL (bar)", () => { return AlteredRow()[0]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[1]", "Ref. Acc high span (% span)", () => { return AlteredRow()[1]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[2]", "Ref. Acc change span (URL:span)", () => { return AlteredRow()[2]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[3]", "Ref. Acc low span (% span)", () => { return AlteredRow()[3]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[4]", "Drift (60 months) (% URL)", () => { return AlteredRow()[4]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[5]", "Power supply effect per V (% span)", () => { return AlteredRow()[5]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[6]", "Amb temp effect /28C (% URL)", () => { return AlteredRow()[6]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[7]", "Amb temp effect /28C (% span)", () => { return AlteredRow()[7]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[8]", "Amb temp effect /28C (URL:span)", () => { return AlteredRow()[8]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[9]", "Amb temp effect /28C (% URL)", () => { return AlteredRow()[9]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[10]", "Amb temp effect /28C (% span)", () => { return AlteredRow()[10]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[11]", "Stat press eff. /1000psi (% URL)", () => { return AlteredRow()[11]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[12]", "Stat press eff. /1000psi (% span)", () => { return AlteredRow()[12]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[13]", "Stat press change span (URL:span)", () => { return AlteredRow()[13]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[14]", "Stat press eff. /1000psi (% URL)", () => { return AlteredRow()[14]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[15]", "Stat press eff. /1000psi (% span)", () => { return AlteredRow()[15]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[16]", "Confidence level (k)", () => { return AlteredRow()[16]; }, false, new UTScalar(), ScalarUnits.Unitless);
+                AddOutput("Transmitter Data", "inuse[0]", "URL (bar)", () => { return AlteredRow()[0]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[1]", "Ref. Acc high span (% span)", () => { return AlteredRow()[1]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[2]", "Ref. Acc change span (URL:span)", () => { return AlteredRow()[2]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[3]", "Ref. Acc low span (% span)", () => { return AlteredRow()[3]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[4]", "Drift (60 months) (% URL)", () => { return AlteredRow()[4]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[5]", "Power supply effect per V (% span)", () => { return AlteredRow()[5]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[6]", "Amb temp effect /28C (% URL)", () => { return AlteredRow()[6]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[7]", "Amb temp effect /28C (% span)", () => { return AlteredRow()[7]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[8]", "Amb temp effect /28C (URL:span)", () => { return AlteredRow()[8]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[9]", "Amb temp effect /28C (% URL)", () => { return AlteredRow()[9]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[10]", "Amb temp effect /28C (% span)", () => { return AlteredRow()[10]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[11]", "Stat press eff. /1000psi (% URL)", () => { return AlteredRow()[11]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[12]", "Stat press eff. /1000psi (% span)", () => { return AlteredRow()[12]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[13]", "Stat press change span (URL:span)", () => { return AlteredRow()[13]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[14]", "Stat press eff. /1000psi (% URL)", () => { return AlteredRow()[14]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[15]", "Stat press eff. /1000psi (% span)", () => { return AlteredRow()[15]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[16]", "Confidence level (k)", () => { return AlteredRow()[16]; }, false, new UTScalar(), ScalarUnits.Scalar);
 
 
                 // Columns 17 to 21 are model-specific and absent on many rows. Reading past the
                 // row length throws.
-                AddOutput("Transmitter Data", "inuse[17]", () => { return AlteredRow()[17]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[18]", () => { return AlteredRow()[18]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[19]", () => { return AlteredRow()[19]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[20]", () => { return AlteredRow()[20]; }, false, new UTScalar(), ScalarUnits.Unitless);
-                AddOutput("Transmitter Data", "inuse[21]", () => { return AlteredRow()[21]; }, false, new UTScalar(), ScalarUnits.Unitless);
+                AddOutput("Transmitter Data", "inuse[17]", () => { return AlteredRow()[17]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[18]", () => { return AlteredRow()[18]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[19]", () => { return AlteredRow()[19]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[20]", () => { return AlteredRow()[20]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Transmitter Data", "inuse[21]", () => { return AlteredRow()[21]; }, false, new UTScalar(), ScalarUnits.Scalar);
 
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties() 
@@ -1337,7 +1337,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("Outputs", "DiffPressure", "Differential pressure", () => { return GetInput("DiffPressure").InputUnit; }, true, new UTPressureU(), PressureUUnits.Pa),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => { return CalculateOutputs()[0][2]; }, true, new UTPressureU(), PressureUUnits.Pa),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsUnc", "Differential pressure", () => { return CalculateOutputs()[0][0]; }, true, new UTPressureU(), PressureUUnits.Pa),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelUnc", "Differential pressure", () => { return CalculateOutputs()[0][1]; }, true, new UTFactor(), FactorUnits.PercentVariantA)
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelUnc", "Differential pressure", () => { return CalculateOutputs()[0][1]; }, true, new UTFactor(), FactorUnits.PerCent)
                 });
         }
 
@@ -2020,21 +2020,21 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] returnArray = new double[17] 
                 { 
                     GetInput("URL").InputUnit[PressureUUnits.bar],
-                    GetInput("Ref_Acc_Hspan").InputUnit[FactorUnits.PercentVariantA], 
+                    GetInput("Ref_Acc_Hspan").InputUnit[FactorUnits.PerCent], 
                     1, 
-                    GetInput("Ref_Acc_Hspan").InputUnit[FactorUnits.PercentVariantA], 
-                    GetInput("Drift").InputUnit[FactorUnits.PercentVariantA] * 5, 
-                    GetInput("Volt_eff").InputUnit[FactorUnits.PercentVariantA], 
+                    GetInput("Ref_Acc_Hspan").InputUnit[FactorUnits.PerCent], 
+                    GetInput("Drift").InputUnit[FactorUnits.PerCent] * 5, 
+                    GetInput("Volt_eff").InputUnit[FactorUnits.PerCent], 
                     0.0, 
-                    GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PercentVariantA] * 28.0,
+                    GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent] * 28.0,
                     1, 
                     0,
-                    GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PercentVariantA] * 28.0,
+                    GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent] * 28.0,
                     0,
-                    GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PercentVariantA] * 0.01450377377302092, 
+                    GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PerCent] * 0.01450377377302092, 
                     1,
                     0,
-                    GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PercentVariantA] * 0.01450377377302092, 
+                    GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PerCent] * 0.01450377377302092, 
                     GetInput("Conf").InputUnit 
                 };
 
@@ -2271,7 +2271,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("ExpAbsUnc").OutputUnit[pressUnit], unitText);
-            row[7] = ((double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PercentVariantA]).ToString() + " %";
+            row[7] = ((double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
             OutputTable = table;
         }

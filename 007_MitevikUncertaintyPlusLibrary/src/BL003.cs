@@ -530,48 +530,48 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.none);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
 
-            temperatureInput = AddInput("Inputs", CalcTitle, 50, true, new UTTemperature(), TemperatureUnits.C);
+            temperatureInput = AddInput("Inputs", CalcTitle, 50, true, new UTTemperature(), TemperatureUnits.Celcius);
 
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
-            AddInput("Inputs", "Span", 100, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            AddInput("Inputs", "Span", 100, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
 
-            AddInput("Inputs", "LRV", "Lower range value", 0, false, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Inputs", "LRV", "Lower range value", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-            AddInput("Inputs", "Inst", "Installation effect", 0.1, false, new UTTemperature(), TemperatureUnits.C).Description = "Installation effects due to thermal gradients and immersion errors";
+            AddInput("Inputs", "Inst", "Installation effect", 0.1, false, new UTTemperature(), TemperatureUnits.Celcius).Description = "Installation effects due to thermal gradients and immersion errors";
 
-            Input ucalref = AddInput("Inputs", "Inputs", "Ucalref", "Calibration uncertainty", 0.1, false, new UTFactor(), FactorUnits.fraction, () => "(of span)");
+            Input ucalref = AddInput("Inputs", "Inputs", "Ucalref", "Calibration uncertainty", 0.1, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)");
             ucalref.Description = "The calibration uncertainty in the calibration of the temperature elemet";
             ucalref.WarningSeverity = WarningSeverity.Warning;
 
-            Input ucaltol = AddInput("Inputs", "Inputs", "Ucaltol", "Calibration tolerance", 0.25, false, new UTFactor(), FactorUnits.fraction, () => "(of span)");
+            Input ucaltol = AddInput("Inputs", "Inputs", "Ucaltol", "Calibration tolerance", 0.25, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)");
             ucaltol.Description = "The tolerance/acceptance limit for the temperature element calibration";
             ucaltol.WarningSeverity = WarningSeverity.Warning;
 
-            AddInput("Inputs", "CalInt", "Calibration interval", 12, false, new UTInterval(), IntervalUnits.months).Description = "The interval between temperature element calibrations";
+            AddInput("Inputs", "CalInt", "Calibration interval", 12, false, new UTInterval(), IntervalUnits.Month).Description = "The interval between temperature element calibrations";
             AddInput("Inputs", "VoltDiff", "Voltage difference", 5, false, new UTVoltage(), VoltageUnits.V).
                 Description = "The difference in supply voltage between transmitter calibration and operation";
-            AddInput("Inputs", "TempDiff", "ΔT ambient", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            AddInput("Inputs", "TempDiff", "ΔT ambient", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
 
-            AddInput("Inputs", "PRTDrift", "Drift / year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Inputs", "PRTDrift", "Drift / year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-            Input urestol = AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0.01, false, new UTFactor(), FactorUnits.fraction, () => "(of reading)");
+            Input urestol = AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0.01, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             urestol.Description = "Detector resistance tolerance";
             urestol.WarningSeverity = WarningSeverity.Warning;
 
-            Input uadcres = AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0.05, false, new UTFactor(), FactorUnits.fraction, () => "(of span)");
+            Input uadcres = AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0.05, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)");
             uadcres.Description = "The tolerance/resolution of the ADC";
             uadcres.WarningSeverity = WarningSeverity.Warning;
 
-            AddInput("Transmitter", "T_max", "Maximum Temperature", PRTTemperatureLimit, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Transmitter", "Dig_Acc", "Digital Accuracy (°C)", 0.1, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Transmitter", "Drift", "Drift / year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Transmitter", "Volt_eff", "Voltage effect/V (% span)", 0.005, false, new UTFactor(), FactorUnits.fraction);
-            AddInput("Transmitter", "Amb_temp_DA_Acc", "Ambient Temperature Digital Accuracy per °C (% span)", 0.001, false, new UTFactor(), FactorUnits.fraction);
+            AddInput("Transmitter", "T_max", "Maximum Temperature", PRTTemperatureLimit, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Transmitter", "Dig_Acc", "Digital Accuracy (°C)", 0.1, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Transmitter", "Drift", "Drift / year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Transmitter", "Volt_eff", "Voltage effect/V (% span)", 0.005, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "Amb_temp_DA_Acc", "Ambient Temperature Digital Accuracy per °C (% span)", 0.001, false, new UTFactor(), FactorUnits.PerCent);
 
-            AddInput("Inputs", "UTemp", "Expanded uncertainty in temperature (k = 2)", 1, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            AddInput("Inputs", "UTemp", "Expanded uncertainty in temperature (k = 2)", 1, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
         }
 
         protected override void InitConstants()
@@ -589,7 +589,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 }
 
                 return AlteredRow()[0] + 273.15;
-            }, false, new UTTemperature(), TemperatureUnits.C, TemperatureMessage);
+            }, false, new UTTemperature(), TemperatureUnits.Celcius, TemperatureMessage);
         }
 
         protected override void InitOutputs()
@@ -597,49 +597,49 @@ namespace Mitevik.UncertaintyPlus.Library
             AddOutput("Transmitter Data", "inuse[0]", "Max temp (°C)", () =>
             {
                 return AlteredRow()[0];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[1]", "Digital accuracy (°C)", () =>
             {
                 return AlteredRow()[1];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[2]", "D/A accuracy (% span)", () =>
             {
                 return AlteredRow()[2];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[3]", "Drift (60 months) (°C)", () =>
             {
                 return AlteredRow()[3];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[4]", "Voltage effect /V (% span)", () =>
             {
                 return AlteredRow()[4];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[5]", "Amb temp dig acc (°C/°C)", () =>
             {
                 return AlteredRow()[5];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[6]", "Amb temp D/A acc (% span)", () =>
             {
                 return AlteredRow()[6];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", CalcTitle, () => { return temperatureInput.InputUnit; }, true, new UTTemperature(), TemperatureUnits.C),
+                Value = AddOutput("Outputs", CalcTitle, () => { return temperatureInput.InputUnit; }, true, new UTTemperature(), TemperatureUnits.Celcius),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty",
                 () =>
                 {
                     return CalculateOutputs()[2];
-                }, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K),
+                }, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin),
 
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsUnc", CalcTitle, () => { return CalculateOutputs()[0]; }, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K)
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsUnc", CalcTitle, () => { return CalculateOutputs()[0]; }, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin)
             });
         }
 
@@ -735,8 +735,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // In PRT mode the fixed 850 °C limit applies, and otherwise the transmitter row's
             // maximum. Rounding to 8 places keeps an exact-limit reading from warning.
-            if ((GetOptionGroup("Uncertainty").GetOption("PRT").BoolValue && Math.Round(temperatureInput.InputUnit[TemperatureUnits.C], 8) > PRTTemperatureLimit) ||
-                (!GetOptionGroup("Uncertainty").GetOption("PRT").BoolValue && Math.Round(temperatureInput.InputUnit[TemperatureUnits.C], 8) > Math.Round(row[0], 8)))
+            if ((GetOptionGroup("Uncertainty").GetOption("PRT").BoolValue && Math.Round(temperatureInput.InputUnit[TemperatureUnits.Celcius], 8) > PRTTemperatureLimit) ||
+                (!GetOptionGroup("Uncertainty").GetOption("PRT").BoolValue && Math.Round(temperatureInput.InputUnit[TemperatureUnits.Celcius], 8) > Math.Round(row[0], 8)))
             {
                 return "Temperature is greater than URL of transmitter";
             }
@@ -985,7 +985,7 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 double TSpan = GetInput("Span").InputUnit;
                 double temp = GetInput(CalcTitle).InputUnit;
-                double Temp = GetInput(CalcTitle).InputUnit[TemperatureUnits.C];
+                double Temp = GetInput(CalcTitle).InputUnit[TemperatureUnits.Celcius];
 
                 if (RosemountOption.BoolValue)
                 {
@@ -1124,7 +1124,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // D/A accuracy, 60-month drift, voltage effect, ambient digital term and ambient
                 // D/A term. The D/A accuracy and the ambient digital term have no input and stay
                 // at zero.
-                return new double[] { GetInput("T_max").InputUnit[TemperatureUnits.C], GetInput("Dig_Acc").Value, 0, GetInput("Drift").Value * 5, GetInput("Volt_eff").InputUnit[FactorUnits.fraction], 0, GetInput("Amb_temp_DA_Acc").InputUnit[FactorUnits.fraction] };
+                return new double[] { GetInput("T_max").InputUnit[TemperatureUnits.Celcius], GetInput("Dig_Acc").Value, 0, GetInput("Drift").Value * 5, GetInput("Volt_eff").InputUnit[FactorUnits.PerCent], 0, GetInput("Amb_temp_DA_Acc").InputUnit[FactorUnits.PerCent] };
             }
 
             double[][] dataTable = GetDataTable();
@@ -1270,7 +1270,7 @@ namespace Mitevik.UncertaintyPlus.Library
                             CommonFunctions.TemperatureToTemperatureDifferenceUnits((TemperatureUnits)GetInput("Inst").Units), tempDiffUnit);
                         break;
                     default:
-                        outputs[i] = new UTTemperatureDifference().Convert(outputs[i], TemperatureDifferenceUnits.K, tempDiffUnit);
+                        outputs[i] = new UTTemperatureDifference().Convert(outputs[i], TemperatureDifferenceUnits.Kelvin, tempDiffUnit);
                         break;
                 }
                 

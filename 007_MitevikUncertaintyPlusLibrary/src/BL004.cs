@@ -189,190 +189,190 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            methaneInput = AddInput(CalcTitle, "Methane", 90.6724, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
+            methaneInput = AddInput(CalcTitle, "Methane", 90.6724, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
             // Each component is kept within 0–100%. The total can still exceed 100, which the
             // CompTotal warning reports.
-            methaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            methaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             methaneInput.EnforceRange = true;
 
-            ethaneInput = AddInput(CalcTitle, "Ethane", 4.5279, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            ethaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            ethaneInput = AddInput(CalcTitle, "Ethane", 4.5279, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            ethaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             ethaneInput.EnforceRange = true;
 
-            propaneInput = AddInput(CalcTitle, "Propane", 0.828, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            propaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            propaneInput = AddInput(CalcTitle, "Propane", 0.828, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            propaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             propaneInput.EnforceRange = true;
 
-            nButaneInput = AddInput(CalcTitle, "n-Butane", 0.1563, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nButaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            nButaneInput = AddInput(CalcTitle, "n-Butane", 0.1563, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nButaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nButaneInput.EnforceRange = true;
 
-            iButaneInput = AddInput(CalcTitle, "i-Butane", 0.1037, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iButaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            iButaneInput = AddInput(CalcTitle, "i-Butane", 0.1037, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iButaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             iButaneInput.EnforceRange = true;
 
-            nPentaneInput = AddInput(CalcTitle, "n-Pentane", 0.0443, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nPentaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            nPentaneInput = AddInput(CalcTitle, "n-Pentane", 0.0443, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nPentaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nPentaneInput.EnforceRange = true;
 
-            iPentaneInput = AddInput(CalcTitle, "i-Pentane", 0.0321, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iPentaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            iPentaneInput = AddInput(CalcTitle, "i-Pentane", 0.0321, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iPentaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             iPentaneInput.EnforceRange = true;
 
-            neoPentaneInput = AddInput(CalcTitle, "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            neoPentaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            neoPentaneInput = AddInput(CalcTitle, "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            neoPentaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             neoPentaneInput.EnforceRange = true;
 
-            nHexaneInput = AddInput(CalcTitle, "n-Hexane", 0.0393, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHexaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            nHexaneInput = AddInput(CalcTitle, "n-Hexane", 0.0393, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHexaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nHexaneInput.EnforceRange = true;
 
-            nHeptaneInput = AddInput(CalcTitle, "n-Heptane", 0.0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHeptaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            nHeptaneInput = AddInput(CalcTitle, "n-Heptane", 0.0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHeptaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nHeptaneInput.EnforceRange = true;
 
-            nOctaneInput = AddInput(CalcTitle, "n-Octane", 0.0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nOctaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            nOctaneInput = AddInput(CalcTitle, "n-Octane", 0.0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nOctaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nOctaneInput.EnforceRange = true;
 
-            nNonaneInput = AddInput(CalcTitle, "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nNonaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            nNonaneInput = AddInput(CalcTitle, "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nNonaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nNonaneInput.EnforceRange = true;
 
-            nDecaneInput = AddInput(CalcTitle, "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nDecaneInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            nDecaneInput = AddInput(CalcTitle, "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nDecaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nDecaneInput.EnforceRange = true;
 
-            nitrogenInput = AddInput(CalcTitle, "Nitrogen", 3.1284, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nitrogenInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            nitrogenInput = AddInput(CalcTitle, "Nitrogen", 3.1284, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nitrogenInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nitrogenInput.EnforceRange = true;
 
-            carbonDioxideInput = AddInput(CalcTitle, "CarbonDioxide", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonDioxideInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            carbonDioxideInput = AddInput(CalcTitle, "CarbonDioxide", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonDioxideInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             carbonDioxideInput.EnforceRange = true;
 
-            hydrogenInput = AddInput(CalcTitle, "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            hydrogenInput = AddInput(CalcTitle, "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             hydrogenInput.EnforceRange = true;
 
-            waterInput = AddInput(CalcTitle, "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            waterInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            waterInput = AddInput(CalcTitle, "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            waterInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             waterInput.EnforceRange = true;
 
-            hydrogenSulphideInput = AddInput(CalcTitle, "HydrogenSulphide", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenSulphideInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            hydrogenSulphideInput = AddInput(CalcTitle, "HydrogenSulphide", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenSulphideInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             hydrogenSulphideInput.EnforceRange = true;
 
-            heliumInput = AddInput(CalcTitle, "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            heliumInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            heliumInput = AddInput(CalcTitle, "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            heliumInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             heliumInput.EnforceRange = true;
 
-            argonInput = AddInput(CalcTitle, "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            argonInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            argonInput = AddInput(CalcTitle, "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            argonInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             argonInput.EnforceRange = true;
 
-            carbonMonoxideInput = AddInput(CalcTitle, "CarbonMonoxide", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonMonoxideInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            carbonMonoxideInput = AddInput(CalcTitle, "CarbonMonoxide", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonMonoxideInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             carbonMonoxideInput.EnforceRange = true;
 
-            oxygenInput = AddInput(CalcTitle, "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            oxygenInput.ValidRange = new Range(FactorUnits.Percent, 0, 100, true);
+            oxygenInput = AddInput(CalcTitle, "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            oxygenInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             oxygenInput.EnforceRange = true;
 
 
             // The Mol, Ucg, Ur and Ui inputs have no enforced range. Their values go straight into
             // the formulas.
-            methaneMolInput = AddInput("Moler", "MethaneMol", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            ethaneMolInput = AddInput("Moler", "EthaneMol", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            propaneMolInput = AddInput("Moler", "PropaneMol", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nButaneMolInput = AddInput("Moler", "n-ButaneMol", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iButaneMolInput = AddInput("Moler", "i-ButaneMol", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nPentaneMolInput = AddInput("Moler", "n-PentaneMol", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iPentaneMolInput = AddInput("Moler", "i-PentaneMol", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            neoPentaneMolInput = AddInput("Moler", "neo-PentaneMol", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHexaneMolInput = AddInput("Moler", "n-HexaneMol", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHeptaneMolInput = AddInput("Moler", "n-HeptaneMol", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nOctaneMolInput = AddInput("Moler", "n-OctaneMol", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nNonaneMolInput = AddInput("Moler", "n-NonaneMol", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nDecaneMolInput = AddInput("Moler", "n-DecaneMol", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nitrogenMolInput = AddInput("Moler", "NitrogenMol", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonDioxideMolInput = AddInput("Moler", "CarbonDioxideMol", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenMolInput = AddInput("Moler", "HydrogenMol", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            waterMolInput = AddInput("Moler", "WaterMol", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenSulphideMolInput = AddInput("Moler", "HydrogenSulphideMol", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            heliumMolInput = AddInput("Moler", "HeliumMol", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            argonMolInput = AddInput("Moler", "ArgonMol", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonMonoxideMolInput = AddInput("Moler", "CarbonMonoxideMol", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            oxygenMolInput = AddInput("Moler", "OxygenMol", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
+            methaneMolInput = AddInput("Moler", "MethaneMol", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            ethaneMolInput = AddInput("Moler", "EthaneMol", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            propaneMolInput = AddInput("Moler", "PropaneMol", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nButaneMolInput = AddInput("Moler", "n-ButaneMol", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iButaneMolInput = AddInput("Moler", "i-ButaneMol", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nPentaneMolInput = AddInput("Moler", "n-PentaneMol", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iPentaneMolInput = AddInput("Moler", "i-PentaneMol", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            neoPentaneMolInput = AddInput("Moler", "neo-PentaneMol", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHexaneMolInput = AddInput("Moler", "n-HexaneMol", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHeptaneMolInput = AddInput("Moler", "n-HeptaneMol", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nOctaneMolInput = AddInput("Moler", "n-OctaneMol", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nNonaneMolInput = AddInput("Moler", "n-NonaneMol", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nDecaneMolInput = AddInput("Moler", "n-DecaneMol", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nitrogenMolInput = AddInput("Moler", "NitrogenMol", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonDioxideMolInput = AddInput("Moler", "CarbonDioxideMol", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenMolInput = AddInput("Moler", "HydrogenMol", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            waterMolInput = AddInput("Moler", "WaterMol", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenSulphideMolInput = AddInput("Moler", "HydrogenSulphideMol", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            heliumMolInput = AddInput("Moler", "HeliumMol", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            argonMolInput = AddInput("Moler", "ArgonMol", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonMonoxideMolInput = AddInput("Moler", "CarbonMonoxideMol", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            oxygenMolInput = AddInput("Moler", "OxygenMol", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
 
-            methaneInputUcg = AddInput("Moler", "MethaneUcg", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            ethaneInputUcg = AddInput("Moler", "EthaneUcg", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            propaneInputUcg = AddInput("Moler", "PropaneUcg", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nButaneInputUcg = AddInput("Moler", "n-ButaneUcg", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iButaneInputUcg = AddInput("Moler", "i-ButaneUcg", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nPentaneInputUcg = AddInput("Moler", "n-PentaneUcg", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iPentaneInputUcg = AddInput("Moler", "i-PentaneUcg", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            neoPentaneInputUcg = AddInput("Moler", "neo-PentaneUcg", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHexaneInputUcg = AddInput("Moler", "n-HexaneUcg", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHeptaneInputUcg = AddInput("Moler", "n-HeptaneUcg", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nOctaneInputUcg = AddInput("Moler", "n-OctaneUcg", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nNonaneInputUcg = AddInput("Moler", "n-NonaneUcg", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nDecaneInputUcg = AddInput("Moler", "n-DecaneUcg", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nitrogenInputUcg = AddInput("Moler", "NitrogenUcg", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonDioxideInputUcg = AddInput("Moler", "CarbonDioxideUcg", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenInputUcg = AddInput("Moler", "HydrogenUcg", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            waterInputUcg = AddInput("Moler", "WaterUcg", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenSulphideInputUcg = AddInput("Moler", "HydrogenSulphideUcg", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            heliumInputUcg = AddInput("Moler", "HeliumUcg", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            argonInputUcg = AddInput("Moler", "ArgonUcg", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonMonoxideInputUcg = AddInput("Moler", "CarbonMonoxideUcg", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            oxygenInputUcg = AddInput("Moler", "OxygenUcg", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
+            methaneInputUcg = AddInput("Moler", "MethaneUcg", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            ethaneInputUcg = AddInput("Moler", "EthaneUcg", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            propaneInputUcg = AddInput("Moler", "PropaneUcg", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nButaneInputUcg = AddInput("Moler", "n-ButaneUcg", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iButaneInputUcg = AddInput("Moler", "i-ButaneUcg", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nPentaneInputUcg = AddInput("Moler", "n-PentaneUcg", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iPentaneInputUcg = AddInput("Moler", "i-PentaneUcg", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            neoPentaneInputUcg = AddInput("Moler", "neo-PentaneUcg", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHexaneInputUcg = AddInput("Moler", "n-HexaneUcg", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHeptaneInputUcg = AddInput("Moler", "n-HeptaneUcg", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nOctaneInputUcg = AddInput("Moler", "n-OctaneUcg", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nNonaneInputUcg = AddInput("Moler", "n-NonaneUcg", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nDecaneInputUcg = AddInput("Moler", "n-DecaneUcg", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nitrogenInputUcg = AddInput("Moler", "NitrogenUcg", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonDioxideInputUcg = AddInput("Moler", "CarbonDioxideUcg", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenInputUcg = AddInput("Moler", "HydrogenUcg", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            waterInputUcg = AddInput("Moler", "WaterUcg", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenSulphideInputUcg = AddInput("Moler", "HydrogenSulphideUcg", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            heliumInputUcg = AddInput("Moler", "HeliumUcg", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            argonInputUcg = AddInput("Moler", "ArgonUcg", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonMonoxideInputUcg = AddInput("Moler", "CarbonMonoxideUcg", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            oxygenInputUcg = AddInput("Moler", "OxygenUcg", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
 
-            methaneInputUr = AddInput("Moler", "MethaneUr", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            ethaneInputUr = AddInput("Moler", "EthaneUr", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            propaneInputUr = AddInput("Moler", "PropaneUr", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nButaneInputUr = AddInput("Moler", "n-ButaneUr", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iButaneInputUr = AddInput("Moler", "i-ButaneUr", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nPentaneInputUr = AddInput("Moler", "n-PentaneUr", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iPentaneInputUr = AddInput("Moler", "i-PentaneUr", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            neoPentaneInputUr = AddInput("Moler", "neo-PentaneUr", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHexaneInputUr = AddInput("Moler", "n-HexaneUr", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHeptaneInputUr = AddInput("Moler", "n-HeptaneUr", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nOctaneInputUr = AddInput("Moler", "n-OctaneUr", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nNonaneInputUr = AddInput("Moler", "n-NonaneUr", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nDecaneInputUr = AddInput("Moler", "n-DecaneUr", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nitrogenInputUr = AddInput("Moler", "NitrogenUr", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonDioxideInputUr = AddInput("Moler", "CarbonDioxideUr", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenInputUr = AddInput("Moler", "HydrogenUr", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            waterInputUr = AddInput("Moler", "WaterUr", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenSulphideInputUr = AddInput("Moler", "HydrogenSulphideUr", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            heliumInputUr = AddInput("Moler", "HeliumUr", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            argonInputUr = AddInput("Moler", "ArgonUr", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonMonoxideInputUr = AddInput("Moler", "CarbonMonoxideUr", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            oxygenInputUr = AddInput("Moler", "OxygenUr", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
+            methaneInputUr = AddInput("Moler", "MethaneUr", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            ethaneInputUr = AddInput("Moler", "EthaneUr", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            propaneInputUr = AddInput("Moler", "PropaneUr", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nButaneInputUr = AddInput("Moler", "n-ButaneUr", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iButaneInputUr = AddInput("Moler", "i-ButaneUr", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nPentaneInputUr = AddInput("Moler", "n-PentaneUr", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iPentaneInputUr = AddInput("Moler", "i-PentaneUr", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            neoPentaneInputUr = AddInput("Moler", "neo-PentaneUr", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHexaneInputUr = AddInput("Moler", "n-HexaneUr", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHeptaneInputUr = AddInput("Moler", "n-HeptaneUr", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nOctaneInputUr = AddInput("Moler", "n-OctaneUr", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nNonaneInputUr = AddInput("Moler", "n-NonaneUr", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nDecaneInputUr = AddInput("Moler", "n-DecaneUr", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nitrogenInputUr = AddInput("Moler", "NitrogenUr", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonDioxideInputUr = AddInput("Moler", "CarbonDioxideUr", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenInputUr = AddInput("Moler", "HydrogenUr", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            waterInputUr = AddInput("Moler", "WaterUr", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenSulphideInputUr = AddInput("Moler", "HydrogenSulphideUr", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            heliumInputUr = AddInput("Moler", "HeliumUr", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            argonInputUr = AddInput("Moler", "ArgonUr", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonMonoxideInputUr = AddInput("Moler", "CarbonMonoxideUr", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            oxygenInputUr = AddInput("Moler", "OxygenUr", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
 
-            methaneInputUi = AddInput("Moler", "MethaneUi", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            ethaneInputUi = AddInput("Moler", "EthaneUi", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            propaneInputUi = AddInput("Moler", "PropaneUi", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nButaneInputUi = AddInput("Moler", "n-ButaneUi", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iButaneInputUi = AddInput("Moler", "i-ButaneUi", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nPentaneInputUi = AddInput("Moler", "n-PentaneUi", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            iPentaneInputUi = AddInput("Moler", "i-PentaneUi", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            neoPentaneInputUi = AddInput("Moler", "neo-PentaneUi", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHexaneInputUi = AddInput("Moler", "n-HexaneUi", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nHeptaneInputUi = AddInput("Moler", "n-HeptaneUi", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nOctaneInputUi = AddInput("Moler", "n-OctaneUi", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nNonaneInputUi = AddInput("Moler", "n-NonaneUi", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nDecaneInputUi = AddInput("Moler", "n-DecaneUi", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            nitrogenInputUi = AddInput("Moler", "NitrogenUi", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonDioxideInputUi = AddInput("Moler", "CarbonDioxideUi", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenInputUi = AddInput("Moler", "HydrogenUi", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            waterInputUi = AddInput("Moler", "WaterUi", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            hydrogenSulphideInputUi = AddInput("Moler", "HydrogenSulphideUi", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            heliumInputUi = AddInput("Moler", "HeliumUi", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            argonInputUi = AddInput("Moler", "ArgonUi", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            carbonMonoxideInputUi = AddInput("Moler", "CarbonMonoxideUi", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
-            oxygenInputUi = AddInput("Moler", "OxygenUi", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.Percent);
+            methaneInputUi = AddInput("Moler", "MethaneUi", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            ethaneInputUi = AddInput("Moler", "EthaneUi", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            propaneInputUi = AddInput("Moler", "PropaneUi", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nButaneInputUi = AddInput("Moler", "n-ButaneUi", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iButaneInputUi = AddInput("Moler", "i-ButaneUi", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nPentaneInputUi = AddInput("Moler", "n-PentaneUi", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iPentaneInputUi = AddInput("Moler", "i-PentaneUi", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            neoPentaneInputUi = AddInput("Moler", "neo-PentaneUi", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHexaneInputUi = AddInput("Moler", "n-HexaneUi", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHeptaneInputUi = AddInput("Moler", "n-HeptaneUi", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nOctaneInputUi = AddInput("Moler", "n-OctaneUi", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nNonaneInputUi = AddInput("Moler", "n-NonaneUi", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nDecaneInputUi = AddInput("Moler", "n-DecaneUi", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nitrogenInputUi = AddInput("Moler", "NitrogenUi", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonDioxideInputUi = AddInput("Moler", "CarbonDioxideUi", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenInputUi = AddInput("Moler", "HydrogenUi", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            waterInputUi = AddInput("Moler", "WaterUi", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenSulphideInputUi = AddInput("Moler", "HydrogenSulphideUi", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            heliumInputUi = AddInput("Moler", "HeliumUi", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            argonInputUi = AddInput("Moler", "ArgonUi", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonMonoxideInputUi = AddInput("Moler", "CarbonMonoxideUi", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            oxygenInputUi = AddInput("Moler", "OxygenUi", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -389,86 +389,86 @@ namespace Mitevik.UncertaintyPlus.Library
                               (double) nPentaneInput.InputUnit + (double) iPentaneInput.InputUnit + (double) neoPentaneInput.InputUnit + (double) nHexaneInput.InputUnit + (double) nHeptaneInput.InputUnit +
                               (double) nOctaneInput.InputUnit + (double) nNonaneInput.InputUnit + (double) nDecaneInput.InputUnit + (double) nitrogenInput.InputUnit + (double) carbonDioxideInput.InputUnit +
                               (double) hydrogenInput.InputUnit + (double) waterInput.InputUnit + (double) hydrogenSulphideInput.InputUnit + (double) heliumInput.InputUnit + (double) argonInput.InputUnit +
-                              (double) carbonMonoxideInput.InputUnit + (double) oxygenInput.InputUnit, noOfDigits), true, new UTFactor(), FactorUnits.Percent, CompositionTotalWarning);
+                              (double) carbonMonoxideInput.InputUnit + (double) oxygenInput.InputUnit, noOfDigits), true, new UTFactor(), FactorUnits.PerCent, CompositionTotalWarning);
         }
 
         private string CompositionTotalWarning()
         {
             // Returns an empty string when the total is at or under 100%. Only totals strictly
             // above 100 produce the warning.
-            return GetIntermediate("CompTotal").OutputUnit[FactorUnits.Percent] > 100 ? "Composition total is over 100%" : String.Empty;
+            return GetIntermediate("CompTotal").OutputUnit[FactorUnits.PerCent] > 100 ? "Composition total is over 100%" : String.Empty;
         }
 
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "MethaneMol", () => BlockCalculations(0)[0], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "EthaneMol", () => BlockCalculations(0)[1], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "PropaneMol", () => BlockCalculations(0)[2], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-ButaneMol", () => BlockCalculations(0)[3], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "i-ButaneMol", () => BlockCalculations(0)[4], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-PentaneMol", () => BlockCalculations(0)[5], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "i-PentaneMol", () => BlockCalculations(0)[6], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "neo-PentaneMol", () => BlockCalculations(0)[7], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-HexaneMol", () => BlockCalculations(0)[8], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-HeptaneMol", () => BlockCalculations(0)[9], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-OctaneMol", () => BlockCalculations(0)[10], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-NonaneMol", () => BlockCalculations(0)[11], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-DecaneMol", () => BlockCalculations(0)[12], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "NitrogenMol", () => BlockCalculations(0)[13], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "CarbonDioxideMol", () => BlockCalculations(0)[14], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HydrogenMol", () => BlockCalculations(0)[15], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "WaterMol", () => BlockCalculations(0)[16], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HydrogenSulphideMol", () => BlockCalculations(0)[17], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HeliumMol", () => BlockCalculations(0)[18], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "ArgonMol", () => BlockCalculations(0)[19], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "CarbonMonoxideMol", () => BlockCalculations(0)[20], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "OxygenMol", () => BlockCalculations(0)[21], true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "MethaneMol", () => BlockCalculations(0)[0], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "EthaneMol", () => BlockCalculations(0)[1], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "PropaneMol", () => BlockCalculations(0)[2], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-ButaneMol", () => BlockCalculations(0)[3], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "i-ButaneMol", () => BlockCalculations(0)[4], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-PentaneMol", () => BlockCalculations(0)[5], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "i-PentaneMol", () => BlockCalculations(0)[6], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "neo-PentaneMol", () => BlockCalculations(0)[7], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-HexaneMol", () => BlockCalculations(0)[8], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-HeptaneMol", () => BlockCalculations(0)[9], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-OctaneMol", () => BlockCalculations(0)[10], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-NonaneMol", () => BlockCalculations(0)[11], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-DecaneMol", () => BlockCalculations(0)[12], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "NitrogenMol", () => BlockCalculations(0)[13], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "CarbonDioxideMol", () => BlockCalculations(0)[14], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HydrogenMol", () => BlockCalculations(0)[15], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "WaterMol", () => BlockCalculations(0)[16], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HydrogenSulphideMol", () => BlockCalculations(0)[17], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HeliumMol", () => BlockCalculations(0)[18], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "ArgonMol", () => BlockCalculations(0)[19], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "CarbonMonoxideMol", () => BlockCalculations(0)[20], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "OxygenMol", () => BlockCalculations(0)[21], true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "MethaneRepeat", () => BlockCalculations(1)[0], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "EthaneRepeat", () => BlockCalculations(1)[1], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "PropaneRepeat", () => BlockCalculations(1)[2], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-ButaneRepeat", () => BlockCalculations(1)[3], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "i-ButaneRepeat", () => BlockCalculations(1)[4], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-PentaneRepeat", () => BlockCalculations(1)[5], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "i-PentaneRepeat", () => BlockCalculations(1)[6], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "neo-PentaneRepeat", () => BlockCalculations(1)[7], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-HexaneRepeat", () => BlockCalculations(1)[8], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-HeptaneRepeat", () => BlockCalculations(1)[9], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-OctaneRepeat", () => BlockCalculations(1)[10], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-NonaneRepeat", () => BlockCalculations(1)[11], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-DecaneRepeat", () => BlockCalculations(1)[12], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "NitrogenRepeat", () => BlockCalculations(1)[13], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "CarbonDioxideRepeat", () => BlockCalculations(1)[14], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HydrogenRepeat", () => BlockCalculations(1)[15], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "WaterRepeat", () => BlockCalculations(1)[16], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HydrogenSulphideRepeat", () => BlockCalculations(1)[17], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HeliumRepeat", () => BlockCalculations(1)[18], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "ArgonRepeat", () => BlockCalculations(1)[19], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "CarbonMonoxideRepeat", () => BlockCalculations(1)[20], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "OxygenRepeat", () => BlockCalculations(1)[21], true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "MethaneRepeat", () => BlockCalculations(1)[0], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "EthaneRepeat", () => BlockCalculations(1)[1], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "PropaneRepeat", () => BlockCalculations(1)[2], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-ButaneRepeat", () => BlockCalculations(1)[3], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "i-ButaneRepeat", () => BlockCalculations(1)[4], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-PentaneRepeat", () => BlockCalculations(1)[5], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "i-PentaneRepeat", () => BlockCalculations(1)[6], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "neo-PentaneRepeat", () => BlockCalculations(1)[7], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-HexaneRepeat", () => BlockCalculations(1)[8], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-HeptaneRepeat", () => BlockCalculations(1)[9], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-OctaneRepeat", () => BlockCalculations(1)[10], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-NonaneRepeat", () => BlockCalculations(1)[11], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-DecaneRepeat", () => BlockCalculations(1)[12], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "NitrogenRepeat", () => BlockCalculations(1)[13], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "CarbonDioxideRepeat", () => BlockCalculations(1)[14], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HydrogenRepeat", () => BlockCalculations(1)[15], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "WaterRepeat", () => BlockCalculations(1)[16], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HydrogenSulphideRepeat", () => BlockCalculations(1)[17], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HeliumRepeat", () => BlockCalculations(1)[18], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "ArgonRepeat", () => BlockCalculations(1)[19], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "CarbonMonoxideRepeat", () => BlockCalculations(1)[20], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "OxygenRepeat", () => BlockCalculations(1)[21], true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "MethaneCalgas", () => BlockCalculations(2)[0], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "EthaneCalgas", () => BlockCalculations(2)[1], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "PropaneCalgas", () => BlockCalculations(2)[2], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-ButaneCalgas", () => BlockCalculations(2)[3], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "i-ButaneCalgas", () => BlockCalculations(2)[4], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-PentaneCalgas", () => BlockCalculations(2)[5], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "i-PentaneCalgas", () => BlockCalculations(2)[6], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "neo-PentaneCalgas", () => BlockCalculations(2)[7], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-HexaneCalgas", () => BlockCalculations(2)[8], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-HeptaneCalgas", () => BlockCalculations(2)[9], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-OctaneCalgas", () => BlockCalculations(2)[10], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-NonaneCalgas", () => BlockCalculations(2)[11], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "n-DecaneCalgas", () => BlockCalculations(2)[12], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "NitrogenCalgas", () => BlockCalculations(2)[13], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "CarbonDioxideCalgas", () => BlockCalculations(2)[14], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HydrogenCalgas", () => BlockCalculations(2)[15], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "WaterCalgas", () => BlockCalculations(2)[16], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HydrogenSulphideCalgas", () => BlockCalculations(2)[17], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "HeliumCalgas", () => BlockCalculations(2)[18], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "ArgonCalgas", () => BlockCalculations(2)[19], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "CarbonMonoxideCalgas", () => BlockCalculations(2)[20], true, new UTFactor(), FactorUnits.Percent);
-            AddOutput("Outputs", "OxygenCalgas", () => BlockCalculations(2)[21], true, new UTFactor(), FactorUnits.Percent);
+            AddOutput("Outputs", "MethaneCalgas", () => BlockCalculations(2)[0], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "EthaneCalgas", () => BlockCalculations(2)[1], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "PropaneCalgas", () => BlockCalculations(2)[2], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-ButaneCalgas", () => BlockCalculations(2)[3], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "i-ButaneCalgas", () => BlockCalculations(2)[4], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-PentaneCalgas", () => BlockCalculations(2)[5], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "i-PentaneCalgas", () => BlockCalculations(2)[6], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "neo-PentaneCalgas", () => BlockCalculations(2)[7], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-HexaneCalgas", () => BlockCalculations(2)[8], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-HeptaneCalgas", () => BlockCalculations(2)[9], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-OctaneCalgas", () => BlockCalculations(2)[10], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-NonaneCalgas", () => BlockCalculations(2)[11], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "n-DecaneCalgas", () => BlockCalculations(2)[12], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "NitrogenCalgas", () => BlockCalculations(2)[13], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "CarbonDioxideCalgas", () => BlockCalculations(2)[14], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HydrogenCalgas", () => BlockCalculations(2)[15], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "WaterCalgas", () => BlockCalculations(2)[16], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HydrogenSulphideCalgas", () => BlockCalculations(2)[17], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "HeliumCalgas", () => BlockCalculations(2)[18], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "ArgonCalgas", () => BlockCalculations(2)[19], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "CarbonMonoxideCalgas", () => BlockCalculations(2)[20], true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "OxygenCalgas", () => BlockCalculations(2)[21], true, new UTFactor(), FactorUnits.PerCent);
 
 
             var compositionGroup = new CompositionInputGroup();
@@ -1029,7 +1029,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     }
                 }
             }
-            // The methods work in mol%, but the outputs are declared in FactorUnits.Percent and
+            // The methods work in mol%, but the outputs are declared in FactorUnits.PerCent and
             // read from the fraction value. Dividing by 100 converts back to that scale.
             for (int i = 0; i < compUnc.Length; i++)
             {

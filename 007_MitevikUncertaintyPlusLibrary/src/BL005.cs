@@ -149,7 +149,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // Only the neopentane row starts visible, because the 2017 standard always
                 // activates it. Every other row is shown only with Extended Analysis.
                 var defaultValue = aga8Input.Item1.Trim().Contains("Neopentane");
-                AddInput("Fluids", "Components to be reassigned", aga8Input.Item1.Trim(), aga8Input.Item1.Trim() + " " + aga8Input.Item2.Trim(), 0.0, defaultValue, new UTFactor(), FactorUnits.MolePercentage);
+                AddInput("Fluids", "Components to be reassigned", aga8Input.Item1.Trim(), aga8Input.Item1.Trim() + " " + aga8Input.Item2.Trim(), 0.0, defaultValue, new UTFactor(), FactorUnits.PerCent);
             }
         }
 
@@ -157,18 +157,18 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor is applied to the expanded results and to the equation-of-state
             // divisor.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Dimensionless);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
             // Entered as a percentage, but read as a fraction through InputUnit when it is
             // multiplied by the density.
-            ueosInput = AddInput("Inputs", "U_EOS", "Uncertainty in equation of state for line density", 0.1, false, new UTFactor(), FactorUnits.MolePercentage);
+            ueosInput = AddInput("Inputs", "U_EOS", "Uncertainty in equation of state for line density", 0.1, false, new UTFactor(), FactorUnits.PerCent);
             ueosInput.Description = "Uncertainty in equation of state";
             pressureInput = AddInput("Inputs", "Pressure", 0.0, false, new UTPressureU(), PressureUUnits.kPa);
             pressureInput.Description = "** Would normally be hidden **";
             uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0.0, false, new UTPressureU(), PressureUUnits.kPa);
             uncertaintyPressureInput.Description = "** Would normally be hidden **";
-            temperatureInput = AddInput("Inputs", "Temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
+            temperatureInput = AddInput("Inputs", "Temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "** Would normally be hidden **";
-            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
             uncertaintyTemperatureInput.Description = "** Would normally be hidden **";
 
 
@@ -190,44 +190,44 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "LineDensity", "Line density", CalculateLineDensity, true, new UTDensity(), DensityUnits.kg_m3),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density (Standard)", () => BlockCalculations()[2], true, new UTDensity(), DensityUnits.kg_m3),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density (Expanded)", () => BlockCalculations()[0], true, new UTDensity(), DensityUnits.kg_m3),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density (Expanded)", () => BlockCalculations()[1], true, new UTFactor(), FactorUnits.MolePercentage)
+                Value = AddOutput("Outputs", "LineDensity", "Line density", CalculateLineDensity, true, new UTDensity(), DensityUnits.Kgperm3),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density (Standard)", () => BlockCalculations()[2], true, new UTDensity(), DensityUnits.Kgperm3),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density (Expanded)", () => BlockCalculations()[0], true, new UTDensity(), DensityUnits.Kgperm3),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density (Expanded)", () => BlockCalculations()[1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
-            AddOutput("Outputs", "U_EOS", "Uncertainty in equation of state", () => BlockCalculations()[3], true, new UTFactor(), FactorUnits.MolePercentage);
+            AddOutput("Outputs", "U_EOS", "Uncertainty in equation of state", () => BlockCalculations()[3], true, new UTFactor(), FactorUnits.PerCent);
             // Each coefficient perturbs the composition input in the sub-calculation by the
             // uncertainty of the matching Mol input. The id string must match the
             // sub-calculation's input id for that component.
-            AddOutput("Coefficients", "c1", () => CalculateSensitivityCoefficient(methaneInput.InputUnit[FactorUnits.MolePercentage], methaneMolInput.InputUnit[FactorUnits.MolePercentage], "CH4", PD_Div[0]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c2", () => CalculateSensitivityCoefficient(ethaneInput.InputUnit[FactorUnits.MolePercentage], ethaneMolInput.InputUnit[FactorUnits.MolePercentage], "C2H6", PD_Div[1]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c3", () => CalculateSensitivityCoefficient(propaneInput.InputUnit[FactorUnits.MolePercentage], propaneMolInput.InputUnit[FactorUnits.MolePercentage], "C3H8", PD_Div[2]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c4", () => CalculateSensitivityCoefficient(nButaneInput.InputUnit[FactorUnits.MolePercentage], nButaneMolInput.InputUnit[FactorUnits.MolePercentage], "C4H10_n", PD_Div[3]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c5", () => CalculateSensitivityCoefficient(iButaneInput.InputUnit[FactorUnits.MolePercentage], iButaneMolInput.InputUnit[FactorUnits.MolePercentage], "C4H10_iso", PD_Div[4]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c6", () => CalculateSensitivityCoefficient(nPentaneInput.InputUnit[FactorUnits.MolePercentage], nPentaneMolInput.InputUnit[FactorUnits.MolePercentage], "C5H12_n", PD_Div[5]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c7", () => CalculateSensitivityCoefficient(iPentaneInput.InputUnit[FactorUnits.MolePercentage], iPentaneMolInput.InputUnit[FactorUnits.MolePercentage], "C5H12_iso", PD_Div[6]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c8", () => CalculateSensitivityCoefficient(neoPentaneInput.InputUnit[FactorUnits.MolePercentage], neoPentaneMolInput.InputUnit[FactorUnits.MolePercentage], "C5H12_neo", PD_Div[7]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c9", () => CalculateSensitivityCoefficient(nHexaneInput.InputUnit[FactorUnits.MolePercentage], nHexaneMolInput.InputUnit[FactorUnits.MolePercentage], "C6H14_n", PD_Div[8]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c10", () => CalculateSensitivityCoefficient(nHeptaneInput.InputUnit[FactorUnits.MolePercentage], nHeptaneMolInput.InputUnit[FactorUnits.MolePercentage], "C7H16_n", PD_Div[9]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c11", () => CalculateSensitivityCoefficient(nOctaneInput.InputUnit[FactorUnits.MolePercentage], nOctaneMolInput.InputUnit[FactorUnits.MolePercentage], "C8H18_n", PD_Div[10]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c12", () => CalculateSensitivityCoefficient(nNonaneInput.InputUnit[FactorUnits.MolePercentage], nNonaneMolInput.InputUnit[FactorUnits.MolePercentage], "C9H20_n", PD_Div[11]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c13", () => CalculateSensitivityCoefficient(nDecaneInput.InputUnit[FactorUnits.MolePercentage], nDecaneMolInput.InputUnit[FactorUnits.MolePercentage], "C10H22_n", PD_Div[12]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c14", () => CalculateSensitivityCoefficient(nitrogenInput.InputUnit[FactorUnits.MolePercentage], nitrogenMolInput.InputUnit[FactorUnits.MolePercentage], "N2", PD_Div[13]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c15", () => CalculateSensitivityCoefficient(carbonDioxideInput.InputUnit[FactorUnits.MolePercentage], carbonDioxideMolInput.InputUnit[FactorUnits.MolePercentage], "CO2", PD_Div[14]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c16", () => CalculateSensitivityCoefficient(hydrogenInput.InputUnit[FactorUnits.MolePercentage], hydrogenMolInput.InputUnit[FactorUnits.MolePercentage], "H2", PD_Div[15]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c17", () => CalculateSensitivityCoefficient(waterInput.InputUnit[FactorUnits.MolePercentage], waterMolInput.InputUnit[FactorUnits.MolePercentage], "H2O", PD_Div[16]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c18", () => CalculateSensitivityCoefficient(hydrogenSulphideInput.InputUnit[FactorUnits.MolePercentage], hydrogenSulphideMolInput.InputUnit[FactorUnits.MolePercentage], "H2S", PD_Div[17]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c19", () => CalculateSensitivityCoefficient(heliumInput.InputUnit[FactorUnits.MolePercentage], heliumMolInput.InputUnit[FactorUnits.MolePercentage], "He", PD_Div[18]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c20", () => CalculateSensitivityCoefficient(argonInput.InputUnit[FactorUnits.MolePercentage], argonMolInput.InputUnit[FactorUnits.MolePercentage], "Ar", PD_Div[19]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c21", () => CalculateSensitivityCoefficient(carbonMonoxideInput.InputUnit[FactorUnits.MolePercentage], carbonMonoxideMolInput.InputUnit[FactorUnits.MolePercentage], "CO", PD_Div[20]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c22", () => CalculateSensitivityCoefficient(oxygenInput.InputUnit[FactorUnits.MolePercentage], oxygenMolInput.InputUnit[FactorUnits.MolePercentage], "O2", PD_Div[21]), false, new UTScalar(), ScalarUnits.Dimensionless);
+            AddOutput("Coefficients", "c1", () => CalculateSensitivityCoefficient(methaneInput.InputUnit[FactorUnits.PerCent], methaneMolInput.InputUnit[FactorUnits.PerCent], "CH4", PD_Div[0]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => CalculateSensitivityCoefficient(ethaneInput.InputUnit[FactorUnits.PerCent], ethaneMolInput.InputUnit[FactorUnits.PerCent], "C2H6", PD_Div[1]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => CalculateSensitivityCoefficient(propaneInput.InputUnit[FactorUnits.PerCent], propaneMolInput.InputUnit[FactorUnits.PerCent], "C3H8", PD_Div[2]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => CalculateSensitivityCoefficient(nButaneInput.InputUnit[FactorUnits.PerCent], nButaneMolInput.InputUnit[FactorUnits.PerCent], "C4H10_n", PD_Div[3]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => CalculateSensitivityCoefficient(iButaneInput.InputUnit[FactorUnits.PerCent], iButaneMolInput.InputUnit[FactorUnits.PerCent], "C4H10_iso", PD_Div[4]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => CalculateSensitivityCoefficient(nPentaneInput.InputUnit[FactorUnits.PerCent], nPentaneMolInput.InputUnit[FactorUnits.PerCent], "C5H12_n", PD_Div[5]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => CalculateSensitivityCoefficient(iPentaneInput.InputUnit[FactorUnits.PerCent], iPentaneMolInput.InputUnit[FactorUnits.PerCent], "C5H12_iso", PD_Div[6]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => CalculateSensitivityCoefficient(neoPentaneInput.InputUnit[FactorUnits.PerCent], neoPentaneMolInput.InputUnit[FactorUnits.PerCent], "C5H12_neo", PD_Div[7]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => CalculateSensitivityCoefficient(nHexaneInput.InputUnit[FactorUnits.PerCent], nHexaneMolInput.InputUnit[FactorUnits.PerCent], "C6H14_n", PD_Div[8]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => CalculateSensitivityCoefficient(nHeptaneInput.InputUnit[FactorUnits.PerCent], nHeptaneMolInput.InputUnit[FactorUnits.PerCent], "C7H16_n", PD_Div[9]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => CalculateSensitivityCoefficient(nOctaneInput.InputUnit[FactorUnits.PerCent], nOctaneMolInput.InputUnit[FactorUnits.PerCent], "C8H18_n", PD_Div[10]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => CalculateSensitivityCoefficient(nNonaneInput.InputUnit[FactorUnits.PerCent], nNonaneMolInput.InputUnit[FactorUnits.PerCent], "C9H20_n", PD_Div[11]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => CalculateSensitivityCoefficient(nDecaneInput.InputUnit[FactorUnits.PerCent], nDecaneMolInput.InputUnit[FactorUnits.PerCent], "C10H22_n", PD_Div[12]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => CalculateSensitivityCoefficient(nitrogenInput.InputUnit[FactorUnits.PerCent], nitrogenMolInput.InputUnit[FactorUnits.PerCent], "N2", PD_Div[13]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => CalculateSensitivityCoefficient(carbonDioxideInput.InputUnit[FactorUnits.PerCent], carbonDioxideMolInput.InputUnit[FactorUnits.PerCent], "CO2", PD_Div[14]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => CalculateSensitivityCoefficient(hydrogenInput.InputUnit[FactorUnits.PerCent], hydrogenMolInput.InputUnit[FactorUnits.PerCent], "H2", PD_Div[15]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => CalculateSensitivityCoefficient(waterInput.InputUnit[FactorUnits.PerCent], waterMolInput.InputUnit[FactorUnits.PerCent], "H2O", PD_Div[16]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => CalculateSensitivityCoefficient(hydrogenSulphideInput.InputUnit[FactorUnits.PerCent], hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent], "H2S", PD_Div[17]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => CalculateSensitivityCoefficient(heliumInput.InputUnit[FactorUnits.PerCent], heliumMolInput.InputUnit[FactorUnits.PerCent], "He", PD_Div[18]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => CalculateSensitivityCoefficient(argonInput.InputUnit[FactorUnits.PerCent], argonMolInput.InputUnit[FactorUnits.PerCent], "Ar", PD_Div[19]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => CalculateSensitivityCoefficient(carbonMonoxideInput.InputUnit[FactorUnits.PerCent], carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent], "CO", PD_Div[20]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c22", () => CalculateSensitivityCoefficient(oxygenInput.InputUnit[FactorUnits.PerCent], oxygenMolInput.InputUnit[FactorUnits.PerCent], "O2", PD_Div[21]), false, new UTScalar(), ScalarUnits.Scalar);
             // Pressure and temperature use their own fixed divisors instead of PD_Div; both
             // default to 2.
-            AddOutput("Coefficients", "c23", () => CalculateSensitivityCoefficient(pressureInput.InputUnit, uncertaintyPressureInput.InputUnit, "LinePressure", pressureKfactor), false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddOutput("Coefficients", "c24", () => CalculateSensitivityCoefficient(temperatureInput.InputUnit, uncertaintyTemperatureInput.InputUnit, "LineTemp", temperatureKfactor), false, new UTScalar(), ScalarUnits.Dimensionless);
+            AddOutput("Coefficients", "c23", () => CalculateSensitivityCoefficient(pressureInput.InputUnit, uncertaintyPressureInput.InputUnit, "LinePressure", pressureKfactor), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c24", () => CalculateSensitivityCoefficient(temperatureInput.InputUnit, uncertaintyTemperatureInput.InputUnit, "LineTemp", temperatureKfactor), false, new UTScalar(), ScalarUnits.Scalar);
             // The equation-of-state term already carries density units, so its coefficient is 1.
-            AddOutput("Coefficients", "c25", () => 1.0, false, new UTScalar(), ScalarUnits.Dimensionless);
+            AddOutput("Coefficients", "c25", () => 1.0, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected virtual void InitReallocationActivations(Option option)
@@ -322,28 +322,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // pressure, temperature and equation of state. Reordering one of them without the
             // others pairs each uncertainty with the wrong coefficient and divisor.
             double[] compInputs = new double[] {
-            methaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            ethaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            propaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            nButaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            iButaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            nPentaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            iPentaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            neoPentaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            nHexaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            nHeptaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            nOctaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            nNonaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            nDecaneMolInput.InputUnit[FactorUnits.MolePercentage],
-            nitrogenMolInput.InputUnit[FactorUnits.MolePercentage],
-            carbonDioxideMolInput.InputUnit[FactorUnits.MolePercentage],
-            hydrogenMolInput.InputUnit[FactorUnits.MolePercentage],
-            waterMolInput.InputUnit[FactorUnits.MolePercentage],
-            hydrogenSulphideMolInput.InputUnit[FactorUnits.MolePercentage],
-            heliumMolInput.InputUnit[FactorUnits.MolePercentage],
-            argonMolInput.InputUnit[FactorUnits.MolePercentage],
-            carbonMonoxideMolInput.InputUnit[FactorUnits.MolePercentage],
-            oxygenMolInput.InputUnit[FactorUnits.MolePercentage],
+            methaneMolInput.InputUnit[FactorUnits.PerCent],
+            ethaneMolInput.InputUnit[FactorUnits.PerCent],
+            propaneMolInput.InputUnit[FactorUnits.PerCent],
+            nButaneMolInput.InputUnit[FactorUnits.PerCent],
+            iButaneMolInput.InputUnit[FactorUnits.PerCent],
+            nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+            nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+            nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+            nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+            nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+            nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+            carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+            hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+            waterMolInput.InputUnit[FactorUnits.PerCent],
+            hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+            heliumMolInput.InputUnit[FactorUnits.PerCent],
+            argonMolInput.InputUnit[FactorUnits.PerCent],
+            carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+            oxygenMolInput.InputUnit[FactorUnits.PerCent],
             GetInput("UPress").InputUnit,
             GetInput("UTemp").InputUnit,
             UEOSInput * densityOutput
@@ -428,8 +428,8 @@ namespace Mitevik.UncertaintyPlus.Library
             var optionAddtoInOptionGroup = GetOptionGroup("addto").Options.Where(x => x.BoolValue).FirstOrDefault();
             calculation.GetOptionGroup("addto").GetOption(optionAddtoInOptionGroup.Id).Value = true;
 
-            calculation.GetInput("BaseTemp").Units = TemperatureUnits.C;
-            calculation.GetInput("BasePressure").Units = PressureUnits.MPa_;
+            calculation.GetInput("BaseTemp").Units = TemperatureUnits.Celcius;
+            calculation.GetInput("BasePressure").Units = PressureUnits.MPa;
 
             calculation.GetInput("LineTemp").Value = GetInput("Temperature").InputUnit;
             calculation.GetInput("LinePressure").Value = GetInput("Pressure").InputUnit;
@@ -473,8 +473,8 @@ namespace Mitevik.UncertaintyPlus.Library
             var osGasAanalysis = GetOptionGroup("Gas Analysis").Options.SingleOrDefault(x => x.Id == "ExtendedAnalysis");
             calculation.GetOptionGroup("Gas Analysis").GetOption("ExtendedAnalysis").SetValue(osGasAanalysis.Value);
 
-            calculation.GetInput("BaseTemp").Units = TemperatureUnits.C;
-            calculation.GetInput("BasePressure").Units = PressureUnits.MPa_;
+            calculation.GetInput("BaseTemp").Units = TemperatureUnits.Celcius;
+            calculation.GetInput("BasePressure").Units = PressureUnits.MPa;
 
             calculation.GetInput("LineTemp").Value = GetInput("Temperature").InputUnit;
             calculation.GetInput("LinePressure").Value = GetInput("Pressure").InputUnit;
@@ -545,7 +545,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // unit the calculation already holds.
                 if (aga8InputId != "LinePressure" && aga8InputId != "LineTemp")
                 {
-                    calcInput.Units = FactorUnits.MolePercentage;
+                    calcInput.Units = FactorUnits.PerCent;
                 }
 
                 var UiMZiPlus = uncertaintyValue / pdDivValue;
@@ -590,248 +590,248 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             var percentUnitDescription = " %";
             var table = CommonFunctions.CreateInputTableAndColumns();
-            var unit = string.Format(" {0}", (DensityUnits.kg_m3).GetDescription());
+            var unit = string.Format(" {0}", (DensityUnits.Kgperm3).GetDescription());
 
             var nextRow = table.NewRow();
             nextRow[0] = "CH₄";
             nextRow[1] = methaneInput.Name;
-            nextRow[2] = methaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = methaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[0];
-            nextRow[5] = (methaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[0]).ToString() + percentUnitDescription;
+            nextRow[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c1").OutputUnit;
-            nextRow[7] = ((methaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[0]) * (double)GetOutput("c1").OutputUnit).ToString() + unit;
+            nextRow[7] = ((methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) * (double)GetOutput("c1").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "C₂H₆";
             nextRow[1] = ethaneInput.Name;
-            nextRow[2] = ethaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[1];
-            nextRow[5] = (ethaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[1]).ToString() + percentUnitDescription;
+            nextRow[5] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c2").OutputUnit;
-            nextRow[7] = ((ethaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[1]) * (double)GetOutput("c2").OutputUnit).ToString() + unit;
+            nextRow[7] = ((ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) * (double)GetOutput("c2").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "C₃H₈";
             nextRow[1] = propaneInput.Name;
-            nextRow[2] = propaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = propaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[2];
-            nextRow[5] = (propaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[2]).ToString() + percentUnitDescription;
+            nextRow[5] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c3").OutputUnit;
-            nextRow[7] = ((propaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[2]) * (double)GetOutput("c3").OutputUnit).ToString() + unit;
+            nextRow[7] = ((propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) * (double)GetOutput("c3").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "nC₄H₁₀";
             nextRow[1] = nButaneInput.Name;
-            nextRow[2] = nButaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[3];
-            nextRow[5] = (nButaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[3]).ToString() + percentUnitDescription;
+            nextRow[5] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c4").OutputUnit;
-            nextRow[7] = ((nButaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[3]) * (double)GetOutput("c4").OutputUnit).ToString() + unit;
+            nextRow[7] = ((nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) * (double)GetOutput("c4").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "iC₄H₁₀";
             nextRow[1] = iButaneInput.Name;
-            nextRow[2] = iButaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[4];
-            nextRow[5] = (iButaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[4]).ToString() + percentUnitDescription;
+            nextRow[5] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c5").OutputUnit;
-            nextRow[7] = ((iButaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[4]) * (double)GetOutput("c5").OutputUnit).ToString() + unit;
+            nextRow[7] = ((iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) * (double)GetOutput("c5").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "nC₅H₁₂";
             nextRow[1] = nPentaneInput.Name;
-            nextRow[2] = nPentaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[5];
-            nextRow[5] = (nPentaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[5]).ToString() + percentUnitDescription;
+            nextRow[5] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c6").OutputUnit;
-            nextRow[7] = ((nPentaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[5]) * (double)GetOutput("c6").OutputUnit).ToString() + unit;
+            nextRow[7] = ((nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) * (double)GetOutput("c6").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "iC₅H₁₂";
             nextRow[1] = iPentaneInput.Name;
-            nextRow[2] = iPentaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[6];
-            nextRow[5] = (iPentaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[6]).ToString() + percentUnitDescription;
+            nextRow[5] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c7").OutputUnit;
-            nextRow[7] = ((iPentaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[6]) * (double)GetOutput("c7").OutputUnit).ToString() + unit;
+            nextRow[7] = ((iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) * (double)GetOutput("c7").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "neoC₅H₁₂";
             nextRow[1] = neoPentaneInput.Name;
-            nextRow[2] = neoPentaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[7];
-            nextRow[5] = (neoPentaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[7]).ToString() + percentUnitDescription;
+            nextRow[5] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c8").OutputUnit;
-            nextRow[7] = ((neoPentaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[7]) * (double)GetOutput("c8").OutputUnit).ToString() + unit;
+            nextRow[7] = ((neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) * (double)GetOutput("c8").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "nC₆H₁₄";
             nextRow[1] = nHexaneInput.Name;
-            nextRow[2] = nHexaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[8];
-            nextRow[5] = (nHexaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[8]).ToString() + percentUnitDescription;
+            nextRow[5] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c9").OutputUnit;
-            nextRow[7] = ((nHexaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[8]) * (double)GetOutput("c9").OutputUnit).ToString() + unit;
+            nextRow[7] = ((nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) * (double)GetOutput("c9").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "nC₇H₁₆";
             nextRow[1] = nHeptaneInput.Name;
-            nextRow[2] = nHeptaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[9];
-            nextRow[5] = (nHeptaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[9]).ToString() + percentUnitDescription;
+            nextRow[5] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c10").OutputUnit;
-            nextRow[7] = ((nHeptaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[9]) * (double)GetOutput("c10").OutputUnit).ToString() + unit;
+            nextRow[7] = ((nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) * (double)GetOutput("c10").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "nC₈H₁₈";
             nextRow[1] = nOctaneInput.Name;
-            nextRow[2] = nOctaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[10];
-            nextRow[5] = (nOctaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[10]).ToString() + percentUnitDescription;
+            nextRow[5] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c11").OutputUnit;
-            nextRow[7] = ((nOctaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[10]) * (double)GetOutput("c11").OutputUnit).ToString() + unit;
+            nextRow[7] = ((nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) * (double)GetOutput("c11").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "nC₉H₂₀";
             nextRow[1] = nNonaneInput.Name;
-            nextRow[2] = nNonaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[11];
-            nextRow[5] = (nNonaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[11]).ToString() + percentUnitDescription;
+            nextRow[5] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c12").OutputUnit;
-            nextRow[7] = ((nNonaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[11]) * (double)GetOutput("c12").OutputUnit).ToString() + unit;
+            nextRow[7] = ((nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) * (double)GetOutput("c12").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "nC₁₀H₂₂";
             nextRow[1] = nDecaneInput.Name;
-            nextRow[2] = nDecaneMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[12];
-            nextRow[5] = (nDecaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[12]).ToString() + percentUnitDescription;
+            nextRow[5] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c13").OutputUnit;
-            nextRow[7] = ((nDecaneMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[12]) * (double)GetOutput("c13").OutputUnit).ToString() + unit;
+            nextRow[7] = ((nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) * (double)GetOutput("c13").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "N₂";
             nextRow[1] = nitrogenInput.Name;
-            nextRow[2] = nitrogenMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[13];
-            nextRow[5] = (nitrogenMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[13]).ToString() + percentUnitDescription;
+            nextRow[5] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c14").OutputUnit;
-            nextRow[7] = ((nitrogenMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[13]) * (double)GetOutput("c14").OutputUnit).ToString() + unit;
+            nextRow[7] = ((nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) * (double)GetOutput("c14").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "CO₂";
             nextRow[1] = carbonDioxideInput.Name;
-            nextRow[2] = carbonDioxideMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[14];
-            nextRow[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[14]).ToString() + percentUnitDescription;
+            nextRow[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c15").OutputUnit;
-            nextRow[7] = ((carbonDioxideMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[14]) * (double)GetOutput("c15").OutputUnit).ToString() + unit;
+            nextRow[7] = ((carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) * (double)GetOutput("c15").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "H₂";
             nextRow[1] = hydrogenInput.Name;
-            nextRow[2] = hydrogenMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[15];
-            nextRow[5] = (hydrogenMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[15]).ToString() + percentUnitDescription;
+            nextRow[5] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c16").OutputUnit;
-            nextRow[7] = ((hydrogenMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[15]) * (double)GetOutput("c16").OutputUnit).ToString() + unit;
+            nextRow[7] = ((hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) * (double)GetOutput("c16").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "H₂O";
             nextRow[1] = waterInput.Name;
-            nextRow[2] = waterMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = waterMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[16];
-            nextRow[5] = (waterMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[16]).ToString() + percentUnitDescription;
+            nextRow[5] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c17").OutputUnit;
-            nextRow[7] = ((waterMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[16]) * (double)GetOutput("c17").OutputUnit).ToString() + unit;
+            nextRow[7] = ((waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) * (double)GetOutput("c17").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "H₂S";
             nextRow[1] = hydrogenSulphideInput.Name;
-            nextRow[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[17];
-            nextRow[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[17]).ToString() + percentUnitDescription;
+            nextRow[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c18").OutputUnit;
-            nextRow[7] = ((hydrogenSulphideMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[17]) * (double)GetOutput("c18").OutputUnit).ToString() + unit;
+            nextRow[7] = ((hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) * (double)GetOutput("c18").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "He";
             nextRow[1] = heliumInput.Name;
-            nextRow[2] = heliumMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = heliumMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[18];
-            nextRow[5] = (heliumMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[18]).ToString() + percentUnitDescription;
+            nextRow[5] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c19").OutputUnit;
-            nextRow[7] = ((heliumMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[18]) * (double)GetOutput("c19").OutputUnit).ToString() + unit;
+            nextRow[7] = ((heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) * (double)GetOutput("c19").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "Ar";
             nextRow[1] = argonInput.Name;
-            nextRow[2] = argonMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = argonMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[19];
-            nextRow[5] = (argonMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[19]).ToString() + percentUnitDescription;
+            nextRow[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c20").OutputUnit;
-            nextRow[7] = ((argonMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[19]) * (double)GetOutput("c20").OutputUnit).ToString() + unit;
+            nextRow[7] = ((argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) * (double)GetOutput("c20").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "CO";
             nextRow[1] = carbonMonoxideInput.Name;
-            nextRow[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[20];
-            nextRow[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[20]).ToString() + percentUnitDescription;
+            nextRow[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c21").OutputUnit;
-            nextRow[7] = ((carbonMonoxideMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[20]) * (double)GetOutput("c21").OutputUnit).ToString() + unit;
+            nextRow[7] = ((carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) * (double)GetOutput("c21").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
             nextRow[0] = "O₂";
             nextRow[1] = oxygenInput.Name;
-            nextRow[2] = oxygenMolInput.InputUnit[FactorUnits.MolePercentage].ToString() + percentUnitDescription;
+            nextRow[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnitDescription;
             nextRow[3] = "Normal";
             nextRow[4] = PD_Div[21];
-            nextRow[5] = (oxygenMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[21]).ToString() + percentUnitDescription;
+            nextRow[5] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]).ToString() + percentUnitDescription;
             nextRow[6] = (double)GetOutput("c22").OutputUnit;
-            nextRow[7] = ((oxygenMolInput.InputUnit[FactorUnits.MolePercentage] / PD_Div[21]) * (double)GetOutput("c22").OutputUnit).ToString() + unit;
+            nextRow[7] = ((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) * (double)GetOutput("c22").OutputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             var unitPressure = pressureUnit.Units;
@@ -888,7 +888,7 @@ namespace Mitevik.UncertaintyPlus.Library
             nextRow[6] = "√Σ(ci·ui)²";
             // This is the standard absolute uncertainty read back from its output; the square root
             // of its square returns the same value.
-            nextRow[7] = Math.Sqrt(Math.Pow(GetOutput("StdAbsDensity").OutputUnit[DensityUnits.kg_m3], 2)).ToString() + unit;
+            nextRow[7] = Math.Sqrt(Math.Pow(GetOutput("StdAbsDensity").OutputUnit[DensityUnits.Kgperm3], 2)).ToString() + unit;
             table.Rows.Add(nextRow);
 
             InputTables = new List<UncertaintyTable>()
@@ -916,7 +916,7 @@ namespace Mitevik.UncertaintyPlus.Library
             nextRow[4] = "Normal";
             nextRow[5] = (double)kfactor.InputUnit;
             nextRow[6] = string.Format("{0} {1}", GetOutput("ExpAbsDensity").OutputUnit[unit], unitDescription);
-            nextRow[7] = (GetOutput("ExpRelDensity").OutputUnit[FactorUnits.MolePercentage]).ToString() + " %";
+            nextRow[7] = (GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(nextRow);
 
             OutputTable = table;

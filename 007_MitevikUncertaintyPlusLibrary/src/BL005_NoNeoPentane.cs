@@ -12,7 +12,7 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 // Each table row gives one Fluids input, defaulting to zero and expressed as a
                 // factor.
-                AddInput("Fluids", "Components to be reassigned", row.Item1.Trim(), $"{row.Item1.Trim()} {row.Item2.Trim()}", 0, false, new UTFactor(), FactorUnits.Factor);
+                AddInput("Fluids", "Components to be reassigned", row.Item1.Trim(), $"{row.Item1.Trim()} {row.Item2.Trim()}", 0, false, new UTFactor(), FactorUnits.PerCent);
             }
         }
         /// <summary>

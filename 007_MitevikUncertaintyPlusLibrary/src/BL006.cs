@@ -50,7 +50,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 bool inputVisibility = reallocationRow.Item1.Trim().Contains("Neopentane");
                 // Each input's label is the name followed by the trimmed formula, for example
                 // "Neon Ne". The default value is 0 %.
-                AddInput("Fluids", "Components to be reassigned", reallocationRow.Item1.Trim(), reallocationRow.Item1.Trim() + " " + reallocationRow.Item2.Trim(), 0, inputVisibility, new UTFactor(), (Enum)FactorUnits.Percent);
+                AddInput("Fluids", "Components to be reassigned", reallocationRow.Item1.Trim(), reallocationRow.Item1.Trim() + " " + reallocationRow.Item2.Trim(), 0, inputVisibility, new UTFactor(), (Enum)FactorUnits.PerCent);
             }
         }
         #endregion
@@ -227,12 +227,12 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor divides the EOS uncertainty in BlockCalculations and is shown in
             // the output table.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.Bara);
-            AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(), TemperatureUnits.C);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(), TemperatureUnits.Celcius);
             // This is a relative uncertainty, which BlockCalculations multiplies by the standard
             // density to get an absolute value.
-            ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             InitReallocationInputs();
             base.InitInputs();
         }
@@ -243,31 +243,31 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Coefficient names c0 to c21 follow the index order of PD_Div and GetSubCalcId.
             // Adding or reordering a component has to change all three together.
-            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, (double)methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, (double)ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, (double)propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, (double)nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, (double)iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, (double)nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, (double)iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, (double)neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, (double)nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, (double)nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, (double)nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, (double)nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, (double)nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, (double)nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, (double)carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, (double)hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, (double)waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, (double)hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, (double)heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, (double)argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, (double)carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, (double)oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
+            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, (double)methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, (double)ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, (double)propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, (double)nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, (double)iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, (double)nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, (double)iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, (double)neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, (double)nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, (double)nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, (double)nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, (double)nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, (double)nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, (double)nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, (double)carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, (double)hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, (double)waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, (double)hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, (double)heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, (double)argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, (double)carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, (double)oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
             // The EOS term enters the budget as an absolute density, so its sensitivity is exactly
             // 1.
-            AddOutput("Coefficients", "c22", () => 1, false, new UTScalar(), ScalarUnits.Unitless);
+            AddOutput("Coefficients", "c22", () => 1, false, new UTScalar(), ScalarUnits.Scalar);
 
             #endregion
 
@@ -275,10 +275,10 @@ namespace Mitevik.UncertaintyPlus.Library
             // rebuilt for every output that is read.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput ("Outputs", "StdDensity", "Standard density", CalculateStdDensity, true, new UTStandardDensity(), StandardDensityUnits.kgm3),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in standard density (Standard)", () => BlockCalculations()[0][2], true, new UTDensity(), DensityUnits.kgm3),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in standard density (Expanded)", () => BlockCalculations()[0][0], true, new UTDensity(), DensityUnits.kgm3),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in standard density (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput ("Outputs", "StdDensity", "Standard density", CalculateStdDensity, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in standard density (Standard)", () => BlockCalculations()[0][2], true, new UTDensity(), DensityUnits.Kgperm3),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in standard density (Expanded)", () => BlockCalculations()[0][0], true, new UTDensity(), DensityUnits.Kgperm3),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in standard density (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -343,28 +343,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Component uncertainties are read in percent, while CalculateSensitivity takes them
             // as fractions and returns density per percent, so the two sets of units cancel.
-            double[] C_Array = new double[23] {       methaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      ethaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      propaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      nButaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      iButaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      nPentaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      iPentaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      neoPentaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      nHexaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      nHeptaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      nOctaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      nNonaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      nDecaneMolInput.InputUnit[FactorUnits.Percent],
-                                                      nitrogenMolInput.InputUnit[FactorUnits.Percent],
-                                                      carbonDioxideMolInput.InputUnit[FactorUnits.Percent],
-                                                      hydrogenMolInput.InputUnit[FactorUnits.Percent],
-                                                      waterMolInput.InputUnit[FactorUnits.Percent],
-                                                      hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent],
-                                                      heliumMolInput.InputUnit[FactorUnits.Percent],
-                                                      argonMolInput.InputUnit[FactorUnits.Percent],
-                                                      carbonMonoxideMolInput.InputUnit[FactorUnits.Percent],
-                                                      oxygenMolInput.InputUnit[FactorUnits.Percent],
+            double[] C_Array = new double[23] {       methaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      ethaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      propaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      nButaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      iButaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+                                                      nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+                                                      carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+                                                      hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+                                                      waterMolInput.InputUnit[FactorUnits.PerCent],
+                                                      hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+                                                      heliumMolInput.InputUnit[FactorUnits.PerCent],
+                                                      argonMolInput.InputUnit[FactorUnits.PerCent],
+                                                      carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+                                                      oxygenMolInput.InputUnit[FactorUnits.PerCent],
                                                       (UncertaintyInEOS * standardDensity), };
                                                 
 
@@ -596,9 +596,9 @@ namespace Mitevik.UncertaintyPlus.Library
             var selectedAddTo = GetOptionGroup("addto").Options.Where(x => x.BoolValue).FirstOrDefault();
             c156.GetOptionGroup("addto").GetOption(selectedAddTo.Id).Value = true;
 
-            c156.GetInput("LineTemp").Units = (Enum)TemperatureUnits.C;
+            c156.GetInput("LineTemp").Units = (Enum)TemperatureUnits.Celcius;
             // C156 takes line pressure in gauge kPa, while C318 below takes absolute kPa.
-            c156.GetInput("LinePressure").Units = (Enum)PressureUnits.Kpag;
+            c156.GetInput("LinePressure").Units = (Enum)PressureUnits.kPaGauge;
             c156.GetInput("BaseTemp").Value = (double)GetInput("BaseTemp").InputUnit;
             c156.GetInput("BasePressure").Value = (double)GetInput("BasePress").InputUnit;
             c156.GetInput("CH4").Value = (double)methaneInput.InputUnit;
@@ -678,8 +678,8 @@ namespace Mitevik.UncertaintyPlus.Library
             var gasAnalysisOption = GetOptionGroup("Gas Analysis").Options.SingleOrDefault(x => x.Id == "ExtendedAnalysis");
             c318Calc.GetOptionGroup("Gas Analysis").GetOption("ExtendedAnalysis").SetValue(gasAnalysisOption.Value);
 
-            c318Calc.GetInput("LineTemp").Units = (Enum)TemperatureUnits.C;
-            c318Calc.GetInput("LinePressure").Units = (Enum)PressureUnits.Kpaa;
+            c318Calc.GetInput("LineTemp").Units = (Enum)TemperatureUnits.Celcius;
+            c318Calc.GetInput("LinePressure").Units = (Enum)PressureUnits.kPa;
             c318Calc.GetInput("BaseTemp").Value = (double)GetInput("BaseTemp").InputUnit;
             c318Calc.GetInput("BasePressure").Value = (double)GetInput("BasePress").InputUnit;
             c318Calc.GetInput("CH4").Value = (double)methaneInput.InputUnit;
@@ -740,271 +740,271 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = mTable.NewRow();
             row[0] = "CH₄";
             row[1] = methaneInput.Name;
-            row[2] = methaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[0];
             // Example: 0.2 % with divisor 2 gives 0.1 %, and with c = 0.005 the contribution is
             // 0.0005 in density units.
-            row[5] = (methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0]) + symbolStr;
+            row[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + symbolStr;
             row[6] = S_Array[0];
-            row[7] = (methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0] * S_Array[0]) + stdDensityUnitShortName;
+            row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * S_Array[0]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
             // Squares are summed so that independent contributions combine in quadrature.
-            SumUC_Squire += Math.Pow((methaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[0] * S_Array[0]), 2);
+            SumUC_Squire += Math.Pow((methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * S_Array[0]), 2);
 
             row = mTable.NewRow();
             row[0] = "C₂H₆";
             // The name comes from the mole-fraction input, while the uncertainty comes from the
             // matching Mol input.
             row[1] = ethaneInput.Name;
-            row[2] = ethaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[1];
-            row[5] = (ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1]) + symbolStr;
+            row[5] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + symbolStr;
             row[6] = S_Array[1];
-            row[7] = (ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1] * S_Array[1]) + stdDensityUnitShortName;
+            row[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * S_Array[1]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[1] * S_Array[1]), 2);
+            SumUC_Squire += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * S_Array[1]), 2);
 
             row = mTable.NewRow();
             row[0] = "C₃H₈";
             row[1] = propaneInput.Name;
-            row[2] = propaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[2];
-            row[5] = (propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2]) + symbolStr;
+            row[5] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) + symbolStr;
             row[6] = S_Array[2];
-            row[7] = (propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2] * S_Array[2]) + stdDensityUnitShortName;
+            row[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * S_Array[2]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((propaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[2] * S_Array[2]), 2);
+            SumUC_Squire += Math.Pow((propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * S_Array[2]), 2);
 
             row = mTable.NewRow();
             row[0] = "nC₄H₁₀";
             row[1] = nButaneInput.Name;
-            row[2] = nButaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[3];
-            row[5] = (nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3]) + symbolStr;
+            row[5] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + symbolStr;
             row[6] = S_Array[3];
-            row[7] = (nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3] * S_Array[3]) + stdDensityUnitShortName;
+            row[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * S_Array[3]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[3] * S_Array[3]), 2);
+            SumUC_Squire += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * S_Array[3]), 2);
 
             row = mTable.NewRow();
             row[0] = "iC₄H₁₀";
             row[1] = iButaneInput.Name;
-            row[2] = iButaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[4];
-            row[5] = (iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4]) + symbolStr;
+            row[5] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + symbolStr;
             row[6] = S_Array[4];
-            row[7] = (iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4] * S_Array[4]) + stdDensityUnitShortName;
+            row[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * S_Array[4]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[4] * S_Array[4]), 2);
+            SumUC_Squire += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * S_Array[4]), 2);
 
             row = mTable.NewRow();
             row[0] = "nC₅H₁₂";
             row[1] = nPentaneInput.Name;
-            row[2] = nPentaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[5];
-            row[5] = (nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5]) + symbolStr;
+            row[5] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + symbolStr;
             row[6] = S_Array[5];
-            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5] * S_Array[5]) + stdDensityUnitShortName;
+            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * S_Array[5]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[5] * S_Array[5]), 2);
+            SumUC_Squire += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * S_Array[5]), 2);
 
             row = mTable.NewRow();
             row[0] = "iC₅H₁₂";
             row[1] = iPentaneInput.Name;
-            row[2] = iPentaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[6];
-            row[5] = (iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6]) + symbolStr;
+            row[5] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + symbolStr;
             row[6] = S_Array[6];
-            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6] * S_Array[6]) + stdDensityUnitShortName;
+            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * S_Array[6]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[6] * S_Array[6]), 2);
+            SumUC_Squire += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * S_Array[6]), 2);
 
             row = mTable.NewRow();
             row[0] = "neoC₅H₁₂";
             row[1] = neoPentaneInput.Name;
-            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[7];
-            row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7]) + symbolStr;
+            row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + symbolStr;
             row[6] = S_Array[7];
-            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7] * S_Array[7]) + stdDensityUnitShortName;
+            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * S_Array[7]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[7] * S_Array[7]), 2);
+            SumUC_Squire += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * S_Array[7]), 2);
 
             row = mTable.NewRow();
             row[0] = "nC₆H₁₄";
             row[1] = nHexaneInput.Name;
-            row[2] = nHexaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[8];
-            row[5] = (nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8]) + symbolStr;
+            row[5] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + symbolStr;
             row[6] = S_Array[8];
-            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8] * S_Array[8]) + stdDensityUnitShortName;
+            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * S_Array[8]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[8] * S_Array[8]), 2);
+            SumUC_Squire += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * S_Array[8]), 2);
 
             row = mTable.NewRow();
             row[0] = "nC₇H₁₆";
             row[1] = nHeptaneInput.Name;
-            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[9];
-            row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9]) + symbolStr;
+            row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + symbolStr;
             row[6] = S_Array[9];
-            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9] * S_Array[9]) + stdDensityUnitShortName;
+            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * S_Array[9]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[9] * S_Array[9]), 2);
+            SumUC_Squire += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * S_Array[9]), 2);
 
             row = mTable.NewRow();
             row[0] = "nC₈H₁₈";
             row[1] = nOctaneInput.Name;
-            row[2] = nOctaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[10];
-            row[5] = (nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10]) + symbolStr;
+            row[5] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + symbolStr;
             row[6] = S_Array[10];
-            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10] * S_Array[10]) + stdDensityUnitShortName;
+            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * S_Array[10]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[10] * S_Array[10]), 2);
+            SumUC_Squire += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * S_Array[10]), 2);
 
             row = mTable.NewRow();
             row[0] = "nC₉H₂₀";
             row[1] = nNonaneInput.Name;
-            row[2] = nNonaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[11];
-            row[5] = (nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11]) + symbolStr;
+            row[5] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + symbolStr;
             row[6] = S_Array[11];
-            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11] * S_Array[11]) + stdDensityUnitShortName;
+            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * S_Array[11]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[11] * S_Array[11]), 2);
+            SumUC_Squire += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * S_Array[11]), 2);
 
             row = mTable.NewRow();
             row[0] = "nC₁₀H₂₂";
             row[1] = nDecaneInput.Name;
-            row[2] = nDecaneMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[12];
-            row[5] = (nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12]) + symbolStr;
+            row[5] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + symbolStr;
             row[6] = S_Array[12];
-            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12] * S_Array[12]) + stdDensityUnitShortName;
+            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * S_Array[12]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.Percent] / PD_Div[12] * S_Array[12]), 2);
+            SumUC_Squire += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * S_Array[12]), 2);
 
             row = mTable.NewRow();
             row[0] = "N₂";
             row[1] = nitrogenInput.Name;
-            row[2] = nitrogenMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[13];
-            row[5] = (nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13]) + symbolStr;
+            row[5] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + symbolStr;
             row[6] = S_Array[13];
-            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13] * S_Array[13]) + stdDensityUnitShortName;
+            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * S_Array[13]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[13] * S_Array[13]), 2);
+            SumUC_Squire += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * S_Array[13]), 2);
 
             row = mTable.NewRow();
             row[0] = "CO₂";
             row[1] = carbonDioxideInput.Name;
-            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[14];
-            row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14]) + symbolStr;
+            row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + symbolStr;
             row[6] = S_Array[14];
-            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14] * S_Array[14]) + stdDensityUnitShortName;
+            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * S_Array[14]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[14] * S_Array[14]), 2);
+            SumUC_Squire += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * S_Array[14]), 2);
 
             row = mTable.NewRow();
             row[0] = "H₂";
             row[1] = hydrogenInput.Name;
-            row[2] = hydrogenMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[15];
-            row[5] = (hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15]) + symbolStr;
+            row[5] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + symbolStr;
             row[6] = S_Array[15];
-            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15] * S_Array[15]) + stdDensityUnitShortName;
+            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * S_Array[15]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[15] * S_Array[15]), 2);
+            SumUC_Squire += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * S_Array[15]), 2);
 
             row = mTable.NewRow();
             row[0] = "H₂O";
             row[1] = waterInput.Name;
-            row[2] = waterMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[16];
-            row[5] = (waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16]) + symbolStr;
+            row[5] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + symbolStr;
             row[6] = S_Array[16];
-            row[7] = (waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16] * S_Array[16]) + stdDensityUnitShortName;
+            row[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * S_Array[16]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((waterMolInput.InputUnit[FactorUnits.Percent] / PD_Div[16] * S_Array[16]), 2);
+            SumUC_Squire += Math.Pow((waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * S_Array[16]), 2);
 
             row = mTable.NewRow();
             row[0] = "H₂S";
             row[1] = hydrogenSulphideInput.Name;
-            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[17];
-            row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17]) + symbolStr;
+            row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + symbolStr;
             row[6] = S_Array[17];
-            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17] * S_Array[17]) + stdDensityUnitShortName;
+            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * S_Array[17]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[17] * S_Array[17]), 2);
+            SumUC_Squire += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * S_Array[17]), 2);
 
             row = mTable.NewRow();
             row[0] = "He";
             row[1] = heliumInput.Name;
-            row[2] = heliumMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[18];
-            row[5] = (heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18]) + symbolStr;
+            row[5] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + symbolStr;
             row[6] = S_Array[18];
-            row[7] = (heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18] * S_Array[18]) + stdDensityUnitShortName;
+            row[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * S_Array[18]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((heliumMolInput.InputUnit[FactorUnits.Percent] / PD_Div[18] * S_Array[18]), 2);
+            SumUC_Squire += Math.Pow((heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * S_Array[18]), 2);
 
             row = mTable.NewRow();
             row[0] = "Ar";
             row[1] = argonInput.Name;
-            row[2] = argonMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[19];
-            row[5] = (argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19]) + symbolStr;
+            row[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + symbolStr;
             row[6] = S_Array[19];
-            row[7] = (argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19] * S_Array[19]) + stdDensityUnitShortName;
+            row[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * S_Array[19]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((argonMolInput.InputUnit[FactorUnits.Percent] / PD_Div[19] * S_Array[19]), 2);
+            SumUC_Squire += Math.Pow((argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * S_Array[19]), 2);
 
             row = mTable.NewRow();
             row[0] = "CO";
             row[1] = carbonMonoxideInput.Name;
-            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[20];
-            row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20]) + symbolStr;
+            row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) + symbolStr;
             row[6] = S_Array[20];
-            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20] * S_Array[20]) + stdDensityUnitShortName;
+            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * S_Array[20]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.Percent] / PD_Div[20] * S_Array[20]), 2);
+            SumUC_Squire += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * S_Array[20]), 2);
 
             row = mTable.NewRow();
             row[0] = "O₂";
             row[1] = oxygenInput.Name;
-            row[2] = oxygenMolInput.InputUnit[FactorUnits.Percent] + symbolStr;
+            row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + symbolStr;
             row[3] = "Normal";
             row[4] = PD_Div[21];
-            row[5] = (oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21]) + symbolStr;
+            row[5] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + symbolStr;
             row[6] = S_Array[21];
-            row[7] = (oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21] * S_Array[21]) + stdDensityUnitShortName;
+            row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * S_Array[21]) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.Percent] / PD_Div[21] * S_Array[21]), 2);
+            SumUC_Squire += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * S_Array[21]), 2);
 
             // The EOS row uses a fixed divisor of 2 and sensitivity 1 rather than the kfactor
             // input.
@@ -1057,7 +1057,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("ExpAbsStdDensity").OutputUnit, stdDensityUnitShortName);
-            row[7] = (double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.Percent] + " %";
+            row[7] = (double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent] + " %";
             mTable.Rows.Add(row);
 
             OutputTable = mTable;
@@ -1104,7 +1104,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // This is captured before the units are switched to percent, so it is the value
                 // the input held in its configured unit.
                 var initialValue = input.Value;
-                input.Units = (Enum)FactorUnits.Percent;
+                input.Units = (Enum)FactorUnits.PerCent;
                 // The uncertainty arrives as a fraction and is turned into a percent half-step by
                 // dividing by the component's divisor. Example: u = 0.002 and divisor 2 give 0.2 /
                 // 2 = 0.1 %.
@@ -1124,7 +1124,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // density see the unperturbed composition. Skipping this would leave one component
                 // shifted by +PDDiv for every later read.
                 input.Value = initialValue;
-                input.Units = (Enum)FactorUnits.FractionMol;
+                input.Units = (Enum)FactorUnits.Decimal;
             }
             return s;
         }

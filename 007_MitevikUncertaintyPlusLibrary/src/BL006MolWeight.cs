@@ -250,17 +250,17 @@ namespace Mitevik.UncertaintyPlus.Library
 				bool isAllocatedTo = item.Item1.Trim().Contains("Neopentane");
 				// The trimmed name is the input id. Names must stay unique, since GetInput looks
 				// inputs up by this id.
-				this.AddInput("Fluids", "Components to be reassigned", item.Item1.Trim(), item.Item1.Trim() + " " + item.Item2.Trim(), 0, isAllocatedTo, new UTFactor(), FactorUnits.NormMolPercent);
+				this.AddInput("Fluids", "Components to be reassigned", item.Item1.Trim(), item.Item1.Trim() + " " + item.Item2.Trim(), 0, isAllocatedTo, new UTFactor(), FactorUnits.PerCent);
 			}
 		}
 
 		/// <inheritdoc/>
 		protected override void InitInputs()
 		{
-			this.kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Unitless);
-			this.AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.Bara);
-			this.AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(), TemperatureUnits.DegreeC);
-			this.ueosInput = this.AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.NormMolPercent);
+			this.kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+			this.AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+			this.AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(), TemperatureUnits.Celcius);
+			this.ueosInput = this.AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
 
 			// The reallocation inputs are added before the base composition inputs, so the UI
 			// order puts them first.
@@ -283,37 +283,37 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			// Each coefficient is tied to its component by index. CalculateSensitivity returns 0
 			// when that component's uncertainty is 0.
-			this.AddOutput("Coefficients", "c0", () => this.CalculateSensitivity(0, (double)this.methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c1", () => this.CalculateSensitivity(1, (double)this.ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c2", () => this.CalculateSensitivity(2, (double)this.propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c3", () => this.CalculateSensitivity(3, (double)this.nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c4", () => this.CalculateSensitivity(4, (double)this.iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c5", () => this.CalculateSensitivity(5, (double)this.nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c6", () => this.CalculateSensitivity(6, (double)this.iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c7", () => this.CalculateSensitivity(7, (double)this.neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c8", () => this.CalculateSensitivity(8, (double)this.nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c9", () => this.CalculateSensitivity(9, (double)this.nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c10", () => this.CalculateSensitivity(10, (double)this.nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c11", () => this.CalculateSensitivity(11, (double)this.nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c12", () => this.CalculateSensitivity(12, (double)this.nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c13", () => this.CalculateSensitivity(13, (double)this.nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c14", () => this.CalculateSensitivity(14, (double)this.carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c15", () => this.CalculateSensitivity(15, (double)this.hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c16", () => this.CalculateSensitivity(16, (double)this.waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c17", () => this.CalculateSensitivity(17, (double)this.hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c18", () => this.CalculateSensitivity(18, (double)this.heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c19", () => this.CalculateSensitivity(19, (double)this.argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c20", () => this.CalculateSensitivity(20, (double)this.carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
-			this.AddOutput("Coefficients", "c21", () => this.CalculateSensitivity(21, (double)this.oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Unitless);
+			this.AddOutput("Coefficients", "c0", () => this.CalculateSensitivity(0, (double)this.methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c1", () => this.CalculateSensitivity(1, (double)this.ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c2", () => this.CalculateSensitivity(2, (double)this.propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c3", () => this.CalculateSensitivity(3, (double)this.nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c4", () => this.CalculateSensitivity(4, (double)this.iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c5", () => this.CalculateSensitivity(5, (double)this.nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c6", () => this.CalculateSensitivity(6, (double)this.iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c7", () => this.CalculateSensitivity(7, (double)this.neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c8", () => this.CalculateSensitivity(8, (double)this.nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c9", () => this.CalculateSensitivity(9, (double)this.nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c10", () => this.CalculateSensitivity(10, (double)this.nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c11", () => this.CalculateSensitivity(11, (double)this.nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c12", () => this.CalculateSensitivity(12, (double)this.nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c13", () => this.CalculateSensitivity(13, (double)this.nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c14", () => this.CalculateSensitivity(14, (double)this.carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c15", () => this.CalculateSensitivity(15, (double)this.hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c16", () => this.CalculateSensitivity(16, (double)this.waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c17", () => this.CalculateSensitivity(17, (double)this.hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c18", () => this.CalculateSensitivity(18, (double)this.heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c19", () => this.CalculateSensitivity(19, (double)this.argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c20", () => this.CalculateSensitivity(20, (double)this.carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+			this.AddOutput("Coefficients", "c21", () => this.CalculateSensitivity(21, (double)this.oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
 			// The EOS term is already in g/mol, so its sensitivity is 1.
-			this.AddOutput("Coefficients", "c22", () => 1, false, new UTScalar(), ScalarUnits.Unitless);
+			this.AddOutput("Coefficients", "c22", () => 1, false, new UTScalar(), ScalarUnits.Scalar);
 
 			this._outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
 			{
-				Value = base.AddOutput("Outputs", "MolWeight", CalcTitle, CalculateMolWeight, true, new UTMassPerMole(), MassPerMoleUnits.GperMol),
-				AbsoluteUncertaintyStandard = base.AddOutput("Outputs", "StdAbsMolWeight", "Absolute uncertainty in Molecular Weight (Standard)", () => this.BlockCalculations()[0][2], true, new UTMassPerMole(), MassPerMoleUnits.GperMol),
-				AbsoluteUncertaintyExpanded = base.AddOutput("Outputs", "ExpAbsMolWeight", "Absolute uncertainty in Molecular Weight (Expanded)", () => this.BlockCalculations()[0][0], true, new UTMassPerMole(), MassPerMoleUnits.GperMol),
-				RelativeUncertaintyExpanded = base.AddOutput("Outputs", "ExpRelMolWeight", "Relative uncertainty in Molecular Weight (Expanded)", () => this.BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.NormMolPercent)
+				Value = base.AddOutput("Outputs", "MolWeight", CalcTitle, CalculateMolWeight, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole),
+				AbsoluteUncertaintyStandard = base.AddOutput("Outputs", "StdAbsMolWeight", "Absolute uncertainty in Molecular Weight (Standard)", () => this.BlockCalculations()[0][2], true, new UTMassPerMole(), MassPerMoleUnits.gPerMole),
+				AbsoluteUncertaintyExpanded = base.AddOutput("Outputs", "ExpAbsMolWeight", "Absolute uncertainty in Molecular Weight (Expanded)", () => this.BlockCalculations()[0][0], true, new UTMassPerMole(), MassPerMoleUnits.gPerMole),
+				RelativeUncertaintyExpanded = base.AddOutput("Outputs", "ExpRelMolWeight", "Relative uncertainty in Molecular Weight (Expanded)", () => this.BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
 			});
 		}
 
@@ -382,28 +382,28 @@ namespace Mitevik.UncertaintyPlus.Library
 			double eos = (double)this.ueosInput.InputUnit;
 			double[] fractions = new double[]
 			{
-				(double)this.methaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.ethaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.propaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.nButaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.iButaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.nPentaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.iPentaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.neoPentaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.nHexaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.nHeptaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.nOctaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.nNonaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.nDecaneMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.nitrogenMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.carbonDioxideMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.hydrogenMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.waterMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.hydrogenSulphideMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.heliumMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.argonMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.carbonMonoxideMolInput.InputUnit[FactorUnits.NormMolPercent],
-				(double)this.oxygenMolInput.InputUnit[FactorUnits.NormMolPercent],
+				(double)this.methaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.ethaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.propaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.nButaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.iButaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.waterMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.heliumMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.argonMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+				(double)this.oxygenMolInput.InputUnit[FactorUnits.PerCent],
 				molWeight * eos
 			};
 
@@ -639,8 +639,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			// Only the units of the line conditions are set; only base conditions and composition
 			// are passed.
-			this.c156.GetInput("LineTemp").Units = TemperatureUnits.DegreeC;
-			this.c156.GetInput("LinePressure").Units = PressureUnits.Psia;
+			this.c156.GetInput("LineTemp").Units = TemperatureUnits.Celcius;
+			this.c156.GetInput("LinePressure").Units = PressureUnits.psia;
 
 			this.c156.GetInput("BaseTemp").Value = (double)this.GetInput("BaseTemp").InputUnit;
 			this.c156.GetInput("BasePressure").Value = (double)this.GetInput("BasePress").InputUnit;
@@ -720,8 +720,8 @@ namespace Mitevik.UncertaintyPlus.Library
 			calculation.GetOptionGroup("Gas Analysis").GetOption("ExtendedAnalysis").SetValue(ieExtendedAnalysisOptionBoolValue.Value);
 
 
-			calculation.GetInput("LineTemp").Units = TemperatureUnits.DegreeC;
-			calculation.GetInput("LinePressure").Units = PressureUnits.Bara;
+			calculation.GetInput("LineTemp").Units = TemperatureUnits.Celcius;
+			calculation.GetInput("LinePressure").Units = PressureUnits.bara;
 
 			calculation.GetInput("BaseTemp").Value = (double)this.GetInput("BaseTemp").InputUnit;
 			calculation.GetInput("BasePressure").Value = (double)this.GetInput("BasePress").InputUnit;
@@ -780,291 +780,291 @@ namespace Mitevik.UncertaintyPlus.Library
 				newRow = dataTable.NewRow();
 				newRow[0] = "CH₄";
 				newRow[1] = this.methaneInput.Name;
-				newRow[2] = this.methaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.methaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[0];
 				// Standard uncertainty is the mol-percent value divided by its divisor. Example:
 				// 0.5 % / 2 = 0.25 %.
-				newRow[5] = (this.methaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[0]).ToString() + percent;
+				newRow[5] = (this.methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0]).ToString() + percent;
 				newRow[6] = result[0];
-				newRow[7] = ((this.methaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[0]) * result[0]).ToString() + unitString;
+				newRow[7] = ((this.methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0]) * result[0]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
 				// Contributions are summed as squares here and the square root is taken at the
 				// end, giving the combined standard uncertainty.
-				sumSquares += (Math.Pow((this.methaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[0]) * result[0], 2));
+				sumSquares += (Math.Pow((this.methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0]) * result[0], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "C₂H₆";
 				newRow[1] = this.ethaneInput.Name;
-				newRow[2] = this.ethaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.ethaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[1];
-				newRow[5] = (this.ethaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[1]).ToString() + percent;
+				newRow[5] = (this.ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1]).ToString() + percent;
 				newRow[6] = result[1];
-				newRow[7] = ((this.ethaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[1]) * result[1]).ToString() + unitString;
+				newRow[7] = ((this.ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1]) * result[1]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.ethaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[1]) * result[1], 2));
+				sumSquares += (Math.Pow((this.ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1]) * result[1], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "C₃H₈";
 				newRow[1] = this.propaneInput.Name;
-				newRow[2] = this.propaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.propaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[2];
-				newRow[5] = (this.propaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[2]).ToString() + percent;
+				newRow[5] = (this.propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2]).ToString() + percent;
 				newRow[6] = result[2];
-				newRow[7] = ((this.propaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[2]) * result[2]).ToString() + unitString;
+				newRow[7] = ((this.propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2]) * result[2]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.propaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[2]) * result[2], 2));
+				sumSquares += (Math.Pow((this.propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2]) * result[2], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "nC₄H₁₀";
 				newRow[1] = this.nButaneInput.Name;
-				newRow[2] = this.nButaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.nButaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[3];
-				newRow[5] = (this.nButaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[3]).ToString() + percent;
+				newRow[5] = (this.nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3]).ToString() + percent;
 				newRow[6] = result[3];
-				newRow[7] = ((this.nButaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[3]) * result[3]).ToString() + unitString;
+				newRow[7] = ((this.nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3]) * result[3]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.nButaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[3]) * result[3], 2));
+				sumSquares += (Math.Pow((this.nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3]) * result[3], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "iC₄H₁₀";
 				newRow[1] = this.iButaneInput.Name;
-				newRow[2] = this.iButaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.iButaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[4];
-				newRow[5] = (this.iButaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[4]).ToString() + percent;
+				newRow[5] = (this.iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4]).ToString() + percent;
 				newRow[6] = result[4];
-				newRow[7] = ((this.iButaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[4]) * result[4]).ToString() + unitString;
+				newRow[7] = ((this.iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4]) * result[4]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.iButaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[4]) * result[4], 2));
+				sumSquares += (Math.Pow((this.iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4]) * result[4], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "nC₅H₁₂";
 				newRow[1] = this.nPentaneInput.Name;
-				newRow[2] = this.nPentaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.nPentaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[5];
-				newRow[5] = (this.nPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[5]).ToString() + percent;
+				newRow[5] = (this.nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5]).ToString() + percent;
 				newRow[6] = result[5];
-				newRow[7] = ((this.nPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[5]) * result[5]).ToString() + unitString;
+				newRow[7] = ((this.nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5]) * result[5]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.nPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[5]) * result[5], 2));
+				sumSquares += (Math.Pow((this.nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5]) * result[5], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "iC₅H₁₂";
 				newRow[1] = this.iPentaneInput.Name;
-				newRow[2] = this.iPentaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.iPentaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[6];
-				newRow[5] = (this.iPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[6]).ToString() + percent;
+				newRow[5] = (this.iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6]).ToString() + percent;
 				newRow[6] = result[6];
-				newRow[7] = ((this.iPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[6]) * result[6]).ToString() + unitString;
+				newRow[7] = ((this.iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6]) * result[6]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.iPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[6]) * result[6], 2));
+				sumSquares += (Math.Pow((this.iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6]) * result[6], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "neoC₅H₁₂";
 				newRow[1] = this.neoPentaneInput.Name;
-				newRow[2] = this.neoPentaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.neoPentaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[7];
-				newRow[5] = (this.neoPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[7]).ToString() + percent;
+				newRow[5] = (this.neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[7]).ToString() + percent;
 				newRow[6] = result[7];
-				newRow[7] = ((this.neoPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[7]) * result[7]).ToString() + unitString;
+				newRow[7] = ((this.neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[7]) * result[7]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.neoPentaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[7]) * result[7], 2));
+				sumSquares += (Math.Pow((this.neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[7]) * result[7], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "nC₆H₁₄";
 				newRow[1] = this.nHexaneInput.Name;
-				newRow[2] = this.nHexaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.nHexaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[8];
-				newRow[5] = (this.nHexaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[8]).ToString() + percent;
+				newRow[5] = (this.nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8]).ToString() + percent;
 				newRow[6] = result[8];
-				newRow[7] = ((this.nHexaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[8]) * result[8]).ToString() + unitString;
+				newRow[7] = ((this.nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8]) * result[8]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.nHexaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[8]) * result[8], 2));
+				sumSquares += (Math.Pow((this.nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8]) * result[8], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "nC₇H₁₆";
 				newRow[1] = this.nHeptaneInput.Name;
-				newRow[2] = this.nHeptaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.nHeptaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[9];
-				newRow[5] = (this.nHeptaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[9]).ToString() + percent;
+				newRow[5] = (this.nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[9]).ToString() + percent;
 				newRow[6] = result[9];
-				newRow[7] = ((this.nHeptaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[9]) * result[9]).ToString() + unitString;
+				newRow[7] = ((this.nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[9]) * result[9]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.nHeptaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[9]) * result[9], 2));
+				sumSquares += (Math.Pow((this.nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[9]) * result[9], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "nC₈H₁₈";
 				newRow[1] = this.nOctaneInput.Name;
-				newRow[2] = this.nOctaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.nOctaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[10];
-				newRow[5] = (this.nOctaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[10]).ToString() + percent;
+				newRow[5] = (this.nOctaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[10]).ToString() + percent;
 				newRow[6] = result[10];
-				newRow[7] = ((this.nOctaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[10]) * result[10]).ToString() + unitString;
+				newRow[7] = ((this.nOctaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[10]) * result[10]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.nOctaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[10]) * result[10], 2));
+				sumSquares += (Math.Pow((this.nOctaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[10]) * result[10], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "nC₉H₂₀";
 				newRow[1] = this.nNonaneInput.Name;
-				newRow[2] = this.nNonaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.nNonaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[11];
-				newRow[5] = (this.nNonaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[11]).ToString() + percent;
+				newRow[5] = (this.nNonaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[11]).ToString() + percent;
 				newRow[6] = result[11];
-				newRow[7] = ((this.nNonaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[11]) * result[11]).ToString() + unitString;
+				newRow[7] = ((this.nNonaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[11]) * result[11]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.nNonaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[11]) * result[11], 2));
+				sumSquares += (Math.Pow((this.nNonaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[11]) * result[11], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "nC₁₀H₂₂";
 				newRow[1] = this.nDecaneInput.Name;
-				newRow[2] = this.nDecaneMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.nDecaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[12];
-				newRow[5] = (this.nDecaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[12]).ToString() + percent;
+				newRow[5] = (this.nDecaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[12]).ToString() + percent;
 				newRow[6] = result[12];
-				newRow[7] = ((this.nDecaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[12]) * result[12]).ToString() + unitString;
+				newRow[7] = ((this.nDecaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[12]) * result[12]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.nDecaneMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[12]) * result[12], 2));
+				sumSquares += (Math.Pow((this.nDecaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[12]) * result[12], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "N₂";
 				newRow[1] = this.nitrogenInput.Name;
-				newRow[2] = this.nitrogenMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.nitrogenMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[13];
-				newRow[5] = (this.nitrogenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[13]).ToString() + percent;
+				newRow[5] = (this.nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[13]).ToString() + percent;
 				newRow[6] = result[13];
-				newRow[7] = ((this.nitrogenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[13]) * result[13]).ToString() + unitString;
+				newRow[7] = ((this.nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[13]) * result[13]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.nitrogenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[13]) * result[13], 2));
+				sumSquares += (Math.Pow((this.nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[13]) * result[13], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "CO₂";
 				newRow[1] = this.carbonDioxideInput.Name;
-				newRow[2] = this.carbonDioxideMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.carbonDioxideMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[14];
-				newRow[5] = (this.carbonDioxideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[14]).ToString() + percent;
+				newRow[5] = (this.carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[14]).ToString() + percent;
 				newRow[6] = result[14];
-				newRow[7] = ((this.carbonDioxideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[14]) * result[14]).ToString() + unitString;
+				newRow[7] = ((this.carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[14]) * result[14]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.carbonDioxideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[14]) * result[14], 2));
+				sumSquares += (Math.Pow((this.carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[14]) * result[14], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "H₂";
 				newRow[1] = this.hydrogenInput.Name;
-				newRow[2] = this.hydrogenMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.hydrogenMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[15];
-				newRow[5] = (this.hydrogenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[15]).ToString() + percent;
+				newRow[5] = (this.hydrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[15]).ToString() + percent;
 				newRow[6] = result[15];
-				newRow[7] = ((this.hydrogenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[15]) * result[15]).ToString() + unitString;
+				newRow[7] = ((this.hydrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[15]) * result[15]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.hydrogenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[15]) * result[15], 2));
+				sumSquares += (Math.Pow((this.hydrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[15]) * result[15], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "H₂O";
 				newRow[1] = this.waterInput.Name;
-				newRow[2] = this.waterMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.waterMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[16];
-				newRow[5] = (this.waterMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[16]).ToString() + percent;
+				newRow[5] = (this.waterMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[16]).ToString() + percent;
 				newRow[6] = result[16];
-				newRow[7] = ((this.waterMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[16]) * result[16]).ToString() + unitString;
+				newRow[7] = ((this.waterMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[16]) * result[16]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.waterMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[16]) * result[16], 2));
+				sumSquares += (Math.Pow((this.waterMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[16]) * result[16], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "H₂S";
 				newRow[1] = this.hydrogenSulphideInput.Name;
-				newRow[2] = this.hydrogenSulphideMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[17];
-				newRow[5] = (this.hydrogenSulphideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[17]).ToString() + percent;
+				newRow[5] = (this.hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[17]).ToString() + percent;
 				newRow[6] = result[17];
-				newRow[7] = ((this.hydrogenSulphideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[17]) * result[17]).ToString() + unitString;
+				newRow[7] = ((this.hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[17]) * result[17]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.hydrogenSulphideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[17]) * result[17], 2));
+				sumSquares += (Math.Pow((this.hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[17]) * result[17], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "He";
 				newRow[1] = this.heliumInput.Name;
-				newRow[2] = this.heliumMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.heliumMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[18];
-				newRow[5] = (this.heliumMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[18]).ToString() + percent;
+				newRow[5] = (this.heliumMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[18]).ToString() + percent;
 				newRow[6] = result[18];
-				newRow[7] = ((this.heliumMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[18]) * result[18]).ToString() + unitString;
+				newRow[7] = ((this.heliumMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[18]) * result[18]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.heliumMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[18]) * result[18], 2));
+				sumSquares += (Math.Pow((this.heliumMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[18]) * result[18], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "Ar";
 				newRow[1] = this.argonInput.Name;
-				newRow[2] = this.argonMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.argonMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[19];
-				newRow[5] = (this.argonMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[19]).ToString() + percent;
+				newRow[5] = (this.argonMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[19]).ToString() + percent;
 				newRow[6] = result[19];
-				newRow[7] = ((this.argonMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[19]) * result[19]).ToString() + unitString;
+				newRow[7] = ((this.argonMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[19]) * result[19]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.argonMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[19]) * result[19], 2));
+				sumSquares += (Math.Pow((this.argonMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[19]) * result[19], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "CO";
 				newRow[1] = this.carbonMonoxideInput.Name;
-				newRow[2] = this.carbonMonoxideMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[20];
-				newRow[5] = (this.carbonMonoxideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[20]).ToString() + percent;
+				newRow[5] = (this.carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[20]).ToString() + percent;
 				newRow[6] = result[20];
-				newRow[7] = ((this.carbonMonoxideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[20]) * result[20]).ToString() + unitString;
+				newRow[7] = ((this.carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[20]) * result[20]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.carbonMonoxideMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[20]) * result[20], 2));
+				sumSquares += (Math.Pow((this.carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[20]) * result[20], 2));
 			}
 			{
 				newRow = dataTable.NewRow();
 				newRow[0] = "O₂";
 				newRow[1] = this.oxygenInput.Name;
-				newRow[2] = this.oxygenMolInput.InputUnit[FactorUnits.NormMolPercent].ToString() + percent;
+				newRow[2] = this.oxygenMolInput.InputUnit[FactorUnits.PerCent].ToString() + percent;
 				newRow[3] = "Normal";
 				newRow[4] = PD_Div[21];
-				newRow[5] = (this.oxygenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[21]).ToString() + percent;
+				newRow[5] = (this.oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[21]).ToString() + percent;
 				newRow[6] = result[21];
-				newRow[7] = ((this.oxygenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[21]) * result[21]).ToString() + unitString;
+				newRow[7] = ((this.oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[21]) * result[21]).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((this.oxygenMolInput.InputUnit[FactorUnits.NormMolPercent] / this.PD_Div[21]) * result[21], 2));
+				sumSquares += (Math.Pow((this.oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[21]) * result[21], 2));
 			}
 			{
 				double eosValue = blockCalculations[2][0];
@@ -1115,7 +1115,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			newRow[5] = (double)this.kfactor.InputUnit;
 			newRow[6] = (double)this.GetOutput("ExpAbsMolWeight").OutputUnit + " " + unitString;
 			// The relative uncertainty is shown in percent through the NormMolPercent view.
-			newRow[7] = ((double)this.GetOutput("ExpRelMolWeight").OutputUnit[FactorUnits.NormMolPercent]).ToString() + " %";
+			newRow[7] = ((double)this.GetOutput("ExpRelMolWeight").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 			dataTable.Rows.Add(newRow);
 			this.OutputTable = dataTable;
 		}
@@ -1155,7 +1155,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 				double original = input.Value;
 
-				input.Units = FactorUnits.NormMolPercent;
+				input.Units = FactorUnits.PerCent;
 
 				// The step is the standard uncertainty (uncertainty divided by its divisor) in
 				// percent. Example: 0.02 with a divisor of 2 gives 0.02 * 100 / 2 = 1.
@@ -1186,7 +1186,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				input.Value = original;
 
 				// Units are reset to MolPercent, not to whatever they were before the call.
-				input.Units = FactorUnits.MolPercent;
+				input.Units = FactorUnits.PerCent;
 
 			}
 			return returnValue;

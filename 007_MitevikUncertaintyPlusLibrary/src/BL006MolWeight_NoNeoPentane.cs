@@ -14,7 +14,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // trimmed first field, labelled by both fields, and defaulting to zero.
             foreach (Tuple<string, string, string> l in reAllocationTable)
                 AddInput("Fluids", "Components to be reassigned", l.Item1.Trim(), l.Item1.Trim()+" "+l.Item2.Trim(),
-                    0, false, new UnitConverter.UTFactor(), UnitConverter.FactorUnits.Percent);
+                    0, false, new UnitConverter.UTFactor(), UnitConverter.FactorUnits.PerCent);
         }
 
         /// <summary>

@@ -145,14 +145,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.One);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
             // Base pressure and temperature are created disabled. Only the ASTM option enables the
             // base pressure, in InitActivations.
-            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, isEnabled: false, new UTPressureU(), PressureUUnits.BaraIntern);
-            AddInput("Inputs", "BaseTemp", "Base temperature", 15, isEnabled: false, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, isEnabled: false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "BaseTemp", "Base temperature", 15, isEnabled: false, new UTTemperature(), TemperatureUnits.Celcius);
             // The EOS uncertainty is applied as a fraction of the relative density in
             // BlockCalculations, not as an absolute value.
-            ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.percent);
+            ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
 
             base.InitInputs();
         }
@@ -170,41 +170,41 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each coefficient is the sensitivity of relative density to one component, found by
             // perturbing that component by its own standard uncertainty. A zero uncertainty gives
             // a zero coefficient.
-            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, (double)methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, (double)ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, (double)propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, (double)nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, (double)iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, (double)nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, (double)iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, (double)neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, (double)nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, (double)nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, (double)nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, (double)nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, (double)nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, (double)nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, (double)carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, (double)hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, (double)waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, (double)hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, (double)heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, (double)argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, (double)carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
-            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, (double)oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.One);
+            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, (double)methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, (double)ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, (double)propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, (double)nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, (double)iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, (double)nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, (double)iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, (double)neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, (double)nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, (double)nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, (double)nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, (double)nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, (double)nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, (double)nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, (double)carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, (double)hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, (double)waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, (double)hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, (double)heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, (double)argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, (double)carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, (double)oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
             // The equation-of-state term enters the relative density directly, so its sensitivity
             // is fixed at 1.
-            AddOutput("Coefficients", "c22", () => 1d, false, new UTScalar(), ScalarUnits.One);
+            AddOutput("Coefficients", "c22", () => 1d, false, new UTScalar(), ScalarUnits.Scalar);
 
             // The three uncertainty outputs index the array returned by Fun_Comb_Unc. Element [0]
             // is used as the expanded absolute uncertainty, [1] as the expanded relative
             // uncertainty, and [2] as the standard absolute uncertainty.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "RelDensity", "Relative density", CalculateRelDensity, true, new UTScalar(), ScalarUnits.One),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsRelDensity", "Absolute uncertainty in relative density (Standard)", () => BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.One),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsRelDensity", "Absolute uncertainty in relative density (Expanded)", () =>  BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.One),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelRelDensity", "Relative uncertainty in relative density (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.percent)
+                Value = AddOutput("Outputs", "RelDensity", "Relative density", CalculateRelDensity, true, new UTScalar(), ScalarUnits.Scalar),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsRelDensity", "Absolute uncertainty in relative density (Standard)", () => BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.Scalar),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsRelDensity", "Absolute uncertainty in relative density (Expanded)", () =>  BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.Scalar),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelRelDensity", "Relative uncertainty in relative density (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -243,28 +243,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // components, then EOS last.
             double[] componentUncertainties = new double[]
             {
-                methaneMolInput.InputUnit[FactorUnits.percent],
-                ethaneMolInput.InputUnit[FactorUnits.percent],
-                propaneMolInput.InputUnit[FactorUnits.percent],
-                nButaneMolInput.InputUnit[FactorUnits.percent],
-                iButaneMolInput.InputUnit[FactorUnits.percent],
-                nPentaneMolInput.InputUnit[FactorUnits.percent],
-                iPentaneMolInput.InputUnit[FactorUnits.percent],
-                neoPentaneMolInput.InputUnit[FactorUnits.percent],
-                nHexaneMolInput.InputUnit[FactorUnits.percent],
-                nHeptaneMolInput.InputUnit[FactorUnits.percent],
-                nOctaneMolInput.InputUnit[FactorUnits.percent],
-                nNonaneMolInput.InputUnit[FactorUnits.percent],
-                nDecaneMolInput.InputUnit[FactorUnits.percent],
-                nitrogenMolInput.InputUnit[FactorUnits.percent],
-                carbonDioxideMolInput.InputUnit[FactorUnits.percent],
-                hydrogenMolInput.InputUnit[FactorUnits.percent],
-                waterMolInput.InputUnit[FactorUnits.percent],
-                hydrogenSulphideMolInput.InputUnit[FactorUnits.percent],
-                heliumMolInput.InputUnit[FactorUnits.percent],
-                argonMolInput.InputUnit[FactorUnits.percent],
-                carbonMonoxideMolInput.InputUnit[FactorUnits.percent],
-                oxygenMolInput.InputUnit[FactorUnits.percent],
+                methaneMolInput.InputUnit[FactorUnits.PerCent],
+                ethaneMolInput.InputUnit[FactorUnits.PerCent],
+                propaneMolInput.InputUnit[FactorUnits.PerCent],
+                nButaneMolInput.InputUnit[FactorUnits.PerCent],
+                iButaneMolInput.InputUnit[FactorUnits.PerCent],
+                nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+                nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+                nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+                nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+                nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+                nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+                carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+                hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+                waterMolInput.InputUnit[FactorUnits.PerCent],
+                hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+                heliumMolInput.InputUnit[FactorUnits.PerCent],
+                argonMolInput.InputUnit[FactorUnits.PerCent],
+                carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+                oxygenMolInput.InputUnit[FactorUnits.PerCent],
                 ueosPercent * relDensity
             };
 
@@ -668,268 +668,268 @@ namespace Mitevik.UncertaintyPlus.Library
 
             row[0] = "CH₄";
             row[1] = methaneInput.Name;
-            row[2] = methaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[0];
-            row[5] = methaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[0] + percentStr;
+            row[5] = methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] + percentStr;
             row[6] = sensitivities[0];
             // The contribution is the standard uncertainty multiplied by the sensitivity. Its
             // square is accumulated into sumPd below.
-            row[7] = (methaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[0] * sensitivities[0]) + unitStr;
+            row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * sensitivities[0]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(methaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[0] * sensitivities[0], 2);
+            sumPd += Math.Pow(methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * sensitivities[0], 2);
 
             row = table.NewRow();
             row[0] = "C₂H₆";
             row[1] = ethaneInput.Name;
-            row[2] = ethaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[1];
-            row[5] = ethaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[1] + percentStr;
+            row[5] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] + percentStr;
             row[6] = sensitivities[1];
-            row[7] = (ethaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[1] * sensitivities[1]) + unitStr;
+            row[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * sensitivities[1]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(ethaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[1] * sensitivities[1], 2);
+            sumPd += Math.Pow(ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * sensitivities[1], 2);
 
             row = table.NewRow();
             row[0] = "C₃H₈";
             row[1] = propaneInput.Name;
-            row[2] = propaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[2];
-            row[5] = propaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[2] + percentStr;
+            row[5] = propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] + percentStr;
             row[6] = sensitivities[2];
-            row[7] = (propaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[2] * sensitivities[2]) + unitStr;
+            row[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * sensitivities[2]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(propaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[2] * sensitivities[2], 2);
+            sumPd += Math.Pow(propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * sensitivities[2], 2);
 
             row = table.NewRow();
             row[0] = "nC₄H₁₀";
             row[1] = nButaneInput.Name;
-            row[2] = nButaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[3];
-            row[5] = nButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[3] + percentStr;
+            row[5] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] + percentStr;
             row[6] = sensitivities[3];
-            row[7] = (nButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[3] * sensitivities[3]) + unitStr;
+            row[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * sensitivities[3]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(nButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[3] * sensitivities[3], 2);
+            sumPd += Math.Pow(nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * sensitivities[3], 2);
 
             row = table.NewRow();
             row[0] = "iC₄H₁₀";
             row[1] = iButaneInput.Name;
-            row[2] = iButaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[4];
-            row[5] = iButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[4] + percentStr;
+            row[5] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] + percentStr;
             row[6] = sensitivities[4];
-            row[7] = (iButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[4] * sensitivities[4]) + unitStr;
+            row[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * sensitivities[4]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(iButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[4] * sensitivities[4], 2);
+            sumPd += Math.Pow(iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * sensitivities[4], 2);
 
             row = table.NewRow();
             row[0] = "nC₅H₁₂";
             row[1] = nPentaneInput.Name;
-            row[2] = nPentaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[5];
-            row[5] = nPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[5] + percentStr;
+            row[5] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] + percentStr;
             row[6] = sensitivities[5];
-            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[5] * sensitivities[5]) + unitStr;
+            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * sensitivities[5]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(nPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[5] * sensitivities[5], 2);
+            sumPd += Math.Pow(nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * sensitivities[5], 2);
 
             row = table.NewRow();
             row[0] = "iC₅H₁₂";
             row[1] = iPentaneInput.Name;
-            row[2] = iPentaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[6];
-            row[5] = iPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[6] + percentStr;
+            row[5] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] + percentStr;
             row[6] = sensitivities[6];
-            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[6] * sensitivities[6]) + unitStr;
+            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * sensitivities[6]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(iPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[6] * sensitivities[6], 2);
+            sumPd += Math.Pow(iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * sensitivities[6], 2);
 
             row = table.NewRow();
             row[0] = "neoC₅H₁₂";
             row[1] = neoPentaneInput.Name;
-            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[7];
-            row[5] = neoPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[7] + percentStr;
+            row[5] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] + percentStr;
             row[6] = sensitivities[7];
-            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[7] * sensitivities[7]) + unitStr;
+            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * sensitivities[7]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(neoPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[7] * sensitivities[7], 2);
+            sumPd += Math.Pow(neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * sensitivities[7], 2);
 
             row = table.NewRow();
             row[0] = "nC₆H₁₄";
             row[1] = nHexaneInput.Name;
-            row[2] = nHexaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[8];
-            row[5] = nHexaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[8] + percentStr;
+            row[5] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] + percentStr;
             row[6] = sensitivities[8];
-            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[8] * sensitivities[8]) + unitStr;
+            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * sensitivities[8]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(nHexaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[8] * sensitivities[8], 2);
+            sumPd += Math.Pow(nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * sensitivities[8], 2);
 
             row = table.NewRow();
             row[0] = "nC₇H₁₆";
             row[1] = nHeptaneInput.Name;
-            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[9];
-            row[5] = nHeptaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[9] + percentStr;
+            row[5] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] + percentStr;
             row[6] = sensitivities[9];
-            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[9] * sensitivities[9]) + unitStr;
+            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * sensitivities[9]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(nHeptaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[9] * sensitivities[9], 2);
+            sumPd += Math.Pow(nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * sensitivities[9], 2);
 
             row = table.NewRow();
             row[0] = "nC₈H₁₈";
             row[1] = nOctaneInput.Name;
-            row[2] = nOctaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[10];
-            row[5] = nOctaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[10] + percentStr;
+            row[5] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] + percentStr;
             row[6] = sensitivities[10];
-            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[10] * sensitivities[10]) + unitStr;
+            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * sensitivities[10]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(nOctaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[10] * sensitivities[10], 2);
+            sumPd += Math.Pow(nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * sensitivities[10], 2);
 
             row = table.NewRow();
             row[0] = "nC₉H₂₀";
             row[1] = nNonaneInput.Name;
-            row[2] = nNonaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[11];
-            row[5] = nNonaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[11] + percentStr;
+            row[5] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] + percentStr;
             row[6] = sensitivities[11];
-            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[11] * sensitivities[11]) + unitStr;
+            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * sensitivities[11]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(nNonaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[11] * sensitivities[11], 2);
+            sumPd += Math.Pow(nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * sensitivities[11], 2);
 
             row = table.NewRow();
             row[0] = "nC₁₀H₂₂";
             row[1] = nDecaneInput.Name;
-            row[2] = nDecaneMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[12];
-            row[5] = nDecaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[12] + percentStr;
+            row[5] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] + percentStr;
             row[6] = sensitivities[12];
-            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[12] * sensitivities[12]) + unitStr;
+            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * sensitivities[12]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(nDecaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[12] * sensitivities[12], 2);
+            sumPd += Math.Pow(nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * sensitivities[12], 2);
 
             row = table.NewRow();
             row[0] = "N₂";
             row[1] = nitrogenInput.Name;
-            row[2] = nitrogenMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[13];
-            row[5] = nitrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[13] + percentStr;
+            row[5] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] + percentStr;
             row[6] = sensitivities[13];
-            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[13] * sensitivities[13]) + unitStr;
+            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * sensitivities[13]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(nitrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[13] * sensitivities[13], 2);
+            sumPd += Math.Pow(nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * sensitivities[13], 2);
 
             row = table.NewRow();
             row[0] = "CO₂";
             row[1] = carbonDioxideInput.Name;
-            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[14];
-            row[5] = carbonDioxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[14] + percentStr;
+            row[5] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] + percentStr;
             row[6] = sensitivities[14];
-            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[14] * sensitivities[14]) + unitStr;
+            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * sensitivities[14]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(carbonDioxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[14] * sensitivities[14], 2);
+            sumPd += Math.Pow(carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * sensitivities[14], 2);
 
             row = table.NewRow();
             row[0] = "H₂";
             row[1] = hydrogenInput.Name;
-            row[2] = hydrogenMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[15];
-            row[5] = hydrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[15] + percentStr;
+            row[5] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] + percentStr;
             row[6] = sensitivities[15];
-            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[15] * sensitivities[15]) + unitStr;
+            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * sensitivities[15]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(hydrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[15] * sensitivities[15], 2);
+            sumPd += Math.Pow(hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * sensitivities[15], 2);
 
             row = table.NewRow();
             row[0] = "H₂O";
             row[1] = waterInput.Name;
-            row[2] = waterMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[16];
-            row[5] = waterMolInput.InputUnit[FactorUnits.percent] / PD_Div[16] + percentStr;
+            row[5] = waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] + percentStr;
             row[6] = sensitivities[16];
-            row[7] = (waterMolInput.InputUnit[FactorUnits.percent] / PD_Div[16] * sensitivities[16]) + unitStr;
+            row[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * sensitivities[16]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(waterMolInput.InputUnit[FactorUnits.percent] / PD_Div[16] * sensitivities[16], 2);
+            sumPd += Math.Pow(waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * sensitivities[16], 2);
 
             row = table.NewRow();
             row[0] = "H₂S";
             row[1] = hydrogenSulphideInput.Name;
-            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[17];
-            row[5] = hydrogenSulphideMolInput.InputUnit[FactorUnits.percent] / PD_Div[17] + percentStr;
+            row[5] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] + percentStr;
             row[6] = sensitivities[17];
-            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.percent] / PD_Div[17] * sensitivities[17]) + unitStr;
+            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * sensitivities[17]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(hydrogenSulphideMolInput.InputUnit[FactorUnits.percent] / PD_Div[17] * sensitivities[17], 2);
+            sumPd += Math.Pow(hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * sensitivities[17], 2);
 
             row = table.NewRow();
             row[0] = "He";
             row[1] = heliumInput.Name;
-            row[2] = heliumMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[18];
-            row[5] = heliumMolInput.InputUnit[FactorUnits.percent] / PD_Div[18] + percentStr;
+            row[5] = heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] + percentStr;
             row[6] = sensitivities[18];
-            row[7] = (heliumMolInput.InputUnit[FactorUnits.percent] / PD_Div[18] * sensitivities[18]) + unitStr;
+            row[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * sensitivities[18]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(heliumMolInput.InputUnit[FactorUnits.percent] / PD_Div[18] * sensitivities[18], 2);
+            sumPd += Math.Pow(heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * sensitivities[18], 2);
 
             row = table.NewRow();
             row[0] = "Ar";
             row[1] = argonInput.Name;
-            row[2] = argonMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[19];
-            row[5] = argonMolInput.InputUnit[FactorUnits.percent] / PD_Div[19] + percentStr;
+            row[5] = argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] + percentStr;
             row[6] = sensitivities[19];
-            row[7] = (argonMolInput.InputUnit[FactorUnits.percent] / PD_Div[19] * sensitivities[19]) + unitStr;
+            row[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * sensitivities[19]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(argonMolInput.InputUnit[FactorUnits.percent] / PD_Div[19] * sensitivities[19], 2);
+            sumPd += Math.Pow(argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * sensitivities[19], 2);
 
             row = table.NewRow();
             row[0] = "CO";
             row[1] = carbonMonoxideInput.Name;
-            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[20];
-            row[5] = carbonMonoxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[20] + percentStr;
+            row[5] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] + percentStr;
             row[6] = sensitivities[20];
-            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[20] * sensitivities[20]) + unitStr;
+            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * sensitivities[20]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(carbonMonoxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[20] * sensitivities[20], 2);
+            sumPd += Math.Pow(carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * sensitivities[20], 2);
 
             row = table.NewRow();
             row[0] = "O₂";
             row[1] = oxygenInput.Name;
-            row[2] = oxygenMolInput.InputUnit[FactorUnits.percent] + percentStr;
+            row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + percentStr;
             row[3] = "Normal";
             row[4] = PD_Div[21];
-            row[5] = oxygenMolInput.InputUnit[FactorUnits.percent] / PD_Div[21] + percentStr;
+            row[5] = oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] + percentStr;
             row[6] = sensitivities[21];
-            row[7] = (oxygenMolInput.InputUnit[FactorUnits.percent] / PD_Div[21] * sensitivities[21]) + unitStr;
+            row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * sensitivities[21]) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(oxygenMolInput.InputUnit[FactorUnits.percent] / PD_Div[21] * sensitivities[21], 2);
+            sumPd += Math.Pow(oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * sensitivities[21], 2);
 
             // The EOS row shows a divisor of 2 and a sensitivity of 1 here, independent of PD_Div
             // and of the coverage factor.
@@ -976,7 +976,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("ExpAbsRelDensity").OutputUnit, unitStr);
-            row[7] = (double)GetOutput("ExpRelRelDensity").OutputUnit[FactorUnits.percent] + " %";
+            row[7] = (double)GetOutput("ExpRelRelDensity").OutputUnit[FactorUnits.PerCent] + " %";
 
             table.Rows.Add(row);
 
@@ -1021,7 +1021,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The value is captured before the units change, so it is in base units (a
                 // fraction). It is scaled by 100 below to match percent.
                 var originalValue = input.Value;
-                input.Units = FactorUnits.percent;
+                input.Units = FactorUnits.PerCent;
 
                 var uncValue = (uncertaintyValue * 100) / PD_Div[index];
 
@@ -1039,7 +1039,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The value and the units are restored, so the next coefficient starts from the
                 // unperturbed composition in base units.
                 input.Value = originalValue;
-                input.Units = FactorUnits.One;
+                input.Units = FactorUnits.Decimal;
             }
 
             return result;

@@ -15,7 +15,7 @@ namespace Mitevik.UncertaintyPlus.Library
             foreach (var reallocation in this.reAllocationTable)
             {
                 // Each table entry becomes a fluid input in mole percent, defaulting to 0.0.
-                this.AddInput("Fluids", "Components to be reassigned", reallocation.Item1.Trim(), reallocation.Item1.Trim() + " " + reallocation.Item2.Trim(), 0.0, false, (UnitTypeBase)new UTFactor(), (Enum)FactorUnits.Mole_Percent);
+                this.AddInput("Fluids", "Components to be reassigned", reallocation.Item1.Trim(), reallocation.Item1.Trim() + " " + reallocation.Item2.Trim(), 0.0, false, (UnitTypeBase)new UTFactor(), (Enum)FactorUnits.PerCent);
             }
         }
 

@@ -293,7 +293,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The formula column is trimmed because the table entries carry stray spaces.
                 AddInput("Fluids", "Components to be reassigned", reallocation.Item1.Trim(),
                     reallocation.Item1.Trim() + " " + reallocation.Item2.Trim(), 0, isNeo,
-                    new UTFactor(), FactorUnits.Use_FractionFormat);
+                    new UTFactor(), FactorUnits.PerCent);
             }
         }
 
@@ -304,37 +304,37 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Coverage factor for the expanded uncertainty. It is also the divisor of the EOS
             // entry in the budget.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.None);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(),
-                PressureUUnits.BarA);
+                PressureUUnits.bar);
             AddInput("Inputs", "BaseTemp", "Base temperature", 15, false, new UTTemperature(),
-                TemperatureUnits.Celsius);
+                TemperatureUnits.Celcius);
 
             // Relative uncertainties. BlockCalculations turns them into an absolute EOS term by
             // multiplying by VCF.
             ueosLineInput = AddInput("Inputs", "UEOS_lpc", "Uncertainty in equation of state for line density", 0.10,
-                true, new UTFactor(), FactorUnits.Use_FractionFormat);
+                true, new UTFactor(), FactorUnits.PerCent);
             ueosStdInput = AddInput("Inputs", "UEOS_bpc", "Uncertainty in equation of state for standard density", 0.10,
-                true, new UTFactor(), FactorUnits.Use_FractionFormat);
+                true, new UTFactor(), FactorUnits.PerCent);
 
             var lpIn = AddInput("Inputs", "LinePress", "Line pressure", 0,
-                true, new UTPressureU(), PressureUUnits.BarA);
+                true, new UTPressureU(), PressureUUnits.bar);
             lpIn.Description = "** Will come from B001 **";
 
             var ltIn = AddInput("Inputs", "LineTemp", "Line temperature", 0,
-                true, new UTTemperature(), TemperatureUnits.Celsius);
+                true, new UTTemperature(), TemperatureUnits.Celcius);
             ltIn.Description = "** Will come from B003 **";
 
             uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0,
-                true, new UTPressureU(), PressureUUnits.BarA);
+                true, new UTPressureU(), PressureUUnits.bar);
             uncertaintyPressureInput.Description = "** Will come from B001 **";
             uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0,
-                true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius);
+                true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
 
             uncertaintyTemperatureInput.Description = "** Will come from B003 **";
 
             // Only the unit of this input is used, to choose how the pressure row is shown.
-            pressureUnit = AddInput("Inputs", "PressureUnit", 0, false, new UTPressureU(), PressureUUnits.BarA);
+            pressureUnit = AddInput("Inputs", "PressureUnit", 0, false, new UTPressureU(), PressureUUnits.bar);
 
             // The reallocation inputs must exist before InitActivations looks them up by name.
             InitReallocationInputs();
@@ -367,35 +367,35 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each coefficient is a sensitivity of VCF to one input, taken at the current
             // composition. The first argument is the component's value and the second is its
             // uncertainty.
-            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.Use_FractionFormat], methaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.Use_FractionFormat], ethaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.Use_FractionFormat], propaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.Use_FractionFormat], nButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.Use_FractionFormat], iButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.Use_FractionFormat], nPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.Use_FractionFormat], iPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, neoPentaneInput.InputUnit[FactorUnits.Use_FractionFormat], neoPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.Use_FractionFormat], nHexaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, nHeptaneInput.InputUnit[FactorUnits.Use_FractionFormat], nHeptaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, nOctaneInput.InputUnit[FactorUnits.Use_FractionFormat], nOctaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, nNonaneInput.InputUnit[FactorUnits.Use_FractionFormat], nNonaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, nDecaneInput.InputUnit[FactorUnits.Use_FractionFormat], nDecaneMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.Use_FractionFormat], nitrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, carbonDioxideInput.InputUnit[FactorUnits.Use_FractionFormat], carbonDioxideMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, hydrogenInput.InputUnit[FactorUnits.Use_FractionFormat], hydrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, waterInput.InputUnit[FactorUnits.Use_FractionFormat], waterMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, hydrogenSulphideInput.InputUnit[FactorUnits.Use_FractionFormat], hydrogenSulphideMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, heliumInput.InputUnit[FactorUnits.Use_FractionFormat], heliumMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, argonInput.InputUnit[FactorUnits.Use_FractionFormat], argonMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, carbonMonoxideInput.InputUnit[FactorUnits.Use_FractionFormat], carbonMonoxideMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.Use_FractionFormat], oxygenMolInput.InputUnit[FactorUnits.Use_FractionFormat]), false, new UTScalar(), ScalarUnits.None);
+            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.PerCent], methaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.PerCent], ethaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.PerCent], propaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.PerCent], nButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.PerCent], iButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.PerCent], nPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.PerCent], iPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, neoPentaneInput.InputUnit[FactorUnits.PerCent], neoPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.PerCent], nHexaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, nHeptaneInput.InputUnit[FactorUnits.PerCent], nHeptaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, nOctaneInput.InputUnit[FactorUnits.PerCent], nOctaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, nNonaneInput.InputUnit[FactorUnits.PerCent], nNonaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, nDecaneInput.InputUnit[FactorUnits.PerCent], nDecaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.PerCent], nitrogenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, carbonDioxideInput.InputUnit[FactorUnits.PerCent], carbonDioxideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, hydrogenInput.InputUnit[FactorUnits.PerCent], hydrogenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, waterInput.InputUnit[FactorUnits.PerCent], waterMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, hydrogenSulphideInput.InputUnit[FactorUnits.PerCent], hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, heliumInput.InputUnit[FactorUnits.PerCent], heliumMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, argonInput.InputUnit[FactorUnits.PerCent], argonMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, carbonMonoxideInput.InputUnit[FactorUnits.PerCent], carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.PerCent], oxygenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
             // The budget index 22 selects line pressure and 23 line temperature in
             // CalculateSensitivity.
-            AddOutput("Coefficients", "c22", () => CalculateSensitivity(22, GetInput("LinePress").InputUnit, uncertaintyPressureInput.InputUnit), false, new UTScalar(), ScalarUnits.None);
-            AddOutput("Coefficients", "c23", () => CalculateSensitivity(23, GetInput("LineTemp").InputUnit, uncertaintyTemperatureInput.InputUnit), false, new UTScalar(), ScalarUnits.None);
+            AddOutput("Coefficients", "c22", () => CalculateSensitivity(22, GetInput("LinePress").InputUnit, uncertaintyPressureInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c23", () => CalculateSensitivity(23, GetInput("LineTemp").InputUnit, uncertaintyTemperatureInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
             // The EOS term is already expressed as an absolute uncertainty in VCF, so its
             // sensitivity is 1.
-            AddOutput("Coefficients", "c24", () => 1, false, new UTScalar(), ScalarUnits.None);
+            AddOutput("Coefficients", "c24", () => 1, false, new UTScalar(), ScalarUnits.Scalar);
             #endregion
 
             // Each output runs BlockCalculations separately and takes one element of its first
@@ -405,18 +405,18 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 Value =
                     AddOutput("Outputs", "VCF", () => BlockCalculations()[0][3], true, new UTScalar(),
-                        ScalarUnits.None),
+                        ScalarUnits.Scalar),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsVCF", "Absolute uncertainty in VCF (Standard)",
-                    () => BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.None),
+                    () => BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.Scalar),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsVCF",
                     "Absolute uncertainty in VCF (Expanded)", () => BlockCalculations()[0][0], true, new UTScalar(),
-                    ScalarUnits.None),
+                    ScalarUnits.Scalar),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "RelAbsVCF",
                     "Relative uncertainty in VCF (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(),
-                    FactorUnits.Use_FractionFormat)
+                    FactorUnits.PerCent)
             });
         }
         
@@ -496,28 +496,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // since all three are passed together.
             var inputVals = new double[]
             {
-                methaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // CH₄
-                ethaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // C₂H₆
-                propaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // C₃H₈
-                nButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // nC₄H₁₀
-                iButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // iC₄H₁₀
-                nPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // nC₅H₁₂
-                iPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // iC₅H₁₂
-                neoPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // neoC₅H₁₂
-                nHexaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // nC₆H₁₄
-                nHeptaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // nC₇H₁₆
-                nOctaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // nC₈H₁₈
-                nNonaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // nC₉H₂₀
-                nDecaneMolInput.InputUnit[FactorUnits.Use_FractionFormat], // nC₁₀H₂₂
-                nitrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat], // N₂
-                carbonDioxideMolInput.InputUnit[FactorUnits.Use_FractionFormat], // CO₂
-                hydrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat], // H₂
-                waterMolInput.InputUnit[FactorUnits.Use_FractionFormat], // H₂O
-                hydrogenSulphideMolInput.InputUnit[FactorUnits.Use_FractionFormat], // H₂S
-                heliumMolInput.InputUnit[FactorUnits.Use_FractionFormat], // He
-                argonMolInput.InputUnit[FactorUnits.Use_FractionFormat], // Ar
-                carbonMonoxideMolInput.InputUnit[FactorUnits.Use_FractionFormat], // CO
-                oxygenMolInput.InputUnit[FactorUnits.Use_FractionFormat], // O₂
+                methaneMolInput.InputUnit[FactorUnits.PerCent], // CH₄
+                ethaneMolInput.InputUnit[FactorUnits.PerCent], // C₂H₆
+                propaneMolInput.InputUnit[FactorUnits.PerCent], // C₃H₈
+                nButaneMolInput.InputUnit[FactorUnits.PerCent], // nC₄H₁₀
+                iButaneMolInput.InputUnit[FactorUnits.PerCent], // iC₄H₁₀
+                nPentaneMolInput.InputUnit[FactorUnits.PerCent], // nC₅H₁₂
+                iPentaneMolInput.InputUnit[FactorUnits.PerCent], // iC₅H₁₂
+                neoPentaneMolInput.InputUnit[FactorUnits.PerCent], // neoC₅H₁₂
+                nHexaneMolInput.InputUnit[FactorUnits.PerCent], // nC₆H₁₄
+                nHeptaneMolInput.InputUnit[FactorUnits.PerCent], // nC₇H₁₆
+                nOctaneMolInput.InputUnit[FactorUnits.PerCent], // nC₈H₁₈
+                nNonaneMolInput.InputUnit[FactorUnits.PerCent], // nC₉H₂₀
+                nDecaneMolInput.InputUnit[FactorUnits.PerCent], // nC₁₀H₂₂
+                nitrogenMolInput.InputUnit[FactorUnits.PerCent], // N₂
+                carbonDioxideMolInput.InputUnit[FactorUnits.PerCent], // CO₂
+                hydrogenMolInput.InputUnit[FactorUnits.PerCent], // H₂
+                waterMolInput.InputUnit[FactorUnits.PerCent], // H₂O
+                hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent], // H₂S
+                heliumMolInput.InputUnit[FactorUnits.PerCent], // He
+                argonMolInput.InputUnit[FactorUnits.PerCent], // Ar
+                carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent], // CO
+                oxygenMolInput.InputUnit[FactorUnits.PerCent], // O₂
                 uncertaintyPressureInput.InputUnit, //P
                 uncertaintyTemperatureInput.InputUnit, //T
                 relativeLineStd //EOS
@@ -1094,314 +1094,314 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = inputTable.NewRow();
             row[0] = "CH₄";
             row[1] = methaneInput.Name; //Measured Quantity
-            row[2] = methaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[0]; //Div 
-            row[5] = (methaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[0]) + units; //U change from div
+            row[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + units; //U change from div
             row[6] = sensitivityValues[0]; //Sensitivity
-            row[7] = methaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[0] * sensitivityValues[0]; //U change from sens
+            row[7] = methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * sensitivityValues[0]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((methaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[0]) *
+            cSquSum += Math.Pow((methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) *
                                 sensitivityValues[0], 2);
 
             row = inputTable.NewRow();
             row[0] = "C₂H₆";
             row[1] = ethaneInput.Name; //Measured Quantity
-            row[2] = ethaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[1]; //Div 
             row[5] =
-                (ethaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[1]) + units; //U change from div
+                (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + units; //U change from div
             row[6] = sensitivityValues[1]; //Sensitivity
-            row[7] = ethaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[1] * sensitivityValues[1]; //U change from sens
+            row[7] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * sensitivityValues[1]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[1]) *
+            cSquSum += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) *
                                 sensitivityValues[1], 2);
 
             row = inputTable.NewRow();
             row[0] = "C₃H₈";
             row[1] = propaneInput.Name; //Measured Quantity
-            row[2] = propaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[2]; //Div 
             row[5] =
-                (propaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[2]) + units; //U change from div
+                (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) + units; //U change from div
             row[6] = sensitivityValues[2]; //Sensitivity
-            row[7] = propaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[2] * sensitivityValues[2]; //U change from sens
+            row[7] = propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * sensitivityValues[2]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((propaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[2]) *
+            cSquSum += Math.Pow((propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) *
                                 sensitivityValues[2], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₄H₁₀";
             row[1] = nButaneInput.Name; //Measured Quantity
-            row[2] = nButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[3]; //Div 
             row[5] =
-                (nButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[3]) + units; //U change from div
+                (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + units; //U change from div
             row[6] = sensitivityValues[3]; //Sensitivity
-            row[7] = nButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[3] * sensitivityValues[3]; //U change from sens
+            row[7] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * sensitivityValues[3]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[3]) *
+            cSquSum += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) *
                                 sensitivityValues[3], 2);
 
             row = inputTable.NewRow();
             row[0] = "iC₄H₁₀";
             row[1] = iButaneInput.Name; //Measured Quantity
-            row[2] = iButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[4]; //Div 
             row[5] =
-                (iButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[4]) + units; //U change from div
+                (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + units; //U change from div
             row[6] = sensitivityValues[4]; //Sensitivity
-            row[7] = iButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[4] * sensitivityValues[4]; //U change from sens
+            row[7] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * sensitivityValues[4]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[4]) *
+            cSquSum += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) *
                                 sensitivityValues[4], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₅H₁₂";
             row[1] = nPentaneInput.Name; //Measured Quantity
-            row[2] = nPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[5]; //Div 
             row[5] =
-                (nPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[5]) + units; //U change from div
+                (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + units; //U change from div
             row[6] = sensitivityValues[5]; //Sensitivity
-            row[7] = nPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[5] * sensitivityValues[5]; //U change from sens
+            row[7] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * sensitivityValues[5]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[5]) *
+            cSquSum += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) *
                                 sensitivityValues[5], 2);
 
             row = inputTable.NewRow();
             row[0] = "iC₅H₁₂";
             row[1] = iPentaneInput.Name; //Measured Quantity
-            row[2] = iPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[6]; //Div 
             row[5] =
-                (iPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[6]) + units; //U change from div
+                (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + units; //U change from div
             row[6] = sensitivityValues[6]; //Sensitivity
-            row[7] = iPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[6] * sensitivityValues[6]; //U change from sens
+            row[7] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * sensitivityValues[6]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[6]) *
+            cSquSum += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) *
                                 sensitivityValues[6], 2);
 
             row = inputTable.NewRow();
             row[0] = "neoC₅H₁₂";
             row[1] = neoPentaneInput.Name; //Measured Quantity
-            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[7]; //Div 
             row[5] =
-                (neoPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[7]) + units; //U change from div
+                (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + units; //U change from div
             row[6] = sensitivityValues[7]; //Sensitivity
-            row[7] = neoPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[7] * sensitivityValues[7]; //U change from sens
+            row[7] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * sensitivityValues[7]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[7]) *
+            cSquSum += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) *
                                 sensitivityValues[7], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₆H₁₄";
             row[1] = nHexaneInput.Name; //Measured Quantity
-            row[2] = nHexaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[8]; //Div 
             row[5] =
-                (nHexaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[8]) + units; //U change from div
+                (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + units; //U change from div
             row[6] = sensitivityValues[8]; //Sensitivity
-            row[7] = nHexaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[8] * sensitivityValues[8]; //U change from sens
+            row[7] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * sensitivityValues[8]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[8]) *
+            cSquSum += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) *
                                 sensitivityValues[8], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₇H₁₆";
             row[1] = nHeptaneInput.Name; //Measured Quantity
-            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[9]; //Div 
             row[5] =
-                (nHeptaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[9]) + units; //U change from div
+                (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + units; //U change from div
             row[6] = sensitivityValues[9]; //Sensitivity
-            row[7] = nHeptaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[9] * sensitivityValues[9]; //U change from sens
+            row[7] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * sensitivityValues[9]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[9]) *
+            cSquSum += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) *
                                 sensitivityValues[9], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₈H₁₈";
             row[1] = nOctaneInput.Name; //Measured Quantity
-            row[2] = nOctaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[10]; //Div 
             row[5] =
-                (nOctaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[10]) + units; //U change from div
+                (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + units; //U change from div
             row[6] = sensitivityValues[10]; //Sensitivity
-            row[7] = nOctaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[10] * sensitivityValues[10]; //U change from sens
+            row[7] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * sensitivityValues[10]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[10]) *
+            cSquSum += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) *
                                 sensitivityValues[10], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₉H₂₀";
             row[1] = nNonaneInput.Name; //Measured Quantity
-            row[2] = nNonaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[11]; //Div 
             row[5] =
-                (nNonaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[11]) + units; //U change from div
+                (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + units; //U change from div
             row[6] = sensitivityValues[11]; //Sensitivity
-            row[7] = nNonaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[11] * sensitivityValues[11]; //U change from sens
+            row[7] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * sensitivityValues[11]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[11]) *
+            cSquSum += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) *
                                 sensitivityValues[11], 2);
 
             row = inputTable.NewRow();
             row[0] = "nC₁₀H₂₂";
             row[1] = nDecaneInput.Name; //Measured Quantity
-            row[2] = nDecaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[12]; //Div 
             row[5] =
-                (nDecaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[12]) + units; //U change from div
+                (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + units; //U change from div
             row[6] = sensitivityValues[12]; //Sensitivity
-            row[7] = nDecaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[12] * sensitivityValues[12]; //U change from sens
+            row[7] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * sensitivityValues[12]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[12]) *
+            cSquSum += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) *
                                 sensitivityValues[12], 2);
 
             row = inputTable.NewRow();
             row[0] = "N₂";
             row[1] = nitrogenInput.Name; //Measured Quantity
-            row[2] = nitrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[13]; //Div 
             row[5] =
-                (nitrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[13]) + units; //U change from div
+                (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + units; //U change from div
             row[6] = sensitivityValues[13]; //Sensitivity
-            row[7] = nitrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[13] * sensitivityValues[13]; //U change from sens
+            row[7] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * sensitivityValues[13]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[13]) *
+            cSquSum += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) *
                                 sensitivityValues[13], 2);
 
             row = inputTable.NewRow();
             row[0] = "CO₂";
             row[1] = carbonDioxideInput.Name; //Measured Quantity
-            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[14]; //Div 
             row[5] =
-                (carbonDioxideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[14]) + units; //U change from div
+                (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + units; //U change from div
             row[6] = sensitivityValues[14]; //Sensitivity
-            row[7] = carbonDioxideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[14] *
+            row[7] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] *
                      sensitivityValues[14]; //U change from sens
             inputTable.Rows.Add(row);
             cSquSum += Math.Pow(
-                (carbonDioxideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[14]) * sensitivityValues[14],
+                (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) * sensitivityValues[14],
                 2);
 
             row = inputTable.NewRow();
             row[0] = "H₂";
             row[1] = hydrogenInput.Name; //Measured Quantity
-            row[2] = hydrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[15]; //Div 
             row[5] =
-                (hydrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[15]) + units; //U change from div
+                (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + units; //U change from div
             row[6] = sensitivityValues[15]; //Sensitivity
-            row[7] = hydrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[15] * sensitivityValues[15]; //U change from sens
+            row[7] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * sensitivityValues[15]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[15]) *
+            cSquSum += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) *
                                 sensitivityValues[15], 2);
 
             row = inputTable.NewRow();
             row[0] = "H₂O";
             row[1] = waterInput.Name; //Measured Quantity
-            row[2] = waterMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[16]; //Div 
             row[5] =
-                (waterMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[16]) + units; //U change from div
+                (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + units; //U change from div
             row[6] = sensitivityValues[16]; //Sensitivity
-            row[7] = waterMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[16] * sensitivityValues[16]; //U change from sens
+            row[7] = waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * sensitivityValues[16]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((waterMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[16]) *
+            cSquSum += Math.Pow((waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) *
                                 sensitivityValues[16], 2);
 
             row = inputTable.NewRow();
             row[0] = "H₂S";
             row[1] = hydrogenSulphideInput.Name; //Measured Quantity
-            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[17]; //Div 
             row[5] =
-                (hydrogenSulphideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[17]) + units; //U change from div
+                (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + units; //U change from div
             row[6] = sensitivityValues[17]; //Sensitivity
-            row[7] = hydrogenSulphideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[17] *
+            row[7] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] *
                      sensitivityValues[17]; //U change from sens
             inputTable.Rows.Add(row);
             cSquSum += Math.Pow(
-                (hydrogenSulphideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[17]) *
+                (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) *
                 sensitivityValues[17], 2);
 
             row = inputTable.NewRow();
             row[0] = "He";
             row[1] = heliumInput.Name; //Measured Quantity
-            row[2] = heliumMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[18]; //Div 
             row[5] =
-                (heliumMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[18]) + units; //U change from div
+                (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + units; //U change from div
             row[6] = sensitivityValues[18]; //Sensitivity
-            row[7] = heliumMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[18] * sensitivityValues[18]; //U change from sens
+            row[7] = heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * sensitivityValues[18]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((heliumMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[18]) *
+            cSquSum += Math.Pow((heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) *
                                 sensitivityValues[18], 2);
 
             row = inputTable.NewRow();
             row[0] = "Ar";
             row[1] = argonInput.Name; //Measured Quantity
-            row[2] = argonMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[19]; //Div 
-            row[5] = (argonMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[19]) + units; //U change from div
+            row[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + units; //U change from div
             row[6] = sensitivityValues[19]; //Sensitivity
-            row[7] = argonMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[19] * sensitivityValues[19]; //U change from sens
+            row[7] = argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * sensitivityValues[19]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((argonMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[19]) *
+            cSquSum += Math.Pow((argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) *
                                 sensitivityValues[19], 2);
 
             row = inputTable.NewRow();
             row[0] = "CO";
             row[1] = carbonMonoxideInput.Name; //Measured Quantity
-            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[20]; //Div 
             row[5] =
-                (carbonMonoxideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[20]) +
+                (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) +
                 units; //U change from div
             row[6] = sensitivityValues[20]; //Sensitivity
-            row[7] = carbonMonoxideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[20] *
+            row[7] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] *
                      sensitivityValues[20]; //U change from sens
             inputTable.Rows.Add(row);
             cSquSum += Math.Pow(
-                (carbonMonoxideMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[20]) *
+                (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) *
                 sensitivityValues[20], 2);
 
             row = inputTable.NewRow();
             row[0] = "O₂";
             row[1] = oxygenInput.Name; //Measured Quantity
-            row[2] = oxygenMolInput.InputUnit[FactorUnits.Use_FractionFormat] + units; //Uncertainty Value
+            row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + units; //Uncertainty Value
             row[3] = rowType;
             row[4] = PD_Div[21]; //Div 
             row[5] =
-                (oxygenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[21]) + units; //U change from div
+                (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + units; //U change from div
             row[6] = sensitivityValues[21]; //Sensitivity
-            row[7] = oxygenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[21] * sensitivityValues[21]; //U change from sens
+            row[7] = oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * sensitivityValues[21]; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.Use_FractionFormat] / PD_Div[21]) *
+            cSquSum += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) *
                                 sensitivityValues[21], 2);
 
             // The pressure row is shown in the unit chosen on PressureUnit. Its sensitivity is
@@ -1486,7 +1486,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[5] = (double) kfactor.InputUnit; //Coverage
             row[6] = (double) GetOutput("ExpAbsVCF").OutputUnit; //Expanded
             // The relative uncertainty is shown in fraction format with a percent sign.
-            row[7] = ((double) GetOutput("RelAbsVCF").OutputUnit[FactorUnits.Use_FractionFormat]) + " %"; //Relative
+            row[7] = ((double) GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent]) + " %"; //Relative
             outputTable.Rows.Add(row);
 
             OutputTable = outputTable;
@@ -1563,7 +1563,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     var midGas = (double) gasComponentToCalc.Value;
                     // The perturbed values are fractions, so the input is switched to fraction
                     // format before they are written. It is switched back further down.
-                    gasComponentToCalc.Units = FactorUnits.Use_FractionFormat;
+                    gasComponentToCalc.Units = FactorUnits.PerCent;
                     // The step is the standard uncertainty, that is the stated uncertainty divided
                     // by this component's divisor.
                     var divX = uncertaintyValue / PD_Div[index];
@@ -1581,7 +1581,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     var lineGasComponentToCalc =
                         agaCalcToUse.GetInput(gasComponentId);
                     var oldLineGasComponent = (double) lineGasComponentToCalc.Value;
-                    lineGasComponentToCalc.Units = FactorUnits.Use_FractionFormat;
+                    lineGasComponentToCalc.Units = FactorUnits.PerCent;
                     // When AGA 8 also supplies the standard density, this is the same input as
                     // above. Setting it again to the same value leaves the result unchanged.
                     lineGasComponentToCalc.Value = minusX; //Must be done on main standard for correct line density.
@@ -1599,9 +1599,9 @@ namespace Mitevik.UncertaintyPlus.Library
                     // Restore value and units on both sub-calculations. Skipping this would leave
                     // later outputs computed from a perturbed composition.
                     gasComponentToCalc.Value = midGas;
-                    gasComponentToCalc.Units = FactorUnits.Use_MoleFraction|FactorUnits.Simple_Fraction;
+                    gasComponentToCalc.Units = FactorUnits.Decimal|FactorUnits.Decimal;
                     lineGasComponentToCalc.Value = oldLineGasComponent;
-                    lineGasComponentToCalc.Units = FactorUnits.Use_MoleFraction|FactorUnits.Simple_Fraction;
+                    lineGasComponentToCalc.Units = FactorUnits.Decimal|FactorUnits.Decimal;
                 }
                 else if (index == 22 || index == 23) //Pressure or Temperature
                 {

@@ -26,7 +26,7 @@ namespace Mitevik.UncertaintyPlus.Library
                               0,
                               false,
                               new UTFactor(),
-                              FactorUnits.Null);                
+                              FactorUnits.PerCent);                
             }
         }
 

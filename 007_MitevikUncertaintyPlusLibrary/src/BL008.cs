@@ -158,9 +158,9 @@ namespace Mitevik.UncertaintyPlus.Library
         }
         override protected void InitInputs()
         {
-            kfactor = base.AddInput(INPUTS, "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.none);
-            ueosInput = base.AddInput(INPUTS, "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.percent);
-            basePressure = base.AddInput(INPUTS, "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bara);
+            kfactor = base.AddInput(INPUTS, "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            ueosInput = base.AddInput(INPUTS, "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            basePressure = base.AddInput(INPUTS, "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
             base.InitInputs();
         }
         override protected void InitConstants() { }
@@ -170,47 +170,47 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each coefficient is the sensitivity for one component, evaluated with that
             // component's uncertainty. A zero uncertainty yields a coefficient of 0 without
             // touching the sub-calculation.
-            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, (double)methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, (double)ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, (double)propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, (double)nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, (double)iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, (double)nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, (double)iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, (double)neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, (double)nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, (double)nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, (double)nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, (double)nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, (double)nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, (double)nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, (double)carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, (double)hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, (double)waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, (double)hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, (double)heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, (double)argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, (double)carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, (double)oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.none);
-            AddOutput("Coefficients", "c22", () => 1, false, new UTScalar(), ScalarUnits.none);
+            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, (double)methaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, (double)ethaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, (double)propaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, (double)nButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, (double)iButaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, (double)nPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, (double)iPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => CalculateSensitivity(7, (double)neoPentaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, (double)nHexaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => CalculateSensitivity(9, (double)nHeptaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => CalculateSensitivity(10, (double)nOctaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => CalculateSensitivity(11, (double)nNonaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => CalculateSensitivity(12, (double)nDecaneMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, (double)nitrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => CalculateSensitivity(14, (double)carbonDioxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => CalculateSensitivity(15, (double)hydrogenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => CalculateSensitivity(16, (double)waterMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => CalculateSensitivity(17, (double)hydrogenSulphideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => CalculateSensitivity(18, (double)heliumMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => CalculateSensitivity(19, (double)argonMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => CalculateSensitivity(20, (double)carbonMonoxideMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, (double)oxygenMolInput.InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c22", () => 1, false, new UTScalar(), ScalarUnits.Scalar);
 
             // The volume and mass outputs both call the same CalculateCalorificValue. It returns
             // whichever basis the CalVal option selects, so only the output matching that option
             // carries its stated unit.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "CVvol", "CV volume", () => CalculateCalorificValue(), true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJPerSCM),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsCVvol", "Absolute uncertainty in volumetric calorfic value", () => BlockCalculations()[0][2], true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJPerSCM),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsCVvol", "Absolute uncertainty in volumetric calorfic value", () => BlockCalculations()[0][0], true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJPerSCM),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelCVvol", "Relative uncertainty in volumetric calorfic value", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.percent)
+                Value = AddOutput("Outputs", "CVvol", "CV volume", () => CalculateCalorificValue(), true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsCVvol", "Absolute uncertainty in volumetric calorfic value", () => BlockCalculations()[0][2], true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsCVvol", "Absolute uncertainty in volumetric calorfic value", () => BlockCalculations()[0][0], true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelCVvol", "Relative uncertainty in volumetric calorfic value", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "CVmass", "CV mass", () => CalculateCalorificValue(), true, new UTEnergyPerMass(), EnergyPerMassUnits.MJPerKg),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsCVmass", "Absolute uncertainty in mass calorfic value", () => BlockCalculations()[0][2], true, new UTEnergyPerMass(), EnergyPerMassUnits.MJPerKg),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsCVmass", "Absolute uncertainty in mass calorfic value", () => BlockCalculations()[0][0], true, new UTEnergyPerMass(), EnergyPerMassUnits.MJPerKg),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "RelAbsCVmass", "Relative uncertainty in mass calorfic value", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.percent)
+                Value = AddOutput("Outputs", "CVmass", "CV mass", () => CalculateCalorificValue(), true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsCVmass", "Absolute uncertainty in mass calorfic value", () => BlockCalculations()[0][2], true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsCVmass", "Absolute uncertainty in mass calorfic value", () => BlockCalculations()[0][0], true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "RelAbsCVmass", "Relative uncertainty in mass calorfic value", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
         override protected void InitActivations()
@@ -255,33 +255,33 @@ namespace Mitevik.UncertaintyPlus.Library
             // The calorific value in MJ units for the chosen basis. It turns the relative
             // equation-of-state uncertainty into an absolute one and is the reference for the
             // relative result.
-            var relativeness = GetOptionGroup(CALORIFIC_VALUE).GetOption("Vol").BoolValue ? GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJPerSCM] : GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.MJPerKg];
+            var relativeness = GetOptionGroup(CALORIFIC_VALUE).GetOption("Vol").BoolValue ? GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3] : GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.MJperKg];
             double ueos = (double)ueosInput.InputUnit;
             // Component uncertainties are listed in percent, in the fixed component order, with
             // the equation-of-state term as the 23rd entry. For example, 0.1 % on a CV of 40 MJ/m³
             // gives 0.04 in the last slot.
-            double[] m = { (double)methaneMolInput.InputUnit[FactorUnits.percent],
-            (double)ethaneMolInput.InputUnit[FactorUnits.percent],
-            (double)propaneMolInput.InputUnit[FactorUnits.percent],
-            (double)nButaneMolInput.InputUnit[FactorUnits.percent],
-            (double)iButaneMolInput.InputUnit[FactorUnits.percent],
-            (double)nPentaneMolInput.InputUnit[FactorUnits.percent],
-            (double)iPentaneMolInput.InputUnit[FactorUnits.percent],
-            (double)neoPentaneMolInput.InputUnit[FactorUnits.percent],
-            (double)nHexaneMolInput.InputUnit[FactorUnits.percent],
-            (double)nHeptaneMolInput.InputUnit[FactorUnits.percent],
-            (double)nOctaneMolInput.InputUnit[FactorUnits.percent],
-            (double)nNonaneMolInput.InputUnit[FactorUnits.percent],
-            (double)nDecaneMolInput.InputUnit[FactorUnits.percent],
-            (double)nitrogenMolInput.InputUnit[FactorUnits.percent],
-            (double)carbonDioxideMolInput.InputUnit[FactorUnits.percent],
-            (double)hydrogenMolInput.InputUnit[FactorUnits.percent],
-            (double)waterMolInput.InputUnit[FactorUnits.percent],
-            (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.percent],
-            (double)heliumMolInput.InputUnit[FactorUnits.percent],
-            (double)argonMolInput.InputUnit[FactorUnits.percent],
-            (double)carbonMonoxideMolInput.InputUnit[FactorUnits.percent],
-            (double)oxygenMolInput.InputUnit[FactorUnits.percent],
+            double[] m = { (double)methaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)ethaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)propaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)nButaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)iButaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+            (double)nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+            (double)carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+            (double)hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+            (double)waterMolInput.InputUnit[FactorUnits.PerCent],
+            (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+            (double)heliumMolInput.InputUnit[FactorUnits.PerCent],
+            (double)argonMolInput.InputUnit[FactorUnits.PerCent],
+            (double)carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+            (double)oxygenMolInput.InputUnit[FactorUnits.PerCent],
             ueos * relativeness };
             // The sensitivities line up index for index with m. c22 is a constant 1 because the
             // equation-of-state term is already in calorific value units.
@@ -699,277 +699,277 @@ namespace Mitevik.UncertaintyPlus.Library
             // API has no volume/mass option, so it always gets volume units.
             if (GetOptionGroup(CALORIFIC_VALUE).GetOption("Vol").BoolValue || GetOptionGroup("Calc").GetOption("API").BoolValue)
             {
-                unit = " " + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MJPerSCM);
+                unit = " " + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MJperm3);
             }
             else
             {
-                unit = " " + EnumHelper.GetDescription(EnergyPerMassUnits.MJPerKg);
+                unit = " " + EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg);
             }
 
             //one for each available input
             DataRow row = tbl.NewRow();
             row[0] = "CH₄";
             row[1] = methaneInput.Name;
-            row[2] = methaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[0];
-            row[5] = (methaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[0]) + percent;
+            row[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + percent;
             row[6] = u_i[0];
-            row[7] = (methaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[0] * u_i[0]) + unit;
+            row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * u_i[0]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(methaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[0] * u_i[0], 2);
+            sum += Math.Pow(methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * u_i[0], 2);
 
             row = tbl.NewRow();
             row[0] = "C₂H₆";
             row[1] = ethaneInput.Name;
-            row[2] = ethaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[1];
-            row[5] = (ethaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[1]) + percent;
+            row[5] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + percent;
             row[6] = u_i[1];
-            row[7] = (ethaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[1] * u_i[1]) + unit;
+            row[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * u_i[1]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(ethaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[1] * u_i[1], 2);
+            sum += Math.Pow(ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * u_i[1], 2);
 
             row = tbl.NewRow();
             row[0] = "C₃H₈";
             row[1] = propaneInput.Name;
-            row[2] = propaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[2];
-            row[5] = (propaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[2]).ToString() + percent;
+            row[5] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]).ToString() + percent;
             row[6] = u_i[2];
-            row[7] = (propaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[2] * u_i[2]) + unit;
+            row[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * u_i[2]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(propaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[2] * u_i[2], 2);
+            sum += Math.Pow(propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * u_i[2], 2);
 
             row = tbl.NewRow();
             row[0] = "nC₄H₁₀";
             row[1] = nButaneInput.Name;
-            row[2] = nButaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[3];
-            row[5] = (nButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[3]) + percent;
+            row[5] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + percent;
             row[6] = u_i[3];
-            row[7] = (nButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[3] * u_i[3]) + unit;
+            row[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * u_i[3]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(nButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[3] * u_i[3], 2);
+            sum += Math.Pow(nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * u_i[3], 2);
 
             row = tbl.NewRow();
             row[0] = "iC₄H₁₀";
             row[1] = iButaneInput.Name;
-            row[2] = iButaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[4];
-            row[5] = (iButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[4]) + percent;
+            row[5] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + percent;
             row[6] = u_i[4];
-            row[7] = (iButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[4] * u_i[4]) + unit;
+            row[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * u_i[4]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(iButaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[4] * u_i[4], 2);
+            sum += Math.Pow(iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * u_i[4], 2);
 
             row = tbl.NewRow();
             row[0] = "nC₅H₁₂";
             row[1] = nPentaneInput.Name;
-            row[2] = nPentaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[5];
-            row[5] = (nPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[5]) + percent;
+            row[5] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + percent;
             row[6] = u_i[5];
-            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[5] * u_i[5]) + unit;
+            row[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * u_i[5]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(nPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[5] * u_i[5], 2);
+            sum += Math.Pow(nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * u_i[5], 2);
 
             row = tbl.NewRow();
             row[0] = "iC₅H₁₂";
             row[1] = iPentaneInput.Name;
-            row[2] = iPentaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[6];
-            row[5] = (iPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[6]) + percent;
+            row[5] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + percent;
             row[6] = u_i[6];
-            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[6] * u_i[6]) + unit;
+            row[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * u_i[6]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(iPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[6] * u_i[6], 2);
+            sum += Math.Pow(iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * u_i[6], 2);
 
             row = tbl.NewRow();
             row[0] = "neoC₅H₁₂";
             row[1] = neoPentaneInput.Name;
-            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[7];
-            row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[7]) + percent;
+            row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + percent;
             row[6] = u_i[7];
-            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[7] * u_i[7]) + unit;
+            row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * u_i[7]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(neoPentaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[7] * u_i[7], 2);
+            sum += Math.Pow(neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * u_i[7], 2);
 
             row = tbl.NewRow();
             row[0] = "nC₆H₁₄";
             row[1] = nHexaneInput.Name;
-            row[2] = nHexaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[8];
-            row[5] = (nHexaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[8]) + percent;
+            row[5] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + percent;
             row[6] = u_i[8];
-            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[8] * u_i[8]) + unit;
+            row[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * u_i[8]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(nHexaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[8] * u_i[8], 2);
+            sum += Math.Pow(nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * u_i[8], 2);
 
             row = tbl.NewRow();
             row[0] = "nC₇H₁₆";
             row[1] = nHeptaneInput.Name;
-            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[9];
-            row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[9]) + percent;
+            row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + percent;
             row[6] = u_i[9];
-            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[9] * u_i[9]) + unit;
+            row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * u_i[9]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(nHeptaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[9] * u_i[9], 2);
+            sum += Math.Pow(nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * u_i[9], 2);
 
             row = tbl.NewRow();
             row[0] = "nC₈H₁₈";
             row[1] = nOctaneInput.Name;
-            row[2] = nOctaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[10];
-            row[5] = (nOctaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[10]) + percent;
+            row[5] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + percent;
             row[6] = u_i[10];
-            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[10] * u_i[10]) + unit;
+            row[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * u_i[10]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(nOctaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[10] * u_i[10], 2);
+            sum += Math.Pow(nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * u_i[10], 2);
 
             row = tbl.NewRow();
             row[0] = "nC₉H₂₀";
             row[1] = nNonaneInput.Name;
-            row[2] = nNonaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[11];
-            row[5] = (nNonaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[11]) + percent;
+            row[5] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + percent;
             row[6] = u_i[11];
-            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[11] * u_i[11]) + unit;
+            row[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * u_i[11]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(nNonaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[11] * u_i[11], 2);
+            sum += Math.Pow(nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * u_i[11], 2);
 
             row = tbl.NewRow();
             row[0] = "nC₁₀H₂₂";
             row[1] = nDecaneInput.Name;
-            row[2] = nDecaneMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[12];
-            row[5] = (nDecaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[12]) + percent;
+            row[5] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + percent;
             row[6] = u_i[12];
-            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[12] * u_i[12]) + unit;
+            row[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * u_i[12]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(nDecaneMolInput.InputUnit[FactorUnits.percent] / PD_Div[12] * u_i[12], 2);
+            sum += Math.Pow(nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * u_i[12], 2);
 
             row = tbl.NewRow();
             row[0] = "N₂";
             row[1] = nitrogenInput.Name;
-            row[2] = nitrogenMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[13];
-            row[5] = (nitrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[13]) + percent;
+            row[5] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + percent;
             row[6] = u_i[13];
-            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[13] * u_i[13]) + unit;
+            row[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * u_i[13]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(nitrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[13] * u_i[13], 2);
+            sum += Math.Pow(nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * u_i[13], 2);
 
             row = tbl.NewRow();
             row[0] = "CO₂";
             row[1] = carbonDioxideInput.Name;
-            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[14];
-            row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[14]) + percent;
+            row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + percent;
             row[6] = u_i[14];
-            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[14] * u_i[14]) + unit;
+            row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * u_i[14]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(carbonDioxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[14] * u_i[14], 2);
+            sum += Math.Pow(carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * u_i[14], 2);
 
             row = tbl.NewRow();
             row[0] = "H₂";
             row[1] = hydrogenInput.Name;
-            row[2] = hydrogenMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[15];
-            row[5] = (hydrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[15]) + percent;
+            row[5] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + percent;
             row[6] = u_i[15];
-            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[15] * u_i[15]) + unit;
+            row[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * u_i[15]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(hydrogenMolInput.InputUnit[FactorUnits.percent] / PD_Div[15] * u_i[15], 2);
+            sum += Math.Pow(hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * u_i[15], 2);
 
             row = tbl.NewRow();
             row[0] = "H₂O";
             row[1] = waterInput.Name;
-            row[2] = waterMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[16];
-            row[5] = (waterMolInput.InputUnit[FactorUnits.percent] / PD_Div[16]) + percent;
+            row[5] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + percent;
             row[6] = u_i[16];
-            row[7] = (waterMolInput.InputUnit[FactorUnits.percent] / PD_Div[16] * u_i[16]) + unit;
+            row[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * u_i[16]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(waterMolInput.InputUnit[FactorUnits.percent] / PD_Div[16] * u_i[16], 2);
+            sum += Math.Pow(waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * u_i[16], 2);
 
             row = tbl.NewRow();
             row[0] = "H₂S";
             row[1] = hydrogenSulphideInput.Name;
-            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[17];
-            row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.percent] / PD_Div[17]) + percent;
+            row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + percent;
             row[6] = u_i[17];
-            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.percent] / PD_Div[17] * u_i[17]) + unit;
+            row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * u_i[17]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(hydrogenSulphideMolInput.InputUnit[FactorUnits.percent] / PD_Div[17] * u_i[17], 2);
+            sum += Math.Pow(hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * u_i[17], 2);
 
             row = tbl.NewRow();
             row[0] = "He";
             row[1] = heliumInput.Name;
-            row[2] = heliumMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[18];
-            row[5] = (heliumMolInput.InputUnit[FactorUnits.percent] / PD_Div[18]) + percent;
+            row[5] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + percent;
             row[6] = u_i[18];
-            row[7] = (heliumMolInput.InputUnit[FactorUnits.percent] / PD_Div[18] * u_i[18]) + unit;
+            row[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * u_i[18]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(heliumMolInput.InputUnit[FactorUnits.percent] / PD_Div[18] * u_i[18], 2);
+            sum += Math.Pow(heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * u_i[18], 2);
 
             row = tbl.NewRow();
             row[0] = "Ar";
             row[1] = argonInput.Name;
-            row[2] = argonMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[19];
-            row[5] = (argonMolInput.InputUnit[FactorUnits.percent] / PD_Div[19]) + percent;
+            row[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + percent;
             row[6] = u_i[19];
-            row[7] = (argonMolInput.InputUnit[FactorUnits.percent] / PD_Div[19] * u_i[19]) + unit;
+            row[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * u_i[19]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(argonMolInput.InputUnit[FactorUnits.percent] / PD_Div[19] * u_i[19], 2);
+            sum += Math.Pow(argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * u_i[19], 2);
 
             row = tbl.NewRow();
             row[0] = "CO";
             row[1] = carbonMonoxideInput.Name;
-            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[20];
-            row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[20]) + percent;
+            row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) + percent;
             row[6] = u_i[20];
-            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[20] * u_i[20]) + unit;
+            row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * u_i[20]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(carbonMonoxideMolInput.InputUnit[FactorUnits.percent] / PD_Div[20] * u_i[20], 2);
+            sum += Math.Pow(carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * u_i[20], 2);
 
             row = tbl.NewRow();
             row[0] = "O₂";
             row[1] = oxygenInput.Name;
-            row[2] = oxygenMolInput.InputUnit[FactorUnits.percent] + percent;
+            row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + percent;
             row[3] = "Normal";
             row[4] = PD_Div[21];
-            row[5] = (oxygenMolInput.InputUnit[FactorUnits.percent] / PD_Div[21]) + percent;
+            row[5] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + percent;
             row[6] = u_i[21];
-            row[7] = (oxygenMolInput.InputUnit[FactorUnits.percent] / PD_Div[21] * u_i[21]) + unit;
+            row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * u_i[21]) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(oxygenMolInput.InputUnit[FactorUnits.percent] / PD_Div[21] * u_i[21], 2);
+            sum += Math.Pow(oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * u_i[21], 2);
 
             // This is the absolute equation-of-state uncertainty in MJ units, taken from
             // BlockCalculations.
@@ -1011,32 +1011,32 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (GetOptionGroup(CALORIFIC_VALUE).GetOption("Vol").BoolValue || GetOptionGroup("Calc").GetOption("API").BoolValue)
             {
-                unit = EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MJPerSCM);
+                unit = EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MJperm3);
                 var row = tbl.NewRow();
 
                 row[0] = "U(CVv)";
                 row[1] = "Volumetric calorific value";
-                row[2] = $"{(double)GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJPerSCM]} {unit}";
-                row[3] = $"{(double)GetOutput("StdAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJPerSCM]} {unit}";
+                row[2] = $"{(double)GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
+                row[3] = $"{(double)GetOutput("StdAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = $"{(double)GetOutput("ExpAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJPerSCM]} {unit}";
-                row[7] = $"{(double)GetOutput("ExpRelCVvol").OutputUnit[FactorUnits.percent]}" + " %";
+                row[6] = $"{(double)GetOutput("ExpAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
+                row[7] = $"{(double)GetOutput("ExpRelCVvol").OutputUnit[FactorUnits.PerCent]}" + " %";
                 tbl.Rows.Add(row);
             }
             else
             {
-                unit = EnumHelper.GetDescription(EnergyPerMassUnits.MJPerKg);
+                unit = EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg);
                 var row = tbl.NewRow();
 
                 row[0] = "U(CVm)";
                 row[1] = "Mass calorific value";
-                row[2] = $"{(double)GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.MJPerKg]} {unit}";
-                row[3] = $"{(double)GetOutput("StdAbsCVmass").OutputUnit[EnergyPerMassUnits.MJPerKg]} {unit}";
+                row[2] = $"{(double)GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
+                row[3] = $"{(double)GetOutput("StdAbsCVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = $"{(double)GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.MJPerKg]} {unit}";
-                row[7] = $"{(double)GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.percent]}" + " %";
+                row[6] = $"{(double)GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
+                row[7] = $"{(double)GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.PerCent]}" + " %";
                 tbl.Rows.Add(row);
             }
             return tbl;
@@ -1082,7 +1082,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // sub-calculation would see a shifted composition.
                 Input input = calculation.GetInput(subCalcInputId);
                 double currentValue = input.Value;
-                input.Units = FactorUnits.percent;
+                input.Units = FactorUnits.PerCent;
                 // Using this up-down method will improve accuracy.
                 // The values to theoretically be Confidence Level 68.27%.
                 double upPertubation = (uncertaintyValue * 100) / PD_Div[index];
@@ -1101,7 +1101,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // read in ratio units, so it is written back while the input is still in its
                 // original state for this call.
                 input.Value = currentValue;
-                input.Units = FactorUnits.ratio;
+                input.Units = FactorUnits.Decimal;
             }
             return result;
         }

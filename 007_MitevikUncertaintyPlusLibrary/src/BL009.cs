@@ -159,16 +159,16 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             base.InitInputs();
-            this.kfactor = this.AddInput("Inputs", "B010_KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Dimensionless);
+            this.kfactor = this.AddInput("Inputs", "B010_KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             // The 1.01325 bar default is one standard atmosphere.
-            this.basePressure = this.AddInput("Inputs", "B010_BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.BarAbsolute);
-            this.ueosInput = this.AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, hideInExport: true, unitType: new UTFactor(), units: FactorUnits.Unit);
+            this.basePressure = this.AddInput("Inputs", "B010_BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            this.ueosInput = this.AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, hideInExport: true, unitType: new UTFactor(), units: FactorUnits.PerCent);
 
-            var previousCalcInput = this.AddInput("Inputs", "B010_VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Dimensionless);
+            var previousCalcInput = this.AddInput("Inputs", "B010_VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Scalar);
             previousCalcInput.Description = "** For B010 - Will come from B007 **";
-            previousCalcInput = this.AddInput("Inputs", "B010_U_EOS_den", "Uncertainty in VCF equation", 0.1, hideInExport: true, unitType: new UTFactor(), units: FactorUnits.Unit);
+            previousCalcInput = this.AddInput("Inputs", "B010_U_EOS_den", "Uncertainty in VCF equation", 0.1, hideInExport: true, unitType: new UTFactor(), units: FactorUnits.PerCent);
             previousCalcInput.Description = "** For B010 -  Will come from B007 **";
-            previousCalcInput = this.AddInput("Inputs", "B010_U_press", "Uncertainty in pressure", 0, hideInExport: true, unitType: new UTPressureU(), units: PressureUUnits.BarAbsolute);
+            previousCalcInput = this.AddInput("Inputs", "B010_U_press", "Uncertainty in pressure", 0, hideInExport: true, unitType: new UTPressureU(), units: PressureUUnits.bar);
             previousCalcInput.Description = "** For B010 -  Will come from B001 **";
             previousCalcInput = this.AddInput("Inputs", "B010_U_temp", "Uncertainty in temperature", 0, hideInExport: true, unitType: new UTTemperatureDifference(), units: TemperatureDifferenceUnits.Kelvin);
             previousCalcInput.Description = "** For B010 -  Will come from B003 **";
@@ -187,7 +187,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitIntermediates()
         {
-            this.AddIntermediate("Intermediate", "CV", () => this.BlockCalculations()[4][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulePerCubicMetre);
+            this.AddIntermediate("Intermediate", "CV", () => this.BlockCalculations()[4][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
         }
 
         /// <summary>
@@ -202,32 +202,32 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each coefficient passes the component's index into the full PD_Div and composition
             // numbering, the composition value and its mole uncertainty. Indices 7, 9–12 and 14–20
             // have no coefficient here.
-            this.AddOutput("Coefficients", "B010_c0", () => this.CalculateSensitivity(0, this.methaneInput.InputUnit[FactorUnits.Unit], this.methaneMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c1", () => this.CalculateSensitivity(1, this.ethaneInput.InputUnit[FactorUnits.Unit], this.ethaneMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c2", () => this.CalculateSensitivity(2, this.propaneInput.InputUnit[FactorUnits.Unit], this.propaneMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c3", () => this.CalculateSensitivity(3, this.nButaneInput.InputUnit[FactorUnits.Unit], this.nButaneMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c4", () => this.CalculateSensitivity(4, this.iButaneInput.InputUnit[FactorUnits.Unit], this.iButaneMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c5", () => this.CalculateSensitivity(5, this.nPentaneInput.InputUnit[FactorUnits.Unit], this.nPentaneMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c6", () => this.CalculateSensitivity(6, this.iPentaneInput.InputUnit[FactorUnits.Unit], this.iPentaneMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c8", () => this.CalculateSensitivity(8, this.nHexaneInput.InputUnit[FactorUnits.Unit], this.nHexaneMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c13", () => this.CalculateSensitivity(13, this.nitrogenInput.InputUnit[FactorUnits.Unit], this.nitrogenMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c21", () => this.CalculateSensitivity(21, this.oxygenInput.InputUnit[FactorUnits.Unit], this.oxygenMolInput.InputUnit[FactorUnits.Unit]), false, new UTScalar(), ScalarUnits.Dimensionless);
+            this.AddOutput("Coefficients", "B010_c0", () => this.CalculateSensitivity(0, this.methaneInput.InputUnit[FactorUnits.PerCent], this.methaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c1", () => this.CalculateSensitivity(1, this.ethaneInput.InputUnit[FactorUnits.PerCent], this.ethaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c2", () => this.CalculateSensitivity(2, this.propaneInput.InputUnit[FactorUnits.PerCent], this.propaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c3", () => this.CalculateSensitivity(3, this.nButaneInput.InputUnit[FactorUnits.PerCent], this.nButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c4", () => this.CalculateSensitivity(4, this.iButaneInput.InputUnit[FactorUnits.PerCent], this.iButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c5", () => this.CalculateSensitivity(5, this.nPentaneInput.InputUnit[FactorUnits.PerCent], this.nPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c6", () => this.CalculateSensitivity(6, this.iPentaneInput.InputUnit[FactorUnits.PerCent], this.iPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c8", () => this.CalculateSensitivity(8, this.nHexaneInput.InputUnit[FactorUnits.PerCent], this.nHexaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c13", () => this.CalculateSensitivity(13, this.nitrogenInput.InputUnit[FactorUnits.PerCent], this.nitrogenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c21", () => this.CalculateSensitivity(21, this.oxygenInput.InputUnit[FactorUnits.PerCent], this.oxygenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
             // Index 22 is pressure and 23 is temperature. The uncertainties come from the
             // B010_U_press and B010_U_temp inputs.
-            this.AddOutput("Coefficients", "B010_c22", () => this.CalculateSensitivity(22, this.GetInput("LinePress").InputUnit[PressureUUnits.BarAbsolute], this.GetInput("B010_U_press").InputUnit[PressureUUnits.BarAbsolute]), false, new UTScalar(), ScalarUnits.Dimensionless);
-            this.AddOutput("Coefficients", "B010_c23", () => this.CalculateSensitivity(23, (double)this.GetInput("LineTemp").InputUnit, (double)this.GetInput("B010_U_temp").InputUnit), false, new UTScalar(), ScalarUnits.Dimensionless);
+            this.AddOutput("Coefficients", "B010_c22", () => this.CalculateSensitivity(22, this.GetInput("LinePress").InputUnit[PressureUUnits.bar], this.GetInput("B010_U_press").InputUnit[PressureUUnits.bar]), false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddOutput("Coefficients", "B010_c23", () => this.CalculateSensitivity(23, (double)this.GetInput("LineTemp").InputUnit, (double)this.GetInput("B010_U_temp").InputUnit), false, new UTScalar(), ScalarUnits.Scalar);
             // The equation-of-state term is already an absolute ECF uncertainty, so its
             // sensitivity is 1.
-            this.AddOutput("Coefficients", "B010_c24", () => 1, false, new UTScalar(), ScalarUnits.Dimensionless);
+            this.AddOutput("Coefficients", "B010_c24", () => 1, false, new UTScalar(), ScalarUnits.Scalar);
             #endregion
 
-            this.AddOutput("Outputs", "B010_CVvol", "Calorific Value (Volumetric)", () => this.CalculateCalorificValue(), false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulePerCubicMetre);
+            this.AddOutput("Outputs", "B010_CVvol", "Calorific Value (Volumetric)", () => this.CalculateCalorificValue(), false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
             this._outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "ECF", () => this.BlockCalculations()[0][3], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulePerCubicMetre),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdAbsECF", "Absolute uncertainty in ECF (Standard)", () => this.BlockCalculations()[0][2], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulePerCubicMetre),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "ExpAbsECF", "Absolute uncertainty in ECF (Expanded)", () => this.BlockCalculations()[0][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulePerCubicMetre),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "RelAbsECF", "Relative uncertainty in ECF (Expanded)", () => this.BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Unit),
+                Value = this.AddOutput("Outputs", "ECF", () => this.BlockCalculations()[0][3], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdAbsECF", "Absolute uncertainty in ECF (Standard)", () => this.BlockCalculations()[0][2], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "ExpAbsECF", "Absolute uncertainty in ECF (Expanded)", () => this.BlockCalculations()[0][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "RelAbsECF", "Relative uncertainty in ECF (Expanded)", () => this.BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent),
             });
         }
 
@@ -275,17 +275,17 @@ namespace Mitevik.UncertaintyPlus.Library
 
             var inputValues = new double[]
             {
-                this.methaneMolInput.InputUnit[FactorUnits.Unit],
-                this.ethaneMolInput.InputUnit[FactorUnits.Unit],
-                this.propaneMolInput.InputUnit[FactorUnits.Unit],
-                this.nButaneMolInput.InputUnit[FactorUnits.Unit],
-                this.iButaneMolInput.InputUnit[FactorUnits.Unit],
-                this.nPentaneMolInput.InputUnit[FactorUnits.Unit],
-                this.iPentaneMolInput.InputUnit[FactorUnits.Unit],
-                this.nHexaneMolInput.InputUnit[FactorUnits.Unit],
-                this.nitrogenMolInput.InputUnit[FactorUnits.Unit],
-                this.oxygenMolInput.InputUnit[FactorUnits.Unit],
-                this.GetInput("B010_U_press").InputUnit[PressureUUnits.BarAbsolute],
+                this.methaneMolInput.InputUnit[FactorUnits.PerCent],
+                this.ethaneMolInput.InputUnit[FactorUnits.PerCent],
+                this.propaneMolInput.InputUnit[FactorUnits.PerCent],
+                this.nButaneMolInput.InputUnit[FactorUnits.PerCent],
+                this.iButaneMolInput.InputUnit[FactorUnits.PerCent],
+                this.nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                this.iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                this.nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+                this.nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+                this.oxygenMolInput.InputUnit[FactorUnits.PerCent],
+                this.GetInput("B010_U_press").InputUnit[PressureUUnits.bar],
                 (double)this.GetInput("B010_U_temp").InputUnit,
                 exp_term / 1000000,
             };
@@ -763,7 +763,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     // Switches the perturbed input to Unit so the raw value and dx are read in the
                     // same units. It is set back to Percentage at the end of this branch.
-                    input.Units = FactorUnits.Unit;
+                    input.Units = FactorUnits.PerCent;
                     // The half-step is the standard uncertainty, the uncertainty divided by its
                     // distribution divisor. For example, 0.2 with divisor 2 gives dx = 0.1, so the
                     // subcalculation is evaluated at x−0.1 and x+0.1 and the central difference
@@ -821,7 +821,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     var stdDensityInput = calculation.GetInput(id);
                     var stdDensityInitialValue = stdDensityInput.Value;
 
-                    stdDensityInput.Units = FactorUnits.Unit;
+                    stdDensityInput.Units = FactorUnits.PerCent;
                     // Recomputed with the same divisor as before, so the standard density, the LNG
                     // density and the heating value are all perturbed by the same dx.
                     dx = uncertaintyValue / this.PD_Div[index];
@@ -847,7 +847,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     
                     var initialDensityValue = densityInput.Value;
 
-                    densityInput.Units = FactorUnits.Unit;
+                    densityInput.Units = FactorUnits.PerCent;
                     densityInput.Value = value2;
 
                     double r1 = 0;
@@ -890,12 +890,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     // Reset inputs
                     input.Value = initialValue;
-                    input.Units = FactorUnits.Percentage;
+                    input.Units = FactorUnits.PerCent;
 
                     stdDensityInput.Value = stdDensityInitialValue;
-                    stdDensityInput.Units = FactorUnits.Percentage;
+                    stdDensityInput.Units = FactorUnits.PerCent;
                     densityInput.Value = initialDensityValue;
-                    densityInput.Units = FactorUnits.Percentage;
+                    densityInput.Units = FactorUnits.PerCent;
                 }
                 else if (index == 22 || index == 23)
                 {
@@ -912,7 +912,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         // perturbation in bar.
                         i = this.c180.GetInput("Pressure of Fluid");
                         div = this.pressureKfactor;
-                        i.Units = PressureUnits.BarAbsolute;
+                        i.Units = PressureUnits.bara;
                     }
                     else if (this.GetOptionGroup("Method").GetOption("COSTALD").BoolValue)
                     {
@@ -970,7 +970,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     // Reset units.
                     if (index == 2)
                     {
-                        i.Units = PressureUnits.Pascal;
+                        i.Units = PressureUnits.Pa;
                     }
                 }
             }
@@ -1108,7 +1108,7 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable dataTable = CommonFunctions.CreateInputTableAndColumns();
 
             var percentUnit = " %";
-            var cvUnit = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.MegaJoulePerCubicMetre);
+            var cvUnit = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3);
 
             // Row values are built from the same budget as the ECF outputs. partials is indexed
             // 0–12 in budget order, so hexane uses partials[7] but PD_Div[8].
@@ -1122,131 +1122,131 @@ namespace Mitevik.UncertaintyPlus.Library
             row = dataTable.NewRow();
             row[0] = "CH₄";
             row[1] = this.methaneInput.Name;
-            row[2] = this.methaneMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.methaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[0];
-            row[5] = (this.methaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[0]).ToString() + percentUnit;
+            row[5] = (this.methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0]).ToString() + percentUnit;
             row[6] = partials[0];
-            row[7] = ((this.methaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[0]) * partials[0]).ToString() + cvUnit;
+            row[7] = ((this.methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0]) * partials[0]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.methaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[0]) * partials[0], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0]) * partials[0], 2);
 
             // C2H6
             row = dataTable.NewRow();
             row[0] = "C₂H₆";
             row[1] = this.ethaneInput.Name;
-            row[2] = this.ethaneMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.ethaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[1];
-            row[5] = (this.ethaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[1]).ToString() + percentUnit;
+            row[5] = (this.ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1]).ToString() + percentUnit;
             row[6] = partials[1];
-            row[7] = ((this.ethaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[1]) * partials[1]).ToString() + cvUnit;
+            row[7] = ((this.ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1]) * partials[1]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.ethaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[1]) * partials[1], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1]) * partials[1], 2);
 
             // C3H8
             row = dataTable.NewRow();
             row[0] = "C₃H₈";
             row[1] = this.propaneInput.Name;
-            row[2] = this.propaneMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.propaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[2];
-            row[5] = (this.propaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[2]).ToString() + percentUnit;
+            row[5] = (this.propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2]).ToString() + percentUnit;
             row[6] = partials[2];
-            row[7] = ((this.propaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[2]) * partials[2]).ToString() + cvUnit;
+            row[7] = ((this.propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2]) * partials[2]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.propaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[2]) * partials[2], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2]) * partials[2], 2);
 
             // nC4H10
             row = dataTable.NewRow();
             row[0] = "nC₄H₁₀";
             row[1] = this.nButaneInput.Name;
-            row[2] = this.nButaneMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.nButaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[3];
-            row[5] = (this.nButaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[3]).ToString() + percentUnit;
+            row[5] = (this.nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3]).ToString() + percentUnit;
             row[6] = partials[3];
-            row[7] = ((this.nButaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[3]) * partials[3]).ToString() + cvUnit;
+            row[7] = ((this.nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3]) * partials[3]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.nButaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[3]) * partials[3], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3]) * partials[3], 2);
 
             // iC4H10
             row = dataTable.NewRow();
             row[0] = "iC₄H₁₀";
             row[1] = this.iButaneInput.Name;
-            row[2] = this.iButaneMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.iButaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[4];
-            row[5] = (this.iButaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[4]).ToString() + percentUnit;
+            row[5] = (this.iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4]).ToString() + percentUnit;
             row[6] = partials[4];
-            row[7] = ((this.iButaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[4]) * partials[4]).ToString() + cvUnit;
+            row[7] = ((this.iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4]) * partials[4]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.iButaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[4]) * partials[4], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4]) * partials[4], 2);
 
             // nC5H12
             row = dataTable.NewRow();
             row[0] = "nC₅H₁₂";
             row[1] = this.nPentaneInput.Name;
-            row[2] = this.nPentaneMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.nPentaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[5];
-            row[5] = (this.nPentaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[5]).ToString() + percentUnit;
+            row[5] = (this.nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5]).ToString() + percentUnit;
             row[6] = partials[5];
-            row[7] = ((this.nPentaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[5]) * partials[5]).ToString() + cvUnit;
+            row[7] = ((this.nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5]) * partials[5]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.nPentaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[5]) * partials[5], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5]) * partials[5], 2);
 
             // iC5H12
             row = dataTable.NewRow();
             row[0] = "iC₅H₁₂";
             row[1] = this.iPentaneInput.Name;
-            row[2] = this.iPentaneMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.iPentaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[6];
-            row[5] = (this.iPentaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[6]).ToString() + percentUnit;
+            row[5] = (this.iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6]).ToString() + percentUnit;
             row[6] = partials[6];
-            row[7] = ((this.iPentaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[6]) * partials[6]).ToString() + cvUnit;
+            row[7] = ((this.iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6]) * partials[6]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.iPentaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[6]) * partials[6], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6]) * partials[6], 2);
 
             // nC6H14
             row = dataTable.NewRow();
             row[0] = "nC₆H₁₄";
             row[1] = this.nHexaneInput.Name;
-            row[2] = this.nHexaneMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.nHexaneMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[8];
-            row[5] = (this.nHexaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[8]).ToString() + percentUnit;
+            row[5] = (this.nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8]).ToString() + percentUnit;
             row[6] = partials[7];
-            row[7] = ((this.nHexaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[8]) * partials[7]).ToString() + cvUnit;
+            row[7] = ((this.nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8]) * partials[7]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.nHexaneMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[8]) * partials[7], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8]) * partials[7], 2);
 
             // N2
             row = dataTable.NewRow();
             row[0] = "N₂";
             row[1] = this.nitrogenInput.Name;
-            row[2] = this.nitrogenMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.nitrogenMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[13];
-            row[5] = (this.nitrogenMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[13]).ToString() + percentUnit;
+            row[5] = (this.nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[13]).ToString() + percentUnit;
             row[6] = partials[8];
-            row[7] = ((this.nitrogenMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[13]) * partials[8]).ToString() + cvUnit;
+            row[7] = ((this.nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[13]) * partials[8]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.nitrogenMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[13]) * partials[8], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[13]) * partials[8], 2);
 
             // O2
             row = dataTable.NewRow();
             row[0] = "O₂";
             row[1] = this.oxygenInput.Name;
-            row[2] = this.oxygenMolInput.InputUnit[FactorUnits.Unit].ToString() + percentUnit;
+            row[2] = this.oxygenMolInput.InputUnit[FactorUnits.PerCent].ToString() + percentUnit;
             row[3] = "Normal";
             row[4] = this.PD_Div[21];
-            row[5] = (this.oxygenMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[21]).ToString() + percentUnit;
+            row[5] = (this.oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[21]).ToString() + percentUnit;
             row[6] = partials[9];
-            row[7] = ((this.oxygenMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[21]) * partials[9]).ToString() + cvUnit;
+            row[7] = ((this.oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[21]) * partials[9]).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((this.oxygenMolInput.InputUnit[FactorUnits.Unit] / this.PD_Div[21]) * partials[9], 2);
+            combinedAbsoluteUncertainty += Math.Pow((this.oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[21]) * partials[9], 2);
 
             // The pressure row appears only for COSTALD, so the table sum leaves pressure out when
             // the other method is selected.
@@ -1329,17 +1329,17 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable dataTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            var cvUnit = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.MegaJoulePerCubicMetre);
+            var cvUnit = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3);
 
             DataRow row = dataTable.NewRow();
             row[0] = "ECF";
             row[1] = "ECF";
-            row[2] = this.GetOutput("ECF").OutputUnit[EnergyPerVolumeUnits.MegaJoulePerCubicMetre].ToString() + cvUnit;
-            row[3] = this.GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MegaJoulePerCubicMetre].ToString() + cvUnit;
+            row[2] = this.GetOutput("ECF").OutputUnit[EnergyPerVolumeUnits.MJperm3].ToString() + cvUnit;
+            row[3] = this.GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3].ToString() + cvUnit;
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
-            row[6] = this.GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MegaJoulePerCubicMetre].ToString() + cvUnit;
-            row[7] = this.GetOutput("RelAbsECF").OutputUnit[FactorUnits.Unit].ToString() + " %";
+            row[6] = this.GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3].ToString() + cvUnit;
+            row[7] = this.GetOutput("RelAbsECF").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dataTable.Rows.Add(row);
 
             this.OutputTable = dataTable;

@@ -201,15 +201,15 @@ namespace Mitevik.UncertaintyPlus.Library
             // Passed as the base pressure to the AGA 5 and ASTM sub-calculations. AGA 5 activates
             // it only under the molar method.
             basePressure = AddInput("Inputs", "B010_BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.kPa);
-            ueosInput = AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.mol_percent);           
+            ueosInput = AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);           
             // Multiplies the calorific value in BlockCalculations to give UQv, the value reported
             // under CalcTitle.
             AddInput("Inputs", "B010_VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Scalar).Description = "** For B010 - Will come from B007 **";
             // Relative uncertainty, squared together with UEOS_bpc and B010_UEOS into the
             // equation-of-state term of the budget.
-            AddInput("Inputs", "B010_U_EOS_den", "Uncertainty in VCF equation", 0.1, true, new UTFactor(), FactorUnits.mol_percent).Description = "** For B010 -  Will come from B007 **";
+            AddInput("Inputs", "B010_U_EOS_den", "Uncertainty in VCF equation", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "** For B010 -  Will come from B007 **";
             AddInput("Inputs", "B010_U_press", "Uncertainty in pressure", 0d, true, new UTPressureU(), PressureUUnits.kPa).Description = "** For B010 -  Will come from B001 **";
-            AddInput("Inputs", "B010_U_temp", "Uncertainty in temperature", 0d, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.C).Description = "** For B010 -  Will come from B003 **";
+            AddInput("Inputs", "B010_U_temp", "Uncertainty in temperature", 0d, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius).Description = "** For B010 -  Will come from B003 **";
         }
 
         protected override void InitConstants()
@@ -228,28 +228,28 @@ namespace Mitevik.UncertaintyPlus.Library
             
             // Coefficients c0 to c21 follow the component order of Xcalori and B010_GetSubCalcId.
             // Each passes the component's concentration and its uncertainty in mol percent.
-            IOutput o = AddOutput("Coefficients", "B010_c0", () => CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.mol_percent], methaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c1", () => CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.mol_percent], ethaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c2", () => CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.mol_percent], propaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c3", () => CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.mol_percent], nButaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c4", () => CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.mol_percent], iButaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c5", () => CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.mol_percent], nPentaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c6", () => CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.mol_percent], iPentaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c7", () => CalculateSensitivity(7, neoPentaneInput.InputUnit[FactorUnits.mol_percent], neoPentaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c8", () => CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.mol_percent], nHexaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c9", () => CalculateSensitivity(9, nHeptaneInput.InputUnit[FactorUnits.mol_percent], nHeptaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c10", () => CalculateSensitivity(10, nOctaneInput.InputUnit[FactorUnits.mol_percent], nOctaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c11", () => CalculateSensitivity(11, nNonaneInput.InputUnit[FactorUnits.mol_percent], nNonaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c12", () => CalculateSensitivity(12, nDecaneInput.InputUnit[FactorUnits.mol_percent], nDecaneMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c13", () => CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.mol_percent], nitrogenMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c14", () => CalculateSensitivity(14, carbonDioxideInput.InputUnit[FactorUnits.mol_percent], carbonDioxideMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c15", () => CalculateSensitivity(15, hydrogenInput.InputUnit[FactorUnits.mol_percent], hydrogenMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c16", () => CalculateSensitivity(16, waterInput.InputUnit[FactorUnits.mol_percent], waterMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c17", () => CalculateSensitivity(17, hydrogenSulphideInput.InputUnit[FactorUnits.mol_percent], hydrogenSulphideMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c18", () => CalculateSensitivity(18, heliumInput.InputUnit[FactorUnits.mol_percent], heliumMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c19", () => CalculateSensitivity(19, argonInput.InputUnit[FactorUnits.mol_percent], argonMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c20", () => CalculateSensitivity(20, carbonMonoxideInput.InputUnit[FactorUnits.mol_percent], carbonMonoxideMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
-            o = AddOutput("Coefficients", "B010_c21", () => CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.mol_percent], oxygenMolInput.InputUnit[FactorUnits.mol_percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            IOutput o = AddOutput("Coefficients", "B010_c0", () => CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.PerCent], methaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c1", () => CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.PerCent], ethaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c2", () => CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.PerCent], propaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c3", () => CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.PerCent], nButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c4", () => CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.PerCent], iButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c5", () => CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.PerCent], nPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c6", () => CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.PerCent], iPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c7", () => CalculateSensitivity(7, neoPentaneInput.InputUnit[FactorUnits.PerCent], neoPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c8", () => CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.PerCent], nHexaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c9", () => CalculateSensitivity(9, nHeptaneInput.InputUnit[FactorUnits.PerCent], nHeptaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c10", () => CalculateSensitivity(10, nOctaneInput.InputUnit[FactorUnits.PerCent], nOctaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c11", () => CalculateSensitivity(11, nNonaneInput.InputUnit[FactorUnits.PerCent], nNonaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c12", () => CalculateSensitivity(12, nDecaneInput.InputUnit[FactorUnits.PerCent], nDecaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c13", () => CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.PerCent], nitrogenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c14", () => CalculateSensitivity(14, carbonDioxideInput.InputUnit[FactorUnits.PerCent], carbonDioxideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c15", () => CalculateSensitivity(15, hydrogenInput.InputUnit[FactorUnits.PerCent], hydrogenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c16", () => CalculateSensitivity(16, waterInput.InputUnit[FactorUnits.PerCent], waterMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c17", () => CalculateSensitivity(17, hydrogenSulphideInput.InputUnit[FactorUnits.PerCent], hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c18", () => CalculateSensitivity(18, heliumInput.InputUnit[FactorUnits.PerCent], heliumMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c19", () => CalculateSensitivity(19, argonInput.InputUnit[FactorUnits.PerCent], argonMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c20", () => CalculateSensitivity(20, carbonMonoxideInput.InputUnit[FactorUnits.PerCent], carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
+            o = AddOutput("Coefficients", "B010_c21", () => CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.PerCent], oxygenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
             // Index 22 perturbs line pressure in kPa. CalculateSensitivity switches the density
             // input to psi while it does this.
             o = AddOutput("Coefficients", "B010_c22", () => CalculateSensitivity(22, GetInput("LinePress").InputUnit[PressureUUnits.kPa], GetInput("B010_U_press").InputUnit[PressureUUnits.kPa]), false, new UTScalar(), ScalarUnits.Scalar);
@@ -260,19 +260,19 @@ namespace Mitevik.UncertaintyPlus.Library
             o = AddOutput("Coefficients", "B010_c24", () => 1, false, new UTScalar(), ScalarUnits.Scalar);
             // Evaluating this output reconfigures the selected sub-calculation from the current
             // inputs, so it always reflects the latest options.
-            o = AddOutput("Outputs", "B010_CVvol", "Calorific Value (Volumetric)", CalculateCalorificValue, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJ_per_m_3);
+            o = AddOutput("Outputs", "B010_CVvol", "Calorific Value (Volumetric)", CalculateCalorificValue, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
             var outputValues = new OutputValuesWithUncertainties();
             // Each of these four outputs runs BlockCalculations again, which reads all the
             // coefficient outputs. Index [0][3] is UQv, the calorific value multiplied by VCF.
-            o = AddOutput("Outputs", CalcTitle, "Calorific Value Of The Output Gas Stream", () => BlockCalculations()[0][3], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJ_per_m_3);
+            o = AddOutput("Outputs", CalcTitle, "Calorific Value Of The Output Gas Stream", () => BlockCalculations()[0][3], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
             outputValues.Value = o;
             // Result slots from Fun_Comb_Unc, as the comments in BlockCalculations mark them: [0]
             // expanded, [1] relative expanded, [2] standard.
-            o = AddOutput("Outputs", "StdAbsECF", "Absolute uncertainty in ECF (Standard)", () => BlockCalculations()[0][2], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJ_per_m_3);
+            o = AddOutput("Outputs", "StdAbsECF", "Absolute uncertainty in ECF (Standard)", () => BlockCalculations()[0][2], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
             outputValues.AbsoluteUncertaintyStandard = o;
-            o = AddOutput("Outputs", "ExpAbsECF", "Absolute uncertainty in ECF (Expanded)", () => BlockCalculations()[0][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJ_per_m_3);
+            o = AddOutput("Outputs", "ExpAbsECF", "Absolute uncertainty in ECF (Expanded)", () => BlockCalculations()[0][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
             outputValues.AbsoluteUncertaintyExpanded = o;
-            o = AddOutput("Outputs", "RelAbsECF", "Relative uncertainty in ECF (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.mol_percent);
+            o = AddOutput("Outputs", "RelAbsECF", "Relative uncertainty in ECF (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
             outputValues.RelativeUncertaintyExpanded = o;
             _outputValuesWithUncertainties.Add(outputValues);
         }
@@ -326,28 +326,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
             var Xcalori = new[]
             {
-                methaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                ethaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                propaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                nButaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                iButaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                nPentaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                iPentaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                neoPentaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                nHexaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                nHeptaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                nOctaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                nNonaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                nDecaneMolInput.InputUnit[FactorUnits.mol_percent] ,
-                nitrogenMolInput.InputUnit[FactorUnits.mol_percent] ,
-                carbonDioxideMolInput.InputUnit[FactorUnits.mol_percent] ,
-                hydrogenMolInput.InputUnit[FactorUnits.mol_percent] ,
-                waterMolInput.InputUnit[FactorUnits.mol_percent] ,
-                hydrogenSulphideMolInput.InputUnit[FactorUnits.mol_percent] ,
-                heliumMolInput.InputUnit[FactorUnits.mol_percent] ,
-                argonMolInput.InputUnit[FactorUnits.mol_percent] ,
-                carbonMonoxideMolInput.InputUnit[FactorUnits.mol_percent] ,
-                oxygenMolInput.InputUnit[FactorUnits.mol_percent] ,
+                methaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                ethaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                propaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                nButaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                iButaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                nPentaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                iPentaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                neoPentaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                nHexaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                nHeptaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                nOctaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                nNonaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                nDecaneMolInput.InputUnit[FactorUnits.PerCent] ,
+                nitrogenMolInput.InputUnit[FactorUnits.PerCent] ,
+                carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] ,
+                hydrogenMolInput.InputUnit[FactorUnits.PerCent] ,
+                waterMolInput.InputUnit[FactorUnits.PerCent] ,
+                hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] ,
+                heliumMolInput.InputUnit[FactorUnits.PerCent] ,
+                argonMolInput.InputUnit[FactorUnits.PerCent] ,
+                carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] ,
+                oxygenMolInput.InputUnit[FactorUnits.PerCent] ,
                 GetInput("B010_U_press").InputUnit[PressureUUnits.kPa] ,
                 (double)GetInput("B010_U_temp").InputUnit ,
                 ubc/1000000
@@ -916,7 +916,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     double prevInput = subInput.Value;
                     // The unit is switched to mol percent so that the perturbed value is in the
                     // same unit as inputValue. It is set back to percent after the calculation.
-                    subInput.Units = FactorUnits.mol_percent;
+                    subInput.Units = FactorUnits.PerCent;
                     // The half-step is the standard uncertainty. For example, u = 0.2 and a
                     // divisor of 2 give diff = 0.1, so the input is evaluated at x − 0.1 and x +
                     // 0.1.
@@ -958,7 +958,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     var subInputs = nextCalc.GetInput(subId);
                     double prevInputs = subInputs.Value;
-                    subInputs.Units = FactorUnits.mol_percent;
+                    subInputs.Units = FactorUnits.PerCent;
                     diff = uncertaintyValue / PD_Div[index];
                     inputHigh = inputValue + diff;
                     inputLow = inputValue - diff;
@@ -969,7 +969,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     // density ratio uses a consistent composition.
                     var subInput2 = c.GetInput(subId);
                     double prevInput2 = subInput2.Value;
-                    subInput2.Units = FactorUnits.mol_percent;
+                    subInput2.Units = FactorUnits.PerCent;
                     subInput2.Value = inputLow;
                     // The low ratio pairs with the low heating value (H2) and the high ratio with
                     // the high one (H1).
@@ -992,11 +992,11 @@ namespace Mitevik.UncertaintyPlus.Library
                     // Without this, the shared calculations would keep the last perturbed
                     // composition for later outputs.
                     subInput.Value = prevInput;
-                    subInput.Units = FactorUnits.percent;
+                    subInput.Units = FactorUnits.PerCent;
                     subInputs.Value = prevInputs;
-                    subInputs.Units = FactorUnits.percent;
+                    subInputs.Units = FactorUnits.PerCent;
                     subInput2.Value = prevInput2;
-                    subInput2.Units = FactorUnits.percent;
+                    subInput2.Units = FactorUnits.PerCent;
                 }
                 else if (index == 22 || index == 23) //Pressure or Temperature
                 {
@@ -1013,7 +1013,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         // The line pressure is set in psi while it is perturbed and set back to
                         // kPa at the end. The value restored is the one read after the unit
                         // change.
-                        input.Units = PressureUnits.psi;
+                        input.Units = PressureUnits.psia;
 
                     }
                     else
@@ -1451,7 +1451,7 @@ namespace Mitevik.UncertaintyPlus.Library
             string AlphaN;
 
             unitText = " " + "%";
-            newUnitText = " " + CommonFunctions.GetJsonDescriptionAttribute(EnergyPerVolumeUnits.MJ_per_m_3);
+            newUnitText = " " + CommonFunctions.GetJsonDescriptionAttribute(EnergyPerVolumeUnits.MJperm3);
 
             // Array [2] of the result holds the sensitivities. This local takes its name from the
             // column it fills, not from the divisors at [3].
@@ -1464,290 +1464,290 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow r = t.NewRow();
             r[0] = "CH₄";
             r[1] = methaneInput.Name;
-            r[2] = methaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[0];
-            AlphaN = (methaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[0]) + unitText;
+            AlphaN = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[0];
             // Contribution = (u / divisor) · c. For example, 0.2 % / 2 = 0.1 %, and with c = 0.5
             // the contribution is 0.05 MJ/m³.
-            r[7] = ((methaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[0]) * KFactor[0]) + newUnitText;
+            r[7] = ((methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) * KFactor[0]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((methaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[0]) * KFactor[0], 2);
+            sumSquared += Math.Pow((methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) * KFactor[0], 2);
 
             r = t.NewRow();
             r[0] = "C₂H₆";
             r[1] = ethaneInput.Name;
-            r[2] = ethaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[1];
-            AlphaN = (ethaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[1]) + unitText;
+            AlphaN = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[1];
-            r[7] = ((ethaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[1]) * KFactor[1]) + newUnitText;
+            r[7] = ((ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) * KFactor[1]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[1]) * KFactor[1], 2);
+            sumSquared += Math.Pow((ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) * KFactor[1], 2);
 
             r = t.NewRow();
             r[0] = "C₃H₈";
             r[1] = propaneInput.Name;
-            r[2] = propaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[2];
-            AlphaN = (propaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[2]) + unitText;
+            AlphaN = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[2];
-            r[7] = ((propaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[2]) * KFactor[2]) + newUnitText;
+            r[7] = ((propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) * KFactor[2]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((propaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[2]) * KFactor[2], 2);
+            sumSquared += Math.Pow((propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) * KFactor[2], 2);
 
             r = t.NewRow();
             r[0] = "nC₄H₁₀";
             r[1] = nButaneInput.Name;
-            r[2] = nButaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[3];
-            AlphaN = (nButaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[3]) + unitText;
+            AlphaN = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[3];
-            r[7] = ((nButaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[3]) * KFactor[3]) + newUnitText;
+            r[7] = ((nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) * KFactor[3]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[3]) * KFactor[3], 2);
+            sumSquared += Math.Pow((nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) * KFactor[3], 2);
 
             r = t.NewRow();
             r[0] = "iC₄H₁₀";
             r[1] = iButaneInput.Name;
-            r[2] = iButaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[4];
-            AlphaN = (iButaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[4]) + unitText;
+            AlphaN = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[4];
-            r[7] = ((iButaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[4]) * KFactor[4]) + newUnitText;
+            r[7] = ((iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) * KFactor[4]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[4]) * KFactor[4], 2);
+            sumSquared += Math.Pow((iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) * KFactor[4], 2);
 
             r = t.NewRow();
             r[0] = "nC₅H₁₂";
             r[1] = nPentaneInput.Name;
-            r[2] = nPentaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[5];
-            AlphaN = (nPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[5]) + unitText;
+            AlphaN = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[5];
-            r[7] = ((nPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[5]) * KFactor[5]) + newUnitText;
+            r[7] = ((nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) * KFactor[5]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[5]) * KFactor[5], 2);
+            sumSquared += Math.Pow((nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) * KFactor[5], 2);
 
             r = t.NewRow();
             r[0] = "iC₅H₁₂";
             r[1] = iPentaneInput.Name;
-            r[2] = iPentaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[6];
-            AlphaN = (iPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[6]) + unitText;
+            AlphaN = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[6];
-            r[7] = ((iPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[6]) * KFactor[6]) + newUnitText;
+            r[7] = ((iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) * KFactor[6]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[6]) * KFactor[6], 2);
+            sumSquared += Math.Pow((iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) * KFactor[6], 2);
 
             r = t.NewRow();
             r[0] = "neoC₅H₁₂";
             r[1] = neoPentaneInput.Name;
-            r[2] = neoPentaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[7];
-            AlphaN = (neoPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[7]) + unitText;
+            AlphaN = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[7];
-            r[7] = ((neoPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[7]) * KFactor[7]) + newUnitText;
+            r[7] = ((neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) * KFactor[7]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[7]) * KFactor[7], 2);
+            sumSquared += Math.Pow((neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) * KFactor[7], 2);
 
             r = t.NewRow();
             r[0] = "nC₆H₁₄";
             r[1] = nHexaneInput.Name;
-            r[2] = nHexaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[8];
-            AlphaN = (nHexaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[8]) + unitText;
+            AlphaN = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[8];
-            r[7] = ((nHexaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[8]) * KFactor[8]) + newUnitText;
+            r[7] = ((nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) * KFactor[8]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[8]) * KFactor[8], 2);
+            sumSquared += Math.Pow((nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) * KFactor[8], 2);
 
             r = t.NewRow();
             r[0] = "nC₇H₁₆";
             r[1] = nHeptaneInput.Name;
-            r[2] = nHeptaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[9];
-            AlphaN = (nHeptaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[9]) + unitText;
+            AlphaN = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[9];
-            r[7] = ((nHeptaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[9]) * KFactor[9]) + newUnitText;
+            r[7] = ((nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) * KFactor[9]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[9]) * KFactor[9], 2);
+            sumSquared += Math.Pow((nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) * KFactor[9], 2);
 
             r = t.NewRow();
             r[0] = "nC₈H₁₈";
             r[1] = nOctaneInput.Name;
-            r[2] = nOctaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[10];
-            AlphaN = (nOctaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[10]) + unitText;
+            AlphaN = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[10];
-            r[7] = ((nOctaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[10]) * KFactor[10]) + newUnitText;
+            r[7] = ((nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) * KFactor[10]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[10]) * KFactor[10], 2);
+            sumSquared += Math.Pow((nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) * KFactor[10], 2);
 
             r = t.NewRow();
             r[0] = "nC₉H₂₀";
             r[1] = nNonaneInput.Name;
-            r[2] = nNonaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[11];
-            AlphaN = (nNonaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[11]) + unitText;
+            AlphaN = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[11];
-            r[7] = ((nNonaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[11]) * KFactor[11]) + newUnitText;
+            r[7] = ((nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) * KFactor[11]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[11]) * KFactor[11], 2);
+            sumSquared += Math.Pow((nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) * KFactor[11], 2);
 
             r = t.NewRow();
             r[0] = "nC₁₀H₂₂";
             r[1] = nDecaneInput.Name;
-            r[2] = nDecaneMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[12];
-            AlphaN = (nDecaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[12]) + unitText;
+            AlphaN = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[12];
-            r[7] = ((nDecaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[12]) * KFactor[12]) + newUnitText;
+            r[7] = ((nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) * KFactor[12]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[12]) * KFactor[12], 2);
+            sumSquared += Math.Pow((nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) * KFactor[12], 2);
 
             r = t.NewRow();
             r[0] = "N₂";
             r[1] = nitrogenInput.Name;
-            r[2] = nitrogenMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[13];
-            AlphaN = (nitrogenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[13]) + unitText;
+            AlphaN = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[13];
-            r[7] = ((nitrogenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[13]) * KFactor[13]) + newUnitText;
+            r[7] = ((nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) * KFactor[13]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[13]) * KFactor[13], 2);
+            sumSquared += Math.Pow((nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) * KFactor[13], 2);
 
             r = t.NewRow();
             r[0] = "CO₂";
             r[1] = carbonDioxideInput.Name;
-            r[2] = carbonDioxideMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[14];
-            AlphaN = (carbonDioxideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[14]) + unitText;
+            AlphaN = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[14];
-            r[7] = ((carbonDioxideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[14]) * KFactor[14]) + newUnitText;
+            r[7] = ((carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) * KFactor[14]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[14]) * KFactor[14], 2);
+            sumSquared += Math.Pow((carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) * KFactor[14], 2);
 
             r = t.NewRow();
             r[0] = "H₂";
             r[1] = hydrogenInput.Name;
-            r[2] = hydrogenMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[15];
-            AlphaN = (hydrogenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[15]) + unitText;
+            AlphaN = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[15];
-            r[7] = ((hydrogenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[15]) * KFactor[15]) + newUnitText;
+            r[7] = ((hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) * KFactor[15]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[15]) * KFactor[15], 2);
+            sumSquared += Math.Pow((hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) * KFactor[15], 2);
 
             r = t.NewRow();
             r[0] = "H₂O";
             r[1] = waterInput.Name;
-            r[2] = waterMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[16];
-            AlphaN = (waterMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[16]) + unitText;
+            AlphaN = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[16];
-            r[7] = ((waterMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[16]) * KFactor[16]) + newUnitText;
+            r[7] = ((waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) * KFactor[16]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((waterMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[16]) * KFactor[16], 2);
+            sumSquared += Math.Pow((waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) * KFactor[16], 2);
 
             r = t.NewRow();
             r[0] = "H₂S";
             r[1] = hydrogenSulphideInput.Name;
-            r[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[17];
-            AlphaN = (hydrogenSulphideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[17]) + unitText;
+            AlphaN = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[17];
-            r[7] = ((hydrogenSulphideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[17]) * KFactor[17]) + newUnitText;
+            r[7] = ((hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) * KFactor[17]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[17]) * KFactor[17], 2);
+            sumSquared += Math.Pow((hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) * KFactor[17], 2);
 
             r = t.NewRow();
             r[0] = "He";
             r[1] = heliumInput.Name;
-            r[2] = heliumMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[18];
-            AlphaN = (heliumMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[18]) + unitText;
+            AlphaN = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[18];
-            r[7] = ((heliumMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[18]) * KFactor[18]) + newUnitText;
+            r[7] = ((heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) * KFactor[18]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((heliumMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[18]) * KFactor[18], 2);
+            sumSquared += Math.Pow((heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) * KFactor[18], 2);
 
             r = t.NewRow();
             r[0] = "Ar";
             r[1] = argonInput.Name;
-            r[2] = argonMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[19];
-            AlphaN = (argonMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[19]) + unitText;
+            AlphaN = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[19];
-            r[7] = ((argonMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[19]) * KFactor[19]) + newUnitText;
+            r[7] = ((argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) * KFactor[19]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((argonMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[19]) * KFactor[19], 2);
+            sumSquared += Math.Pow((argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) * KFactor[19], 2);
 
             r = t.NewRow();
             r[0] = "CO";
             r[1] = carbonMonoxideInput.Name;
-            r[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[20];
-            AlphaN = (carbonMonoxideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[20]) + unitText;
+            AlphaN = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[20];
-            r[7] = ((carbonMonoxideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[20]) * KFactor[20]) + newUnitText;
+            r[7] = ((carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) * KFactor[20]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[20]) * KFactor[20], 2);
+            sumSquared += Math.Pow((carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) * KFactor[20], 2);
 
             r = t.NewRow();
             r[0] = "O₂";
             r[1] = oxygenInput.Name;
-            r[2] = oxygenMolInput.InputUnit[FactorUnits.mol_percent] + unitText;
+            r[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + unitText;
             r[3] = "Normal";
             r[4] = PD_Div[21];
-            AlphaN = (oxygenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[21]) + unitText;
+            AlphaN = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + unitText;
             r[5] = AlphaN;
             r[6] = KFactor[21];
-            r[7] = ((oxygenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[21]) * KFactor[21]) + newUnitText;
+            r[7] = ((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) * KFactor[21]) + newUnitText;
             t.Rows.Add(r);
-            sumSquared += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.mol_percent] / PD_Div[21]) * KFactor[21], 2);
+            sumSquared += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) * KFactor[21], 2);
 
             Enum eUnit = pressureUnit.Units;
             unitText = " " + CommonFunctions.GetJsonDescriptionAttribute(eUnit);
@@ -1827,17 +1827,17 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable t = CommonFunctions.CreateOutputTableAndColumns();
 
-            string newUnitText = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.MJ_per_m_3);
+            string newUnitText = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3);
 
             DataRow r = t.NewRow();
             r[0] = CalcTitle;
             r[1] = CalcTitle;
-            r[2] = ((double)GetOutput(CalcTitle).OutputUnit[EnergyPerVolumeUnits.MJ_per_m_3]) + newUnitText;
-            r[3] = ((double)GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJ_per_m_3]) + newUnitText;
+            r[2] = ((double)GetOutput(CalcTitle).OutputUnit[EnergyPerVolumeUnits.MJperm3]) + newUnitText;
+            r[3] = ((double)GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3]) + newUnitText;
             r[4] = "Normal";
             r[5] = (double)kfactor.InputUnit;
-            r[6] = ((double)GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MJ_per_m_3]) + newUnitText;
-            r[7] = ((double)GetOutput("RelAbsECF").OutputUnit[FactorUnits.mol_percent]) + " %";
+            r[6] = ((double)GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3]) + newUnitText;
+            r[7] = ((double)GetOutput("RelAbsECF").OutputUnit[FactorUnits.PerCent]) + " %";
             t.Rows.Add(r);
 
             OutputTable = t;

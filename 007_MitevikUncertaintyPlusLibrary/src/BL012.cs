@@ -523,42 +523,42 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // Inputs
-            AddInput("Inputs", "Dens", "Density value", 800, true, new UTDensity(), DensityUnits.kilogrammePerCubicMetre).Description = "The density at which the uncertainty is estimated";
-            var Ucalref = AddInput("Inputs", "Inputs", "Ucalref", "Reference uncertainty", 0.01, false, new UTFactor(), FactorUnits.percent, () => "(of reading)");
+            AddInput("Inputs", "Dens", "Density value", 800, true, new UTDensity(), DensityUnits.Kgperm3).Description = "The density at which the uncertainty is estimated";
+            var Ucalref = AddInput("Inputs", "Inputs", "Ucalref", "Reference uncertainty", 0.01, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             Ucalref.Description = "The reference uncertainty in the calibration of the density transducer";
             Ucalref.WarningSeverity = WarningSeverity.INFORMATION;
 
-            var Ucaltol= AddInput("Inputs", "Inputs", "Ucaltol", "Calibration tolerance", 0.02, false, new UTFactor(), FactorUnits.percent, () => "(of span)");
+            var Ucaltol= AddInput("Inputs", "Inputs", "Ucaltol", "Calibration tolerance", 0.02, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)");
             Ucaltol.Description = "The tolerance/acceptance limit for the temperature element calibration";
             Ucaltol.WarningSeverity = WarningSeverity.INFORMATION;
 
-            var drift = AddInput("Inputs", "Inputs", "Drift", "Drift", 0.02, false, new UTFactor(), FactorUnits.percent, () => "(of reading)");
+            var drift = AddInput("Inputs", "Inputs", "Drift", "Drift", 0.02, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             drift.Description = "The interval between density transducer calibrations (based on calibrations not the manufacturer's specification)";
             drift.WarningSeverity = WarningSeverity.INFORMATION;
 
-            AddInput("Inputs", "Tcal", "Calibration temperature", 20, false, new UTTemperature(), TemperatureUnits.degreeCelsius).Description = "Temperature at transmitter calibration";
+            AddInput("Inputs", "Tcal", "Calibration temperature", 20, false, new UTTemperature(), TemperatureUnits.Celcius).Description = "Temperature at transmitter calibration";
             AddInput("Inputs", "Pcal", "Calibration pressure", 1, false, new UTPressureU(), PressureUUnits.bar).Description = "Pressure at transmitter calibration";
 
-            var Uinst = AddInput("Inputs", "Inputs", "Inst", "Installation effect", 0.02, false, new UTFactor(), FactorUnits.percent, () => "(of reading)");
+            var Uinst = AddInput("Inputs", "Inputs", "Inst", "Installation effect", 0.02, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             Uinst.Description = "The additional uncertainty due to installation effects (vibration, insulation levels, etc)";
             Uinst.WarningSeverity = WarningSeverity.INFORMATION;
 
-            var Usig = AddInput("Inputs", "Inputs", "Usig", "Signal conversion", 0.01, false, new UTFactor(), FactorUnits.percent, () => "(of reading)");
+            var Usig = AddInput("Inputs", "Inputs", "Usig", "Signal conversion", 0.01, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             Usig.Description = "Frequency signal conversion";
             Usig.WarningSeverity = WarningSeverity.INFORMATION;
 
             // Transmitter
-            AddInput("Transmitter", "Acc", "Accuracy", 0.025, false, new UTFactor(), FactorUnits.percent);
-            AddInput("Transmitter", "T_eff", "Temperature effect", 0.005, false, new UTDensity(), DensityUnits.kilogrammePerCubicMetre);
-            AddInput("Transmitter", "P_eff", "Pressure effect", 0.005, false, new UTDensity(), DensityUnits.kilogrammePerCubicMetre);
+            AddInput("Transmitter", "Acc", "Accuracy", 0.025, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "T_eff", "Temperature effect", 0.005, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Transmitter", "P_eff", "Pressure effect", 0.005, false, new UTDensity(), DensityUnits.Kgperm3);
 
             // This k is used only in User mode and in the output table; the calculated path takes
             // k from the data row.
-            kfactor = AddInput("Inputs", "k", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Value);
-            AddInput("Inputs", "U_p_meas", "Expanded uncertainty in density (k = 2)", 1, false, new UTDensity(), DensityUnits.kilogrammePerCubicMetre);
+            kfactor = AddInput("Inputs", "k", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "U_p_meas", "Expanded uncertainty in density (k = 2)", 1, false, new UTDensity(), DensityUnits.Kgperm3);
 
             AddInput("Inputs", "Pressure", 0, true, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Inputs", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.degreeCelsius);
+            AddInput("Inputs", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
 
         // Ask for constant variables to be added
@@ -572,10 +572,10 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "Dens", () => (double)GetInput("Dens").InputUnit, true, new UTDensity(), DensityUnits.kilogrammePerCubicMetre),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], true, new UTDensity(), DensityUnits.kilogrammePerCubicMetre),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsUnc", "Density", () => CalculateOutputs()[0][0], true, new UTDensity(), DensityUnits.kilogrammePerCubicMetre),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelUnc", "Density", () => CalculateOutputs()[0][1], true, new UTFactor(), FactorUnits.percent)
+                Value = AddOutput("Outputs", "Dens", () => (double)GetInput("Dens").InputUnit, true, new UTDensity(), DensityUnits.Kgperm3),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], true, new UTDensity(), DensityUnits.Kgperm3),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsUnc", "Density", () => CalculateOutputs()[0][0], true, new UTDensity(), DensityUnits.Kgperm3),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelUnc", "Density", () => CalculateOutputs()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -818,7 +818,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private double[] GetRowFromTable()
         {
             if (UnspecifiedOption.BoolValue)
-                return new double[] { GetInput("Acc").InputUnit[FactorUnits.percent], (double)GetInput("T_eff").InputUnit, (double)GetInput("P_eff").InputUnit, 2 };
+                return new double[] { GetInput("Acc").InputUnit[FactorUnits.PerCent], (double)GetInput("T_eff").InputUnit, (double)GetInput("P_eff").InputUnit, 2 };
 
             var dataTable = GetDataTable();
 
@@ -932,7 +932,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             DataTable table = CommonFunctions.CreateInputTableAndColumns();
 
-            string uts = " " + EnumHelper.GetDescription(DensityUnits.kilogrammePerCubicMetre);
+            string uts = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             var outputs = CalculateOutputs();
 
             // Indexes 1 and 2 are ui and the divisors from Fun_DT_Unc.
@@ -1067,7 +1067,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = $"{(double)GetOutput("ExpAbsUnc").OutputUnit[m]} {mu}";
-            dr[7] = $"{(double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.percent]} %";
+            dr[7] = $"{(double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             table.Rows.Add(dr);
 
             OutputTable = table;

@@ -66,15 +66,15 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            AddInput("Inputs", "U_RD", "Expanded uncertainty in relative density (k = 2)", 0.003, false, new UTFactor(), FactorUnits.Factor);
-            AddInput("Inputs", "Ucalref", "Reference uncertainty", 0.05, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs", "Ucaltol", "Calibration tolerance", 0.1, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs", "Drift", "Drift", 0.05, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs", "TD", "Temperature difference", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
-            AddInput("Inputs", "Uinst", "Installation", 0.2, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs", "Usig", "Signal conversion", 0.01, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "U_RD", "Expanded uncertainty in relative density (k = 2)", 0.003, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("Inputs", "Ucalref", "Reference uncertainty", 0.05, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "Ucaltol", "Calibration tolerance", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "Drift", "Drift", 0.05, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "TD", "Temperature difference", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
+            AddInput("Inputs", "Uinst", "Installation", 0.2, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "Usig", "Signal conversion", 0.01, false, new UTFactor(), FactorUnits.PerCent);
             AddInput("Inputs", "RD", "Relative density", 0.6, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Inputs", "pa", "Standard density of air", 1.225, false, new UTStandardDensity(), StandardDensityUnits.KgPerM3);
+            AddInput("Inputs", "pa", "Standard density of air", 1.225, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
         protected override void InitOutputs()
         {
@@ -97,30 +97,30 @@ namespace Mitevik.UncertaintyPlus.Library
                     {
                         var result = CalculateOutputs();
                         return result[0][1];
-                    }, true, new UTFactor(), FactorUnits.Percent),
+                    }, true, new UTFactor(), FactorUnits.PerCent),
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "StdDensity", "Standard Density",
-                    () => (double)GetInput("RD").InputUnit * (double)GetInput("pa").InputUnit, true, new UTStandardDensity(), StandardDensityUnits.KgPerM3),
+                    () => (double)GetInput("RD").InputUnit * (double)GetInput("pa").InputUnit, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "UpsStd", "Standard Uncertainty",
                     () =>
                     {
                         return GetOutput("U_RD_Std").Value * (double)GetInput("pa").InputUnit;
-                    }, true, new UTStandardDensity(), StandardDensityUnits.KgPerM3),
+                    }, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "Ups", "Absolute Uncertainty",
                     () =>
                     {
                         return GetOutput("U_RD").Value * (double)GetInput("pa").InputUnit;
-                    }, true, new UTStandardDensity(), StandardDensityUnits.KgPerM3),
+                    }, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "Upspc", "Relative uncertainty",
                     () =>
                     {
                         // Relative uncertainty is the same for standard density as for RD, because
                         // pa is treated here as having no uncertainty.
                         return (double)GetOutput("U_RD_Rel").OutputUnit;
-                    }, true, new UTFactor(), FactorUnits.Percent),
+                    }, true, new UTFactor(), FactorUnits.PerCent),
             });
         }
 
@@ -372,7 +372,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
 
-            string pa = String.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.KgPerM3));
+            string pa = String.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.Kgperm3));
 
             var outputTable = CommonFunctions.CreateOutputTableAndColumns();
             var rowOutput = outputTable.NewRow();
@@ -388,18 +388,18 @@ namespace Mitevik.UncertaintyPlus.Library
             rowOutput[6] = GetOutput("U_RD").Value;
             // Row values for RD are written as raw values, while the standard density row formats
             // numbers as strings with the kg/m³ unit appended.
-            rowOutput[7] = ((double)GetOutput("U_RD_Rel").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            rowOutput[7] = ((double)GetOutput("U_RD_Rel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(rowOutput);
 
             rowOutput = outputTable.NewRow();
             rowOutput[0] = "ps";
             rowOutput[1] = "Standard density";
-            rowOutput[2] = ((double)GetOutput("StdDensity").OutputUnit[StandardDensityUnits.KgPerM3]).ToString() + pa;
-            rowOutput[3] = ((double)GetOutput("UpsStd").OutputUnit[StandardDensityUnits.KgPerM3]).ToString() + pa;
+            rowOutput[2] = ((double)GetOutput("StdDensity").OutputUnit[StandardDensityUnits.Kgperm3]).ToString() + pa;
+            rowOutput[3] = ((double)GetOutput("UpsStd").OutputUnit[StandardDensityUnits.Kgperm3]).ToString() + pa;
             rowOutput[4] = "Normal";
             rowOutput[5] = "2";
-            rowOutput[6] = ((double)GetOutput("Ups").OutputUnit[StandardDensityUnits.KgPerM3]).ToString() + pa;
-            rowOutput[7] = ((double)GetOutput("Upspc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            rowOutput[6] = ((double)GetOutput("Ups").OutputUnit[StandardDensityUnits.Kgperm3]).ToString() + pa;
+            rowOutput[7] = ((double)GetOutput("Upspc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(rowOutput);
 
             OutputTable = outputTable;

@@ -58,41 +58,41 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
 			UncertaintyEquationOfState = AddInput("Coverage Factor", "U_EOSpc", "Uncertainty in equation of state", .3,
-				true, new UTFactor(), FactorUnits.Ratio6);
+				true, new UTFactor(), FactorUnits.PerCent);
 			AddInput("Coverage Factor", "Tb", "Base temperature", 15.0,
-				true, new UTTemperature(), TemperatureUnits.degC);
+				true, new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("Coverage Factor", "Pb", "Base pressure", 1.01325,
-				true, new UTPressureU(), PressureUUnits.bara);
+				true, new UTPressureU(), PressureUUnits.bar);
 			AddInput("Coverage Factor", "Xn", "Nitrogen", 0.9,
-				true, new UTFactor(), FactorUnits.Ratio6);
+				true, new UTFactor(), FactorUnits.PerCent);
 			AddInput("Coverage Factor", "U_Xn", "Uncertainty in nitrogen", 0.04,
-				true, new UTFactor(), FactorUnits.Ratio6);
+				true, new UTFactor(), FactorUnits.PerCent);
 			AddInput("Coverage Factor", "Xc", "Carbon dioxide", 0.9,
-				true, new UTFactor(), FactorUnits.Ratio6);
+				true, new UTFactor(), FactorUnits.PerCent);
 			AddInput("Coverage Factor", "U_Xc", "Uncertainty in carbon dioxide", 0.04,
-				true, new UTFactor(), FactorUnits.Ratio6);
+				true, new UTFactor(), FactorUnits.PerCent);
 			AddInput("Coverage Factor", "Xm", "Methane", 90,
-				false, new UTFactor(), FactorUnits.Ratio6);
+				false, new UTFactor(), FactorUnits.PerCent);
 			AddInput("Coverage Factor", "U_Xm", "Uncertainty in methane", 0.9,
-				false, new UTFactor(), FactorUnits.Ratio6);
+				false, new UTFactor(), FactorUnits.PerCent);
 			pressureInput = AddInput("Inputs", "P", "Pressure", 0.0,
-				false, new UTPressureU(), PressureUUnits.bara);
+				false, new UTPressureU(), PressureUUnits.bar);
 			temperatureInput = AddInput("Inputs", "T", "Temperature", 0.0,
-				false, new UTTemperature(), TemperatureUnits.degC);
+				false, new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("Inputs", "RD", "Relative density", 0.0,
-				false, new UTScalar(), ScalarUnits.Unitless);
+				false, new UTScalar(), ScalarUnits.Scalar);
 			uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0.0,
-				false, new UTPressureU(), PressureUUnits.bara);
+				false, new UTPressureU(), PressureUUnits.bar);
 			uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0,
-				false, new UTTemperatureDifference(), TemperatureDifferenceUnits.kelvin);
+				false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
 			AddInput("Inputs", "U_RD", "Uncertainty in relative density", 0.0,
-				false, new UTScalar(), ScalarUnits.Unitless);
+				false, new UTScalar(), ScalarUnits.Scalar);
 			AddInput("Coverage Factor", "pAir", "Density of Air", 1.225,
-				false, new UTMassPerVolume(), MassPerVolumeUnits.kgm3);
+				false, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
 			AddInput("Coverage Factor", "CV", "Calorific value", 38.6,
-				false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJNm3);
+				false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
 			AddInput("Coverage Factor", "U_CV", "Uncertainty in calorific value", 0.04,
-				false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJNm3);
+				false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
 		}
 
 		protected override void InitConstants()
@@ -118,7 +118,7 @@ namespace Mitevik.UncertaintyPlus.Library
 						// The density is recalculated on every read, with no caching.
 						return InputValues()[3][0];
 					}, true,
-					new UTDensity(), DensityUnits.kgm3),
+					new UTDensity(), DensityUnits.Kgperm3),
 
 					AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density (Standard)", () =>
 					{
@@ -126,19 +126,19 @@ namespace Mitevik.UncertaintyPlus.Library
 						// base and perturbed C178 runs every time.
 						return BlockCalculations()[2];
 					}, true,
-					new UTDensity(), DensityUnits.kgm3),
+					new UTDensity(), DensityUnits.Kgperm3),
 
 					AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density (Expanded)", () =>
 					{
 						return BlockCalculations()[0];
 					}, true,
-					new UTDensity(), DensityUnits.kgm3),
+					new UTDensity(), DensityUnits.Kgperm3),
 
 					RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density (Expanded)", () =>
 					{
 						return BlockCalculations()[1];
 					}, true,
-					new UTFactor(), FactorUnits.Ratio6)
+					new UTFactor(), FactorUnits.PerCent)
 				});
 		}
 
@@ -319,10 +319,10 @@ namespace Mitevik.UncertaintyPlus.Library
 			DataTable table = CommonFunctions.CreateInputTableAndColumns();
 
 			double sumRss = 0;
-			string densityUnit = " " + EnumHelper.GetDescription(DensityUnits.kgm3);
-			string pressureUnit = " " + EnumHelper.GetDescription(PressureUUnits.kPaa);
-			string temperatureUnit = " " + EnumHelper.GetDescription(TemperatureUnits.K);
-			string calorificValueUnit = " " + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MJNm3);
+			string densityUnit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
+			string pressureUnit = " " + EnumHelper.GetDescription(PressureUUnits.kPa);
+			string temperatureUnit = " " + EnumHelper.GetDescription(TemperatureUnits.Kelvin);
+			string calorificValueUnit = " " + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MJperm3);
 
 			// Block calculation.
 
@@ -460,7 +460,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		/// </summary>
 		private void UpdateOutputTable()
         {
-			Enum densityEnum = DensityUnits.kgm3;
+			Enum densityEnum = DensityUnits.Kgperm3;
 			string densityString = EnumHelper.GetDescription(densityEnum);
 
 			DataTable table = CommonFunctions.CreateOutputTableAndColumns();
@@ -479,7 +479,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				(double)GetOutput("ExpAbsDensity").OutputUnit[densityEnum], 
 				densityString);
 			// The Ratio6 value is formatted with a percent sign appended.
-			row[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.Ratio6]).ToString() + " %";
+			row[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
 			table.Rows.Add(row);
 			OutputTable = table;

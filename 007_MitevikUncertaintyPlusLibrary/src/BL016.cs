@@ -139,26 +139,26 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Used for the final expansion of all three results and as the divisor for the Ctl and
             // Cpl terms.
-            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Unitless);
-            this.AddInput("Inputs", "Fp", "Compressibility", 0.0, false, new UTPerPressure(), PerPressureUnits.PerBar);
-            this.AddInput("Inputs", "Omega", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
-            this.AddInput("Inputs", "K0", 0.0, false, new UTScalar(), ScalarUnits.Unitless);
-            this.AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.Unitless);
-            this.AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.Unitless);
-            this.AddInput("Inputs", "Pe", "Vapour pressure", 1.01325, false, new UTPressureU(), PressureUUnits.Bar);
-            this.AddInput("Inputs", "Pd", "Densitometer pressure", 0.0, true, new UTPressureU(), PressureUUnits.Bar);
-            this.AddInput("Inputs", "Td", "Densitometer temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celsius);
-            this.AddInput("Inputs", "U_Ctl", "Ctl model uncertainty", 0, false, new UTFactor(), FactorUnits.DecimalFraction).Description = "Uncertainty in temperature correction on fluid volume";
-            this.AddInput("Inputs", "U_Cpl", "Cpl model uncertainty", 0, false, new UTFactor(), FactorUnits.DecimalFraction).Description = "Uncertainty in pressure correction on fluid volume";
-            this.AddInput("Inputs", "Pm", "Line pressure", 0.0, false, new UTPressureU(), PressureUUnits.Bar).Description = "** Will come from B001 **";
-            this.AddInput("Inputs", "Tm", "Line temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celsius).Description = "** Will come from B003 **";
+            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "Fp", "Compressibility", 0.0, false, new UTPerPressure(), PerPressureUnits.Bar);
+            this.AddInput("Inputs", "Omega", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+            this.AddInput("Inputs", "K0", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "Pe", "Vapour pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            this.AddInput("Inputs", "Pd", "Densitometer pressure", 0.0, true, new UTPressureU(), PressureUUnits.bar);
+            this.AddInput("Inputs", "Td", "Densitometer temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            this.AddInput("Inputs", "U_Ctl", "Ctl model uncertainty", 0, false, new UTFactor(), FactorUnits.PerCent).Description = "Uncertainty in temperature correction on fluid volume";
+            this.AddInput("Inputs", "U_Cpl", "Cpl model uncertainty", 0, false, new UTFactor(), FactorUnits.PerCent).Description = "Uncertainty in pressure correction on fluid volume";
+            this.AddInput("Inputs", "Pm", "Line pressure", 0.0, false, new UTPressureU(), PressureUUnits.bar).Description = "** Will come from B001 **";
+            this.AddInput("Inputs", "Tm", "Line temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius).Description = "** Will come from B003 **";
             
-            this.AddInput("Inputs", "pd", "Measured density", 800.0, false, new UTDensity(), DensityUnits.KilogramPerMetreCubed).Description = "** Will come from B012 **";
-            this.AddInput("Inputs", "U_pressm", "Uncertainty in pressure", 0, false, new UTPressureU(), PressureUUnits.Bar).Description = "** Will come from B001 **";
-            this.AddInput("Inputs", "U_tempm", "Uncertainty in temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius).Description = "** Will come from B003 **";
-            this.AddInput("Inputs", "U_Mden", "Uncertainty in density", 0, false, new UTDensity(), DensityUnits.KilogramPerMetreCubed).Description = "** Will come from B012 **";
-            this.AddInput("Inputs", "U_pressd", "Uncertainty in densitometer pressure", 0, false, new UTPressureU(), PressureUUnits.Bar).Description = "** Will come from B001 **";
-            this.AddInput("Inputs", "U_tempd", "Uncertainty in densitometer temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius).Description = "** Will come from B003 **";
+            this.AddInput("Inputs", "pd", "Measured density", 800.0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            this.AddInput("Inputs", "U_pressm", "Uncertainty in pressure", 0, false, new UTPressureU(), PressureUUnits.bar).Description = "** Will come from B001 **";
+            this.AddInput("Inputs", "U_tempm", "Uncertainty in temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius).Description = "** Will come from B003 **";
+            this.AddInput("Inputs", "U_Mden", "Uncertainty in density", 0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            this.AddInput("Inputs", "U_pressd", "Uncertainty in densitometer pressure", 0, false, new UTPressureU(), PressureUUnits.bar).Description = "** Will come from B001 **";
+            this.AddInput("Inputs", "U_tempd", "Uncertainty in densitometer temperature", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius).Description = "** Will come from B003 **";
         }
 
         protected override void InitConstants()
@@ -176,28 +176,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // 2, 0 and 1 are value, standard absolute, expanded absolute and expanded relative.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "VCF", () => BlockCalculations()[0][3], true, new UTScalar(), ScalarUnits.Unitless),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "VCFStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.Unitless),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "VCFExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.Unitless),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "VCFExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.DecimalFraction)
+                Value = this.AddOutput("Outputs", "VCF", () => BlockCalculations()[0][3], true, new UTScalar(), ScalarUnits.Scalar),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "VCFStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.Scalar),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "VCFExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.Scalar),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "VCFExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             // Row 1 of BlockCalculations holds the line density.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "LineDen", "Line density", () => BlockCalculations()[1][3], true, new UTDensity(), DensityUnits.KilogramPerMetreCubed),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "LineDenStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTDensity(), DensityUnits.KilogramPerMetreCubed),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "LineDenExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[1][0], true, new UTDensity(), DensityUnits.KilogramPerMetreCubed),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "LineDenExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.DecimalFraction)
+                Value = this.AddOutput("Outputs", "LineDen", "Line density", () => BlockCalculations()[1][3], true, new UTDensity(), DensityUnits.Kgperm3),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "LineDenStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTDensity(), DensityUnits.Kgperm3),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "LineDenExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[1][0], true, new UTDensity(), DensityUnits.Kgperm3),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "LineDenExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             // Row 7 of BlockCalculations holds the standard density.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "StdDen", "Standard density", () => BlockCalculations()[7][3], true, new UTStandardDensity(), StandardDensityUnits.KilogramPerMetreCubed),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdDenStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[7][2], true, new UTStandardDensity(), StandardDensityUnits.KilogramPerMetreCubed),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "StdDenExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[7][0], true, new UTStandardDensity(), StandardDensityUnits.KilogramPerMetreCubed),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "StdDenExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[7][1], true, new UTFactor(), FactorUnits.DecimalFraction)
+                Value = this.AddOutput("Outputs", "StdDen", "Standard density", () => BlockCalculations()[7][3], true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdDenStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[7][2], true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "StdDenExpAbsUnc", "Expanded absolute uncertainty", () => BlockCalculations()[7][0], true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "StdDenExpRelUnc", "Expanded relative uncertainty", () => BlockCalculations()[7][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -1189,12 +1189,12 @@ namespace Mitevik.UncertaintyPlus.Library
             sens_den[0] = sens_den[0] * 100000;
             sens_den[3] = sens_den[3] * 100000;
 
-            string densityUnit = " " + EnumHelper.GetDescription(DensityUnits.KilogramPerMetreCubed);
-            string standardDensityUnits = " " + EnumHelper.GetDescription(StandardDensityUnits.KilogramPerMetreCubed);
+            string densityUnit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
+            string standardDensityUnits = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
 
             // Line pressure
-            double unc = this.GetInput("U_pressm").InputUnit[PressureUUnits.Bar];
-            string unitStr = " " + EnumHelper.GetDescription(PressureUUnits.Bar);
+            double unc = this.GetInput("U_pressm").InputUnit[PressureUUnits.bar];
+            string unitStr = " " + EnumHelper.GetDescription(PressureUUnits.bar);
             DataRow dr = VCFTable.NewRow();
             dr[0] = "Pm"; dr[1] = "Line pressure";
             dr[2] = unc.ToString() + unitStr; dr[3] = "Normal";
@@ -1217,8 +1217,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sum_conv_std_den += Math.Pow((unc / in_val[0]) * sens_den[0], 2);
 
             // Line temperature
-            unc = this.GetInput("U_tempm").InputUnit[TemperatureDifferenceUnits.Celsius];
-            unitStr = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celsius);
+            unc = this.GetInput("U_tempm").InputUnit[TemperatureDifferenceUnits.Celcius];
+            unitStr = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celcius);
             dr = VCFTable.NewRow();
             dr[0] = "Tm"; dr[1] = "Line temperature";
             dr[2] = unc.ToString() + unitStr; dr[3] = "Normal";
@@ -1236,8 +1236,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sum_conv_std_den = sum_conv_std_den + Math.Pow((unc / in_val[1]) * sens_den[1], 2);
 
             // Measured density
-            unc = this.GetInput("U_Mden").InputUnit[DensityUnits.KilogramPerMetreCubed];
-            unitStr = " " + EnumHelper.GetDescription(DensityUnits.KilogramPerMetreCubed);
+            unc = this.GetInput("U_Mden").InputUnit[DensityUnits.Kgperm3];
+            unitStr = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             dr = VCFTable.NewRow();
             dr[0] = "pd"; dr[1] = "Measured density";
             dr[2] = unc.ToString() + unitStr; dr[3] = "Normal";
@@ -1255,8 +1255,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sum_conv_std_den = sum_conv_std_den + Math.Pow((unc / in_val[2]) * sens_den[2], 2);
 
             // Densitometer pressure
-            unc = this.GetInput("U_pressd").InputUnit[PressureUUnits.Bar];
-            unitStr = " " + EnumHelper.GetDescription(PressureUUnits.Bar);
+            unc = this.GetInput("U_pressd").InputUnit[PressureUUnits.bar];
+            unitStr = " " + EnumHelper.GetDescription(PressureUUnits.bar);
             dr = VCFTable.NewRow();
             dr[0] = "Pd"; dr[1] = "Densitometer pressure";
             dr[2] = unc.ToString() + unitStr; dr[3] = "Normal";
@@ -1274,8 +1274,8 @@ namespace Mitevik.UncertaintyPlus.Library
             sum_conv_std_den = sum_conv_std_den + Math.Pow((unc / in_val[3]) * sens_den[3], 2);
 
             // Densitometer temperature
-            unc = this.GetInput("U_tempd").InputUnit[TemperatureDifferenceUnits.Celsius];
-            unitStr = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celsius);
+            unc = this.GetInput("U_tempd").InputUnit[TemperatureDifferenceUnits.Celcius];
+            unitStr = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celcius);
             dr = VCFTable.NewRow();
             dr[0] = "Td"; dr[1] = "Densitometer temperature";
             dr[2] = unc.ToString() + unitStr; dr[3] = "Normal";
@@ -1406,7 +1406,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)this.GetOutput("StdDenExpAbsUnc").OutputUnit, den_unit);
-                dr[7] = (double)this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.DecimalFraction] + " %";
+                dr[7] = (double)this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 dt.Rows.Add(dr);
             }
             else
@@ -1417,7 +1417,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)this.GetOutput("LineDenExpAbsUnc").OutputUnit, den_unit);
-                dr[7] = (double)this.GetOutput("LineDenExpRelUnc").OutputUnit[FactorUnits.DecimalFraction] + " %";
+                dr[7] = (double)this.GetOutput("LineDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 dt.Rows.Add(dr);
 
                 if (this.GetOptionGroup("FRT").GetOption("Volume").BoolValue) // The output table has Volume Correction Factor
@@ -1430,7 +1430,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     dr[4] = "Normal";
                     dr[5] = (double)kfactor.InputUnit;
                     dr[6] = (double)this.GetOutput("VCFExpAbsUnc").OutputUnit;
-                    dr[7] = (double)this.GetOutput("VCFExpRelUnc").OutputUnit[FactorUnits.DecimalFraction] + " %";
+                    dr[7] = (double)this.GetOutput("VCFExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
                     dt.Rows.Add(dr);
                 }
                 else // The output table has standard density
@@ -1445,7 +1445,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     dr[4] = "Normal";
                     dr[5] = (double)kfactor.InputUnit;
                     dr[6] = string.Format("{0} {1}", (double)this.GetOutput("StdDenExpAbsUnc").OutputUnit, den_unit);
-                    dr[7] = (double)this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.DecimalFraction] + " %";
+                    dr[7] = (double)this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
                     dt.Rows.Add(dr);
                 }
             }

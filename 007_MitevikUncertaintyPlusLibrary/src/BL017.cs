@@ -68,20 +68,20 @@ namespace Mitevik.UncertaintyPlus.Library
 				
 		protected override void InitInputs()
 		{            
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.NumberOnly);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
 
-            densityInput = AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.KilogramPerCubicMeter);
-            standardDensityInput = AddInput("Inputs", "Standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMeter);
-            uncertaintyInCalcInput = AddInput("Inputs", "Uncertainty in calculation method", 0, true, new UTFactor(), FactorUnits.PercentDecimal);
-            pressureInput = AddInput("Inputs", "Pressure", 0, true, new UTPressureU(), PressureUUnits.KiloPascal_A);
+            densityInput = AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
+            standardDensityInput = AddInput("Inputs", "Standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            uncertaintyInCalcInput = AddInput("Inputs", "Uncertainty in calculation method", 0, true, new UTFactor(), FactorUnits.PerCent);
+            pressureInput = AddInput("Inputs", "Pressure", 0, true, new UTPressureU(), PressureUUnits.kPa);
             // Pressure, temperature and their uncertainties feed only the sensitivity terms of the
             // flowing density, not the standard density.
             pressureInput.Description = "** Would normally be hidden **";
-            uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, true, new UTPressureU(), PressureUUnits.KiloPascal_A);
+            uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, true, new UTPressureU(), PressureUUnits.kPa);
             uncertaintyPressureInput.Description = "** Would normally be hidden **";
-            temperatureInput = AddInput("Inputs", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.K);
+            temperatureInput = AddInput("Inputs", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Kelvin);
             temperatureInput.Description = "** Would normally be hidden **";
-            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
             uncertaintyTemperatureInput.Description = "** Would normally be hidden **";
 
 		}
@@ -99,15 +99,15 @@ namespace Mitevik.UncertaintyPlus.Library
             // Value holds the standard (k = 1) absolute uncertainty while
             // AbsoluteUncertaintyExpanded holds the k-scaled one.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties() {
-                Value = AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[2]; },true, new UTDensity(),DensityUnits.KilogramPerCubicMeter),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[0]; }, true, new UTDensity(), DensityUnits.KilogramPerCubicMeter),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density", () => { return BlockCalculations()[1]; }, true, new UTFactor(), FactorUnits.PercentDecimal)
+                Value = AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[2]; },true, new UTDensity(),DensityUnits.Kgperm3),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[0]; }, true, new UTDensity(), DensityUnits.Kgperm3),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density", () => { return BlockCalculations()[1]; }, true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties() {
-                Value = AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[3]; }, true, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMeter),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[4]; }, true, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMeter),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in density", () => { return BlockCalculations()[5]; }, true, new UTFactor(), FactorUnits.PercentDecimal)
+                Value = AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[3]; }, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[4]; }, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in density", () => { return BlockCalculations()[5]; }, true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -191,7 +191,7 @@ namespace Mitevik.UncertaintyPlus.Library
             densityRow[4] = "Normal";
             densityRow[5] = (double)(double)kfactor.InputUnit;
             densityRow[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsDensity").OutputUnit[densityUnit], unitDesc);
-            densityRow[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PercentDecimal]).ToString() + " %";
+            densityRow[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             DT.Rows.Add(densityRow);
 
@@ -210,7 +210,7 @@ namespace Mitevik.UncertaintyPlus.Library
             stdDensityRow[4] = "Normal";
             stdDensityRow[5] = (double)(double)kfactor.InputUnit;
             stdDensityRow[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsStdDensity").OutputUnit[densityUnit], unitDesc);
-            stdDensityRow[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PercentDecimal]).ToString() + " %";
+            stdDensityRow[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             DT.Rows.Add(stdDensityRow);
 

@@ -46,17 +46,17 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            AddInput(                "Coverage factor", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Nodim);
-            AddInput(            "Gas parameters", "BasePress", "Base pressure", 1.01325, true, new UTPressureU(), PressureUUnits.BarA);
-            AddInput(            "Gas parameters", "BaseTemp", "Base temperature", 15, true, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput(            "Gas parameters", "LineCompress", "Line compressibility", 0.941278, true, new UTScalar(), ScalarUnits.Nodim);
-            AddInput(            "Gas parameters", "UncLineCompress", "Uncertainty in line compressibility", 0.003, true, new UTScalar(), ScalarUnits.Nodim);
-            AddInput(            "Gas parameters", "BaseCompress", "Base compressibility", 0.99768, true, new UTScalar(), ScalarUnits.Nodim);
-            AddInput(            "Gas parameters", "UncBaseCompress", "Uncertainty in base compressibility", 0.001, true, new UTScalar(), ScalarUnits.Nodim);
-            AddInput(            "Prerequisites", "Press", "Pressure", 51.01325, false, new UTPressureU(), PressureUUnits.BarA);
-            AddInput(            "Prerequisites", "Temp", "Temperature", 50, false, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput(            "Prerequisites", "U_Press", "Combined expanded uncertainty in pressure", 0.2505545, false, new UTPressureU(), PressureUUnits.BarA);
-            AddInput(            "Prerequisites", "U_Temp", "Combined expanded uncertainty in temperature", 0.4278434, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegC);
+            AddInput(                "Coverage factor", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(            "Gas parameters", "BasePress", "Base pressure", 1.01325, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput(            "Gas parameters", "BaseTemp", "Base temperature", 15, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(            "Gas parameters", "LineCompress", "Line compressibility", 0.941278, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(            "Gas parameters", "UncLineCompress", "Uncertainty in line compressibility", 0.003, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(            "Gas parameters", "BaseCompress", "Base compressibility", 0.99768, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(            "Gas parameters", "UncBaseCompress", "Uncertainty in base compressibility", 0.001, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(            "Prerequisites", "Press", "Pressure", 51.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput(            "Prerequisites", "Temp", "Temperature", 50, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(            "Prerequisites", "U_Press", "Combined expanded uncertainty in pressure", 0.2505545, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput(            "Prerequisites", "U_Temp", "Combined expanded uncertainty in temperature", 0.4278434, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
         }
 
         protected override void InitOutputs()
@@ -66,11 +66,11 @@ namespace Mitevik.UncertaintyPlus.Library
             // the relative uncertainty.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties ()
             {
-                Value = AddOutput(            "Outputs", "VCF", "Flow rate", () => BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.Nodim),
+                Value = AddOutput(            "Outputs", "VCF", "Flow rate", () => BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.Scalar),
 
-                AbsoluteUncertaintyStandard = AddOutput(            "Outputs", "U_VCFstd", "Standard volume flow rate", () => BlockCalculations()[0][1], true, new UTScalar(), ScalarUnits.Nodim),
-                AbsoluteUncertaintyExpanded = AddOutput(            "Outputs", "U_VCF", "Expanded volume flow rate", () => BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.Nodim),
-                RelativeUncertaintyExpanded = AddOutput( "Outputs", "U_VCFpc", "Relative volume flow rate", () => BlockCalculations()[0][3], true, new UTFactor(), FactorUnits.Pc)
+                AbsoluteUncertaintyStandard = AddOutput(            "Outputs", "U_VCFstd", "Standard volume flow rate", () => BlockCalculations()[0][1], true, new UTScalar(), ScalarUnits.Scalar),
+                AbsoluteUncertaintyExpanded = AddOutput(            "Outputs", "U_VCF", "Expanded volume flow rate", () => BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.Scalar),
+                RelativeUncertaintyExpanded = AddOutput( "Outputs", "U_VCFpc", "Relative volume flow rate", () => BlockCalculations()[0][3], true, new UTFactor(), FactorUnits.PerCent)
             });
 
         }
@@ -82,13 +82,13 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Both pressures are read in bar absolute, so their ratio does not depend on the unit
             // the user entered.
-            double press = GetInput("Press").InputUnit[PressureUUnits.BarA];
-            double basePress = GetInput("BasePress").InputUnit[PressureUUnits.BarA];
+            double press = GetInput("Press").InputUnit[PressureUUnits.bar];
+            double basePress = GetInput("BasePress").InputUnit[PressureUUnits.bar];
             double baseTemp = (double)GetInput("BaseTemp").InputUnit;
             double temp = (double)GetInput("Temp").InputUnit;
             double baseCompress = (double)GetInput("BaseCompress").InputUnit;
             double lineCompress = (double)GetInput("LineCompress").InputUnit;
-            double uPress = GetInput("U_Press").InputUnit[PressureUUnits.BarA];
+            double uPress = GetInput("U_Press").InputUnit[PressureUUnits.bar];
             double uTemp = (double)GetInput("U_Temp").InputUnit;
             double uLinCompress = (double)GetInput("UncLineCompress").InputUnit;
             double uBaseCompress = (double)GetInput("UncBaseCompress").InputUnit;
@@ -142,8 +142,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Only the pressure and temperature rows carry a unit. The compressibility rows are
             // dimensionless.
-            string dpUnit = " " + EnumHelper.GetDescription(PressureUUnits.BarA);
-            string dtUnit = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.DegC);
+            string dpUnit = " " + EnumHelper.GetDescription(PressureUUnits.bar);
+            string dtUnit = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celcius);
 
 
             // Build rows
@@ -245,7 +245,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)GetInput("KFactor").InputUnit;
             row[6] = string.Format("{0}", (double)GetOutput("U_VCF").OutputUnit);
-            row[7] = ((double)GetOutput("U_VCFpc").OutputUnit[FactorUnits.Pc]).ToString() + " %";
+            row[7] = ((double)GetOutput("U_VCFpc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
             OutputTable = table;
         }

@@ -52,10 +52,10 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // All four inputs default to 0, so both outputs read 0 until values are entered.
-            this.densityInput            = AddInput(                "Inputs", "Density", 0, true, new UTDensity(), DensityUnits.Kgm3);
-            this.standardDensityInput    = AddInput(                "Inputs", "Standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kgm3);
-            this.uncertainityDensityInput = AddInput(                "Inputs", "Uncertainty in density", 0, true, new UTFactor(), FactorUnits.Pc);
-            this.uncertainityStdDensityInput = AddInput(                "Inputs", "Uncertainty in standard density", 0, true, new UTFactor(), FactorUnits.Pc);
+            this.densityInput            = AddInput(                "Inputs", "Density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
+            this.standardDensityInput    = AddInput(                "Inputs", "Standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            this.uncertainityDensityInput = AddInput(                "Inputs", "Uncertainty in density", 0, true, new UTFactor(), FactorUnits.PerCent);
+            this.uncertainityStdDensityInput = AddInput(                "Inputs", "Uncertainty in standard density", 0, true, new UTFactor(), FactorUnits.PerCent);
         
         }
 
@@ -71,10 +71,10 @@ namespace Mitevik.UncertaintyPlus.Library
         {
 
             // block : Outputs
-            AddOutput(            "Outputs", "AbsDensity", "Absolute uncertainty in line density", () => (double)this.uncertainityDensityInput.InputUnit * (double)this.densityInput.InputUnit, true, new UTDensity(), DensityUnits.Kgm3);
+            AddOutput(            "Outputs", "AbsDensity", "Absolute uncertainty in line density", () => (double)this.uncertainityDensityInput.InputUnit * (double)this.densityInput.InputUnit, true, new UTDensity(), DensityUnits.Kgperm3);
             // This works the same way for standard density. The standard density input and the
             // standard density uncertainty input must both be set for a non-zero result.
-            AddOutput(            "Outputs", "AbsStdDensity", "Absolute uncertainty in standard density", () => (double)this.uncertainityStdDensityInput.InputUnit * (double)this.standardDensityInput.InputUnit, true, new UTStandardDensity(), StandardDensityUnits.Kgm3);
+            AddOutput(            "Outputs", "AbsStdDensity", "Absolute uncertainty in standard density", () => (double)this.uncertainityStdDensityInput.InputUnit * (double)this.standardDensityInput.InputUnit, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         protected override void InitActivations()

@@ -86,29 +86,29 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            AddInput("Inputs",                 KFACTOR                         , "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Nodim);
-            AddInput("Inputs",                 DENSITY                         , DENSITY, 33.5, true, new UTDensity(), DensityUnits.Kgm3);
-            AddInput("Inputs",                 STANDARD_DENSITY                , "Standard density" , 0.75, true, new UTDensity(), DensityUnits.Kgm3);
+            AddInput("Inputs",                 KFACTOR                         , "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs",                 DENSITY                         , DENSITY, 33.5, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs",                 STANDARD_DENSITY                , "Standard density" , 0.75, true, new UTDensity(), DensityUnits.Kgperm3);
             // The enabled flag is taken from the option state while the inputs are being created.
-            AddInput("Inputs",                 RELATED_EXPANDED_UNCERTAINTY    , $"Relative expanded uncertainty in line density (k = {2})", 0.5, IsUserEntered, new UTFactor(), FactorUnits.Pc);
-            AddInput("Inputs",                 "U_pbpc"                        , $"Relative expanded uncertainty in standard density (k = {2})", 0.5, IsUserEntered, new UTFactor(), FactorUnits.Pc);
-            AddInput("Inputs",                 UNCERTAINTY_OF_CALC_METHOD      , "Uncertainty in calculation method", 5, IsSimpleCalc, new UTFactor(), FactorUnits.Pc);
-            AddInput("Inputs",                 COVERAGE_FACTOR_UNCERTAINTY_OF_CALC_METHOD  , "Coverage factor for calculation method uncertainty", 2, IsSimpleCalc, new UTScalar(), ScalarUnits.Nodim);
-            AddInput("Prerequisites",          "P"                             , "Pressure", 51.01325, false, new UTPressureU(), PressureUUnits.BarA);
-            AddInput("Prerequisites",          "T"                             , "Temperature", 50, false, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Prerequisites",          "U_Press"                       , "Combined expanded uncertainty in pressure", 0.2505545, false, new UTPressureU(), PressureUUnits.BarA);
-            AddInput("Prerequisites",          "U_Temp"                        , "Combined expanded uncertainty in temperature", 0.4278434, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegC);
+            AddInput("Inputs",                 RELATED_EXPANDED_UNCERTAINTY    , $"Relative expanded uncertainty in line density (k = {2})", 0.5, IsUserEntered, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs",                 "U_pbpc"                        , $"Relative expanded uncertainty in standard density (k = {2})", 0.5, IsUserEntered, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs",                 UNCERTAINTY_OF_CALC_METHOD      , "Uncertainty in calculation method", 5, IsSimpleCalc, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs",                 COVERAGE_FACTOR_UNCERTAINTY_OF_CALC_METHOD  , "Coverage factor for calculation method uncertainty", 2, IsSimpleCalc, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Prerequisites",          "P"                             , "Pressure", 51.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites",          "T"                             , "Temperature", 50, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites",          "U_Press"                       , "Combined expanded uncertainty in pressure", 0.2505545, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites",          "U_Temp"                        , "Combined expanded uncertainty in temperature", 0.4278434, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
         }
 
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density", () => this.BlockCalculations()[0][0], true, new UTDensity(), DensityUnits.Kgm3);
-            AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in line density", () => this.BlockCalculations()[0][1], true, new UTDensity(), DensityUnits.Kgm3);
-            AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density", () => this.BlockCalculations()[0][2], true, new UTFactor(), FactorUnits.Pc);
+            AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density", () => this.BlockCalculations()[0][0], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in line density", () => this.BlockCalculations()[0][1], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density", () => this.BlockCalculations()[0][2], true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in density", () => this.BlockCalculations()[0][3], true, new UTStandardDensity(), StandardDensityUnits.Kgm3);
-            AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in standard density", () => this.BlockCalculations()[0][4], true, new UTStandardDensity(), StandardDensityUnits.Kgm3);
-            AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in density", () => this.BlockCalculations()[0][5], true, new UTFactor(), FactorUnits.Pc);
+            AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in density", () => this.BlockCalculations()[0][3], true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in standard density", () => this.BlockCalculations()[0][4], true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in density", () => this.BlockCalculations()[0][5], true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -147,9 +147,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] di;
 
                 uCfCal = (double)GetInput(UNCERTAINTY_OF_CALC_METHOD).InputUnit;
-                uPress1 = GetInput(UNCERTAINTY_PRESSURE).InputUnit[PressureUUnits.BarA];
+                uPress1 = GetInput(UNCERTAINTY_PRESSURE).InputUnit[PressureUUnits.bar];
                 uTemp1 = (double)GetInput(UNCERTAINTY_TEMPERATURE).InputUnit;
-                press1 = GetInput("P").InputUnit[PressureUUnits.BarA];
+                press1 = GetInput("P").InputUnit[PressureUUnits.bar];
                 temp1 = (double)GetInput("T").InputUnit;
                 uCfCal_coverage_factor = (double)GetInput(COVERAGE_FACTOR_UNCERTAINTY_OF_CALC_METHOD).InputUnit;
 
@@ -224,9 +224,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
                 // Error (c_i * u_i)
-                string dpeUnit = " " + EnumHelper.GetDescription(DensityUnits.Kgm3);
-                string dpUnit = " " + EnumHelper.GetDescription(PressureUUnits.BarA);
-                string dtUnit = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.DegC);
+                string dpeUnit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
+                string dpUnit = " " + EnumHelper.GetDescription(PressureUUnits.bar);
+                string dtUnit = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celcius);
 
 
                 // get the required table with formatted columns
@@ -312,7 +312,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)GetInput(KFACTOR).InputUnit;
             row[6] = $"{(double)GetOutput(EXPANDED_ABSOLUTE_DENSITY).OutputUnit[unit]} {symbol}"; ;
-            row[7] = ((double)GetOutput(EXPANDED_RELATIVE_DENSITY).OutputUnit[FactorUnits.Pc]).ToString() + " %";
+            row[7] = ((double)GetOutput(EXPANDED_RELATIVE_DENSITY).OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
 
             // 2nd Row 
@@ -326,7 +326,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)GetInput(KFACTOR).InputUnit;
             row[6] = $"{(double)GetOutput("ExpAbsStdDensity").OutputUnit[unit]} {symbol}"; ;
-            row[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.Pc]).ToString() + " %";
+            row[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
 
             // End Blocks

@@ -65,53 +65,53 @@ namespace Mitevik.UncertaintyPlus.Library
             // kFactor scales standard to expanded uncertainty in the calculated branch. Its
             // default of 2 matches the k = 2 stated on the uncertainty inputs.
             kFactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",
-                2.0, false, new UTScalar(), ScalarUnits.Factor);
+                2.0, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Inputs", "MW", "Molecular Weight", 17.5591, false,
-                new UTMassPerMole(), MassPerMoleUnits.KilogramPerKilomole);
+                new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
             AddInput("Inputs", "Z", "Line Compressibility", 0.991261, false,
-                new UTScalar(), ScalarUnits.Factor);
+                new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "Zb", "Base Compressibility", 0.99762, false,
-                new UTScalar(), ScalarUnits.Factor);
+                new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "P", "Line Pressure", 11.01325, false,
-                new UTPressureU(), PressureUUnits.Bar);
+                new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "T", "Line Temperature", 29.5, false,
-                new UTTemperature(), TemperatureUnits.Celsius);
+                new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Inputs", "Pb", "Base Pressure", 1.01325, false,
-                new UTPressureU(), PressureUUnits.Bar);
+                new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "Tb", "Base Temperature", 15.0, false,
-                new UTTemperature(), TemperatureUnits.Celsius);
+                new UTTemperature(), TemperatureUnits.Celcius);
 
             AddInput("Inputs Uncertainty", "UPress",
                 "Combined expanded uncertainty in pressure", 0.2996423,
-                false, new UTPressureU(), PressureUUnits.Bar);
+                false, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs Uncertainty", "UTemp",
                 "Combined expanded uncertainty in temperature", 0.40522743,
-                false, new UTTemperature(), TemperatureUnits.Celsius);
+                false, new UTTemperature(), TemperatureUnits.Celcius);
             // Entered as a percent of MW and turned into an absolute value in BlockCalculations.
             AddInput("Inputs Uncertainty", "U_MW",
                 "Expanded uncertainty in molecular weight (k = 2)",
-                0.3, false, new UTFactor(), FactorUnits.Percent);
+                0.3, false, new UTFactor(), FactorUnits.PerCent);
             AddInput("Inputs Uncertainty", "U_Z",
                 "Expanded uncertainty in line compressibility (k = 2)",
-                1.0, false, new UTFactor(), FactorUnits.Percent);
+                1.0, false, new UTFactor(), FactorUnits.PerCent);
             AddInput("Inputs Uncertainty", "U_Zb",
                 "Expanded uncertainty in base compressibility (k = 2)",
-                0.1, false, new UTFactor(), FactorUnits.Percent);
+                0.1, false, new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Inputs", "Rho", "Line Density", 10.0, false,
-                new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
+                new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
             AddInput("Inputs", "Rhob", "Base Density", 0.75, false,
-                new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
+                new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
             AddInput("Inputs Uncertainty", "U_Rho",
                 "Expanded uncertainty in line density (k = 2)",
-                1.0, false, new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
+                1.0, false, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
             AddInput("Inputs Uncertainty", "U_Rhob",
                 "Expanded uncertainty in standard density (k = 2)",
-                0.1, false, new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
+                0.1, false, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
 
             pressureUnit = AddInput("Inputs", "PressureUnit", 0.0,
-                false, new UTPressureU(), PressureUUnits.Bar);
+                false, new UTPressureU(), PressureUUnits.bar);
         }
 
         protected override void InitConstants()
@@ -119,9 +119,9 @@ namespace Mitevik.UncertaintyPlus.Library
             // The value is used with kJ-per-kilomole units. Its magnitude in these units equals
             // that of the familiar J/(mol·K) figure.
             AddConstant("R", () => GasConstantValue, true,
-                new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulePerKilomolePerKelvin);
+                new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JperKmolperK);
             AddConstant("U_R", () => ExtendedUncertaintyMolarGasConstant, true,
-                new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulePerKilomolePerKelvin);
+                new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JperKmolperK);
         }
         protected override void InitOutputs()
         {
@@ -130,26 +130,26 @@ namespace Mitevik.UncertaintyPlus.Library
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "LineDensity", "Line density", () => BlockCalculations()[0][0], true,
-                    new UTDensity(), DensityUnits.KilogramPerCubicMeter),
+                    new UTDensity(), DensityUnits.Kgperm3),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsLineDensity", "Absolute uncertainty in line density (Standard)",
-                    () => BlockCalculations()[0][1], true, new UTDensity(), DensityUnits.KilogramPerCubicMeter),
+                    () => BlockCalculations()[0][1], true, new UTDensity(), DensityUnits.Kgperm3),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsLineDensity", "Absolute uncertainty in line density (Expanded)",
-                    () => BlockCalculations()[0][2], true, new UTDensity(), DensityUnits.KilogramPerCubicMeter)
+                    () => BlockCalculations()[0][2], true, new UTDensity(), DensityUnits.Kgperm3)
             ,               RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelLineDensity", "Relative uncertainty in line density (Expanded)",
-                    () => BlockCalculations()[0][3], true, new UTFactor(), FactorUnits.Percent)});
+                    () => BlockCalculations()[0][3], true, new UTFactor(), FactorUnits.PerCent)});
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "BaseDensity", "Base density", () => BlockCalculations()[1][0],
-                true, new UTDensity(), DensityUnits.KilogramPerCubicMeter),
+                true, new UTDensity(), DensityUnits.Kgperm3),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsBaseDensity", "Absolute uncertainty in standard density (Standard)",
                    () => BlockCalculations()[1][1], true, new UTDensity(),
-                   DensityUnits.KilogramPerCubicMeter),
+                   DensityUnits.Kgperm3),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsBaseDensity", "Absolute uncertainty in standard density (Expanded)",
                    () => BlockCalculations()[1][2], true, new UTDensity(),
-                   DensityUnits.KilogramPerCubicMeter),
+                   DensityUnits.Kgperm3),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelBaseDensity",
                       "Relative uncertainty in standard density (Expanded)", () => BlockCalculations()[1][3], true, new UTFactor(),
-                      FactorUnits.Percent)
+                      FactorUnits.PerCent)
             });
 
         }
@@ -202,13 +202,13 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // Pressure goes in as pascals, but the pressure coefficient carries a factor that
                 // rescales it to per bar, matching UPress below.
-                double[] sensCoffCalc = Fun_sens_MWL(GetInput("P").Unit[PressureUUnits.Pascal], GetInput("T").Unit[TemperatureUnits.Kelvin],
-                    GetInput("MW").Unit[MassPerMoleUnits.KilogramPerMole],GetConstant("R").Unit[EnergyPerMolePerTemperatureUnits.JoulePerKilomolePerKelvin],
+                double[] sensCoffCalc = Fun_sens_MWL(GetInput("P").Unit[PressureUUnits.Pa], GetInput("T").Unit[TemperatureUnits.Kelvin],
+                    GetInput("MW").Unit[MassPerMoleUnits.KgPerMole],GetConstant("R").Unit[EnergyPerMolePerTemperatureUnits.JperKmolperK],
                     (double)GetInput("Z").InputUnit);
 
                 //expanded uncertainties values
 
-                double[] quantValsLng = { GetInput("UPress").Unit[PressureUUnits.Bar], GetInput("UTemp").Unit[TemperatureUnits.Kelvin] - 273.15,
+                double[] quantValsLng = { GetInput("UPress").Unit[PressureUUnits.bar], GetInput("UTemp").Unit[TemperatureUnits.Kelvin] - 273.15,
                     (double)GetInput("U_MW").InputUnit * (double)GetInput("MW").InputUnit, 
                     (double)GetConstant("U_R").Unit, (double)GetInput("U_Z").InputUnit * (double)GetInput("Z").InputUnit};
 
@@ -518,7 +518,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[5] = (double)kFactor.InputUnit;
             row[6] = ((double)GetOutput("ExpAbsLineDensity").OutputUnit[UnitType]) + " " + outUnit;
             // Relative uncertainties are shown in percent whatever unit the output has.
-            row[7] = ((double)GetOutput("ExpRelLineDensity").OutputUnit[FactorUnits.Percent]) + " " + '%';
+            row[7] = ((double)GetOutput("ExpRelLineDensity").OutputUnit[FactorUnits.PerCent]) + " " + '%';
 
             dataTable.Rows.Add(row);
             row = dataTable.NewRow();
@@ -529,7 +529,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kFactor.InputUnit;
             row[6] = ((double)GetOutput("ExpAbsBaseDensity").OutputUnit[UnitType]) + " " + outUnit;
-            row[7] = ((double)GetOutput("ExpRelBaseDensity").OutputUnit[FactorUnits.Percent]) + " " + '%';
+            row[7] = ((double)GetOutput("ExpRelBaseDensity").OutputUnit[FactorUnits.PerCent]) + " " + '%';
 
             dataTable.Rows.Add(row);
 

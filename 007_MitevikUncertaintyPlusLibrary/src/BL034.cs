@@ -90,13 +90,13 @@ namespace Mitevik.UncertaintyPlus.Library
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
             // This is a relative uncertainty. BlockCalculations multiplies it by the reference
             // density to get an absolute term in density units.
-            AddInput("Inputs", "U_EOSpc", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "U_EOSpc", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             // Differs from the default in that the original required these before normalisation
-            AddInput("Prerequisites", "Pressure", 50.0, false, new UTPressureU(), PressureUUnits.Psia);
+            AddInput("Prerequisites", "Pressure", 50.0, false, new UTPressureU(), PressureUUnits.psia);
             AddInput("Prerequisites", "Temperature", 50.0, false, new UTTemperature(), TemperatureUnits.Fahrenheit);
             // The default values are absolute uncertainties in the same units as the matching
             // Pressure and Temperature inputs.
-            AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, false, new UTPressureU(), PressureUUnits.Psia);
+            AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, false, new UTPressureU(), PressureUUnits.psia);
             AddInput("Prerequisites", "UTemp", "Uncertainty in temperature", 0.46306047, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Fahrenheit);
 
             //// Required inputs
@@ -122,13 +122,13 @@ namespace Mitevik.UncertaintyPlus.Library
             new OutputValuesWithUncertainties
             {
                 Value =
-                AddOutput("Outputs", "LNGDensity", "Density", GetDensityFromSubCalc, true, new UTDensity(), DensityUnits.KilogramPerCubicMeter),
+                AddOutput("Outputs", "LNGDensity", "Density", GetDensityFromSubCalc, true, new UTDensity(), DensityUnits.Kgperm3),
                 AbsoluteUncertaintyStandard =
-                AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density (Standard)", () => BlockCalculations()[0][2], true, new UTDensity(), DensityUnits.KilogramPerCubicMeter),
+                AddOutput("Outputs", "StdAbsDensity", "Absolute uncertainty in density (Standard)", () => BlockCalculations()[0][2], true, new UTDensity(), DensityUnits.Kgperm3),
                 AbsoluteUncertaintyExpanded =
-                AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density (Expanded)", () => BlockCalculations()[0][0], true, new UTDensity(), DensityUnits.KilogramPerCubicMeter),
+                AddOutput("Outputs", "ExpAbsDensity", "Absolute uncertainty in density (Expanded)", () => BlockCalculations()[0][0], true, new UTDensity(), DensityUnits.Kgperm3),
                 RelativeUncertaintyExpanded =
-                AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                AddOutput("Outputs", "ExpRelDensity", "Relative uncertainty in density (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -160,7 +160,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] normalisedUnc = grid[4];
 
             string uncUnit = " %";
-            string outernuncertainty = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KilogramPerCubicMeter));
+            string outernuncertainty = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             // The COSTALD layout places nitrogen and oxygen at 12 and 13, temperature at 16 and
             // pressure at 17. Slots 8 to 11, 14 and 15 are fixed-zero components that get no row.
             if (GetOptionGroup("Method").GetOption("COSTALD").BoolValue)
@@ -176,115 +176,115 @@ namespace Mitevik.UncertaintyPlus.Library
                 DataRow row = table.NewRow();
                 row[0] = "CH₄";
                 row[1] = methaneInput.Name;
-                row[2] = methaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[0];
                 // The standard uncertainty is the stated uncertainty divided by the divisor. For
                 // example, 0.2 % / 2 = 0.1 %.
-                row[5] = methaneMolInput.InputUnit[FactorUnits.Percent] / inp[0] + uncUnit;
+                row[5] = methaneMolInput.InputUnit[FactorUnits.PerCent] / inp[0] + uncUnit;
                 row[6] = sensitivity[0];
                 // The contribution is the standard uncertainty multiplied by the sensitivity, in
                 // kg/m³.
-                row[7] = methaneMolInput.InputUnit[FactorUnits.Percent] / inp[0] * sensitivity[0] + outernuncertainty;
+                row[7] = methaneMolInput.InputUnit[FactorUnits.PerCent] / inp[0] * sensitivity[0] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "C₂H₆";
                 row[1] = ethaneInput.Name;
-                row[2] = ethaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[1];
-                row[5] = ethaneMolInput.InputUnit[FactorUnits.Percent] / inp[1] + uncUnit;
+                row[5] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / inp[1] + uncUnit;
                 row[6] = sensitivity[1];
-                row[7] = ethaneMolInput.InputUnit[FactorUnits.Percent] / inp[1] * sensitivity[1] + outernuncertainty;
+                row[7] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / inp[1] * sensitivity[1] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "C₃H₈";
                 row[1] = propaneInput.Name;
-                row[2] = propaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[2];
-                row[5] = propaneMolInput.InputUnit[FactorUnits.Percent] / inp[2] + uncUnit;
+                row[5] = propaneMolInput.InputUnit[FactorUnits.PerCent] / inp[2] + uncUnit;
                 row[6] = sensitivity[2];
-                row[7] = propaneMolInput.InputUnit[FactorUnits.Percent] / inp[2] * sensitivity[2] + outernuncertainty;
+                row[7] = propaneMolInput.InputUnit[FactorUnits.PerCent] / inp[2] * sensitivity[2] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "nC₄H₁₀";
                 row[1] = nButaneInput.Name;
-                row[2] = nButaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[3];
-                row[5] = nButaneMolInput.InputUnit[FactorUnits.Percent] / inp[3] + uncUnit;
+                row[5] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / inp[3] + uncUnit;
                 row[6] = sensitivity[3];
-                row[7] = nButaneMolInput.InputUnit[FactorUnits.Percent] / inp[3] * sensitivity[3] + outernuncertainty;
+                row[7] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / inp[3] * sensitivity[3] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "iC₄H₁₀";
                 row[1] = iButaneInput.Name;
-                row[2] = iButaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[4];
-                row[5] = iButaneMolInput.InputUnit[FactorUnits.Percent] / inp[4] + uncUnit;
+                row[5] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / inp[4] + uncUnit;
                 row[6] = sensitivity[4];
-                row[7] = iButaneMolInput.InputUnit[FactorUnits.Percent] / inp[4] * sensitivity[4] + outernuncertainty;
+                row[7] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / inp[4] * sensitivity[4] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "nC₅H₁₂";
                 row[1] = nPentaneInput.Name;
-                row[2] = nPentaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[5];
-                row[5] = nPentaneMolInput.InputUnit[FactorUnits.Percent] / inp[5] + uncUnit;
+                row[5] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / inp[5] + uncUnit;
                 row[6] = sensitivity[5];
-                row[7] = nPentaneMolInput.InputUnit[FactorUnits.Percent] / inp[5] * sensitivity[5] + outernuncertainty;
+                row[7] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / inp[5] * sensitivity[5] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "iC₅H₁₂";
                 row[1] = iPentaneInput.Name;
-                row[2] = iPentaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[6];
-                row[5] = iPentaneMolInput.InputUnit[FactorUnits.Percent] / inp[6] + uncUnit;
+                row[5] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / inp[6] + uncUnit;
                 row[6] = sensitivity[6];
-                row[7] = iPentaneMolInput.InputUnit[FactorUnits.Percent] / inp[6] * sensitivity[6] + outernuncertainty;
+                row[7] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / inp[6] * sensitivity[6] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "nC₆H₁₄";
                 row[1] = nHexaneInput.Name;
-                row[2] = nHexaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[7];
-                row[5] = nHexaneMolInput.InputUnit[FactorUnits.Percent] / inp[7] + uncUnit;
+                row[5] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / inp[7] + uncUnit;
                 row[6] = sensitivity[7];
-                row[7] = nHexaneMolInput.InputUnit[FactorUnits.Percent] / inp[7] * sensitivity[7] + outernuncertainty;
+                row[7] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / inp[7] * sensitivity[7] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "N₂";
                 row[1] = nitrogenInput.Name;
-                row[2] = nitrogenMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[12];
-                row[5] = nitrogenMolInput.InputUnit[FactorUnits.Percent] / inp[12] + uncUnit;
+                row[5] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / inp[12] + uncUnit;
                 row[6] = sensitivity[12];
-                row[7] = nitrogenMolInput.InputUnit[FactorUnits.Percent] / inp[12] * sensitivity[12] + outernuncertainty;
+                row[7] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / inp[12] * sensitivity[12] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "O₂";
                 row[1] = oxygenInput.Name;
-                row[2] = oxygenMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[13];
-                row[5] = oxygenMolInput.InputUnit[FactorUnits.Percent] / inp[13] + uncUnit;
+                row[5] = oxygenMolInput.InputUnit[FactorUnits.PerCent] / inp[13] + uncUnit;
                 row[6] = sensitivity[13];
-                row[7] = oxygenMolInput.InputUnit[FactorUnits.Percent] / inp[13] * sensitivity[13] + outernuncertainty;
+                row[7] = oxygenMolInput.InputUnit[FactorUnits.PerCent] / inp[13] * sensitivity[13] + outernuncertainty;
                 table.Rows.Add(row);
 
                 // Temperature uncertainty is a difference, so it is shown in the difference unit
@@ -311,7 +311,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The pressure sensitivity goes through the pressure converter from the user's
                 // pressure unit to pascal before display, so it is expressed consistently with the
                 // uncertainty shown in the user's unit.
-                datadivision = new UTPressureU().Convert(sensitivity[17], (PressureUUnits)PressureUnits, PressureUUnits.Pascal);
+                datadivision = new UTPressureU().Convert(sensitivity[17], (PressureUUnits)PressureUnits, PressureUUnits.Pa);
                 row = table.NewRow();
                 row[0] = "P";
                 row[1] = "Pressure";
@@ -344,7 +344,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[6] = "√Σ(ci·ui)²";
                 // This is the magnitude of the standard absolute density uncertainty already
                 // computed by the output, rather than a new sum over the rows above.
-                row[7] = Math.Sqrt(Math.Pow(GetOutput("StdAbsDensity").OutputUnit[DensityUnits.KilogramPerCubicMeter], 2)) + outernuncertainty;
+                row[7] = Math.Sqrt(Math.Pow(GetOutput("StdAbsDensity").OutputUnit[DensityUnits.Kgperm3], 2)) + outernuncertainty;
                 table.Rows.Add(row);
                 InputTables = new List<UncertaintyTable> { new UncertaintyTable { Table = table } };
             }
@@ -360,113 +360,113 @@ namespace Mitevik.UncertaintyPlus.Library
                 DataRow row = table.NewRow();
                 row[0] = "CH₄";
                 row[1] = methaneInput.Name;
-                row[2] = methaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[0];
-                row[5] = methaneMolInput.InputUnit[FactorUnits.Percent] / inp[0] + uncUnit;
+                row[5] = methaneMolInput.InputUnit[FactorUnits.PerCent] / inp[0] + uncUnit;
                 row[6] = sensitivity[0];
-                row[7] = methaneMolInput.InputUnit[FactorUnits.Percent] / inp[0] * sensitivity[0] + outernuncertainty;
+                row[7] = methaneMolInput.InputUnit[FactorUnits.PerCent] / inp[0] * sensitivity[0] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "C₂H₆";
                 row[1] = ethaneInput.Name;
-                row[2] = ethaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[1];
-                row[5] = ethaneMolInput.InputUnit[FactorUnits.Percent] / inp[1] + uncUnit;
+                row[5] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / inp[1] + uncUnit;
                 row[6] = sensitivity[1];
-                row[7] = ethaneMolInput.InputUnit[FactorUnits.Percent] / inp[1] * sensitivity[1] + outernuncertainty;
+                row[7] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / inp[1] * sensitivity[1] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "C₃H₈";
                 row[1] = propaneInput.Name;
-                row[2] = propaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[2];
-                row[5] = propaneMolInput.InputUnit[FactorUnits.Percent] / inp[2] + uncUnit;
+                row[5] = propaneMolInput.InputUnit[FactorUnits.PerCent] / inp[2] + uncUnit;
                 row[6] = sensitivity[2];
-                row[7] = propaneMolInput.InputUnit[FactorUnits.Percent] / inp[2] * sensitivity[2] + outernuncertainty;
+                row[7] = propaneMolInput.InputUnit[FactorUnits.PerCent] / inp[2] * sensitivity[2] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "nC₄H₁₀";
                 row[1] = nButaneInput.Name;
-                row[2] = nButaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[3];
-                row[5] = nButaneMolInput.InputUnit[FactorUnits.Percent] / inp[3] + uncUnit;
+                row[5] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / inp[3] + uncUnit;
                 row[6] = sensitivity[3];
-                row[7] = nButaneMolInput.InputUnit[FactorUnits.Percent] / inp[3] * sensitivity[3] + outernuncertainty;
+                row[7] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / inp[3] * sensitivity[3] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "iC₄H₁₀";
                 row[1] = iButaneInput.Name;
-                row[2] = iButaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[4];
-                row[5] = iButaneMolInput.InputUnit[FactorUnits.Percent] / inp[4] + uncUnit;
+                row[5] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / inp[4] + uncUnit;
                 row[6] = sensitivity[4];
-                row[7] = iButaneMolInput.InputUnit[FactorUnits.Percent] / inp[4] * sensitivity[4] + outernuncertainty;
+                row[7] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / inp[4] * sensitivity[4] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "nC₅H₁₂";
                 row[1] = nPentaneInput.Name;
-                row[2] = nPentaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[5];
-                row[5] = nPentaneMolInput.InputUnit[FactorUnits.Percent] / inp[5] + uncUnit;
+                row[5] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / inp[5] + uncUnit;
                 row[6] = sensitivity[5];
-                row[7] = nPentaneMolInput.InputUnit[FactorUnits.Percent] / inp[5] * sensitivity[5] + outernuncertainty;
+                row[7] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / inp[5] * sensitivity[5] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "iC₅H₁₂";
                 row[1] = iPentaneInput.Name;
-                row[2] = iPentaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[6];
-                row[5] = iPentaneMolInput.InputUnit[FactorUnits.Percent] / inp[6] + uncUnit;
+                row[5] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / inp[6] + uncUnit;
                 row[6] = sensitivity[6];
-                row[7] = iPentaneMolInput.InputUnit[FactorUnits.Percent] / inp[6] * sensitivity[6] + outernuncertainty;
+                row[7] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / inp[6] * sensitivity[6] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "nC₆H₁₄";
                 row[1] = nHexaneInput.Name;
-                row[2] = nHexaneMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[7];
-                row[5] = nHexaneMolInput.InputUnit[FactorUnits.Percent] / inp[7] + uncUnit;
+                row[5] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / inp[7] + uncUnit;
                 row[6] = sensitivity[7];
-                row[7] = nHexaneMolInput.InputUnit[FactorUnits.Percent] / inp[7] * sensitivity[7] + outernuncertainty;
+                row[7] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / inp[7] * sensitivity[7] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "N₂";
                 row[1] = nitrogenInput.Name;
-                row[2] = nitrogenMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 // In the Klosek-McKinley layout, nitrogen and oxygen are at 8 and 9, not 12 and 13
                 // as in the COSTALD layout.
                 row[4] = inp[8];
-                row[5] = nitrogenMolInput.InputUnit[FactorUnits.Percent] / inp[8] + uncUnit;
+                row[5] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / inp[8] + uncUnit;
                 row[6] = sensitivity[8];
-                row[7] = nitrogenMolInput.InputUnit[FactorUnits.Percent] / inp[8] * sensitivity[8] + outernuncertainty;
+                row[7] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / inp[8] * sensitivity[8] + outernuncertainty;
                 table.Rows.Add(row);
 
                 row = table.NewRow();
                 row[0] = "O₂";
                 row[1] = oxygenInput.Name;
-                row[2] = oxygenMolInput.InputUnit[FactorUnits.Percent] + uncUnit;
+                row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + uncUnit;
                 row[3] = "Normal";
                 row[4] = inp[9];
-                row[5] = oxygenMolInput.InputUnit[FactorUnits.Percent] / inp[9] + uncUnit;
+                row[5] = oxygenMolInput.InputUnit[FactorUnits.PerCent] / inp[9] + uncUnit;
                 row[6] = sensitivity[9];
-                row[7] = oxygenMolInput.InputUnit[FactorUnits.Percent] / inp[9] * sensitivity[9] + outernuncertainty;
+                row[7] = oxygenMolInput.InputUnit[FactorUnits.PerCent] / inp[9] * sensitivity[9] + outernuncertainty;
                 table.Rows.Add(row);
 
                 Enum diffUnits = CommonFunctions.TemperatureToTemperatureDifferenceUnits((TemperatureUnits)GetInput("Temperature").Units);
@@ -499,7 +499,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(row);
                 row = table.NewRow();
                 row[6] = "√Σ(ci·ui)²";
-                row[7] = Math.Sqrt(Math.Pow(GetOutput("StdAbsDensity").OutputUnit[DensityUnits.KilogramPerCubicMeter], 2)) + outernuncertainty;
+                row[7] = Math.Sqrt(Math.Pow(GetOutput("StdAbsDensity").OutputUnit[DensityUnits.Kgperm3], 2)) + outernuncertainty;
                 table.Rows.Add(row);
                 InputTables = new List<UncertaintyTable> { new UncertaintyTable { Table = table } };
             }
@@ -525,7 +525,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsDensity").OutputUnit[densityUnits], unitDescription);
-            row[7] = GetOutput("ExpRelDensity").OutputUnit[FactorUnits.Percent] + " %";
+            row[7] = GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent] + " %";
             table.Rows.Add(row);
 
             OutputTable = table;

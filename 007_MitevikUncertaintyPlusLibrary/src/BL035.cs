@@ -206,33 +206,33 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.PSIa);
-            AddInput("Inputs", "BaseTemp", "Base temperature", 15.0, false, new UTTemperature(), TemperatureUnits.TempC);
-            ueosLineInput = AddInput("Inputs", "UEOS_lpc", "Uncertainty in equation of state for line density", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            ueosStdInput = AddInput("Inputs", "UEOS_bpc", "Uncertainty in equation of state for standard density", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.psia);
+            AddInput("Inputs", "BaseTemp", "Base temperature", 15.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            ueosLineInput = AddInput("Inputs", "UEOS_lpc", "Uncertainty in equation of state for line density", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            ueosStdInput = AddInput("Inputs", "UEOS_bpc", "Uncertainty in equation of state for standard density", 0.1, true, new UTFactor(), FactorUnits.PerCent);
 
 
-            var linePressInput = AddInput("Inputs", "LinePress", "Line pressure", 0.0, true, new UTPressureU(), PressureUUnits.PSIa);
+            var linePressInput = AddInput("Inputs", "LinePress", "Line pressure", 0.0, true, new UTPressureU(), PressureUUnits.psia);
             linePressInput.Description = "** Will come from B001 **";
 
-            var lineTempInput = AddInput("Inputs", "LineTemp", "Line temperature", 0.0, true, new UTTemperature(), TemperatureUnits.TempC);
+            var lineTempInput = AddInput("Inputs", "LineTemp", "Line temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             lineTempInput.Description = "** Will come from B003 **";
 
 
-            this.uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0.0, true, new UTPressureU(), PressureUUnits.PSIa);
+            this.uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0.0, true, new UTPressureU(), PressureUUnits.psia);
             this.uncertaintyPressureInput.Description = "** Will come from B001 **";
 
-            this.uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.TempCDif);
+            this.uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0.0, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             this.uncertaintyTemperatureInput.Description = "** Will come from B003 **";
 
-            pressureUnit = AddInput("Inputs", "PressureUnit", 0.0, false, new UTPressureU(), PressureUUnits.PSIa);
+            pressureUnit = AddInput("Inputs", "PressureUnit", 0.0, false, new UTPressureU(), PressureUUnits.psia);
 
             // One input per reassignable component, named by its trimmed name. Only neopentane
             // starts visible; the rest are shown by the ExtendedAnalysis option.
             foreach (var item in this.reAllocationTable)
             {
                 bool value = item.Item1.Trim().Contains("Neopentane") ? true : false;
-                AddInput("Fluids", "Components to be reassigned", item.Item1.Trim(), item.Item1.Trim() + " " + item.Item2.Trim(), 0.0, value, new UTFactor(), FactorUnits.Percent);
+                AddInput("Fluids", "Components to be reassigned", item.Item1.Trim(), item.Item1.Trim() + " " + item.Item2.Trim(), 0.0, value, new UTFactor(), FactorUnits.PerCent);
             }
             base.InitInputs();
         }
@@ -247,36 +247,36 @@ namespace Mitevik.UncertaintyPlus.Library
             AddIntermediate("Intermediate", "Line Density", () =>
             {
                 return this.BlockCalculations()[4][1];
-            }, true, new UTDensity(), DensityUnits.kgpm3);
+            }, true, new UTDensity(), DensityUnits.Kgperm3);
 
             AddIntermediate("Intermediate", "Standard Density", () =>
             {
                 return this.BlockCalculations()[4][0];
-            }, true, new UTDensity(), DensityUnits.kgpm3);
+            }, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitOutputs()
         {
             //Coefficients
-            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.Percent], methaneMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c0", () => CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.PerCent], methaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.Percent], ethaneMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.PerCent], ethaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.Percent], propaneMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.PerCent], propaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.Percent], nButaneMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.PerCent], nButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.Percent], iButaneMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.PerCent], iButaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.Percent], nPentaneMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.PerCent], nPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.Percent], iPentaneMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.PerCent], iPentaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.Percent], nHexaneMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.PerCent], nHexaneMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.Percent], nitrogenMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.PerCent], nitrogenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.Percent], oxygenMolInput.InputUnit[FactorUnits.Percent]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.PerCent], oxygenMolInput.InputUnit[FactorUnits.PerCent]), false, new UTScalar(), ScalarUnits.Scalar);
 
             // The pressure sensitivity only has a nonzero uncertainty path through c180, whatever
             // the method.
@@ -297,7 +297,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("Outputs", "VCF", () => this.BlockCalculations()[0][3], true, new UTScalar(), ScalarUnits.Scalar),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsVCF", "Absolute uncertainty in VCF (Standard)", () => this.BlockCalculations()[0][2], true, new UTScalar(), ScalarUnits.Scalar),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsVCF", "Absolute uncertainty in VCF (Expanded)", () => this.BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.Scalar),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "RelAbsVCF", "Relative uncertainty in VCF (Expanded)", () => this.BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "RelAbsVCF", "Relative uncertainty in VCF (Expanded)", () => this.BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -367,16 +367,16 @@ namespace Mitevik.UncertaintyPlus.Library
             // equation of state. Adding a term means adding it to all three arrays at the same
             // slot.
             double[] u = {
-                methaneMolInput.InputUnit [FactorUnits.Percent],
-                ethaneMolInput.InputUnit [FactorUnits.Percent],
-                propaneMolInput.InputUnit [FactorUnits.Percent],
-                nButaneMolInput.InputUnit[FactorUnits.Percent],
-                iButaneMolInput.InputUnit[FactorUnits.Percent],
-                nPentaneMolInput.InputUnit[FactorUnits.Percent],
-                iPentaneMolInput.InputUnit[FactorUnits.Percent],
-                nHexaneMolInput.InputUnit[FactorUnits.Percent],
-                nitrogenMolInput.InputUnit[FactorUnits.Percent],
-                oxygenMolInput.InputUnit[FactorUnits.Percent],
+                methaneMolInput.InputUnit [FactorUnits.PerCent],
+                ethaneMolInput.InputUnit [FactorUnits.PerCent],
+                propaneMolInput.InputUnit [FactorUnits.PerCent],
+                nButaneMolInput.InputUnit[FactorUnits.PerCent],
+                iButaneMolInput.InputUnit[FactorUnits.PerCent],
+                nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+                nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+                oxygenMolInput.InputUnit[FactorUnits.PerCent],
                 (double)uncertaintyPressureInput.InputUnit,
                 (double)uncertaintyTemperatureInput.InputUnit,
                 uncertaintyEqOfStateInDensityUnits,
@@ -875,131 +875,131 @@ namespace Mitevik.UncertaintyPlus.Library
             var row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "CH₄";
             row[(int)CommonFunctions.InputTableHeader.Variable] = methaneInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{methaneMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{methaneMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[0];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{methaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[0]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[0];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = methaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[0] * uncertaintyResults[0];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0] * uncertaintyResults[0];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(methaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[0] * uncertaintyResults[0], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(methaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[0] * uncertaintyResults[0], 2);
 
             //Plus-Only: Ethane ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "C₂H₆";
             row[(int)CommonFunctions.InputTableHeader.Variable] = ethaneInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{ethaneMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{ethaneMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[1];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{ethaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[1]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[1];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = ethaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[1] * uncertaintyResults[1];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1] * uncertaintyResults[1];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(ethaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[1] * uncertaintyResults[1], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(ethaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[1] * uncertaintyResults[1], 2);
 
             //Plus-Only: Propane ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "C₃H₈";
             row[(int)CommonFunctions.InputTableHeader.Variable] = propaneInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{propaneMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{propaneMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[2];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{propaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[2]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[2];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = propaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[2] * uncertaintyResults[2];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2] * uncertaintyResults[2];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(propaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[2] * uncertaintyResults[2], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(propaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[2] * uncertaintyResults[2], 2);
 
             //Plus-Only: n-Butane ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "nC₄H₁₀";
             row[(int)CommonFunctions.InputTableHeader.Variable] = nButaneInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{nButaneMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{nButaneMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[3];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{nButaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[3]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[3];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = nButaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[3] * uncertaintyResults[3];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3] * uncertaintyResults[3];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(nButaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[3] * uncertaintyResults[3], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(nButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[3] * uncertaintyResults[3], 2);
 
             //Plus-Only: iso-Butane ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "iC₄H₁₀";
             row[(int)CommonFunctions.InputTableHeader.Variable] = iButaneInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{iButaneMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{iButaneMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[4];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{iButaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[4]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[4];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = iButaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[4] * uncertaintyResults[4];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4] * uncertaintyResults[4];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(iButaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[4] * uncertaintyResults[4], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(iButaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[4] * uncertaintyResults[4], 2);
 
             //Plus-Only: n-Pentane ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "nC₅H₁₂";
             row[(int)CommonFunctions.InputTableHeader.Variable] = nPentaneInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{nPentaneMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{nPentaneMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[5];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{nPentaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[5]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[5];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = nPentaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[5] * uncertaintyResults[5];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5] * uncertaintyResults[5];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(nPentaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[5] * uncertaintyResults[5], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(nPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[5] * uncertaintyResults[5], 2);
 
             //Plus-Only: iso-Pentane ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "iC₅H₁₂";
             row[(int)CommonFunctions.InputTableHeader.Variable] = iPentaneInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{iPentaneMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{iPentaneMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[6];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{iPentaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[6]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[6];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = iPentaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[6] * uncertaintyResults[6];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6] * uncertaintyResults[6];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(iPentaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[6] * uncertaintyResults[6], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(iPentaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[6] * uncertaintyResults[6], 2);
 
             //Plus-Only: n-Hexane ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "nC₆H₁₄";
             row[(int)CommonFunctions.InputTableHeader.Variable] = nHexaneInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{nHexaneMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{nHexaneMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[7];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{nHexaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[7]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[7]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[7];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = nHexaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[7] * uncertaintyResults[7];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[7] * uncertaintyResults[7];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(nHexaneMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[7] * uncertaintyResults[7], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(nHexaneMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[7] * uncertaintyResults[7], 2);
 
             //Plus-Only: Nitrogen ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "N₂";
             row[(int)CommonFunctions.InputTableHeader.Variable] = nitrogenInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{nitrogenMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{nitrogenMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[8];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{nitrogenMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[8]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[8];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = nitrogenMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[8] * uncertaintyResults[8];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8] * uncertaintyResults[8];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(nitrogenMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[8] * uncertaintyResults[8], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(nitrogenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[8] * uncertaintyResults[8], 2);
 
             //Plus-Only: Oxygen ---------------------------------------------------
             row = inputTable.NewRow();
             row[(int)CommonFunctions.InputTableHeader.Symbol] = "O₂";
             row[(int)CommonFunctions.InputTableHeader.Variable] = oxygenInput.Name;
-            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{oxygenMolInput.InputUnit[FactorUnits.Percent]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.Unit] = $"{oxygenMolInput.InputUnit[FactorUnits.PerCent]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.InputTableHeader.Divisor] = this.PD_Div[9];
-            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{oxygenMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[9]}{unitString}";
+            row[(int)CommonFunctions.InputTableHeader.uxi] = $"{oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[9]}{unitString}";
             row[(int)CommonFunctions.InputTableHeader.ci] = uncertaintyResults[9];
-            row[(int)CommonFunctions.InputTableHeader.unxi] = oxygenMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[9] * uncertaintyResults[9];
+            row[(int)CommonFunctions.InputTableHeader.unxi] = oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[9] * uncertaintyResults[9];
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(oxygenMolInput.InputUnit[FactorUnits.Percent] / this.PD_Div[9] * uncertaintyResults[9], 2);
+            sumOfSqr = sumOfSqr + Math.Pow(oxygenMolInput.InputUnit[FactorUnits.PerCent] / this.PD_Div[9] * uncertaintyResults[9], 2);
 
 
             // The pressure row only appears for COSTALD. The other method has no pressure input,
@@ -1092,7 +1092,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[(int)CommonFunctions.OutputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.OutputTableHeader.CoverageFactor] = (double)this.kfactor.InputUnit;
             row[(int)CommonFunctions.OutputTableHeader.ExpandedUncertainty] = (double)this.GetOutput("ExpAbsVCF").OutputUnit;
-            row[(int)CommonFunctions.OutputTableHeader.ExpandedRelative] = ((double)this.GetOutput("RelAbsVCF").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row[(int)CommonFunctions.OutputTableHeader.ExpandedRelative] = ((double)this.GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
             OutputTable = outputTable;
         }
@@ -1161,7 +1161,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     // Switched to percent while perturbed so inputValue and the step, both in
                     // percent, are read in the same unit; Units is put back to Scalar when the
                     // perturbation ends.
-                    somethingAgaInput.Units = FactorUnits.Percent;
+                    somethingAgaInput.Units = FactorUnits.PerCent;
                     // PD_Div is indexed by the component index, so it must have at least 22
                     // entries; the default has exactly 22.
                     double deltaAgaInput = uncertaintyValue / PD_Div[index];
@@ -1189,7 +1189,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     }
 
                     double origDensityInput = somethingDensityInput.Value;
-                    somethingDensityInput.Units = FactorUnits.Percent;
+                    somethingDensityInput.Units = FactorUnits.PerCent;
                     // Line and standard density are moved by the same step so the VCF ratio
                     // reflects the composition change in both.
                     somethingDensityInput.Value = negInputDAga;
@@ -1228,10 +1228,10 @@ namespace Mitevik.UncertaintyPlus.Library
                     // Values and units are restored so later reads and other sensitivities start
                     // from the unperturbed state.
                     somethingAgaInput.Value = origAgaInput;
-                    somethingAgaInput.Units = FactorUnits.Scalar;
+                    somethingAgaInput.Units = FactorUnits.Decimal;
 
                     somethingDensityInput.Value = origDensityInput;
-                    somethingDensityInput.Units = FactorUnits.Scalar;
+                    somethingDensityInput.Units = FactorUnits.Decimal;
                 }
                 else if (index == 22 || index == 23) // Uncertainty of line pressure or temperature
                 {

@@ -136,19 +136,19 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Absolute);
-            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "U_WC", "Expanded uncertainty in water cut (k = 2)", 0, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "U_lin", "Linearity", 1, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "U_res", "Resolution", 0.01, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "Pressure_var", "Fluid pressure variation", 5, false, new UTPressureU(), PressureUUnits.barg);
-            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "Density_var", "Fluid density variation", 10, false, new UTDensity(), DensityUnits.kg_m3);
+            kfactor = AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "U_WC", "Expanded uncertainty in water cut (k = 2)", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "U_lin", "Linearity", 1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "U_res", "Resolution", 0.01, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "Pressure_var", "Fluid pressure variation", 5, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs (All % inputs to be entered as absolute watercut values.)", "Density_var", "Fluid density variation", 10, false, new UTDensity(), DensityUnits.Kgperm3);
 
-            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "URL", "Upper range limit", 50, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "Acc", "Accuracy", 0.1, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "Rep", "Repeatability", 0.1, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "P_eff", "Pressure effect (%/bar)", 0.0025, false, new UTScalar(), ScalarUnits.Absolute);
-            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "Dens_eff", "Density effect (%/kg/m³)", 0.025, false, new UTScalar(), ScalarUnits.Absolute);
+            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "URL", "Upper range limit", 50, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "Acc", "Accuracy", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "Rep", "Repeatability", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "P_eff", "Pressure effect (%/bar)", 0.0025, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Transmitter (All % inputs to be entered as absolute watercut values.)", "Dens_eff", "Density effect (%/kg/m³)", 0.025, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitConstants()
@@ -167,7 +167,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                           AddOutput("Outputs", "WC", CalcTitle,
                                                                     () =>
                                                                     { return GetInput("WC").InputUnit; }, true,
-                                                                    new UTFactor(), FactorUnits.Percent),
+                                                                    new UTFactor(), FactorUnits.PerCent),
                                                       AbsoluteUncertaintyStandard =
                                                           AddOutput("Outputs", "StdAbsUnc", CalcTitle,
                                                                     () =>
@@ -183,7 +183,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                                                        ? CalculateOutputs()[0][2]
                                                                                        : GetInput("U_WC").InputUnit /
                                                                                          kfactor.InputUnit;
-                                                                        }, true, new UTFactor(), FactorUnits.Percent),
+                                                                        }, true, new UTFactor(), FactorUnits.PerCent),
                                                       AbsoluteUncertaintyExpanded =
                                                           AddOutput("Outputs", "ExpAbsUnc", CalcTitle,
                                                                     () =>
@@ -196,7 +196,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                                                        BoolValue
                                                                                        ? CalculateOutputs()[0][0]
                                                                                        : GetInput("U_WC").InputUnit;
-                                                                        }, true, new UTFactor(), FactorUnits.Percent)
+                                                                        }, true, new UTFactor(), FactorUnits.PerCent)
                                                   });
         }
 
@@ -256,7 +256,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Pressure variation is read explicitly in barg so that it matches the %/bar
             // coefficient in column 5.
             Double U_pres = (RoxarOption.BoolValue || UnspecifiedOption.BoolValue)
-                                ? alteredRow[5] * GetInput("Pressure_var").InputUnit[PressureUUnits.barg]
+                                ? alteredRow[5] * GetInput("Pressure_var").InputUnit[PressureUUnits.bar]
                                 : 0;
 
             // Accuracy, repeatability and the two fluid effects are held in percent and scaled by
@@ -316,8 +316,8 @@ namespace Mitevik.UncertaintyPlus.Library
                                {
                                    Acc,
                                    Rep,
-                                   GetInput("U_lin").InputUnit[FactorUnits.Percent],
-                                   GetInput("U_res").InputUnit[FactorUnits.Percent],
+                                   GetInput("U_lin").InputUnit[FactorUnits.PerCent],
+                                   GetInput("U_res").InputUnit[FactorUnits.PerCent],
                                    U_pres,
                                    U_dens
                                }
@@ -487,9 +487,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 // same column layout as the model tables, so the later indexing works unchanged.
                 return new Double[6]
                            {
-                               GetInput("URL").InputUnit[FactorUnits.Percent],
-                               GetInput("Acc").InputUnit[FactorUnits.Percent],
-                               GetInput("Rep").InputUnit[FactorUnits.Percent],
+                               GetInput("URL").InputUnit[FactorUnits.PerCent],
+                               GetInput("Acc").InputUnit[FactorUnits.PerCent],
+                               GetInput("Rep").InputUnit[FactorUnits.PerCent],
                                0, // not used
                                GetInput("Dens_eff").InputUnit,
                                GetInput("P_eff").InputUnit
@@ -732,16 +732,16 @@ namespace Mitevik.UncertaintyPlus.Library
             dataRow[0] = "U(WC)";
             dataRow[1] = CalcTitle;
             dataRow[2] =
-                GetOutput("WC").OutputUnit[FactorUnits.Percent] + " " +
+                GetOutput("WC").OutputUnit[FactorUnits.PerCent] + " " +
                 "%";
             dataRow[3] =
-                                     GetOutput("StdAbsUnc").OutputUnit[FactorUnits.Percent]
+                                     GetOutput("StdAbsUnc").OutputUnit[FactorUnits.PerCent]
                                      + " " +
                                      "%";
             dataRow[4] = "Normal";
             dataRow[5] = (double)kfactor.InputUnit;
             dataRow[6] =
-                                         GetOutput("ExpAbsUnc").OutputUnit[FactorUnits.Percent]
+                                         GetOutput("ExpAbsUnc").OutputUnit[FactorUnits.PerCent]
                                          + " " +
                                          "%";
 

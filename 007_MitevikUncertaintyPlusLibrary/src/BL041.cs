@@ -83,32 +83,32 @@ namespace Mitevik.UncertaintyPlus.Library
 
 		protected override void InitInputs()
 		{
-			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.None);
-			AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.percentageM);
+			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent);
 
-			AddInput("ISO 3171 Sample Uncertainty", "grabs", "Number of grabs", 10000, false, new UTScalar(), ScalarUnits.None);
-			AddInput("ISO 3171 Sample Uncertainty", "analyses", "Number of analyses", 2, false, new UTScalar(), ScalarUnits.None);
-			AddInput("Relative Systematic Uncertainty", "as", "Non-homogeneity of water content", 1, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Systematic Uncertainty", "bs", "Effects of sampling method (Clause 8)", 1, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Systematic Uncertainty", "hs", "Effects of sampling method (Clause 11)", 2, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Systematic Uncertainty", "fs", "Sampling handling effects", 1, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Systematic Uncertainty", "gs", "Laboratory analysis effects", 1, false, new UTFactor(), FactorUnits.percentageM);
+			AddInput("ISO 3171 Sample Uncertainty", "grabs", "Number of grabs", 10000, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("ISO 3171 Sample Uncertainty", "analyses", "Number of analyses", 2, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Relative Systematic Uncertainty", "as", "Non-homogeneity of water content", 1, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Systematic Uncertainty", "bs", "Effects of sampling method (Clause 8)", 1, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Systematic Uncertainty", "hs", "Effects of sampling method (Clause 11)", 2, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Systematic Uncertainty", "fs", "Sampling handling effects", 1, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Systematic Uncertainty", "gs", "Laboratory analysis effects", 1, false, new UTFactor(), FactorUnits.PerCent);
 
-			AddInput("Relative Random Uncertainty", "ar", "Non-homogeneity of water content", 5, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Random Uncertainty", "br", "Effects of sampling method (Clause 8)", 2, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Random Uncertainty", "dr", "Uncertainty of volume in each grab", 10, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Random Uncertainty", "cr", "Non-proportional flow effects", 2, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Random Uncertainty", "hr", "Effects of sampling method (Clause 11)", 2, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Random Uncertainty", "fr", "Sampling handling effects", 1, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Relative Random Uncertainty", "gr", "Laboratory analysis effects", 8, false, new UTFactor(), FactorUnits.percentageM);
+			AddInput("Relative Random Uncertainty", "ar", "Non-homogeneity of water content", 5, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Random Uncertainty", "br", "Effects of sampling method (Clause 8)", 2, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Random Uncertainty", "dr", "Uncertainty of volume in each grab", 10, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Random Uncertainty", "cr", "Non-proportional flow effects", 2, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Random Uncertainty", "hr", "Effects of sampling method (Clause 11)", 2, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Random Uncertainty", "fr", "Sampling handling effects", 1, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Relative Random Uncertainty", "gr", "Laboratory analysis effects", 8, false, new UTFactor(), FactorUnits.PerCent);
 
-			AddInput("Manual Sample Uncertainty", "U_smp", "Sampling", 0.1, false, new UTFactor(), FactorUnits.percentageM);
+			AddInput("Manual Sample Uncertainty", "U_smp", "Sampling", 0.1, false, new UTFactor(), FactorUnits.PerCent);
 			// U_mix is new in this calculation; manual sampling uses it in place of the fixed
 			// 5%-of-WC term.
-			AddInput("Manual Sample Uncertainty", "U_mix", "Mixing", 0.1, false, new UTFactor(), FactorUnits.percentageM);
+			AddInput("Manual Sample Uncertainty", "U_mix", "Mixing", 0.1, false, new UTFactor(), FactorUnits.PerCent);
 
-			AddInput("Analysis Uncertainty", "U_rpt", "Repeatability", 1, false, new UTFactor(), FactorUnits.percentageM);
-			AddInput("Analysis Uncertainty", "U_rpd", "Reproducibility", 1, false, new UTFactor(), FactorUnits.percentageM);
+			AddInput("Analysis Uncertainty", "U_rpt", "Repeatability", 1, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Analysis Uncertainty", "U_rpd", "Reproducibility", 1, false, new UTFactor(), FactorUnits.PerCent);
 
 		}
 
@@ -121,7 +121,7 @@ namespace Mitevik.UncertaintyPlus.Library
 							"Water Cut",
 							"Water Cut", () => { return GetInput("WC").InputUnit; },
 							true,
-							new UTFactor(), FactorUnits.percentageM);
+							new UTFactor(), FactorUnits.PerCent);
 			valuesWithUncertainties = new OutputValuesWithUncertainties
 			{
 				Value = u_WC,
@@ -130,13 +130,13 @@ namespace Mitevik.UncertaintyPlus.Library
 														"Water Cut",
 														() => { return CalculateOutputs()[0]; }, // modified for optionGroup use
 														true,
-														new UTFactor(), FactorUnits.percentageM),
+														new UTFactor(), FactorUnits.PerCent),
 				AbsoluteUncertaintyStandard = AddOutput("Outputs",
 														"StdAbsUnc",
 														"Water Cut",
 														() => { return CalculateOutputs()[0] / 2.0; }, // modified for optionGroup use
 														true,
-														new UTFactor(), FactorUnits.percentageM)
+														new UTFactor(), FactorUnits.PerCent)
 			};
 
 			_outputValuesWithUncertainties.Add(valuesWithUncertainties);
@@ -269,13 +269,13 @@ namespace Mitevik.UncertaintyPlus.Library
 			dr[1] = "Water Cut";
 			// The values are shown in percent through the unit lookup, while CalculateOutputs
 			// works in input units.
-			dr[2] = string.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.percentageM], "%");
-			dr[3] = string.Format("{0} {1}", (double)GetOutput("StdAbsUnc").OutputUnit[FactorUnits.percentageM], "%");
+			dr[2] = string.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
+			dr[3] = string.Format("{0} {1}", (double)GetOutput("StdAbsUnc").OutputUnit[FactorUnits.PerCent], "%");
 			dr[4] = "Normal";
 			// KFactor is only displayed here; StdAbsUnc still divides by 2 regardless of its
 			// value.
 			dr[5] = kfactor.InputUnit;
-			dr[6] = string.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.percentageM], "%");
+			dr[6] = string.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
 
 			dt.Rows.Add(dr);
 

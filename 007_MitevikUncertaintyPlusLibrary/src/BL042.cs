@@ -78,22 +78,22 @@ namespace Mitevik.UncertaintyPlus.Library
 		 {
 			 // The input is kept in a field because BlockCalculations and the output table both
 			 // read it directly.
-			 kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.00, true, new UTScalar(), ScalarUnits.Number);
-			 AddInput("Inputs", "Inputs", "API60", "API gravity at 60°F", 39, true, new UTScalar(), ScalarUnits.Number);
-			 AddInput("Inputs", "Inputs", "U_Rep", "Repeatability of API gravity measurement", 0.2, true, new UTScalar(), ScalarUnits.Number);
-			 AddInput("Inputs", "Inputs", "U_Prod", "Reproducability of API gravity measurement", 0.5, true, new UTScalar(), ScalarUnits.Number);
-			 AddInput("Inputs", "Inputs", "U_Err", "Uncertainty due to operator error in API gravity measurement", 0.2, true, new UTScalar(), ScalarUnits.Number);
-			 AddInput("Inputs", "Omega", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.PEr_degK);
-			 AddInput("Inputs", "Inputs", "K0", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Number);
-			 AddInput("Inputs", "Inputs", "K1", "K1", 0, false, new UTScalar(), ScalarUnits.Number);
-			 AddInput("Inputs", "Inputs", "K2", "K2", 0, false, new UTScalar(), ScalarUnits.Number);
+			 kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.00, true, new UTScalar(), ScalarUnits.Scalar);
+			 AddInput("Inputs", "Inputs", "API60", "API gravity at 60°F", 39, true, new UTScalar(), ScalarUnits.Scalar);
+			 AddInput("Inputs", "Inputs", "U_Rep", "Repeatability of API gravity measurement", 0.2, true, new UTScalar(), ScalarUnits.Scalar);
+			 AddInput("Inputs", "Inputs", "U_Prod", "Reproducability of API gravity measurement", 0.5, true, new UTScalar(), ScalarUnits.Scalar);
+			 AddInput("Inputs", "Inputs", "U_Err", "Uncertainty due to operator error in API gravity measurement", 0.2, true, new UTScalar(), ScalarUnits.Scalar);
+			 AddInput("Inputs", "Omega", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+			 AddInput("Inputs", "Inputs", "K0", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
+			 AddInput("Inputs", "Inputs", "K1", "K1", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			 AddInput("Inputs", "Inputs", "K2", "K2", 0, false, new UTScalar(), ScalarUnits.Scalar);
 		 }
 
 		 protected override void InitConstants()
 		 {
 			 // The constant is stored in kelvin, converted from 60°F.
-			 AddConstant("T60", () => (new UTTemperature()).Convert(60, TemperatureUnits.K, TemperatureUnits.degF), true, new UTTemperature(), TemperatureUnits.K);
-			 AddConstant("Rhow", () => 999.012, true, new UTMassPerVolume(), MassPerVolumeUnits.kg_Per_m3);
+			 AddConstant("T60", () => (new UTTemperature()).Convert(60, TemperatureUnits.Kelvin, TemperatureUnits.Fahrenheit), true, new UTTemperature(), TemperatureUnits.Kelvin);
+			 AddConstant("Rhow", () => 999.012, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
 		 }
 
 		 protected override void InitIntermediates()
@@ -103,11 +103,11 @@ namespace Mitevik.UncertaintyPlus.Library
 		 {
 			 _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
 			 {
-				 Value = AddOutput("Outputs", "U_API60std", "Absolute uncertainty in API gravity at 60°F", () => BlockCalculations()[0][2],true, new UTScalar(), ScalarUnits.Number),
-				RelativeUncertaintyExpanded = AddOutput("Outputs", "U_stdenpc", "Relative uncertainty in Standard density", () => BlockCalculations()[4][1],true, new UTFactor(), FactorUnits.Percent_0_100),
+				 Value = AddOutput("Outputs", "U_API60std", "Absolute uncertainty in API gravity at 60°F", () => BlockCalculations()[0][2],true, new UTScalar(), ScalarUnits.Scalar),
+				RelativeUncertaintyExpanded = AddOutput("Outputs", "U_stdenpc", "Relative uncertainty in Standard density", () => BlockCalculations()[4][1],true, new UTFactor(), FactorUnits.PerCent),
 			 });
-			 AddOutput("Outputs", "U_API60", "Absolute uncertainty in API gravity at 60°F", () => BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.Number);
-			 AddOutput("Outputs", "U_stden", "Absolute uncertainty in Standard density ", () => BlockCalculations()[4][0], true, new UTScalar(), ScalarUnits.Number);
+			 AddOutput("Outputs", "U_API60", "Absolute uncertainty in API gravity at 60°F", () => BlockCalculations()[0][0], true, new UTScalar(), ScalarUnits.Scalar);
+			 AddOutput("Outputs", "U_stden", "Absolute uncertainty in Standard density ", () => BlockCalculations()[4][0], true, new UTScalar(), ScalarUnits.Scalar);
 		 }
 
 		 /// <summary>
@@ -193,7 +193,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		 private void UpdateOutputTable()
 		 {
 			 var table = CommonFunctions.CreateOutputTableAndColumns();
-			 var unit = EnumHelper.GetDescription(MassPerVolumeUnits.kg_Per_m3);
+			 var unit = EnumHelper.GetDescription(MassPerVolumeUnits.Kgperm3);
 			 var row = table.NewRow();
 			 row[0] = "u_stden";
 			 row[1] = "API Gravity at 60°F";
@@ -203,7 +203,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			 // The coverage factor is shown as a plain number, with no unit.
 			 row[5] = (double)(double)kfactor.InputUnit;
 			 row[6] = $"{(double)(double)GetOutput("U_stden").OutputUnit} {unit}";
-			 row[7] = $"{((double)GetOutput("U_stdenpc").OutputUnit[FactorUnits.Percent_0_100]).ToString()} %";
+			 row[7] = $"{((double)GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent]).ToString()} %";
 			 table.Rows.Add(row);
 			 OutputTable = table;
 		 }

@@ -512,45 +512,45 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Coverage factor applied to the combined uncertainties, and shown in the k column of
             // the output table.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Number);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
 
             // The value is entered in kg/h. Through InputUnit it is read in kg/s, and through the
             // indexer in kg/h, so the unit matters wherever it is compared against a table value.
-            AddInput("Inputs", "qm", "Mass flow rate", 10, true, new UTMassPerTime(), MassPerTimeUnits.kgph);
-            AddInput("Inputs", "Pcal", "Calibration pressure", 1, true, new UTPressureU(), PressureUUnits.Barg);
+            AddInput("Inputs", "qm", "Mass flow rate", 10, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddInput("Inputs", "Pcal", "Calibration pressure", 1, true, new UTPressureU(), PressureUUnits.bar);
             // This value is subtracted from the process temperature to give the temperature
             // difference that Fun_Cor uses.
-            AddInput("Inputs", "deltaT", "Calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.DegreesCelsius, "Maximum operational fluid temperature variation from meter zero");
+            AddInput("Inputs", "deltaT", "Calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius, "Maximum operational fluid temperature variation from meter zero");
 
             // Fractions are stored as factors, so 25.0 / 100.0 shows as 25 %. qm multiplied by
             // this gives an absolute uncertainty.
-            Input calref = AddInput("Inputs", "calref", "Calibration uncertainty", 25.0 / 100.0, true, new UTFactor(), FactorUnits.Percentage, () => "(of reading)");
+            Input calref = AddInput("Inputs", "calref", "Calibration uncertainty", 25.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             calref.Description = "Reference uncertainty in calibration of coriolis meter";
             calref.WarningSeverity = WarningSeverity.Required;
 
-            Input calerr = AddInput("Inputs", "calerr", "Calibration tolerance", 5.0 / 100.0, true, new UTFactor(), FactorUnits.Percentage, () => "(of reading)");
+            Input calerr = AddInput("Inputs", "calerr", "Calibration tolerance", 5.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             calerr.Description = "Uncertainty due to uncorrected small errors observed in calibration process";
             calerr.WarningSeverity = WarningSeverity.Required;
 
-            AddInput("Inputs", "drift", "Drift", 25.0 / 100.0, true, new UTFactor(), FactorUnits.Percentage, () => "(of reading)").WarningSeverity = WarningSeverity.Required;
+            AddInput("Inputs", "drift", "Drift", 25.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Required;
 
-            Input ufc = AddInput("Inputs", "ufc", "Computation uncertainty", 1.0 / 100.0, true, new UTFactor(), FactorUnits.Percentage, () => "(of reading)");
+            Input ufc = AddInput("Inputs", "ufc", "Computation uncertainty", 1.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             ufc.Description = "Uncertainty due to flow computer calculations";
             ufc.WarningSeverity = WarningSeverity.Required;
 
-            AddInput("Prerequisites", "pb", "Standard density", 0.8415503, true, new UTStandardDensity(), StandardDensityUnits.kgpm3);
-            AddInput("Prerequisites", "U_ps", "Uncertainty in standard density", 0.00112771, true, new UTStandardDensity(), StandardDensityUnits.kgpm3);
+            AddInput("Prerequisites", "pb", "Standard density", 0.8415503, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_ps", "Uncertainty in standard density", 0.00112771, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
-            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 51.4169226, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJpsm3);
-            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 43.269929, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJpkg);
+            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 51.4169226, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 43.269929, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
 
-            AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0.07477081, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJpsm3);
-            AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0.056912855, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJpkg);
+            AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0.07477081, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0.056912855, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
 
-            AddInput("Prerequisites", "P", "Pressure", 60, true, new UTPressureU(), PressureUUnits.Barg);
+            AddInput("Prerequisites", "P", "Pressure", 60, true, new UTPressureU(), PressureUUnits.bar);
 
-            AddInput("Prerequisites", "pl", "Line density", 50.8, true, new UTDensity(), DensityUnits.kgpm3);
-            AddInput("Prerequisites", "Temp", "Temperature", 30, false, new UTTemperature(), TemperatureUnits.DegreesCelsius);
+            AddInput("Prerequisites", "pl", "Line density", 50.8, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "Temp", "Temperature", 30, false, new UTTemperature(), TemperatureUnits.Celcius);
 
         }
 
@@ -563,7 +563,7 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitIntermediates()
         {
             // Dividing by 3600 turns the kg/h value into kg/s.
-            AddIntermediate("Calculation Parameters", "Calculation Parameters", "qm", "Mass flow rate", () => GetInput("qm").InputUnit[MassPerTimeUnits.kgph] / 3600, true, new UTMassPerTime(), MassPerTimeUnits.kgph, () => CoriolisHelper.MassFlowRateWarning(this, AlteredRow()[2]));
+            AddIntermediate("Calculation Parameters", "Calculation Parameters", "qm", "Mass flow rate", () => GetInput("qm").InputUnit[MassPerTimeUnits.KgPerhr] / 3600, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr, () => CoriolisHelper.MassFlowRateWarning(this, AlteredRow()[2]));
         }
 
         protected override void InitOutputs()
@@ -573,26 +573,26 @@ namespace Mitevik.UncertaintyPlus.Library
             // plus the value appended by CalculateOutputs.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "CorrMassFlow", "Corrected mass flow rate", () => CalculateOutputs()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.kgps),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => CalculateOutputs()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.kgps),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => CalculateOutputs()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.kgps),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => CalculateOutputs()[0][1], true, new UTFactor(), FactorUnits.Percentage)
+                Value = AddOutput("Outputs", "CorrMassFlow", "Corrected mass flow rate", () => CalculateOutputs()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => CalculateOutputs()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => CalculateOutputs()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => CalculateOutputs()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate", () => CalculateOutputs()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3ps),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "Mass", () => CalculateOutputs()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3ps),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "Mass", () => CalculateOutputs()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3ps),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "Mass", () => CalculateOutputs()[1][1], true, new UTFactor(), FactorUnits.Percentage)
+                Value = AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate", () => CalculateOutputs()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "Mass", () => CalculateOutputs()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "Mass", () => CalculateOutputs()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "Mass", () => CalculateOutputs()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate", () => CalculateOutputs()[2][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJps),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Mass", () => CalculateOutputs()[2][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJps),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Mass", () => CalculateOutputs()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJps),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Mass", () => CalculateOutputs()[2][1], true, new UTFactor(), FactorUnits.Percentage)
+                Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate", () => CalculateOutputs()[2][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Mass", () => CalculateOutputs()[2][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Mass", () => CalculateOutputs()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Mass", () => CalculateOutputs()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
         }
@@ -684,7 +684,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The combination runs only when the flow in kg/h does not exceed column 1 of the row.
             // Otherwise the results stay NaN, and that NaN carries into the volume and energy
             // results.
-            if (GetInput("qm").InputUnit[MassPerTimeUnits.kgph] <= qmin)
+            if (GetInput("qm").InputUnit[MassPerTimeUnits.KgPerhr] <= qmin)
          {
                 results = CommonFunctions.Fun_Comb_Unc(q, kv, c, qmkgps, (double)kfactor.InputUnit);
             }
@@ -713,17 +713,17 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 Efph = pskgpsm3 * (double)GetInput("CVvol").InputUnit;
                 calcomp1 = qsVar[0];
-                calcomp1k = GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJpm3];
+                calcomp1k = GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJperm3];
                 calktval = new[] { (double)kfactor.InputUnit, k008 };
-                calsens = new[] { GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJpm3], pskgpsm3 };
+                calsens = new[] { GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3], pskgpsm3 };
             }
             else
             {
                 Efph = qmkgps * (double)GetInput("CVmass").InputUnit;
                 calcomp1 = results[0];
-                calcomp1k = GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJpkg];
+                calcomp1k = GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg];
                 calktval = new[] { (double)kfactor.InputUnit, k008 };
-                calsens = new[] { GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJpkg], qmkgps };
+                calsens = new[] { GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg], qmkgps };
             }
 
             // Energy is passed in as MJ/s divided by 1000. The absolute terms are multiplied back
@@ -779,7 +779,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private double[] AlterRow(double[] inuse)
         {
-            double qm = GetInput("qm").InputUnit[MassPerTimeUnits.kgph];
+            double qm = GetInput("qm").InputUnit[MassPerTimeUnits.KgPerhr];
             int GT = GetRangeIndex();
 
             if (inuse != null)
@@ -1074,7 +1074,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // safe only because CalculateOutputs returns a new array on every call.
             for (int i = 0; i < b.Length; i++)
             {
-                b[i] = new UTMassPerTime().Convert(b[i], MassPerTimeUnits.kgps, (MassPerTimeUnits)qmUomInput.Units);
+                b[i] = new UTMassPerTime().Convert(b[i], MassPerTimeUnits.KgPers, (MassPerTimeUnits)qmUomInput.Units);
             }
 
             // Accuracy
@@ -1189,7 +1189,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 sumOfSquares = 0;
 
                 // Variation of mass flow rate
-                QMUOM = " " + EnumHelper.GetDescription(MassPerTimeUnits.kgps);
+                QMUOM = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 
                 DataRow stdValuesRow2_1 = resultTable2.NewRow();
                 stdValuesRow2_1[0] = "U(qm)";
@@ -1206,7 +1206,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 sumOfSquares += Math.Pow(e[0] / f[0] * g[0], 2);
 
                 // Standard density
-                QMUOM = " " + EnumHelper.GetDescription(StandardDensityUnits.kgpm3);
+                QMUOM = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
 
                 DataRow stdValuesRow2_2 = resultTable2.NewRow();
                 stdValuesRow2_2[0] = "U(ps)";
@@ -1242,7 +1242,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 sumOfSquares = 0;
 
                 // Variation of flow
-                QMUOM = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.Sm3ps) : EnumHelper.GetDescription(MassPerTimeUnits.kgps));
+                QMUOM = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers) : EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
 
                 DataRow qtyRow1L = resultTable3.NewRow();
                 qtyRow1L[0] = (GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true ? "U(qs)" : "U(qm)");
@@ -1259,7 +1259,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 sumOfSquares += Math.Pow(h[0] / i[0] * j[0], 2);
 
                 // Calorific value uncertainties
-                QMUOM = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true ? EnumHelper.GetDescription(EnergyPerVolumeUnits.MJpm3) : EnumHelper.GetDescription(EnergyPerMassUnits.MJpkg));
+                QMUOM = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true ? EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3) : EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg));
 
                 DataRow cvRow2L = resultTable3.NewRow();
                 cvRow2L[0] = "U(CV)";
@@ -1300,50 +1300,50 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            string unit = EnumHelper.GetDescription(MassPerTimeUnits.kgph);
+            string unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 
             DataRow qmRow = outputTable.NewRow();
             qmRow[0] = "qm";
             qmRow[1] = "Mass flow rate";
-            qmRow[2] = (string.Format("{0} {1}", (double)GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.kgph], unit));
-            qmRow[3] = (string.Format("{0} {1}", (double)GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.kgph], unit));
+            qmRow[2] = (string.Format("{0} {1}", (double)GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
+            qmRow[3] = (string.Format("{0} {1}", (double)GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
             qmRow[4] = "Normal";
             qmRow[5] = ((double)kfactor.InputUnit);
-            qmRow[6] = (string.Format("{0} {1}", (double)GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.kgph], unit));
-            qmRow[7] = ((double)GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.Percentage] + " %");
+            qmRow[6] = (string.Format("{0} {1}", (double)GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
+            qmRow[7] = ((double)GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
 
             outputTable.Rows.Add(qmRow);
 
             if (ShowStdVolFlow)
             {
-                unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.Sm3ps);
+                unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 
                 DataRow qsRow = outputTable.NewRow();
                 qsRow[0] = "qs";
                 qsRow[1] = "Gas standard volume flow rate";
-                qsRow[2] = (string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.Sm3ps], unit));
-                qsRow[3] = (string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.Sm3ps], unit));
+                qsRow[2] = (string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
+                qsRow[3] = (string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
                 qsRow[4] = "Normal";
                 qsRow[5] = ((double)kfactor.InputUnit);
-                qsRow[6] = (string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.Sm3ps], unit));
-                qsRow[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.Percentage] + " %");
+                qsRow[6] = (string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
+                qsRow[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
 
                 outputTable.Rows.Add(qsRow);
             }
 
             if (ShowEnergyFlow)
             {
-                unit = EnumHelper.GetDescription(EnergyPerTimeUnits.MJps);
+                unit = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
 
                 DataRow qeRow = outputTable.NewRow();
                 qeRow[0] = "qe";
                 qeRow[1] = "Energy flow rate";
-                qeRow[2] = (string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJps], unit));
-                qeRow[3] = (string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJps], unit));
+                qeRow[2] = (string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
+                qeRow[3] = (string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
                 qeRow[4] = "Normal";
                 qeRow[5] = ((double)kfactor.InputUnit);
-                qeRow[6] = (string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJps], unit));
-                qeRow[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percentage] + " %");
+                qeRow[6] = (string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
+                qeRow[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
 
                 outputTable.Rows.Add(qeRow);
             }

@@ -1032,32 +1032,32 @@ namespace Mitevik.UncertaintyPlus.Library
 
 		protected override void InitInputs()
 		{
-			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(),ScalarUnits.None);
-			AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.tph);
-			AddInput("Inputs", "Pcal", "Calibration pressure", 1.0, true, new UTPressureU(), PressureUUnits.barg);
-			AddInput("Inputs", "deltaT", "Calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.C).Description = "The maximum operational fluid temperature variation from meter zero";
-			Input calref = AddInput("Inputs", "Inputs", "calref", "Calibration uncertainty", 0.05, true,new UTFactor(), FactorUnits.Percent, () => "(of reading)");
+			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(),ScalarUnits.Scalar);
+			AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr);
+			AddInput("Inputs", "Pcal", "Calibration pressure", 1.0, true, new UTPressureU(), PressureUUnits.bar);
+			AddInput("Inputs", "deltaT", "Calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius).Description = "The maximum operational fluid temperature variation from meter zero";
+			Input calref = AddInput("Inputs", "Inputs", "calref", "Calibration uncertainty", 0.05, true,new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
 			calref.Description = "The reference uncertainty in calibration of coriolis meter";
 			calref.WarningSeverity = WarningSeverity.Information;
-			Input calerr = AddInput("Inputs", "Inputs", "calerr", "Calibration tolerance", 0.05, true,new UTFactor(), FactorUnits.Percent, () => "(of reading)");
+			Input calerr = AddInput("Inputs", "Inputs", "calerr", "Calibration tolerance", 0.05, true,new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
 			calerr.Description = "The uncertainty due to uncorrected small errors observed in calibration process";
 			calerr.WarningSeverity = WarningSeverity.Information;
-			AddInput("Inputs", "Inputs", "drift", "Drift", 0.05, true,new UTFactor(), FactorUnits.Percent, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
-			AddInput("Inputs", "Inputs", "inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
-			Input comp = AddInput("Inputs", "Inputs", "comp", "Flow computer uncertainty", 0.01, true, new UTFactor(), FactorUnits.Percent, () => "(of reading)");
+			AddInput("Inputs", "Inputs", "drift", "Drift", 0.05, true,new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
+			AddInput("Inputs", "Inputs", "inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
+			Input comp = AddInput("Inputs", "Inputs", "comp", "Flow computer uncertainty", 0.01, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
 			comp.Description = "The uncertainty due to flow computer calculations/ data logging";
 			comp.WarningSeverity = WarningSeverity.Information;
-			AddInput("Inputs", "pb", "Standard density", 800, true, new UTStandardDensity(), StandardDensityUnits.kg_per_m3_60);
-			AddInput("Inputs", "U_ps", "Uncertainty in standard density", 0.6, true, new UTStandardDensity(), StandardDensityUnits.kg_per_m3_60);
-			AddInput("Inputs", "P", "Pressure", 50.0, true, new UTPressureU(), PressureUUnits.barg);
-			AddInput("Inputs", "Temp", "Temperature", 30, false, new UTTemperature(), TemperatureUnits.C);
+			AddInput("Inputs", "pb", "Standard density", 800, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddInput("Inputs", "U_ps", "Uncertainty in standard density", 0.6, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddInput("Inputs", "P", "Pressure", 50.0, true, new UTPressureU(), PressureUUnits.bar);
+			AddInput("Inputs", "Temp", "Temperature", 30, false, new UTTemperature(), TemperatureUnits.Celcius);
 			
 			// Transmitter
-			AddInput("Transmitter", "QmMax", "Maximum flow rate", 100000, false, new UTMassPerTime(), MassPerTimeUnits.tph);
-			AddInput("Transmitter", "Acc", "Flow accuracy", 0.1, false, new UTFactor(), FactorUnits.Percent);
-			AddInput("Transmitter", "Zstab", "Zero stability", 10, false, new UTMassPerTime(), MassPerTimeUnits.tph);
-			AddInput("Transmitter", "TE", "Temperature effect (% Qmax)", 0.0005, false, new UTFactor(), FactorUnits.Percent);
-			AddInput("Transmitter", "PE", "Pressure effect (% readng/bar)", -0.005, false, new UTFactor(), FactorUnits.Percent);
+			AddInput("Transmitter", "QmMax", "Maximum flow rate", 100000, false, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr);
+			AddInput("Transmitter", "Acc", "Flow accuracy", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Transmitter", "Zstab", "Zero stability", 10, false, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr);
+			AddInput("Transmitter", "TE", "Temperature effect (% Qmax)", 0.0005, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Transmitter", "PE", "Pressure effect (% readng/bar)", -0.005, false, new UTFactor(), FactorUnits.PerCent);
 		}
 
 		protected override void InitConstants() { }
@@ -1065,7 +1065,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		protected override void InitIntermediates()
 		{
 			// The warning compares the flow against row[1], which is qmax in the table layout.
-			AddIntermediate("Calculation Parameters", "Calculation Parameters", "qm", "Mass flow rate", intqm, true, new UTMassPerTime(), MassPerTimeUnits.tph, () =>
+			AddIntermediate("Calculation Parameters", "Calculation Parameters", "qm", "Mass flow rate", intqm, true, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr, () =>
 			{	
 				double[] row = AlteredRow();
 				double qmin = row[1];
@@ -1077,26 +1077,26 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			// Converts t/h to per second by dividing by 3600. For example, 5000 t/h gives about
 			// 1.389.
-			return GetInput("qm").InputUnit[MassPerTimeUnits.tph] / 3600;
+			return GetInput("qm").InputUnit[MassPerTimeUnits.tonnePerhr] / 3600;
 		}
 
 		protected override void InitOutputs()
 		{
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
 			                                                 {
-																 Value = AddOutput("Outputs", "MassFlowRate", "Mass", () => CalculateOutputs()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_s),
-																 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_s),
-																 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => CalculateOutputs()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_s),
-																 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass", () => CalculateOutputs()[0][1], true, new UTFactor(), FactorUnits.Percent)
+																 Value = AddOutput("Outputs", "MassFlowRate", "Mass", () => CalculateOutputs()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+																 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+																 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => CalculateOutputs()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+																 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass", () => CalculateOutputs()[0][1], true, new UTFactor(), FactorUnits.PerCent)
 			                                                 });
 			
 
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
 			                                                 {
-																 Value = AddOutput("Outputs", "StdFlowRate", "Standard volume", () => CalculateOutputs()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Nm3_per_h),
-																 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Nm3_per_h),
-																 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => CalculateOutputs()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Nm3_per_h),
-																 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => CalculateOutputs()[1][1], true, new UTFactor(), FactorUnits.Percent)
+																 Value = AddOutput("Outputs", "StdFlowRate", "Standard volume", () => CalculateOutputs()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+																 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+																 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => CalculateOutputs()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+																 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => CalculateOutputs()[1][1], true, new UTFactor(), FactorUnits.PerCent)
 			                                                 });
 		}
 
@@ -1207,7 +1207,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			
 			// This compares against row[1], which is qmax in the table layout. If the flow is
 			// above it, the mass results stay NaN.
-			if (qminput.InputUnit[MassPerTimeUnits.tph] <= qmin)
+			if (qminput.InputUnit[MassPerTimeUnits.tonnePerhr] <= qmin)
 			{
 				mass_output = CommonFunctions.Fun_Comb_Unc(Tab_Core, Tab_COV, Tab_C, qm, (double)kfactor.InputUnit);
 			}
@@ -1215,7 +1215,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			// Despite its name, this variable holds the standard volume flow, qm divided by
 			// standard density.
 			double pb = qm / (double)GetInput("pb").InputUnit;
-			double qm_m3h = new UTMassPerTime().Convert(qm, MassPerTimeUnits.kg_per_s,MassPerTimeUnits.tph);
+			double qm_m3h = new UTMassPerTime().Convert(qm, MassPerTimeUnits.KgPers,MassPerTimeUnits.tonnePerhr);
 			double[] Tab_core_vol = {mass_output[0], (double)GetInput("U_ps").InputUnit};
 			double[] Tab_COV_vol = {(double)kfactor.InputUnit, densityKfactor};
 			// The sensitivities are computed twice: the per-second set is used in the calculation,
@@ -1260,7 +1260,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		/// </summary>
 		private double[] AlterRow(double[] inuse)
 		{
-			double flowrate = GetInput("qm").InputUnit[MassPerTimeUnits.tph];
+			double flowrate = GetInput("qm").InputUnit[MassPerTimeUnits.tonnePerhr];
 			
 			if (inuse != null)
 			{
@@ -1590,13 +1590,13 @@ namespace Mitevik.UncertaintyPlus.Library
 				// accuracy always applies.
 				double[] dat = new double[8];
 				dat[0] = 0;
-				dat[1] = GetInput("QmMax").InputUnit[MassPerTimeUnits.tph];
-				dat[2] = GetInput("Zstab").InputUnit[MassPerTimeUnits.tph];
-				dat[3] = GetInput("Acc").InputUnit[FactorUnits.Percent];
+				dat[1] = GetInput("QmMax").InputUnit[MassPerTimeUnits.tonnePerhr];
+				dat[2] = GetInput("Zstab").InputUnit[MassPerTimeUnits.tonnePerhr];
+				dat[3] = GetInput("Acc").InputUnit[FactorUnits.PerCent];
 				dat[4] = 0;
 				dat[5] = 0;
-				dat[6] = GetInput("TE").InputUnit[FactorUnits.Percent];
-				dat[7] = GetInput("PE").InputUnit[FactorUnits.Percent];
+				dat[6] = GetInput("TE").InputUnit[FactorUnits.PerCent];
+				dat[7] = GetInput("PE").InputUnit[FactorUnits.PerCent];
 				return dat;
 			}
 			else
@@ -1691,7 +1691,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			// input before display, which changes the array returned by CalculateOutputs in place.
 			for (int i = 0; i < uis.Length; i++)
 			{
-				uis[i] = new UTMassPerTime().Convert(uis[i], MassPerTimeUnits.kg_per_s, (MassPerTimeUnits)tempinput.Units);
+				uis[i] = new UTMassPerTime().Convert(uis[i], MassPerTimeUnits.KgPers, (MassPerTimeUnits)tempinput.Units);
 			}
 			
 			DataRow tempRow = massflowrate_table.NewRow();
@@ -1797,9 +1797,9 @@ namespace Mitevik.UncertaintyPlus.Library
 				double[] Sens_std_vol = values[5];
 				double[] Tab_COV_vol = values[6];
 				double[] Tab_Core_vol = values[7];
-				string volUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.Sm3_per_h);
+				string volUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
 				// Only the first entry is converted. The density sensitivity keeps its own units.
-				Sens_std_vol[0] = new UTStandardVolumePerTime().Convert(Sens_std_vol[0], StandardVolumePerTimeUnits.Nm3_per_h, StandardVolumePerTimeUnits.Sm3_per_h);
+				Sens_std_vol[0] = new UTStandardVolumePerTime().Convert(Sens_std_vol[0], StandardVolumePerTimeUnits.m3perhr, StandardVolumePerTimeUnits.m3perhr);
 				
 				tempRow = stdvolumeflowrate_table.NewRow();
 				tempRow[0] = "qm";
@@ -1815,7 +1815,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 				// From this point, unit holds the density unit, not the flow unit. It is used for
 				// the ρb row.
-				unit = " " + EnumHelper.GetDescription(StandardDensityUnits.kg_per_m3_60);
+				unit = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
 				tempRow = stdvolumeflowrate_table.NewRow();
 				tempRow[0] = "ρb";
 				tempRow[1] = "Standard density";
@@ -1855,31 +1855,31 @@ namespace Mitevik.UncertaintyPlus.Library
 		private void UpdateOutputTable()
 		{
 			DataTable table = CommonFunctions.CreateOutputTableAndColumns();
-			string unit = EnumHelper.GetDescription(MassPerTimeUnits.tph);
+			string unit = EnumHelper.GetDescription(MassPerTimeUnits.tonnePerhr);
 			
 			DataRow tempRow = table.NewRow();
 			tempRow[0] = "qm";
 			tempRow[1] = "Mass flow rate";
-			tempRow[2] = (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.tph] + " " + unit;
-			tempRow[3] = (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.tph] + " " + unit;
+			tempRow[2] = (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.tonnePerhr] + " " + unit;
+			tempRow[3] = (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.tonnePerhr] + " " + unit;
 			tempRow[4] = "Normal";
 			tempRow[5] = (double)kfactor.InputUnit;
-			tempRow[6] = (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.tph] + " " + unit;
-			tempRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+			tempRow[6] = (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.tonnePerhr] + " " + unit;
+			tempRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 			table.Rows.Add(tempRow);
 
 			if (GetOptionGroup("ShowStdVol").GetOption("Yes").BoolValue)
 			{
-				unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.Sm3_per_h);
+				unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
 				tempRow = table.NewRow();
 				tempRow[0] = "qs";
 				tempRow[1] = "Standard volume flow rate";
-				tempRow[2] = (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.Sm3_per_h] + " " + unit;
-				tempRow[3] = (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.Sm3_per_h] + " " + unit;
+				tempRow[2] = (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
+				tempRow[3] = (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
 				tempRow[4] = "Normal";
 				tempRow[5] = (double)kfactor.InputUnit;
-				tempRow[6] = (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.Sm3_per_h] + " " + unit;
-				tempRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+				tempRow[6] = (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
+				tempRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 				table.Rows.Add(tempRow);
 			}
 			OutputTable = table;

@@ -142,7 +142,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Kept in a field because every output and the summary table read the coverage factor
             // from it.
             kFactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar());
-            AddInput("Inputs", "EquilibriumPressure", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.Bara);
+            AddInput("Inputs", "EquilibriumPressure", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "OilStandardDensity", "Oil standard density", 825, true, new UTStandardDensity());
             AddInput("Inputs", "UncOilStandardDensity", "Uncertainty in oil standard density", 1, true, new UTStandardDensity());
             AddInput("Inputs", "WaterStandardDensity", "Water standard density", 1028, true, new UTStandardDensity());
@@ -153,33 +153,33 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("Inputs", "K0", 613.9723, false, new UTScalar());
             AddInput("Inputs", "K1", 0.0, false, new UTScalar());
             AddInput("Inputs", "K2", 0.0, false, new UTScalar());
-            AddInput("Inputs", "U_Ctlmo", "Uncertainty in temperature correction on oil volume", 0.1, false, new UTFactor(), FactorUnits.Fraction);
-            AddInput("Inputs", "U_Cplmo", "Uncertainty in pressure correction on oil volume", 0.1, false, new UTFactor(), FactorUnits.Fraction);
-            AddInput("Inputs", "MeterPressure", "Meter pressure", 21.01325, false, new UTPressureU(), PressureUUnits.Bara);
-            AddInput("Inputs", "MeterTemperature", "Meter temperature", 25.0, false, new UTTemperature(), TemperatureUnits.Celsius);
+            AddInput("Inputs", "U_Ctlmo", "Uncertainty in temperature correction on oil volume", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "U_Cplmo", "Uncertainty in pressure correction on oil volume", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "MeterPressure", "Meter pressure", 21.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "MeterTemperature", "Meter temperature", 25.0, false, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Inputs", "MeasuredMixtureDensity", "Measured mixture density", 900.0, false, new UTDensity());
-            AddInput("Inputs", "MixtureMassFlowRate", "Mixture mass flow rate", 50000.0, false, new UTMassPerTime(), MassPerTimeUnits.kgPerH);
+            AddInput("Inputs", "MixtureMassFlowRate", "Mixture mass flow rate", 50000.0, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             // These four are expanded uncertainties. They are divided by PD_Div before use as
             // standard uncertainties.
-            AddInput("Inputs Uncertainty", "UPress", "Combined expanded uncertainty in meter pressure", 0.24627130821, false, new UTPressureU(), PressureUUnits.Bara);
-            AddInput("Inputs Uncertainty", "UTemp", "Combined expanded uncertainty in meter temperature", 0.40065571255, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.C);
-            AddInput("Inputs Uncertainty", "UDen", "Expanded uncertainty in measured density", 0.48692915296, false, new UTMassPerVolume(), MassPerVolumeUnits.kgPerMetreCubed);
-            AddInput("Inputs Uncertainty", "UFlowrate", "Expanded uncertainty in mixture volume flow rate", 54.0983055804, false, new UTMassPerTime(), MassPerTimeUnits.kgPerH);
+            AddInput("Inputs Uncertainty", "UPress", "Combined expanded uncertainty in meter pressure", 0.24627130821, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs Uncertainty", "UTemp", "Combined expanded uncertainty in meter temperature", 0.40065571255, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Inputs Uncertainty", "UDen", "Expanded uncertainty in measured density", 0.48692915296, false, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
+            AddInput("Inputs Uncertainty", "UFlowrate", "Expanded uncertainty in mixture volume flow rate", 54.0983055804, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
            
         }
 
         protected override void InitConstants()
         {
-            AddConstant("U_Cplmw", () => 5.0E-4, true, new UTFactor(), FactorUnits.Fraction);
-            AddConstant("U_Ctlmw", () => 5.0E-4, true, new UTFactor(), FactorUnits.Fraction);
+            AddConstant("U_Cplmw", () => 5.0E-4, true, new UTFactor(), FactorUnits.PerCent);
+            AddConstant("U_Ctlmw", () => 5.0E-4, true, new UTFactor(), FactorUnits.PerCent);
             // These correction factors are fixed at 1. They are listed so that their uncertainties
             // get a sensitivity coefficient, not to change the flow values.
             AddConstant("Cplmw", () => 1.0, true, new UTScalar());
             AddConstant("Ctlmw", () => 1.0, true, new UTScalar());
             AddConstant("Cplmo", () => 1.0, true, new UTScalar());
             AddConstant("Ctlmo", () => 1.0, true, new UTScalar());
-            AddConstant("Rhow", () => 999.016, true, new UTMassPerVolume(), MassPerVolumeUnits.kgPerMetreCubed);
+            AddConstant("Rhow", () => 999.016, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
             AddConstant("C1", () => 501.48333333333335, true, new UTTemperature(), TemperatureUnits.Kelvin);
             AddConstant("D1", () => 557.0388888888889, true, new UTTemperature(), TemperatureUnits.Kelvin);
         }
@@ -203,28 +203,28 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("Outputs", "MassFlowRateNetOil", "Mass flow rate (net oil)", () => BlockCalculations()[0][0], true, new UTMassPerTime()),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsLineDensity", "Absolute uncertainty in mass flow rate (net oil)", () => BlockCalculations()[1][2], true, new UTMassPerTime()),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsLineDensity", "Absolute uncertainty in mass flow rate (net oil)", () => BlockCalculations()[1][0], true, new UTMassPerTime()),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelLineDensity", "Relative uncertainty in mass flow rate (net oil)", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Fraction)
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelLineDensity", "Relative uncertainty in mass flow rate (net oil)", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "MassFlowRateWater", "Mass flow rate (water)", () => BlockCalculations()[0][1], true, new UTMassPerTime()),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsBaseDensity", "Absolute uncertainty in mass flow rate (water)", () => BlockCalculations()[2][2], true, new UTMassPerTime()),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsBaseDensity", "Absolute uncertainty in mass flow rate (water)", () => BlockCalculations()[2][0], true, new UTMassPerTime()),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelBaseDensity", "Relative uncertainty in mass flow rate (water)", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Fraction)
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelBaseDensity", "Relative uncertainty in mass flow rate (water)", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "StandardVolumeFlowRateWater", "Standard volume flow rate (water)", () => BlockCalculations()[0][2], true, new UTStandardVolumePerTime()),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsWaterBaseDensity", "Absolute uncertainty in standard volume flow rate (water)", () => BlockCalculations()[3][2], true, new UTStandardVolumePerTime()),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsWaterBaseDensity", "Absolute uncertainty in standard volume flow rate (water)", () => BlockCalculations()[3][0], true, new UTStandardVolumePerTime()),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelWaterBaseDensity", "Relative uncertainty in standard volume flow rate (water)", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.Fraction)
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelWaterBaseDensity", "Relative uncertainty in standard volume flow rate (water)", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "StandardVolumeFlowRateNetOil", "Standard volume flow rate (Net Oil)", () => BlockCalculations()[0][3], true, new UTStandardVolumePerTime()),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsOilBaseDensity", "Absolute uncertainty in standard volume flow rate (Net Oil)", () => BlockCalculations()[4][2], true, new UTStandardVolumePerTime()),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsOilBaseDensity", "Absolute uncertainty in standard volume flow rate (Net Oil)", () => BlockCalculations()[4][0], true, new UTStandardVolumePerTime()),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelOilBaseDensity", "Relative uncertainty in standard volume flow rate (Net Oil)", () => BlockCalculations()[4][1], true, new UTFactor(), FactorUnits.Fraction)
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelOilBaseDensity", "Relative uncertainty in standard volume flow rate (Net Oil)", () => BlockCalculations()[4][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -333,8 +333,8 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                Fun_Ctlmo = GetInput("U_Ctlmo").InputUnit[FactorUnits.Fraction];
-                Fun_Cplmo = GetInput("U_Cplmo").InputUnit[FactorUnits.Fraction];
+                Fun_Ctlmo = GetInput("U_Ctlmo").InputUnit[FactorUnits.PerCent];
+                Fun_Cplmo = GetInput("U_Cplmo").InputUnit[FactorUnits.PerCent];
             }
 
             // The order here fixes the meaning of x[0] to x[9] in Fun_q. m_unc and PD_Div must use
@@ -342,10 +342,10 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] Inp = {
                 GetInput("MeterPressure").InputUnit[PressureUUnits.Pa],
                 GetInput("MeterTemperature").InputUnit[TemperatureUnits.Kelvin],
-                GetInput("MeasuredMixtureDensity").InputUnit[DensityUnits.KgPerMetreCubed],
-                GetInput("MixtureMassFlowRate").InputUnit[MassPerTimeUnits.KgPerS],
-                GetInput("OilStandardDensity").InputUnit[DensityUnits.KgPerMetreCubed],
-                GetInput("WaterStandardDensity").InputUnit[DensityUnits.KgPerMetreCubed],
+                GetInput("MeasuredMixtureDensity").InputUnit[DensityUnits.Kgperm3],
+                GetInput("MixtureMassFlowRate").InputUnit[MassPerTimeUnits.KgPers],
+                GetInput("OilStandardDensity").InputUnit[DensityUnits.Kgperm3],
+                GetInput("WaterStandardDensity").InputUnit[DensityUnits.Kgperm3],
                 GetConstant("Cplmo").Value,
                 GetConstant("Ctlmo").Value,
                 GetConstant("Cplmw").Value,
@@ -454,7 +454,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 calculationType,
                 waterType,
                 GetInput("EquilibriumPressure").InputUnit[PressureUUnits.Pa],
-                GetInput("ThermalExpansionCoefficient").InputUnit[PerTemperatureUnits.PerKelvin],
+                GetInput("ThermalExpansionCoefficient").InputUnit[PerTemperatureUnits.Kelvin],
                 precisionType,
                 //0 = 15°C, 1 = 20°C, 2 = 60°F
                 baseTemperature,
@@ -468,7 +468,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 //7 = GPA TP-27
                 casetype,
                 phiCase,    //0 = Equilibrium pressures ,1 = Calculate from TP-15
-                GetConstant("Rhow").OutputUnit[MassPerVolumeUnits.kgPerMetreCubed],
+                GetConstant("Rhow").OutputUnit[MassPerVolumeUnits.Kgperm3],
                 GetConstant("C1").OutputUnit[TemperatureUnits.Kelvin],
                 GetConstant("D1").OutputUnit[TemperatureUnits.Kelvin],
                 comGroupId //0 = Crude Oil, 1 = Fuel Oils, 2 = Jet Fuels ,3 = Transitional Zone ,4 = Gasolines ,5 = Lubirtacting Oils ,6 = User Entered
@@ -476,11 +476,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double[] m_unc = {
                 GetInput("UPress").InputUnit[PressureUUnits.Pa],
-                GetInput("UTemp").InputUnit[ TemperatureDifferenceUnits.C],
-                GetInput("UDen").InputUnit[DensityUnits.KgPerMetreCubed],
-                GetInput("UFlowrate").InputUnit[MassPerTimeUnits.KgPerS],
-                GetInput("UncOilStandardDensity").InputUnit[StandardDensityUnits.KgPerStandardMetreCubed],
-                GetInput("UncWaterStandardDensity").InputUnit[StandardDensityUnits.KgPerStandardMetreCubed],
+                GetInput("UTemp").InputUnit[ TemperatureDifferenceUnits.Celcius],
+                GetInput("UDen").InputUnit[DensityUnits.Kgperm3],
+                GetInput("UFlowrate").InputUnit[MassPerTimeUnits.KgPers],
+                GetInput("UncOilStandardDensity").InputUnit[StandardDensityUnits.Kgperm3],
+                GetInput("UncWaterStandardDensity").InputUnit[StandardDensityUnits.Kgperm3],
                 Fun_Cplmo,
                 Fun_Ctlmo,
                 (double)GetConstant("U_Cplmw").OutputUnit,
@@ -543,8 +543,8 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] C_vec4 = bC[10];
             // Contributions to the mass tables are in kg/s because the sensitivities come from
             // SI-unit inputs.
-            String new_type = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerS);
-            String s_unit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.M3PerS);
+            String new_type = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
+            String s_unit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             double var_sum = 0.0;
 
             // Net oil - summation
@@ -577,7 +577,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable.Rows.Add(dataRow);
             var_sum = var_sum + Math.Pow(m_unc[1] / PD_Div[1] * C_vec[1], 2);
 
-            String densityUnit = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String densityUnit = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow = inputTable.NewRow();
             dataRow[0] = "ρ(d)";
             dataRow[1] = "Measured mixture density";
@@ -590,7 +590,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable.Rows.Add(dataRow);
             var_sum = var_sum + Math.Pow(m_unc[2] / PD_Div[2] * C_vec[2], 2);
 
-            String massPerTimeUnit = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPerS));
+            String massPerTimeUnit = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dataRow = inputTable.NewRow();
             dataRow[0] = "q(m)";
             dataRow[1] = "Mixture mass flow rate";
@@ -603,7 +603,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable.Rows.Add(dataRow);
             var_sum = var_sum + Math.Pow(m_unc[3] / PD_Div[3] * C_vec[3], 2);
 
-            String StdDensityUnit = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String StdDensityUnit = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow = inputTable.NewRow();
             dataRow[0] = "po_std";
             dataRow[1] = "Standard density";
@@ -616,7 +616,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable.Rows.Add(dataRow);
             var_sum = var_sum + Math.Pow(m_unc[4] / PD_Div[4] * C_vec[4], 2);
 
-            String StdDensityUnit2 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String StdDensityUnit2 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow = inputTable.NewRow();
             dataRow[0] = "pw_std";
             dataRow[1] = "Water standard density";
@@ -720,7 +720,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable2.Rows.Add(dataRow2);
             var_sum2 = var_sum2 + Math.Pow(m_unc[1] / PD_Div[1] * C_vec2[1], 2);
 
-            String densityUnit2 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String densityUnit2 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow2 = inputTable2.NewRow();
             dataRow2[0] = "ρ(d)";
             dataRow2[1] = "Measured mixture density";
@@ -733,7 +733,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable2.Rows.Add(dataRow2);
             var_sum2 = var_sum2 + Math.Pow(m_unc[2] / PD_Div[2] * C_vec2[2], 2);
 
-            String massPerTimeUnit2 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPerS));
+            String massPerTimeUnit2 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dataRow2 = inputTable2.NewRow();
             dataRow2[0] = "q(m)";
             dataRow2[1] = "Mixture mass flow rate";
@@ -746,7 +746,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable2.Rows.Add(dataRow2);
             var_sum2 = var_sum2 + Math.Pow(m_unc[3] / PD_Div[3] * C_vec2[3], 2);
 
-            String StdDensityUnit7 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String StdDensityUnit7 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow2 = inputTable2.NewRow();
             dataRow2[0] = "po_std";
             dataRow2[1] = "Standard density";
@@ -759,7 +759,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable2.Rows.Add(dataRow2);
             var_sum2 = var_sum2 + Math.Pow(m_unc[4] / PD_Div[4] * C_vec2[4], 2);
 
-            String StdDensityUnit8 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String StdDensityUnit8 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow2 = inputTable2.NewRow();
             dataRow2[0] = "pw_std";
             dataRow2[1] = "Water standard density";
@@ -772,7 +772,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable2.Rows.Add(dataRow2);
             var_sum2 = var_sum2 + Math.Pow(m_unc[5] / PD_Div[5] * C_vec2[5], 2);
 
-            String MassFlowRateUnit = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPerS));
+            String MassFlowRateUnit = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dataRow2 = inputTable2.NewRow();
             dataRow2[0] = "Cplmo";
             dataRow2[1] = "Pressure correction on oil volume";
@@ -861,7 +861,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable3.Rows.Add(dataRow3);
             var_sum3 = var_sum3 + Math.Pow(m_unc[1] / PD_Div[1] * C_vec4[1], 2);
 
-            String densityUnit3 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String densityUnit3 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow3 = inputTable3.NewRow();
             dataRow3[0] = "ρ(d)";
             dataRow3[1] = "Measured mixture density";
@@ -874,7 +874,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable3.Rows.Add(dataRow3);
             var_sum3 = var_sum3 + Math.Pow(m_unc[2] / PD_Div[2] * C_vec4[2], 2);
 
-            String massPerTimeUnit3 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPerS));
+            String massPerTimeUnit3 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dataRow3 = inputTable3.NewRow();
             dataRow3[0] = "q(m)";
             dataRow3[1] = "Mixture mass flow rate";
@@ -887,7 +887,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable3.Rows.Add(dataRow3);
             var_sum3 = var_sum3 + Math.Pow(m_unc[3] / PD_Div[3] * C_vec4[3], 2);
 
-            String StdDensityUnit3 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String StdDensityUnit3 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow3 = inputTable3.NewRow();
             dataRow3[0] = "po_std";
             dataRow3[1] = "Standard density";
@@ -900,7 +900,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable3.Rows.Add(dataRow3);
             var_sum3 = var_sum3 + Math.Pow(m_unc[4] / PD_Div[4] * C_vec4[4], 2);
 
-            String StdDensityUnit4 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String StdDensityUnit4 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow3 = inputTable3.NewRow();
             dataRow3[0] = "pw_std";
             dataRow3[1] = "Water standard density";
@@ -913,7 +913,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable3.Rows.Add(dataRow3);
             var_sum3 = var_sum3 + Math.Pow(m_unc[5] / PD_Div[5] * C_vec4[5], 2);
 
-            String MassFlowRateUnit3 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPerS));
+            String MassFlowRateUnit3 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dataRow3 = inputTable3.NewRow();
             dataRow3[0] = "Cplmo";
             dataRow3[1] = "Pressure correction on oil volume";
@@ -1000,7 +1000,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable4.Rows.Add(dataRow4);
             var_sum4 = var_sum4 + Math.Pow(m_unc[1] / PD_Div[1] * C_vec3[1], 2);
 
-            String densityUnit4 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String densityUnit4 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow4 = inputTable4.NewRow();
             dataRow4[0] = "ρ(d)";
             dataRow4[1] = "Measured mixture density";
@@ -1013,7 +1013,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable4.Rows.Add(dataRow4);
             var_sum4 = var_sum4 + Math.Pow(m_unc[2] / PD_Div[2] * C_vec3[2], 2);
 
-            String massPerTimeUnit4 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPerS));
+            String massPerTimeUnit4 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dataRow4 = inputTable4.NewRow();
             dataRow4[0] = "q(m)";
             dataRow4[1] = "Mixture mass flow rate";
@@ -1026,7 +1026,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable4.Rows.Add(dataRow4);
             var_sum4 = var_sum4 + Math.Pow(m_unc[3] / PD_Div[3] * C_vec3[3], 2);
 
-            String StdDensityUnit5 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String StdDensityUnit5 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow4 = inputTable4.NewRow();
             dataRow4[0] = "po_std";
             dataRow4[1] = "Standard density";
@@ -1039,7 +1039,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable4.Rows.Add(dataRow4);
             var_sum4 = var_sum4 + Math.Pow(m_unc[4] / PD_Div[4] * C_vec3[4], 2);
 
-            String StdDensityUnit6 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KgPerMetreCubed));
+            String StdDensityUnit6 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             dataRow4 = inputTable4.NewRow();
             dataRow4[0] = "pw_std";
             dataRow4[1] = "Water standard density";
@@ -1052,7 +1052,7 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable4.Rows.Add(dataRow4);
             var_sum4 = var_sum4 + Math.Pow(m_unc[5] / PD_Div[5] * C_vec3[5], 2);
 
-            String MassFlowRateUnit6 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPerS));
+            String MassFlowRateUnit6 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dataRow4 = inputTable4.NewRow();
             dataRow4[0] = "Cplmo";
             dataRow4[1] = "Pressure correction on oil volume";
@@ -1126,53 +1126,53 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Mass flows are reported in kg/h and standard volumes in m³/h, regardless of the SI
             // units used inside the calculation.
-            String fin_unit = EnumHelper.GetDescription(MassPerTimeUnits.kgPerH);
+            String fin_unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             var SummaryTable = CommonFunctions.CreateOutputTableAndColumns();
             var dataRowSummary = SummaryTable.NewRow();
             dataRowSummary[0] = "qmo";
             dataRowSummary[1] = "Mass flow rate (Net oil)";
-            dataRowSummary[2] = string.Format("{0} {1}", GetOutput("MassFlowRateNetOil").OutputUnit[MassPerTimeUnits.kgPerH], fin_unit);
-            dataRowSummary[3] = string.Format("{0} {1}", GetOutput("StdAbsLineDensity").OutputUnit[MassPerTimeUnits.kgPerH], fin_unit);
+            dataRowSummary[2] = string.Format("{0} {1}", GetOutput("MassFlowRateNetOil").OutputUnit[MassPerTimeUnits.KgPerhr], fin_unit);
+            dataRowSummary[3] = string.Format("{0} {1}", GetOutput("StdAbsLineDensity").OutputUnit[MassPerTimeUnits.KgPerhr], fin_unit);
             dataRowSummary[4] = "Normal";
             // The same coverage factor is used for every output row.
             dataRowSummary[5] = kFactor.Value;
-            dataRowSummary[6] = string.Format("{0} {1}", GetOutput("ExpAbsLineDensity").OutputUnit[MassPerTimeUnits.kgPerH], fin_unit);
-            dataRowSummary[7] = GetOutput("ExpRelLineDensity").OutputUnit[FactorUnits.Fraction] + " %";
+            dataRowSummary[6] = string.Format("{0} {1}", GetOutput("ExpAbsLineDensity").OutputUnit[MassPerTimeUnits.KgPerhr], fin_unit);
+            dataRowSummary[7] = GetOutput("ExpRelLineDensity").OutputUnit[FactorUnits.PerCent] + " %";
             SummaryTable.Rows.Add(dataRowSummary);
 
             dataRowSummary = SummaryTable.NewRow();
             dataRowSummary[0] = "qmw";
             dataRowSummary[1] = "Mass flow rate (Water)";
-            dataRowSummary[2] = string.Format("{0} {1}", GetOutput("MassFlowRateWater").OutputUnit[MassPerTimeUnits.kgPerH], fin_unit);
-            dataRowSummary[3] = string.Format("{0} {1}", GetOutput("StdAbsBaseDensity").OutputUnit[MassPerTimeUnits.kgPerH], fin_unit);
+            dataRowSummary[2] = string.Format("{0} {1}", GetOutput("MassFlowRateWater").OutputUnit[MassPerTimeUnits.KgPerhr], fin_unit);
+            dataRowSummary[3] = string.Format("{0} {1}", GetOutput("StdAbsBaseDensity").OutputUnit[MassPerTimeUnits.KgPerhr], fin_unit);
             dataRowSummary[4] = "Normal";
             dataRowSummary[5] = kFactor.Value;
-            dataRowSummary[6] = string.Format("{0} {1}", GetOutput("ExpAbsBaseDensity").OutputUnit[MassPerTimeUnits.kgPerH], fin_unit);
-            dataRowSummary[7] = GetOutput("ExpRelBaseDensity").OutputUnit[FactorUnits.Fraction] + " %";
+            dataRowSummary[6] = string.Format("{0} {1}", GetOutput("ExpAbsBaseDensity").OutputUnit[MassPerTimeUnits.KgPerhr], fin_unit);
+            dataRowSummary[7] = GetOutput("ExpRelBaseDensity").OutputUnit[FactorUnits.PerCent] + " %";
             SummaryTable.Rows.Add(dataRowSummary);
 
-            fin_unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.M3PerH);
+            fin_unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
 
             dataRowSummary = SummaryTable.NewRow();
             dataRowSummary[0] = "qso";
             dataRowSummary[1] = "Standard volume flow rate (Net oil)";
-            dataRowSummary[2] = string.Format("{0} {1}", GetOutput("StandardVolumeFlowRateNetOil").OutputUnit[StandardVolumePerTimeUnits.M3PerH], fin_unit);
-            dataRowSummary[3] = string.Format("{0} {1}", GetOutput("StdAbsOilBaseDensity").OutputUnit[StandardVolumePerTimeUnits.M3PerH], fin_unit);
+            dataRowSummary[2] = string.Format("{0} {1}", GetOutput("StandardVolumeFlowRateNetOil").OutputUnit[StandardVolumePerTimeUnits.m3perhr], fin_unit);
+            dataRowSummary[3] = string.Format("{0} {1}", GetOutput("StdAbsOilBaseDensity").OutputUnit[StandardVolumePerTimeUnits.m3perhr], fin_unit);
             dataRowSummary[4] = "Normal";
             dataRowSummary[5] = kFactor.Value;
-            dataRowSummary[6] = string.Format("{0} {1}", GetOutput("ExpAbsOilBaseDensity").OutputUnit[StandardVolumePerTimeUnits.M3PerH], fin_unit);
-            dataRowSummary[7] = GetOutput("ExpRelOilBaseDensity").OutputUnit[FactorUnits.Fraction] + " %";
+            dataRowSummary[6] = string.Format("{0} {1}", GetOutput("ExpAbsOilBaseDensity").OutputUnit[StandardVolumePerTimeUnits.m3perhr], fin_unit);
+            dataRowSummary[7] = GetOutput("ExpRelOilBaseDensity").OutputUnit[FactorUnits.PerCent] + " %";
             SummaryTable.Rows.Add(dataRowSummary);
 
             dataRowSummary = SummaryTable.NewRow();
             dataRowSummary[0] = "qsw";
             dataRowSummary[1] = "Standard volume flow rate (Water)";
-            dataRowSummary[2] = string.Format("{0} {1}", GetOutput("StandardVolumeFlowRateWater").OutputUnit[StandardVolumePerTimeUnits.M3PerH], fin_unit);
-            dataRowSummary[3] = string.Format("{0} {1}", GetOutput("StdAbsWaterBaseDensity").OutputUnit[StandardVolumePerTimeUnits.M3PerH], fin_unit);
+            dataRowSummary[2] = string.Format("{0} {1}", GetOutput("StandardVolumeFlowRateWater").OutputUnit[StandardVolumePerTimeUnits.m3perhr], fin_unit);
+            dataRowSummary[3] = string.Format("{0} {1}", GetOutput("StdAbsWaterBaseDensity").OutputUnit[StandardVolumePerTimeUnits.m3perhr], fin_unit);
             dataRowSummary[4] = "Normal";
             dataRowSummary[5] = kFactor.Value;
-            dataRowSummary[6] = string.Format("{0} {1}", GetOutput("ExpAbsWaterBaseDensity").OutputUnit[StandardVolumePerTimeUnits.M3PerH], fin_unit);
-            dataRowSummary[7] = GetOutput("ExpRelWaterBaseDensity").OutputUnit[FactorUnits.Fraction] + " %";
+            dataRowSummary[6] = string.Format("{0} {1}", GetOutput("ExpAbsWaterBaseDensity").OutputUnit[StandardVolumePerTimeUnits.m3perhr], fin_unit);
+            dataRowSummary[7] = GetOutput("ExpRelWaterBaseDensity").OutputUnit[FactorUnits.PerCent] + " %";
             SummaryTable.Rows.Add(dataRowSummary);
 
             OutputTable = SummaryTable;

@@ -69,29 +69,29 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor expands the combined uncertainties and also divides the expanded
             // mass uncertainty back to a standard one in the volume budget.
-            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.None);
-            massFlowRate = this.AddInput("Inputs", "qm", "Mass flow rate", 200, true, new UTMassPerTime(), MassPerTimeUnits.TonnePerHour);
+            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
+            massFlowRate = this.AddInput("Inputs", "qm", "Mass flow rate", 200, true, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr);
 
-            var calibrationRuns = this.AddInput("Meter Proving Data", "Cal_runs", "Calibration runs", 5.0, true, new UTScalar(), ScalarUnits.None);
+            var calibrationRuns = this.AddInput("Meter Proving Data", "Cal_runs", "Calibration runs", 5.0, true, new UTScalar(), ScalarUnits.Scalar);
             calibrationRuns.Description = "";
-            var Ror = this.AddInput("Meter Proving Data", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.Percent);
+            var Ror = this.AddInput("Meter Proving Data", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.PerCent);
             Ror.Description = "";
-            var TP = this.AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.Percent);
+            var TP = this.AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.PerCent);
             TP.Description = "";
-            var drift = this.AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            var drift = this.AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             drift.Description = "";
-            var inst = this.AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            var inst = this.AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             inst.Description = "";
-            var pul = this.AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.Percent);
+            var pul = this.AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent);
             pul.Description = "";
-            var comp = this.AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent);
+            var comp = this.AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
             comp.Description = "";
 
-            var stdDens = this.AddInput("Inputs", "StdDensity", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMeter);
+            var stdDens = this.AddInput("Inputs", "StdDensity", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             stdDens.Description = "** Will come from B012 **";
-            var uStdDns = this.AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMeter);
+            var uStdDns = this.AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             uStdDns.Description = "** Will come from B012 **";
-            var cal = this.AddInput("Inputs", "Cal", "Calibration", 0.1, false, new UTFactor(), FactorUnits.Percent);
+            var cal = this.AddInput("Inputs", "Cal", "Calibration", 0.1, false, new UTFactor(), FactorUnits.PerCent);
             cal.Description = "** Will come from B701 **";
         }
 
@@ -118,17 +118,17 @@ namespace Mitevik.UncertaintyPlus.Library
             // indices here must follow its row layout.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent),
+                Value = this.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent),
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent),
+                Value = this.AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent),
             });
         }
         
@@ -238,10 +238,10 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 // This converts the contributions to kg/s in place for display only. Because the
                 // arrays are fresh on each call, the outputs are unaffected.
-                c[i] = new UTMassPerTime().Convert(c[i], MassPerTimeUnits.KilogramPerHour, MassPerTimeUnits.KilogramPerSecond);
+                c[i] = new UTMassPerTime().Convert(c[i], MassPerTimeUnits.KgPerhr, MassPerTimeUnits.KgPers);
             }
 
-            string unit_string = " " + MassPerTimeUnits.KilogramPerSecond.GetDescription();
+            string unit_string = " " + MassPerTimeUnits.KgPers.GetDescription();
             DataRow newrow = MassUncertaintiiesTable.NewRow();
             newrow["VARIABLE"] = "U(cal)";
             newrow["SOURCE"] = "Calibration";
@@ -351,15 +351,15 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (!this.ExcludeTableOrRow)
             {
-                string vol_unit_string = " " + StandardVolumePerTimeUnits.StandardCubicMeterPerSecond.GetDescription();
+                string vol_unit_string = " " + StandardVolumePerTimeUnits.m3pers.GetDescription();
                 // The running sum is reset because the volume budget is combined separately from
                 // the mass budget.
                 root_sum_squared = 0;
                 double[] qm_values = table[5];
                 double[] qm_k = table[6];
                 double[] qm_v = table[7];
-                qm_values[0] = new UTMassPerTime().Convert(qm_values[0], MassPerTimeUnits.KilogramPerHour, MassPerTimeUnits.KilogramPerSecond);
-                qm_v[1] = new UTMassPerTime().Convert(qm_v[1], MassPerTimeUnits.KilogramPerHour, MassPerTimeUnits.KilogramPerSecond);
+                qm_values[0] = new UTMassPerTime().Convert(qm_values[0], MassPerTimeUnits.KgPerhr, MassPerTimeUnits.KgPers);
+                qm_v[1] = new UTMassPerTime().Convert(qm_v[1], MassPerTimeUnits.KgPerhr, MassPerTimeUnits.KgPers);
                 newrow = VolumeUncertaintiesTable.NewRow();
                 newrow["VARIABLE"] = "Qm";
                 newrow["SOURCE"] = "Mass flow rate";
@@ -377,7 +377,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // From here on unit_string labels density. The mass rows that used the earlier
                 // value are already written.
-                unit_string = " " + DensityUnits.KilogramPerCubicMeter.GetDescription();
+                unit_string = " " + DensityUnits.Kgperm3.GetDescription();
                 newrow = VolumeUncertaintiesTable.NewRow();
                 newrow["VARIABLE"] = "ps";
                 newrow["SOURCE"] = "Standard denisty";
@@ -413,13 +413,13 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow newrow;
             string unit_string = string.Empty;
 
-            unit_string = MassPerTimeUnits.KilogramPerSecond.GetDescription();
+            unit_string = MassPerTimeUnits.KgPers.GetDescription();
             newrow = uncertaintyTable.NewRow();
             newrow["VARIABLE"] = "qm";
             newrow["SOURCE"] = "Mass flow rate";
             newrow["ESTIMATE"] = string.Format(
                 "{0} {1}",
-                (double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KilogramPerSecond],
+                (double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
             // In the summary table the UNCERTAINTY column carries the standard absolute
             // uncertainty, STD_UNC the expanded absolute one and SENSITIVITY_COEFFICIENT the
@@ -427,41 +427,41 @@ namespace Mitevik.UncertaintyPlus.Library
             // placement.
             newrow["UNCERTAINTY"] = string.Format(
                 "{0} {1}",
-                (double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerSecond],
+                (double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
             newrow["DISTRIBUTION"] = "Normal";
             // U_STATED shows the coverage factor that was applied to the expanded values.
             newrow["U_STATED"] = (double)kfactor.InputUnit;
             newrow["STD_UNC"] = string.Format(
                 "{0} {1}",
-                (double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerSecond],
+                (double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
-            newrow["SENSITIVITY_COEFFICIENT"] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            newrow["SENSITIVITY_COEFFICIENT"] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             uncertaintyTable.Rows.Add(newrow);
 
             // The standard volume row is written only when the block is not excluding it, which
             // matches the input table logic.
             if (!this.ExcludeTableOrRow)
             {
-                unit_string = StandardVolumePerTimeUnits.StandardCubicMeterPerSecond.GetDescription();
+                unit_string = StandardVolumePerTimeUnits.m3pers.GetDescription();
                 newrow = uncertaintyTable.NewRow();
                 newrow["VARIABLE"] = "qs";
                 newrow["SOURCE"] = "Standard volume flow rate";
                 newrow["ESTIMATE"] = string.Format(
                     "{0} {1}",
-                    (double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMeterPerSecond],
+                    (double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
                 newrow["UNCERTAINTY"] = string.Format(
                     "{0} {1}",
-                    (double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMeterPerSecond],
+                    (double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
                 newrow["DISTRIBUTION"] = "Normal";
                 newrow["U_STATED"] = (double)kfactor.InputUnit;
                 newrow["STD_UNC"] = string.Format(
                     "{0} {1}",
-                    (double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMeterPerSecond],
+                    (double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
-                newrow["SENSITIVITY_COEFFICIENT"] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                newrow["SENSITIVITY_COEFFICIENT"] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 uncertaintyTable.Rows.Add(newrow);
             }
 

@@ -48,13 +48,13 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             base.InitInputs();
 
-            AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0.0,  false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegaJoulesPerCubicMetre).Description =
+            AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0.0,  false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3).Description =
                 "** Will come from CV block **";
-            AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0.0,  false, new UTEnergyPerMass(), EnergyPerMassUnits.MegaJoulesPerKiloGram).Description =
+            AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0.0,  false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg).Description =
                 "** Will come from CV block **";
-            AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0.0,  false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegaJoulesPerCubicMetre).Description =
+            AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0.0,  false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3).Description =
                 "** Will come from CV block **";
-            AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0.0,  false, new UTEnergyPerMass(), EnergyPerMassUnits.MegaJoulesPerKiloGram).Description =
+            AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0.0,  false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg).Description =
                 "** Will come from CV block **";
         }
 
@@ -72,10 +72,10 @@ namespace Mitevik.UncertaintyPlus.Library
 
             _outputValuesWithUncertainties.Add(new Model.OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[0][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaJoulesPerHour),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute u ncertainty", () => BlockCalculations()[0][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaJoulesPerHour),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => BlockCalculations()[0][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaJoulesPerHour),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[0][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute u ncertainty", () => BlockCalculations()[0][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => BlockCalculations()[0][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -95,19 +95,19 @@ namespace Mitevik.UncertaintyPlus.Library
             energyFlowRate = massFlowRate * calorificValueMass;
 
             // The result of this conversion is not stored.
-            new UTEnergyPerTime().Convert(massFlowRate * calorificValueMass, EnergyPerTimeUnits.MegaJoulesPerHour, EnergyPerTimeUnits.MegaWatt);
+            new UTEnergyPerTime().Convert(massFlowRate * calorificValueMass, EnergyPerTimeUnits.MJperhr, EnergyPerTimeUnits.MJpers);
 
             // This relies on the base calculation's MassExpAbsUnc output, so the mass-flow
             // uncertainty must be computable before the energy result is.
             double uncMassFlowRateAbs = (double)GetOutput("MassExpAbsUnc").OutputUnit;
-            double t95_mass = (double)GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MegaJoulesPerKiloGram];
+            double t95_mass = (double)GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg];
             _uncertainties = new double[] { uncMassFlowRateAbs, t95_mass };
             // Both sources use the coverage factor k as their divisor, so each expanded input is
             // reduced to a standard uncertainty before combining.
             _divisors = new double[] { (double)kfactor.InputUnit, (double)kfactor.InputUnit };
             // Partial derivatives of qe = qm·CV: the sensitivity to qm is CV and the sensitivity
             // to CV is qm.
-            _sens = new double[] { GetInput("CVmass").InputUnit[EnergyPerMassUnits.MegaJoulesPerKiloGram], massFlowRate };
+            _sens = new double[] { GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg], massFlowRate };
 
             double[] comb_unc = CommonFunctions.Fun_Comb_Unc(_uncertainties, _divisors, _sens, energyFlowRate, (double)kfactor.InputUnit);
 
@@ -128,13 +128,13 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double _tmp = 0.0;
             double _uncMass;
-            double _uncCv = GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MegaJoulesPerKiloGram];
-            string _Ecv = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerMassUnits.MegaJoulesPerKiloGram));
+            double _uncCv = GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg];
+            string _Ecv = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg));
             string _massDescription = "Mass flow rate";
             string _massSymbol = "U(Qm)";
-            string _unit_mass = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
-            _uncMass = GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerHour];
-            string _unit_energy = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerTimeUnits.MegaWatt));
+            string _unit_mass = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            _uncMass = GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr];
+            string _unit_energy = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers));
 
             _tempDataRow = _inputTable.NewRow();
             _tempDataRow[0] = _massSymbol;
@@ -152,7 +152,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The mass-flow sensitivity is converted in place from kg/s to kg/h before it is shown
             // and used. For example, 10 kg/s becomes 36,000 kg/h.
-            _outputs[1][1] = new UTMassPerTime().Convert(_outputs[1][1], MassPerTimeUnits.KilogramPerSecond, MassPerTimeUnits.KilogramPerHour);
+            _outputs[1][1] = new UTMassPerTime().Convert(_outputs[1][1], MassPerTimeUnits.KgPers, MassPerTimeUnits.KgPerhr);
 
             _tempDataRow = _inputTable.NewRow();
             _tempDataRow[0] = "U(Cv)";
@@ -192,40 +192,40 @@ namespace Mitevik.UncertaintyPlus.Library
             System.Data.DataRow _tempDataRow;
             string _unit = string.Empty;
 
-            _unit = EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
+            _unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             _tempDataRow = _outputTable.NewRow();
             _tempDataRow[0] = "qm";
             _tempDataRow[1] = "Mass flow rate";
-            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KilogramPerHour], _unit);
-            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerHour], _unit);
+            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
+            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
             _tempDataRow[4] = "Normal";
             _tempDataRow[5] = (double)kfactor.InputUnit;
-            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerHour], _unit);
-            _tempDataRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
+            _tempDataRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             _outputTable.Rows.Add(_tempDataRow);
 
-            _unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardCubicMetrePerHour);
+            _unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             _tempDataRow = _outputTable.NewRow();
             _tempDataRow[0] = "qs";
             _tempDataRow[1] = "Standard volume flow rate";
-            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMetrePerHour], _unit);
-            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMetrePerHour], _unit);
+            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
             _tempDataRow[4] = "Normal";
             _tempDataRow[5] = (double)kfactor.InputUnit;
-            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMetrePerHour], _unit);
-            _tempDataRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             _outputTable.Rows.Add(_tempDataRow);
 
-            _unit = EnumHelper.GetDescription(EnergyPerTimeUnits.MegaWatt);
+            _unit = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
             _tempDataRow = _outputTable.NewRow();
             _tempDataRow[0] = "qe";
             _tempDataRow[1] = "Energy flow rate";
-            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MegaWatt], _unit);
-            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MegaWatt], _unit);
+            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
+            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
             _tempDataRow[4] = "Normal";
             _tempDataRow[5] = (double)kfactor.InputUnit;
-            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MegaWatt], _unit);
-            _tempDataRow[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
+            _tempDataRow[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             _outputTable.Rows.Add(_tempDataRow);
 
             OutputTable = _outputTable;
@@ -276,24 +276,24 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor k is passed to Fun_Comb_Unc to expand the standard uncertainty
             // and is shown in the output table. BL105 reads it through this protected field.
-            this.kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Unitless);
+            this.kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
 
-            volFlowRate = AddInput("Inputs", "qv", "Observed volume flow rate", 265.0, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerHour);
-            AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Cal_runs", "Calibration runs", 05.0, true, new UTScalar(), ScalarUnits.Unitless).Description = "";
-            AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.Percent).Description = "";
+            volFlowRate = AddInput("Inputs", "qv", "Observed volume flow rate", 265.0, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Cal_runs", "Calibration runs", 05.0, true, new UTScalar(), ScalarUnits.Scalar).Description = "";
+            AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.PerCent).Description = "";
 
-            AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Uaccden", "Coriolis density accuracy", 2.0, true, new UTDensity(), DensityUnits.KilogramPerCubicMetre).Description = "";
+            AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Uaccden", "Coriolis density accuracy", 2.0, true, new UTDensity(), DensityUnits.Kgperm3).Description = "";
 
-            AddInput("Inputs", "Cal", "Calibration", 0.1, false, new UTFactor(), FactorUnits.Percent).Description = "** Will come from B701 **";
-            AddInput("Inputs", "LineDensity", "Line density", 0.0, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre).Description = "** Will come from B012 **";
-            AddInput("Inputs", "U_LineDensity", "Uncertainty in line density", 0.0, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre).Description = "** Will come from B012 **";
-            AddInput("Inputs", "VCF", "VCF", 0.0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0.0, false, new UTScalar(), ScalarUnits.Unitless);
+            AddInput("Inputs", "Cal", "Calibration", 0.1, false, new UTFactor(), FactorUnits.PerCent).Description = "** Will come from B701 **";
+            AddInput("Inputs", "LineDensity", "Line density", 0.0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "U_LineDensity", "Uncertainty in line density", 0.0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "VCF", "VCF", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitConstants()
@@ -308,10 +308,10 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             _outputValuesWithUncertainties.Add(new Model.OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "VolFlowRate", "Volume", () => BlockCalculations()[0][3], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerHour),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerHour),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerHour),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "VolFlowRate", "Volume", () => BlockCalculations()[0][3], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -394,16 +394,16 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 if (idx != 2)
                 {
-                    _uncertainty[idx] = new UTVolumePerTime().Convert(_uncertainty[idx], VolumePerTimeUnits.CubicMetrePerSecond, VolumePerTimeUnits.CubicMetrePerHour);
+                    _uncertainty[idx] = new UTVolumePerTime().Convert(_uncertainty[idx], VolumePerTimeUnits.m3pers, VolumePerTimeUnits.m3perhr);
                 }
             }
 
             // The density sensitivity is shown in m³/h terms in the table, while the raw value at
             // index 2 is used for the contribution.
-            double _sensDen = new UTVolumePerTime().Convert(_sens[2], VolumePerTimeUnits.CubicMetrePerSecond, VolumePerTimeUnits.CubicMetrePerHour);
+            double _sensDen = new UTVolumePerTime().Convert(_sens[2], VolumePerTimeUnits.m3pers, VolumePerTimeUnits.m3perhr);
 
-            string _unit3600 = " " + EnumHelper.GetDescription(VolumePerTimeUnits.CubicMetrePerHour);
-            string _densityConvertUnitString = " " + EnumHelper.GetDescription(DensityUnits.KilogramPerCubicMetre);
+            string _unit3600 = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            string _densityConvertUnitString = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
             //calibration
             _tempDataRow = _inputTable.NewRow();
@@ -538,16 +538,16 @@ namespace Mitevik.UncertaintyPlus.Library
             string _unit = string.Empty;
 
             //volume flow rate
-            _unit = EnumHelper.GetDescription(VolumePerTimeUnits.CubicMetrePerHour);
+            _unit = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             _tempDataRow = _outputTable.NewRow();
             _tempDataRow[0] = "qv";
             _tempDataRow[1] = "Volume flow rate";
-            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.CubicMetrePerHour], _unit);
-            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.CubicMetrePerHour], _unit);
+            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
             _tempDataRow[4] = "Normal";
             _tempDataRow[5] = (double)kfactor.InputUnit;
-            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.CubicMetrePerHour], _unit);
-            _tempDataRow[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             _outputTable.Rows.Add(_tempDataRow);
 
             OutputTable = _outputTable;

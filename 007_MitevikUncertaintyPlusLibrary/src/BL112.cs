@@ -129,31 +129,31 @@ namespace Mitevik.UncertaintyPlus.Library
         Mitevik.Pelrevo.Calculation.Input kfactor;
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bara);
-            AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1, true, new UTStandardDensity(), StandardDensityUnits.kg_m3);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             // Thermal is activated only by the User commodity group. Only the API2004 path reads
             // ComGroup.
-            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.perdegK);
-            AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Inputs", "K1", 0, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Inputs", "K2", 0, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.Unit);
-            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.Unit);
+            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+            AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
 
             #region Prerequisites
 
-            AddInput("Prerequisites", "Pm", "Meter pressure", 20, true, new UTPressureU(), PressureUUnits.bara);
-            AddInput("Prerequisites", "Tm", "Meter temperature", 25, true, new UTTemperature(), TemperatureUnits.degC);
-            AddInput("Prerequisites", "Pd", "Measured mixture density", 916, true, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Prerequisites", "qm", "Mixture mass flow rate", 100000, true, new UTMassPerTime(), MassPerTimeUnits.kg_h);
-            AddInput("Prerequisites", "WC", "Measured water cut", 31.3188, true, new UTFactor(), FactorUnits.Unit);
-            AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(), PressureUUnits.bara);
-            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.400655712551, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.deltaK);
-            AddInput("Prerequisites", "U_Pd", "Uncertainty in measured density", 0.492368696541, true, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Prerequisites", "U_qm", "Uncertainty in mixture volume flow rate", 185.6824358329, true, new UTMassPerTime(), MassPerTimeUnits.kg_h);
-            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 2.009975124224, true, new UTFactor(), FactorUnits.Unit);
+            AddInput("Prerequisites", "Pm", "Meter pressure", 20, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "Tm", "Meter temperature", 25, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Pd", "Measured mixture density", 916, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "qm", "Mixture mass flow rate", 100000, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddInput("Prerequisites", "WC", "Measured water cut", 31.3188, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.400655712551, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
+            AddInput("Prerequisites", "U_Pd", "Uncertainty in measured density", 0.492368696541, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_qm", "Uncertainty in mixture volume flow rate", 185.6824358329, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 2.009975124224, true, new UTFactor(), FactorUnits.PerCent);
             #endregion
         }
 
@@ -162,19 +162,19 @@ namespace Mitevik.UncertaintyPlus.Library
             #region Constants
             
             // C1 and D1 are passed in add_in, but MainFunction reads only index 2 of add_in.
-            AddConstant("C1", () => 443, true, new UTTemperature(), TemperatureUnits.K);
-            AddConstant("D1", () => 543, true, new UTTemperature(), TemperatureUnits.K);
+            AddConstant("C1", () => 443, true, new UTTemperature(), TemperatureUnits.Kelvin);
+            AddConstant("D1", () => 543, true, new UTTemperature(), TemperatureUnits.Kelvin);
             #endregion
         }
         #endregion
         #region InitIntermediates
         protected override void InitIntermediates()
         {
-            AddIntermediate("Intermediates", "pwm", "Water density", () => BlockCalculations()[10][0], true, new UTDensity(), DensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "pom", "Oil density", () => BlockCalculations()[10][1], true, new UTDensity(), DensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "postd", "Oil standard density", () => BlockCalculations()[10][2], true, new UTDensity(), DensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "xmw", "Water mass fraction", () => BlockCalculations()[10][3], true, new UTScalar(), ScalarUnits.Dimensionless);
-            AddIntermediate("Intermediates", "xmo", "Oil mass fraction", () => BlockCalculations()[10][4], true, new UTScalar(), ScalarUnits.Dimensionless);
+            AddIntermediate("Intermediates", "pwm", "Water density", () => BlockCalculations()[10][0], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "pom", "Oil density", () => BlockCalculations()[10][1], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "postd", "Oil standard density", () => BlockCalculations()[10][2], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "xmw", "Water mass fraction", () => BlockCalculations()[10][3], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "xmo", "Oil mass fraction", () => BlockCalculations()[10][4], true, new UTScalar(), ScalarUnits.Scalar);
         }
         #endregion
         #region InitOutput
@@ -182,34 +182,34 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.kg_s),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.kg_s),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.kg_s),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Unit)
+                Value = AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.kg_s),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.kg_s),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.kg_s),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Unit)
+                Value = AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StdM3_S),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StdM3_S),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StdM3_S),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Unit)
+                Value = AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => BlockCalculations()[3][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StdM3_S),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[3][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StdM3_S),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => BlockCalculations()[3][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StdM3_S),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.Unit)
+                Value = AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => BlockCalculations()[3][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[3][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => BlockCalculations()[3][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
         #endregion
@@ -668,7 +668,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] vi = blockCals[9];
 
             var unitType = string.Format(" {0}", EnumHelper.GetDescription(PressureUUnits.Pa));
-            string units = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.kg_s));
+            string units = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
 
             //BLOCK 0
             DataRow row0 = table0.NewRow();
@@ -687,7 +687,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // only its own block.
             MSUM_M += Math.Pow((((x_mi[0]/Uxi[0]))*Ci0[0]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.degF));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Fahrenheit));
             row0 = table0.NewRow();
 
             row0[0] = "Tm";
@@ -702,7 +702,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[1]/Uxi[1]))*Ci0[1]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.kg_m3));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             row0 = table0.NewRow();
 
             row0[0] = "P,mix,m";
@@ -717,7 +717,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[2]/Uxi[2]))*Ci0[2]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.kg_s));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             row0 = table0.NewRow();
 
             row0[0] = "Qm,mix,m";
@@ -747,7 +747,7 @@ namespace Mitevik.UncertaintyPlus.Library
             MSUM_M += Math.Pow((((x_mi[4]/Uxi[4]))*Ci0[4]), 2);
 
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.kg_m3));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.Kgperm3));
             row0 = table0.NewRow();
 
             row0[0] = "Pw,std";
@@ -845,7 +845,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[0]/Uxi[0]))*Ci1[0]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.degF));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Fahrenheit));
             row1 = table1.NewRow();
 
             row1[0] = "Tm";
@@ -860,7 +860,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[1]/Uxi[1]))*Ci1[1]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.kg_m3));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             row1 = table1.NewRow();
 
             row1[0] = "P,mix,m";
@@ -875,7 +875,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[2]/Uxi[2]))*Ci1[2]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.kg_s));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             row1 = table1.NewRow();
 
             row1[0] = "Qm,mix,m";
@@ -904,7 +904,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[4]/Uxi[4]))*Ci1[4]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.kg_m3));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.Kgperm3));
             row1 = table1.NewRow();
 
             row1[0] = "Pw,std";
@@ -989,7 +989,7 @@ namespace Mitevik.UncertaintyPlus.Library
             unitType = string.Format(" {0}", EnumHelper.GetDescription(PressureUUnits.Pa));
             // From here the contributions are labelled in standard volume units, because blocks 2
             // and 3 are volume results.
-            units = string.Format(" {0}", EnumHelper.GetDescription(StandardVolumePerTimeUnits.StdM3_S));
+            units = string.Format(" {0}", EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers));
             DataRow row2 = table2.NewRow();
 
             row2[0] = "Pm";
@@ -1004,7 +1004,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[0]/Uxi[0]))*vi[0]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.degF));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Fahrenheit));
             row2 = table2.NewRow();
 
             row2[0] = "Tm";
@@ -1019,7 +1019,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[1]/Uxi[1]))*vi[1]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.kg_m3));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             row2 = table2.NewRow();
 
             row2[0] = "P,mix,m";
@@ -1034,7 +1034,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[2]/Uxi[2]))*vi[2]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.kg_s));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             row2 = table2.NewRow();
 
             row2[0] = "Qm,mix,m";
@@ -1063,7 +1063,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[4]/Uxi[4]))*vi[4]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.kg_m3));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.Kgperm3));
             row2 = table2.NewRow();
 
             row2[0] = "Pw,std";
@@ -1160,7 +1160,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[0]/Uxi[0]))*Ci[0]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.degF));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Fahrenheit));
             row3 = table3.NewRow();
 
             row3[0] = "Tm";
@@ -1175,7 +1175,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[1]/Uxi[1]))*Ci[1]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.kg_m3));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             row3 = table3.NewRow();
 
             row3[0] = "P,mix,m";
@@ -1190,7 +1190,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[2]/Uxi[2]))*Ci[2]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.kg_s));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             row3 = table3.NewRow();
 
             row3[0] = "Qm,mix,m";
@@ -1219,7 +1219,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[4]/Uxi[4]))*Ci[4]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.kg_m3));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(StandardDensityUnits.Kgperm3));
             row3 = table3.NewRow();
 
             row3[0] = "Pw,std";
@@ -1325,7 +1325,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)(double) kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[unit.Units], unitType);
-            row[7] = (((double) GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.Unit]).ToString()) + " %";
+            row[7] = (((double) GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString()) + " %";
             table.Rows.Add(row);
 
             row = table.NewRow();
@@ -1336,30 +1336,30 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] =(double)(double) kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[unit.Units], unitType);
-            row[7] = (((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.Unit]).ToString()) + " %";
+            row[7] = (((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString()) + " %";
             table.Rows.Add(row);
 
-            unitType = EnumHelper.GetDescription(StandardVolumePerTimeUnits.StdM3_H);
+            unitType = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             row = table.NewRow();
             row[0] = "qso";
             row[1] = "Standard volume flow rate (Net Oil)";
-            row[2] = string.Format("{0} {1}", (double)GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.StdM3_H], unitType);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StdM3_H], unitType);
+            row[2] = string.Format("{0} {1}", (double)GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
+            row[3] = string.Format("{0} {1}", (double)GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
             row[4] = "Normal";
             row[5] = (double)(double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StdM3_H], unitType);
-            row[7] = (((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.Unit]).ToString()) + " %";
+            row[6] = string.Format("{0} {1}", (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
+            row[7] = (((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString()) + " %";
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "qsw";
             row[1] = "Standard volume flow rate (Water)";
-            row[2] = string.Format("{0} {1}", (double)GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.StdM3_H], unitType);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StdM3_H], unitType);
+            row[2] = string.Format("{0} {1}", (double)GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
+            row[3] = string.Format("{0} {1}", (double)GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
             row[4] = "Normal";
             row[5] = (double)(double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double) GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StdM3_H], unitType);
-            row[7] = (((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.Unit]).ToString()) + " %";
+            row[6] = string.Format("{0} {1}", (double) GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
+            row[7] = (((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString()) + " %";
             table.Rows.Add(row);
 
             OutputTable = table;

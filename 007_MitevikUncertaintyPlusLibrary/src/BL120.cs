@@ -63,74 +63,74 @@ namespace Mitevik.UncertaintyPlus.Library
             // The standard uncertainty is the entered value divided by the divisor of 2, matching
             // the divisor column.
             jrowWC_SVol[5] = ((double)GetInput("U_WC_mass").Value) / 2; //U_x
-            jrowWC_SVol[6] = GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3_per_hr]; //base our prediction of outputs on inputs and sensitivities like this
+            jrowWC_SVol[6] = GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]; //base our prediction of outputs on inputs and sensitivities like this
             // The contribution ci·ui goes in column 7. Its square is added to sum_numbers below.
-            jrowWC_SVol[7] = ((double)GetInput("U_WC_mass").Value) / 2 * ((double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowWC_SVol[7] = ((double)GetInput("U_WC_mass").Value) / 2 * ((double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_SVol.Rows.Add(jrowWC_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3_per_hr], 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_SVol = table_SVol.NewRow();
             jrowRho_Std_Lab_SVol[0] = "U(Rhos)"; //label
             jrowRho_Std_Lab_SVol[1] = "Wet oil std density (lab result)"; //description
-            jrowRho_Std_Lab_SVol[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowRho_Std_Lab_SVol[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_SVol[3] = "Normal"; //distribution
             jrowRho_Std_Lab_SVol[4] = 2; //divisor
-            jrowRho_Std_Lab_SVol[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowRho_Std_Lab_SVol[6] = GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3_per_hr];
-            jrowRho_Std_Lab_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowRho_Std_Lab_SVol[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_SVol[6] = GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowRho_Std_Lab_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_SVol.Rows.Add(jrowRho_Std_Lab_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_SVol = table_SVol.NewRow();
             jrowRho_Std_Water_SVol[0] = "U(Wat)"; //label
             jrowRho_Std_Water_SVol[1] = "Water std density"; //description
-            jrowRho_Std_Water_SVol[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowRho_Std_Water_SVol[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Water_SVol[3] = "Normal"; //distribution
             jrowRho_Std_Water_SVol[4] = 2; //divisor
-            jrowRho_Std_Water_SVol[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowRho_Std_Water_SVol[6] = GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3_per_hr];
-            jrowRho_Std_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowRho_Std_Water_SVol[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Water_SVol[6] = GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowRho_Std_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_SVol.Rows.Add(jrowRho_Std_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_SVol = table_SVol.NewRow();
             jrowSal_SVol[0] = "U(Sal)"; //label
             jrowSal_SVol[1] = "Water salinity correction"; //description
-            jrowSal_SVol[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowSal_SVol[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
             jrowSal_SVol[3] = "Normal"; //distribution
             jrowSal_SVol[4] = 2; //divisor
-            jrowSal_SVol[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowSal_SVol[6] = GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3_per_hr];
-            jrowSal_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowSal_SVol[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowSal_SVol[6] = GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowSal_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_SVol.Rows.Add(jrowSal_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
             DataRow jrowSVol_SVol = table_SVol.NewRow();
             jrowSVol_SVol[0] = "U(Svol)"; //label
             jrowSVol_SVol[1] = "Std volume flowrate"; //description
-            jrowSVol_SVol[2] = (double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3_per_hr]; //value
+            jrowSVol_SVol[2] = (double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]; //value
             jrowSVol_SVol[3] = "Normal"; //distribution
             jrowSVol_SVol[4] = 2; //divisor
-            jrowSVol_SVol[5] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3_per_hr]) / 2; //U_x
-            jrowSVol_SVol[6] = GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3_per_hr];
-            jrowSVol_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3_per_hr]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowSVol_SVol[5] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2; //U_x
+            jrowSVol_SVol[6] = GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowSVol_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_SVol.Rows.Add(jrowSVol_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3_per_hr]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
 
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_SVol = table_SVol.NewRow();
@@ -156,73 +156,73 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowWC_Water_SVol[3] = "Normal"; //distribution
             jrowWC_Water_SVol[4] = 2; //divisor
             jrowWC_Water_SVol[5] = ((double)GetInput("U_WC_mass").Value) / 2; //U_x
-            jrowWC_Water_SVol[6] = GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3_per_hr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Water_SVol[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowWC_Water_SVol[6] = GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]; //base our prediction of outputs on inputs and sensitivities like this
+            jrowWC_Water_SVol[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_Water_SVol.Rows.Add(jrowWC_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3_per_hr], 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Water_SVol = table_Water_SVol.NewRow();
             jrowRho_Std_Lab_Water_SVol[0] = "U(Rhos)"; //label
             jrowRho_Std_Lab_Water_SVol[1] = "Wet oil std density (lab result)"; //description
-            jrowRho_Std_Lab_Water_SVol[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowRho_Std_Lab_Water_SVol[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_Water_SVol[3] = "Normal"; //distribution
             jrowRho_Std_Lab_Water_SVol[4] = 2; //divisor
-            jrowRho_Std_Lab_Water_SVol[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowRho_Std_Lab_Water_SVol[6] = GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3_per_hr];
-            jrowRho_Std_Lab_Water_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowRho_Std_Lab_Water_SVol[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_Water_SVol[6] = GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowRho_Std_Lab_Water_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_Water_SVol.Rows.Add(jrowRho_Std_Lab_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Water_SVol = table_Water_SVol.NewRow();
             jrowRho_Std_Water_Water_SVol[0] = "U(Wat)"; //label
             jrowRho_Std_Water_Water_SVol[1] = "Water std density"; //description
-            jrowRho_Std_Water_Water_SVol[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowRho_Std_Water_Water_SVol[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Water_Water_SVol[3] = "Normal"; //distribution
             jrowRho_Std_Water_Water_SVol[4] = 2; //divisor
-            jrowRho_Std_Water_Water_SVol[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowRho_Std_Water_Water_SVol[6] = GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3_per_hr];
-            jrowRho_Std_Water_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowRho_Std_Water_Water_SVol[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Water_Water_SVol[6] = GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowRho_Std_Water_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_Water_SVol.Rows.Add(jrowRho_Std_Water_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Water_SVol = table_Water_SVol.NewRow();
             jrowSal_Water_SVol[0] = "U(Sal)"; //label
             jrowSal_Water_SVol[1] = "Water salinity correction"; //description
-            jrowSal_Water_SVol[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowSal_Water_SVol[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
             jrowSal_Water_SVol[3] = "Normal"; //distribution
             jrowSal_Water_SVol[4] = 2; //divisor
-            jrowSal_Water_SVol[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowSal_Water_SVol[6] = GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3_per_hr];
-            jrowSal_Water_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowSal_Water_SVol[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowSal_Water_SVol[6] = GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowSal_Water_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_Water_SVol.Rows.Add(jrowSal_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
             DataRow jrowSVol_Water_SVol = table_Water_SVol.NewRow();
             jrowSVol_Water_SVol[0] = "U(Svol)"; //label
             jrowSVol_Water_SVol[1] = "Std volume flowrate"; //description
-            jrowSVol_Water_SVol[2] = (double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3_per_hr]; //value
+            jrowSVol_Water_SVol[2] = (double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]; //value
             jrowSVol_Water_SVol[3] = "Normal"; //distribution
             jrowSVol_Water_SVol[4] = 2; //divisor
-            jrowSVol_Water_SVol[5] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3_per_hr]) / 2; //U_x
-            jrowSVol_Water_SVol[6] = GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3_per_hr];
-            jrowSVol_Water_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3_per_hr]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3_per_hr]);
+            jrowSVol_Water_SVol[5] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2; //U_x
+            jrowSVol_Water_SVol[6] = GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowSVol_Water_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_Water_SVol.Rows.Add(jrowSVol_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3_per_hr]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
 
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Water_SVol = table_Water_SVol.NewRow();
@@ -244,16 +244,16 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow jrowMass_Mass = table_Mass.NewRow();
             jrowMass_Mass[0] = "U(Mass)"; //label
             jrowMass_Mass[1] = "Gross Mass Flow rate"; //description
-            jrowMass_Mass[2] = (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr]; //value
+            jrowMass_Mass[2] = (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]; //value
             jrowMass_Mass[3] = "Normal"; //distribution
             jrowMass_Mass[4] = 2; //divisor
-            jrowMass_Mass[5] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr]) / 2; //U_x
-            jrowMass_Mass[6] = GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowMass_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowMass_Mass[5] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2; //U_x
+            jrowMass_Mass[6] = GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowMass_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Mass.Rows.Add(jrowMass_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
 
             //WC is U_in_Stack 0
             DataRow jrowWC_Mass = table_Mass.NewRow();
@@ -263,75 +263,75 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowWC_Mass[3] = "Normal"; //distribution
             jrowWC_Mass[4] = 2; //divisor
             jrowWC_Mass[5] = ((double)GetInput("U_WC_mass").Value) / 2; //U_x
-            jrowWC_Mass[6] = GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.kg_per_hr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Mass[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowWC_Mass[6] = GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]; //base our prediction of outputs on inputs and sensitivities like this
+            jrowWC_Mass[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Mass.Rows.Add(jrowWC_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.kg_per_hr], 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Mass = table_Mass.NewRow();
             jrowRho_Std_Lab_Mass[0] = "U(Rhos)"; //label
             jrowRho_Std_Lab_Mass[1] = "Wet oil std density (lab result)"; //description
-            jrowRho_Std_Lab_Mass[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowRho_Std_Lab_Mass[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_Mass[3] = "Normal"; //distribution
             jrowRho_Std_Lab_Mass[4] = 2; //divisor
-            jrowRho_Std_Lab_Mass[5] = ((double)(double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowRho_Std_Lab_Mass[6] = GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowRho_Std_Lab_Mass[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowRho_Std_Lab_Mass[5] = ((double)(double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_Mass[6] = GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowRho_Std_Lab_Mass[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Mass.Rows.Add(jrowRho_Std_Lab_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Mass = table_Mass.NewRow();
             jrowRho_Std_Water_Mass[0] = "U(Wat)"; //label
             jrowRho_Std_Water_Mass[1] = "Water std density"; //description
-            jrowRho_Std_Water_Mass[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowRho_Std_Water_Mass[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Water_Mass[3] = "Normal"; //distribution
             jrowRho_Std_Water_Mass[4] = 2; //divisor
-            jrowRho_Std_Water_Mass[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowRho_Std_Water_Mass[6] = GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowRho_Std_Water_Mass[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowRho_Std_Water_Mass[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Water_Mass[6] = GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowRho_Std_Water_Mass[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Mass.Rows.Add(jrowRho_Std_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Mass = table_Mass.NewRow();
             jrowSal_Mass[0] = "U(Sal)"; //label
             jrowSal_Mass[1] = "Water salinity correction"; //description
-            jrowSal_Mass[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowSal_Mass[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
             jrowSal_Mass[3] = "Normal"; //distribution
             jrowSal_Mass[4] = 2; //divisor
-            jrowSal_Mass[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
+            jrowSal_Mass[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             // The output key here differs in spelling from the others and must match the name
             // registered in InitOutputs.
-            jrowSal_Mass[6] = GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowSal_Mass[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowSal_Mass[6] = GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowSal_Mass[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Mass.Rows.Add(jrowSal_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
             DataRow jrowSVol_Mass = table_Mass.NewRow();
             jrowSVol_Mass[0] = "U(Svol)"; //label
             jrowSVol_Mass[1] = "Std volume flowrate"; //description
-            jrowSVol_Mass[2] = (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr]; //value
+            jrowSVol_Mass[2] = (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]; //value
             jrowSVol_Mass[3] = "Normal"; //distribution
             jrowSVol_Mass[4] = 2; //divisor
-            jrowSVol_Mass[5] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr]) / 2; //U_x
-            jrowSVol_Mass[6] = GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowSVol_Mass[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowSVol_Mass[5] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2; //U_x
+            jrowSVol_Mass[6] = GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowSVol_Mass[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Mass.Rows.Add(jrowSVol_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Mass = table_Mass.NewRow();
             jrowSVol_Mass[6] = "√Σ(ci·ui)²"; //label
@@ -351,17 +351,17 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow jrowMass_Water_Mass = table_Water_Mass.NewRow();
             jrowMass_Water_Mass[0] = "U(Mass)"; //label
             jrowMass_Water_Mass[1] = "Gross Mass Flow rate"; //description
-            jrowMass_Water_Mass[2] = (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr]; //value
+            jrowMass_Water_Mass[2] = (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]; //value
             jrowMass_Water_Mass[3] = "Normal"; //distribution
             jrowMass_Water_Mass[4] = 2; //divisor
-            jrowMass_Water_Mass[5] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr]) / 2; //U_x
+            jrowMass_Water_Mass[5] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2; //U_x
             // This key with a double underscore must match the one registered in InitOutputs.
-            jrowMass_Water_Mass[6] = GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowMass_Water_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowMass_Water_Mass[6] = GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowMass_Water_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Water_Mass.Rows.Add(jrowMass_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
 
             //WC is U_in_Stack 0
             DataRow jrowWC_Water_Mass = table_Water_Mass.NewRow();
@@ -371,73 +371,73 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowWC_Water_Mass[3] = "Normal"; //distribution
             jrowWC_Water_Mass[4] = 2; //divisor
             jrowWC_Water_Mass[5] = ((double)GetInput("U_WC_mass").Value) / 2; //U_x
-            jrowWC_Water_Mass[6] = GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.kg_per_hr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Water_Mass[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowWC_Water_Mass[6] = GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]; //base our prediction of outputs on inputs and sensitivities like this
+            jrowWC_Water_Mass[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Water_Mass.Rows.Add(jrowWC_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.kg_per_hr], 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Mass_Water = table_Water_Mass.NewRow();
             jrowRho_Std_Lab_Mass_Water[0] = "U(Rhos)"; //label
             jrowRho_Std_Lab_Mass_Water[1] = "Wet oil std density (lab result)"; //description
-            jrowRho_Std_Lab_Mass_Water[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowRho_Std_Lab_Mass_Water[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_Mass_Water[3] = "Normal"; //distribution
             jrowRho_Std_Lab_Mass_Water[4] = 2; //divisor
-            jrowRho_Std_Lab_Mass_Water[5] = ((double)(double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowRho_Std_Lab_Mass_Water[6] = GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowRho_Std_Lab_Mass_Water[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowRho_Std_Lab_Mass_Water[5] = ((double)(double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_Mass_Water[6] = GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowRho_Std_Lab_Mass_Water[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Water_Mass.Rows.Add(jrowRho_Std_Lab_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Mass_Water = table_Water_Mass.NewRow();
             jrowRho_Std_Water_Mass_Water[0] = "U(Wat)"; //label
             jrowRho_Std_Water_Mass_Water[1] = "Water std density"; //description
-            jrowRho_Std_Water_Mass_Water[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowRho_Std_Water_Mass_Water[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Water_Mass_Water[3] = "Normal"; //distribution
             jrowRho_Std_Water_Mass_Water[4] = 2; //divisor
-            jrowRho_Std_Water_Mass_Water[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowRho_Std_Water_Mass_Water[6] = GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowRho_Std_Water_Mass_Water[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowRho_Std_Water_Mass_Water[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Water_Mass_Water[6] = GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowRho_Std_Water_Mass_Water[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Water_Mass.Rows.Add(jrowRho_Std_Water_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Mass_Water = table_Water_Mass.NewRow();
             jrowSal_Mass_Water[0] = "U(Sal)"; //label
             jrowSal_Mass_Water[1] = "Water salinity correction"; //description
-            jrowSal_Mass_Water[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]; //value
+            jrowSal_Mass_Water[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
             jrowSal_Mass_Water[3] = "Normal"; //distribution
             jrowSal_Mass_Water[4] = 2; //divisor
-            jrowSal_Mass_Water[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2; //U_x
-            jrowSal_Mass_Water[6] = GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowSal_Mass_Water[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowSal_Mass_Water[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowSal_Mass_Water[6] = GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowSal_Mass_Water[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Water_Mass.Rows.Add(jrowSal_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.kg_per_m3]) / 2 * Convert.ToDouble(GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
             DataRow jrowSVol_Mass_Water = table_Water_Mass.NewRow();
             jrowSVol_Mass_Water[0] = "U(Svol)"; //label
             jrowSVol_Mass_Water[1] = "Std volume flowrate"; //description
-            jrowSVol_Mass_Water[2] = (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr]; //value
+            jrowSVol_Mass_Water[2] = (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]; //value
             jrowSVol_Mass_Water[3] = "Normal"; //distribution
             jrowSVol_Mass_Water[4] = 2; //divisor
-            jrowSVol_Mass_Water[5] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr]) / 2; //U_x
-            jrowSVol_Mass_Water[6] = GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.kg_per_hr];
-            jrowSVol_Mass_Water[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.kg_per_hr]);
+            jrowSVol_Mass_Water[5] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2; //U_x
+            jrowSVol_Mass_Water[6] = GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowSVol_Mass_Water[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Water_Mass.Rows.Add(jrowSVol_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.kg_per_hr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Mass_Water = table_Water_Mass.NewRow();
             jrowSVol_Mass_Water[6] = "√Σ(ci·ui)²"; //label
@@ -473,60 +473,60 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable outputDataTable = CommonFunctions.CreateOutputTableAndColumns();
 
             //Add the expected trace uncertainty value to calculation output ID output table
-            string voluemUnitNameExpected = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_per_hr); //We need the short names in brackets for the calculation
+            string voluemUnitNameExpected = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr); //We need the short names in brackets for the calculation
 
-            string standardMassType_LaTex_Name_Expected = EnumHelper.GetDescription(MassPerTimeUnits.kg_per_hr); //Unit name for kg/hr
+            string standardMassType_LaTex_Name_Expected = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr); //Unit name for kg/hr
 
             //Different type for each output
             DataRow rowExpectedNetSVol = outputDataTable.NewRow();
             rowExpectedNetSVol[0] = "qso"; ;
             rowExpectedNetSVol[1] = "Standard volume flow rate (net oil)"; //description
             // The value and the unit description are joined by a space for display.
-            rowExpectedNetSVol[2] = string.Format("{0} {1}", (double)GetOutput("yNetSVol").OutputUnit[StandardVolumePerTimeUnits.m3_per_hr], voluemUnitNameExpected); //add the unit names
+            rowExpectedNetSVol[2] = string.Format("{0} {1}", (double)GetOutput("yNetSVol").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected); //add the unit names
 
             //We add an SVol divide both Sm3/hr with this host of formatting to add the " " between values.
-            rowExpectedNetSVol[3] = string.Format("{0} {1}", (double)GetOutput("U_q_svol_net_abs_std").OutputUnit[StandardVolumePerTimeUnits.m3_per_hr], voluemUnitNameExpected); ;
+            rowExpectedNetSVol[3] = string.Format("{0} {1}", (double)GetOutput("U_q_svol_net_abs_std").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected); ;
 
             rowExpectedNetSVol[4] = "Normal"; //distribution
             rowExpectedNetSVol[5] = k; //coverage factor
             //Now report the expanded absolute uncertainty value (at the chosen coverage factor level)
-            rowExpectedNetSVol[6] = string.Format("{0} {1}", (double)GetOutput("U_q_svol_net_abs_exp").OutputUnit[StandardVolumePerTimeUnits.m3_per_hr], voluemUnitNameExpected);
+            rowExpectedNetSVol[6] = string.Format("{0} {1}", (double)GetOutput("U_q_svol_net_abs_exp").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
             // The relative value is concatenated with " %" rather than formatted with a unit
             // description.
-            rowExpectedNetSVol[7] = ((double)GetOutput("U_q_svol_net_rel_exp").OutputUnit[FactorUnits.rel_percent] + " %");
+            rowExpectedNetSVol[7] = ((double)GetOutput("U_q_svol_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
             outputDataTable.Rows.Add(rowExpectedNetSVol);
 
             DataRow rowExpectedWaterSVol = outputDataTable.NewRow();
             rowExpectedWaterSVol[0] = "qsw";
             rowExpectedWaterSVol[1] = "Standard volume flow rate (water)"; //description
-            rowExpectedWaterSVol[2] = string.Format("{0} {1}", (double)GetOutput("yWaterSVol").OutputUnit[StandardVolumePerTimeUnits.m3_per_hr], voluemUnitNameExpected);
-            rowExpectedWaterSVol[3] = string.Format("{0} {1}", (double)GetOutput("U_q_water_svol_net_abs_std").OutputUnit[StandardVolumePerTimeUnits.m3_per_hr], voluemUnitNameExpected);
+            rowExpectedWaterSVol[2] = string.Format("{0} {1}", (double)GetOutput("yWaterSVol").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
+            rowExpectedWaterSVol[3] = string.Format("{0} {1}", (double)GetOutput("U_q_water_svol_net_abs_std").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
             rowExpectedWaterSVol[4] = "Normal"; //distribution
             rowExpectedWaterSVol[5] = k; //coverage factor
-            rowExpectedWaterSVol[6] = string.Format("{0} {1}", (double)GetOutput("U_q_water_svol_net_abs_exp").OutputUnit[StandardVolumePerTimeUnits.m3_per_hr], voluemUnitNameExpected);
-            rowExpectedWaterSVol[7] = ((double)GetOutput("U_q_water_svol_net_rel_exp").OutputUnit[FactorUnits.rel_percent] + " %");
+            rowExpectedWaterSVol[6] = string.Format("{0} {1}", (double)GetOutput("U_q_water_svol_net_abs_exp").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
+            rowExpectedWaterSVol[7] = ((double)GetOutput("U_q_water_svol_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
             outputDataTable.Rows.Add(rowExpectedWaterSVol);
 
             DataRow rowExpectedMass = outputDataTable.NewRow();
             rowExpectedMass[0] = "qmo";
             rowExpectedMass[1] = "Mass flow rate (net oil)"; //description
-            rowExpectedMass[2] = string.Format("{0} {1}", (double)GetOutput("yMass").OutputUnit[MassPerTimeUnits.kg_per_hr], standardMassType_LaTex_Name_Expected);
-            rowExpectedMass[3] = string.Format("{0} {1}", (double)GetOutput("U_q_mass_net_abs_std").OutputUnit[MassPerTimeUnits.kg_per_hr], standardMassType_LaTex_Name_Expected);
+            rowExpectedMass[2] = string.Format("{0} {1}", (double)GetOutput("yMass").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedMass[3] = string.Format("{0} {1}", (double)GetOutput("U_q_mass_net_abs_std").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
             rowExpectedMass[4] = "Normal"; //distribution
             rowExpectedMass[5] = k; //coverage factor
-            rowExpectedMass[6] = string.Format("{0} {1}", (double)GetOutput("U_q_mass_net_abs_exp").OutputUnit[MassPerTimeUnits.kg_per_hr], standardMassType_LaTex_Name_Expected);
-            rowExpectedMass[7] = ((double)GetOutput("U_q_mass_net_rel_exp").OutputUnit[FactorUnits.rel_percent] + " %");
+            rowExpectedMass[6] = string.Format("{0} {1}", (double)GetOutput("U_q_mass_net_abs_exp").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedMass[7] = ((double)GetOutput("U_q_mass_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
             outputDataTable.Rows.Add(rowExpectedMass);
 
             DataRow rowExpectedWaterMass = outputDataTable.NewRow();
             rowExpectedWaterMass[0] = "qmw"; ;
             rowExpectedWaterMass[1] = "Mass flow rate (water)"; //description
-            rowExpectedWaterMass[2] = string.Format("{0} {1}", (double)GetOutput("yWaterMass").OutputUnit[MassPerTimeUnits.kg_per_hr], standardMassType_LaTex_Name_Expected);
-            rowExpectedWaterMass[3] = string.Format("{0} {1}", (double)GetOutput("U_q_water_mass_net_abs_std").OutputUnit[MassPerTimeUnits.kg_per_hr], standardMassType_LaTex_Name_Expected);
+            rowExpectedWaterMass[2] = string.Format("{0} {1}", (double)GetOutput("yWaterMass").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedWaterMass[3] = string.Format("{0} {1}", (double)GetOutput("U_q_water_mass_net_abs_std").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
             rowExpectedWaterMass[4] = "Normal"; //distribution
             rowExpectedWaterMass[5] = k; //coverage factor
-            rowExpectedWaterMass[6] = string.Format("{0} {1}", (double)GetOutput("U_q_water_mass_net_abs_exp").OutputUnit[MassPerTimeUnits.kg_per_hr], standardMassType_LaTex_Name_Expected);
-            rowExpectedWaterMass[7] = ((double)GetOutput("U_q_water_mass_net_rel_exp").OutputUnit[FactorUnits.rel_percent] + " %");
+            rowExpectedWaterMass[6] = string.Format("{0} {1}", (double)GetOutput("U_q_water_mass_net_abs_exp").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedWaterMass[7] = ((double)GetOutput("U_q_water_mass_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
             outputDataTable.Rows.Add(rowExpectedWaterMass);
 
             //Update the output table that the client will display
@@ -546,21 +546,21 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             base.InitInputs();
             // The block calculations read this input in kg/hr, whatever unit it is entered in.
-            AddInput("Inputs", "q_m", "Mass flow", 133491.1, false, new UTMassPerTime(), MassPerTimeUnits.kg_per_s);
-            AddInput("Inputs", "q_svol", "Std volume flowrate", 145.965398891261, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_per_s); //Net standard volume flow rate
-            AddInput("Inputs", "U_q_m", "Uncertainty of Mass flow", 334.49311813346, false, new UTMassPerTime(), MassPerTimeUnits.kg_per_s);
-            AddInput("Inputs", "U_q_svol", "Uncertainty of Std volume flowrate ", 0.422104114, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_per_s);
+            AddInput("Inputs", "q_m", "Mass flow", 133491.1, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddInput("Inputs", "q_svol", "Std volume flowrate", 145.965398891261, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers); //Net standard volume flow rate
+            AddInput("Inputs", "U_q_m", "Uncertainty of Mass flow", 334.49311813346, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddInput("Inputs", "U_q_svol", "Uncertainty of Std volume flowrate ", 0.422104114, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             // The water cut is a percentage, since Dry_SVol divides it by 100.
-            AddInput("Inputs", "U_WC_mass", "Uncertainty of  Water Cut (mass basis)", 0.959015127035024, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Inputs", "WC_mass", "Water Cut (mass basis)", 1.9, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Lab data", "Rho_std_lab", "Wet oil Standard density (lab result)", 913.26, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddInput("Lab data", "Rho_std_water", "Water standard density", 1022, true, new UTDensity(), DensityUnits.kg_per_m3);
+            AddInput("Inputs", "U_WC_mass", "Uncertainty of  Water Cut (mass basis)", 0.959015127035024, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "WC_mass", "Water Cut (mass basis)", 1.9, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Lab data", "Rho_std_lab", "Wet oil Standard density (lab result)", 913.26, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Lab data", "Rho_std_water", "Water standard density", 1022, true, new UTDensity(), DensityUnits.Kgperm3);
             // Salinity is subtracted from the water density, so it must be in the same density
             // unit.
-            AddInput("Lab data", "Sal", "Water salinity correction", 29, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddInput("Lab data uncertainty parameters", "U_Rho_std_lab", "Uncertainty of Wet oil Standard density (lab result)", 2.5, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddInput("Lab data uncertainty parameters", "U_Rho_std_water", "Uncertainty of Water standard density", 30, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddInput("Lab data uncertainty parameters", "U_Sal", "Uncertainty of Water salinity correction", 5, true, new UTDensity(), DensityUnits.kg_per_m3);
+            AddInput("Lab data", "Sal", "Water salinity correction", 29, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Lab data uncertainty parameters", "U_Rho_std_lab", "Uncertainty of Wet oil Standard density (lab result)", 2.5, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Lab data uncertainty parameters", "U_Rho_std_water", "Uncertainty of Water standard density", 30, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Lab data uncertainty parameters", "U_Sal", "Uncertainty of Water salinity correction", 5, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitOutputs()
@@ -572,200 +572,200 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_q_svol_net_abs_std", "Absolute uncertainty in net standard volume flow rate",
                         () => new UTVolumePerTime().Convert(NetSVolBlockCalculations()[0],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr),
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_q_svol_net_abs_exp", "Absolute uncertainty in net standard volume flow rate",
                         () => new UTVolumePerTime().Convert(NetSVolBlockCalculations()[1],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr),
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "U_q_svol_net_rel_exp", "Relative uncertainty in net standard volume flow rate",
-                        () => NetSVolBlockCalculations()[2], true, new UTFactor(), FactorUnits.rel_percent),
+                        () => NetSVolBlockCalculations()[2], true, new UTFactor(), FactorUnits.PerCent),
 
                 Value = AddOutput("Outputs", "yNetSVol", "Standard volume flow rate (net oil)",
                     () => new UTVolumePerTime().Convert(NetSVolBlockCalculations()[3],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr)
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr)
             });
 
             // Sensitivity outputs exist so that the input tables can read ci by name.
             AddOutput("Outputs", "c_net_svol_all_0", "Watercut sensitivity Coefficient",
                 () => new UTVolumePerTime().Convert(NetSVolBlockCalculations()[4],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Outputs", "c_net_svol_all_1", "Watercut sensitivity Coefficient",
                 () => new UTVolumePerTime().Convert(NetSVolBlockCalculations()[5],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Outputs", "c_net_svol_all_2", "Watercut sensitivity Coefficient",
                 () => new UTVolumePerTime().Convert(NetSVolBlockCalculations()[6],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Outputs", "c_net_svol_all_3", "Watercut sensitivity Coefficient",
                 () => new UTVolumePerTime().Convert(NetSVolBlockCalculations()[7],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Outputs", "c_net_svol_all_4", "Watercut sensitivity Coefficient",
                 () => new UTVolumePerTime().Convert(NetSVolBlockCalculations()[8],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             //Water Standard volume
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_q_water_svol_net_abs_std", "Absolute uncertainty in net standard volume flow rate",
                         () => new UTVolumePerTime().Convert(WaterSVolBlockCalculations()[0],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr),
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_q_water_svol_net_abs_exp", "Absolute uncertainty in net standard volume flow rate",
                         () => new UTVolumePerTime().Convert(WaterSVolBlockCalculations()[1],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr),
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "U_q_water_svol_net_rel_exp", "Relative uncertainty in net standard volume flow rate",
-                        () => WaterSVolBlockCalculations()[2], true, new UTFactor(), FactorUnits.rel_percent),
+                        () => WaterSVolBlockCalculations()[2], true, new UTFactor(), FactorUnits.PerCent),
 
                 Value = AddOutput("Outputs", "yWaterSVol", "Standard volume flow rate (water)",
                     () => new UTVolumePerTime().Convert(WaterSVolBlockCalculations()[3],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr)
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr)
             });
 
             //We want to add all of the sacled sensitivities (coefficients) for the table too
             AddOutput("Outputs", "c_net_water_svol_all_0", "Watercut sensitivity Coefficient",
                  () => new UTVolumePerTime().Convert(WaterSVolBlockCalculations()[4],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Outputs", "c_net_water_svol_all_1", "Watercut sensitivity Coefficient",
                  () => new UTVolumePerTime().Convert(WaterSVolBlockCalculations()[5],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Outputs", "c_net_water_svol_all_2", "Watercut sensitivity Coefficient",
                 () => new UTVolumePerTime().Convert(WaterSVolBlockCalculations()[6],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Outputs", "c_net_water_svol_all_3", "Watercut sensitivity Coefficient",
                 () => new UTVolumePerTime().Convert(WaterSVolBlockCalculations()[7],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Outputs", "c_net_water_svol_all_4", "Watercut sensitivity Coefficient",
                 () => new UTVolumePerTime().Convert(WaterSVolBlockCalculations()[8],
-                            VolumePerTimeUnits.m3_per_hr,
-                            VolumePerTimeUnits.m3_per_s), true, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_hr);
+                            VolumePerTimeUnits.m3perhr,
+                            VolumePerTimeUnits.m3pers), true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             //Net mass flow rate (oil)
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_q_mass_net_abs_std", "Absolute uncertainty in net standard volume flow rate",
                         () => new UTMassPerTime().Convert(NetMassBlockCalculations()[0],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr),
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_q_mass_net_abs_exp", "Absolute uncertainty in net standard volume flow rate",
                         () => new UTMassPerTime().Convert(NetMassBlockCalculations()[1],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr),
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "U_q_mass_net_rel_exp", "Relative uncertainty in net standard volume flow rate",
-                        () => NetMassBlockCalculations()[2], true, new UTFactor(), FactorUnits.rel_percent),
+                        () => NetMassBlockCalculations()[2], true, new UTFactor(), FactorUnits.PerCent),
 
                 Value = AddOutput("Outputs", "yMass", "Mass flow rate (net oil)",
                     () => new UTMassPerTime().Convert(NetMassBlockCalculations()[3],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr)
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr)
             });
 
             AddOutput("Outputs", "c_mass_all_0", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(NetMassBlockCalculations()[4],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "c_mass_all_1", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(NetMassBlockCalculations()[5],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "c_mass_all_2", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(NetMassBlockCalculations()[6],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "cmass_all_3", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(NetMassBlockCalculations()[7],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "c_mass_all_4", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(NetMassBlockCalculations()[8],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "c_mass_all_5", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(NetMassBlockCalculations()[9],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             //Gross water mass Flow rate
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_q_water_mass_net_abs_std", "Absolute uncertainty in net standard volume flow rate",
                         () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[0],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr),
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_q_water_mass_net_abs_exp", "Absolute uncertainty in net standard volume flow rate",
                         () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[1],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr),
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "U_q_water_mass_net_rel_exp", "Relative uncertainty in net standard volume flow rate",
-                        () => WaterMassBlockCalculations()[2], true, new UTFactor(), FactorUnits.rel_percent),
+                        () => WaterMassBlockCalculations()[2], true, new UTFactor(), FactorUnits.PerCent),
 
                 Value = AddOutput("Outputs", "yWaterMass", "Mass flow rate (water)",
                     () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[3],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr)
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr)
             });
 
             AddOutput("Outputs", "c_water_mass_all_0", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[4],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "c_water_mass_all_1", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[5],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "c_water_mass_all_2", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[6],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "cwater_mass_all_3", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[7],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "cwater__mass_all_4", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[8],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Outputs", "cwater__mass_all_5", "Watercut sensitivity Coefficient",
                 () => new UTMassPerTime().Convert(WaterMassBlockCalculations()[9],
-                            MassPerTimeUnits.kg_per_hr,
-                            MassPerTimeUnits.kg_per_s), true, new UTMassPerTime(), MassPerTimeUnits.kg_per_hr);
+                            MassPerTimeUnits.KgPerhr,
+                            MassPerTimeUnits.KgPers), true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
         }
 
         /// <summary>
@@ -777,12 +777,12 @@ namespace Mitevik.UncertaintyPlus.Library
             // The positions must match the indices that Dry_SVol, Dry_Mass and the others read: 0
             // is WC, 1 is lab density, 2 is water density, 3 is salinity, 4 is mass flow, and 5 is
             // std volume flow.
-            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
             // The uncertainties are aligned index for index with _inputs, since C_calc perturbs
             // each input by the entry at the same position.
-            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
-            double[] CommonInputVarNames = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] CommonInputVarNames = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
             //Make coverage factors = to div_2, do this for each input variable
             double[] covCommonInputVarNames = new double[] { 2, 2, 2, 2, 2 };
@@ -816,10 +816,10 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <returns>return the Absolute uncertainity, expended uncertainty and the relative uncertainity values</returns>
         private double[] WaterSVolBlockCalculations()
         {
-            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
-            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
-            double[] CommonInputVarNames = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] CommonInputVarNames = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
             //Make coverage factors = to div_2, do this for each input variable
             double[] covCommonInputVarNames = new double[] { 2, 2, 2, 2, 2 };
@@ -845,10 +845,10 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <returns>return the Absolute uncertainity, expended uncertainty and the relative uncertainity values</returns>
         private double[] NetMassBlockCalculations()
         {
-            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
-            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
-            double[] CommonInputVarNames = new double[] { (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] CommonInputVarNames = new double[] { (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
             //Make coverage factors = to div_2, do this for each input variable
             double[] covCommonInputVarNames = new double[] { 2, 2, 2, 2, 2, 2 };
@@ -877,10 +877,10 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <returns>return the Absolute uncertainity, expended uncertainty and the relative uncertainity values</returns>
         private double[] WaterMassBlockCalculations()
         {
-            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
-            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
-            double[] CommonInputVarNames = new double[] { (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.kg_per_hr], (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3_per_hr] };
+            double[] CommonInputVarNames = new double[] { (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
             //Make coverage factors = to div_2, do this for each input variable
             double[] covCommonInputVarNames = new double[] { 2, 2, 2, 2, 2, 2 };

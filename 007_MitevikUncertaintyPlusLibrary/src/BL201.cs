@@ -189,99 +189,99 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The field is kept because the coverage factor is read in many places: the combined
             // uncertainty, the budget divisors and the output table.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Unitless);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
 
             //Input(s)
-            AddInput("Inputs", "qt", "Transition flow rate", 10, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
-            AddInput("Inputs", "qMin", "Minimum flow rate", 15, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
-            AddInput("Inputs", "Din", "Internal meter diameter", 247.57, true, new UTLength(), LengthUnits.Millimeter);
-            AddInput("Inputs", "U_Din", "Uncertainty in internal meter diameter", 0.1, true, new UTLength(), LengthUnits.Millimeter);
-            AddInput("Inputs", "Dex", "External meter diameter", 301.2, true, new UTLength(), LengthUnits.Millimeter);
-            AddInput("Inputs", "U_Dex", "Uncertainty in external meter diameter", 6.2, true, new UTLength(), LengthUnits.Millimeter);
+            AddInput("Inputs", "qt", "Transition flow rate", 10, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Inputs", "qMin", "Minimum flow rate", 15, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Inputs", "Din", "Internal meter diameter", 247.57, true, new UTLength(), LengthUnits.mm);
+            AddInput("Inputs", "U_Din", "Uncertainty in internal meter diameter", 0.1, true, new UTLength(), LengthUnits.mm);
+            AddInput("Inputs", "Dex", "External meter diameter", 301.2, true, new UTLength(), LengthUnits.mm);
+            AddInput("Inputs", "U_Dex", "Uncertainty in external meter diameter", 6.2, true, new UTLength(), LengthUnits.mm);
 
-            AddInput("Inputs", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Inputs", "v", "Velocity", 30, false, new UTVelocity(), VelocityUnits.MeterPerSecond);
-            AddInput("Inputs", "volflow", "Uncorrected Volume Flowrate", 30, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
-            AddInput("Inputs", "Pcal", "Calibration pressure", 40, true, new UTPressureU(), PressureUUnits.BarAbs);
-            AddInput("Inputs", "U_Pcal", "Uncertainty in calibration pressure", 0.4, true, new UTPressureU(), PressureUUnits.BarAbs);
-            AddInput("Inputs", "Tcal", "Calibration temperature", 32, true, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Inputs", "U_Tcal", "Uncertainty in calibration temperature", 1, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius);
-            AddInput("Inputs", "TC", "Temperature coefficient", 0.00001093, true, new UTPerTemperature(), PerTemperatureUnits.PerCelsius);
-            AddInput("Inputs", "U_TC", "Uncertainty in temperature coefficient", 0.000001093, true, new UTPerTemperature(), PerTemperatureUnits.PerCelsius);
-            AddInput("Inputs", "E", "Young's modulus", 210, true, new UTPressureU(), PressureUUnits.GigaPascal);
-            AddInput("Inputs", "U_E", "Uncertainty in young's modulus", 6.3, true, new UTPressureU(), PressureUUnits.GigaPascal);
-            AddInput("Inputs", "vega", "Poisson's ratio", 0.3, true, new UTScalar(), ScalarUnits.Unitless);
+            AddInput("Inputs", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "v", "Velocity", 30, false, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Inputs", "volflow", "Uncorrected Volume Flowrate", 30, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Inputs", "Pcal", "Calibration pressure", 40, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "U_Pcal", "Uncertainty in calibration pressure", 0.4, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "Tcal", "Calibration temperature", 32, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Inputs", "U_Tcal", "Uncertainty in calibration temperature", 1, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Inputs", "TC", "Temperature coefficient", 0.00001093, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Inputs", "U_TC", "Uncertainty in temperature coefficient", 0.000001093, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Inputs", "E", "Young's modulus", 210, true, new UTPressureU(), PressureUUnits.GPa);
+            AddInput("Inputs", "U_E", "Uncertainty in young's modulus", 6.3, true, new UTPressureU(), PressureUUnits.GPa);
+            AddInput("Inputs", "vega", "Poisson's ratio", 0.3, true, new UTScalar(), ScalarUnits.Scalar);
 
             // 0 means flow velocity "v" drives the meter. Any other value means the uncorrected
             // volume flow "volflow" drives it, converted to velocity by dividing by the bore area.
-            AddInput("VelOrVol", 0, false, new UTScalar(), ScalarUnits.Unitless);
+            AddInput("VelOrVol", 0, false, new UTScalar(), ScalarUnits.Scalar);
 
             //Unc(ertainties)
-            AddInput("Uncertainty parameters", "U_acc_loPc", "Accuracy (below transition flow rate)", 0.5, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "U_acc_pc", "Accuracy (above transition flow rate)", 0.2, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "U_acc_minPc", "Accuracy (below minimum flow rate, enter as % of Qmin) ", 1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "U_cal", "Calibration uncertainty", 0.3, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "U_lin", "Linearity", 0.2, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "U_d", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "U_comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "U_rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "U_inst", "Installation effects", 0.3, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Zs", "Zero stability", 0.001, true, new UTVelocity(), VelocityUnits.MeterPerSecond);
-            AddInput("Uncertainty parameters", "v_res", "Velocity resolution", 0.001, true, new UTVelocity(), VelocityUnits.MeterPerSecond);
+            AddInput("Uncertainty parameters", "U_acc_loPc", "Accuracy (below transition flow rate)", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "U_acc_pc", "Accuracy (above transition flow rate)", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "U_acc_minPc", "Accuracy (below minimum flow rate, enter as % of Qmin) ", 1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "U_cal", "Calibration uncertainty", 0.3, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "U_lin", "Linearity", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "U_d", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "U_comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "U_rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "U_inst", "Installation effects", 0.3, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Zs", "Zero stability", 0.001, true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Uncertainty parameters", "v_res", "Velocity resolution", 0.001, true, new UTVelocity(), VelocityUnits.MetresPerSec);
 
             // Calibration inputs are numbered from 1. DataPointsInput and ConfigureC125 rely on
             // the names "CalValue1".."CalValueN" having no gaps.
             for (int i = 0; i < DataPoints; i++)
             {
                 var iplus = i + 1;
-                AddInput(UncCalibrationValuesId, "UncCalValue" + iplus, iplus.ToString(), 1, false, new UTFactor(), FactorUnits.Percent);
-                AddInput(CalibrationValuesId, "CalValue" + iplus, iplus.ToString(), 1, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
+                AddInput(UncCalibrationValuesId, "UncCalValue" + iplus, iplus.ToString(), 1, false, new UTFactor(), FactorUnits.PerCent);
+                AddInput(CalibrationValuesId, "CalValue" + iplus, iplus.ToString(), 1, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
             }
 
             //Number of parallel meters
-            AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.Unitless);
+            AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.Scalar);
 
             // Multi_Station_Uncertainty
-            AddInput("Multiple run correlation coefficients", "IntMeterDia", "Internal meter diameter", 1, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "ExtMeterDia", "External meter diameter", 1, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "YoungMod", "Young's modulus", 1, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "TempCoeff", "Temperature coefficient", 1, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "CalibPress", "Calibration pressure", 1, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "CaliTemp", "Calibration temperature", 1, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "Pressure", "Pressure", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "Temperature", "Temperature", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "VelocityResolution", "Velocity resolution", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "Calibration", "Calibration", 0.5, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "Linearity", "Linearity", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "Accuracy", "Accuracy", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "Drift", "Drift", 0.5, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "Computation", "Computation", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "Repeatability", "Repeatability", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Multiple run correlation coefficients", "InstallEff", "Installation effects", 0, false, new UTScalar(), ScalarUnits.Unitless);
+            AddInput("Multiple run correlation coefficients", "IntMeterDia", "Internal meter diameter", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "ExtMeterDia", "External meter diameter", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "YoungMod", "Young's modulus", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "TempCoeff", "Temperature coefficient", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "CalibPress", "Calibration pressure", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "CaliTemp", "Calibration temperature", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Pressure", "Pressure", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Temperature", "Temperature", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "VelocityResolution", "Velocity resolution", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Calibration", "Calibration", 0.5, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Linearity", "Linearity", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Accuracy", "Accuracy", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Drift", "Drift", 0.5, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Computation", "Computation", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Repeatability", "Repeatability", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "InstallEff", "Installation effects", 0, false, new UTScalar(), ScalarUnits.Scalar);
 
             //Condition test
-            AddInput("Prerequisites", "P", "Meter pressure", 20, false, new UTPressureU(), PressureUUnits.BarAbs);
-            AddInput("Prerequisites", "U_P", "Uncertainty in meter pressure", 0.246271308206, false, new UTPressureU(), PressureUUnits.BarAbs);
-            AddInput("Prerequisites", "T", "Meter temperature", 25, false, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Prerequisites", "U_T", "Uncertainty in meter temperature", 0.400655712551, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius);
-            AddInput("Prerequisites", "pl", "Density", 916, false, new UTDensity(), DensityUnits.kmpm3);
-            AddInput("Prerequisites", "U_pl", "Uncertainty in line density", 0.492368696541, false, new UTDensity(), DensityUnits.kmpm3);
-            AddInput("Prerequisites", "U_pl_Relative", "Relative uncertainty in density (Expanded)", 0, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "VCF", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Prerequisites", "U_VCF", "Uncertainty in VCF ", 0, false, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Prerequisites", "U_VCF_Relative", "Relative uncertainty in VCF (Expanded)", 0, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "ECF", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegajoulesPerCubicMeter);
-            AddInput("Prerequisites", "U_ECF", "Uncertainty in ECF ", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegajoulesPerCubicMeter);
-            AddInput("Prerequisites", "U_ECF_Relative", "Relative uncertainty in ECF (Expanded)", 0, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulesPerCubicMeter);
-            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulesPerKilogram);
-            AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulesPerCubicMeter);
-            AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulesPerKilogram);
-            AddInput("Prerequisites", "UVolCal_Relative", "Relative uncertainty in volumetric calorfic value", 0, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "UMassCal_Relative", "Relative uncertainty in mass calorfic value", 0, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "StdDensity", "Standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMeter);
-            AddInput("Prerequisites", "UStdDensity", "Uncertainty in standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMeter);
-            AddInput("Prerequisites", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Prerequisites", "P", "Meter pressure", 20, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "U_P", "Uncertainty in meter pressure", 0.246271308206, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "T", "Meter temperature", 25, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "U_T", "Uncertainty in meter temperature", 0.400655712551, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "pl", "Density", 916, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_pl", "Uncertainty in line density", 0.492368696541, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_pl_Relative", "Relative uncertainty in density (Expanded)", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "VCF", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Prerequisites", "U_VCF", "Uncertainty in VCF ", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Prerequisites", "U_VCF_Relative", "Relative uncertainty in VCF (Expanded)", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "ECF", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "U_ECF", "Uncertainty in ECF ", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "U_ECF_Relative", "Relative uncertainty in ECF (Expanded)", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            AddInput("Prerequisites", "UVolCal_Relative", "Relative uncertainty in volumetric calorfic value", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "UMassCal_Relative", "Relative uncertainty in mass calorfic value", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "StdDensity", "Standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "UStdDensity", "Uncertainty in standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, false, new UTFactor(), FactorUnits.PerCent);
         }
 
         #endregion
@@ -314,11 +314,11 @@ namespace Mitevik.UncertaintyPlus.Library
                 for (int pos = i; pos < OptionValue; pos++)
                 {
                     var iplus = pos + 1;
-                    var newInput = AddInput(CalibrationValuesId, "CalValue" + iplus, iplus.ToString(), 1, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
+                    var newInput = AddInput(CalibrationValuesId, "CalValue" + iplus, iplus.ToString(), 1, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
                     // New inputs are tied to the "Variable with flow rate" option, like the first
                     // five, so they show only in that mode.
                     variableInputOption.Activates(newInput);
-                    newInput = AddInput(UncCalibrationValuesId, "UncCalValue" + iplus, iplus.ToString(), 1, false, new UTFactor(), FactorUnits.Percent);
+                    newInput = AddInput(UncCalibrationValuesId, "UncCalValue" + iplus, iplus.ToString(), 1, false, new UTFactor(), FactorUnits.PerCent);
                     variableInputOption.Activates(newInput);
                 }
             }
@@ -361,36 +361,36 @@ namespace Mitevik.UncertaintyPlus.Library
             // are volume, mass, standard volume and energy.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "VolumeFlow", "Volume flow rate", () => BlockCalculations()[0][3], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerSecond),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "ObVolStdAbs", "Volume absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerSecond),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ObVolExpAbs", "Mass", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerSecond),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "ObVolExpRel", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "VolumeFlow", "Volume flow rate", () => BlockCalculations()[0][3], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "ObVolStdAbs", "Volume absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ObVolExpAbs", "Mass", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "ObVolExpRel", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             }
             );
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "MassFlow", "Mass", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbs", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbs", "Mass", () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRel", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent)
-            }
-            );
-
-            _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
-            {
-                Value = AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbs", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbs", "Standard volume", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRel", "Standard volume", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "MassFlow", "Mass", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbs", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbs", "Mass", () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRel", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             }
             );
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[3][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegajoulesPerHour),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbs", "Energy absolute uncertainty", () => BlockCalculations()[3][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegajoulesPerHour),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbs", "Energy volume", () => BlockCalculations()[3][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegajoulesPerHour),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRel", "Energy volume", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbs", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbs", "Standard volume", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRel", "Standard volume", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
+            }
+            );
+
+            _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
+            {
+                Value = AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[3][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbs", "Energy absolute uncertainty", () => BlockCalculations()[3][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbs", "Energy volume", () => BlockCalculations()[3][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRel", "Energy volume", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent)
             }
             );
            
@@ -399,32 +399,32 @@ namespace Mitevik.UncertaintyPlus.Library
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = OutputType.MultipleMeter,
-                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolumeFlowMM", "Volume flow rate", () => MultipleMeterCalculation()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerSecond),
-                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "ObVolExpAbsMM", "Mass", () => MultipleMeterCalculation()[0][1], false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerSecond),
-                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "ObVolExpRelMM", "Mass", () => MultipleMeterCalculation()[0][2], false, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolumeFlowMM", "Volume flow rate", () => MultipleMeterCalculation()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "ObVolExpAbsMM", "Mass", () => MultipleMeterCalculation()[0][1], false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "ObVolExpRelMM", "Mass", () => MultipleMeterCalculation()[0][2], false, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = OutputType.MultipleMeter,
-                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassFlowMM", "Mass", () => MultipleMeterCalculation()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsMM", "Mass", () => MultipleMeterCalculation()[1][1], false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelMM", "Mass", () => MultipleMeterCalculation()[1][2], false, new UTFactor(), FactorUnits.Percent)
-            });
-
-            _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
-            {
-                OutputType = OutputType.MultipleMeter,
-                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdFlowRateMM", "Standard volume", () => MultipleMeterCalculation()[2][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour),
-                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdExpAbsMM", "Standard volume", () => MultipleMeterCalculation()[2][1], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour),
-                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdExpRelMM", "Standard volume", () => MultipleMeterCalculation()[2][2], false, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassFlowMM", "Mass", () => MultipleMeterCalculation()[1][0], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsMM", "Mass", () => MultipleMeterCalculation()[1][1], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelMM", "Mass", () => MultipleMeterCalculation()[1][2], false, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = OutputType.MultipleMeter,
-                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyFlowRateMM", "Energy", () => MultipleMeterCalculation()[3][0], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MegajoulesPerHour),
-                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpAbsMM", "Energy volume", () => MultipleMeterCalculation()[3][1], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MegajoulesPerHour),
-                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpRelMM", "Energy volume", () => MultipleMeterCalculation()[3][2], false, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdFlowRateMM", "Standard volume", () => MultipleMeterCalculation()[2][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdExpAbsMM", "Standard volume", () => MultipleMeterCalculation()[2][1], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdExpRelMM", "Standard volume", () => MultipleMeterCalculation()[2][2], false, new UTFactor(), FactorUnits.PerCent)
+            });
+
+            _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
+            {
+                OutputType = OutputType.MultipleMeter,
+                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyFlowRateMM", "Energy", () => MultipleMeterCalculation()[3][0], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpAbsMM", "Energy volume", () => MultipleMeterCalculation()[3][1], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpRelMM", "Energy volume", () => MultipleMeterCalculation()[3][2], false, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -1187,15 +1187,15 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataRow dr;
             var block = BlockCalculations();
-            string lenUnit = Environment.NewLine + EnumHelper.GetDescription(LengthUnits.Millimeter);
-            string presUnit = Environment.NewLine + EnumHelper.GetDescription(PressureUUnits.BarAbs);
-            string perTempUnit = Environment.NewLine + EnumHelper.GetDescription(PerTemperatureUnits.PerCelsius);
-            string tempUnit = Environment.NewLine + EnumHelper.GetDescription(TemperatureUnits.Celsius);
-            string qvUnit = Environment.NewLine + EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeterPerHour);
-            string qsUnit = Environment.NewLine + EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardCubicMeterPerHour);
-            string qmUnit = Environment.NewLine + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
-            string qeUnit = Environment.NewLine + EnumHelper.GetDescription(EnergyPerTimeUnits.MegajoulesPerHour);
-            string velUnit = Environment.NewLine + EnumHelper.GetDescription(VelocityUnits.MeterPerSecond);
+            string lenUnit = Environment.NewLine + EnumHelper.GetDescription(LengthUnits.mm);
+            string presUnit = Environment.NewLine + EnumHelper.GetDescription(PressureUUnits.bar);
+            string perTempUnit = Environment.NewLine + EnumHelper.GetDescription(PerTemperatureUnits.Celcius);
+            string tempUnit = Environment.NewLine + EnumHelper.GetDescription(TemperatureUnits.Celcius);
+            string qvUnit = Environment.NewLine + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            string qsUnit = Environment.NewLine + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            string qmUnit = Environment.NewLine + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            string qeUnit = Environment.NewLine + EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr);
+            string velUnit = Environment.NewLine + EnumHelper.GetDescription(VelocityUnits.MetresPerSec);
 
             double temp = 0;
             var m_unc = block[4];
@@ -1653,10 +1653,10 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = qv_dt.NewRow();
             dr[0] = "U(pl)";
             dr[1] = "Line density";
-            dr[2] = m_unc_Qv[1].ToString() + Environment.NewLine + EnumHelper.GetDescription(DensityUnits.kmpm3);
+            dr[2] = m_unc_Qv[1].ToString() + Environment.NewLine + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             dr[3] = "Normal";
             dr[4] = PD_Div_Qv[1];
-            dr[5] = (m_unc_Qv[1] / PD_Div_Qv[1]).ToString() + Environment.NewLine + EnumHelper.GetDescription(DensityUnits.kmpm3);
+            dr[5] = (m_unc_Qv[1] / PD_Div_Qv[1]).ToString() + Environment.NewLine + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             dr[6] = sensitivity_Qv[1];
             dr[7] = (m_unc_Qv[1] / PD_Div_Qv[1] * sensitivity_Qv[1]).ToString() + qmUnit;
             qv_dt.Rows.Add(dr);
@@ -1743,10 +1743,10 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr = qe_dt.NewRow();
                 dr[0] = "U(ECF)";
                 dr[1] = "Energy correction factor";
-                dr[2] = m_unc_Qe[1] + Environment.NewLine + EnumHelper.GetDescription(EnergyPerVolumeUnits.MegajoulesPerCubicMeter);
+                dr[2] = m_unc_Qe[1] + Environment.NewLine + EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3);
                 dr[3] = "Normal";
                 dr[4] = PD_Div_Qe[1];
-                dr[5] = m_unc_Qe[1] / PD_Div_Qe[1] + Environment.NewLine + EnumHelper.GetDescription(EnergyPerVolumeUnits.MegajoulesPerCubicMeter);
+                dr[5] = m_unc_Qe[1] / PD_Div_Qe[1] + Environment.NewLine + EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3);
                 dr[6] = sensitivity_Qe[1];
                 dr[7] = (m_unc_Qe[1] / PD_Div_Qe[1] * sensitivity_Qe[1]).ToString() + qeUnit;
                 qe_dt.Rows.Add(dr);
@@ -1803,10 +1803,10 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr = qm_dt.NewRow();
                 dr[0] = "U(pstd)";
                 dr[1] = "Standard density";
-                dr[2] = m_unc_Qm[1].ToString() + Environment.NewLine + EnumHelper.GetDescription(StandardDensityUnits.KilogramPerCubicMeter);
+                dr[2] = m_unc_Qm[1].ToString() + Environment.NewLine + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
                 dr[3] = "Normal";
                 dr[4] = PD_Div_Qm[1];
-                dr[5] = (m_unc_Qm[1] / PD_Div_Qm[1]).ToString() + Environment.NewLine + EnumHelper.GetDescription(StandardDensityUnits.KilogramPerCubicMeter);
+                dr[5] = (m_unc_Qm[1] / PD_Div_Qm[1]).ToString() + Environment.NewLine + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
                 dr[6] = sensitivity_Qm[1];
                 dr[7] = (m_unc_Qm[1] / PD_Div_Qm[1] * sensitivity_Qm[1]).ToString() + qsUnit;
                 qm_dt.Rows.Add(dr);
@@ -1829,17 +1829,17 @@ namespace Mitevik.UncertaintyPlus.Library
                 // calorific value basis BlockCalculations used.
                 if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
                 {
-                    qeq3_lbl = Environment.NewLine + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MegajoulesPerCubicMeter);
+                    qeq3_lbl = Environment.NewLine + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MJperm3);
                     vq_lbl = "Standard volume flow rate";
                     q3_lbl = "U(Qsv)";
-                    q3_unit = Environment.NewLine + EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardCubicMeterPerHour);
+                    q3_unit = Environment.NewLine + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
                 }
                 else
                 {
-                    qeq3_lbl = Environment.NewLine + EnumHelper.GetDescription(EnergyPerMassUnits.MegajoulesPerKilogram);
+                    qeq3_lbl = Environment.NewLine + EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg);
                     vq_lbl = "Mass flow rate";
                     q3_lbl = "U(Qm)";
-                    q3_unit = Environment.NewLine + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
+                    q3_unit = Environment.NewLine + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
                 }
 
                 DataTable qe_dt = CommonFunctions.CreateInputTableAndColumns();
@@ -1914,58 +1914,58 @@ namespace Mitevik.UncertaintyPlus.Library
         internal void UpdateOutputTable()
         {
             DataTable dt = CommonFunctions.CreateOutputTableAndColumns(); ;
-            var u_qv = EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeterPerSecond);
+            var u_qv = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             //Volumetric Flow
             DataRow dr = dt.NewRow();
             dr[0] = "qv";
             dr[1] = "Observed volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("VolumeFlow").OutputUnit[VolumePerTimeUnits.CubicMeterPerSecond], u_qv);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("ObVolStdAbs").OutputUnit[VolumePerTimeUnits.CubicMeterPerSecond], u_qv);
+            dr[2] = string.Format("{0} {1}", (double)GetOutput("VolumeFlow").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
+            dr[3] = string.Format("{0} {1}", (double)GetOutput("ObVolStdAbs").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("ObVolExpAbs").OutputUnit[VolumePerTimeUnits.CubicMeterPerSecond], u_qv);
-            dr[7] = ((double)GetOutput("ObVolExpRel").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)GetOutput("ObVolExpAbs").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
+            dr[7] = ((double)GetOutput("ObVolExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dt.Rows.Add(dr);
 
-            var u_qs = EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardCubicMeterPerHour);
+            var u_qs = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             //StandardVolumeFlow
             dr = dt.NewRow();
             dr[0] = "qs";
             dr[1] = "Standard volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMeterPerHour], u_qs);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("StdStdAbs").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMeterPerHour], u_qs);
+            dr[2] = string.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
+            dr[3] = string.Format("{0} {1}", (double)GetOutput("StdStdAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbs").OutputUnit[StandardVolumePerTimeUnits.StandardCubicMeterPerHour], u_qs);
-            dr[7] = ((double)GetOutput("StdExpRel").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
+            dr[7] = ((double)GetOutput("StdExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dt.Rows.Add(dr);
 
-            var u_qm = EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
+            var u_qm = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             //qm
             dr = dt.NewRow();
             dr[0] = "qm";
             dr[1] = "Mass flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KilogramPerHour], u_qm);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbs").OutputUnit[MassPerTimeUnits.KilogramPerHour], u_qm);
+            dr[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
+            dr[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbs").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbs").OutputUnit[MassPerTimeUnits.KilogramPerHour], u_qm);
-            dr[7] = ((double)GetOutput("MassExpRel").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbs").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
+            dr[7] = ((double)GetOutput("MassExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dt.Rows.Add(dr);
 
             if (DisplayEnergy)
             {
-                var u_qe = EnumHelper.GetDescription(EnergyPerTimeUnits.MegajoulesPerHour);
+                var u_qe = EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr);
                 //qe
                 dr = dt.NewRow();
                 dr[0] = "qe";
                 dr[1] = "Energy flow rate";
-                dr[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MegajoulesPerHour], u_qe);
-                dr[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbs").OutputUnit[EnergyPerTimeUnits.MegajoulesPerHour], u_qe);
+                dr[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
+                dr[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbs").OutputUnit[EnergyPerTimeUnits.MegajoulesPerHour], u_qe);
-                dr[7] = ((double)GetOutput("EnergyExpRel").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                dr[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
+                dr[7] = ((double)GetOutput("EnergyExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 dt.Rows.Add(dr);
             }
 

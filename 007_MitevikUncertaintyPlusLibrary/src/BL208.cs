@@ -96,48 +96,48 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <inheritdoc/>
         protected override void InitInputs()
         {
-            AddInput("Prerequisites", "P", "Pressure", 1, false, new UTPressureU(), PressureUUnits.Barg);
-            AddInput("Prerequisites", "t", "Temperature", 20, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Prerequisites", "v", "Velocity through USM", 35, false, new UTVelocity(), VelocityUnits.m_Per_s);
-            AddInput("Prerequisites", "U_P", "Uncertainty of Pressure", 0.15, false, new UTPressureU(), PressureUUnits.Barg);
-            AddInput("Prerequisites", "U_T", "Uncertainty of Temperature", 0.20, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.International_Celcius);
-            AddInput("Prerequisites", "Rho_line", "Line Density", 0.9, false, new UTDensity(), DensityUnits.kg_Per_m3);
-            AddInput("Prerequisites", "Rho_std", "Standard Density", 0.8, false, new UTDensity(), DensityUnits.kg_Per_m3);
-            AddInput("Prerequisites", "U_Rho_line", "Uncertainty of Line Density", 0.018, false, new UTDensity(), DensityUnits.kg_Per_m3);
-            AddInput("Prerequisites", "U_Rho_std", "Uncertainty of Standard Density", 0.018, false, new UTDensity(), DensityUnits.kg_Per_m3);
-            AddInput("Prerequisites", "Qmax", "Qmax", 40000, false, new UTVolumePerTime(), VolumePerTimeUnits.m3_Per_h);
-            AddInput("Prerequisites", "QmaxLR", "Qmax low range", 800, false, new UTVolumePerTime(), VolumePerTimeUnits.m3_Per_h);
+            AddInput("Prerequisites", "P", "Pressure", 1, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "t", "Temperature", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "v", "Velocity through USM", 35, false, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Prerequisites", "U_P", "Uncertainty of Pressure", 0.15, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "U_T", "Uncertainty of Temperature", 0.20, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "Rho_line", "Line Density", 0.9, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "Rho_std", "Standard Density", 0.8, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_Rho_line", "Uncertainty of Line Density", 0.018, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_Rho_std", "Uncertainty of Standard Density", 0.018, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "Qmax", "Qmax", 40000, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Prerequisites", "QmaxLR", "Qmax low range", 800, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
-            AddInput("Velocity", "Velocity", "Velocity_", "Velocity", 0, false, new UTFactor(), FactorUnits.Unitless);
+            AddInput("Velocity", "Velocity", "Velocity_", "Velocity", 0, false, new UTFactor(), FactorUnits.Decimal);
             GetInput("Velocity_").UseIndexForMultipleName = true;
 
             // The Meter Factor as a multiple input
-            AddInput("MFactor", "MFactor", "MFac_", "M Factor", 0, false, new UTFactor(), FactorUnits.Unitless);
+            AddInput("MFactor", "MFactor", "MFac_", "M Factor", 0, false, new UTFactor(), FactorUnits.Decimal);
             GetInput("MFac_").UseIndexForMultipleName = true;
 
             AddInput("MeterData", "Meter Data", "Din", "Internal diameter of USM", 390, true, new UTLength(), LengthUnits.mm);
             AddInput("MeterData", "Dex", "External diameter of USM", 405, true, new UTLength(), LengthUnits.mm);
             AddInput("MeterData", "Pcal", "Calibration pressure or USM", 1.01325, true, new UTPressure(), PressureUnits.bara);
-            AddInput("MeterData", "Tcal", "Calibration temperature of USM", 15, true, new UTTemperature(), TemperatureUnits.C);
-            AddInput("MeterData", "TC", "Thermal coefficient of expansion for USM body", 1.093E-5, true, new UTPerTemperature(), PerTemperatureUnits.C);
+            AddInput("MeterData", "Tcal", "Calibration temperature of USM", 15, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("MeterData", "TC", "Thermal coefficient of expansion for USM body", 1.093E-5, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("MeterData", "E", "Modulus of elasticity", 210, true, new UTPressureU(), PressureUUnits.GPa);
 
             AddInput("MeterDataUncertainty", "Meter Data Uncertainty", "U_Din", "Internal diameter of USM", 3.9, true, new UTLength(), LengthUnits.mm);
             AddInput("MeterDataUncertainty", "U_Dex", "External diameter of USM", 4, true, new UTLength(), LengthUnits.mm);
-            AddInput("MeterDataUncertainty", "U_Pcal", "Calibration pressure or USM", 0.15, true, new UTPressureU(), PressureUUnits.Barg);
-            AddInput("MeterDataUncertainty", "U_Tcal", "Calibration temperature of USM", 0.20, true, new UTTemperature(), TemperatureUnits.C);
-            AddInput("MeterDataUncertainty", "U_TC", "Thermal coefficient of expansion for USM body", 1.093E-06, true, new UTPerTemperature(), PerTemperatureUnits.C);
+            AddInput("MeterDataUncertainty", "U_Pcal", "Calibration pressure or USM", 0.15, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("MeterDataUncertainty", "U_Tcal", "Calibration temperature of USM", 0.20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("MeterDataUncertainty", "U_TC", "Thermal coefficient of expansion for USM body", 1.093E-06, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("MeterDataUncertainty", "U_E", "Modulus of elasticity", 6.3, true, new UTPressureU(), PressureUUnits.GPa);
-            AddInput("MeterDataUncertainty", "U_MF", "Uncertainty Meter Factor", 0.1, false, new UTFactor(), FactorUnits.PercentValue);
+            AddInput("MeterDataUncertainty", "U_MF", "Uncertainty Meter Factor", 0.1, false, new UTFactor(), FactorUnits.PerCent);
 
-            AddInput("AdditionalUncertaintyParameters", "Additional Uncertainty Parameters", "U_Linearity", "Linearity", 0.1, false, new UTFactor(), FactorUnits.PercentValue);
-            AddInput("AdditionalUncertaintyParameters", "U_Calibration", "Calibration", 0.1, true, new UTFactor(), FactorUnits.PercentValue);
-            AddInput("AdditionalUncertaintyParameters", "U_Drift", "Drift", 1, true, new UTFactor(), FactorUnits.PercentValue);
-            AddInput("AdditionalUncertaintyParameters", "U_Computation", "Computation", 0.001, true, new UTFactor(), FactorUnits.PercentValue);
-            AddInput("AdditionalUncertaintyParameters", "U_Repeatability", "Repeatability", 1, true, new UTFactor(), FactorUnits.PercentValue);
-            AddInput("AdditionalUncertaintyParameters", "U_Installation", "Installation effects", 0.01, true, new UTFactor(), FactorUnits.PercentValue);
-            AddInput("AdditionalUncertaintyParameters", "U_ADC", "DCS Analogue Input", 0.075, true, new UTFactor(), FactorUnits.PercentValue);
-            AddInput("AdditionalUncertaintyParameters", "U_DAC", "Computer Analogue Output", 0.075, true, new UTFactor(), FactorUnits.PercentValue);
+            AddInput("AdditionalUncertaintyParameters", "Additional Uncertainty Parameters", "U_Linearity", "Linearity", 0.1, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("AdditionalUncertaintyParameters", "U_Calibration", "Calibration", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("AdditionalUncertaintyParameters", "U_Drift", "Drift", 1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("AdditionalUncertaintyParameters", "U_Computation", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("AdditionalUncertaintyParameters", "U_Repeatability", "Repeatability", 1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("AdditionalUncertaintyParameters", "U_Installation", "Installation effects", 0.01, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("AdditionalUncertaintyParameters", "U_ADC", "DCS Analogue Input", 0.075, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("AdditionalUncertaintyParameters", "U_DAC", "Computer Analogue Output", 0.075, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <inheritdoc/>
@@ -145,24 +145,24 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "Gvol", "Gross Volume flowrate", () => BlockCalculations()[9][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3_Per_s),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "Gvol_u_abs", "Absolute uncertainty in Gross Volume flowrate", () => BlockCalculations()[9][1], true, new UTVolumePerTime(), VolumePerTimeUnits.m3_Per_s),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "Gvol_U_abs", "Absolute uncertainty in Gross Volume flowrate", () => BlockCalculations()[9][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3_Per_s),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "Gvol_U_rel", "Relative uncertainty in Gross Volume flowrate", () => BlockCalculations()[9][3], true, new UTFactor(), FactorUnits.PercentValue)
+                Value = AddOutput("Outputs", "Gvol", "Gross Volume flowrate", () => BlockCalculations()[9][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "Gvol_u_abs", "Absolute uncertainty in Gross Volume flowrate", () => BlockCalculations()[9][1], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "Gvol_U_abs", "Absolute uncertainty in Gross Volume flowrate", () => BlockCalculations()[9][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "Gvol_U_rel", "Relative uncertainty in Gross Volume flowrate", () => BlockCalculations()[9][3], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "Svol", "Standard Volume flowrate", () => BlockCalculations()[10][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3_Per_s),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "Svol_u_abs", "Absolute uncertainty in Standard Volume flowrate", () => BlockCalculations()[10][1], true, new UTVolumePerTime(), VolumePerTimeUnits.m3_Per_s),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "Svol_U_abs", "Absolute uncertainty in Standard Volume flowrate", () => BlockCalculations()[10][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3_Per_s),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "Svol_U_rel", "Relative uncertainty in Standard Volume flowrate", () => BlockCalculations()[10][3], true, new UTFactor(), FactorUnits.PercentValue)
+                Value = AddOutput("Outputs", "Svol", "Standard Volume flowrate", () => BlockCalculations()[10][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "Svol_u_abs", "Absolute uncertainty in Standard Volume flowrate", () => BlockCalculations()[10][1], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "Svol_U_abs", "Absolute uncertainty in Standard Volume flowrate", () => BlockCalculations()[10][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "Svol_U_rel", "Relative uncertainty in Standard Volume flowrate", () => BlockCalculations()[10][3], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "Mass", "Mass flowrate", () => BlockCalculations()[11][0], true, new UTMassPerTime(), MassPerTimeUnits.kg_Per_h),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "Mass_u_abs", "Absolute uncertainty in Mass flowrate", () => BlockCalculations()[11][1], true, new UTMassPerTime(), MassPerTimeUnits.kg_Per_h),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "Mass_U_abs", "Absolute uncertainty in Mass flowrate", () => BlockCalculations()[11][2], true, new UTMassPerTime(), MassPerTimeUnits.kg_Per_h),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "Mass_U_rel", "Relative uncertainty in Mass flowrate", () => BlockCalculations()[11][3], true, new UTFactor(), FactorUnits.PercentValue)
+                Value = AddOutput("Outputs", "Mass", "Mass flowrate", () => BlockCalculations()[11][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "Mass_u_abs", "Absolute uncertainty in Mass flowrate", () => BlockCalculations()[11][1], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "Mass_U_abs", "Absolute uncertainty in Mass flowrate", () => BlockCalculations()[11][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "Mass_U_rel", "Relative uncertainty in Mass flowrate", () => BlockCalculations()[11][3], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -198,7 +198,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // U_Accuracy returns a percentage, so dividing by 100 gives a fraction. It is later
             // multiplied by the velocity to give an absolute velocity uncertainty.
-            double U_acc = U_Accuracy(GetInput("v").InputUnit[VelocityUnits.m_Per_s],
+            double U_acc = U_Accuracy(GetInput("v").InputUnit[VelocityUnits.MetresPerSec],
                 GetOptionGroup("Range_Option").GetOption("Standard").BoolValue,
                 GetOptionGroup("Path_Option").GetOption("1").BoolValue) / 100;
 
@@ -217,7 +217,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     GetInput("v").Value);
                 // The percentage is read as a unitless fraction and is scaled by MF further down.
                 // For example, 0.1 % with MF = 1.01 gives 0.00101.
-                U_MF = GetInput("U_MF").InputUnit[FactorUnits.Unitless];
+                U_MF = GetInput("U_MF").InputUnit[FactorUnits.Decimal];
             }
             else
             {
@@ -237,22 +237,22 @@ namespace Mitevik.UncertaintyPlus.Library
             // index.
             var cell1 = new[]
                 {
-                    GetInput("TC").InputUnit[PerTemperatureUnits.K], GetInput("t").InputUnit[TemperatureUnits.K],
-                    GetInput("Tcal").InputUnit[TemperatureUnits.K],GetInput("E").InputUnit[PressureUUnits.Pa],
+                    GetInput("TC").InputUnit[PerTemperatureUnits.Kelvin], GetInput("t").InputUnit[TemperatureUnits.Kelvin],
+                    GetInput("Tcal").InputUnit[TemperatureUnits.Kelvin],GetInput("E").InputUnit[PressureUUnits.Pa],
                     GetInput("Dex").InputUnit[LengthUnits.m],GetInput("Din").InputUnit[LengthUnits.m],
                     GetInput("P").InputUnit[PressureUUnits.Pa],GetInput("Pcal").InputUnit[PressureUUnits.Pa],
-                    Arep,GetInput("v").InputUnit[VelocityUnits.m_Per_s], MF
+                    Arep,GetInput("v").InputUnit[VelocityUnits.MetresPerSec], MF
                 };
 
             // These are the quoted uncertainties, one per entry of cell1 and in the same
             // positions, in the same SI units as the values.
             var ri = new[]
                 {
-                    GetInput("U_TC").InputUnit[PerTemperatureUnits.K], GetInput("U_T").InputUnit[TemperatureDifferenceUnits.K],
-                    GetInput("U_Tcal").InputUnit[TemperatureUnits.K], GetInput("U_E").InputUnit[PressureUUnits.Pa],
+                    GetInput("U_TC").InputUnit[PerTemperatureUnits.Kelvin], GetInput("U_T").InputUnit[TemperatureDifferenceUnits.Kelvin],
+                    GetInput("U_Tcal").InputUnit[TemperatureUnits.Kelvin], GetInput("U_E").InputUnit[PressureUUnits.Pa],
                     GetInput("U_Dex").InputUnit[LengthUnits.m], GetInput("U_Din").InputUnit[LengthUnits.m],
                     GetInput("U_P").InputUnit[PressureUUnits.Pa], GetInput("U_Pcal").InputUnit[PressureUUnits.Pa],
-                    c4q, U_acc * GetInput("v").InputUnit[VelocityUnits.m_Per_s], U_MF * MF
+                    c4q, U_acc * GetInput("v").InputUnit[VelocityUnits.MetresPerSec], U_MF * MF
                 };
 
             // This is the nominal gross volume flow in m³/s. Each additional percentage
@@ -260,10 +260,10 @@ namespace Mitevik.UncertaintyPlus.Library
             var GvolT = Mitevik.UncertaintyPlus.Library.BL208.Gross_vol(cell1);
             // Order here is calibration, linearity, drift, computation, repeatability,
             // installation. It must match the budget-table rows at indices 11 to 16.
-            var temp3 = new[] { GetInput("U_Calibration").InputUnit[FactorUnits.Unitless] * GvolT,
-                    GetInput("U_Linearity").InputUnit[FactorUnits.Unitless] * GvolT, GetInput("U_Drift").InputUnit[FactorUnits.Unitless] * GvolT,
-                    GetInput("U_Computation").InputUnit[FactorUnits.Unitless] * GvolT, GetInput("U_Repeatability").InputUnit[FactorUnits.Unitless] * GvolT,
-                    GetInput("U_Installation").InputUnit[FactorUnits.Unitless] * GvolT
+            var temp3 = new[] { GetInput("U_Calibration").InputUnit[FactorUnits.Decimal] * GvolT,
+                    GetInput("U_Linearity").InputUnit[FactorUnits.Decimal] * GvolT, GetInput("U_Drift").InputUnit[FactorUnits.Decimal] * GvolT,
+                    GetInput("U_Computation").InputUnit[FactorUnits.Decimal] * GvolT, GetInput("U_Repeatability").InputUnit[FactorUnits.Decimal] * GvolT,
+                    GetInput("U_Installation").InputUnit[FactorUnits.Decimal] * GvolT
                 };
 
             var u_i = ri.Concat(temp3).ToArray();
@@ -287,12 +287,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // This is gross volume scaled by the density ratio Rho_line/Rho_std. i_m1 to i_m3 are
             // its partial derivatives with respect to Gvol, Rho_line and Rho_std.
-            var Massflow = GvolT * (GetInput("Rho_line").InputUnit[DensityUnits.kg_Per_m3] / GetInput("Rho_std").InputUnit[DensityUnits.kg_Per_m3]);
-            var i_m1 = GetInput("Rho_line").InputUnit[DensityUnits.kg_Per_m3] / GetInput("Rho_std").InputUnit[DensityUnits.kg_Per_m3];
-            var i_m2 = GvolT / GetInput("Rho_std").InputUnit[DensityUnits.kg_Per_m3];
+            var Massflow = GvolT * (GetInput("Rho_line").InputUnit[DensityUnits.Kgperm3] / GetInput("Rho_std").InputUnit[DensityUnits.Kgperm3]);
+            var i_m1 = GetInput("Rho_line").InputUnit[DensityUnits.Kgperm3] / GetInput("Rho_std").InputUnit[DensityUnits.Kgperm3];
+            var i_m2 = GvolT / GetInput("Rho_std").InputUnit[DensityUnits.Kgperm3];
             // The derivative with respect to the denominator density is negative. Its sign
             // disappears once the contribution is squared.
-            var i_m3 = -GvolT * GetInput("Rho_line").InputUnit[DensityUnits.kg_Per_m3] / Math.Pow(GetInput("Rho_std").InputUnit[DensityUnits.kg_Per_m3], 2);
+            var i_m3 = -GvolT * GetInput("Rho_line").InputUnit[DensityUnits.Kgperm3] / Math.Pow(GetInput("Rho_std").InputUnit[DensityUnits.Kgperm3], 2);
 
             // The ADC and DAC terms are already flow uncertainties, so their sensitivities are 1.
             double ur1 = 1;
@@ -302,24 +302,24 @@ namespace Mitevik.UncertaintyPlus.Library
             // The flow is converted to per hour so it can be compared with the low-range Qmax in
             // m³/h. The comparison picks which full scale sets the analogue I/O uncertainty. For
             // example, 0.05 m³/s × 3600 = 180, which is not above 800, so the low range applies.
-            if (Massflow * 3600 > GetInput("QmaxLR").InputUnit[VolumePerTimeUnits.m3_Per_h])
+            if (Massflow * 3600 > GetInput("QmaxLR").InputUnit[VolumePerTimeUnits.m3perhr])
             {
                 // The analogue uncertainty is a percentage of full scale, converted back to per
                 // second. For example, 0.075 % × 40000 / 3600 ≈ 0.00833 m³/s.
-                u_ADC = GetInput("U_ADC").InputUnit[FactorUnits.Unitless] * GetInput("Qmax").InputUnit[VolumePerTimeUnits.m3_Per_h] / 3600;
-                u_DAC = GetInput("U_DAC").InputUnit[FactorUnits.Unitless] * GetInput("Qmax").InputUnit[VolumePerTimeUnits.m3_Per_h] / 3600;
+                u_ADC = GetInput("U_ADC").InputUnit[FactorUnits.Decimal] * GetInput("Qmax").InputUnit[VolumePerTimeUnits.m3perhr] / 3600;
+                u_DAC = GetInput("U_DAC").InputUnit[FactorUnits.Decimal] * GetInput("Qmax").InputUnit[VolumePerTimeUnits.m3perhr] / 3600;
             }
             else
             {
-                u_ADC = GetInput("U_ADC").InputUnit[FactorUnits.Unitless] * GetInput("QmaxLR").InputUnit[VolumePerTimeUnits.m3_Per_h] / 3600;
-                u_DAC = GetInput("U_DAC").InputUnit[FactorUnits.Unitless] * GetInput("QmaxLR").InputUnit[VolumePerTimeUnits.m3_Per_h] / 3600;
+                u_ADC = GetInput("U_ADC").InputUnit[FactorUnits.Decimal] * GetInput("QmaxLR").InputUnit[VolumePerTimeUnits.m3perhr] / 3600;
+                u_DAC = GetInput("U_DAC").InputUnit[FactorUnits.Decimal] * GetInput("QmaxLR").InputUnit[VolumePerTimeUnits.m3perhr] / 3600;
             }
 
             var ti_m = new[] { i_m1, i_m2, i_m3, ur1, ur2 };
             // Every entry in this budget is divided by 2, so all five are treated as normal at k =
             // 2.
             var ti_c = new double[] { 2, 2, 2, 2, 2 };
-            var ti_u = new[] { Gvol_u_abs, GetInput("U_Rho_line").InputUnit[DensityUnits.kg_Per_m3], GetInput("U_Rho_std").InputUnit[DensityUnits.kg_Per_m3], u_ADC, u_DAC };
+            var ti_u = new[] { Gvol_u_abs, GetInput("U_Rho_line").InputUnit[DensityUnits.Kgperm3], GetInput("U_Rho_std").InputUnit[DensityUnits.Kgperm3], u_ADC, u_DAC };
 
             var t2 = CommonFunctions.Fun_Comb_Unc(ti_u, ti_c, ti_m, Massflow, 2);
 
@@ -329,12 +329,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The sensitivities in i_sm are the partial derivatives of Gvol × Rho_line: Rho_line
             // for Gvol, and Gvol for Rho_line.
-            var Stdmassflow = GvolT * GetInput("Rho_line").InputUnit[DensityUnits.kg_Per_m3];
+            var Stdmassflow = GvolT * GetInput("Rho_line").InputUnit[DensityUnits.Kgperm3];
 
-            var i_sm = new[] { GetInput("Rho_line").InputUnit[DensityUnits.kg_Per_m3], GvolT };
+            var i_sm = new[] { GetInput("Rho_line").InputUnit[DensityUnits.Kgperm3], GvolT };
             var cis = new[] { 2.0, 2 };
 
-            var ti_us = new[] { Gvol_u_abs, GetInput("U_Rho_line").InputUnit[DensityUnits.kg_Per_m3] };
+            var ti_us = new[] { Gvol_u_abs, GetInput("U_Rho_line").InputUnit[DensityUnits.Kgperm3] };
 
             var t3 = CommonFunctions.Fun_Comb_Unc(ti_us, cis, i_sm, Stdmassflow, 2);
 
@@ -356,13 +356,13 @@ namespace Mitevik.UncertaintyPlus.Library
             var o = BlockCalculations();
 
             // The first table in the results area.
-            var unitTemperature = " " + EnumHelper.GetDescription(TemperatureUnits.K);
-            var unitPerTemperature = " " + EnumHelper.GetDescription(PerTemperatureUnits.K);
-            var unitVolumePerTime = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3_Per_s);
+            var unitTemperature = " " + EnumHelper.GetDescription(TemperatureUnits.Kelvin);
+            var unitPerTemperature = " " + EnumHelper.GetDescription(PerTemperatureUnits.Kelvin);
+            var unitVolumePerTime = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             var unitPressure = " " + EnumHelper.GetDescription(PressureUUnits.Pa);
             var unitLength = " " + EnumHelper.GetDescription(LengthUnits.m);
-            var unitVelocity = " " + EnumHelper.GetDescription(VelocityUnits.m_Per_s);
-            var unitDensity = " " + EnumHelper.GetDescription(DensityUnits.kg_Per_m3);
+            var unitVelocity = " " + EnumHelper.GetDescription(VelocityUnits.MetresPerSec);
+            var unitDensity = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
             var ci = o[0];
             var Xvi = o[1];
@@ -710,43 +710,43 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         internal void UpdateOutputTable()
         {
-            var unitVolumePerTime = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3_Per_s);
-            var unitStandardVolumePerTime = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_Per_h);
-            var unitMassPerTime = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_Per_h);
+            var unitVolumePerTime = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
+            var unitStandardVolumePerTime = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            var unitMassPerTime = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 
             var resultsTable = CommonFunctions.CreateOutputTableAndColumns();
             var resultsRow = resultsTable.NewRow();
             resultsRow[(int)OutputTableColumn.SymbolIndex] = "U(Gvol)";
             resultsRow[(int)OutputTableColumn.VariableNameIndex] = "Gross volume flow rate";
-            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol").OutputUnit[VolumePerTimeUnits.m3_Per_s], unitVolumePerTime);
-            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol_u_abs").OutputUnit[VolumePerTimeUnits.m3_Per_s], unitVolumePerTime);
+            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
+            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol_u_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
             resultsRow[(int)OutputTableColumn.DistributionIndex] = "Normal";
             // The coverage factor matches the k = 2 passed to Fun_Comb_Unc.
             resultsRow[(int)OutputTableColumn.DistributionCoverageIndex] = 2;
-            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol_U_abs").OutputUnit[VolumePerTimeUnits.m3_Per_s], unitVolumePerTime);
-            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Gvol_U_rel").OutputUnit[FactorUnits.PercentValue]).ToString() + " %";
+            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol_U_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
+            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Gvol_U_rel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             resultsTable.Rows.Add(resultsRow);
 
             resultsRow = resultsTable.NewRow();
             resultsRow[(int)OutputTableColumn.SymbolIndex] = "U(Svol)";
             resultsRow[(int)OutputTableColumn.VariableNameIndex] = "Standard Volume Flowrate";
-            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Svol").OutputUnit[VolumePerTimeUnits.m3_Per_s], unitStandardVolumePerTime);
-            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Svol_u_abs").OutputUnit[VolumePerTimeUnits.m3_Per_s], unitStandardVolumePerTime);
+            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Svol").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
+            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Svol_u_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
             resultsRow[(int)OutputTableColumn.DistributionIndex] = "Normal";
             resultsRow[(int)OutputTableColumn.DistributionCoverageIndex] = 2;
-            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Svol_U_abs").OutputUnit[VolumePerTimeUnits.m3_Per_s], unitStandardVolumePerTime);
-            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Svol_U_rel").OutputUnit[FactorUnits.PercentValue]).ToString() + " %";
+            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Svol_U_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
+            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Svol_U_rel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             resultsTable.Rows.Add(resultsRow);
 
             resultsRow = resultsTable.NewRow();
             resultsRow[(int)OutputTableColumn.SymbolIndex] = "U(Mass)";
             resultsRow[(int)OutputTableColumn.VariableNameIndex] = "Mass Flowrate";
-            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Mass").OutputUnit[MassPerTimeUnits.kg_Per_h], unitMassPerTime);
-            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Mass_u_abs").OutputUnit[MassPerTimeUnits.kg_Per_h], unitMassPerTime);
+            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Mass").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
+            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Mass_u_abs").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
             resultsRow[(int)OutputTableColumn.DistributionIndex] = "Normal";
             resultsRow[(int)OutputTableColumn.DistributionCoverageIndex] = 2;
-            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Mass_U_abs").OutputUnit[MassPerTimeUnits.kg_Per_h], unitMassPerTime);
-            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Mass_U_rel").OutputUnit[FactorUnits.PercentValue]).ToString() + " %";
+            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Mass_U_abs").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
+            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Mass_U_rel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             resultsTable.Rows.Add(resultsRow);
 
             OutputTable = resultsTable;

@@ -77,35 +77,35 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor is kept in a field because the calculations read it directly
             // several times.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Inputs", "qv", "Volume flow rate", 1000, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perh );
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "qv", "Volume flow rate", 1000, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr );
             //uk_qv parameters
-            AddInput("Uncertainty Parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Uncertainty Parameters", "Lin", "Linearity", 0.25, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Uncertainty Parameters", "Drift", 0.25, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Uncertainty Parameters", "Rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Inputs", "Density", 0, false, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, false, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Inputs", "U_Density_Relative", "Relative uncertainty in density (Expanded)", 0, false, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Inputs", "VCF", 0, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Inputs", "U_VCF_Relative", "Relative uncertainty in VCF (Expanded)", 0, false, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Inputs", "ECF", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJ_m3);
-            AddInput("Inputs", "U_ECF", "Uncertainty in ECF", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJ_m3);
-            AddInput("Inputs", "U_ECF_Relative", "Relative uncertainty in ECF (Expanded)", 0, false, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Inputs", "StdDensity", "Standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-            AddInput("Inputs", "UStdDensity", "Uncertainty in standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-            AddInput("Inputs", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, false, new UTFactor(), FactorUnits.Percentage);
+            AddInput("Uncertainty Parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty Parameters", "Lin", "Linearity", 0.25, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty Parameters", "Drift", 0.25, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty Parameters", "Rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "Density", 0, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "U_Density_Relative", "Relative uncertainty in density (Expanded)", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "VCF", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "U_VCF_Relative", "Relative uncertainty in VCF (Expanded)", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "ECF", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddInput("Inputs", "U_ECF", "Uncertainty in ECF", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddInput("Inputs", "U_ECF_Relative", "Relative uncertainty in ECF (Expanded)", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "StdDensity", "Standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "UStdDensity", "Uncertainty in standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, false, new UTFactor(), FactorUnits.PerCent);
             // NM multiplies the single-meter flow in the multiple-meter results.
-            AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Multiple run correlation coefficients", "Calibration", "Calibration", 0.5, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Multiple run correlation coefficients", "Linearity", "Linearity", 0, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Multiple run correlation coefficients", "DriftMM", "Drift", 0.5, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Multiple run correlation coefficients", "Computation", "Computation", 0, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Multiple run correlation coefficients", "Repeatability", "Repeatability", 0, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Multiple run correlation coefficients", "InstallEff", "Installation effects", 0.5, false, new UTScalar(), ScalarUnits.Dimensionless);
+            AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Calibration", "Calibration", 0.5, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Linearity", "Linearity", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "DriftMM", "Drift", 0.5, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Computation", "Computation", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Repeatability", "Repeatability", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "InstallEff", "Installation effects", 0.5, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitConstants() { }
@@ -121,22 +121,22 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("Outputs", "VolFlow", "Volume flow rate",
                     () => (double)this.GetInput("qv").InputUnit, show: true,
                     outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perh),
+                    outputUnit: VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Volume",
                     () => BlockCalculations()[0][2], show: true,
                     outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perh),
+                    outputUnit: VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Volume",
                     () => BlockCalculations()[0][0], show: true,
                     outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perh),
+                    outputUnit: VolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Volume",
                     () => BlockCalculations()[0][1], show: true,
                     outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.Percentage)
+                    outputUnit: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
@@ -144,22 +144,22 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate",
                     () => BlockCalculations()[1][3], show: true,
                     outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.sm3perh),
+                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "StdVolume",
                     () => BlockCalculations()[1][2], show: true,
                     outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.sm3perh),
+                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "StdVolume",
                     () => BlockCalculations()[1][0], show: true,
                     outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.sm3perh),
+                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "StdVolume",
                     () => BlockCalculations()[1][1], show: true,
                     outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.Percentage)
+                    outputUnit: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
@@ -167,22 +167,22 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("Outputs", "MassFlow", "Mass flow rate",
                     () => BlockCalculations()[2][3], show: true,
                     outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.kg_h),
+                    outputUnit: MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Mass",
                     () => BlockCalculations()[2][2], show: true,
                     outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.kg_h),
+                    outputUnit: MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass",
                     () => BlockCalculations()[2][0], show: true,
                     outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.kg_h),
+                    outputUnit: MassPerTimeUnits.KgPerhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass",
                     () => BlockCalculations()[2][1], show: true,
                     outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.Percentage)
+                    outputUnit: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
@@ -190,22 +190,22 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate",
                     () => BlockCalculations()[3][3], show: true,
                     outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJ_h),
+                    outputUnit: EnergyPerTimeUnits.MJperhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Energy",
                     () => BlockCalculations()[3][2], show: true,
                     outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJ_h),
+                    outputUnit: EnergyPerTimeUnits.MJperhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Energy",
                     () => BlockCalculations()[3][0], show: true,
                     outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJ_h),
+                    outputUnit: EnergyPerTimeUnits.MJperhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Energy",
                     () => BlockCalculations()[3][1], show: true,
                     outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.Percentage)
+                    outputUnit: FactorUnits.PerCent)
             });
 
             // Multiple-meter outputs read rows of value, absolute and relative expanded
@@ -216,17 +216,17 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolFlowMM", "Volume flow rate",
                     () => MultipleMeterCalculation()[0][0], show: true,
                     outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perh),
+                    outputUnit: VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolExpAbsUncMM", "Volume",
                     () => MultipleMeterCalculation()[0][1], show: true,
                     outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perh),
+                    outputUnit: VolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolExpRelUncMM", "Volume",
                     () => MultipleMeterCalculation()[0][2], show: true,
                     outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.Percentage)
+                    outputUnit: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
@@ -235,17 +235,17 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolFlowMM", "Standard volume flow rate",
                     () => MultipleMeterCalculation()[1][0], show: true,
                     outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.sm3perh),
+                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpAbsUncMM", "StdVolume",
                     () => MultipleMeterCalculation()[1][1], show: true,
                     outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.sm3perh),
+                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpRelUncMM", "StdVolume",
                     () => MultipleMeterCalculation()[1][2], show: true,
                     outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.Percentage)
+                    outputUnit: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
@@ -254,17 +254,17 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassFlowMM", "Mass flow rate",
                     () => MultipleMeterCalculation()[2][0], show: true,
                     outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.kg_h),
+                    outputUnit: MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsUncMM", "Mass",
                     () => MultipleMeterCalculation()[2][1], show: true,
                     outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.kg_h),
+                    outputUnit: MassPerTimeUnits.KgPerhr),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelUncMM", "Mass",
                     () => MultipleMeterCalculation()[2][2], show: true,
                     outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.Percentage)
+                    outputUnit: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
@@ -273,17 +273,17 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyFlowMM", "Energy flow rate",
                     () => MultipleMeterCalculation()[3][0], show: true,
                     outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJ_h),
+                    outputUnit: EnergyPerTimeUnits.MJperhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpAbsUncMM", "Energy",
                     () => MultipleMeterCalculation()[3][1], show: true,
                     outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJ_h),
+                    outputUnit: EnergyPerTimeUnits.MJperhr),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpRelUncMM", "Energy",
                     () => MultipleMeterCalculation()[3][2], show: true,
                     outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.Percentage)
+                    outputUnit: FactorUnits.PerCent)
             });
         }
 
@@ -522,12 +522,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double[][] Input_Values = BlockCalculations();
 
-            var QvUnit = VolumePerTimeUnits.m3perh;
+            var QvUnit = VolumePerTimeUnits.m3perhr;
 
             var udQv = string.Concat(" ", QvUnit.GetDescription());
-            var udQs = string.Concat(" ", StandardVolumePerTimeUnits.sm3perh.GetDescription());
-            var udMass = string.Concat(" ", MassPerTimeUnits.kg_h.GetDescription());
-            var udE = string.Concat(" ", EnergyPerTimeUnits.MJ_h.GetDescription());
+            var udQs = string.Concat(" ", StandardVolumePerTimeUnits.m3perhr.GetDescription());
+            var udMass = string.Concat(" ", MassPerTimeUnits.KgPerhr.GetDescription());
+            var udE = string.Concat(" ", EnergyPerTimeUnits.MJperhr.GetDescription());
 
             // Index 4 is m_unc_qv in the return order of BlockCalculations; every index read here
             // must follow that order.
@@ -827,7 +827,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 sum += Math.Pow(rho_l_qv[0] / rho_l[0] * rho_l_C[0], 2);
 
-                var udRho_l = string.Concat(" ", DensityUnits.kg_m3.GetDescription());
+                var udRho_l = string.Concat(" ", DensityUnits.Kgperm3.GetDescription());
 
                 dr = tableBlock2.NewRow();
                 dr[0] = "ρl";
@@ -865,12 +865,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 rhoOutput[0] = new UTVolumePerTime().Convert(rhoOutput[0], VolumePerTimeUnits.m3pers, QvUnit);
                 // The ECF uncertainty is converted from J/m3 to MJ/m3 for display, a factor of
                 // 10⁻⁶.
-                rhoOutput[1] = new UTEnergyPerVolume().Convert(rhoOutput[1], EnergyPerVolumeUnits.J_m3, EnergyPerVolumeUnits.MJ_m3);
+                rhoOutput[1] = new UTEnergyPerVolume().Convert(rhoOutput[1], EnergyPerVolumeUnits.Jperm3, EnergyPerVolumeUnits.MJperm3);
 
                 var ECF_Output_unc = Input_Values[14];
 
                 var ECF_Outputunc = (double[])Input_Values[15].Clone();
-                ECF_Outputunc[0] = new UTEnergyPerVolume().Convert(ECF_Outputunc[0], EnergyPerVolumeUnits.J_m3, EnergyPerVolumeUnits.MJ_m3);
+                ECF_Outputunc[0] = new UTEnergyPerVolume().Convert(ECF_Outputunc[0], EnergyPerVolumeUnits.Jperm3, EnergyPerVolumeUnits.MJperm3);
                 ECF_Outputunc[1] = new UTVolumePerTime().Convert(ECF_Outputunc[1], VolumePerTimeUnits.m3pers, QvUnit);
 
                 udQv = string.Concat(" ", QvUnit.GetDescription());
@@ -887,7 +887,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 sum += Math.Pow(rhoOutput[0] / ECF_Output_unc[0] * ECF_Outputunc[0], 2);
 
-                var udRho_l = string.Concat(" ", EnergyPerVolumeUnits.MJ_m3.GetDescription());
+                var udRho_l = string.Concat(" ", EnergyPerVolumeUnits.MJperm3.GetDescription());
 
                 dr = tableBlock3.NewRow();
                 dr[0] = "ECF";
@@ -929,33 +929,33 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             var tempOutputTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            var unitqv = VolumePerTimeUnits.m3perh.GetDescription();
+            var unitqv = VolumePerTimeUnits.m3perhr.GetDescription();
             // Output Values
             var row = tempOutputTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
             // The indexer reads each output in the fixed display unit, so the shown units do not
             // depend on any unit the user selected.
-            row[2] = string.Format("{0} {1}", (double)GetOutput("VolFlow").OutputUnit[VolumePerTimeUnits.m3perh], unitqv);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3perh], unitqv);
+            row[2] = string.Format("{0} {1}", (double)GetOutput("VolFlow").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
+            row[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3perh], unitqv);
+            row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
             // Relative uncertainty is shown as a percentage with a " %" suffix appended by hand.
-            row[7] = (string)((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percentage]).ToString() + " %";
+            row[7] = (string)((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             tempOutputTable.Rows.Add(row);
            
-            var unitqs = StandardVolumePerTimeUnits.sm3perh.GetDescription();
+            var unitqs = StandardVolumePerTimeUnits.m3perhr.GetDescription();
             row = tempOutputTable.NewRow();
             row[0] = "qs";
             row[1] = "Standard volume flow rate";
-            row[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.sm3perh], unitqs);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.sm3perh], unitqs);
+            row[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
+            row[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.sm3perh], unitqs);
-            row[7] = (string)((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.Percentage]).ToString() + " %";
+            row[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
+            row[7] = (string)((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             tempOutputTable.Rows.Add(row);
 
@@ -963,32 +963,32 @@ namespace Mitevik.UncertaintyPlus.Library
             // summary and the budgets stay in step.
             if (!base.ExcludeTableOrRow)
             {
-                var unitqm = MassPerTimeUnits.kg_h.GetDescription();
+                var unitqm = MassPerTimeUnits.KgPerhr.GetDescription();
                 row = tempOutputTable.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";
-                row[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.kg_h], unitqm);
-                row[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.kg_h], unitqm);
+                row[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
+                row[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.kg_h], unitqm);
-                row[7] = (string)((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percentage]).ToString() + " %";
+                row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
+                row[7] = (string)((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
                 tempOutputTable.Rows.Add(row);
             }
 
             if (!base.ExcludeTableOrRow2)
             {
-                var unitqe = EnergyPerTimeUnits.MJ_h.GetDescription();
+                var unitqe = EnergyPerTimeUnits.MJperhr.GetDescription();
                 row = tempOutputTable.NewRow();
                 row[0] = "qe";
                 row[1] = "Energy flow rate";
-                row[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJ_h], unitqe);
-                row[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJ_h], unitqe);
+                row[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
+                row[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJ_h], unitqe);
-                row[7] = (string)((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percentage]).ToString() + " %";
+                row[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
+                row[7] = (string)((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
                 tempOutputTable.Rows.Add(row);
             }

@@ -172,38 +172,38 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true, new UTLength(), LengthUnits.mm);
 			AddInput("Pipe data", "PipeTempCo", "Pipe temperature coefficient", 11e-6, true,
-				new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
+				new UTPerTemperature(), PerTemperatureUnits.Kelvin);
 			AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true,
-				new UTTemperature(), TemperatureUnits.Degrees_celsius);
+				new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("Pipe data", "PipeUncDia", "Uncertainty in measured pipe diameter", 1, false,
 				new UTLength(), LengthUnits.mm);
 
 			AddInput("Orifice data", "OrificeDia", "Orifice diameter (d)", 180, true,
 				new UTLength(), LengthUnits.mm);
 			AddInput("Orifice data", "OrificeTempCo", "Orifice temperature coefficient", 16e-6, true,
-				new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
+				new UTPerTemperature(), PerTemperatureUnits.Kelvin);
 			AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20, true,
-				new UTTemperature(), TemperatureUnits.Degrees_celsius);
+				new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("Orifice data", "DrainHole", "Drain hole diameter", 2, false,
 				new UTLength(), LengthUnits.m);
 			AddInput("Orifice data", "PipeUncOrificeDia", "Uncertainty in measured orifice diameter", 0.1, false,
 				new UTLength(), LengthUnits.mm);
 
 			AddInput("Process data", "Viscosity", "Dynamic viscosity", 12e-3, true,
-				new UTViscosity(), ViscosityUnits.mPa_s);
+				new UTViscosity(), ViscosityUnits.cP);
 			AddInput("Process data", "IsentEx", "Isentropic exponent", 1.3, true,
 				new UTScalar());
 
-			AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percentage);
-			AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.Percentage);
+			AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.PerCent);
 
 			AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true,
-				new UTFactor(), FactorUnits.Percentage);
+				new UTFactor(), FactorUnits.PerCent);
 
 			AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true,
-				new UTFactor(), FactorUnits.Percentage);
+				new UTFactor(), FactorUnits.PerCent);
 			AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/orifice alignment", 0,
-				true, new UTFactor(), FactorUnits.Percentage);
+				true, new UTFactor(), FactorUnits.PerCent);
 
 			// Number of parallel meters. It multiplies the single-meter flow in the station
 			// calculation.
@@ -236,7 +236,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			diffPressureInput.Description = "** Will come from DP block **";
 
             temperatureInput = AddInput("Inputs", "Temperature", 0, false, new UTTemperature(),
-				TemperatureUnits.Degrees_celsius);
+				TemperatureUnits.Celcius);
 			temperatureInput.Description = "** Will come from Temperature block **";
 
             densityInput = AddInput("Inputs", "Density", 0, false, new UTDensity());
@@ -247,10 +247,10 @@ namespace Mitevik.UncertaintyPlus.Library
 			standardDensityInput.Description = "** Will come from Standard Density block **";
 
             AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0, false,
-				new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_m3).Description = "** Will come from CV block **";
+				new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3).Description = "** Will come from CV block **";
             
             AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0, false,
-				new UTEnergyPerMass(), EnergyPerMassUnits.MJ_kg).Description = "** Will come from CV block **";
+				new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg).Description = "** Will come from CV block **";
             
 			uncertaintyPressureInput = AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, false,
 				new UTPressureU(), PressureUUnits.bar);
@@ -261,7 +261,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			uncertaintyDiffPressureInput.Description = "** Will come from DP block **";
 
 			uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, false, 
-				new UTTemperatureDifference(), TemperatureDifferenceUnits.Degrees_celsius);
+				new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
 			uncertaintyTemperatureInput.Description = "** Will come from Temperature block **";
 
 			uncertaintyDensityInput = AddInput("Inputs", "UDensity", "Uncertainty in density", 0, false, 
@@ -273,21 +273,21 @@ namespace Mitevik.UncertaintyPlus.Library
 			uncertaintyStandardDensityInput.Description = "** Will come from Standard Density block **";
 
 			uncertaintyRelativeStandardDensityInput = AddInput("Inputs", "URelativeStdDensity", 
-				"Relative Uncertainty in standard density", 0, false, new UTFactor(), FactorUnits.Percentage);
+				"Relative Uncertainty in standard density", 0, false, new UTFactor(), FactorUnits.PerCent);
 			uncertaintyRelativeStandardDensityInput.Description = 
 				"** Will come from Standard Density block **";
 
 			AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0, false,
-				new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_m3).Description = "** Will come from CV block **";
+				new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3).Description = "** Will come from CV block **";
 			
 			AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0, false,
-				new UTEnergyPerMass(), EnergyPerMassUnits.MJ_kg).Description = "** Will come from CV block **";
+				new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg).Description = "** Will come from CV block **";
 			
 			AddInput("Inputs", "UVolCalRelative", "Relative Uncertainty in volumetric calorific value", 0, false,
-				new UTFactor(), FactorUnits.Percentage).Description = "** Will come from CV block **";
+				new UTFactor(), FactorUnits.PerCent).Description = "** Will come from CV block **";
 			
 			AddInput("Inputs", "UMassCalRelative", "Relative Uncertainty in mass calorific value", 0, false,
-				new UTFactor(), FactorUnits.Percentage).Description = "** Will come from CV block **";
+				new UTFactor(), FactorUnits.PerCent).Description = "** Will come from CV block **";
             // Inputs from other pages end here
         }
 
@@ -311,43 +311,43 @@ namespace Mitevik.UncertaintyPlus.Library
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
 			{
 				Value = AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[0][3], true,
-				new UTMassPerTime(), MassPerTimeUnits.kg_s),
+				new UTMassPerTime(), MassPerTimeUnits.KgPers),
 				AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty",
-				() => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.kg_s),
+				() => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 				AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass",
-				() => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.kg_s),
+				() => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 				RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass",
-				() => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percentage),
+				() => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent),
 			});
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
 			{
 				Value = AddOutput("Outputs", "StdFlowRate", "Standard volume",
-				() => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_s),
+				() => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 				AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", 
 				"Standard absolute uncertainty", () => BlockCalculations()[1][2], true, 
-				new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_s),
+				new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 				AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume",
-				() => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_s),
+				() => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 				RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume",
-				() => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percentage),
+				() => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent),
 			});
 				
 				_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
 			{ 
 				Value = AddOutput("Outputs", "EnergyFlowRate", "Energy",
-				() => BlockCalculations()[2][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MW),
+				() => BlockCalculations()[2][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers),
 				AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", 
 				"Standard absolute uncertainty", () => BlockCalculations()[2][2], true, 
-				new UTEnergyPerTime(), EnergyPerTimeUnits.MW),
+				new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers),
 				AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Energy",
-				() => BlockCalculations()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MW),
+				() => BlockCalculations()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers),
 				RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Energy",
-				() => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percentage),
+				() => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent),
 			});
 			AddOutput("Outputs", "UDrain", "Uncertainty in drain hole", 
-				() => BlockCalculations()[3][0], true, new UTFactor(), FactorUnits.Percentage);
+				() => BlockCalculations()[3][0], true, new UTFactor(), FactorUnits.PerCent);
 			AddOutput("Outputs", "UAddCd", "Additional discharge coefficient uncertainty", 
-				() => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.Percentage);
+				() => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent);
 			AddOutput("Outputs", "UCd", "Uncertainty in discharge coefficient", () => BlockCalculations()[3][2], 
 				true, new UTScalar());
 			AddOutput("Outputs", "UExp", "Uncertainty in expansibility factor", () => BlockCalculations()[3][3],
@@ -366,34 +366,34 @@ namespace Mitevik.UncertaintyPlus.Library
 			{
 				Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassStdAbsUncMM", 
 				"Standard absolute uncertainty",() => MultipleMeterCalculation()[0][0], false, 
-				new UTMassPerTime(), MassPerTimeUnits.kg_s),
+				new UTMassPerTime(), MassPerTimeUnits.KgPers),
 				AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsUncMM",
-				"Mass", () => MultipleMeterCalculation()[0][1], false, new UTMassPerTime(), MassPerTimeUnits.kg_s),
+				"Mass", () => MultipleMeterCalculation()[0][1], false, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 				RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelUncMM",
-				"Mass", () => MultipleMeterCalculation()[0][2], false, new UTFactor(), FactorUnits.Percentage),
+				"Mass", () => MultipleMeterCalculation()[0][2], false, new UTFactor(), FactorUnits.PerCent),
 			});
 
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
 			{
 				Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdStdAbsUncMM", 
 				"Standard absolute uncertainty", () => MultipleMeterCalculation()[1][0], false, 
-				new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_s),
+				new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 				AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdExpAbsUncMM",
 				"Standard volume", () => MultipleMeterCalculation()[1][1], false,
-				new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_s),
+				new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 				RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdExpRelUncMM",
-				"Standard volume", () => MultipleMeterCalculation()[1][2], false, new UTFactor(), FactorUnits.Percentage),
+				"Standard volume", () => MultipleMeterCalculation()[1][2], false, new UTFactor(), FactorUnits.PerCent),
 			});
 
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
 			{
 				Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyStdAbsUncMM", 
 				"Standard absolute uncertainty", () => MultipleMeterCalculation()[2][0], false, 
-				new UTEnergyPerTime(), EnergyPerTimeUnits.MW),
+				new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers),
 				AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpAbsUncMM",
-				"Energy", () => MultipleMeterCalculation()[2][1], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MW),
+				"Energy", () => MultipleMeterCalculation()[2][1], false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers),
 				RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpRelUncMM",
-				"Energy", () => MultipleMeterCalculation()[2][2], false, new UTFactor(), FactorUnits.Percentage),
+				"Energy", () => MultipleMeterCalculation()[2][2], false, new UTFactor(), FactorUnits.PerCent),
 			});
         }
 
@@ -455,7 +455,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				Y1 = (double)c280.GetIntermediate("C270E1").OutputUnit;
 				qm = (double)c280.GetOutput("C270qm").OutputUnit;
 				qs = (double)c280.GetOutput("C261QsOutput").OutputUnit;
-				qe = (double)c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MW]; 
+				qe = (double)c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJpers]; 
 			}
 			else
 			{
@@ -474,7 +474,7 @@ namespace Mitevik.UncertaintyPlus.Library
 					Y1 = (double)c266.GetIntermediate("Y1").OutputUnit;
 					qm = (double)c266.GetOutput("Qm").OutputUnit;
 					qs = (double)c266.GetOutput("C261QsOutput").OutputUnit;
-					qe = c266.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MW];
+					qe = c266.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJpers];
 				}
 				else
 				{
@@ -487,7 +487,7 @@ namespace Mitevik.UncertaintyPlus.Library
 					Y1 = (double)c285.GetIntermediate("Y1").OutputUnit;
 					qm = (double)c285.GetOutput("Qm").OutputUnit;
 					qs = (double)c285.GetOutput("C261QsOutput").OutputUnit;
-					qe = c285.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MW];
+					qe = c285.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJpers];
 				}
 			}
 			//u_cd
@@ -558,9 +558,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			{
 				// Volume-based energy builds on the qs budget with coefficients { CV, qs }. The
 				// mass-based branch below uses qm with { CV, qm }.
-				m_unc_qe = new double[] { Uc_qs[0], base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MJ_m3] };
+				m_unc_qe = new double[] { Uc_qs[0], base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MJperm3] };
 				PD_Div_qe = new double[] { ((double)kfactor.InputUnit), calorifcKfactor };
-				c_qe = new double[] { base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJ_m3], qs };
+				c_qe = new double[] { base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJperm3], qs };
 				double[] Uc_qe = CommonFunctions.Fun_Comb_Unc(m_unc_qe, PD_Div_qe, c_qe, qe, ((double)kfactor.InputUnit));
 				return new double[][] {
 				new double[] { Uc_qm[0], Uc_qm[1], Uc_qm[2], qm},
@@ -574,9 +574,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			}
 			else
 			{
-				m_unc_qe = new double[] { Uc_qm[0], base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJ_kg] };
+				m_unc_qe = new double[] { Uc_qm[0], base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
 				PD_Div_qe = new double[] { ((double)kfactor.InputUnit), calorifcKfactor };
-				c_qe = new double[] { base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJ_kg], qm };
+				c_qe = new double[] { base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg], qm };
 				double[] Uc_qe = CommonFunctions.Fun_Comb_Unc(m_unc_qe, PD_Div_qe, c_qe, qe, ((double)kfactor.InputUnit));
 				return new double[][] {
 				new double[] { Uc_qm[0], Uc_qm[1], Uc_qm[2], qm},
@@ -977,7 +977,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			double Sum = 0.0;
             //variables related to tables           
-            var unit = $" {EnumHelper.GetDescription(MassPerTimeUnits.kg_s)}";
+            var unit = $" {EnumHelper.GetDescription(MassPerTimeUnits.KgPers)}";
 
 			// Each budget row shows the expanded uncertainty, divisor 2, the standard uncertainty,
 			// the coefficient and their product. Sum accumulates the squared products for the
@@ -1070,7 +1070,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				t1.Rows.Add(row);
 				Sum = Sum + Math.Pow((u_deltaP / 2) * _[4][2], 2);
                 //---------------------------------------
-                var unit33 = $" {EnumHelper.GetDescription(DensityUnits.kg_m3)}";
+                var unit33 = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
 
                 double u_p = (double)uncertaintyDensityInput.InputUnit;
 				row = t1.NewRow();
@@ -1204,7 +1204,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				t1.Rows.Add(row);
 				Sum = Sum + Math.Pow((u_deltaP / 2) * _[4][2], 2);
 				//--------------------------------------------
-				var unit22 = $" {EnumHelper.GetDescription(DensityUnits.kg_m3)}";
+				var unit22 = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
 				Double u_p = (double)uncertaintyDensityInput.InputUnit;
 				row = t1.NewRow();
 				row[0] = "U(p)";
@@ -1260,10 +1260,10 @@ namespace Mitevik.UncertaintyPlus.Library
 			t2 = CommonFunctions.CreateInputTableAndColumns();
 			Sum = 0;
 			double U_k2 = (double)GetOutput("MassExpAbsUnc").OutputUnit;
-			var unit_ = $" {EnumHelper.GetDescription(MassPerTimeUnits.kg_s)}";
+			var unit_ = $" {EnumHelper.GetDescription(MassPerTimeUnits.KgPers)}";
 			double u_pstd = (double)base.GetInput("UStdDensity").InputUnit;
-			var unit__ = $" {EnumHelper.GetDescription(StandardDensityUnits.kg_m3)}";
-			var unit2222 = $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_s)}";
+			var unit__ = $" {EnumHelper.GetDescription(StandardDensityUnits.Kgperm3)}";
+			var unit2222 = $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
 
 			row = t2.NewRow();
 			row[0] = "U(Qm)";
@@ -1317,23 +1317,23 @@ namespace Mitevik.UncertaintyPlus.Library
                 // same order.
                 if(GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true)
 				{
-					u_Calvalue = base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MJ_m3];
-					unitCV = $" {EnumHelper.GetDescription(EnergyPerVolumeUnits.MJ_m3)}";
+					u_Calvalue = base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MJperm3];
+					unitCV = $" {EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3)}";
 					unit_Title = "Standard volume flow rate";
 					variableNameQ = "U(Qsv)";
-					unitQ = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_s);
+					unitQ = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 					U_k2 = (double)base.GetOutput("StdExpAbsUnc").OutputUnit;
 				}
 				else
 				{
-					u_Calvalue = base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJ_kg];
-					unitCV = $" {EnumHelper.GetDescription(EnergyPerMassUnits.MJ_kg)}";
+					u_Calvalue = base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg];
+					unitCV = $" {EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg)}";
 					unit_Title = "Mass flow rate";
 					variableNameQ = "U(Qm)";
-					unitQ = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_s);
+					unitQ = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 					U_k2 = (double)base.GetOutput("MassExpAbsUnc").OutputUnit;
 				}
-                var unit2222222 = $" {EnumHelper.GetDescription(EnergyPerTimeUnits.MW)}";
+                var unit2222222 = $" {EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers)}";
                 row = t3.NewRow();
 				row[0] = variableNameQ;
 				row[1] = unit_Title;
@@ -1378,45 +1378,45 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
             // The report shows flows per hour. The outputs are converted from their per-second
             // units.
-            var unit1 = EnumHelper.GetDescription(MassPerTimeUnits.kg_h);
+            var unit1 = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             var table = CommonFunctions.CreateOutputTableAndColumns();
 			var row = table.NewRow();
 
 			row[0] = "qm";
 			row[1] = "Mass flow rate";
-            row[2] = $"{ (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.kg_h]} {unit1}";
-            row[3] = $"{ (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.kg_h]} {unit1}";
+            row[2] = $"{ (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {unit1}";
+            row[3] = $"{ (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {unit1}";
             row[4] = "Normal";
 			row[5] = (double)(double)kfactor.InputUnit;
-			row[6] = $"{ (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.kg_h] } {unit1}";
-            row[7] = (((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percentage]).ToString() + " %");
+			row[6] = $"{ (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] } {unit1}";
+            row[7] = (((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 			table.Rows.Add(row);
             
-            unit1 = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_h);
+            unit1 = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             row = table.NewRow();
 			row[0] = "qs";
 			row[1] = "Standard volume flow rate";
-            row[2] = $"{ (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3_h]} {unit1}";
-            row[3] = $"{ (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3_h]} {unit1}";
+            row[2] = $"{ (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
+            row[3] = $"{ (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
             row[4] = "Normal";
 			row[5] = (double)(double)kfactor.InputUnit;
-            row[6] = $"{ (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3_h]} {unit1}";
-            row[7] = (((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percentage]).ToString() + " %");
+            row[6] = $"{ (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
+            row[7] = (((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 			table.Rows.Add(row);
 
 			// The energy row is omitted under the same flag that drops the energy budget table.
 			if (base.ExcludeTableOrRow == false)
 			{
-				unit1 = EnumHelper.GetDescription(EnergyPerTimeUnits.MJ_h);
+				unit1 = EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr);
 				row = table.NewRow();
                 row[0] = "qe";
 				row[1] = "Energy flow rate";
-                row[2] = $"{ (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJ_h] } {unit1}";
-                row[3] = $"{ (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJ_h] } {unit1}";
+                row[2] = $"{ (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
+                row[3] = $"{ (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
                 row[4] = "Normal";
 				row[5] = (double)(double)kfactor.InputUnit;
-                row[6] = $"{ (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJ_h] } {unit1}";
-                row[7] = (((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percentage]).ToString() + " %");
+                row[6] = $"{ (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
+                row[7] = (((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 				table.Rows.Add(row);
 			}
 			OutputTable = table;

@@ -79,55 +79,55 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
             AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 100, true, UnitTypeBase.UTLength, LengthUnits.mm);
-            AddInput("Pipe data", "PipeTempCo", "Pipe temperature expansion coefficient", 1.1E-05, true, UnitTypeBase.UTPerTemperature, PerTemperatureUnits.PerDegC);
-            AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, UnitTypeBase.UTTemperature, TemperatureUnits.DegC);
+            AddInput("Pipe data", "PipeTempCo", "Pipe temperature expansion coefficient", 1.1E-05, true, UnitTypeBase.UTPerTemperature, PerTemperatureUnits.Celcius);
+            AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, UnitTypeBase.UTTemperature, TemperatureUnits.Celcius);
             AddInput("Pipe data", "PipeU_Du", "Uncertainty in measured pipe diameter", 1, false, UnitTypeBase.UTLength, LengthUnits.mm);
             AddInput("Orifice data", "OrificeDia", "Orifice throat diameter (d)", 60, true, UnitTypeBase.UTLength, LengthUnits.mm);
-            AddInput("Orifice data", "OrificeTempCo", "Orifice thermal expansion coefficient", 1.6E-05, true, UnitTypeBase.UTPerTemperature, PerTemperatureUnits.PerDegC);
-            AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20, true, UnitTypeBase.UTTemperature, TemperatureUnits.DegC);
+            AddInput("Orifice data", "OrificeTempCo", "Orifice thermal expansion coefficient", 1.6E-05, true, UnitTypeBase.UTPerTemperature, PerTemperatureUnits.Celcius);
+            AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20, true, UnitTypeBase.UTTemperature, TemperatureUnits.Celcius);
             AddInput("Orifice data", "OrificeUdu", "Uncertainty in measured orifice diameter", 0.1, false, UnitTypeBase.UTLength, LengthUnits.mm);
-            AddInput("Process data", "GMRatio", "Gas mass ratio", 0.05, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Process data", "U_GMR", "Uncertainty in gas mass ratio", 0.005, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Process data", "pliq", "Liquid density", 800, false, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Process data", "U_pliq", "Uncertainty in liquid density", 8, false, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Process data", "pHliq", "Hydrocarbon liquid density", 800, false, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Process data", "U_pHliq", "Uncertainty in hydrocarbon liquid density", 8, false, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Process data", "pwat", "Water density", 1020, false, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Process data", "U_wat", "Uncertainty in water density", 10, false, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Process data", "WaterRatio", "Water liquid mass ratio", 0, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Process data", "U_WLMR", "Uncertainty in water liquid mass ratio", 0, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Process data", "pmet", "Methanol density", 805, false, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Process data", "U_met", "Uncertainty in methanol density", 16, false, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Process data", "MethRatio", "Methanol to gas mass ratio", 0, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Process data", "U_MGMR", "Uncertainty in methanol to gas mass ratio", 0, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Process data", "u1", "Dynamic viscosity", 0.018, true, UnitTypeBase.UTViscosity, ViscosityUnits.PaMRQ_s);
-            AddInput("Process data", "IsentEx", "Isentropic exponent", 1.3, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Process data", "g", "Gravity", 9.80665, false, UnitTypeBase.UTAcceleration, AccelerationUnits.Undefined);
-            AddInput("Process data", "nInput", "Chisholm exponent (n)", 0.25, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Uncertainty parameters", "U_WGC", "Uncertainty in wet gas correction", 2, true, UnitTypeBase.UTFactor, FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Drift", 0.1, true, UnitTypeBase.UTFactor, FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Computation", 0.01, true, UnitTypeBase.UTFactor, FactorUnits.Percent);
-            AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddInput("Discharge coefficient", "U_Cdin", "Uncertainty in discharge coefficient", 0, false, UnitTypeBase.UTFactor, FactorUnits.Percent);
-            AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true, UnitTypeBase.UTFactor, FactorUnits.Percent);
-            AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true, UnitTypeBase.UTFactor, FactorUnits.Percent);
-            AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/Orifice alignment", 0, true, UnitTypeBase.UTFactor, FactorUnits.Percent);
+            AddInput("Process data", "GMRatio", "Gas mass ratio", 0.05, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Process data", "U_GMR", "Uncertainty in gas mass ratio", 0.005, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Process data", "pliq", "Liquid density", 800, false, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Process data", "U_pliq", "Uncertainty in liquid density", 8, false, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Process data", "pHliq", "Hydrocarbon liquid density", 800, false, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Process data", "U_pHliq", "Uncertainty in hydrocarbon liquid density", 8, false, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Process data", "pwat", "Water density", 1020, false, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Process data", "U_wat", "Uncertainty in water density", 10, false, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Process data", "WaterRatio", "Water liquid mass ratio", 0, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Process data", "U_WLMR", "Uncertainty in water liquid mass ratio", 0, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Process data", "pmet", "Methanol density", 805, false, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Process data", "U_met", "Uncertainty in methanol density", 16, false, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Process data", "MethRatio", "Methanol to gas mass ratio", 0, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Process data", "U_MGMR", "Uncertainty in methanol to gas mass ratio", 0, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Process data", "u1", "Dynamic viscosity", 0.018, true, UnitTypeBase.UTViscosity, ViscosityUnits.cP);
+            AddInput("Process data", "IsentEx", "Isentropic exponent", 1.3, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Process data", "g", "Gravity", 9.80665, false, UnitTypeBase.UTAcceleration, AccelerationUnits.mPerSecPerSec);
+            AddInput("Process data", "nInput", "Chisholm exponent (n)", 0.25, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Uncertainty parameters", "U_WGC", "Uncertainty in wet gas correction", 2, true, UnitTypeBase.UTFactor, FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Drift", 0.1, true, UnitTypeBase.UTFactor, FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Computation", 0.01, true, UnitTypeBase.UTFactor, FactorUnits.PerCent);
+            AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddInput("Discharge coefficient", "U_Cdin", "Uncertainty in discharge coefficient", 0, false, UnitTypeBase.UTFactor, FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true, UnitTypeBase.UTFactor, FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true, UnitTypeBase.UTFactor, FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/Orifice alignment", 0, true, UnitTypeBase.UTFactor, FactorUnits.PerCent);
             AddInput("Prerequisites", "Pressure", 0, true, UnitTypeBase.UTPressureU, PressureUUnits.bar);
             AddInput("Prerequisites", "DiffPressure", "Differential pressure", 0, true, UnitTypeBase.UTPressureU, PressureUUnits.mbar);
-            AddInput("Prerequisites", "Temperature", 50, true, UnitTypeBase.UTTemperature, TemperatureUnits.DegC);
-            AddInput("Prerequisites", "Density", 41.6732638604414, true, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Prerequisites", "StdDensity", "Standard density", 0.84148249, true, UnitTypeBase.UTStandardDensity, StandardDensityUnits.kg_per_Stdm3);
-            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 43.2699286, true, UnitTypeBase.UTEnergyPerStandardVolume, EnergyPerStandardVolumeUnits.MJ_per_Stdm3);
-            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 51.4163181385905, true, UnitTypeBase.UTEnergyPerMass, EnergyPerMassUnits.MJ_per_kg);
+            AddInput("Prerequisites", "Temperature", 50, true, UnitTypeBase.UTTemperature, TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Density", 41.6732638604414, true, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "StdDensity", "Standard density", 0.84148249, true, UnitTypeBase.UTStandardDensity, StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 43.2699286, true, UnitTypeBase.UTEnergyPerStandardVolume, EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 51.4163181385905, true, UnitTypeBase.UTEnergyPerMass, EnergyPerMassUnits.MJperKg);
             AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, true, UnitTypeBase.UTPressureU, PressureUUnits.bar);
             AddInput("Prerequisites", "UDiffPress", "Uncertainty in differential pressure", 0.319705715, true, UnitTypeBase.UTPressureU, PressureUUnits.mbar);
-            AddInput("Prerequisites", "UTemp", "Uncertainty in temperature", 0.46306047, true, UnitTypeBase.UTTemperatureDifference, TemperatureDifferenceUnits.DegreeK);
-            AddInput("Prerequisites", "UDensity", "Combined expanded uncertainty in line density", 0.24823945, true, UnitTypeBase.UTDensity, DensityUnits.kg_per_m3);
-            AddInput("Prerequisites", "UStdDensity", "Combined expanded uncertainty in standard density", 0.00110635, true, UnitTypeBase.UTStandardDensity, StandardDensityUnits.kg_per_Stdm3);
-            AddInput("Prerequisites", "UVolCal", "Combined expanded uncertainty in volumetric calorific value", 0.05691286, true, UnitTypeBase.UTEnergyPerStandardVolume, EnergyPerStandardVolumeUnits.MJ_per_Stdm3);
-            AddInput("Prerequisites", "UMassCal", "Combined expanded uncertainty in mass calorific value", 0.06332791, true, UnitTypeBase.UTEnergyPerMass, EnergyPerMassUnits.MJ_per_kg);
+            AddInput("Prerequisites", "UTemp", "Uncertainty in temperature", 0.46306047, true, UnitTypeBase.UTTemperatureDifference, TemperatureDifferenceUnits.Kelvin);
+            AddInput("Prerequisites", "UDensity", "Combined expanded uncertainty in line density", 0.24823945, true, UnitTypeBase.UTDensity, DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "UStdDensity", "Combined expanded uncertainty in standard density", 0.00110635, true, UnitTypeBase.UTStandardDensity, StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "UVolCal", "Combined expanded uncertainty in volumetric calorific value", 0.05691286, true, UnitTypeBase.UTEnergyPerStandardVolume, EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "UMassCal", "Combined expanded uncertainty in mass calorific value", 0.06332791, true, UnitTypeBase.UTEnergyPerMass, EnergyPerMassUnits.MJperKg);
         }
 
         protected override void InitConstants()
@@ -136,49 +136,49 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitIntermediates()
         {
-            AddIntermediate("Intermediates", "Beta", "Beta ratio", () => { return GetC311Data()[5]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "Cd", "Discharge coefficient", () => { return GetC311Data()[4]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "Re", "Reynolds number", () => { return GetC311Data()[6]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "e1", "Expansibility factor", () => { return GetC311Data()[7]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "xLM", "Lockhart-Martinelli parameter", () => { return GetC311Data()[10]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "cCh", "Chisholm coefficient (Cch)", () => { return GetC311Data()[11]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "n", "Chisholm exponent (n) ", () => { return GetC311Data()[12]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "u_Cd", "u_Cd", () => { return BlockCalculations1()[4][0]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "u_E", "u_E", () => { return BlockCalculations1()[4][1]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "u_du", "u_du", () => { return BlockCalculations1()[4][2]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
-            AddIntermediate("Intermediates", "u_Du", "u_Du", () => { return BlockCalculations1()[4][3]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Undefined);
+            AddIntermediate("Intermediates", "Beta", "Beta ratio", () => { return GetC311Data()[5]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Cd", "Discharge coefficient", () => { return GetC311Data()[4]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Re", "Reynolds number", () => { return GetC311Data()[6]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "e1", "Expansibility factor", () => { return GetC311Data()[7]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "xLM", "Lockhart-Martinelli parameter", () => { return GetC311Data()[10]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "cCh", "Chisholm coefficient (Cch)", () => { return GetC311Data()[11]; }, true, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "n", "Chisholm exponent (n) ", () => { return GetC311Data()[12]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "u_Cd", "u_Cd", () => { return BlockCalculations1()[4][0]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "u_E", "u_E", () => { return BlockCalculations1()[4][1]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "u_du", "u_du", () => { return BlockCalculations1()[4][2]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "u_Du", "u_Du", () => { return BlockCalculations1()[4][3]; }, false, UnitTypeBase.UTScalar, ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
         {
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "UncorrMassFlow", "Uncorrected gass mass flow rate", () => { return BlockCalculations1()[0][3]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.kg_per_hr),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "UnCorrMassStdAbsUnc", "Mass", () => { return BlockCalculations1()[0][2]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.kg_per_hr),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "UnCorrMassExpAbsUnc", "Mass", () => { return BlockCalculations1()[0][0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.kg_per_hr),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "UnCorrMassExpRelUnc", "Mass", () => { return BlockCalculations1()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.Percent)
+                Value = AddOutput("Outputs", "UncorrMassFlow", "Uncorrected gass mass flow rate", () => { return BlockCalculations1()[0][3]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "UnCorrMassStdAbsUnc", "Mass", () => { return BlockCalculations1()[0][2]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "UnCorrMassExpAbsUnc", "Mass", () => { return BlockCalculations1()[0][0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "UnCorrMassExpRelUnc", "Mass", () => { return BlockCalculations1()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.PerCent)
             });
-            AddOutput("Outputs", "CorrMassFlow", "Corrected gass mass flow rate", () => { return GetC311Data()[0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.kg_per_hr);
+            AddOutput("Outputs", "CorrMassFlow", "Corrected gass mass flow rate", () => { return GetC311Data()[0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr);
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "CorrMassFlowConverted", "Corrected gass mass flow rate", () => { return GetC311Data()[1]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.kg_per_hr),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => { return BlockCalculations2()[0][2]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.kg_per_hr),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => { return BlockCalculations2()[0][0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.kg_per_hr),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => { return BlockCalculations2()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.Percent)
-            });
-            _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
-            {
-                Value = AddOutput("Outputs", "StdVolFlow", "Gas standard volume flow rate", () => { return BlockCalculations3()[0][3]; }, true, UnitTypeBase.UTStandardVolumePerTime, StandardVolumePerTimeUnits.Stdm3_per_hr),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "Mass", () => { return BlockCalculations3()[0][2]; }, true, UnitTypeBase.UTStandardVolumePerTime, StandardVolumePerTimeUnits.Stdm3_per_hr),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "Mass", () => { return BlockCalculations3()[0][0]; }, true, UnitTypeBase.UTStandardVolumePerTime, StandardVolumePerTimeUnits.Stdm3_per_hr),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "Mass", () => { return BlockCalculations3()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.Percent)
+                Value = AddOutput("Outputs", "CorrMassFlowConverted", "Corrected gass mass flow rate", () => { return GetC311Data()[1]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => { return BlockCalculations2()[0][2]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => { return BlockCalculations2()[0][0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => { return BlockCalculations2()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate", () => { return BlockCalculations4()[0][3]; }, true, UnitTypeBase.UTEnergyPerTime, EnergyPerTimeUnits.kW),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Mass", () => { return BlockCalculations4()[0][2]; }, true, UnitTypeBase.UTEnergyPerTime, EnergyPerTimeUnits.kW),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Mass", () => { return BlockCalculations4()[0][0]; }, true, UnitTypeBase.UTEnergyPerTime, EnergyPerTimeUnits.kW),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Mass", () => { return BlockCalculations4()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.Percent)
+                Value = AddOutput("Outputs", "StdVolFlow", "Gas standard volume flow rate", () => { return BlockCalculations3()[0][3]; }, true, UnitTypeBase.UTStandardVolumePerTime, StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "Mass", () => { return BlockCalculations3()[0][2]; }, true, UnitTypeBase.UTStandardVolumePerTime, StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "Mass", () => { return BlockCalculations3()[0][0]; }, true, UnitTypeBase.UTStandardVolumePerTime, StandardVolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "Mass", () => { return BlockCalculations3()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.PerCent)
+            });
+            _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
+            {
+                Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate", () => { return BlockCalculations4()[0][3]; }, true, UnitTypeBase.UTEnergyPerTime, EnergyPerTimeUnits.KJpers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Mass", () => { return BlockCalculations4()[0][2]; }, true, UnitTypeBase.UTEnergyPerTime, EnergyPerTimeUnits.KJpers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Mass", () => { return BlockCalculations4()[0][0]; }, true, UnitTypeBase.UTEnergyPerTime, EnergyPerTimeUnits.KJpers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Mass", () => { return BlockCalculations4()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.PerCent)
             });
         }
 
@@ -400,18 +400,18 @@ namespace Mitevik.UncertaintyPlus.Library
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
             {
                 qe = qs * (double)GetInput("CVvol").InputUnit;
-                flowcl = new double[] { (double)GetOutput("StdVolExpAbsUnc").OutputUnit, (double)GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJ_per_Stdm3] };
+                flowcl = new double[] { (double)GetOutput("StdVolExpAbsUnc").OutputUnit, (double)GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJperm3] };
                 // The flow term is already an expanded value at the user's k, so it is divided by
                 // kf. The calorific value term is divided by 2.
                 pdDcl = new double[] { kf, 2 };
-                dqecd_o = CommonFunctions.Sens_qe(qs, (double)GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJ_per_Stdm3]);
+                dqecd_o = CommonFunctions.Sens_qe(qs, (double)GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3]);
             }
             else
             {
                 qe = qm * (double)GetInput("CVmass").InputUnit;
-                flowcl = new double[] { (double)GetOutput("CorrMassExpAbsUnc").OutputUnit, (double)GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJ_per_kg] };
+                flowcl = new double[] { (double)GetOutput("CorrMassExpAbsUnc").OutputUnit, (double)GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
                 pdDcl = new double[] { kf, 2 };
-                dqecd_o = CommonFunctions.Sens_qe(qm, (double)GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJ_per_kg]);
+                dqecd_o = CommonFunctions.Sens_qe(qm, (double)GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
             }
             // Combination runs on qe / 1000, and the results are scaled back by 1e6 for absolute
             // values and 1000 for relative values. Changing one scale without the others shifts
@@ -545,14 +545,14 @@ namespace Mitevik.UncertaintyPlus.Library
             if (GetOptionGroup("o_ChisOptnGp").GetOption("CalcOptn").GetBoolValue())
             {
                 qm_wg = (double)c311.GetOutput("qmg_corr").OutputUnit;
-                BL302qmg_corr = c311.GetOutput("qmg_corr").OutputUnit[MassPerTimeUnits.kg_per_hr];
+                BL302qmg_corr = c311.GetOutput("qmg_corr").OutputUnit[MassPerTimeUnits.KgPerhr];
                 BL302xLM = (double)c311.GetIntermediate("xLM").OutputUnit;
                 BL302cCh = (double)c311.GetIntermediate("cCh").OutputUnit;
             }
             else
             {
                 qm_wg = (double)c311.GetOutput("qmg_corrChis1").OutputUnit;
-                BL302qmg_corr = c311.GetOutput("qmg_corrChis1").OutputUnit[MassPerTimeUnits.kg_per_hr];
+                BL302qmg_corr = c311.GetOutput("qmg_corrChis1").OutputUnit[MassPerTimeUnits.KgPerhr];
                 BL302xLM = (double)c311.GetIntermediate("xLMChis1").OutputUnit;
                 BL302cCh = (double)c311.GetIntermediate("cChChis1").OutputUnit;
             }
@@ -560,7 +560,7 @@ namespace Mitevik.UncertaintyPlus.Library
             return new double[] {
                 qm_wg, BL302qmg_corr,
                 (double)c311.GetOutput("qm").OutputUnit,
-                c311.GetOutput("qm").OutputUnit[MassPerTimeUnits.kg_per_hr],
+                c311.GetOutput("qm").OutputUnit[MassPerTimeUnits.KgPerhr],
                 (double)c311.GetIntermediate("Cd").OutputUnit,
                 (double)c311.GetIntermediate("Beta").OutputUnit,
                 (double)c311.GetIntermediate("Re").OutputUnit,
@@ -590,7 +590,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             var err = 0.0d;
 
-            unitDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_per_hr);
+            unitDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             string exponent = $" %";
             double[][] blockResult = BlockCalculations1();
             double[] blockInputUncertaintyStandard = blockResult[1];
@@ -679,7 +679,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 bl302Input1Table.Rows.Add(dr);
                 err += Math.Pow(blockInputUncertaintyStandard[4] / blockInputUncertaintyExponent[4] * blockSensitivity1[4], 2);
             }
-            exponent = $" {EnumHelper.GetDescription(DensityUnits.kg_per_m3)}";
+            exponent = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
             dr = bl302Input1Table.NewRow();
             {
                 dr[0] = "U(p)";
@@ -814,7 +814,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 bl302Input2Table.Rows.Add(dr);
                 err2 += Math.Pow(blockInputUncertaintyStandard2[4] / blockInputUncertaintyExponent2[4] * blockSensitivity2[4], 2);
             }
-            exponent = $" {EnumHelper.GetDescription(DensityUnits.kg_per_m3)}";
+            exponent = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
             dr = bl302Input2Table.NewRow();
             {
                 dr[0] = "U(Den)";
@@ -841,7 +841,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 bl302Input2Table.Rows.Add(dr);
                 err2 += Math.Pow(blockInputUncertaintyStandard2[6] / blockInputUncertaintyExponent2[6] * blockSensitivity2[6], 2);
             }
-            exponent = $" {EnumHelper.GetDescription(DensityUnits.kg_per_m3)}";
+            exponent = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
             // A mixture with calculated density uses water and hydrocarbon densities instead, so
             // the single liquid density row is left out.
             if (!(GetOptionGroup("o_Liq_TypeOptnGp").GetOption("WaterHydroOptn").BoolValue && GetOptionGroup("o_LiqDenOptnGp").GetOption("CalcOptn").BoolValue))
@@ -964,10 +964,10 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] blockSensitivity3 = blockResult3[3];
 
             double err3 = 0.0d;
-            exponent = $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.Stdm3_per_hr)}";
+            exponent = $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr)}";
             // Table 3 switches units: contributions are in Stdm3/h while the inputs are in kg/h
             // and kg/Stdm3.
-            unitDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_per_hr);
+            unitDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             dr = bl302Input3Table.NewRow();
             {
                 dr[0] = "U(QMcorr)";
@@ -981,7 +981,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 bl302Input3Table.Rows.Add(dr);
                 err3 += Math.Pow(blockInputUncertaintyStandard3[0] / blockInputUncertaintyExponent3[0] * blockSensitivity3[0], 2);
             }
-            unitDesc = " " + EnumHelper.GetDescription(StandardDensityUnits.kg_per_Stdm3);
+            unitDesc = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
             dr = bl302Input3Table.NewRow();
             {
                 dr[0] = "U(ps)";
@@ -1013,11 +1013,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double err4 = 0.0d;
 
-            exponent = $" {EnumHelper.GetDescription(EnergyPerTimeUnits.kW)}";
+            exponent = $" {EnumHelper.GetDescription(EnergyPerTimeUnits.KJpers)}";
             // The unit labels of the first table 4 row follow the CalVal option, matching the
             // branch taken in BlockCalculations4.
-            unitDesc = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.Stdm3_per_hr) :
-                                                        EnumHelper.GetDescription(MassPerTimeUnits.kg_per_hr));
+            unitDesc = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr) :
+                                                        EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr));
             dr = bl302Input4Table.NewRow();
             {
                 dr[0] = GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? "U(qs)" : "U(QMcorr)";
@@ -1031,8 +1031,8 @@ namespace Mitevik.UncertaintyPlus.Library
                 bl302Input4Table.Rows.Add(dr);
                 err4 += Math.Pow(blockInputUncertaintyStandard4[0] / blockInputUncertaintyExponent4[0] * blockSensitivity4[0], 2);
             }
-            unitDesc = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(EnergyPerVolumeUnits.MJ_per_Stdm3) :
-                                                        EnumHelper.GetDescription(EnergyPerMassUnits.MJ_per_kg));
+            unitDesc = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3) :
+                                                        EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg));
             dr = bl302Input4Table.NewRow();
             {
                 dr[0] = "U(CV)";
@@ -1071,55 +1071,55 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             var bl302OutputTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            string unitDesc = EnumHelper.GetDescription(MassPerTimeUnits.kg_per_s);
+            string unitDesc = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             DataRow dr = bl302OutputTable.NewRow();
             {
                 dr[0] = "qm uncorr";
                 dr[1] = "Uncorrected gas mass flow rate";
-                dr[2] = $"{(double)GetOutput("UncorrMassFlow").OutputUnit[MassPerTimeUnits.kg_per_s]} {unitDesc}";
-                dr[3] = $"{(double)GetOutput("UnCorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.kg_per_s]} {unitDesc}";
+                dr[2] = $"{(double)GetOutput("UncorrMassFlow").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[3] = $"{(double)GetOutput("UnCorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = $"{(double)GetOutput("UnCorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.kg_per_s]} {unitDesc}";
-                dr[7] = (((double)GetOutput("UnCorrMassExpRelUnc").OutputUnit[FactorUnits.Percent])).ToString() + " %";
+                dr[6] = $"{(double)GetOutput("UnCorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[7] = (((double)GetOutput("UnCorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
                 bl302OutputTable.Rows.Add(dr);
             }
             dr = bl302OutputTable.NewRow();
             {
                 dr[0] = "qm";
                 dr[1] = "Corrected gas mass flow rate";
-                dr[2] = $"{(double)GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.kg_per_s]} {unitDesc}";
-                dr[3] = $"{(double)GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.kg_per_s]} {unitDesc}";
+                dr[2] = $"{(double)GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[3] = $"{(double)GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = $"{(double)GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.kg_per_s]} {unitDesc}";
-                dr[7] = (((double)GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.Percent])).ToString() + " %";
+                dr[6] = $"{(double)GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[7] = (((double)GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
                 bl302OutputTable.Rows.Add(dr);
             }
-            unitDesc = EnumHelper.GetDescription(StandardVolumePerTimeUnits.Stdm3_per_s);
+            unitDesc = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             dr = bl302OutputTable.NewRow();
             {
                 dr[0] = "qs";
                 dr[1] = "Gas standard volume flow rate";
-                dr[2] = $"{(double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.Stdm3_per_s]} {unitDesc}";
-                dr[3] = $"{(double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.Stdm3_per_s]} {unitDesc}";
+                dr[2] = $"{(double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
+                dr[3] = $"{(double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = $"{(double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.Stdm3_per_s]} {unitDesc}";
-                dr[7] = (((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.Percent])).ToString() + " %";
+                dr[6] = $"{(double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
+                dr[7] = (((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
                 bl302OutputTable.Rows.Add(dr);
             }  
-            unitDesc = EnumHelper.GetDescription(EnergyPerTimeUnits.MW);
+            unitDesc = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
             dr = bl302OutputTable.NewRow();
             {
                 dr[0] = "qe";
                 dr[1] = "Energy flow rate";
-                dr[2] = $"{(double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MW]} {unitDesc}";
-                dr[3] = $"{(double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MW]} {unitDesc}";
+                dr[2] = $"{(double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
+                dr[3] = $"{(double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = $"{(double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MW]} {unitDesc}";
-                dr[7] = (((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percent])).ToString() + " %";
+                dr[6] = $"{(double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
+                dr[7] = (((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
                 bl302OutputTable.Rows.Add(dr);
             }
 

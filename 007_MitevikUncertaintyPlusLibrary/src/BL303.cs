@@ -191,135 +191,135 @@ namespace Mitevik.UncertaintyPlus.Library
 
             //Pipe data
             AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true,
-               new UTLength(), LengthUnits.Millimetre);
+               new UTLength(), LengthUnits.mm);
 
             AddInput("Pipe data", "PipeTempCo", "Pipe temperature coefficient", 1.1e-5, true,
-                new UTPerTemperature(), PerTemperatureUnits.PerDegreeCelsuis);
+                new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
             AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true,
-                new UTTemperature(), TemperatureUnits.DegreeCelsius);
+                new UTTemperature(), TemperatureUnits.Celcius);
 
             AddInput("Pipe data", "PipeUncDia", "Uncertainty in measured pipe diameter", 1, false,
-                new UTLength(), LengthUnits.Millimetre);
+                new UTLength(), LengthUnits.mm);
 
 
             //Orifice data
             AddInput("Orifice data", "OrificeDia", "Orifice diameter (d)", 180, true,
-               new UTLength(), LengthUnits.Millimetre);
+               new UTLength(), LengthUnits.mm);
 
             AddInput("Orifice data", "OrificeTempCo", "Orifice temperature coefficient", 1.6e-5, true,
-                new UTPerTemperature(), PerTemperatureUnits.PerDegreeCelsuis);
+                new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
             AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20, true,
-                new UTTemperature(), TemperatureUnits.DegreeCelsius);
+                new UTTemperature(), TemperatureUnits.Celcius);
 
             // The drain hole input is the only diameter input here that defaults to metres.
             // BlockCalculations divides it by OrificeDia, which relies on both InputUnit values
             // being in the same unit.
             AddInput("Orifice data", "DrainHole", "Drain hole diameter", 2, false,
-                new UTLength(), LengthUnits.Metre);
+                new UTLength(), LengthUnits.m);
 
             AddInput("Orifice data", "PipeUncOrificeDia", "Uncertainty in measured orifice diameter", 0.1, false,
-                new UTLength(), LengthUnits.Millimetre);
+                new UTLength(), LengthUnits.mm);
 
             //Process data
             AddInput("Process data", "Viscosity", "Dynamic viscosity", 0.012, true,
-                new UTViscosity(), ViscosityUnits.MilliPascalSecond);
+                new UTViscosity(), ViscosityUnits.cP);
 
 
             //Uncertainty parameters
             AddInput("Uncertainty parameters", "Drift", 0.1, true,
-                new UTFactor(), FactorUnits.Percentage);
+                new UTFactor(), FactorUnits.PerCent);
 
             // Drift and Computation are percentages of qm. BlockCalculations multiplies each by qm
             // to turn it into kg/s.
             AddInput("Uncertainty parameters", "Computation", 0.01, true,
-                new UTFactor(), FactorUnits.Percentage);
+                new UTFactor(), FactorUnits.PerCent);
 
 
             //Additional discharge coefficient uncertainty
             AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true,
-                new UTFactor(), FactorUnits.Percentage);
+                new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true,
-                new UTFactor(), FactorUnits.Percentage);
+                new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/orifice alignment", 0, true,
-                new UTFactor(), FactorUnits.Percentage);
+                new UTFactor(), FactorUnits.PerCent);
 
             //Inputs
             AddInput("Inputs", "NM", "Number of parallel meter", 2, false,
-                new UTScalar(), ScalarUnits.Free);
+                new UTScalar(), ScalarUnits.Scalar);
 
 
             //Multiple run correlation coefficients 
             AddInput("Multiple run correlation coefficients", "UdisCoeff", "Discharge coefficient", 1, false,
-                new UTScalar(), ScalarUnits.Free);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Multiple run correlation coefficients", "UorificeTD", "Orifice throat diameter", 0, false,
-                new UTScalar(), ScalarUnits.Free);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Multiple run correlation coefficients", "Udiameter", "Pipe diameter", 0, false,
-                new UTScalar(), ScalarUnits.Free);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Multiple run correlation coefficients", "Upressure", "Differential pressure", 0, false,
-                new UTScalar(), ScalarUnits.Free);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Multiple run correlation coefficients", "Udensity", "Density", 1, false,
-                new UTScalar(), ScalarUnits.Free);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Multiple run correlation coefficients", "Udrift", "Drift", 0.5, false,
-                new UTScalar(), ScalarUnits.Free);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Multiple run correlation coefficients", "Ucomp", "Computation", 0, false,
-                new UTScalar(), ScalarUnits.Free);
+                new UTScalar(), ScalarUnits.Scalar);
 
             // This coverage factor is applied to the single-run mass and standard-volume
             // combinations. MultipleMeterCalculation uses a fixed k of 2 instead.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false,
-               new UTScalar(), ScalarUnits.Free);
+               new UTScalar(), ScalarUnits.Scalar);
             kfactor.Description = "** Will come from Input/Output block **";
             
             // Hidden Inputs -- inputs controlled by hidden copy boss
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 0, false,
-                new UTPressureU(), PressureUUnits.MilliBar);
+                new UTPressureU(), PressureUUnits.mbar);
             diffPressureInput.Description = "** Will come from DP block **";
 
             temperatureInput = AddInput("Inputs", "Temperature", 0, false,
-                new UTTemperature(), TemperatureUnits.DegreeCelsius);
+                new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "** Will come from Temperature block **";
 
             densityInput = AddInput("Inputs", "Density", 0, false,
-                new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                new UTDensity(), DensityUnits.Kgperm3);
             densityInput.Description = "** Will come from Density block **";
 
             // Standard density also divides the parallel-run mass in MultipleMeterCalculation. A
             // zero value there gives an infinite or NaN standard volume.
             standardDensityInput = AddInput("Inputs", "StdDensity", "Standard density", 0, false,
-                new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMetre);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             standardDensityInput.Description = "** Will come from Standard Density block **";
 
             // This relative value, not the absolute UStdDensity, is what the parallel-run standard
             // volume combines with the mass relative uncertainty.
             uncertaintyRelativeStandardDensityInput = AddInput("Inputs", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, false,
-                new UTFactor(), FactorUnits.Percentage);
+                new UTFactor(), FactorUnits.PerCent);
             uncertaintyRelativeStandardDensityInput.Description = "** Will come from Standard Density block **";
 
             // Hidden Inputs -- for inputting uncertainty input blocks
             uncertaintyDiffPressureInput = AddInput("Inputs", "UDiffPress", "Uncertainty in differential pressure", 0, false,
-                new UTPressureU(), PressureUUnits.MilliBar);
+                new UTPressureU(), PressureUUnits.mbar);
             uncertaintyDiffPressureInput.Description = "** Will come from DP block **";
 
             uncertaintyTemperatureInput = AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, false,
-                new UTTemperatureDifference(), TemperatureDifferenceUnits.DegreeCelsius);
+                new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             uncertaintyTemperatureInput.Description = "** Will come from Temperature block **";
 
             uncertaintyDensityInput = AddInput("Inputs", "UDensity", "Uncertainty in density", 0, false,
-                new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                new UTDensity(), DensityUnits.Kgperm3);
             uncertaintyDensityInput.Description = "** Will come from Density block **";
 
             uncertaintyStandardDensityInput = AddInput("Inputs", "UStdDensity", "Uncertainty in standard density", 0, false,
-                new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMetre);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             uncertaintyStandardDensityInput.Description = "** Will come from Standard Density block **";
         }
 
@@ -350,42 +350,42 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 Value = AddOutput("Outputs", "MassFlowRate", "Mass",
             () => BlockCalculations()[0][3], true,
-           new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond),
+           new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty",
             () => BlockCalculations()[0][2], true,
-           new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond),
+           new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass",
             () => BlockCalculations()[0][0], true,
-           new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond),
+           new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass",
             () => BlockCalculations()[0][1], true,
-           new UTFactor(), FactorUnits.Percentage)
+           new UTFactor(), FactorUnits.PerCent)
 
             });
 
             var stdMassOutputOutput = AddOutput("Outputs", "StdFlowRate", "Standard volume",
             () => BlockCalculations()[1][3], true,
-           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetrePerSecond);
+           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = stdMassOutputOutput,
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty",
             () => BlockCalculations()[1][2], true,
-           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetrePerSecond),
+           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume",
             () => BlockCalculations()[1][0], true,
-           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetrePerSecond),
+           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume",
             () => BlockCalculations()[1][1], true,
-           new UTFactor(), FactorUnits.Percentage)
+           new UTFactor(), FactorUnits.PerCent)
 
 
             });
@@ -394,31 +394,31 @@ namespace Mitevik.UncertaintyPlus.Library
             // Cd, orifice, pipe, drift, computation.
             AddOutput("Outputs", "UDrain", "Uncertainty in drain hole",
                 () => BlockCalculations()[2][0], true,
-               new UTFactor(), FactorUnits.Percentage);
+               new UTFactor(), FactorUnits.PerCent);
 
             AddOutput("Outputs", "UAddCd", "Additional discharge coefficient uncertainty",
                 () => BlockCalculations()[2][1], true,
-               new UTFactor(), FactorUnits.Percentage);
+               new UTFactor(), FactorUnits.PerCent);
 
             AddOutput("Outputs", "UCd", "Uncertainty in discharge coefficient",
                 () => BlockCalculations()[2][2], true,
-               new UTScalar(), ScalarUnits.Free);
+               new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Outputs", "UOrifice", "Uncertainty in expansibility factor",
                 () => BlockCalculations()[2][3], true,
-               new UTLength(), LengthUnits.Metre);
+               new UTLength(), LengthUnits.m);
 
             AddOutput("Outputs", "UPipe", "Uncertainty in expansibility factor",
                 () => BlockCalculations()[2][4], true,
-               new UTLength(), LengthUnits.Metre);
+               new UTLength(), LengthUnits.m);
 
             AddOutput("Outputs", "UDrift", "Drift",
                 () => BlockCalculations()[2][5], true,
-               new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+               new UTDensity(), DensityUnits.Kgperm3);
 
             AddOutput("Outputs", "UComp", "Computation uncertainty",
                 () => BlockCalculations()[2][6], true,
-               new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+               new UTDensity(), DensityUnits.Kgperm3);
 
             //Multiple group: Outputs
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
@@ -426,15 +426,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 OutputType = OutputType.MultipleMeter,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassFlowRateMM", "Mass",
             () => MultipleMeterCalculation()[0][0], true,
-           new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond),
+           new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsUncMM", "Mass",
             () => MultipleMeterCalculation()[0][1], true,
-           new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond),
+           new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelUncMM", "Mass",
             () => MultipleMeterCalculation()[0][2], true,
-           new UTFactor(), FactorUnits.Percentage)
+           new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
@@ -442,15 +442,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 OutputType = OutputType.MultipleMeter,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdFlowRateMM", "Standard volume",
             () => MultipleMeterCalculation()[1][0], true,
-           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetrePerSecond),
+           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdExpAbsUncMM", "Standard volume",
             () => MultipleMeterCalculation()[1][1], true,
-           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardMetrePerSecond),
+           new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdExpRelUncMM", "Standard volume",
             () => MultipleMeterCalculation()[1][2], true,
-           new UTFactor(), FactorUnits.Percentage)
+           new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -519,7 +519,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Contributions are in mass-flow units, so every mass row is suffixed with kg/s
             // whatever the input's own unit.
-            string uUnits = $" {EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond)}";
+            string uUnits = $" {EnumHelper.GetDescription(MassPerTimeUnits.KgPers)}";
 
             varianceInput = 0;
 
@@ -555,13 +555,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 // set units
                 unitstr = $" mm";
 
-                currentValue = this.GetOutput("UOrifice").OutputUnit[LengthUnits.Millimetre];
+                currentValue = this.GetOutput("UOrifice").OutputUnit[LengthUnits.mm];
 
                 // The sensitivity is per metre of diameter and the row shows millimetres. This
                 // conversion rescales the sensitivity by 1/1000 so that its product with the
                 // millimetre uncertainty stays in kg/s. Example: 2000 kg/s per m becomes 2 per mm.
                 // The change is made in the local results copy only.
-                results[3][0] = new UTLength().Convert(results[3][0], LengthUnits.Millimetre, LengthUnits.Metre);
+                results[3][0] = new UTLength().Convert(results[3][0], LengthUnits.mm, LengthUnits.m);
 
                 row = tableInput.NewRow();
                 row["u"] = "U(d)";
@@ -577,9 +577,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 varianceInput += Math.Pow(currentValue / 2.0 *
                         results[3][0], 2);
 
-                currentValue = this.GetOutput("UPipe").OutputUnit[LengthUnits.Millimetre];
+                currentValue = this.GetOutput("UPipe").OutputUnit[LengthUnits.mm];
 
-                results[3][1] = new UTLength().Convert(results[3][1], LengthUnits.Millimetre, LengthUnits.Metre);
+                results[3][1] = new UTLength().Convert(results[3][1], LengthUnits.mm, LengthUnits.m);
 
                 row = tableInput.NewRow();
                 row["u"] = "U(D)";
@@ -597,11 +597,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 unitstr = $" mbar";
 
-                currentValue = this.uncertaintyDiffPressureInput.InputUnit[PressureUUnits.MilliBar];
+                currentValue = this.uncertaintyDiffPressureInput.InputUnit[PressureUUnits.mbar];
 
                 // The sensitivity is rescaled with the pressure converter so that it pairs with
                 // the uncertainty shown in millibar.
-                results[3][2] = new UTPressureU().Convert(results[3][2], PressureUUnits.MilliBar, PressureUUnits.Bar);
+                results[3][2] = new UTPressureU().Convert(results[3][2], PressureUUnits.mbar, PressureUUnits.bar);
 
                 row = tableInput.NewRow();
                 row["u"] = "U(Δp)";
@@ -618,7 +618,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         results[3][2], 2);
 
                 // set units
-                unitstr = $" {EnumHelper.GetDescription(DensityUnits.KilogramPerCubicMetre)}";
+                unitstr = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
 
                 currentValue = (double)this.uncertaintyDensityInput.InputUnit;
 
@@ -708,9 +708,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 // set units
                 unitstr = $" mm";
 
-                currentValue = this.GetOutput("UOrifice").OutputUnit[LengthUnits.Millimetre];
+                currentValue = this.GetOutput("UOrifice").OutputUnit[LengthUnits.mm];
 
-                results[3][0] = new UTLength().Convert(results[3][0], LengthUnits.Millimetre, LengthUnits.Metre);
+                results[3][0] = new UTLength().Convert(results[3][0], LengthUnits.mm, LengthUnits.m);
 
                 row = tableInput.NewRow();
                 row["u"] = "U(d)";
@@ -727,9 +727,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 varianceInput += Math.Pow(currentValue / 2.0 *
                         results[3][0], 2);
 
-                currentValue = this.GetOutput("UPipe").OutputUnit[LengthUnits.Millimetre];
+                currentValue = this.GetOutput("UPipe").OutputUnit[LengthUnits.mm];
 
-                results[3][1] = new UTLength().Convert(results[3][1], LengthUnits.Millimetre, LengthUnits.Metre);
+                results[3][1] = new UTLength().Convert(results[3][1], LengthUnits.mm, LengthUnits.m);
 
                 row = tableInput.NewRow();
                 row["u"] = "U(D)";
@@ -748,9 +748,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 unitstr = $" mbar";
 
-                currentValue = this.uncertaintyDiffPressureInput.InputUnit[PressureUUnits.MilliBar];
+                currentValue = this.uncertaintyDiffPressureInput.InputUnit[PressureUUnits.mbar];
 
-                results[3][2] = new UTPressureU().Convert(results[3][2], PressureUUnits.MilliBar, PressureUUnits.Bar);
+                results[3][2] = new UTPressureU().Convert(results[3][2], PressureUUnits.mbar, PressureUUnits.bar);
 
                 row = tableInput.NewRow();
                 row["u"] = "U(Δp)";
@@ -768,7 +768,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         results[3][2], 2);
 
                 // set units
-                unitstr = $" {EnumHelper.GetDescription(DensityUnits.KilogramPerCubicMetre)}";
+                unitstr = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
 
                 currentValue = (double)this.uncertaintyDensityInput.InputUnit;
 
@@ -846,7 +846,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // used by the contribution.
                 currentValue = (double)this.GetOutput("MassExpAbsUnc").OutputUnit;
 
-                uUnits = $" {EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond)}";
+                uUnits = $" {EnumHelper.GetDescription(MassPerTimeUnits.KgPers)}";
 
                 row = tableInput1.NewRow();
                 row["u"] = "U(Qm)";
@@ -857,7 +857,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row["std_uncertainty"] = (currentValue / 2.0) + uUnits;
                 row["sensitivity"] = results[4][0];
                 row["contribution"] = (results[4][0] * (currentValue / 2.0)) +
-                        $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardMetrePerSecond)}";
+                        $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
 
                 tableInput1.Rows.Add(row);
 
@@ -866,7 +866,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 currentValue = (double)this.uncertaintyStandardDensityInput.InputUnit;
 
-                uUnits = $" {EnumHelper.GetDescription(StandardDensityUnits.KilogramPerCubicMetre)}";
+                uUnits = $" {EnumHelper.GetDescription(StandardDensityUnits.Kgperm3)}";
 
                 row = tableInput1.NewRow();
                 row["u"] = "U(pstd)";
@@ -877,7 +877,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row["std_uncertainty"] = (currentValue / 2.0) + uUnits;
                 row["sensitivity"] = results[4][1];
                 row["contribution"] = (results[4][1] * (currentValue / 2.0)) +
-                        $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardMetrePerSecond)}";
+                        $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
 
                 tableInput1.Rows.Add(row);
 
@@ -889,7 +889,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 row = tableInput1.NewRow();
                 row["sensitivity"] = "√Σ(ci·ui)²";
-                row["contribution"] = Math.Sqrt(varianceInput1) + $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardMetrePerSecond)}";
+                row["contribution"] = Math.Sqrt(varianceInput1) + $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
                 tableInput1.Rows.Add(row);
 
                 //Set tables
@@ -910,7 +910,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             // going to need a get on the description
-            string str = EnumHelper.GetDescription(MassPerTimeUnits.GramPerSecond);
+            string str = EnumHelper.GetDescription(MassPerTimeUnits.gPers);
 
             // generates rows
             DataTable tableOutput = CommonFunctions.CreateOutputTableAndColumns();
@@ -918,28 +918,28 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = tableOutput.NewRow();
             row["symbol"] = "qm";
             row["name"] = "Mass flow rate";
-            row["value"] = $"{(double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.GramPerSecond]} {str}";
-            row["std_uncertainty"] = $"{(double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.GramPerSecond]} {str}";
+            row["value"] = $"{(double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPers]} {str}";
+            row["std_uncertainty"] = $"{(double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
             row["distribution"] = "Normal";
             row["std_factor"] = (double)kfactor.InputUnit;
-            row["exp_uncertainty"] = $"{(double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.GramPerSecond]} {str}";
-            row["exp_deviation"] = $"{(double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percentage]} %";
+            row["exp_uncertainty"] = $"{(double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
+            row["exp_deviation"] = $"{(double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             tableOutput.Rows.Add(row);
 
             // Outputs - Std Volume Flow Rate
             if (GetOutput("StdFlowRate").IsActive)
             {
-                str = EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardLitrePerSecond);
+                str = EnumHelper.GetDescription(StandardVolumePerTimeUnits.lpers);
 
                 row = tableOutput.NewRow();
                 row["symbol"] = "qs";
                 row["name"] = "Standard volume flow rate";
-                row["value"] = $"{(double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.StandardLitrePerSecond]} {str}";
-                row["std_uncertainty"] = $"{(double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StandardLitrePerSecond]} {str}";
+                row["value"] = $"{(double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
+                row["std_uncertainty"] = $"{(double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
                 row["distribution"] = "Normal";
                 row["std_factor"] = (double)kfactor.InputUnit;
-                row["exp_uncertainty"] = $"{(double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StandardLitrePerSecond]} {str}";
-                row["exp_deviation"] = $"{(double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percentage]} %";
+                row["exp_uncertainty"] = $"{(double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
+                row["exp_deviation"] = $"{(double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
                 tableOutput.Rows.Add(row);
             }
 

@@ -129,32 +129,32 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			// The coverage factor multiplies the combined standard uncertainty to give the
 			// expanded uncertainties.
-			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.One);
-			AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.barg);
-			AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-			AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1.0, true, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-			AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.invK);
-			AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.One);
-			AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.One);
-			AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.One);
-			AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.percent);
-			AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.percent);
+			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+			AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1.0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+			AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
+			AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
 
-			AddInput("Prerequisites", "Pd", "Densitometer pressure", 10, true, new UTPressureU(), PressureUUnits.barg);
-			AddInput("Prerequisites", "Td", "Densitometer temperature", 26, true, new UTTemperature(), TemperatureUnits.C);
-			AddInput("Prerequisites", "Pm", "Meter pressure", 20, true, new UTPressureU(), PressureUUnits.barg);
-			AddInput("Prerequisites", "Tm", "Meter temperature", 25, true, new UTTemperature(), TemperatureUnits.C);
-			AddInput("Prerequisites", "pd", "Measured mixture density", 916, true, new UTDensity(), DensityUnits.kg_m3);
-			AddInput("Prerequisites", "qm", "Mixture mass flow rate", 100000, true, new UTMassPerTime(), MassPerTimeUnits.kgh);
-			AddInput("Prerequisites", "WC", "Measured water cut", 31.3188, true, new UTFactor(), FactorUnits.percent);
+			AddInput("Prerequisites", "Pd", "Densitometer pressure", 10, true, new UTPressureU(), PressureUUnits.bar);
+			AddInput("Prerequisites", "Td", "Densitometer temperature", 26, true, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("Prerequisites", "Pm", "Meter pressure", 20, true, new UTPressureU(), PressureUUnits.bar);
+			AddInput("Prerequisites", "Tm", "Meter temperature", 25, true, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("Prerequisites", "pd", "Measured mixture density", 916, true, new UTDensity(), DensityUnits.Kgperm3);
+			AddInput("Prerequisites", "qm", "Mixture mass flow rate", 100000, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+			AddInput("Prerequisites", "WC", "Measured water cut", 31.3188, true, new UTFactor(), FactorUnits.PerCent);
 
-			AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, true, new UTPressureU(), PressureUUnits.barg);
-			AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
-			AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(), PressureUUnits.barg);
-			AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.400655712551, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
-			AddInput("Prerequisites", "U_pd", "Uncertainty in measured density", 0.492368696541, true, new UTDensity(), DensityUnits.kg_m3);
-			AddInput("Prerequisites", "U_qm", "Uncertainty in mixture volume flow rate", 185.6824358329, true, new UTMassPerTime(), MassPerTimeUnits.kgh);
-			AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 2.009975124224, true, new UTFactor(), FactorUnits.percent);
+			AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, true, new UTPressureU(), PressureUUnits.bar);
+			AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
+			AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.246271308206, true, new UTPressureU(), PressureUUnits.bar);
+			AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.400655712551, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
+			AddInput("Prerequisites", "U_pd", "Uncertainty in measured density", 0.492368696541, true, new UTDensity(), DensityUnits.Kgperm3);
+			AddInput("Prerequisites", "U_qm", "Uncertainty in mixture volume flow rate", 185.6824358329, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+			AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 2.009975124224, true, new UTFactor(), FactorUnits.PerCent);
 		}
 
 		protected override void InitConstants()
@@ -162,12 +162,12 @@ namespace Mitevik.UncertaintyPlus.Library
 			AddConstant("C1", (Func<double>)(() =>
 			{
 				return 443;
-			}), true, new UTTemperature(), TemperatureUnits.K);
+			}), true, new UTTemperature(), TemperatureUnits.Kelvin);
 
 			AddConstant("D1", (Func<double>)(() =>
 			{
 				return 543;
-			}), true, new UTTemperature(), TemperatureUnits.K);
+			}), true, new UTTemperature(), TemperatureUnits.Kelvin);
 		}
 
 		protected override void InitIntermediates()
@@ -176,13 +176,13 @@ namespace Mitevik.UncertaintyPlus.Library
 			// Every intermediate and output lambda runs BlockCalculations again in full. One read
 			// costs one base run plus 4 outputs × 12 inputs × 2 perturbed runs of MainFunction,
 			// which is 96 sub-calculation passes.
-			AddIntermediate(intermediates, "pwm", "Water density", (Func<double>)(() => BlockCalculations()[10][0]), true, new UTDensity(), DensityUnits.kg_m3);
-			AddIntermediate(intermediates, "pmixm", "Mixture density", (Func<double>)(() => BlockCalculations()[10][1]), true, new UTDensity(), DensityUnits.kg_m3);
-			AddIntermediate(intermediates, "pmixstd", "Mixture standard density", (Func<double>)(() => BlockCalculations()[10][2]), true, new UTDensity(), DensityUnits.kg_m3);
-			AddIntermediate(intermediates, "pom", "Oil density", (Func<double>)(() => BlockCalculations()[10][3]), true, new UTDensity(), DensityUnits.kg_m3);
-			AddIntermediate(intermediates, "postd", "Oil standard density", (Func<double>)(() => BlockCalculations()[10][4]), true, new UTDensity(), DensityUnits.kg_m3);
-			AddIntermediate(intermediates, "xmw", "Water mass fraction", (Func<double>)(() => BlockCalculations()[10][5]), true, new UTScalar(), ScalarUnits.One);
-			AddIntermediate(intermediates, "xmo", "Oil mass fraction", (Func<double>)(() => BlockCalculations()[10][6]), true, new UTScalar(), ScalarUnits.One);
+			AddIntermediate(intermediates, "pwm", "Water density", (Func<double>)(() => BlockCalculations()[10][0]), true, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate(intermediates, "pmixm", "Mixture density", (Func<double>)(() => BlockCalculations()[10][1]), true, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate(intermediates, "pmixstd", "Mixture standard density", (Func<double>)(() => BlockCalculations()[10][2]), true, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate(intermediates, "pom", "Oil density", (Func<double>)(() => BlockCalculations()[10][3]), true, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate(intermediates, "postd", "Oil standard density", (Func<double>)(() => BlockCalculations()[10][4]), true, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate(intermediates, "xmw", "Water mass fraction", (Func<double>)(() => BlockCalculations()[10][5]), true, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate(intermediates, "xmo", "Oil mass fraction", (Func<double>)(() => BlockCalculations()[10][6]), true, new UTScalar(), ScalarUnits.Scalar);
 		}
 
 		protected override void InitOutputs()
@@ -221,7 +221,7 @@ namespace Mitevik.UncertaintyPlus.Library
 					 (Func<double>)(() => BlockCalculations()[0][1]),
 					 true,
 					 new UTFactor(),
-					 FactorUnits.percent)
+					 FactorUnits.PerCent)
 			});
 
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
@@ -253,7 +253,7 @@ namespace Mitevik.UncertaintyPlus.Library
 					 (Func<double>)(() => BlockCalculations()[1][1]),
 					 true,
 					 new UTFactor(),
-					 FactorUnits.percent)
+					 FactorUnits.PerCent)
 			});
 
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
@@ -264,28 +264,28 @@ namespace Mitevik.UncertaintyPlus.Library
 					(Func<double>)(() => BlockCalculations()[2][3]),
 					true,
 					new UTStandardVolumePerTime(),
-					StandardVolumePerTimeUnits.m3h),
+					StandardVolumePerTimeUnits.m3perhr),
 				AbsoluteUncertaintyStandard = AddOutput(outputs,
 					 "StdWaterStdAbsUnc",
 					 "Standard absolute uncertainty",
 					 (Func<double>)(() => BlockCalculations()[2][2]),
 					 true,
 					 new UTStandardVolumePerTime(),
-					 StandardVolumePerTimeUnits.m3h),
+					 StandardVolumePerTimeUnits.m3perhr),
 				AbsoluteUncertaintyExpanded = AddOutput(outputs,
 					 "StdWaterExpAbsUnc",
 					 "Standard volume",
 					 (Func<double>)(() => BlockCalculations()[2][0]),
 					 true,
 					 new UTStandardVolumePerTime(),
-					 StandardVolumePerTimeUnits.m3h),
+					 StandardVolumePerTimeUnits.m3perhr),
 				RelativeUncertaintyExpanded = AddOutput(outputs,
 					 "StdWaterExpRelUnc",
 					 "Standard volume",
 					 (Func<double>)(() => BlockCalculations()[2][1]),
 					 true,
 					 new UTFactor(),
-					 FactorUnits.percent)
+					 FactorUnits.PerCent)
 			});
 
 			_outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
@@ -296,28 +296,28 @@ namespace Mitevik.UncertaintyPlus.Library
 					(Func<double>)(() => BlockCalculations()[3][3]),
 					true,
 					new UTStandardVolumePerTime(),
-					StandardVolumePerTimeUnits.m3h),
+					StandardVolumePerTimeUnits.m3perhr),
 				AbsoluteUncertaintyStandard = AddOutput(outputs,
 					 "StdNetOilStdAbsUnc",
 					 "Standard absolute uncertainty",
 					 (Func<double>)(() => BlockCalculations()[3][2]),
 					 true,
 					 new UTStandardVolumePerTime(),
-					 StandardVolumePerTimeUnits.m3h),
+					 StandardVolumePerTimeUnits.m3perhr),
 				AbsoluteUncertaintyExpanded = AddOutput(outputs,
 					 "StdNetOilExpAbsUnc",
 					 "Standard volume",
 					 (Func<double>)(() => BlockCalculations()[3][0]),
 					 true,
 					 new UTStandardVolumePerTime(),
-					 StandardVolumePerTimeUnits.m3h),
+					 StandardVolumePerTimeUnits.m3perhr),
 				RelativeUncertaintyExpanded = AddOutput(outputs,
 					 "StdNetOilExpRelUnc",
 					 "Standard volume",
 					 (Func<double>)(() => BlockCalculations()[3][1]),
 					 true,
 					 new UTFactor(),
-					 FactorUnits.percent)
+					 FactorUnits.PerCent)
 			});
 		}
 
@@ -1842,7 +1842,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			dataRow[4] = "Normal";
 			dataRow[5] = (double)kfactor.InputUnit;
 			dataRow[6] = String.Format("{0} {1}", (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[massIn.Units], units);
-			dataRow[7] = (double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.percent] + " %";
+			dataRow[7] = (double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 			dataTable.Rows.Add(dataRow);
 
 			dataRow = dataTable.NewRow();
@@ -1853,7 +1853,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			dataRow[4] = "Normal";
 			dataRow[5] = (double)kfactor.InputUnit;
 			dataRow[6] = String.Format("{0} {1}", (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[massIn.Units], units);
-			dataRow[7] = (double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.percent] + " %";
+			dataRow[7] = (double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 			dataTable.Rows.Add(dataRow);
 
 			units = EnumHelper.GetDescription(default(StandardVolumePerTimeUnits));
@@ -1865,7 +1865,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			dataRow[4] = "Normal";
 			dataRow[5] = (double)kfactor.InputUnit;
 			dataRow[6] = String.Format("{0} {1}", (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit, units);
-			dataRow[7] = (double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.percent] + " %";
+			dataRow[7] = (double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 			dataTable.Rows.Add(dataRow);
 
 			dataRow = dataTable.NewRow();
@@ -1876,7 +1876,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			dataRow[4] = "Normal";
 			dataRow[5] = (double)kfactor.InputUnit;
 			dataRow[6] = String.Format("{0} {1}", (double)GetOutput("StdWaterExpAbsUnc").OutputUnit, units);
-			dataRow[7] = (double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.percent] + " %";
+			dataRow[7] = (double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 			dataTable.Rows.Add(dataRow);
 
 			OutputTable = dataTable;

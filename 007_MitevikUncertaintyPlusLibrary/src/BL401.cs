@@ -56,25 +56,25 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The volume output returns volumeFlowRate as entered. Only its uncertainties are
             // derived.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.scalar);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3_h);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
-            AddInput("Meter Proving Data", "Cal_runs", "Calibration runs", 5, true, new UTScalar(), ScalarUnits.scalar).Description = "";
-            AddInput("Meter Proving Data", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent).Description = "";
+            AddInput("Meter Proving Data", "Cal_runs", "Calibration runs", 5, true, new UTScalar(), ScalarUnits.Scalar).Description = "";
+            AddInput("Meter Proving Data", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent).Description = "";
             // The default density of 0 makes the mass flow and its coefficient for qv equal to 0
             // until a value is entered.
-            AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.kg_m3).Description = "** Will come from B012 **";
-            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, true, new UTDensity(), DensityUnits.kg_m3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
             // The default VCF of 0 makes the standard volume flow and its coefficient for qv equal
             // to 0 until a value is entered.
-            AddInput("Inputs", "VCF", 0, true, new UTScalar(), ScalarUnits.scalar).Description = "** Will come from B016 **";
-            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, true, new UTScalar(), ScalarUnits.scalar).Description = "** Will come from B016 **";
-            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "** Will come from B701 **";
+            AddInput("Inputs", "VCF", 0, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
+            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
+            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "** Will come from B701 **";
         }
 
         protected override void InitConstants()
@@ -97,7 +97,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                   () => (double)volumeFlowRate.InputUnit,
                                   true,
                                   new UTVolumePerTime(),
-                                  VolumePerTimeUnits.m3_s),
+                                  VolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs",
                                                          "VolStdAbsUnc",
@@ -105,7 +105,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[0][2],
                                                          true,
                                                          new UTVolumePerTime(),
-                                                         VolumePerTimeUnits.m3_s),
+                                                         VolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs",
                                                          "VolExpAbsUnc",
@@ -113,7 +113,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[0][0],
                                                          true,
                                                          new UTVolumePerTime(),
-                                                         VolumePerTimeUnits.m3_s),
+                                                         VolumePerTimeUnits.m3pers),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs",
                                                          "VolExpRelUnc",
@@ -121,7 +121,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[0][1],
                                                          true,
                                                          new UTFactor(),
-                                                         FactorUnits.Percent)
+                                                         FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
@@ -132,7 +132,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                   () => BlockCalculations()[1][3],
                                   true,
                                   new UTStandardVolumePerTime(),
-                                  StandardVolumePerTimeUnits.Sm3_h),
+                                  StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs",
                                                          "StdStdAbsUnc",
@@ -140,7 +140,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[1][2],
                                                          true,
                                                          new UTStandardVolumePerTime(),
-                                                         StandardVolumePerTimeUnits.Sm3_h),
+                                                         StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs",
                                                          "StdExpAbsUnc",
@@ -148,7 +148,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[1][0],
                                                          true,
                                                          new UTStandardVolumePerTime(),
-                                                         StandardVolumePerTimeUnits.Sm3_h),
+                                                         StandardVolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs",
                                                          "StdExpRelUnc",
@@ -156,7 +156,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[1][1],
                                                          true,
                                                          new UTFactor(),
-                                                         FactorUnits.Percent)
+                                                         FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
@@ -167,7 +167,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                   () => BlockCalculations()[2][3],
                                   true,
                                   new UTMassPerTime(),
-                                  MassPerTimeUnits.kg_h),
+                                  MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs",
                                                          "MassStdAbsUnc",
@@ -175,7 +175,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[2][2],
                                                          true,
                                                          new UTMassPerTime(),
-                                                         MassPerTimeUnits.kg_h),
+                                                         MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs",
                                                          "MassExpAbsUnc",
@@ -183,7 +183,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[2][0],
                                                          true,
                                                          new UTMassPerTime(),
-                                                         MassPerTimeUnits.kg_h),
+                                                         MassPerTimeUnits.KgPerhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs",
                                                          "MassExpRelUnc",
@@ -191,7 +191,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                                          () => BlockCalculations()[2][1],
                                                          true,
                                                          new UTFactor(),
-                                                         FactorUnits.Percent)
+                                                         FactorUnits.PerCent)
             });
         }
 
@@ -446,7 +446,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] stdDivisors        = bc[7];
                 double[] stdCoefficients    = bc[8];
 
-                unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3_s);
+                unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 dr = stdTable.NewRow();
 
@@ -500,7 +500,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] mDivisors          = bc[10];
                 double[] mCoefficients      = bc[11];
 
-                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_h);
+                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 
                 dr = massTable.NewRow();
 
@@ -518,7 +518,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // The unit is switched to density before the density row, because the first mass
                 // row used the mass flow unit.
-                unit = " " + EnumHelper.GetDescription(DensityUnits.kg_m3);
+                unit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
                 dr = massTable.NewRow();
 
@@ -559,7 +559,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable dt    = CommonFunctions.CreateOutputTableAndColumns();
 
-            string unit     = EnumHelper.GetDescription(VolumePerTimeUnits.m3_s);
+            string unit     = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             DataRow dr      = dt.NewRow();
 
             dr[0] = "qv";
@@ -573,13 +573,13 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unit);
             // The relative value is read explicitly in percent, so the column stays in % whatever
             // the display unit of the output.
-            dr[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            dr[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             dt.Rows.Add(dr);
 
             if (GetOutput("StdFlowRate").IsActive)
             {
-                unit    = EnumHelper.GetDescription(StandardVolumePerTimeUnits.Sm3_h);
+                unit    = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
                 dr      = dt.NewRow();
 
                 dr[0] = "qs";
@@ -589,14 +589,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unit);
-                dr[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                dr[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
                 dt.Rows.Add(dr);
             }
 
             if (GetOutput("MassFlowRate").IsActive)
             {
-                unit    = EnumHelper.GetDescription(MassPerTimeUnits.kg_h);
+                unit    = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
                 dr      = dt.NewRow();
 
                 dr[0] = "qm";
@@ -606,7 +606,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unit);
-                dr[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                dr[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
                 dt.Rows.Add(dr);
             }

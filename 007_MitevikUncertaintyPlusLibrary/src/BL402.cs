@@ -104,38 +104,38 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2d, true, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.Bar);
-            AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(), StandardDensityUnits.KgPerSm3);
-            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1d, true, new UTStandardDensity(), StandardDensityUnits.KgPerSm3);
-            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.PerDegC);
+            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "wStdDen", "Water standard density", 999.102, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1d, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "K1", 0d, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "K2", 0d, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Prerequisites", "Pd", "Densitometer pressure", 10d, true, new UTPressureU(), PressureUUnits.Bar);
-            AddInput("Prerequisites", "Td", "Densitometer temperature", 26d, true, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Prerequisites", "Pm", "Meter pressure", 9d, true, new UTPressureU(), PressureUUnits.Bar);
-            AddInput("Prerequisites", "Tm", "Meter temperature", 25d, true, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Prerequisites", "pd", "Measured mixture density", 856.3, true, new UTDensity(), DensityUnits.KgPerM3);
-            AddInput("Prerequisites", "pb", "Mixture standard density", 863.564, true, new UTStandardDensity(), StandardDensityUnits.KgPerSm3);
-            AddInput("Prerequisites", "pm", "Mixture density at meter", 856.9864, true, new UTDensity(), DensityUnits.KgPerM3);
-            AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.2, true, new UTVolumePerTime(), VolumePerTimeUnits.M3PerHour);
-            AddInput("Prerequisites", "WCm", "Mass based water cut", 3.78, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "Fp", "Compressibility", 2.45e-05, true, new UTPerPressure(), PerPressureUnits.PerBar);
-            AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, true, new UTPressureU(), PressureUUnits.Bar);
-            AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegC);
-            AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.04215491249, true, new UTPressureU(), PressureUUnits.Bar);
-            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegC);
-            AddInput("Prerequisites", "U_pd", "Uncertainty in measured mixture density", 0.63440574096, true, new UTDensity(), DensityUnits.KgPerM3);
-            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 0.32925140634, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 0.45210314747, true, new UTVolumePerTime(), VolumePerTimeUnits.M3PerHour);
-            AddInput("Prerequisites", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Prerequisites", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Prerequisites", "Pd", "Densitometer pressure", 10d, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "Td", "Densitometer temperature", 26d, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Pm", "Meter pressure", 9d, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "Tm", "Meter temperature", 25d, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "pd", "Measured mixture density", 856.3, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "pb", "Mixture standard density", 863.564, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "pm", "Mixture density at meter", 856.9864, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.2, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Prerequisites", "WCm", "Mass based water cut", 3.78, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "Fp", "Compressibility", 2.45e-05, true, new UTPerPressure(), PerPressureUnits.Bar);
+            AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.04215491249, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.358747822293042, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "U_pd", "Uncertainty in measured mixture density", 0.63440574096, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 0.32925140634, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 0.45210314747, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Prerequisites", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
         {
-            AddConstant("C1", () => 443d, true, new UTTemperature(), TemperatureUnits.DegF);
-            AddConstant("D1", () => 543d, true, new UTTemperature(), TemperatureUnits.DegF);
+            AddConstant("C1", () => 443d, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            AddConstant("D1", () => 543d, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
         }
 
         protected override void InitIntermediates()
@@ -144,10 +144,10 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOutputs()
         {
-            AddOutputsWithUncertainties(0, "MassNetOil", "Mass", () => new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-            AddOutputsWithUncertainties(1, "MassWater", "Mass", () => new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-            AddOutputsWithUncertainties(2, "StdWater", "Standard volume", () => new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3PerSecond);
-            AddOutputsWithUncertainties(3, "StdNetOil", "Standard volume", () => new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3PerSecond);
+            AddOutputsWithUncertainties(0, "MassNetOil", "Mass", () => new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutputsWithUncertainties(1, "MassWater", "Mass", () => new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutputsWithUncertainties(2, "StdWater", "Standard volume", () => new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutputsWithUncertainties(3, "StdNetOil", "Standard volume", () => new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Value = AddOutput("Outputs", prefix + "FlowRate", name, () => BlockCalculations()[block][3], true, createUnitType(), unit),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", prefix + "StdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[block][2], true, createUnitType(), unit),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", prefix + "ExpAbsUnc", name, () => BlockCalculations()[block][0], true, createUnitType(), unit),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", prefix + "ExpRelUnc", name, () => BlockCalculations()[block][1], true, new UTFactor(), FactorUnits.Percent)
+                RelativeUncertaintyExpanded = AddOutput("Outputs", prefix + "ExpRelUnc", name, () => BlockCalculations()[block][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -247,10 +247,10 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             DataTable table = CommonFunctions.CreateOutputTableAndColumns();
-            string unitText = EnumHelper.GetDescription(MassPerTimeUnits.KgPerHour);
+            string unitText = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             AddOutputRow(table, "qmo", "Mass flow rate (Net Oil)", GetMassOutputValue("MassNetOilFlowRate"), GetMassOutputValue("MassNetOilStdAbsUnc"), GetMassOutputValue("MassNetOilExpAbsUnc"), "MassNetOilExpRelUnc", unitText);
             AddOutputRow(table, "qmw", "Mass flow rate (Water)", GetMassOutputValue("MassWaterFlowRate"), GetMassOutputValue("MassWaterStdAbsUnc"), GetMassOutputValue("MassWaterExpAbsUnc"), "MassWaterExpRelUnc", unitText);
-            unitText = EnumHelper.GetDescription(StandardVolumePerTimeUnits.Sm3PerSecond);
+            unitText = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             AddOutputRow(table, "qso", "Standard volume flow rate (Net Oil)", GetOutputValue("StdNetOilFlowRate"), GetOutputValue("StdNetOilStdAbsUnc"), GetOutputValue("StdNetOilExpAbsUnc"), "StdNetOilExpRelUnc", unitText);
             AddOutputRow(table, "qsw", "Standard volume flow rate (Water)", GetOutputValue("StdWaterFlowRate"), GetOutputValue("StdWaterStdAbsUnc"), GetOutputValue("StdWaterExpAbsUnc"), "StdWaterExpRelUnc", unitText);
             OutputTable = table;
@@ -268,13 +268,13 @@ namespace Mitevik.UncertaintyPlus.Library
             // uncertainties.
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", expandedUncertainty, unitText);
-            row[7] = ((double)GetOutput(relativeUncertaintyId).OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            row[7] = ((double)GetOutput(relativeUncertaintyId).OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
         }
 
         private double GetMassOutputValue(string outputId)
         {
-            return (double)GetOutput(outputId).OutputUnit[MassPerTimeUnits.KgPerHour];
+            return (double)GetOutput(outputId).OutputUnit[MassPerTimeUnits.KgPerhr];
         }
 
         private double GetOutputValue(string outputId)

@@ -116,61 +116,61 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, i: true, inputType: new UTScalar(),
-                defaultInputUnit: ScalarUnits.None);
+                defaultInputUnit: ScalarUnits.Scalar);
             AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, inputType: new UTPressureU(),
-                defaultInputUnit: PressureUUnits.Bar);
+                defaultInputUnit: PressureUUnits.bar);
             AddInput("Inputs", "wStdDen", "Water standard density", 1040, i: true, inputType: new UTStandardDensity(),
-                defaultInputUnit: StandardDensityUnits.KgPerM3);
+                defaultInputUnit: StandardDensityUnits.Kgperm3);
             AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1, i: true,
-                inputType: new UTStandardDensity(), defaultInputUnit: StandardDensityUnits.KgPerM3);
+                inputType: new UTStandardDensity(), defaultInputUnit: StandardDensityUnits.Kgperm3);
             AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, inputType: new UTPerTemperature(),
-                defaultInputUnit: PerTemperatureUnits.None);
+                defaultInputUnit: PerTemperatureUnits.Kelvin);
             // K0–K2 are passed only to the API 1980 and IP sub-calculations, and are activated
             // only for the Other product group.
-            AddInput("Inputs", "K0", 613.9723, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.None);
-            AddInput("Inputs", "K1", 0, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.None);
-            AddInput("Inputs", "K2", 0, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.None);
+            AddInput("Inputs", "K0", 613.9723, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.Scalar);
             AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, inputType: new UTFactor(),
-                defaultInputUnit: FactorUnits.Percent);
+                defaultInputUnit: FactorUnits.PerCent);
             AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, inputType: new UTFactor(),
-                defaultInputUnit: FactorUnits.Percent);
+                defaultInputUnit: FactorUnits.PerCent);
 
             AddInput("Prerequisites", "Pd", "Densitometer pressure", 10, i: true, inputType: new UTPressureU(),
-                defaultInputUnit: PressureUUnits.Bar);
+                defaultInputUnit: PressureUUnits.bar);
             AddInput("Prerequisites", "Td", "Densitometer temperature", 26, i: true, inputType: new UTTemperature(),
-                defaultInputUnit: TemperatureUnits.C);
+                defaultInputUnit: TemperatureUnits.Celcius);
             AddInput("Prerequisites", "Pm", "Meter pressure", 9, i: true, inputType: new UTPressureU(),
-                defaultInputUnit: PressureUUnits.Bar);
+                defaultInputUnit: PressureUUnits.bar);
             AddInput("Prerequisites", "Tm", "Meter temperature", 25, i: true, inputType: new UTTemperature(),
-                defaultInputUnit: TemperatureUnits.C);
+                defaultInputUnit: TemperatureUnits.Celcius);
             AddInput("Prerequisites", "pd", "Measured mixture density", 856.3, i: true, inputType: new UTDensity(),
-                defaultInputUnit: DensityUnits.KgPerM3);
+                defaultInputUnit: DensityUnits.Kgperm3);
             AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.2, i: true,
-                inputType: new UTVolumePerTime(), defaultInputUnit: VolumePerTimeUnits.MPerH);
+                inputType: new UTVolumePerTime(), defaultInputUnit: VolumePerTimeUnits.m3perhr);
             AddInput("Prerequisites", "WCv", "Volume based water cut", 3.78, i: true, inputType: new UTFactor(),
-                defaultInputUnit: FactorUnits.Percent);
+                defaultInputUnit: FactorUnits.PerCent);
             AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, i: true,
-                inputType: new UTPressureU(), defaultInputUnit: PressureUUnits.Bar);
+                inputType: new UTPressureU(), defaultInputUnit: PressureUUnits.bar);
             AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, i: true,
-                inputType: new UTTemperatureDifference(), defaultInputUnit: TemperatureDifferenceUnits.C);
+                inputType: new UTTemperatureDifference(), defaultInputUnit: TemperatureDifferenceUnits.Celcius);
             AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.04215491249, i: true,
-                inputType: new UTPressureU(), defaultInputUnit: PressureUUnits.Bar);
+                inputType: new UTPressureU(), defaultInputUnit: PressureUUnits.bar);
             AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.358747822293042, i: true,
-                inputType: new UTTemperatureDifference(), defaultInputUnit: TemperatureDifferenceUnits.C);
+                inputType: new UTTemperatureDifference(), defaultInputUnit: TemperatureDifferenceUnits.Celcius);
             AddInput("Prerequisites", "U_pd", "Uncertainty in measured mixture density", 0.63440574096, i: true,
-                inputType: new UTDensity(), defaultInputUnit: DensityUnits.KgPerM3);
+                inputType: new UTDensity(), defaultInputUnit: DensityUnits.Kgperm3);
             AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 0.32925140634, i: true,
-                inputType: new UTFactor(), defaultInputUnit: FactorUnits.Percent);
+                inputType: new UTFactor(), defaultInputUnit: FactorUnits.PerCent);
             AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 0.45210314747, i: true,
-                inputType: new UTVolumePerTime(), defaultInputUnit: VolumePerTimeUnits.MPerH);
+                inputType: new UTVolumePerTime(), defaultInputUnit: VolumePerTimeUnits.m3perhr);
         }
 
         protected override void InitConstants()
         {
             AddConstant("C1", () => 443, i: true, inputType: new UTTemperature(),
-                defaultInputUnit: TemperatureUnits.K);
+                defaultInputUnit: TemperatureUnits.Kelvin);
             AddConstant("D1", () => 543, i: true, inputType: new UTTemperature(),
-                defaultInputUnit: TemperatureUnits.K);
+                defaultInputUnit: TemperatureUnits.Kelvin);
         }
 
         /// <summary>
@@ -182,20 +182,20 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             AddIntermediate("Mixture density calculations", "MixDens", "Mixture density at meter",
                 () => BlockCalculations()[9][4], true,
-                new UTDensity(), DensityUnits.KgPerM3);
+                new UTDensity(), DensityUnits.Kgperm3);
             AddIntermediate("Mixture density calculations", "Mixture standard density",
                 () => BlockCalculations()[9][5], true,
-                new UTDensity(), DensityUnits.KgPerM3);
+                new UTDensity(), DensityUnits.Kgperm3);
             AddIntermediate("Mixture density calculations", "VCF", () => BlockCalculations()[9][6], true,
-                new UTScalar(), ScalarUnits.None);
+                new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Oil density calculations", "Oil density at meter",
                 () => BlockCalculations()[9][7], true,
-                new UTDensity(), DensityUnits.KgPerM3);
+                new UTDensity(), DensityUnits.Kgperm3);
             AddIntermediate("Oil density calculations", "Oil standard density",
                 () => BlockCalculations()[9][8], true,
-                new UTDensity(), DensityUnits.KgPerM3);
+                new UTDensity(), DensityUnits.Kgperm3);
             AddIntermediate("Oil density calculations", "Water density", () => BlockCalculations()[9][9], true,
-                new UTDensity(), DensityUnits.KgPerM3);
+                new UTDensity(), DensityUnits.Kgperm3);
         }
 
         /// <summary>
@@ -208,49 +208,49 @@ namespace Mitevik.UncertaintyPlus.Library
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 Value = AddOutput("Outputs", "MassNetOilFlowRate", "Mass",
-                    () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.Kgs),
+                    () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty",
-                    () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.Kgs),
+                    () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass",
-                    () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.Kgs),
+                    () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpRelUnc", "Mass",
-                    () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                    () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 Value = AddOutput("Outputs", "MassWaterFlowRate", "Mass",
-                    () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.Kgs),
+                    () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty",
-                    () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.Kgs),
+                    () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass",
-                    () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.Kgs),
+                    () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpRelUnc", "Mass",
-                    () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent)
+                    () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 Value = AddOutput("Outputs", "StdWaterFlowRate", "Standard volume",
-                    () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SM3PerH),
+                    () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdWaterStdAbsUnc", "Standard absolute uncertainty",
-                    () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SM3PerH),
+                    () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume",
-                    () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SM3PerH),
+                    () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume",
-                    () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percent)
+                    () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 Value = AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume",
-                    () => BlockCalculations()[3][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SM3PerH),
+                    () => BlockCalculations()[3][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty",
-                    () => BlockCalculations()[3][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SM3PerH),
+                    () => BlockCalculations()[3][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume",
-                    () => BlockCalculations()[3][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SM3PerH),
+                    () => BlockCalculations()[3][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume",
-                    () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.Percent)
+                    () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
         }
@@ -359,9 +359,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
             var inputTableCalculations = uncertaintyResults;
 
-            var uDensity = $" {EnumHelper.GetDescription(DensityUnits.KgPerM3)}";
-            var uFlowRate = $" {EnumHelper.GetDescription(VolumePerTimeUnits.MPerS)}";
-            var uStdDensity = $" {EnumHelper.GetDescription(StandardDensityUnits.KgPerM3)}";
+            var uDensity = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
+            var uFlowRate = $" {EnumHelper.GetDescription(VolumePerTimeUnits.m3pers)}";
+            var uStdDensity = $" {EnumHelper.GetDescription(StandardDensityUnits.Kgperm3)}";
 
             var totalSensitivity = 0.0;
 
@@ -1060,32 +1060,32 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             var outputTable = CommonFunctions.CreateOutputTableAndColumns();
-            var massPerTime = EnumHelper.GetDescription(MassPerTimeUnits.Kgh);
+            var massPerTime = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 
             var outputRow = outputTable.NewRow();
             outputRow[0] = "qmo";
             outputRow[1] = "Mass flow rate (Net Oil)";
-            outputRow[2] = $"{(double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.Kgh]} {massPerTime}";
-            outputRow[3] = $"{(double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.Kgh]} {massPerTime}";
+            outputRow[2] = $"{(double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[3] = $"{(double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
-            outputRow[6] = $"{(double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.Kgh]} {massPerTime}";
-            outputRow[7] = $"{(double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.Percent]} %";
+            outputRow[6] = $"{(double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[7] = $"{(double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             outputRow = outputTable.NewRow();
             outputRow[0] = "qmw";
             outputRow[1] = "Mass flow rate (Water)";
-            outputRow[2] = $"{(double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.Kgh]} {massPerTime}";
-            outputRow[3] = $"{(double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.Kgh]} {massPerTime}";
+            outputRow[2] = $"{(double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[3] = $"{(double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
-            outputRow[6] = $"{(double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.Kgh]} {massPerTime}";
-            outputRow[7] = $"{(double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.Percent]} %";
+            outputRow[6] = $"{(double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[7] = $"{(double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             // The variable is reused for the standard volume unit label in the two remaining rows.
-            massPerTime = EnumHelper.GetDescription(StandardVolumePerTimeUnits.SM3PerH);
+            massPerTime = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             outputRow = outputTable.NewRow();
             outputRow[0] = "qso";
             outputRow[1] = "Standard volume flow rate (Net Oil)";
@@ -1094,7 +1094,7 @@ namespace Mitevik.UncertaintyPlus.Library
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
             outputRow[6] = $"{(double)GetOutput("StdNetOilExpAbsUnc").OutputUnit} {massPerTime}";
-            outputRow[7] = $"{(double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.Percent]} %";
+            outputRow[7] = $"{(double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             outputRow = outputTable.NewRow();
@@ -1105,7 +1105,7 @@ namespace Mitevik.UncertaintyPlus.Library
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
             outputRow[6] = $"{(double)GetOutput("StdWaterExpAbsUnc").OutputUnit} {massPerTime}";
-            outputRow[7] = $"{(double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.Percent]} %";
+            outputRow[7] = $"{(double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             OutputTable = outputTable;

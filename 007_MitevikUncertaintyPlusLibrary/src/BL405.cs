@@ -76,25 +76,25 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // Inputs
-            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.ONE);
+            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
             volumeFlowRate = this.AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
             maxVolumeFlowRate = this.AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
             this.AddInput("Inputs", "qlr", "Low range uppef flow rate", 250, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
-            this.AddInput("Inputs", "Cal", "Calibration", 0.100, true, new UTFactor(), FactorUnits.percentage).Description = "";
-            this.AddInput("Inputs", "Rep", "Repeatability", 0.100, true, new UTFactor(), FactorUnits.percentage).Description = "";
-            this.AddInput("Inputs", "Lin", "Linearity (above switch point)", 0.15, true, new UTFactor(), FactorUnits.percentage).Description = "";
-            this.AddInput("Inputs", "LinLfr", "Linearity (below switch point)", 0.15, true, new UTFactor(), FactorUnits.percentage);
-            this.AddInput("Inputs", "Proc", "Process effects", 0.020, true, new UTFactor(), FactorUnits.percentage).Description = "";
-            this.AddInput("Inputs", "Drift", "Drift", 0.100, true, new UTFactor(), FactorUnits.percentage).Description = "";
-            this.AddInput("Inputs", "Inst", "Installation effects", 0.100, true, new UTFactor(), FactorUnits.percentage).Description = "";
-            this.AddInput("Inputs", "Pul", "Pulse count", 0.010, true, new UTFactor(), FactorUnits.percentage).Description = "";
-            this.AddInput("Inputs", "Comp", "Computation", 0.0010, true, new UTFactor(), FactorUnits.percentage).Description = "";
-            this.AddInput("Inputs", "MRE", "Miscellaneous effects (% reading)", 0, true, new UTFactor(), FactorUnits.percentage);
-            this.AddInput("Inputs", "MFSE", "Miscellaneous full scale effects", 0, true, new UTFactor(), FactorUnits.percentage);
-            this.AddInput("Inputs", "Density", 0, false, new UTDensity(), DensityUnits.KgPerM3).Description = "** Will come from B012 **";
-            this.AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, false, new UTDensity(), DensityUnits.KgPerM3).Description = "** Will come from B012 **";
-            this.AddInput("Inputs", "VCF", 0, false, new UTScalar(), ScalarUnits.ONE).Description = "** Will come from B016 **";
-            this.AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, false, new UTScalar(), ScalarUnits.ONE).Description = "** Will come from B016 **";
+            this.AddInput("Inputs", "Cal", "Calibration", 0.100, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            this.AddInput("Inputs", "Rep", "Repeatability", 0.100, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            this.AddInput("Inputs", "Lin", "Linearity (above switch point)", 0.15, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            this.AddInput("Inputs", "LinLfr", "Linearity (below switch point)", 0.15, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Inputs", "Proc", "Process effects", 0.020, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            this.AddInput("Inputs", "Drift", "Drift", 0.100, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            this.AddInput("Inputs", "Inst", "Installation effects", 0.100, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            this.AddInput("Inputs", "Pul", "Pulse count", 0.010, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            this.AddInput("Inputs", "Comp", "Computation", 0.0010, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            this.AddInput("Inputs", "MRE", "Miscellaneous effects (% reading)", 0, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Inputs", "MFSE", "Miscellaneous full scale effects", 0, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Inputs", "Density", 0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            this.AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, false, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            this.AddInput("Inputs", "VCF", 0, false, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
+            this.AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, false, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
         }
 
         /// <summary>
@@ -118,24 +118,24 @@ namespace Mitevik.UncertaintyPlus.Library
             // returned layout.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "VolFlowRate", "Volume", () => (double)volumeFlowRate.InputUnit, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perh),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perh),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perh),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.percentage)
+                Value = this.AddOutput("Outputs", "VolFlowRate", "Volume", () => (double)volumeFlowRate.InputUnit, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perh),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perh),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perh),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.percentage)
+                Value = this.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = this.AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[2][3], true, new UTMassPerTime(), MassPerTimeUnits.Kgperh),
-                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTMassPerTime(), MassPerTimeUnits.Kgperh),
-                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTMassPerTime(), MassPerTimeUnits.Kgperh),
-                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.percentage)
+                Value = this.AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[2][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                RelativeUncertaintyExpanded = this.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -247,7 +247,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] uncertaintyParameters = blockValues[3];
             double[] uncertaintyKFactors = blockValues[4];
             double[] uncertaintySensitivityFactors = blockValues[5];
-            unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perh);
+            unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             var row = qvTable.NewRow();
             row[0] = "U(cal)";
             row[1] = "Calibration";
@@ -388,7 +388,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 uncertaintyParameters = blockValues[6];
                 uncertaintyKFactors = blockValues[7];
                 uncertaintySensitivityFactors = blockValues[8];
-                unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perh);
+                unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
                 row = uQsTable.NewRow();
                 row[0] = "Qv";
                 row[1] = "Volume flow rate";
@@ -430,7 +430,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 uncertaintyParameters = blockValues[9];
                 uncertaintyKFactors = blockValues[10];
                 uncertaintySensitivityFactors = blockValues[11];
-                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.Kgperh);
+                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
                 row = uQmTable.NewRow();
                 row[0] = "Qv";
                 row[1] = "Volume flow rate";
@@ -445,7 +445,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // The unit switches to density for this row only, because the contribution being
                 // shown is the density uncertainty.
-                unit = " " + EnumHelper.GetDescription(DensityUnits.KgPerM3);
+                unit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
                 row = uQmTable.NewRow();
                 row[0] = "pm";
                 row[1] = "Line density";
@@ -476,7 +476,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             DataTable qTable = CommonFunctions.CreateOutputTableAndColumns();
-            string unit = EnumHelper.GetDescription(VolumePerTimeUnits.m3perh);
+            string unit = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             var row = qTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -486,12 +486,12 @@ namespace Mitevik.UncertaintyPlus.Library
             // The same user coverage factor is reported for all three outputs.
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)(double)this.GetOutput("VolExpAbsUnc").OutputUnit, unit);
-            row[7] = ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.percentage]).ToString() + " %";
+            row[7] = ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             qTable.Rows.Add(row);
 
             if (((Parameter<double, Output>)this.GetOutput("StdFlowRate")).IsActive)
             {
-                unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perh);
+                unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
                 row = qTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
@@ -500,13 +500,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)this.kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)(double)this.GetOutput("StdExpAbsUnc").OutputUnit, unit);
-                row[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.percentage]).ToString() + " %";
+                row[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 qTable.Rows.Add(row);
             }
 
             if (((Parameter<double, Output>)this.GetOutput("MassFlowRate")).IsActive)
             {
-                unit = EnumHelper.GetDescription(MassPerTimeUnits.Kgperh);
+                unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
                 row = qTable.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";
@@ -515,7 +515,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)this.kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)(double)this.GetOutput("MassExpAbsUnc").OutputUnit, unit);
-                row[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.percentage]).ToString() + " %";
+                row[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 qTable.Rows.Add(row);
             }
 

@@ -178,44 +178,44 @@ namespace Mitevik.UncertaintyPlus.Library
             //
             // *******************************
 
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.None);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.BarG);
-            AddInput("Inputs", "Po_std", "Oil standard density", 822.4, true, new UTStandardDensity(), StandardDensityUnits.KgPerMeterCubedAt15C);
-            AddInput("Inputs", "U_Po_std", "Uncertainty in oil standard density", 0.7, true, new UTStandardDensity(), StandardDensityUnits.KgPerMeterCubedAt15C);
-            AddInput("Inputs", "Pw_std", "Water standard density", 1001, true, new UTStandardDensity(), StandardDensityUnits.KgPerMeterCubedAt15C);
-            AddInput("Inputs", "U_Pw_std", "Uncertainty in water standard density", 1, true, new UTStandardDensity(), StandardDensityUnits.KgPerMeterCubedAt15C);
-            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.PerCelsius);
-            AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Inputs", "K1", 0.0, false,new UTScalar(), ScalarUnits.None);
-            AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "Po_std", "Oil standard density", 822.4, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "U_Po_std", "Uncertainty in oil standard density", 0.7, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "Pw_std", "Water standard density", 1001, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "U_Pw_std", "Uncertainty in water standard density", 1, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Inputs", "K0", 613.9723, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0.0, false,new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, false, new UTFactor(), FactorUnits.PerCent);
 
-            AddInput("Prerequisites", "Pd", "Densitometer pressure", 10.0, true, new UTPressureU(), PressureUUnits.BarG);
-            AddInput("Prerequisites", "Td", "Densitometer temperature", 26.0, true, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Prerequisites", "Pm", "Meter pressure", 9.0, true, new UTPressureU(), PressureUUnits.BarG);
-            AddInput("Prerequisites", "Tm", "Meter temperature", 25.0, true, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Prerequisites", "pd", "Measured mixture density", 856.3, true, new UTDensity(), DensityUnits.KgPerMeterCubed);
-            AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.2, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetresPerHour);
-            AddInput("Prerequisites", "U_PdensMeter", "Combined expanded uncertainty in densitometer pressure (absolute)", 0.0552884520, true, new UTPressureU(), PressureUUnits.BarG);
-            AddInput("Prerequisites", "U_Td", "Combined expanded uncertainty in densitometer temperature (absolute)", 0.363513943, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius);
-            AddInput("Prerequisites", "U_Pm", "Combined expanded uncertainty in meter pressure (absolute)", 0.0552884520, true, new UTPressureU(), PressureUUnits.BarG);
-            AddInput("Prerequisites", "U_Tm", "Combined expanded uncertainty in meter temperature (absolute)", 0.363513943, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius);
-            AddInput("Prerequisites", "U_pd", "Combined expanded uncertainty in measured density (absolute)", 0.401921613, true, new UTDensity(), DensityUnits.KgPerMeterCubed);
-            AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 3.3676761105, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetresPerHour);
+            AddInput("Prerequisites", "Pd", "Densitometer pressure", 10.0, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "Td", "Densitometer temperature", 26.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Pm", "Meter pressure", 9.0, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "Tm", "Meter temperature", 25.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "pd", "Measured mixture density", 856.3, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.2, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Prerequisites", "U_PdensMeter", "Combined expanded uncertainty in densitometer pressure (absolute)", 0.0552884520, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "U_Td", "Combined expanded uncertainty in densitometer temperature (absolute)", 0.363513943, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "U_Pm", "Combined expanded uncertainty in meter pressure (absolute)", 0.0552884520, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "U_Tm", "Combined expanded uncertainty in meter temperature (absolute)", 0.363513943, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "U_pd", "Combined expanded uncertainty in measured density (absolute)", 0.401921613, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 3.3676761105, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
         }
 
         protected override void InitConstants()
         {
             // The water correction factors are fixed at 1 and their uncertainties at 0.05 %.
-            AddConstant("U_Cplmw", () => 0.05, true, new UTFactor(), FactorUnits.Percent);
-            AddConstant("U_Ctlmw", () => 0.05, true, new UTFactor(), FactorUnits.Percent);
-            AddConstant("Ctlmw", () => 1.0, true, new UTScalar(), ScalarUnits.None);
-            AddConstant("Cplmw", () => 1.0, true, new UTScalar(), ScalarUnits.None);
-            AddConstant("Ctlmo", () => 1.0, true, new UTScalar(), ScalarUnits.None);
-            AddConstant("Cplmo", () => 1.0, true, new UTScalar(), ScalarUnits.None);
+            AddConstant("U_Cplmw", () => 0.05, true, new UTFactor(), FactorUnits.PerCent);
+            AddConstant("U_Ctlmw", () => 0.05, true, new UTFactor(), FactorUnits.PerCent);
+            AddConstant("Ctlmw", () => 1.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant("Cplmw", () => 1.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant("Ctlmo", () => 1.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant("Cplmo", () => 1.0, true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitIntermediates()
@@ -228,16 +228,16 @@ namespace Mitevik.UncertaintyPlus.Library
             // No Units, always gives SI unit
 
             //Oil and water density
-            AddIntermediate("Oil and Water densities", "Oil density at meter conditions", () => IntermediateOutputs()[4], true, new UTDensity(), DensityUnits.KgPerMeterCubed);
-            AddIntermediate("Oil and Water densities", "Oil density at densitometer conditions", () => IntermediateOutputs()[5], true, new UTDensity(), DensityUnits.KgPerMeterCubed);
-            AddIntermediate("Oil and Water densities", "Water density at meter conditions", () => IntermediateOutputs()[6], true, new UTDensity(), DensityUnits.KgPerMeterCubed);
-            AddIntermediate("Oil and Water densities", "Water density at densitometer conditions", () => IntermediateOutputs()[7], true, new UTDensity(), DensityUnits.KgPerMeterCubed);
+            AddIntermediate("Oil and Water densities", "Oil density at meter conditions", () => IntermediateOutputs()[4], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Oil and Water densities", "Oil density at densitometer conditions", () => IntermediateOutputs()[5], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Oil and Water densities", "Water density at meter conditions", () => IntermediateOutputs()[6], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Oil and Water densities", "Water density at densitometer conditions", () => IntermediateOutputs()[7], true, new UTDensity(), DensityUnits.Kgperm3);
             
             //Volume fractions
-            AddIntermediate("Volume fractions", "Oil volume fraction at meter", () => IntermediateOutputs()[9], true, new UTFactor(), FactorUnits.Ratio);
-            AddIntermediate("Volume fractions", "Oil volume fraction at densitometer", () => IntermediateOutputs()[10], true, new UTFactor(), FactorUnits.Ratio);
-            AddIntermediate("Volume fractions", "Water volume fraction at meter", () => IntermediateOutputs()[11], true, new UTFactor(), FactorUnits.Ratio);
-            AddIntermediate("Volume fractions", "Water volume fraction at densitometer", () => IntermediateOutputs()[12], true, new UTFactor(), FactorUnits.Ratio);
+            AddIntermediate("Volume fractions", "Oil volume fraction at meter", () => IntermediateOutputs()[9], true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("Volume fractions", "Oil volume fraction at densitometer", () => IntermediateOutputs()[10], true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("Volume fractions", "Water volume fraction at meter", () => IntermediateOutputs()[11], true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("Volume fractions", "Water volume fraction at densitometer", () => IntermediateOutputs()[12], true, new UTFactor(), FactorUnits.Decimal);
 
         }
 
@@ -257,34 +257,34 @@ namespace Mitevik.UncertaintyPlus.Library
             // One entry for each output
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2],true, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpRelUnc","Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "MassNetOilFlowRate", "Mass", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2],true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassNetOilExpRelUnc","Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => BlockCalculations()[1][0],true, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "MassWaterFlowRate", "Mass", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassWaterStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpAbsUnc", "Mass", () => BlockCalculations()[1][0],true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassWaterExpRelUnc", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => BlockCalculations()[3][3],true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetresPerSecondAt15C),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdWaterStdAbsUnc","Standard absolute uncertainty", () => BlockCalculations()[3][2],true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetresPerSecondAt15C),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => BlockCalculations()[3][0],true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetresPerSecondAt15C),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => BlockCalculations()[3][1],true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "StdWaterFlowRate", "Standard volume", () => BlockCalculations()[3][3],true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdWaterStdAbsUnc","Standard absolute uncertainty", () => BlockCalculations()[3][2],true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpAbsUnc", "Standard volume", () => BlockCalculations()[3][0],true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdWaterExpRelUnc", "Standard volume", () => BlockCalculations()[3][1],true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetresPerSecondAt15C),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true,new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetresPerSecondAt15C),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetresPerSecondAt15C),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "StdNetOilFlowRate", "Standard volume", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdNetOilStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true,new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpAbsUnc", "Standard volume", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdNetOilExpRelUnc", "Standard volume", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -619,9 +619,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double[][] SensitivityReturns = SensitivityOutputs();
 
-            string m_units_density = " " + EnumHelper.GetDescription(DensityUnits.KgPerMeterCubed);
-            string m_units_volumetric = " " + EnumHelper.GetDescription(VolumePerTimeUnits.CubicMetresPerSecond);
-            string m_units_density_sta = " " + EnumHelper.GetDescription(StandardDensityUnits.KgPerMeterCubedAt15C);
+            string m_units_density = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
+            string m_units_volumetric = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
+            string m_units_density_sta = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
 
             double MyAddition = 0;
 
@@ -1308,19 +1308,19 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable OutputTable1 = CommonFunctions.CreateOutputTableAndColumns();
 
-            string m_massflowrateunits = EnumHelper.GetDescription(MassPerTimeUnits.KgPerHour);
-            string m_volflowrateunits = EnumHelper.GetDescription(StandardVolumePerTimeUnits.CubicMetresPerHourAt15C);
+            string m_massflowrateunits = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            string m_volflowrateunits = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
 
             // Net oil mass flow
             DataRow m_newRow = OutputTable1.NewRow();
             m_newRow[0] = "qmo";
             m_newRow[1] = "Mass flow rate (Net Oil)";
-            m_newRow[2] = ((double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerHour]).ToString() + " " + m_massflowrateunits;
-            m_newRow[3] = ((double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerHour]).ToString() + " " + m_massflowrateunits;
+            m_newRow[2] = ((double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
+            m_newRow[3] = ((double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
             m_newRow[4] = "Normal";
             m_newRow[5] = (double)kfactor.InputUnit;
-            m_newRow[6] = ((double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerHour]).ToString() + " " + m_massflowrateunits;
-            m_newRow[7] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            m_newRow[6] = ((double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
+            m_newRow[7] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             OutputTable1.Rows.Add(m_newRow);
 
@@ -1328,12 +1328,12 @@ namespace Mitevik.UncertaintyPlus.Library
             m_newRow = OutputTable1.NewRow();
             m_newRow[0] = "qmw";
             m_newRow[1] = "Mass flow rate (Water)";
-            m_newRow[2] = ((double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerHour]).ToString() + " " + m_massflowrateunits;
-            m_newRow[3] = ((double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerHour]).ToString() + " " + m_massflowrateunits;
+            m_newRow[2] = ((double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
+            m_newRow[3] = ((double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
             m_newRow[4] = "Normal";
             m_newRow[5] = (double)kfactor.InputUnit;
-            m_newRow[6] = ((double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerHour]).ToString() + " " + m_massflowrateunits;
-            m_newRow[7] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            m_newRow[6] = ((double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
+            m_newRow[7] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             OutputTable1.Rows.Add(m_newRow);
 
@@ -1341,12 +1341,12 @@ namespace Mitevik.UncertaintyPlus.Library
             m_newRow = OutputTable1.NewRow();
             m_newRow[0] = "qso";
             m_newRow[1] = "Standard volume flow rate (Net Oil)";
-            m_newRow[2] = ((double)GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.CubicMetresPerHourAt15C]).ToString() + " " + m_volflowrateunits;
-            m_newRow[3] = ((double)GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.CubicMetresPerHourAt15C]).ToString() + " " + m_volflowrateunits;
+            m_newRow[2] = ((double)GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
+            m_newRow[3] = ((double)GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
             m_newRow[4] = "Normal";
             m_newRow[5] = (double)kfactor.InputUnit;
-            m_newRow[6] = ((double)GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.CubicMetresPerHourAt15C]).ToString() + " " + m_volflowrateunits;
-            m_newRow[7] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            m_newRow[6] = ((double)GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
+            m_newRow[7] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             OutputTable1.Rows.Add(m_newRow);
 
@@ -1354,12 +1354,12 @@ namespace Mitevik.UncertaintyPlus.Library
             m_newRow = OutputTable1.NewRow();
             m_newRow[0] = "qsw";
             m_newRow[1] = "Standard volume flow rate (Water)";
-            m_newRow[2] = ((double)GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.CubicMetresPerHourAt15C]).ToString() + " " + m_volflowrateunits;
-            m_newRow[3] = ((double)GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.CubicMetresPerHourAt15C]).ToString() + " " + m_volflowrateunits;
+            m_newRow[2] = ((double)GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
+            m_newRow[3] = ((double)GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
             m_newRow[4] = "Normal";
             m_newRow[5] = (double)kfactor.InputUnit;
-            m_newRow[6] = ((double)GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.CubicMetresPerHourAt15C]).ToString() + " " + m_volflowrateunits;
-            m_newRow[7] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            m_newRow[6] = ((double)GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
+            m_newRow[7] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             OutputTable1.Rows.Add(m_newRow);
 

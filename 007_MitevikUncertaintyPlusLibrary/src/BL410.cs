@@ -45,37 +45,37 @@ namespace Mitevik.UncertaintyPlus.Library
             // k is used both to expand the combined results and to unexpand the expanded inputs
             // (U_Density, U_StdDensity and the propagated Q1/Q2). Because of this, k must not be
             // 0.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Unit);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerDay);
-            maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerDay);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perd);
+            maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perd);
 
             // The densities default to 0, which makes the mass and standard-volume results
             // degenerate until real values are entered.
-            var density = AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.Kilogram);
+            var density = AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
             density.Description = "";
-            var densityU = AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, true, new UTDensity(), DensityUnits.Kilogram);
+            var densityU = AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
             densityU.Description = "Combined expanded uncertainty in line density (absolute)";
-            var stdDensityU = AddInput("Inputs", "StdDensity", "Standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kilogram);
+            var stdDensityU = AddInput("Inputs", "StdDensity", "Standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             stdDensityU.Description = "";
-            var stdDensityUU = AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kilogram);
+            var stdDensityUU = AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density", 0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             stdDensityUU.Description = "Combined expanded uncertainty in standard density (absolute)";
             // These percentages are multiplied by qv in BlockCalculations to give absolute
             // contributions in flow units.
-            var cal = AddInput("Uncertainty Parameters", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            var cal = AddInput("Uncertainty Parameters", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             cal.Description = "";
-            var rep = AddInput("Uncertainty Parameters", "Rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            var rep = AddInput("Uncertainty Parameters", "Rep", "Repeatability", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             rep.Description = "";
-            var lin = AddInput("Uncertainty Parameters", "Lin", "Linearity", 0.15, true, new UTFactor(), FactorUnits.Percent);
+            var lin = AddInput("Uncertainty Parameters", "Lin", "Linearity", 0.15, true, new UTFactor(), FactorUnits.PerCent);
             lin.Description = "";
-            var proc = AddInput("Uncertainty Parameters", "Proc", "Process effects", 0.02, true, new UTFactor(), FactorUnits.Percent);
+            var proc = AddInput("Uncertainty Parameters", "Proc", "Process effects", 0.02, true, new UTFactor(), FactorUnits.PerCent);
             proc.Description = "";
-            var drift = AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            var drift = AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             drift.Description = "";
-            var inst = AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent);
+            var inst = AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             inst.Description = "";
-            var pul = AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.Percent);
+            var pul = AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent);
             pul.Description = "";
-            var comp = AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent);
+            var comp = AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
             comp.Description = "";
             
         }
@@ -99,46 +99,46 @@ namespace Mitevik.UncertaintyPlus.Library
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 Value = AddOutput("Outputs", "VolFlowRate", "Volume",
-                    () => (double)volumeFlowRate.InputUnit, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour),
+                    () => (double)volumeFlowRate.InputUnit, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty",
-                    ()=>BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour),
+                    ()=>BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Volume",
-                    ()=>BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour),
+                    ()=>BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Volume",
-                    ()=>BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                    ()=>BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 Value = AddOutput("Outputs", "MassFlowRate", "Mass",
-                    ()=>BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.Kilogram),
+                    ()=>BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty",
-                    ()=>BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.Kilogram),
+                    ()=>BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass",
-                    ()=>BlockCalculations()[1][0]  ,  true, new UTMassPerTime(), MassPerTimeUnits.Kilogram),
+                    ()=>BlockCalculations()[1][0]  ,  true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass",
-                    ()=>BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent)
+                    ()=>BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 Value = AddOutput("Outputs", "StdFlowRate", "Standard volume",
-                    () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.NewCubicMeterPerHour),
+                    () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty",
-                    () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.NewCubicMeterPerHour),
+                    () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume",
-                    () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.NewCubicMeterPerHour),
+                    () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume",
-                    () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percent)
+                    () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
         #endregion
@@ -366,7 +366,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var coeffArray2 = tempArray[8];
             // The unit text is appended to the value cells, so those columns hold strings rather
             // than doubles in this table.
-            var string1 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.Kilogram));
+            var string1 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             row = ipFlowMass.NewRow();
             row[0] = "Qv";
             row[1] = "Volume flow rate";
@@ -379,7 +379,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ipFlowMass.Rows.Add(row);
             sum += Math.Pow((divArray3[0] / divArray4[0] * coeffArray2[0]), 2);
 
-            string1 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kilogram));
+            string1 = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
             row = ipFlowMass.NewRow();
             row[0] = "pm";
             row[1] = "Line density";
@@ -407,7 +407,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var divArray5 = tempArray[9];
             var divArray6 = tempArray[10];
             var coeffArray3 = tempArray[11];
-            string1 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.Kilogram));
+            string1 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             row = ipFlowStd.NewRow();
             row[0] = "Qm";
             row[1] = "Mass flow rate";
@@ -457,7 +457,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             var opFlow = CommonFunctions.CreateOutputTableAndColumns();
 
-            var _string = EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeterPerHour);
+            var _string = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             var row = opFlow.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -470,11 +470,11 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = $"{(double)(double)GetOutput("VolExpAbsUnc").OutputUnit} {_string}";
             // The relative uncertainty is read explicitly in percent, so the "%" suffix matches
             // the number.
-            row[7] = ($"{(((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]))} %");
+            row[7] = ($"{(((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
             opFlow.Rows.Add(row);
 
 
-            _string = EnumHelper.GetDescription(MassPerTimeUnits.Kilogram);
+            _string = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             row = opFlow.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";
@@ -483,10 +483,10 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)(double)kfactor.InputUnit;
             row[6] = $"{(double)(double)GetOutput("MassExpAbsUnc").OutputUnit} {_string}";
-            row[7] = ($"{(((double) GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]))} %");
+            row[7] = ($"{(((double) GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
             opFlow.Rows.Add(row);
 
-            _string = EnumHelper.GetDescription(StandardVolumePerTimeUnits.NewCubicMeterPerHour);
+            _string = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             row = opFlow.NewRow();
             row[0] = "qs";
             row[1] = "Standard volume flow rate";
@@ -495,7 +495,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)(double)kfactor.InputUnit;
             row[6] = $"{(double)(double)GetOutput("StdExpAbsUnc").OutputUnit} {_string}";
-            row[7] = ($"{(((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]))} %");
+            row[7] = ($"{(((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
 
             opFlow.Rows.Add(row);
 

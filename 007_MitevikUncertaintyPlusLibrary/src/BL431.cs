@@ -118,42 +118,42 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Expanded uncertainties are divided by this factor, so 0 yields infinite or NaN
             // results.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.One);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetersPerHour);
-            AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Cal_runs", "Calibration runs", 5, true, new UTScalar(), ScalarUnits.One).Description = "";
-            AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.Percent).Description = "";
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Cal_runs", "Calibration runs", 5, true, new UTScalar(), ScalarUnits.Scalar).Description = "";
+            AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Ror", "Range of results", 0.05, true, new UTFactor(), FactorUnits.PerCent).Description = "";
 
-            AddInput("Uncertainty Parameters", "Lin", "Linearity", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "ViscEff", "Viscous effects", 0.0, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.Percent).Description = "";
-            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent).Description = "";
+            AddInput("Uncertainty Parameters", "Lin", "Linearity", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "ViscEff", "Viscous effects", 0.0, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "TP_corr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Inst", "Installation effects", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Pul", "Pulse count", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "";
+            AddInput("Uncertainty Parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent).Description = "";
 
             // Density and VCF default to 0, which makes the mass and standard volume results 0
             // until they are set.
-            AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.KilogramPerCubicMeter).Description = "** Will come from B012 **";
-            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, true, new UTDensity(), DensityUnits.KilogramPerCubicMeter).Description = "** Will come from B012 **";
-            AddInput("Inputs", "U_Density_Relative", "Relative uncertainty in density (Expanded)", 0, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Inputs", "VCF", 0, true, new UTScalar(), ScalarUnits.One).Description = "** Will come from B016 **";
-            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, true, new UTScalar(), ScalarUnits.One).Description = "** Will come from B016 **";
-            AddInput("Inputs", "U_VCF_Relative", "Relative uncertainty in VCF (Expanded)", 0, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "Density", 0, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "U_Density", "Uncertainty in line density", 0, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B012 **";
+            AddInput("Inputs", "U_Density_Relative", "Relative uncertainty in density (Expanded)", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Inputs", "VCF", 0, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
+            AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B016 **";
+            AddInput("Inputs", "U_VCF_Relative", "Relative uncertainty in VCF (Expanded)", 0, false, new UTFactor(), FactorUnits.PerCent);
 
-            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.Percent).Description = "** Will come from B701 **";
+            AddInput("Inputs", "Cal", "Calibration", 0.1, true, new UTFactor(), FactorUnits.PerCent).Description = "** Will come from B701 **";
 
             // The meter count and correlation coefficients are not user-editable by default and
             // apply only to parallel streams.
-            AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMCal", "Calibration", 1, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMRep", "Repeatability", 0, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMLin", "Linearity", 0, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMViscEff", "Viscous effects", 1, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMTP_corr", "T/P corrections", 0.5, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMDrift", "Drift", 0.5, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMInst", "Installation effects", 0, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMPul", "Pulse count", 0, false, new UTScalar(), ScalarUnits.One);
-            AddInput("Multiple run correlation coefficients", "MMComp", "Computation", 0, false, new UTScalar(), ScalarUnits.One);
+            AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMCal", "Calibration", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMRep", "Repeatability", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMLin", "Linearity", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMViscEff", "Viscous effects", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMTP_corr", "T/P corrections", 0.5, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMDrift", "Drift", 0.5, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMInst", "Installation effects", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMPul", "Pulse count", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "MMComp", "Computation", 0, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         /// <summary>
@@ -165,51 +165,51 @@ namespace Mitevik.UncertaintyPlus.Library
             // reflect current inputs.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "VolFlowRate", "Volume", () => (double)volumeFlowRate.InputUnit, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeter),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeter),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeter),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "VolFlowRate", "Volume", () => (double)volumeFlowRate.InputUnit, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
 
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeter),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeter),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeter),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
 
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[2][3], true, new UTMassPerTime(), MassPerTimeUnits.Kilogram),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTMassPerTime(), MassPerTimeUnits.Kilogram),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTMassPerTime(), MassPerTimeUnits.Kilogram),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[2][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
 
             });
             // Parallel-stream outputs are built-in and initially inactive.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = Model.OutputType.BuiltIn,
-                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolFlowMM", "Volume flow rate", () => MultipleMeterCalculation()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeter),
-                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolExpAbsUncMM", "Volume", () => MultipleMeterCalculation()[0][1], false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeter),
-                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolExpRelUncMM", "Volume", () => MultipleMeterCalculation()[0][2], false, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolFlowMM", "Volume flow rate", () => MultipleMeterCalculation()[0][0], false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolExpAbsUncMM", "Volume", () => MultipleMeterCalculation()[0][1], false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolExpRelUncMM", "Volume", () => MultipleMeterCalculation()[0][2], false, new UTFactor(), FactorUnits.PerCent)
 
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = Model.OutputType.BuiltIn,
-                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolFlowMM", "Standard volume flow rate", () => MultipleMeterCalculation()[1][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeter),
-                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpAbsUncMM", "StdVolume", () => MultipleMeterCalculation()[1][1], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeter),
-                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpRelUncMM", "StdVolume", () => MultipleMeterCalculation()[1][2], false, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolFlowMM", "Standard volume flow rate", () => MultipleMeterCalculation()[1][0], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpAbsUncMM", "StdVolume", () => MultipleMeterCalculation()[1][1], false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpRelUncMM", "StdVolume", () => MultipleMeterCalculation()[1][2], false, new UTFactor(), FactorUnits.PerCent)
 
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = Model.OutputType.BuiltIn,
-                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassFlowMM", "Mass flow rate", () => MultipleMeterCalculation()[2][0], false, new UTMassPerTime(), MassPerTimeUnits.Kilogram),
-                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsUncMM", "Mass", () => MultipleMeterCalculation()[2][1], false, new UTMassPerTime(), MassPerTimeUnits.Kilogram),
-                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelUncMM", "Mass", () => MultipleMeterCalculation()[2][2], false, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassFlowMM", "Mass flow rate", () => MultipleMeterCalculation()[2][0], false, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsUncMM", "Mass", () => MultipleMeterCalculation()[2][1], false, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelUncMM", "Mass", () => MultipleMeterCalculation()[2][2], false, new UTFactor(), FactorUnits.PerCent)
 
             });
         }
@@ -375,7 +375,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double[][] varrArr = BlockCalculations();
 
-            string unit_qv = string.Format(" {0}", EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeter));
+            string unit_qv = string.Format(" {0}", EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr));
             double sum_qv = 0;
             double[] Uqv = varrArr[3];
             double[] Kqv = varrArr[4];
@@ -436,7 +436,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The standard-volume and mass tables are added only when their outputs are active.
             if (this.GetOutput("StdFlowRate").IsActive)
             {
-                unitString = string.Format(" {0}", EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardCubicMeter));
+                unitString = string.Format(" {0}", EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr));
 
                 double sum_qs = 0;
 
@@ -503,7 +503,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 double[] Kv = varrArr[11];
 
-                unitString = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.Kilogram));
+                unitString = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
 
                 dataRow = qmStationTable.NewRow();
                 dataRow[0] = "Qv";
@@ -519,7 +519,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 sum_qm += Math.Pow(vv[0] / Uv[0] * Kv[0], 2);
 
-                string densityUnit = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.KilogramPerCubicMeter));
+                string densityUnit = string.Format(" {0}", EnumHelper.GetDescription(DensityUnits.Kgperm3));
                 dataRow = qmStationTable.NewRow();
                 dataRow[0] = "pm";
                 dataRow[1] = "Line density";
@@ -560,7 +560,7 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable dataTable = CommonFunctions.CreateOutputTableAndColumns();
 
 
-            string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeter);
+            string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
 
             DataRow dataRow;
 
@@ -573,7 +573,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dataRow[5] = (double)kfactor.InputUnit;
             dataRow[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unitString);
             // The relative uncertainty is shown in percent regardless of the output's own unit.
-            dataRow[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+            dataRow[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
 
             dataTable.Rows.Add(dataRow);
 
@@ -582,7 +582,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (this.GetOutput("StdFlowRate").IsActive)
             {
-                unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.StandardCubicMeter);
+                unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
                 dataRow = dataTable.NewRow();
                 dataRow[0] = "qs";
                 dataRow[1] = "Standard volume flow rate";
@@ -591,7 +591,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dataRow[4] = "Normal";
                 dataRow[5] = (double)kfactor.InputUnit;
                 dataRow[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unitString); ;
-                dataRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                dataRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
 
                 dataTable.Rows.Add(dataRow);
 
@@ -603,7 +603,7 @@ namespace Mitevik.UncertaintyPlus.Library
             if (this.GetOutput("MassFlowRate").IsActive)
             {
 
-                unitString = EnumHelper.GetDescription(MassPerTimeUnits.Kilogram);
+                unitString = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
                 dataRow = dataTable.NewRow();
                 dataRow[0] = "qm";
                 dataRow[1] = "Mass flow rate";
@@ -612,7 +612,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dataRow[4] = "Normal";
                 dataRow[5] = (double)kfactor.InputUnit;
                 dataRow[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unitString); ;
-                dataRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                dataRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
 
                 dataTable.Rows.Add(dataRow);
 

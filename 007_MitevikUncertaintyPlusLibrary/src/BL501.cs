@@ -86,87 +86,87 @@ namespace Mitevik.UncertaintyPlus.Library
         }
 
         protected override void InitInputs(){
-            base.AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true, new UTLength(), LengthUnits.Millimetre);
-            base.AddInput("Pipe data", "PipeTempCo", "Pipe temperature coefficient", 1.1e-5, true, new UTPerTemperature(), PerTemperatureUnits.OnePerKelvin);
-            base.AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
+            base.AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true, new UTLength(), LengthUnits.mm);
+            base.AddInput("Pipe data", "PipeTempCo", "Pipe temperature coefficient", 1.1e-5, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+            base.AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
 
-            base.AddInput("Pipe data", "PipeUncDia", "Uncertainty in measured pipe diameter", 0.1, false, new UTLength(), LengthUnits.Millimetre);
+            base.AddInput("Pipe data", "PipeUncDia", "Uncertainty in measured pipe diameter", 0.1, false, new UTLength(), LengthUnits.mm);
 
 
-            base.AddInput("Cone data", "ConeDia", "Cone diameter (d)", 100, true, new UTLength(), LengthUnits.Millimetre);
-            base.AddInput("Cone data", "ConeTempCo", "Cone temperature coefficient", 1.6e-5, true, new UTPerTemperature(), PerTemperatureUnits.OnePerKelvin);
-            base.AddInput("Cone data", "ConeCalTemp", "Cone calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
+            base.AddInput("Cone data", "ConeDia", "Cone diameter (d)", 100, true, new UTLength(), LengthUnits.mm);
+            base.AddInput("Cone data", "ConeTempCo", "Cone temperature coefficient", 1.6e-5, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+            base.AddInput("Cone data", "ConeCalTemp", "Cone calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
 
-            base.AddInput("Cone data", "PipeUncConeDia", "Uncertainty in measured cone diameter", 0.1, false, new UTLength(), LengthUnits.Millimetre);
+            base.AddInput("Cone data", "PipeUncConeDia", "Uncertainty in measured cone diameter", 0.1, false, new UTLength(), LengthUnits.mm);
 
             base.AddInput("Process data", "Viscosity", "Dynamic viscosity", 1.8e-2, true, new UTViscosity(), ViscosityUnits.cP);
 
-            if(IsGas) { base.AddInput("Process data", ISENTROPIC_EXPONENT_ID, "Isentropic exponent", 1.3, true, new UTScalar(), ScalarUnits.One); }
+            if(IsGas) { base.AddInput("Process data", ISENTROPIC_EXPONENT_ID, "Isentropic exponent", 1.3, true, new UTScalar(), ScalarUnits.Scalar); }
 
-            base.AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.Percent);
+            base.AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.PerCent);
 
-            base.AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/orifice alignment", 0, true, new UTFactor(), FactorUnits.Percent);
+            base.AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/orifice alignment", 0, true, new UTFactor(), FactorUnits.PerCent);
 
-            base.AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0.82, false, new UTScalar(), ScalarUnits.One);
+            base.AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0.82, false, new UTScalar(), ScalarUnits.Scalar);
             base.AddInput(c288.GetInput("RInput"), "Certified Reynold's number");
             base.AddInput(c288.GetInput("CInput"), "Certified discharge coefficient");
-            base.AddInput("Discharge coefficient", "U_Cd", "Uncertainty in discharge coefficient", 0.005, false, new UTFactor(), FactorUnits.Percent);
+            base.AddInput("Discharge coefficient", "U_Cd", "Uncertainty in discharge coefficient", 0.005, false, new UTFactor(), FactorUnits.PerCent);
 
             //Block inputs
-            kfactor = base.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.One);
+            kfactor = base.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.Scalar);
             kfactor.Description = "** Will come from Input/Output block **";
-            k006 =    base.AddInput("Inputs", "K006", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.One);
+            k006 =    base.AddInput("Inputs", "K006", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.Scalar);
             k006.Description = "** Will come from Input/Output block **";
-            k008 =    base.AddInput("Inputs", "K008", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.One);
+            k008 =    base.AddInput("Inputs", "K008", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.Scalar);
             k008.Description = "** Will come from Input/Output block **";
 
-            pressureInput =       base.AddInput("Inputs", "Pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.KiloPascal);
+            pressureInput =       base.AddInput("Inputs", "Pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.kPa);
             pressureInput.Description = "** Will come from Input/Output block **";
-            AtmosphericPressure = base.AddInput("Inputs", "AtmosphericPressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.KiloPascal);
+            AtmosphericPressure = base.AddInput("Inputs", "AtmosphericPressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.kPa);
             AtmosphericPressure.Description = "** Will come from Input/Output block **";
-            diffPressureInput =   base.AddInput("Inputs", "DiffPressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.InchWater_4_deg);
+            diffPressureInput =   base.AddInput("Inputs", "DiffPressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.inH2O);
             diffPressureInput.Description = "** Will come from Input/Output block **";
-            temperatureInput =    base.AddInput("Inputs", "Temperature", 0, isAdjustable: false, new UTTemperature(), TemperatureUnits.Celsius);
+            temperatureInput =    base.AddInput("Inputs", "Temperature", 0, isAdjustable: false, new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "** Will come from Input/Output block **";
-            densityInput =        base.AddInput("Inputs", "Density", 0, isAdjustable: false, new UTDensity(), DensityUnits.KilogramPerSubStandardCubicMetre);
+            densityInput =        base.AddInput("Inputs", "Density", 0, isAdjustable: false, new UTDensity(), DensityUnits.Kgperm3);
             densityInput.Description = "** Will come from Density block **";
-            standardDensityInput =base.AddInput("Inputs", "StdDensity", "Standard density", 0, isAdjustable: false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMetre);
+            standardDensityInput =base.AddInput("Inputs", "StdDensity", "Standard density", 0, isAdjustable: false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             standardDensityInput.Description = "** Will come from Standard Density block **";
-            var inputCVvol =      base.AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulePerSubStandardCubicMetre);
+            var inputCVvol =      base.AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             inputCVvol.Description = "** Will come from CV block **";
-            var inputCVmass =     base.AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulePerKg);
+            var inputCVmass =     base.AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             inputCVmass.Description = "** Will come from CV block **";
-            var inputStdAbsCVvol =base.AddInput("Inputs", "StdAbsCVvol", "StdAbsCalorific Value (Volumetric)", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulePerSubStandardCubicMetre);
+            var inputStdAbsCVvol =base.AddInput("Inputs", "StdAbsCVvol", "StdAbsCalorific Value (Volumetric)", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             inputStdAbsCVvol.Description = "** Will come from CV block **";
-            var inputStdAbsCVmass=base.AddInput("Inputs", "StdAbsCVmass", "StdAbsCalorific Value (Mass)", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulePerKg);
+            var inputStdAbsCVmass=base.AddInput("Inputs", "StdAbsCVmass", "StdAbsCalorific Value (Mass)", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             inputStdAbsCVmass.Description = "** Will come from CV block **";
 
-            uncertaintyPressureInput =      base.AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.KiloPascal);
+            uncertaintyPressureInput =      base.AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.kPa);
             uncertaintyPressureInput.Description = "** Will come from Pressure block **";
-            uncertaintyDiffPressureInput =  base.AddInput("Inputs", "UDiffPress", "Uncertainty in differential pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.InchWater_4_deg);
+            uncertaintyDiffPressureInput =  base.AddInput("Inputs", "UDiffPress", "Uncertainty in differential pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.inH2O);
             uncertaintyDiffPressureInput.Description = "** Will come from DP block **";
-            uncertaintyTemperatureInput =   base.AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, isAdjustable: false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius);
+            uncertaintyTemperatureInput =   base.AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, isAdjustable: false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             uncertaintyTemperatureInput.Description = "** Will come from Temperature block **";
 
-            var inputVolCalo = base.AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulePerSubStandardCubicMetre);
+            var inputVolCalo = base.AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             inputVolCalo.Description = "** Will come from CV block **";
 
-            var inputMassCalo = base.AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulePerKg);
+            var inputMassCalo = base.AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             inputMassCalo.Description = "** Will come from CV block **";
-            uncertaintyDensityInput =       base.AddInput("Inputs", "UDensity", "Uncertainty in density", 0, isAdjustable: false, new UTDensity(), DensityUnits.KilogramPerSubStandardCubicMetre);
+            uncertaintyDensityInput =       base.AddInput("Inputs", "UDensity", "Uncertainty in density", 0, isAdjustable: false, new UTDensity(), DensityUnits.Kgperm3);
             uncertaintyDensityInput.Description = "** Will come from Density block **";
-            uncertaintyStandardDensityInput =base.AddInput("Inputs", "UStdDensity", "Uncertainty in standard density", 0, isAdjustable: false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMetre);
+            uncertaintyStandardDensityInput =base.AddInput("Inputs", "UStdDensity", "Uncertainty in standard density", 0, isAdjustable: false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             uncertaintyStandardDensityInput.Description = "** Will come from Standard Density block **";
-            uncertaintyRelativeStandardDensityInput = base.AddInput("Inputs", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, isAdjustable: false, new UTFactor(), FactorUnits.Percent);
+            uncertaintyRelativeStandardDensityInput = base.AddInput("Inputs", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, isAdjustable: false, new UTFactor(), FactorUnits.PerCent);
             uncertaintyRelativeStandardDensityInput.Description = "** Will come from Standard Density block **";
 
-            var inputVolCaloRelative = base.AddInput("Inputs", "UVolCalRelative", "Relative Uncertainty in volumetric calorific value", 0, isAdjustable: false, new UTFactor(), FactorUnits.Percent);
+            var inputVolCaloRelative = base.AddInput("Inputs", "UVolCalRelative", "Relative Uncertainty in volumetric calorific value", 0, isAdjustable: false, new UTFactor(), FactorUnits.PerCent);
             inputVolCaloRelative.Description = "** Will come from CV block **";
 
-            var inputMassCaloRelative = base.AddInput("Inputs", "UMassCalRelative", "Relative Uncertainty in mass calorific value", 0, isAdjustable: false, new UTFactor(), FactorUnits.Percent);
+            var inputMassCaloRelative = base.AddInput("Inputs", "UMassCalRelative", "Relative Uncertainty in mass calorific value", 0, isAdjustable: false, new UTFactor(), FactorUnits.PerCent);
             inputMassCaloRelative.Description = "** Will come from CV block **";
         }
         protected override void InitConstants(){}
@@ -176,39 +176,39 @@ namespace Mitevik.UncertaintyPlus.Library
             base.InitOutputs();
             //Output values with uncertainties
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties() {
-                Value = base.AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[9][6], true, new UTMassPerTime(), MassPerTimeUnits.kgPerSecond),
-                AbsoluteUncertaintyStandard = base.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[10][2], true, new UTMassPerTime(), MassPerTimeUnits.kgPerSecond),
-                AbsoluteUncertaintyExpanded = base.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[10][0], true, new UTMassPerTime(), MassPerTimeUnits.kgPerSecond),
-                RelativeUncertaintyExpanded = base.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[10][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = base.AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[9][6], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyStandard = base.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[10][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                AbsoluteUncertaintyExpanded = base.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[10][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
+                RelativeUncertaintyExpanded = base.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[10][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties() {
-                Value = base.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[9][7], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SubStandardCubicMetrePerSecond),
-                AbsoluteUncertaintyStandard = base.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[11][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SubStandardCubicMetrePerSecond),
-                AbsoluteUncertaintyExpanded = base.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[11][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.SubStandardCubicMetrePerSecond),
-                RelativeUncertaintyExpanded = base.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[11][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = base.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[9][7], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyStandard = base.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[11][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                AbsoluteUncertaintyExpanded = base.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[11][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
+                RelativeUncertaintyExpanded = base.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[11][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties() {
-                Value = base.AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[9][8], true, new UTEnergyPerTime(), EnergyPerTimeUnits.Terawatt),
-                AbsoluteUncertaintyStandard = base.AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[12][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.Terawatt),
-                AbsoluteUncertaintyExpanded = base.AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => BlockCalculations()[12][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.Terawatt),
-                RelativeUncertaintyExpanded = base.AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => BlockCalculations()[12][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = base.AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[9][8], true, new UTEnergyPerTime(), EnergyPerTimeUnits.TJpers),
+                AbsoluteUncertaintyStandard = base.AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[12][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.TJpers),
+                AbsoluteUncertaintyExpanded = base.AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => BlockCalculations()[12][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.TJpers),
+                RelativeUncertaintyExpanded = base.AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => BlockCalculations()[12][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             //Uncertainty values with uncertainties
-            base.AddOutput("Outputs", "UCd", "UCd", () => BlockCalculations()[0][0], isAdjustable: true, new UTScalar(), ScalarUnits.One);
-            base.AddOutput("Outputs", "UExp", "UExp", () => BlockCalculations()[0][1], isAdjustable: true, new UTScalar(), ScalarUnits.One);
-            base.AddOutput("Outputs", "UConeDia", "UConeDia", () => BlockCalculations()[0][2], isAdjustable: true, new UTLength(), LengthUnits.Millimetre);
-            base.AddOutput("Outputs", "UPipeDia", "UPipeDia", () => BlockCalculations()[0][3], isAdjustable: true, new UTLength(), LengthUnits.Millimetre);
-            base.AddOutput("Outputs", "UDiffPressure", "UDiffPressure", () => BlockCalculations()[0][4], isAdjustable: true, new UTPressure(), PressureUnits.CmWater_4_deg);
-            base.AddOutput("Outputs", "UDensity", "UDensity", () => BlockCalculations()[0][5], isAdjustable: true, new UTDensity(), DensityUnits.KilogramPerSubStandardCubicMetre);
-            base.AddOutput("Outputs", "UComputation", "UComputation", () => BlockCalculations()[0][6], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.kgPerSecond);
-            base.AddOutput("Outputs", "UDrift", "UDrift", () => BlockCalculations()[0][7], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.kgPerSecond);
+            base.AddOutput("Outputs", "UCd", "UCd", () => BlockCalculations()[0][0], isAdjustable: true, new UTScalar(), ScalarUnits.Scalar);
+            base.AddOutput("Outputs", "UExp", "UExp", () => BlockCalculations()[0][1], isAdjustable: true, new UTScalar(), ScalarUnits.Scalar);
+            base.AddOutput("Outputs", "UConeDia", "UConeDia", () => BlockCalculations()[0][2], isAdjustable: true, new UTLength(), LengthUnits.mm);
+            base.AddOutput("Outputs", "UPipeDia", "UPipeDia", () => BlockCalculations()[0][3], isAdjustable: true, new UTLength(), LengthUnits.mm);
+            base.AddOutput("Outputs", "UDiffPressure", "UDiffPressure", () => BlockCalculations()[0][4], isAdjustable: true, new UTPressure(), PressureUnits.cmH2O);
+            base.AddOutput("Outputs", "UDensity", "UDensity", () => BlockCalculations()[0][5], isAdjustable: true, new UTDensity(), DensityUnits.Kgperm3);
+            base.AddOutput("Outputs", "UComputation", "UComputation", () => BlockCalculations()[0][6], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "UDrift", "UDrift", () => BlockCalculations()[0][7], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
             
-            base.AddOutput("Outputs", "Uqm", "Uqm", () => BlockCalculations()[1][0], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.kgPerSecond);
-            base.AddOutput("Outputs", "UcalcStdDen", "UcalcStdDen", () => BlockCalculations()[1][1], isAdjustable: true, new UTDensity(), DensityUnits.KilogramPerSubStandardCubicMetre);
+            base.AddOutput("Outputs", "Uqm", "Uqm", () => BlockCalculations()[1][0], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "UcalcStdDen", "UcalcStdDen", () => BlockCalculations()[1][1], isAdjustable: true, new UTDensity(), DensityUnits.Kgperm3);
 
-            base.AddOutput("Outputs", "Uq", "Uq", () => BlockCalculations()[2][0], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.kgPerSecond);
-            base.AddOutput("Outputs", "UCV", "UCV", () => BlockCalculations()[2][1], isAdjustable: true, new UTScalar(), ScalarUnits.One);
+            base.AddOutput("Outputs", "Uq", "Uq", () => BlockCalculations()[2][0], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "UCV", "UCV", () => BlockCalculations()[2][1], isAdjustable: true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitActivations(){
@@ -280,15 +280,15 @@ namespace Mitevik.UncertaintyPlus.Library
             double Beta =     (double)c288.GetIntermediate("C276beta").OutputUnit;
             // The expansibility uncertainty needs absolute pressure, so atmospheric pressure is
             // added to the gauge pressure, both in pascals.
-            double pF1 = (double)pressureInput.InputUnit[PressureUnits.Pascal] + 
-                    (double)AtmosphericPressure.InputUnit[PressureUnits.Pascal];
-            double p1F1 = (double) diffPressureInput.InputUnit[PressureUnits.Pascal];
+            double pF1 = (double)pressureInput.InputUnit[PressureUnits.Pa] + 
+                    (double)AtmosphericPressure.InputUnit[PressureUnits.Pa];
+            double p1F1 = (double) diffPressureInput.InputUnit[PressureUnits.Pa];
             // For a liquid, IsentropicExponent is 0, so Fun_U_e returns 0 and the expansibility
             // term adds nothing to the mass budget.
             double U_e = Fun_U_e(pF1, p1F1, Epsilon, IsentropicExponent);
             
             double UCone = 0.0;
-            double coneD = base.GetInput("ConeDia").InputUnit[LengthUnits.Millimetre];
+            double coneD = base.GetInput("ConeDia").InputUnit[LengthUnits.mm];
             if (base.GetOptionGroup("ConeDiameterUnc").GetOption("UncLimit").BoolValue)
             {
                 // Under the uncertainty-limit option, cone diameter uncertainty is 0.1 % of the
@@ -297,7 +297,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                UCone = (double) base.GetInput("PipeUncConeDia").InputUnit[LengthUnits.Millimetre];
+                UCone = (double) base.GetInput("PipeUncConeDia").InputUnit[LengthUnits.mm];
             }
 
             // Drift and computation percentages are scaled by the mass flow to give absolute
@@ -306,7 +306,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double driftmUnc = (double) base.GetInput("Drift").InputUnit * mUnc;
             double compmUnc = (double) base.GetInput("Computation").InputUnit * mUnc;
             double U_D = 0.0;
-            double DeviceDiameter = base.GetInput("PipeDia").InputUnit[LengthUnits.Millimetre];
+            double DeviceDiameter = base.GetInput("PipeDia").InputUnit[LengthUnits.mm];
             if (base.GetOptionGroup("PipeDiameterUnc").GetOption("UncLimit").BoolValue)
             {
                 // Under the uncertainty-limit option, pipe diameter uncertainty is 1 % of the
@@ -315,7 +315,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                U_D = (double) base.GetInput("PipeUncDia").InputUnit[LengthUnits.Millimetre];
+                U_D = (double) base.GetInput("PipeUncDia").InputUnit[LengthUnits.mm];
             }
 
             //Calculate
@@ -326,8 +326,8 @@ namespace Mitevik.UncertaintyPlus.Library
                                             U_e,
                                             UCone,
                                             U_D,
-                                            base.GetInput("UDiffPress").InputUnit[PressureUnits.CmWater_4_deg],
-                                            base.GetInput("UDensity").InputUnit[DensityUnits.KilogramPerSubStandardCubicMetre],
+                                            base.GetInput("UDiffPress").InputUnit[PressureUnits.cmH2O],
+                                            base.GetInput("UDensity").InputUnit[DensityUnits.Kgperm3],
                                             compmUnc,
                                             driftmUnc
                                          };
@@ -339,7 +339,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // munc.
             double[] c_Udqm = Fun_Sens_Qm(mUnc,
                         p1F1,
-                        (double)base.GetInput("Density").InputUnit[DensityUnits.KilogramPerSubStandardCubicMetre], 
+                        (double)base.GetInput("Density").InputUnit[DensityUnits.Kgperm3], 
                         DeviceDiameter / 1000,
                         (double)coneD / 1000,
                         Beta,
@@ -359,7 +359,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double[] puncs = new double[] {
                                             qmUnc,
-                                            base.GetInput("UStdDensity").InputUnit[DensityUnits.KilogramPerSubStandardCubicMetre]
+                                            base.GetInput("UStdDensity").InputUnit[DensityUnits.Kgperm3]
                                           };
 
             // The standard-volume budget divides the combined mass uncertainty by the mass
@@ -370,7 +370,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                             (double) base.GetInput("K006").InputUnit
                                          };
             double[] c_Den = Sens_qs(mUnc,
-                                     (double) base.GetInput("StdDensity").InputUnit[DensityUnits.KilogramPerSubStandardCubicMetre]);
+                                     (double) base.GetInput("StdDensity").InputUnit[DensityUnits.Kgperm3]);
             
             // Sens_qs divides by standard density, so a standard density of 0 (the input default)
             // makes these sensitivities infinite.
@@ -382,7 +382,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // This value is the energy flow rate itself, not an uncertainty: standard volume flow
             // × volumetric CV, or mass flow × mass CV, in MJ/s. It is chosen by the same CalVal
             // option as the branch below.
-            double qmUnc_rel = base.GetOptionGroup("CalVal").GetOption("Vol").BoolValue?qsUnc * (double)base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MegajoulePerSubStandardCubicMetre]: mUnc * (double)base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MegajoulePerKg];
+            double qmUnc_rel = base.GetOptionGroup("CalVal").GetOption("Vol").BoolValue?qsUnc * (double)base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]: mUnc * (double)base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg];
 
             double[] puncs2;
             double[] pdiv2;
@@ -394,7 +394,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // volumetric CV uncertainty.
                 puncs2 = new double[]  {
                                         comb_uncs_qs[0],
-                                        (double) base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MegajoulePerSubStandardCubicMetre]
+                                        (double) base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]
                                        };
 
                 pdiv2 = new double[] {
@@ -402,7 +402,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                         (double) base.GetInput("K008").InputUnit
                                      };
 
-                c_qe =  Sens_qe(qsUnc, (double) base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MegajoulePerSubStandardCubicMetre]);
+                c_qe =  Sens_qe(qsUnc, (double) base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]);
                 comb_uncs_qe = Fun_Comb_Unc((double)kfactor.InputUnit, puncs2, pdiv2, c_qe, qmUnc_rel);
             }
             else
@@ -411,7 +411,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // uncertainty.
                 puncs2 = new double[]   {
                                             comb_uncs_qm[0],
-                                            (double)base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MegajoulePerKg],
+                                            (double)base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg],
                                         };
 
                 pdiv2 = new double[] {
@@ -419,7 +419,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                         (double) base.GetInput("K008").InputUnit
                                      };
 
-                c_qe =  Sens_qe(mUnc, (double) base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MegajoulePerKg]);
+                c_qe =  Sens_qe(mUnc, (double) base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
                 comb_uncs_qe = Fun_Comb_Unc((double)kfactor.InputUnit, puncs2, pdiv2, c_qe, qmUnc_rel);
             }
             
@@ -505,7 +505,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Limits the certified Reynolds/Cd table to between 1 and 10 rows. That is the length
             // of reynoldsDefaults and dischargeCoeff.
-            c288.GetInput("RInput").ValidRange = new Range(ScalarUnits.One, 1, 10, true);
+            c288.GetInput("RInput").ValidRange = new Range(ScalarUnits.Scalar, 1, 10, true);
             c288.GetInput("RInput").EnforceRange = true;
             // When rows have been added since the last call, new rows still at 0 are seeded from
             // the default Reynolds and Cd tables at the same index. Rows the user has already
@@ -745,7 +745,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr["Description"] = "Standard density";
             // The NaN case is formatted through the same ToString call as any other value.
             string bing0 = Double.IsNaN(inputTableCalcs[standardTableIndex][i])?(double.NaN).ToString():inputTableCalcs[standardTableIndex][i].ToString();
-            dr["Units"] = $"{bing0} {EnumHelper.GetDescription(StandardDensityUnits.KilogramPerStandardCubicMetre)}";
+            dr["Units"] = $"{bing0} {EnumHelper.GetDescription(StandardDensityUnits.Kgperm3)}";
             dr["PDF"] = "Normal";
             dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
             dr["Values"] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
@@ -795,11 +795,11 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr = inputTable3.NewRow();
                 dr["Symbol"] = descriptors[uncVal][0];
                 dr["Description"] = descriptors[uncVal][1];
-                Enum outputEnumType = base.GetOptionGroup("CalVal").GetOption("Mass").BoolValue ? (Enum)EnergyPerMassUnits.MegajoulePerKg : EnergyPerStandardVolumeUnits.MegajoulePerSubStandardCubicMetre;
+                Enum outputEnumType = base.GetOptionGroup("CalVal").GetOption("Mass").BoolValue ? (Enum)EnergyPerMassUnits.MJperKg : EnergyPerStandardVolumeUnits.MJperm3;
                 string bing = Double.IsNaN(inputTableCalcs[standardTableIndex][i])?(double.NaN).ToString():inputTableCalcs[standardTableIndex][i].ToString();
                 // The unit label is always standard volume per time, even when the row holds a
                 // mass-flow uncertainty under the mass-based CV option.
-                dr["Units"] = $"{bing} {EnumHelper.GetDescription(StandardVolumePerTimeUnits.SubStandardCubicMetrePerSecond)}";
+                dr["Units"] = $"{bing} {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
                 dr["PDF"] = "Normal";
                 dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
                 dr["Values"] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
@@ -860,41 +860,41 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
             DataRow dr = outputTable.NewRow();
-            string unit = EnumHelper.GetDescription(MassPerTimeUnits.gPerHour);
+            string unit = EnumHelper.GetDescription(MassPerTimeUnits.gPerhr);
             dr["Symbol"] = "qm";
             dr["Description"] = "Mass flow rate";
-            dr["Value"] = $"{GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPerHour]} {unit}";
-            dr["StandardAbsUnc"] = $"{GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPerHour]} {unit}";
+            dr["Value"] = $"{GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
+            dr["StandardAbsUnc"] = $"{GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
             dr["PDF"] = "Normal";
             dr["Divisor"] = (double)kfactor.InputUnit;
-            dr["ExpandedAbsUnc"] = $"{GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPerHour]} {unit}";
-            dr["ExpandedAbsUncPct"] = $"{GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]} %";
+            dr["ExpandedAbsUnc"] = $"{GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
+            dr["ExpandedAbsUncPct"] = $"{GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(dr);
 
             dr = outputTable.NewRow();
-            unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.kiloSubStandardCubicFeetPerMinute);
+            unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.kft3permin);
             dr["Symbol"] = "qs";
             dr["Description"] = "Standard volume flow rate";
-            dr["Value"] = $"{GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.kiloSubStandardCubicFeetPerMinute]} {unit}";
-            dr["StandardAbsUnc"] = $"{GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.kiloSubStandardCubicFeetPerMinute]} {unit}"; ;
+            dr["Value"] = $"{GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}";
+            dr["StandardAbsUnc"] = $"{GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}"; ;
             dr["PDF"] = "Normal";
             dr["Divisor"] = (double)kfactor.InputUnit;
-            dr["ExpandedAbsUnc"] = $"{GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.kiloSubStandardCubicFeetPerMinute]} {unit}"; ;
-            dr["ExpandedAbsUncPct"] = $"{GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]} %";
+            dr["ExpandedAbsUnc"] = $"{GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}"; ;
+            dr["ExpandedAbsUncPct"] = $"{GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(dr);
 
             if (IsGas)
             {
                 dr = outputTable.NewRow();
-                unit = EnumHelper.GetDescription(EnergyPerTimeUnits.GigawattHourPerDay);
+                unit = EnumHelper.GetDescription(EnergyPerTimeUnits.GWHrperd);
                 dr["Symbol"] = "qe";
                 dr["Description"] = "Energy flow rate";
-                dr["Value"] = $"{GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.GigawattHourPerDay]} {unit}";
-                dr["StandardAbsUnc"] = $"{GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.GigawattHourPerDay]} {unit}"; ;
+                dr["Value"] = $"{GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}";
+                dr["StandardAbsUnc"] = $"{GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}"; ;
                 dr["PDF"] = "Normal";
                 dr["Divisor"] = (double)kfactor.InputUnit;
-                dr["ExpandedAbsUnc"] = $"{GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.GigawattHourPerDay]} {unit}"; ;
-                dr["ExpandedAbsUncPct"] = $"{GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percent]} %";
+                dr["ExpandedAbsUnc"] = $"{GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}"; ;
+                dr["ExpandedAbsUncPct"] = $"{GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
                 outputTable.Rows.Add(dr);
             }
             OutputTable = outputTable;

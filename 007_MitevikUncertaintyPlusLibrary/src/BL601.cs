@@ -74,7 +74,7 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow dr = table.NewRow();
             double var = 0;
 
-            string strMassRatePerUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.gramsPerSecond);
+            string strMassRatePerUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.gPers);
 
             // Parallel runs use a table with an extra correlation column at index 2, which shifts
             // every later column by one.
@@ -139,7 +139,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(dr);
                 var += Math.Pow(ComUnc[4] / PDDiv[4] * SenArr[4], 2);
 
-                DisplayUnit = " " + EnumHelper.GetDescription(DensityUnits.kgPerMetreCubed);
+                DisplayUnit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
                 dr = table.NewRow();
                 dr[0] = "U(Den)";
                 dr[1] = "Density";
@@ -152,7 +152,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(dr);
                 var += Math.Pow(ComUnc[5] / PDDiv[5] * SenArr[5], 2);
 
-                DisplayUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.gramsPerSecond);
+                DisplayUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.gPers);
                 dr = table.NewRow();
                 dr[0] = "U(Comp)";
                 dr[1] = "Computation";
@@ -253,7 +253,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(dr);
                 var += Math.Pow(ComUnc[4] / PDDiv[4] * SenArr[4], 2);
 
-                DisplayUnit = " " + EnumHelper.GetDescription(DensityUnits.kgPerMetreCubed);
+                DisplayUnit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
                 dr = table.NewRow();
                 dr[0] = "U(Den)";
                 dr[1] = "Density";
@@ -267,7 +267,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(dr);
                 var += Math.Pow(ComUnc[5] / PDDiv[5] * SenArr[5], 2);
 
-                DisplayUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.gramsPerSecond);
+                DisplayUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.gPers);
                 dr = table.NewRow();
                 dr[0] = "U(Comp)";
                 dr[1] = "Computation";
@@ -311,8 +311,8 @@ namespace Mitevik.UncertaintyPlus.Library
             // The running sum of squares is reset so each table's total covers only its own rows.
             var = 0;
 
-                DisplayUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.normalMetreCubedPerSecond);
-                strMassRatePerUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.gramsPerSecond);
+                DisplayUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
+                strMassRatePerUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.gPers);
                 dr = table_qm.NewRow();
                 dr[0] = "U(qm)";
                 dr[1] = "Mass flow rate";
@@ -325,7 +325,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table_qm.Rows.Add(dr);
                 var += Math.Pow(ComUncs[0] / PDDivs[0] * SenArr_qm[0], 2);
 
-                    strMassRatePerUnit = " " + EnumHelper.GetDescription(StandardDensityUnits.kilogramsPerNormalMetreCubed);
+                    strMassRatePerUnit = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
                 dr = table_qm.NewRow();
                 dr[0] = "U(ps)";
                 dr[1] = "Standard density";
@@ -346,10 +346,10 @@ namespace Mitevik.UncertaintyPlus.Library
 
             var = 0;
 
-                strMassRatePerUnit = " " + EnumHelper.GetDescription(EnergyPerTimeUnits.kiloJoulePerSecond);
+                strMassRatePerUnit = " " + EnumHelper.GetDescription(EnergyPerTimeUnits.KJpers);
                 // The first energy row and its units follow the calorific value basis, matching
                 // the branch taken in BlockCalculations.
-                DisplayUnit = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.normalMetreCubedPerSecond) : EnumHelper.GetDescription(MassPerTimeUnits.gramsPerSecond));
+                DisplayUnit = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers) : EnumHelper.GetDescription(MassPerTimeUnits.gPers));
                 dr = table_qe.NewRow();
                 dr[0] = (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? "U(qs)" : "U(qm)");
                 dr[1] = (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? "Standard volume flow rate" : "Corrected mass flow rate");
@@ -362,7 +362,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table_qe.Rows.Add(dr);
                 var += Math.Pow(ComUnc_1[0] / PDDiv_1[0] * SenArr_qe[0], 2);
 
-                    DisplayUnit = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(EnergyPerVolumeUnits.kiloJoulePerNormalMetreCubed) : EnumHelper.GetDescription(EnergyPerMassUnits.kiloJoulePerGram));
+                    DisplayUnit = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(EnergyPerVolumeUnits.KJperm3) : EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg));
                 dr = table_qe.NewRow();
                 dr[0] = "U(CV)";
                 dr[1] = "Calorific value";
@@ -434,60 +434,60 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Coverage factor used for the single-stream expanded results and as the divisor for
             // combined values passed on to the next budget.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",2 ,true, new UTScalar(), ScalarUnits.Default);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",2 ,true, new UTScalar(), ScalarUnits.Scalar);
 
 
-            AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true, new UTLength(), LengthUnits.Millimetre);
-            AddInput("Pipe data", "PipeTempCo", "Pipe temperature expansion coefficient", 0.000011, true, new UTPerTemperature(), PerTemperatureUnits.CPerCelsius);
-            AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.degreeCelsius);
-            AddInput("Pipe data", "PipeU_Du", "Uncertainty in measured pipe diameter", 1, false, new UTLength(), LengthUnits.Millimetre);
+            AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true, new UTLength(), LengthUnits.mm);
+            AddInput("Pipe data", "PipeTempCo", "Pipe temperature expansion coefficient", 0.000011, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Pipe data", "PipeU_Du", "Uncertainty in measured pipe diameter", 1, false, new UTLength(), LengthUnits.mm);
 
-            AddInput("Venturi data", "VenturiDia", "Venturi throat diameter (d)", 180, true, new UTLength(), LengthUnits.Millimetre);
-            AddInput("Venturi data", "VenturiTempCo", "Venturi thermal expansion coefficient", 0.000016, true, new UTPerTemperature(), PerTemperatureUnits.CPerCelsius);
-            AddInput("Venturi data", "VenturiCalTemp", "Venturi calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.degreeCelsius);
-            AddInput("Venturi data", "PipeUdu", "Uncertainty in measured throat diameter", 0.1, false, new UTLength(), LengthUnits.Millimetre);
+            AddInput("Venturi data", "VenturiDia", "Venturi throat diameter (d)", 180, true, new UTLength(), LengthUnits.mm);
+            AddInput("Venturi data", "VenturiTempCo", "Venturi thermal expansion coefficient", 0.000016, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Venturi data", "VenturiCalTemp", "Venturi calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Venturi data", "PipeUdu", "Uncertainty in measured throat diameter", 0.1, false, new UTLength(), LengthUnits.mm);
 
-            AddInput("Uncertainty parameters", "u1", "Dynamic viscosity", 0.018, true, new UTViscosity(), ViscosityUnits.microPascalSecond);
-            AddInput("Uncertainty parameters", "k", "Isentropic exponent", 1.30, true, new UTScalar(), ScalarUnits.Default);
+            AddInput("Uncertainty parameters", "u1", "Dynamic viscosity", 0.018, true, new UTViscosity(), ViscosityUnits.cP);
+            AddInput("Uncertainty parameters", "k", "Isentropic exponent", 1.30, true, new UTScalar(), ScalarUnits.Scalar);
  
-            AddInput("Process data", "Drift", 0.01, true, new UTFactor(), FactorUnits.PartsPerHundred);
-            AddInput("Process data", "Computation", 0.001, true, new UTFactor(), FactorUnits.PartsPerHundred);
-            AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0.99, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Discharge coefficient", "U_Cdin", "Uncertainty in discharge coefficient", 0.5, false, new UTFactor(), FactorUnits.PartsPerHundred);
-            AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true, new UTFactor(), FactorUnits.PartsPerHundred);
-            AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true, new UTFactor(), FactorUnits.PartsPerHundred);
-            AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/venturi alignment", 0, true, new UTFactor(), FactorUnits.PartsPerHundred);
+            AddInput("Process data", "Drift", 0.01, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Process data", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0.99, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Discharge coefficient", "U_Cdin", "Uncertainty in discharge coefficient", 0.5, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/venturi alignment", 0, true, new UTFactor(), FactorUnits.PerCent);
             
             // The run count is used as a multiplier in Multi_Met and MultipleMeterCalculation, so
             // it should be a positive whole number.
-            AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Multiple run correlation coefficients", "UdisCoeff", "Discharge coefficient", 1, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Multiple run correlation coefficients", "Uexpans", "Expansibility factor", 1, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Multiple run correlation coefficients", "UorificeTD", "Venturi throat diameter", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Multiple run correlation coefficients", "Udiameter", "Pipe diameter", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Multiple run correlation coefficients", "Upressure", "Differential pressure", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Multiple run correlation coefficients", "Udensity", "Density", 1, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Multiple run correlation coefficients", "Ucomp", "Computation", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Multiple run correlation coefficients", "Udrift", "Drift", 0.5, false, new UTScalar(), ScalarUnits.Default);
+            AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "UdisCoeff", "Discharge coefficient", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Uexpans", "Expansibility factor", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "UorificeTD", "Venturi throat diameter", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Udiameter", "Pipe diameter", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Upressure", "Differential pressure", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Udensity", "Density", 1, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Ucomp", "Computation", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Multiple run correlation coefficients", "Udrift", "Drift", 0.5, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Prerequisites", "Pressure", 50, true, new UTPressureU(), PressureUUnits.kiloPascalUSinglePressure);
-            AddInput("Prerequisites", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.millibarUDifferentialPressure);
-            AddInput("Prerequisites", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.degreeCelsius);
-            AddInput("Prerequisites", "Density", 41.6732638604414, true, new UTDensity(), DensityUnits.kgPerMetreCubed);
-            AddInput("Prerequisites", "StdDensity", "Standard density", 0.84148249, true, new UTStandardDensity(), StandardDensityUnits.kgPerNormalMetreCubed);
-            AddInput("Prerequisites", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, false, new UTFactor(), FactorUnits.PartsPerHundred);
-            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 43.2699286, true,new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.kiloJoulePerNormalMetreCubed);
-            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 51.4163181385905, true, new UTEnergyPerMass(), EnergyPerMassUnits.kiloJoulePerGram);
+            AddInput("Prerequisites", "Pressure", 50, true, new UTPressureU(), PressureUUnits.kPa);
+            AddInput("Prerequisites", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.mbar);
+            AddInput("Prerequisites", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Density", 41.6732638604414, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "StdDensity", "Standard density", 0.84148249, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 43.2699286, true,new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 51.4163181385905, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
 
-            AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, true, new UTPressureU(), PressureUUnits.kiloPascalUSinglePressure);
-            AddInput("Prerequisites", "UDiffPress", "Uncertainty in differential pressure", 0.319705715, true, new UTPressureU(), PressureUUnits.millibarUDifferentialPressure);
-            AddInput("Prerequisites", "UTemp", "Uncertainty in temperature", 0.46306047, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.CelsiusInterval);
-            AddInput("Prerequisites", "UDensity", "Uncertainty in density", 0.24823945, true, new UTDensity(), DensityUnits.kgPerMetreCubed);
-            AddInput("Prerequisites", "UStdDensity", "Uncertainty in standard density", 0.00110635, true, new UTStandardDensity(), StandardDensityUnits.kgPerNormalMetreCubed);
-            AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0.05691286, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.kiloJoulePerNormalMetreCubed);
-            AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0.06332791, true, new UTEnergyPerMass(), EnergyPerMassUnits.kiloJoulePerGram);
-            AddInput("Prerequisites", "UVolCalRelative", "Relative Uncertainty in volumetric calorific value", 0, false, new UTFactor(), FactorUnits.PartsPerHundred);
-            AddInput("Prerequisites", "UMassCalRelative", "Relative Uncertainty in mass calorific value", 0, false, new UTFactor(), FactorUnits.PartsPerHundred);
+            AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, true, new UTPressureU(), PressureUUnits.kPa);
+            AddInput("Prerequisites", "UDiffPress", "Uncertainty in differential pressure", 0.319705715, true, new UTPressureU(), PressureUUnits.mbar);
+            AddInput("Prerequisites", "UTemp", "Uncertainty in temperature", 0.46306047, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "UDensity", "Uncertainty in density", 0.24823945, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "UStdDensity", "Uncertainty in standard density", 0.00110635, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0.05691286, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+            AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0.06332791, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            AddInput("Prerequisites", "UVolCalRelative", "Relative Uncertainty in volumetric calorific value", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prerequisites", "UMassCalRelative", "Relative Uncertainty in mass calorific value", 0, false, new UTFactor(), FactorUnits.PerCent);
             
         }
 
@@ -507,45 +507,45 @@ namespace Mitevik.UncertaintyPlus.Library
             new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "MassFlow", "Mass flow rate",
-                    () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.gramsPerSecond),
+                    () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.gPers),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Mass",
-                    () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.gramsPerSecond),
+                    () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.gPers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass",
-                    () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.gramsPerSecond),
+                    () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.gPers),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass",
-                    () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PartsPerHundred)
+                    () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(
             new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate",
-                    () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.normalMetreCubedPerSecond),
+                    () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "Mass",
-                    () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.normalMetreCubedPerSecond),
+                    () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "Mass",
-                    () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.normalMetreCubedPerSecond),
+                    () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "Mass",
-                    () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PartsPerHundred)
+                    () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(
              new OutputValuesWithUncertainties
              {
                  Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate",
-                     () => BlockCalculations()[2][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kiloJoulePerSecond),
+                     () => BlockCalculations()[2][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
                  AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Mass",
-                     () => BlockCalculations()[2][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kiloJoulePerSecond),
+                     () => BlockCalculations()[2][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
 
                  AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Mass",
-                     () => BlockCalculations()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kiloJoulePerSecond),
+                     () => BlockCalculations()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
 
                  RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Mass",
-                     () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PartsPerHundred)
+                     () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
              });
 
 
@@ -555,13 +555,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 OutputType = OutputType.MultipleMeterOutput,
 
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassStdAbsUncMM", "Mass",
-                    () => MultipleMeterCalculation()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.gramsPerSecond),
+                    () => MultipleMeterCalculation()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.gPers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsUncMM", "Mass",
-                    () => MultipleMeterCalculation()[0][1], true, new UTMassPerTime(), MassPerTimeUnits.gramsPerSecond),
+                    () => MultipleMeterCalculation()[0][1], true, new UTMassPerTime(), MassPerTimeUnits.gPers),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelUncMM", "Mass",
-                    () => MultipleMeterCalculation()[0][2], true, new UTFactor(), FactorUnits.PartsPerHundred)
+                    () => MultipleMeterCalculation()[0][2], true, new UTFactor(), FactorUnits.PerCent)
 
             });
 
@@ -571,13 +571,13 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 OutputType = OutputType.MultipleMeterOutput,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolStdAbsUncMM", "Mass",
-                    () => MultipleMeterCalculation()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.normalMetreCubedPerSecond),
+                    () => MultipleMeterCalculation()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpAbsUncMM", "Mass",
-                    () => MultipleMeterCalculation()[1][1], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.normalMetreCubedPerSecond),
+                    () => MultipleMeterCalculation()[1][1], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpRelUncMM", "Mass",
-                    () => MultipleMeterCalculation()[1][2], true, new UTFactor(), FactorUnits.PartsPerHundred)
+                    () => MultipleMeterCalculation()[1][2], true, new UTFactor(), FactorUnits.PerCent)
 
             });
 
@@ -587,13 +587,13 @@ namespace Mitevik.UncertaintyPlus.Library
                  OutputType = OutputType.MultipleMeterOutput,
 
                  Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyStdAbsUncMM", "Mass",
-                     () => MultipleMeterCalculation()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kiloJoulePerSecond),
+                     () => MultipleMeterCalculation()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
 
                  AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpAbsUncMM", "Mass",
-                     () => MultipleMeterCalculation()[2][1], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kiloJoulePerSecond),
+                     () => MultipleMeterCalculation()[2][1], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
 
                  RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpRelUncMM", "Mass", 
-                     () => MultipleMeterCalculation()[2][2], true, new UTFactor(), FactorUnits.PartsPerHundred)
+                     () => MultipleMeterCalculation()[2][2], true, new UTFactor(), FactorUnits.PerCent)
              });
 
         }
@@ -714,7 +714,7 @@ namespace Mitevik.UncertaintyPlus.Library
              // Sens_qm expects. Δp is read in mbar to match the qm/(0.02·dP) sensitivity.
              m_unc1 = new double[]
                 {
-                    U_Cd, U_e, Uadd_d*1000, Uadd_D*1000, GetInput("UDiffPress").InputUnit[PressureUUnits.millibarUDifferentialPressure],(double)GetInput("UDensity").InputUnit,U_Den_comp,U_Den_drift
+                    U_Cd, U_e, Uadd_d*1000, Uadd_D*1000, GetInput("UDiffPress").InputUnit[PressureUUnits.mbar],(double)GetInput("UDensity").InputUnit,U_Den_comp,U_Den_drift
                 };
            // Every mass budget entry is treated as a k = 2 expanded value, so dividing by 2 gives
            // the standard uncertainty.
@@ -743,17 +743,17 @@ namespace Mitevik.UncertaintyPlus.Library
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
             {
                 qe1 = qs*(double)GetInput("CVvol").InputUnit;
-                m_unc3 = new[] { ComUnc_1[0], GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.kiloJoulePerNormalMetreCubed] };
+                m_unc3 = new[] { ComUnc_1[0], GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.KJperm3] };
                 m_PD_Div3 = new[] { (double)kfactor.InputUnit, this.k008 };
-                Sens_qe1 = Sens_qe(qs, GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.kiloJoulePerNormalMetreCubed]);
+                Sens_qe1 = Sens_qe(qs, GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.KJperm3]);
             }
             else
             {
                 
                 qe1 = qm*(double)GetInput("CVmass").InputUnit;
-                m_unc3 = new[] { ComUnc[0],  GetInput("UMassCal").InputUnit[EnergyPerMassUnits.kiloJoulePerGram] };
+                m_unc3 = new[] { ComUnc[0],  GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
                 m_PD_Div3 = new[] { (double)kfactor.InputUnit, this.k008 };
-                Sens_qe1 = Sens_qe(qm, GetInput("CVmass").InputUnit[EnergyPerMassUnits.kiloJoulePerGram]);
+                Sens_qe1 = Sens_qe(qm, GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
             }
             // The energy budget is combined against qe1/1000, and the returned figures are then
             // rescaled by 10⁶ for the absolute values and by 10³ for the relative one. The scale
@@ -900,42 +900,42 @@ namespace Mitevik.UncertaintyPlus.Library
          private void UpdateOutputTable()
         {
             var table = CommonFunctions.CreateOutputTableAndColumns();
-            var DisplayUnit = EnumHelper.GetDescription(MassPerTimeUnits.kiloGramsPerSecond);
+            var DisplayUnit = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 
             DataRow dr = table.NewRow();
             dr[0] = "qm";
             dr[1] = "Mass flow rate";
-            dr[2] = string.Format("{0} {1}", (double) GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.kiloGramsPerSecond], DisplayUnit);
-            dr[3] = string.Format("{0} {1}", (double) GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.kiloGramsPerSecond], DisplayUnit);
+            dr[2] = string.Format("{0} {1}", (double) GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
+            dr[3] = string.Format("{0} {1}", (double) GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
             dr[4] = "Normal";
             dr[5] = (double) kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double) GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.kiloGramsPerSecond], DisplayUnit);
-            dr[7] = ((double) GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PartsPerHundred]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double) GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
+            dr[7] = ((double) GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(dr);
 
 
-            DisplayUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.normalMetreCubedPerHour);
+            DisplayUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             dr = table.NewRow();
             dr[0] = "qs";
             dr[1] = "Standard volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.normalMetreCubedPerHour], DisplayUnit);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.normalMetreCubedPerHour], DisplayUnit);
+            dr[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
+            dr[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.normalMetreCubedPerHour], DisplayUnit);
-            dr[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PartsPerHundred]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
+            dr[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(dr);
 
-            DisplayUnit = EnumHelper.GetDescription(EnergyPerTimeUnits.megaJoulePerSecond);
+            DisplayUnit = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
             dr = table.NewRow();
             dr[0] = "qe";
             dr[1] = "Energy flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.megaJoulePerSecond], DisplayUnit);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.megaJoulePerSecond], DisplayUnit);
+            dr[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
+            dr[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.megaJoulePerSecond], DisplayUnit);
-            dr[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PartsPerHundred]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
+            dr[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(dr);
 
             OutputTable = table;

@@ -90,59 +90,59 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.None);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Pipe data", "PipeDia", "Pipe diameter (D)", 300, true, new UTLength(), LengthUnits.mm);
-            AddInput("Pipe data", "PipeTempCo", "Pipe temperature expansion coefficient", 11e-6, true, new UTPerTemperature(), PerTemperatureUnits.P_per_C);
-            AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Pipe data", "PipeTempCo", "Pipe temperature expansion coefficient", 11e-6, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Pipe data", "PipeU_Du", "Uncertainty in measured pipe diameter", 1, false, new UTLength(), LengthUnits.mm);
 
             AddInput("Venturi data", "VenturiDia", "Venturi throat diameter (d)", 180, true, new UTLength(), LengthUnits.mm);
-            AddInput("Venturi data", "VenturiTempCo", "Venturi thermal expansion coefficient", 16e-6, true, new UTPerTemperature(), PerTemperatureUnits.P_per_C);
-            AddInput("Venturi data", "VenturiCalTemp", "Venturi calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Venturi data", "VenturiTempCo", "Venturi thermal expansion coefficient", 16e-6, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Venturi data", "VenturiCalTemp", "Venturi calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Venturi data", "PipeUdu", "Uncertainty in measured throat diameter", 0.1, false, new UTLength(), LengthUnits.mm);
 
-            AddInput("Process data", "ConRatio", "Condensate to gas mass ratio", 0.05, true, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "U_CGMR", "Uncertainty in condensate to gas mass ratio", 0.005, true, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "pcon", "Condensate density", 800.0, true, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddInput("Process data", "U_con", "Uncertainty in condensate density", 8.0, true, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddInput("Process data", "pwat", "Water density", 1020, true, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddInput("Process data", "U_wat", "Uncertainty in water density", 10, true, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddInput("Process data", "WaterRatio", "Water to gas mass ratio", 0, true, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "U_WGMR", "Uncertainty in water to gas mass ratio", 0, true, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "pmet", "Methanol density", 805.0, false, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddInput("Process data", "U_met", "Uncertainty in methanol density", 16, false, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddInput("Process data", "MethRatio", "Methanol to gas mass ratio", 0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "U_MGMR", "Uncertainty in methanol to gas mass ratio", 0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "u1", "Dynamic viscosity", 0.018, true, new UTViscosity(), ViscosityUnits.Pa_s);
-            AddInput("Process data", "IsentEx", "Isentropic exponent", 1.3, true, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "g", "Gravity", 9.80665, true, new UTAcceleration(), AccelerationUnits.m_per_sq_second);
+            AddInput("Process data", "ConRatio", "Condensate to gas mass ratio", 0.05, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "U_CGMR", "Uncertainty in condensate to gas mass ratio", 0.005, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "pcon", "Condensate density", 800.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "U_con", "Uncertainty in condensate density", 8.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "pwat", "Water density", 1020, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "U_wat", "Uncertainty in water density", 10, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "WaterRatio", "Water to gas mass ratio", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "U_WGMR", "Uncertainty in water to gas mass ratio", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "pmet", "Methanol density", 805.0, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "U_met", "Uncertainty in methanol density", 16, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "MethRatio", "Methanol to gas mass ratio", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "U_MGMR", "Uncertainty in methanol to gas mass ratio", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "u1", "Dynamic viscosity", 0.018, true, new UTViscosity(), ViscosityUnits.Pas);
+            AddInput("Process data", "IsentEx", "Isentropic exponent", 1.3, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "g", "Gravity", 9.80665, true, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);
 
-            AddInput("Uncertainty parameters", "U_WGC", "Uncertainty in wet gas correction", 2.0, false, new UTFactor(), FactorUnits.PC);
-            AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PC);
-            AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.PC);
+            AddInput("Uncertainty parameters", "U_WGC", "Uncertainty in wet gas correction", 2.0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.PerCent);
 
-            AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Discharge coefficient", "U_Cdin", "Uncertainty in discharge coefficient", 0, false, new UTFactor(), FactorUnits.PC);
-            AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true, new UTFactor(), FactorUnits.PC);
-            AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true, new UTFactor(), FactorUnits.PC);
-            AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/venturi alignment", 0, true, new UTFactor(), FactorUnits.PC);
+            AddInput("Discharge coefficient", "Cd", "Discharge Coefficient", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Discharge coefficient", "U_Cdin", "Uncertainty in discharge coefficient", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "StrLengths", "Straight lengths", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "PipeCircle", "Pipe circularity", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Additional discharge coefficient uncertainty", "Alignment", "Pipe/venturi alignment", 0, true, new UTFactor(), FactorUnits.PerCent);
 
 
-            AddInput("Prerequisites", "Pressure", 50.0, true, new UTPressureU(), PressureUUnits.barU);
-            AddInput("Prerequisites", "DiffPressure", "Differential pressure", 100.0, true, new UTPressureU(), PressureUUnits.mbarU);
-            AddInput("Prerequisites", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Prerequisites", "Density", 41.6732638604414, true, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddInput("Prerequisites", "StdDensity", "Standard density", 0.84148249, true, new UTStandardDensity(), StandardDensityUnits.kg_per_cubic_metre);
-            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 43.2699286, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_per_sq_m);
-            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 51.4163181385905, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJ_per_kg);
-            AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, true, new UTPressureU(), PressureUUnits.barU);
-            AddInput("Prerequisites", "UDiffPress", "Uncertainty in differential pressure", 0.319705715, true, new UTPressureU(), PressureUUnits.mbarU);
-            AddInput("Prerequisites", "UTemp", "Uncertainty in temperature", 0.46306047, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
-            AddInput("Prerequisites", "UDensity", "Uncertainty in density", 0.24823945, true, new UTDensity(), DensityUnits.kg_per_cubic_metre);
-            AddInput("Prerequisites", "UStdDensity", "Uncertainty in standard density", 0.00110635, true, new UTStandardDensity(), StandardDensityUnits.kg_per_cubic_metre);
-            AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0.05691286, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_per_sq_m);
-            AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0.06332791, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJ_per_kg);
+            AddInput("Prerequisites", "Pressure", 50.0, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "DiffPressure", "Differential pressure", 100.0, true, new UTPressureU(), PressureUUnits.mbar);
+            AddInput("Prerequisites", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Density", 41.6732638604414, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "StdDensity", "Standard density", 0.84148249, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "CVvol", "Calorific Value (Volumetric)", 43.2699286, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "CVmass", "Calorific Value (Mass)", 51.4163181385905, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            AddInput("Prerequisites", "UPress", "Uncertainty in pressure", 0.2505545, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Prerequisites", "UDiffPress", "Uncertainty in differential pressure", 0.319705715, true, new UTPressureU(), PressureUUnits.mbar);
+            AddInput("Prerequisites", "UTemp", "Uncertainty in temperature", 0.46306047, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
+            AddInput("Prerequisites", "UDensity", "Uncertainty in density", 0.24823945, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "UStdDensity", "Uncertainty in standard density", 0.00110635, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Prerequisites", "UVolCal", "Uncertainty in volumetric calorific value", 0.05691286, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Prerequisites", "UMassCal", "Uncertainty in mass calorific value", 0.06332791, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
         }
 
         protected override void InitConstants()
@@ -151,46 +151,46 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitIntermediates()
         {
-            AddIntermediate("Calculation Parameters", "F", "Correction factor", () => GetC026Outputs()[3], true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Calculation Parameters", "Beta", "Beta ratio", () => GetC026Outputs()[4], true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Calculation Parameters", "Cd", "Discharge coefficient", () => GetC026Outputs()[5], true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Calculation Parameters", "Epsilon", "Expansibility factor", () => GetC026Outputs()[6], true, new UTScalar(), ScalarUnits.None);
+            AddIntermediate("Calculation Parameters", "F", "Correction factor", () => GetC026Outputs()[3], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Calculation Parameters", "Beta", "Beta ratio", () => GetC026Outputs()[4], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Calculation Parameters", "Cd", "Discharge coefficient", () => GetC026Outputs()[5], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Calculation Parameters", "Epsilon", "Expansibility factor", () => GetC026Outputs()[6], true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
         {
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
                 {
-                    Value = AddOutput("Outputs", "UncorrMassFlow", "Uncorrected mass flow rate", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h),
-                    AbsoluteUncertaintyStandard = AddOutput("Outputs", "UncorrMassStdAbsUnc", "Mass", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h),
-                    AbsoluteUncertaintyExpanded = AddOutput("Outputs", "UncorrMassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h),
-                    RelativeUncertaintyExpanded = AddOutput("Outputs", "UncorrMassExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PC)
+                    Value = AddOutput("Outputs", "UncorrMassFlow", "Uncorrected mass flow rate", () => BlockCalculations()[0][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                    AbsoluteUncertaintyStandard = AddOutput("Outputs", "UncorrMassStdAbsUnc", "Mass", () => BlockCalculations()[0][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                    AbsoluteUncertaintyExpanded = AddOutput("Outputs", "UncorrMassExpAbsUnc", "Mass", () => BlockCalculations()[0][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                    RelativeUncertaintyExpanded = AddOutput("Outputs", "UncorrMassExpRelUnc", "Mass", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
                 });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
                 {
-                    Value = AddOutput("Outputs", "CorrMassFlow", "Corrected mass flow rate", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h),
-                    AbsoluteUncertaintyStandard = AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h),
-                    AbsoluteUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.kg_per_h),
-                    RelativeUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PC)
-                });
-
-
-            _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
-                {
-                    Value = AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_per_h),
-                    AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "Mass", () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_per_h),
-                    AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3_per_h),
-                    RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PC)
+                    Value = AddOutput("Outputs", "CorrMassFlow", "Corrected mass flow rate", () => BlockCalculations()[1][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                    AbsoluteUncertaintyStandard = AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => BlockCalculations()[1][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                    AbsoluteUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => BlockCalculations()[1][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                    RelativeUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
                 });
 
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
                 {
-                    Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate", () => BlockCalculations()[3][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                    AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Mass", () => BlockCalculations()[3][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                    AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Mass", () => BlockCalculations()[3][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                    RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Mass", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PC)
+                    Value = AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate", () => BlockCalculations()[2][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                    AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "Mass", () => BlockCalculations()[2][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                    AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "Mass", () => BlockCalculations()[2][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                    RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "Mass", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
+                });
+
+
+            _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
+                {
+                    Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate", () => BlockCalculations()[3][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                    AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Mass", () => BlockCalculations()[3][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                    AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Mass", () => BlockCalculations()[3][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                    RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Mass", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent)
                 });
         }
 
@@ -281,7 +281,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 U_e,
                 PipeUdu * 1000,
                 PipeU_Du * 1000,
-                GetInput("UDiffPress").InputUnit[PressureUUnits.mbarU],
+                GetInput("UDiffPress").InputUnit[PressureUUnits.mbar],
                 (double)GetInput("UDensity").InputUnit,
                 U_comp,
                 U_drift
@@ -383,16 +383,16 @@ namespace Mitevik.UncertaintyPlus.Library
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
             {
                 qe = qs * (double)GetInput("CVvol").InputUnit;
-                qe_Inputs = new double[] { qs_Block[0], GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJ_per_sq_m] };
+                qe_Inputs = new double[] { qs_Block[0], GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJperm3] };
                 qe_Devide = new double[] { (double)kfactor.InputUnit, kfactorCalVal };
-                qe_Sens = Sens_qe(qs, GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJ_per_sq_m]);
+                qe_Sens = Sens_qe(qs, GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3]);
             }
             else
             {
                 qe = qm * (double)GetInput("CVmass").InputUnit;
-                qe_Inputs = new double[] { qm_corr_Block[0], GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJ_per_kg] };
+                qe_Inputs = new double[] { qm_corr_Block[0], GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
                 qe_Devide = new double[] { (double)kfactor.InputUnit, kfactorCalVal };
-                qe_Sens = Sens_qe(qm, GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJ_per_kg]);
+                qe_Sens = Sens_qe(qm, GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
             }
 
             // The energy value is divided by 1000 before combining. The results are scaled back
@@ -440,7 +440,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var sensitivity = calc[6];
             double qmUncorr = 0;
 
-            var MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_per_h);
+            var MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             
             //Uncertainty in measured discharge coefficient
             DataRow R = VarUCorrG.NewRow();
@@ -508,7 +508,7 @@ namespace Mitevik.UncertaintyPlus.Library
             qmUncorr = qmUncorr + Math.Pow((uncertainty[4] / coefficients[4] * sensitivity[4]), 2);
 
             //Uncertainty in the measured density
-            var DensityUnit = " " + EnumHelper.GetDescription(DensityUnits.kg_per_cubic_metre);
+            var DensityUnit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             R = VarUCorrG.NewRow();
             R[0] = "U(Den)";
             R[1] = "Density";
@@ -521,7 +521,7 @@ namespace Mitevik.UncertaintyPlus.Library
             VarUCorrG.Rows.Add(R);
             qmUncorr = qmUncorr + Math.Pow((uncertainty[5] / coefficients[5] * sensitivity[5]), 2);
 
-            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_per_h);
+            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             //Uncertainty in computation
             R = VarUCorrG.NewRow();
             R[0] = "U(Comp)";
@@ -644,7 +644,7 @@ namespace Mitevik.UncertaintyPlus.Library
             qmCorr = qmCorr + Math.Pow((uncertainty[5] / coefficients[5] * sensitivity[5]), 2);
 
             //Uncertainty in the measured density
-            DensityUnit = " " + EnumHelper.GetDescription(DensityUnits.kg_per_cubic_metre);
+            DensityUnit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             R = VarUCorr.NewRow();
             R[0] = "U(Den)";
             R[1] = "Density";
@@ -745,7 +745,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
 
             //Wet gas correction factor
-            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_per_h);
+            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             R = VarUCorr.NewRow();
             R[0] = "U(ϕ)";
             R[1] = "Correction factor";
@@ -776,8 +776,8 @@ namespace Mitevik.UncertaintyPlus.Library
             double qs_sum = 0;
 
             //Uncertainty in measured mass flow rate
-            var SVolFUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_per_h);
-            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.kg_per_h);
+            var SVolFUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             R = VarUStdQg.NewRow();
             R[0] = "U(QMcorr)";
             R[1] = "Mass flow rate";
@@ -791,7 +791,7 @@ namespace Mitevik.UncertaintyPlus.Library
             qs_sum = qs_sum + Math.Pow((uncertainty[0] / coefficients[0] * sensitivity[0]), 2);
 
             //Uncertainty in measured standard density
-            var SDensityUnit = " " + EnumHelper.GetDescription(StandardDensityUnits.kg_per_cubic_metre);
+            var SDensityUnit = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
             R = VarUStdQg.NewRow();
             R[0] = "U(ps)";
             R[1] = "Standard density";
@@ -822,11 +822,11 @@ namespace Mitevik.UncertaintyPlus.Library
             double qe_sum = 0;
 
             //Uncertainty in measured standard volume flow rate
-            var kW = GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnergyPerTimeUnits.kW : EnergyPerTimeUnits.kW;
+            var kW = GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnergyPerTimeUnits.KJpers : EnergyPerTimeUnits.KJpers;
             var CVUnit = " " + EnumHelper.GetDescription(kW);
             SVolFUnit = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue
-                ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3_per_h)
-                : EnumHelper.GetDescription(MassPerTimeUnits.kg_per_h));
+                ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr)
+                : EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr));
 
             R = VarUStdQe.NewRow();
             R[0] = GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? "U(qs)" : "U(QMcorr)";
@@ -842,8 +842,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             //Uncertainty in measured calorific value
             var CVtype = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue
-                ? EnumHelper.GetDescription(EnergyPerVolumeUnits.MJ_per_sq_m)
-                : EnumHelper.GetDescription(EnergyPerMassUnits.MJ_per_kg));
+                ? EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3)
+                : EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg));
             R = VarUStdQe.NewRow();
             R[0] = "U(CV)";
             R[1] = "Calorific value";
@@ -903,52 +903,52 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             var table = CommonFunctions.CreateOutputTableAndColumns();
 
-            var OutputsUnit = EnumHelper.GetDescription(MassPerTimeUnits.kg_per_s);
+            var OutputsUnit = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 
             DataRow R = table.NewRow();
             R[0] = "qm uncorr";
             R[1] = "Uncorrected gas mass flow rate";
-            R[2] = GetOutput("UncorrMassFlow").OutputUnit[MassPerTimeUnits.kg_per_s] + " " + OutputsUnit;
-            R[3] = GetOutput("UncorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.kg_per_s] + " " + OutputsUnit;
+            R[2] = GetOutput("UncorrMassFlow").OutputUnit[MassPerTimeUnits.KgPers] + " " + OutputsUnit;
+            R[3] = GetOutput("UncorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers] + " " + OutputsUnit;
             R[4] = "Normal";
             R[5] = (double)kfactor.InputUnit;
-            R[6] = GetOutput("UncorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.kg_per_s] + " " + OutputsUnit;
-            R[7] = GetOutput("UncorrMassExpRelUnc").OutputUnit[FactorUnits.PC] + " %";
+            R[6] = GetOutput("UncorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers] + " " + OutputsUnit;
+            R[7] = GetOutput("UncorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             table.Rows.Add(R);
 
             R = table.NewRow();
             R[0] = "qm";
             R[1] = "Corrected gas mass flow rate";
-            R[2] = GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.kg_per_s] + " " + OutputsUnit;
-            R[3] = GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.kg_per_s] + " " + OutputsUnit;
+            R[2] = GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KgPers] + " " + OutputsUnit;
+            R[3] = GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers] + " " + OutputsUnit;
             R[4] = "Normal";
             R[5] = (double)kfactor.InputUnit;
-            R[6] = GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.kg_per_s] + " " + OutputsUnit;
-            R[7] = GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PC] + " %";
+            R[6] = GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers] + " " + OutputsUnit;
+            R[7] = GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             table.Rows.Add(R);
 
-            OutputsUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.sq_m_per_s);
+            OutputsUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             R = table.NewRow();
             R[0] = "qs";
             R[1] = "Gas standard volume flow rate";
-            R[2] = GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.sq_m_per_s] + " " + OutputsUnit;
-            R[3] = GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.sq_m_per_s] + " " + OutputsUnit;
+            R[2] = GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3pers] + " " + OutputsUnit;
+            R[3] = GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers] + " " + OutputsUnit;
             R[4] = "Normal";
             R[5] = (double)kfactor.InputUnit;
-            R[6] = GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.sq_m_per_s] + " " + OutputsUnit;
-            R[7] = GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PC] + " %";
+            R[6] = GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers] + " " + OutputsUnit;
+            R[7] = GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             table.Rows.Add(R);
 
-            OutputsUnit = EnumHelper.GetDescription(EnergyPerTimeUnits.MW);
+            OutputsUnit = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
             R = table.NewRow();
             R[0] = "qe";
             R[1] = "Energy flow rate";
-            R[2] = GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MW] + " " + OutputsUnit;
-            R[3] = GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MW] + " " + OutputsUnit;
+            R[2] = GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers] + " " + OutputsUnit;
+            R[3] = GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] + " " + OutputsUnit;
             R[4] = "Normal";
             R[5] = (double)kfactor.InputUnit;
-            R[6] = GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MW] + " " + OutputsUnit;
-            R[7] = GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PC] + " %";
+            R[6] = GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] + " " + OutputsUnit;
+            R[7] = GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 
             table.Rows.Add(R);
             OutputTable = table;

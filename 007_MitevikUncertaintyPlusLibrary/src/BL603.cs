@@ -114,34 +114,34 @@ namespace Mitevik.UncertaintyPlus.Library
 
             AddInput("Pipe data", "PipeDia", "Pipe diameter (D)",
                                                 300, true,
-                                                new UTLength(), LengthUnits.Millimetre);
+                                                new UTLength(), LengthUnits.mm);
             AddInput("Pipe data", "PipeTempCo", "Pipe temperature expansion coefficient",
                                                 0.000011, true,
-                                                new UTPerTemperature(), PerTemperatureUnits.Celsius);
+                                                new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("Pipe data", "PipeCalTemp", "Pipe calibration temperature",
                                                 20, true,
-                                                new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Pipe data", "PipeU_Du", "Uncertainty in measured pipe diameter", 1, false, new UTLength(), LengthUnits.Millimetre);
+                                                new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Pipe data", "PipeU_Du", "Uncertainty in measured pipe diameter", 1, false, new UTLength(), LengthUnits.mm);
 
             AddInput("Venturi data", "VenturiDia", "Venturi throat diameter (d)",
                                                 180, true,
-                                                new UTLength(), LengthUnits.Millimetre);
+                                                new UTLength(), LengthUnits.mm);
             AddInput("Venturi data", "VenturiTempCo", "Venturi thermal expansion coefficient",
                                                 0.000016, true,
-                                                new UTPerTemperature(), PerTemperatureUnits.Celsius);
+                                                new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("Venturi data", "VenturiCalTemp", "Venturi calibration temperature",
                                                 20, true,
-                                                new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Venturi data", "PipeUdu", "Uncertainty in measured throat diameter", 0.1, false, new UTLength(), LengthUnits.Millimetre);
+                                                new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Venturi data", "PipeUdu", "Uncertainty in measured throat diameter", 0.1, false, new UTLength(), LengthUnits.mm);
 
             AddInput("Uncertainty parameters", "u1", "Dynamic viscosity",
                                                 0.018, true,
-                                                new UTViscosity(), ViscosityUnits.Centipoise);
+                                                new UTViscosity(), ViscosityUnits.cP);
             AddInput("Uncertainty parameters", "k", "Isentropic exponent",
                                                 1.3, true,
                                                 new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Process data", "Drift", 0.01, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Process data", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Process data", "Drift", 0.01, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Process data", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
             AddInput("Discharge coefficient", "Cd",
                                                 "Discharge Coefficient",
                                                 0.99, false,
@@ -149,20 +149,20 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("Discharge coefficient", "U_Cdin",
                                                 "Uncertainty in discharge coefficient",
                                                 0.5, false,
-                                                new UTFactor(), FactorUnits.Percent);
+                                                new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Additional discharge coefficient uncertainty", "StrLengths",
                                                 "Straight lengths",
                                                 0, true,
-                                                new UTFactor(), FactorUnits.Percent);
+                                                new UTFactor(), FactorUnits.PerCent);
             AddInput("Additional discharge coefficient uncertainty", "PipeCircle",
                                                 "Pipe circularity",
                                                 0, true,
-                                                new UTFactor(), FactorUnits.Percent);
+                                                new UTFactor(), FactorUnits.PerCent);
             AddInput("Additional discharge coefficient uncertainty", "Alignment",
                                                 "Pipe/venturi alignment",
                                                 0, true,
-                                                new UTFactor(), FactorUnits.Percent);
+                                                new UTFactor(), FactorUnits.PerCent);
             AddInput("Inputs", "NM", "Number of parallel meter", 2, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Multiple run correlation coefficients", "UdisCoeff",
@@ -195,65 +195,65 @@ namespace Mitevik.UncertaintyPlus.Library
                                                 new UTScalar(), ScalarUnits.Scalar);
             AddInput("Prerequisites", "Pressure",
                                                 50, true,
-                                                new UTPressureU(), PressureUUnits.KiloPascal);
+                                                new UTPressureU(), PressureUUnits.kPa);
             AddInput("Prerequisites", "DiffPressure",
                                                 "Differential pressure",
                                                 100, true,
-                                                new UTPressureU(), PressureUUnits.MilliBar);
+                                                new UTPressureU(), PressureUUnits.mbar);
             AddInput("Prerequisites", "Temperature",
                                                 50, true,
-                                                new UTTemperature(), TemperatureUnits.Celsius);
+                                                new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Prerequisites", "Density",
                                                 41.6732638604414, true,
-                                                new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                                                new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Prerequisites", "StdDensity",
                                                 "Standard density",
                                                 0.84148249, true,
-                                                new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMetre);
+                                                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             AddInput("Prerequisites", "URelativeStdDensity",
                                                 "Relative Uncertainty in standard density",
                                                 0, false,
-                                                new UTFactor(), FactorUnits.Percent);
+                                                new UTFactor(), FactorUnits.PerCent);
             AddInput("Prerequisites", "CVvol",
                                                 "Calorific Value (Volumetric)",
                                                 43.2699286, true,
-                                                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulePerStandardCubicMetreIsoEnergy);
+                                                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             AddInput("Prerequisites", "CVmass",
                                                 "Calorific Value (Mass)",
                                                 51.4163181385905, true,
-                                                new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulePerKilogramIsoEnergy);
+                                                new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             AddInput("Prerequisites", "UDiffPress",
                                                 "Uncertainty in differential pressure",
                                                 0.319705715, true,
-                                                new UTPressureU(), PressureUUnits.MilliBar);
+                                                new UTPressureU(), PressureUUnits.mbar);
             AddInput("Prerequisites", "UTemp",
                                                 "Uncertainty in temperature",
                                                 0.46306047, true,
-                                                new UTTemperatureDifference(), TemperatureDifferenceUnits.Celsius);
+                                                new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             AddInput("Prerequisites", "UDensity",
                                                 "Uncertainty in density",
                                                 0.24823945, true,
-                                                new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                                                new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Prerequisites", "UStdDensity",
                                                 "Uncertainty in standard density",
                                                 0.00110635, true,
-                                                new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMetre);
+                                                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             AddInput("Prerequisites", "UVolCal",
                                                 "Uncertainty in volumetric calorific value",
                                                 0.05691286, true,
-                                                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegajoulePerStandardCubicMetreIsoEnergy);
+                                                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             AddInput("Prerequisites", "UMassCal",
                                                 "Uncertainty in mass calorific value",
                                                 0.06332791, true,
-                                                new UTEnergyPerMass(), EnergyPerMassUnits.MegajoulePerKilogramIsoEnergy);
+                                                new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             AddInput("Prerequisites", "UVolCalRelative",
                                                 "Relative Uncertainty in volumetric calorific value",
                                                 0, false,
-                                                new UTFactor(), FactorUnits.Percent);
+                                                new UTFactor(), FactorUnits.PerCent);
             AddInput("Prerequisites", "UMassCalRelative",
                                                 "Relative Uncertainty in mass calorific value",
                                                 0, false,
-                                                new UTFactor(), FactorUnits.Percent);
+                                                new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -270,32 +270,32 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 Value = AddOutput("Outputs", "MassFlow",
                                                 "Mass flow rate", () => BlockCalculations()[0][3], true,
-                                                new UTMassPerTime(), MassPerTimeUnits.Kilogram_Second),
+                                                new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc",
                                                 "Mass", () => BlockCalculations()[0][2], true,
-                                                new UTMassPerTime(), MassPerTimeUnits.Kilogram_Second),
+                                                new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc",
                                                 "Mass", () => BlockCalculations()[0][0], true,
-                                                new UTMassPerTime(), MassPerTimeUnits.Kilogram_Second),
+                                                new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc",
                                                 "Mass", () => BlockCalculations()[0][1], true,
-                                                new UTFactor(), FactorUnits.Percent)
+                                                new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
                 Value = AddOutput("Outputs", "StdVolFlow",
                                                 "Standard volume flow rate", () => BlockCalculations()[1][3], true,
-                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Metre_standardVolume__Second),
+                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc",
                                                 "Mass", () => BlockCalculations()[1][2], true,
-                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Metre_standardVolume__Second),
+                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc",
                                                 "Mass", () => BlockCalculations()[1][0], true,
-                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Metre_standardVolume__Second),
+                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc",
                                                 "Mass", () => BlockCalculations()[1][1], true,
-                                                new UTFactor(), FactorUnits.Percent)
+                                                new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
@@ -303,13 +303,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 OutputType = OutputType.MultipleMeterUncertainty,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassStdAbsUncMM",
                                                 "Mass", () => MultipleMeterCalculation()[0][0], true,
-                                                new UTMassPerTime(), MassPerTimeUnits.Kilogram_Second),
+                                                new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsUncMM",
                                                 "Mass", () => MultipleMeterCalculation()[0][1], true,
-                                                new UTMassPerTime(), MassPerTimeUnits.Kilogram_Second),
+                                                new UTMassPerTime(), MassPerTimeUnits.KgPers),
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelUncMM",
                                                 "Mass", () => MultipleMeterCalculation()[0][2], true,
-                                                 new UTFactor(), FactorUnits.Percent)
+                                                 new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
@@ -317,13 +317,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 OutputType = OutputType.MultipleMeterUncertainty,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolStdAbsUncMM",
                                                 "Mass", () => MultipleMeterCalculation()[1][0], true,
-                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Metre_standardVolume__Second),
+                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpAbsUncMM",
                                                 "Mass", () => MultipleMeterCalculation()[1][1], true,
-                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Metre_standardVolume__Second),
+                                                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpRelUncMM",
                                                 "Mass", () => MultipleMeterCalculation()[1][2], true,
-                                                new UTFactor(), FactorUnits.Percent)
+                                                new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -436,7 +436,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Sens_qm, MRC and both table builders use the same order. The diameters are scaled by
             // 1000 to millimetres, which matches the 1000 factor in Sens_qm. Δp is read in mbar,
             // which matches the 0.02 factor there.
-            m_unc1 = new[] { UCd, (UdTub * 1000), (UDTub * 1000), GetInput("UDiffPress").InputUnit[PressureUUnits.MilliBar], (double)GetInput("UDensity").InputUnit, UCOMP, UqmDift };
+            m_unc1 = new[] { UCd, (UdTub * 1000), (UDTub * 1000), GetInput("UDiffPress").InputUnit[PressureUUnits.mbar], (double)GetInput("UDensity").InputUnit, UCOMP, UqmDift };
             // Every budget entry is divided by 2, so each input uncertainty is treated as an
             // expanded value at k = 2.
             PD_Div1 = new[] { 2.0, 2.0, 2.0, 2.0, 2.0, 2.0, 2.0 };
@@ -538,7 +538,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var c2 = blockCalculationResuts[4];
 
 
-            unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.Kilogram_Second);
+            unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             // The mass unit is kept aside because unit is reassigned to the density unit before
             // the density row. The density contribution is still in kg/s.
             var massUnit = unit;
@@ -596,7 +596,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(newData);
                 uc += Math.Pow(((c1[3] / PD_Div1[3]) * c2[3]), 2);
 
-                unit = " " + EnumHelper.GetDescription(DensityUnits.KilogramPerCubicMetre);
+                unit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
                 newData = table.NewRow();
                 newData[0] = "U(Den)";
                 newData[1] = "Density";
@@ -609,7 +609,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(newData);
                 uc += Math.Pow(((c1[4] / PD_Div1[4]) * c2[4]), 2);
 
-                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.Kilogram_Second);
+                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
                 newData = table.NewRow();
                 newData[0] = "U(Comp)";
                 newData[1] = "Computation";
@@ -702,7 +702,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(newData);
                 uc += Math.Pow(((c1[3] / PD_Div1[3]) * c2[3]), 2);
 
-                unit = " " + EnumHelper.GetDescription(DensityUnits.KilogramPerCubicMetre);
+                unit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
                 newData = table.NewRow();
                 newData[0] = "U(Den)";
                 newData[1] = "Density";
@@ -716,7 +716,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 table.Rows.Add(newData);
                 uc += Math.Pow(((c1[4] / PD_Div1[4]) * c2[4]), 2);
 
-                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.Kilogram_Second);
+                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
                 newData = table.NewRow();
                 newData[0] = "U(Comp)";
                 newData[1] = "Computation";
@@ -758,9 +758,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The sum is reset so that the standard volume table totals only its own two entries.
             uc = 0;
-            var qsUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.Metre_standardVolume__Second);
+            var qsUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 
-            unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.Kilogram_Second);
+            unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             newData = qmTable.NewRow();
             newData[0] = "U(qm)";
             newData[1] = "Mass flow rate";
@@ -775,7 +775,7 @@ namespace Mitevik.UncertaintyPlus.Library
             qmTable.Rows.Add(newData);
             uc += Math.Pow((Ustd[0] / diff[0]) * c[0], 2);
 
-            unit = " " + EnumHelper.GetDescription(StandardDensityUnits.KilogramPerStandardCubicMetre);
+            unit = " " + EnumHelper.GetDescription(StandardDensityUnits.Kgperm3);
             newData = qmTable.NewRow();
             newData[0] = "U(ps)";
             newData[1] = "Standard density";
@@ -811,28 +811,28 @@ namespace Mitevik.UncertaintyPlus.Library
             var table = CommonFunctions.CreateOutputTableAndColumns();
             string unit;
 
-            unit = EnumHelper.GetDescription(MassPerTimeUnits.Kilogram_Hour);
+            unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             var newData = table.NewRow();
             newData[0] = "qm";
             newData[1] = "Mass flow rate";
-            newData[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.Kilogram_Hour], unit);
-            newData[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.Kilogram_Hour], unit);
+            newData[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
+            newData[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
             newData[4] = "Normal";
             newData[5] = (double)kfactor.InputUnit;
-            newData[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.Kilogram_Hour], unit);
-            newData[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            newData[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
+            newData[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(newData);
 
-            unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.Metre_standardVolume__Hour);
+            unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             newData = table.NewRow();
             newData[0] = "qs";
             newData[1] = "Standard volume flow rate";
-            newData[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.Metre_standardVolume__Hour], unit);
-            newData[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.Metre_standardVolume__Hour], unit);
+            newData[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
+            newData[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
             newData[4] = "Normal";
             newData[5] = (double)kfactor.InputUnit;
-            newData[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.Metre_standardVolume__Hour], unit);
-            newData[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+            newData[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
+            newData[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(newData);
 
             OutputTable = table;

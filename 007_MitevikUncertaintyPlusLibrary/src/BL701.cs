@@ -61,41 +61,41 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // General
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.One);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(), ScalarUnits.Scalar);
             // Prover Uncertainty Parameters
             AddInput("Prover Uncertainty Parameters", "Calref_pr", "Calibration reference", 0.01, false, new UTFactor(),
-                FactorUnits.Percent).Description = "";
+                FactorUnits.PerCent).Description = "";
             AddInput("Prover Uncertainty Parameters", "TP_corr_pr", "T/P corrections", 0.02, false, new UTFactor(),
-                FactorUnits.Percent).Description = "";
-            AddInput("Prover Uncertainty Parameters", "drift_pr", "Drift", 0.02, false, new UTFactor(), FactorUnits.Percent).Description =
+                FactorUnits.PerCent).Description = "";
+            AddInput("Prover Uncertainty Parameters", "drift_pr", "Drift", 0.02, false, new UTFactor(), FactorUnits.PerCent).Description =
                 "";
             AddInput("Prover Uncertainty Parameters", "Comp_pr", "Computation", 0.001, false, new UTFactor(),
-                FactorUnits.Percent).Description = "";
+                FactorUnits.PerCent).Description = "";
             // Calibration Data for API MPMS 4.2 Repeatability Calculation
             AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Cal_runs_pr", "Calibration runs",
-                3.0, false, new UTScalar(), ScalarUnits.One).Description = "";
+                3.0, false, new UTScalar(), ScalarUnits.Scalar).Description = "";
             AddInput("Calibration Data for API MPMS 4.2 Repeatability Calculation", "Ror_pr", "Range of results", 0.01,
-                false, new UTFactor(), FactorUnits.Percent).Description = "";
+                false, new UTFactor(), FactorUnits.PerCent).Description = "";
             // Master Meter Uncertainty Parameters
             AddInput("Master Meter Uncertainty Parameters", "Calref_mm", "Calibration reference", 0.1, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddInput("Master Meter Uncertainty Parameters", "Lin_mm", "Linearity", 0.04, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddInput("Master Meter Uncertainty Parameters", "Inst_mm", "Installation effects", 0.1, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddInput("Master Meter Uncertainty Parameters", "TP_corr_mm", "T/P corrections", 0.02, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddInput("Master Meter Uncertainty Parameters", "drift_mm", "Drift", 0.02, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddInput("Master Meter Uncertainty Parameters", "Pul_mm", "Pulse count", 0.01, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddInput("Master Meter Uncertainty Parameters", "Comp_mm", "Computation", 0.001, false, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             // Master Meter Calibration Data for API MPMS 4.2 Repeatability Calculation
             AddInput("Master Meter Calibration Data for API MPMS 4.2 Repeatability Calculation", "Cal_runs_mm",
-                "Calibration runs", 5.0, false, new UTScalar(), ScalarUnits.One).Description = "";
+                "Calibration runs", 5.0, false, new UTScalar(), ScalarUnits.Scalar).Description = "";
             AddInput("Master Meter Calibration Data for API MPMS 4.2 Repeatability Calculation", "Ror_mm",
-                "Range of results", 0.05, false, new UTFactor(), FactorUnits.Percent).Description = "";
+                "Range of results", 0.05, false, new UTFactor(), FactorUnits.PerCent).Description = "";
         }
 
         protected override void InitConstants()
@@ -111,13 +111,13 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each output getter reruns the full BlockCalculations, so every read recomputes both
             // budgets from the current inputs.
             AddOutput("Outputs", "ProvStdAbsUnc", "Mass", () => this.BlockCalculations()[0][2], true, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddOutput("Outputs", "ProvExpAbsUnc", "Mass", () => this.BlockCalculations()[0][0], true, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddOutput("Outputs", "MMStdAbsUnc", "Mass", () => this.BlockCalculations()[4][2], true, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
             AddOutput("Outputs", "MMExpAbsUnc", "Mass", () => this.BlockCalculations()[4][0], true, new UTFactor(),
-                FactorUnits.Percent);
+                FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -240,7 +240,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             var provInputs = CommonFunctions.CreateInputTableAndColumns();
             var mmInputs = CommonFunctions.CreateInputTableAndColumns();
-            FactorUnits uPerc = FactorUnits.Percent;
+            FactorUnits uPerc = FactorUnits.PerCent;
             string unit = " " + uPerc.GetDescription();
             double[][] uncRows = BlockCalculations();
             // Prover inputs
@@ -250,7 +250,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The prover and master meter arrays are rebuilt on every BlockCalculations call,
                 // so converting them in place here changes only the displayed copy, not the
                 // outputs.
-                pr_unc[i] = new UTFactor().Convert(pr_unc[i], FactorUnits.Ratio, uPerc);
+                pr_unc[i] = new UTFactor().Convert(pr_unc[i], FactorUnits.Decimal, uPerc);
             }
 
             double[] pr_mul = uncRows[2];
@@ -326,7 +326,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] mm_unc = uncRows[5];
             for (int i = 0; i < mm_unc.Length; i++)
             {
-                mm_unc[i] = new UTFactor().Convert(mm_unc[i], FactorUnits.Ratio, uPerc);
+                mm_unc[i] = new UTFactor().Convert(mm_unc[i], FactorUnits.Decimal, uPerc);
             }
 
             double[] mm_mul = uncRows[6];
@@ -526,12 +526,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[1] = "Prover volume flow rate";
                 // Indexes here are after the two columns were removed, so 2 is the standard
                 // uncertainty and 5 the expanded one in this reduced layout.
-                row[2] = ((double) this.GetOutput("ProvStdAbsUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                row[2] = ((double) this.GetOutput("ProvStdAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
                 row[3] = "Normal";
                 // The expanded value shown beside it was computed with this same coverage factor
                 // in BlockCalculations.
                 row[4] = (double) this.kfactor.InputUnit;
-                row[5] = ((double) this.GetOutput("ProvExpAbsUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                row[5] = ((double) this.GetOutput("ProvExpAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
                 outputTable.Rows.Add(row);
             }
 
@@ -540,10 +540,10 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = outputTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Master meter volume flow rate";
-                row[2] = ((double) this.GetOutput("MMStdAbsUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                row[2] = ((double) this.GetOutput("MMStdAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
                 row[3] = "Normal";
                 row[4] = (double) this.kfactor.InputUnit;
-                row[5] = ((double) this.GetOutput("MMExpAbsUnc").OutputUnit[FactorUnits.Percent]) + " %";
+                row[5] = ((double) this.GetOutput("MMExpAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
                 outputTable.Rows.Add(row);
             }
             this.OutputTable = outputTable;

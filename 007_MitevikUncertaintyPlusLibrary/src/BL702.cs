@@ -37,20 +37,20 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // Inputs
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Each);
-            AddInput("Inputs", "rhol", "Line density", 800, false, new UTDensity(), DensityUnits.kgpcum);
-            AddInput("Inputs", "rho_Pr", "Expanded absolute uncertainty of line density", 0.4, false, new UTDensity(), DensityUnits.kgpcum);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "rhol", "Line density", 800, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "rho_Pr", "Expanded absolute uncertainty of line density", 0.4, false, new UTDensity(), DensityUnits.Kgperm3);
 
             //Prover Uncertainty Parameters
-            AddInput("Prover Uncertainty Parameters", "Calref_Pr", "Calibration reference", 0.01, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Prover Uncertainty Parameters", "TP_corr_Pr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Prover Uncertainty Parameters", "drift_Pr", "Drift", 0.02, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Prover Uncertainty Parameters", "Comp_pr", "Computation", 0.001, true, new UTFactor(), FactorUnits.percent);
+            AddInput("Prover Uncertainty Parameters", "Calref_Pr", "Calibration reference", 0.01, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prover Uncertainty Parameters", "TP_corr_Pr", "T/P corrections", 0.02, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prover Uncertainty Parameters", "drift_Pr", "Drift", 0.02, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Prover Uncertainty Parameters", "Comp_pr", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
 
             //Prover Volume Calibration Data
-            AddInput("Prover Volume Calibration Data", "Prover_BV", "Prover Base Volume", 2.0, true, new UTVolume(), VolumeUnits.cum);
-            AddInput("Prover Volume Calibration Data", "Cal_runs_pr", "Calibration runs", 3, true, new UTScalar(), ScalarUnits.Each);
-            AddInput("Prover Volume Calibration Data", "RoR_Pr", "Range of results", 0.01, true, new UTFactor(), FactorUnits.percent);
+            AddInput("Prover Volume Calibration Data", "Prover_BV", "Prover Base Volume", 2.0, true, new UTVolume(), VolumeUnits.m3);
+            AddInput("Prover Volume Calibration Data", "Cal_runs_pr", "Calibration runs", 3, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Prover Volume Calibration Data", "RoR_Pr", "Range of results", 0.01, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitOutputs()
@@ -58,18 +58,18 @@ namespace Mitevik.UncertaintyPlus.Library
             // Outputs
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "Prover_BV", "Prover Base Volume", () => BlockCalculations()[6][0], true, new UTVolume(), VolumeUnits.cum),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_Pr_Volstd", "Absolute uncertainty in prover base volume", () => BlockCalculations()[6][1], true, new UTVolume(), VolumeUnits.cum),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_Pr_Vol", "Absolute uncertainty in prover base volume", () => BlockCalculations()[6][2], true, new UTVolume(), VolumeUnits.cum),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "U_Pr_Volprc", "Relative uncertainty in prover base volume", () => BlockCalculations()[6][3], true, new UTFactor(), FactorUnits.percent)
+                Value = AddOutput("Outputs", "Prover_BV", "Prover Base Volume", () => BlockCalculations()[6][0], true, new UTVolume(), VolumeUnits.m3),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_Pr_Volstd", "Absolute uncertainty in prover base volume", () => BlockCalculations()[6][1], true, new UTVolume(), VolumeUnits.m3),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_Pr_Vol", "Absolute uncertainty in prover base volume", () => BlockCalculations()[6][2], true, new UTVolume(), VolumeUnits.m3),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "U_Pr_Volprc", "Relative uncertainty in prover base volume", () => BlockCalculations()[6][3], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()   //Add more Output rows by making use of _outputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "Prover_Mass", "Prover Mass", () => BlockCalculations()[7][0], true, new UTMass(), MassUnits.kg),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_Pr_Massstd", "Absolute uncertainty in prover inferred mass", () => BlockCalculations()[7][1], true, new UTMass(), MassUnits.kg),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_Pr_Mass", "Absolute uncertainty in prover inferred mass", () => BlockCalculations()[7][2], true, new UTMass(), MassUnits.kg),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "U_Pr_Massprc", "Relative uncertainty in prover inferred mass", () => BlockCalculations()[7][3], true, new UTFactor(), FactorUnits.percent)
+                Value = AddOutput("Outputs", "Prover_Mass", "Prover Mass", () => BlockCalculations()[7][0], true, new UTMass(), MassUnits.Kg),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_Pr_Massstd", "Absolute uncertainty in prover inferred mass", () => BlockCalculations()[7][1], true, new UTMass(), MassUnits.Kg),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_Pr_Mass", "Absolute uncertainty in prover inferred mass", () => BlockCalculations()[7][2], true, new UTMass(), MassUnits.Kg),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "U_Pr_Massprc", "Relative uncertainty in prover inferred mass", () => BlockCalculations()[7][3], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -83,21 +83,21 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Calculation
 
-            double u_c = CommonFunctions.API_4_2(GetInput("RoR_Pr").InputUnit, (int)GetInput("Cal_runs_pr").InputUnit[ScalarUnits.Each], t95table, Dtable) * GetInput("Prover_BV").InputUnit[VolumeUnits.cum]; //API 4.2
+            double u_c = CommonFunctions.API_4_2(GetInput("RoR_Pr").InputUnit, (int)GetInput("Cal_runs_pr").InputUnit[ScalarUnits.Scalar], t95table, Dtable) * GetInput("Prover_BV").InputUnit[VolumeUnits.m3]; //API 4.2
 
             // Each Type B term is the input proportion times the base volume, so a 0.01 %
             // calibration reference on 2.0 m³ gives 0.0001 × 2.0 = 0.0002 m³.
-            double u_b = GetInput("Calref_Pr").InputUnit[FactorUnits.Proportion] * GetInput("Prover_BV").InputUnit[VolumeUnits.cum];  //Calibration reference
+            double u_b = GetInput("Calref_Pr").InputUnit[FactorUnits.Decimal] * GetInput("Prover_BV").InputUnit[VolumeUnits.m3];  //Calibration reference
 
-            double u_d = GetInput("TP_corr_Pr").InputUnit[FactorUnits.Proportion] * GetInput("Prover_BV").InputUnit[VolumeUnits.cum]; //T/P corrections
+            double u_d = GetInput("TP_corr_Pr").InputUnit[FactorUnits.Decimal] * GetInput("Prover_BV").InputUnit[VolumeUnits.m3]; //T/P corrections
 
-            double u_s = GetInput("drift_Pr").InputUnit[FactorUnits.Proportion] * GetInput("Prover_BV").InputUnit[VolumeUnits.cum]; //drift correction
+            double u_s = GetInput("drift_Pr").InputUnit[FactorUnits.Decimal] * GetInput("Prover_BV").InputUnit[VolumeUnits.m3]; //drift correction
 
-            double u_e = GetInput("Comp_pr").InputUnit[FactorUnits.Proportion] * GetInput("Prover_BV").InputUnit[VolumeUnits.cum]; //Computation
+            double u_e = GetInput("Comp_pr").InputUnit[FactorUnits.Decimal] * GetInput("Prover_BV").InputUnit[VolumeUnits.m3]; //Computation
 
             // Inferred mass is base volume times line density, for example 2.0 m³ × 800 kg/m³ =
             // 1600 kg.
-            double test = GetInput("Prover_BV").InputUnit[VolumeUnits.cum] * GetInput("rhol").InputUnit[DensityUnits.kgpcum];
+            double test = GetInput("Prover_BV").InputUnit[VolumeUnits.m3] * GetInput("rhol").InputUnit[DensityUnits.Kgperm3];
 
             double[] U_m = { u_b, u_c, u_d, u_s, u_e }; // values of uncertainty
             // Divisor order must match U_m: drift is treated as rectangular and uses √3, so 0.0004
@@ -107,7 +107,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] A_m = { 1, 1, 1, 1, 1 };  //values of sensitivity coefficient
 
             //Combine the uncertainties in volume
-            double[] result1 = CommonFunctions.Fun_Comb_Unc(U_m, C_m, A_m, GetInput("Prover_BV").InputUnit[VolumeUnits.cum], kfactor.InputUnit);
+            double[] result1 = CommonFunctions.Fun_Comb_Unc(U_m, C_m, A_m, GetInput("Prover_BV").InputUnit[VolumeUnits.m3], kfactor.InputUnit);
             // The result1 indices are read as [0] standard, [1] relative and [2] expanded, which
             // differs from the order they are returned in below.
             var U_Pr_Vol = result1[2];
@@ -119,11 +119,11 @@ namespace Mitevik.UncertaintyPlus.Library
             // The base-volume term is the standard uncertainty yet is divided by 2 again, as a
             // normal contribution. Its sensitivity is the line density, while density's
             // sensitivity is the volume, following m = V·ρ.
-            double[] U_mass = { GetInput("rho_Pr").InputUnit[DensityUnits.kgpcum], U_Pr_Volstd }; // values of uncertainty
+            double[] U_mass = { GetInput("rho_Pr").InputUnit[DensityUnits.Kgperm3], U_Pr_Volstd }; // values of uncertainty
             double[] C_mass = { 2.0, 2.0 }; // values of divisors
             // Each sensitivity coefficient is the partial derivative of the other factor, so 0.4
             // kg/m³ / 2 × 2.0 m³ gives 0.4 kg.
-            double[] A_mass = { GetInput("Prover_BV").InputUnit[VolumeUnits.cum], GetInput("rhol").InputUnit[DensityUnits.kgpcum] };  //values of sensitivity coefficient
+            double[] A_mass = { GetInput("Prover_BV").InputUnit[VolumeUnits.m3], GetInput("rhol").InputUnit[DensityUnits.Kgperm3] };  //values of sensitivity coefficient
 
             //Combine the uncertainties in mass
 
@@ -141,7 +141,7 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 U_m, C_m, A_m,
                 U_mass, C_mass, A_mass,
-            new double[] {  GetInput("Prover_BV").InputUnit[VolumeUnits.cum], U_Pr_Vol, U_Pr_Volstd, U_Pr_Volprc},
+            new double[] {  GetInput("Prover_BV").InputUnit[VolumeUnits.m3], U_Pr_Vol, U_Pr_Volstd, U_Pr_Volprc},
             new double[] {  test, U_Pr_Mass, U_Pr_Massstd, U_Pr_Massprc}
 
             };
@@ -158,8 +158,8 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable InputTable1 = CommonFunctions.CreateInputTableAndColumns();   //Create the datatable and add the columns
             DataTable InputTable2 = CommonFunctions.CreateInputTableAndColumns();   //Create the datatable and add the columns
 
-            string GetDensityUnits = " " + EnumHelper.GetDescription(DensityUnits.kgpcum);
-            string GetVolumeUnits = " " + EnumHelper.GetDescription(VolumeUnits.cum);
+            string GetDensityUnits = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
+            string GetVolumeUnits = " " + EnumHelper.GetDescription(VolumeUnits.m3);
 
             double[][] Results = BlockCalculations();
             double[] U_m = Results[0];
@@ -310,27 +310,27 @@ namespace Mitevik.UncertaintyPlus.Library
             // other column being dropped.
             OutputTable1.Columns.RemoveAt(2);
 
-            string GetVolumeUnits = " " + EnumHelper.GetDescription(VolumeUnits.cum);
-            string GetMassUnits = " " + EnumHelper.GetDescription(MassUnits.kg);
+            string GetVolumeUnits = " " + EnumHelper.GetDescription(VolumeUnits.m3);
+            string GetMassUnits = " " + EnumHelper.GetDescription(MassUnits.Kg);
 
             DataRow row = OutputTable1.NewRow();
             row[0] = "U(BV)";
             row[1] = "Prover Base Volume";
             // The standard percentage is shown as the expanded relative value / 2 with a fixed
             // divisor of 2, whatever kfactor is set to.
-            row[2] = ((double)GetOutput("U_Pr_Volprc").OutputUnit[FactorUnits.percent] / 2).ToString() + " %";
+            row[2] = ((double)GetOutput("U_Pr_Volprc").OutputUnit[FactorUnits.PerCent] / 2).ToString() + " %";
             row[3] = "Normal";
             row[4] = 2;
-            row[5] = ((double)GetOutput("U_Pr_Volprc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+            row[5] = ((double)GetOutput("U_Pr_Volprc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             OutputTable1.Rows.Add(row);
 
             DataRow row2 = OutputTable1.NewRow();
             row2[0] = "U(Mass)";
             row2[1] = "Prover Mass";
-            row2[2] = ((double)GetOutput("U_Pr_Massprc").OutputUnit[FactorUnits.percent] / 2).ToString() + " %";
+            row2[2] = ((double)GetOutput("U_Pr_Massprc").OutputUnit[FactorUnits.PerCent] / 2).ToString() + " %";
             row2[3] = "Normal";
             row2[4] = 2;
-            row2[5] = ((double)GetOutput("U_Pr_Massprc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+            row2[5] = ((double)GetOutput("U_Pr_Massprc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             OutputTable1.Rows.Add(row2);
 
 

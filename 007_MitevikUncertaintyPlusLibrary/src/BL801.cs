@@ -12,31 +12,31 @@ namespace Mitevik.UncertaintyPlus.Library
     public class BL801 : UncertaintyCalculation
     {
 
-        public Input U_qsstd = new Input("U_qsstd", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.LitrePerMinute);
-        public Input U_qs = new Input("U_qs", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.LitrePerMinute);
-        public Input U_qspc = new Input("U_qspc", 0, false, new UTScalar(), ScalarUnits.One);
+        public Input U_qsstd = new Input("U_qsstd", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.lpermin);
+        public Input U_qs = new Input("U_qs", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.lpermin);
+        public Input U_qspc = new Input("U_qspc", 0, false, new UTScalar(), ScalarUnits.Scalar);
 
-        public Input U_qevmasstd = new Input("U_qevmasstd", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-        public Input U_qemas = new Input("U_qemas", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-        public Input U_qemaspc = new Input("U_qemaspc", 0, false, new UTScalar(), ScalarUnits.One);
-        public Input U_qevolstd = new Input("U_qevolstd", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-        public Input U_qevol = new Input("U_qevol", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-        public Input U_qevolpc = new Input("U_qevolpc", 0, false, new UTScalar(), ScalarUnits.One);
-        public Input qevol = new Input("qevol", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-        public Input qemass = new Input("qemass", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-        public Input U_qmstd = new Input("U_qmstd", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_qm = new Input("U_qm", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_qmpc = new Input("U_qmpc", 0, false, new UTScalar(), ScalarUnits.One);
-        public Input U_cal = new Input("U_cal", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_calerr = new Input("U_calerr", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_d = new Input("U_d", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_inst = new Input("U_inst", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_props = new Input("U_props", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_fc = new Input("U_fc", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_adc = new Input("U_adc", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_acc = new Input("U_acc", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input U_rep = new Input("U_rep", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute);
-        public Input qs = new Input("qs", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.LitrePerMinute);
+        public Input U_qevmasstd = new Input("U_qevmasstd", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+        public Input U_qemas = new Input("U_qemas", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+        public Input U_qemaspc = new Input("U_qemaspc", 0, false, new UTScalar(), ScalarUnits.Scalar);
+        public Input U_qevolstd = new Input("U_qevolstd", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+        public Input U_qevol = new Input("U_qevol", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+        public Input U_qevolpc = new Input("U_qevolpc", 0, false, new UTScalar(), ScalarUnits.Scalar);
+        public Input qevol = new Input("qevol", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+        public Input qemass = new Input("qemass", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+        public Input U_qmstd = new Input("U_qmstd", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_qm = new Input("U_qm", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_qmpc = new Input("U_qmpc", 0, false, new UTScalar(), ScalarUnits.Scalar);
+        public Input U_cal = new Input("U_cal", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_calerr = new Input("U_calerr", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_d = new Input("U_d", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_inst = new Input("U_inst", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_props = new Input("U_props", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_fc = new Input("U_fc", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_adc = new Input("U_adc", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_acc = new Input("U_acc", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input U_rep = new Input("U_rep", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPermin);
+        public Input qs = new Input("qs", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.lpermin);
 
         private OptionGroup MeterOutput;
         private OptionGroup ManufacturerOptions;
@@ -101,24 +101,24 @@ namespace Mitevik.UncertaintyPlus.Library
         private Input Pcal;
         private Input pressureInput;
         private Input temperatureInput;
-        private Input qm_max = new Input("qm_max", 0, true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-        private Input qm = new Input("qm_max", 0, true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-        private Input Rep = new Input("Rep", 0, true, new UTFactor(), FactorUnits.Percent);
-        private Input D = new Input("D", 0, true, new UTLength(), LengthUnits.Millimeter);
-        private Input p = new Input("p", 0, true, new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
-        private Input Acc_re = new Input("Acc_rep", 0, true, new UTFactor(), FactorUnits.Percent);
-        private Input Acc_sp = new Input("Acc_sp", 0, true, new UTFactor(), FactorUnits.Percent);
-        private Input P_eff = new Input("P_eff", 0, true, new UTPerPressure(), PerPressureUnits.PercentPerBar);
-        private Input T_eff = new Input("T_eff", 0, true, new UTPerTemperature(), PerTemperatureUnits.PercentPerDegCelsius);
-        private Input calref = new Input("calref", 0, true, new UTScalar(), ScalarUnits.One);
-        private Input calerr = new Input("calerr", 0, true, new UTScalar(), ScalarUnits.One);
-        private Input Drift = new Input("Drift", 0, true, new UTScalar(), ScalarUnits.One);
-        private Input inst = new Input("inst", 0, true, new UTScalar(), ScalarUnits.One);
-        private Input props = new Input("props", 0, true, new UTScalar(), ScalarUnits.One);
-        private Input Ufc = new Input("Ufc", 0, true, new UTScalar(), ScalarUnits.One);
-        private Input Uadc = new Input("Uadc", 0, true, new UTScalar(), ScalarUnits.One);
-        private Input ps = new Input("ps", 0, true, new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
-        private Input U_ps = new Input("U_ps", 0, true, new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
+        private Input qm_max = new Input("qm_max", 0, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+        private Input qm = new Input("qm_max", 0, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+        private Input Rep = new Input("Rep", 0, true, new UTFactor(), FactorUnits.PerCent);
+        private Input D = new Input("D", 0, true, new UTLength(), LengthUnits.mm);
+        private Input p = new Input("p", 0, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
+        private Input Acc_re = new Input("Acc_rep", 0, true, new UTFactor(), FactorUnits.PerCent);
+        private Input Acc_sp = new Input("Acc_sp", 0, true, new UTFactor(), FactorUnits.PerCent);
+        private Input P_eff = new Input("P_eff", 0, true, new UTPerPressure(), PerPressureUnits.percentBar);
+        private Input T_eff = new Input("T_eff", 0, true, new UTPerTemperature(), PerTemperatureUnits.PerCentCelcius);
+        private Input calref = new Input("calref", 0, true, new UTScalar(), ScalarUnits.Scalar);
+        private Input calerr = new Input("calerr", 0, true, new UTScalar(), ScalarUnits.Scalar);
+        private Input Drift = new Input("Drift", 0, true, new UTScalar(), ScalarUnits.Scalar);
+        private Input inst = new Input("inst", 0, true, new UTScalar(), ScalarUnits.Scalar);
+        private Input props = new Input("props", 0, true, new UTScalar(), ScalarUnits.Scalar);
+        private Input Ufc = new Input("Ufc", 0, true, new UTScalar(), ScalarUnits.Scalar);
+        private Input Uadc = new Input("Uadc", 0, true, new UTScalar(), ScalarUnits.Scalar);
+        private Input ps = new Input("ps", 0, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
+        private Input U_ps = new Input("U_ps", 0, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
                        
        
 
@@ -597,44 +597,44 @@ namespace Mitevik.UncertaintyPlus.Library
             #region Inputs
             //---- basic inputs ------
 
-            qm = AddInput("Inputs", "qm", "Mass flow rate", 5, true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            Tcal = AddInput("Inputs", "Tcal", "Calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.DegCelsius);
-            Pcal = AddInput("Inputs", "Pcal", "Calibration pressure", 1.0, true, new UTPressureU(), PressureUUnits.TechBar);
+            qm = AddInput("Inputs", "qm", "Mass flow rate", 5, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            Tcal = AddInput("Inputs", "Tcal", "Calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            Pcal = AddInput("Inputs", "Pcal", "Calibration pressure", 1.0, true, new UTPressureU(), PressureUUnits.bar);
 
 
 
-            calref = AddInput("Inputs", "calref", "Calibration reference uncertainty", 0.5, true, new UTFactor(), FactorUnits.Percent);
-            calerr = AddInput("Inputs", "calerr", "Uncorrected calibration errors", 0.5, true, new UTFactor(), FactorUnits.Percent);
-            Drift = AddInput("Inputs", "Drift", "Drift", 0.5, true, new UTFactor(), FactorUnits.Percent);
-            inst = AddInput("Inputs", "inst", "Installation effects", 1, true, new UTFactor(), FactorUnits.Percent);
-            props = AddInput("Inputs", "props", "Process effects", 1, true, new UTFactor(), FactorUnits.Percent);
-            Ufc = AddInput("Inputs", "Ufc", "Computation ", 0.001, true, new UTFactor(), FactorUnits.Percent);
-            ps = AddInput("Inputs", "ps", "Standard density", 0.841482491682814, true, new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
-            U_ps = AddInput("Inputs", "U_ps", "Uncertainty in standard density", 0.05, true, new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
-            U_CVv = AddInput("Inputs", "U_CVv", "volumetric calorific uncertainty", 43.2699286, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulePerStandardCubicMeter);
-            U_CVm = AddInput("Inputs", "U_CVm", "mass calorific uncertainty", 51.4163181385905, false, new UTEnergyPerMass(), EnergyPerMassUnits.MegaJoulePerKilogram);
-            U_temp = AddInput("Inputs", "U_temp", "from B003", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.DegCelsius);
-            U_press = AddInput("Inputs", "U_press", "from B001", 0, false, new UTPressureU(), PressureUUnits.TechBar);
-            qm_max = AddInput("Inputs", "qm_max", "Maximum mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
-            D = AddInput("Inputs", "D", "Meter diameter", 100, false, new UTLength(), LengthUnits.Millimeter);
-            p = AddInput("Inputs", "p", "Line Density", 20, false, new UTMassPerVolume(), MassPerVolumeUnits.KilogramPerCubicMeter);
-            Uadc = AddInput("Inputs", "Uadc", "Analogue input", 0.01, false, new UTFactor(), FactorUnits.Percent);
-            Rep = AddInput("Inputs", "Rep", "Repeatability ", 0.2, false, new UTFactor(), FactorUnits.Percent);
-            Acc_re = AddInput("Inputs", "Acc_rep", "Accuracy (% of Reading) ", 1, false, new UTFactor(), FactorUnits.Percent);
-            Acc_sp = AddInput("Inputs", "Acc_sp", "Accuracy (% of Span) ", 0.5, false, new UTFactor(), FactorUnits.Percent);
-            P_eff = AddInput("Inputs", "P_eff", "Pressure effect ", 0.01, false, new UTPerPressure(), PerPressureUnits.PercentPerBar);
-            T_eff = AddInput("Inputs", "T_eff", "Temperature effect ", 0.1, false, new UTPerTemperature(), PerTemperatureUnits.PercentPerDegCelsius);
+            calref = AddInput("Inputs", "calref", "Calibration reference uncertainty", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            calerr = AddInput("Inputs", "calerr", "Uncorrected calibration errors", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            Drift = AddInput("Inputs", "Drift", "Drift", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            inst = AddInput("Inputs", "inst", "Installation effects", 1, true, new UTFactor(), FactorUnits.PerCent);
+            props = AddInput("Inputs", "props", "Process effects", 1, true, new UTFactor(), FactorUnits.PerCent);
+            Ufc = AddInput("Inputs", "Ufc", "Computation ", 0.001, true, new UTFactor(), FactorUnits.PerCent);
+            ps = AddInput("Inputs", "ps", "Standard density", 0.841482491682814, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
+            U_ps = AddInput("Inputs", "U_ps", "Uncertainty in standard density", 0.05, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
+            U_CVv = AddInput("Inputs", "U_CVv", "volumetric calorific uncertainty", 43.2699286, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            U_CVm = AddInput("Inputs", "U_CVm", "mass calorific uncertainty", 51.4163181385905, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            U_temp = AddInput("Inputs", "U_temp", "from B003", 0, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            U_press = AddInput("Inputs", "U_press", "from B001", 0, false, new UTPressureU(), PressureUUnits.bar);
+            qm_max = AddInput("Inputs", "qm_max", "Maximum mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            D = AddInput("Inputs", "D", "Meter diameter", 100, false, new UTLength(), LengthUnits.mm);
+            p = AddInput("Inputs", "p", "Line Density", 20, false, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
+            Uadc = AddInput("Inputs", "Uadc", "Analogue input", 0.01, false, new UTFactor(), FactorUnits.PerCent);
+            Rep = AddInput("Inputs", "Rep", "Repeatability ", 0.2, false, new UTFactor(), FactorUnits.PerCent);
+            Acc_re = AddInput("Inputs", "Acc_rep", "Accuracy (% of Reading) ", 1, false, new UTFactor(), FactorUnits.PerCent);
+            Acc_sp = AddInput("Inputs", "Acc_sp", "Accuracy (% of Span) ", 0.5, false, new UTFactor(), FactorUnits.PerCent);
+            P_eff = AddInput("Inputs", "P_eff", "Pressure effect ", 0.01, false, new UTPerPressure(), PerPressureUnits.percentBar);
+            T_eff = AddInput("Inputs", "T_eff", "Temperature effect ", 0.1, false, new UTPerTemperature(), PerTemperatureUnits.PerCentCelcius);
 
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.One);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
             kfactor.Description = "** Will come from Input/Output block **";
-            pressureInput = AddInput("Inputs", "Pressure", 0, true, new UTPressureU(), PressureUUnits.TechBar);
+            pressureInput = AddInput("Inputs", "Pressure", 0, true, new UTPressureU(), PressureUUnits.bar);
             pressureInput.Description = "** Will come from Input/Output block **";
-            temperatureInput = AddInput("Inputs", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.DegCelsius);
+            temperatureInput = AddInput("Inputs", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "** Will come from Input/Output block **";
-            AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegaJoulePerStandardCubicMeter).Description = "** Will come from CV block **";
-            AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MegaJoulePerKilogram).Description = "** Will come from CV block **";
-            AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MegaJoulePerStandardCubicMeter).Description = "** Will come from CV block **";
-            AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MegaJoulePerKilogram).Description = "** Will come from CV block **";
+            AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3).Description = "** Will come from CV block **";
+            AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg).Description = "** Will come from CV block **";
+            AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3).Description = "** Will come from CV block **";
+            AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg).Description = "** Will come from CV block **";
             #endregion
         }
 
@@ -653,31 +653,31 @@ namespace Mitevik.UncertaintyPlus.Library
             // outputs recalculates sixteen times, and each run rewrites the U_ fields.
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "VolFlowRate", "Energy", () => BlockCalculations()[0][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Energy", () => BlockCalculations()[0][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Energy", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "VolFlowRate", "Energy", () => BlockCalculations()[0][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Energy", () => BlockCalculations()[0][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Energy", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardLitrePerMinute),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardLitrePerMinute),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardLitrePerMinute),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "StdFlowRate", "Standard volume", () => BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.lpermin),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.lpermin),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.lpermin),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[3][3], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[3][2], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[3][0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerMinute),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[3][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPermin),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[3][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPermin),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[3][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPermin),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent)
             });
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[2][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => BlockCalculations()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.kW),
-                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percent)
+                Value = AddOutput("Outputs", "EnergyFlowRate", "Energy", () => BlockCalculations()[2][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[2][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => BlockCalculations()[2][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers),
+                RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
         }
@@ -790,7 +790,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // exceeds the entered maximum. The calculation still runs.
             if (qm_max.IsActive)
             {
-                if (qm.InputUnit[MassPerTimeUnits.KilogramPerSecond] > qm_max.InputUnit[MassPerTimeUnits.KilogramPerSecond])
+                if (qm.InputUnit[MassPerTimeUnits.KgPers] > qm_max.InputUnit[MassPerTimeUnits.KgPers])
                 {
                     qm_max.AddWarning(WarningType.ValueMayBeTooHigh);
                 }
@@ -837,7 +837,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 case "4800":
                     // A zero flow would divide by zero, so the scaled figures are set to infinity
                     // explicitly.
-                    if (qm.InputUnit[MassPerTimeUnits.KilogramPerSecond] == 0)
+                    if (qm.InputUnit[MassPerTimeUnits.KgPers] == 0)
                     {
                         inuse.Rep.Value = double.PositiveInfinity;
                         inuse.T_eff.Value = double.PositiveInfinity;
@@ -847,8 +847,8 @@ namespace Mitevik.UncertaintyPlus.Library
                         // Repeatability and the temperature coefficient are rescaled from full
                         // scale to reading by the ratio qm_max/qm. For example, 0.15 % with qm_max
                         // 10 and qm 5 becomes 0.3 %.
-                        inuse.Rep.Value = inuse.Rep.Value * (qm_max.InputUnit[MassPerTimeUnits.KilogramPerSecond] / qm.InputUnit[MassPerTimeUnits.KilogramPerSecond]);
-                        inuse.T_eff.Value = inuse.T_eff.Value * (qm_max.InputUnit[MassPerTimeUnits.KilogramPerSecond] / qm.InputUnit[MassPerTimeUnits.KilogramPerSecond]);
+                        inuse.Rep.Value = inuse.Rep.Value * (qm_max.InputUnit[MassPerTimeUnits.KgPers] / qm.InputUnit[MassPerTimeUnits.KgPers]);
+                        inuse.T_eff.Value = inuse.T_eff.Value * (qm_max.InputUnit[MassPerTimeUnits.KgPers] / qm.InputUnit[MassPerTimeUnits.KgPers]);
 
                     }
 
@@ -887,15 +887,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 case "ABB":
                     // Accuracy adds a reading term and a span term. For example, with 1.8 % of 300
                     // kg/min plus 0.1 % of 9600 kg/min, the result is 5.4 + 9.6 = 15 kg/min.
-                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (inuse.AccSpan.InputUnit[FactorUnits.Percent] / g * inuse.QMax.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
-                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PercentPerDegCelsius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin]) + (inuse.AccSpan.InputUnit[FactorUnits.PerCent] / g * inuse.QMax.InputUnit[MassPerTimeUnits.KgPermin]);
+                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin];
+                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PerCentCelcius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KgPermin];
                     B = 100;
                     break;
                 case "Brooks":
                     // Brooks depends on both the entered maximum and the reading, so a zero in
                     // either sets every model-specific component to infinity.
-                    if ((qm_max.InputUnit[MassPerTimeUnits.KilogramPerMinute] == 0) || (qm.InputUnit[MassPerTimeUnits.KilogramPerMinute] == 0))
+                    if ((qm_max.InputUnit[MassPerTimeUnits.KgPermin] == 0) || (qm.InputUnit[MassPerTimeUnits.KgPermin] == 0))
                     {
                         U_acc.Value = double.PositiveInfinity;
                         U_rep.Value = double.PositiveInfinity;
@@ -903,22 +903,22 @@ namespace Mitevik.UncertaintyPlus.Library
                     }
                     else
                     {
-                        U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (inuse.AccSpan.InputUnit[FactorUnits.Percent] / g * qm_max.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
-                        U_rep.Value = inuse.Rep.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-                        U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PercentPerDegCelsius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                        U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin]) + (inuse.AccSpan.InputUnit[FactorUnits.PerCent] / g * qm_max.InputUnit[MassPerTimeUnits.KgPermin]);
+                        U_rep.Value = inuse.Rep.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin];
+                        U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PerCentCelcius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KgPermin];
                     }
                     break;
                 case "FCI":
                     // FCI uses the entered qm_max for the span term, whereas ABB, Bronkhorst and
                     // FoxThermal use the table QMax.
-                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (inuse.AccSpan.InputUnit[FactorUnits.Percent] / g * qm_max.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
-                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PercentPerDegCelsius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin]) + (inuse.AccSpan.InputUnit[FactorUnits.PerCent] / g * qm_max.InputUnit[MassPerTimeUnits.KgPermin]);
+                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin];
+                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PerCentCelcius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KgPermin];
                     // The SR2X calibration caps the accuracy component at 5 % of reading. For
                     // example, at 300 kg/min any U_acc above 15 kg/min is replaced by 15.
                     if (range == "SR2X")
                     {
-                        double Min_SR2X_accuracy = 0.05 * (double)qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                        double Min_SR2X_accuracy = 0.05 * (double)qm.InputUnit[MassPerTimeUnits.KgPermin];
                         if (Min_SR2X_accuracy < U_acc.Value)
                         {
                             U_acc.Value = Min_SR2X_accuracy;
@@ -927,57 +927,57 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     break;
                 case "Magnetrol":
-                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (inuse.AccSpan.InputUnit[FactorUnits.Percent] / g * qm_max.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
-                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PercentPerDegCelsius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin]) + (inuse.AccSpan.InputUnit[FactorUnits.PerCent] / g * qm_max.InputUnit[MassPerTimeUnits.KgPermin]);
+                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin];
+                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PerCentCelcius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KgPermin];
                     break;
                 case "Bronkhorst":
-                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (inuse.AccSpan.InputUnit[FactorUnits.Percent] / g * inuse.QMax.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
-                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin]) + (inuse.AccSpan.InputUnit[FactorUnits.PerCent] / g * inuse.QMax.InputUnit[MassPerTimeUnits.KgPermin]);
+                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin];
                     switch (model)
                     {
                         case "Inflow":
                             // In-Flow and Ex-Flow use a fixed 0.05 %/°C applied to both full scale
                             // and reading. Other Bronkhorst models use 0.1 %/°C of full scale
                             // only. The table temperature coefficient is not used here.
-                            U_temp.Value = (0.05 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * inuse.QMax.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (0.05 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
+                            U_temp.Value = (0.05 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * inuse.QMax.InputUnit[MassPerTimeUnits.KgPermin]) + (0.05 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KgPermin]);
                             break;
                         case "Exflow":
-                            U_temp.Value = (0.05 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * inuse.QMax.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (0.05 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
+                            U_temp.Value = (0.05 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * inuse.QMax.InputUnit[MassPerTimeUnits.KgPermin]) + (0.05 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KgPermin]);
                             break;
                         default:
-                            U_temp.Value = 0.1 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * inuse.QMax.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                            U_temp.Value = 0.1 / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * inuse.QMax.InputUnit[MassPerTimeUnits.KgPermin];
                             break;
                     }
 
 
                     break;
                 case "FoxThermal":
-                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (inuse.AccSpan.InputUnit[FactorUnits.Percent] / g * inuse.QMax.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
+                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin]) + (inuse.AccSpan.InputUnit[FactorUnits.PerCent] / g * inuse.QMax.InputUnit[MassPerTimeUnits.KgPermin]);
                     // FoxThermal repeatability is taken as a percentage of full scale QMax rather
                     // than of the reading.
-                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.Percent] / g * inuse.QMax.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PercentPerDegCelsius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.PerCent] / g * inuse.QMax.InputUnit[MassPerTimeUnits.KgPermin];
+                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PerCentCelcius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KgPermin];
                     break;
                 default:
-                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]) + (inuse.AccSpan.InputUnit[FactorUnits.Percent] / g * qm_max.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
-                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.Percent] / g * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PercentPerDegCelsius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+                    U_acc.Value = (inuse.AccRead.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin]) + (inuse.AccSpan.InputUnit[FactorUnits.PerCent] / g * qm_max.InputUnit[MassPerTimeUnits.KgPermin]);
+                    U_rep.Value = inuse.Rep.InputUnit[FactorUnits.PerCent] / g * qm.InputUnit[MassPerTimeUnits.KgPermin];
+                    U_temp.Value = inuse.T_eff.InputUnit[PerTemperatureUnits.PerCentCelcius] / g * (temperatureInput.InputUnit[TemperatureUnits.Kelvin] - Tcal.InputUnit[TemperatureUnits.Kelvin]) * qm.InputUnit[MassPerTimeUnits.KgPermin];
                     B = 100;
                     break;
             }
             // The pressure effect is computed after the switch for every manufacturer, using the
             // table or manual coefficient and the gauge difference from the calibration pressure.
-            U_press.Value = inuse.P_eff.InputUnit[PerPressureUnits.PercentPerBar] / B * (pressureInput.InputUnit[PressureUUnits.TechBar] - Pcal.InputUnit[PressureUUnits.TechBar]) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+            U_press.Value = inuse.P_eff.InputUnit[PerPressureUnits.percentBar] / B * (pressureInput.InputUnit[PressureUUnits.bar] - Pcal.InputUnit[PressureUUnits.bar]) * qm.InputUnit[MassPerTimeUnits.KgPermin];
             // The remaining components are plain percentages of the reading. For example, 0.5 % of
             // 300 kg/min gives 1.5 kg/min.
-            U_cal.Value = (calref.InputUnit[FactorUnits.Percent] / 100) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-            U_calerr.Value = (calerr.InputUnit[FactorUnits.Percent] / 100) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-            U_d.Value = Drift.InputUnit[FactorUnits.Percent] / 100 * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-            U_inst.Value = inst.InputUnit[FactorUnits.Percent] / 100 * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-            U_props.Value = props.InputUnit[FactorUnits.Percent] / 100 * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-            U_fc.Value = (Ufc.InputUnit[FactorUnits.Percent] / 100) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-            U_adc.Value = (Uadc.InputUnit[FactorUnits.Percent] / 100) * qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
+            U_cal.Value = (calref.InputUnit[FactorUnits.PerCent] / 100) * qm.InputUnit[MassPerTimeUnits.KgPermin];
+            U_calerr.Value = (calerr.InputUnit[FactorUnits.PerCent] / 100) * qm.InputUnit[MassPerTimeUnits.KgPermin];
+            U_d.Value = Drift.InputUnit[FactorUnits.PerCent] / 100 * qm.InputUnit[MassPerTimeUnits.KgPermin];
+            U_inst.Value = inst.InputUnit[FactorUnits.PerCent] / 100 * qm.InputUnit[MassPerTimeUnits.KgPermin];
+            U_props.Value = props.InputUnit[FactorUnits.PerCent] / 100 * qm.InputUnit[MassPerTimeUnits.KgPermin];
+            U_fc.Value = (Ufc.InputUnit[FactorUnits.PerCent] / 100) * qm.InputUnit[MassPerTimeUnits.KgPermin];
+            U_adc.Value = (Uadc.InputUnit[FactorUnits.PerCent] / 100) * qm.InputUnit[MassPerTimeUnits.KgPermin];
             #endregion calculations work through the lists and create result functions
 
 
@@ -991,10 +991,10 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The array order must match the row order in UpdateInputTable: accuracy,
                 // repeatability, temperature, pressure, calibration reference, calibration errors,
                 // drift, installation, process, computation, and then ADC.
-                mUnc = new double[] { U_acc.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_rep.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_temp.InputUnit[TemperatureDifferenceUnits.Kelvin],
-                        U_press.InputUnit[PressureUUnits.TechBar], U_cal.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_calerr.InputUnit[MassPerTimeUnits.KilogramPerMinute],
-                        U_d.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_inst.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_props.InputUnit[MassPerTimeUnits.KilogramPerMinute]
-                        , U_fc.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_adc.InputUnit[MassPerTimeUnits.KilogramPerMinute] };
+                mUnc = new double[] { U_acc.InputUnit[MassPerTimeUnits.KgPermin], U_rep.InputUnit[MassPerTimeUnits.KgPermin], U_temp.InputUnit[TemperatureDifferenceUnits.Kelvin],
+                        U_press.InputUnit[PressureUUnits.bar], U_cal.InputUnit[MassPerTimeUnits.KgPermin], U_calerr.InputUnit[MassPerTimeUnits.KgPermin],
+                        U_d.InputUnit[MassPerTimeUnits.KgPermin], U_inst.InputUnit[MassPerTimeUnits.KgPermin], U_props.InputUnit[MassPerTimeUnits.KgPermin]
+                        , U_fc.InputUnit[MassPerTimeUnits.KgPermin], U_adc.InputUnit[MassPerTimeUnits.KgPermin] };
 
                 // A divisor of 2 is used for the normal components and √3 for the rectangular
                 // ones. For example, 1.5 / 1.732 ≈ 0.866. This array must stay the same length as
@@ -1004,10 +1004,10 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                mUnc = new double[] { U_acc.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_rep.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_temp.InputUnit[TemperatureDifferenceUnits.Kelvin],
-                        U_press.InputUnit[PressureUUnits.TechBar], U_cal.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_calerr.InputUnit[MassPerTimeUnits.KilogramPerMinute],
-                        U_d.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_inst.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_props.InputUnit[MassPerTimeUnits.KilogramPerMinute]
-                        , U_fc.InputUnit[MassPerTimeUnits.KilogramPerMinute] };
+                mUnc = new double[] { U_acc.InputUnit[MassPerTimeUnits.KgPermin], U_rep.InputUnit[MassPerTimeUnits.KgPermin], U_temp.InputUnit[TemperatureDifferenceUnits.Kelvin],
+                        U_press.InputUnit[PressureUUnits.bar], U_cal.InputUnit[MassPerTimeUnits.KgPermin], U_calerr.InputUnit[MassPerTimeUnits.KgPermin],
+                        U_d.InputUnit[MassPerTimeUnits.KgPermin], U_inst.InputUnit[MassPerTimeUnits.KgPermin], U_props.InputUnit[MassPerTimeUnits.KgPermin]
+                        , U_fc.InputUnit[MassPerTimeUnits.KgPermin] };
 
                 PDDiv = new double[] { 2, 2, 2, 2, 2, Math.Sqrt(3), Math.Sqrt(3), Math.Sqrt(3), Math.Sqrt(3), Math.Sqrt(3) };
                 c = new double[] { 1, 1, 1, 1, 1, 1, 1, 1, 1, 1 };
@@ -1015,11 +1015,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Result is ordered expanded absolute, relative, standard absolute. The assignments
             // below and the output rows follow that order.
-            Result = Func_Comb_Unc(kfactor.Value, mUnc, PDDiv, c, qm.InputUnit[MassPerTimeUnits.KilogramPerMinute]);
+            Result = Func_Comb_Unc(kfactor.Value, mUnc, PDDiv, c, qm.InputUnit[MassPerTimeUnits.KgPermin]);
             // # ---------- assigned to outputs -----------
-            this.U_qmstd.Units = MassPerTimeUnits.KilogramPerMinute;
-            this.U_qm.Units = MassPerTimeUnits.KilogramPerMinute;
-            this.U_qmpc.Units = ScalarUnits.One;
+            this.U_qmstd.Units = MassPerTimeUnits.KgPermin;
+            this.U_qm.Units = MassPerTimeUnits.KgPermin;
+            this.U_qmpc.Units = ScalarUnits.Scalar;
             this.U_qmstd.Value = Result[2];
             this.U_qm.Value = Result[0];
             this.U_qmpc.Value = Result[1];
@@ -1029,38 +1029,38 @@ namespace Mitevik.UncertaintyPlus.Library
             //#second calculation (qs) starts here
 
 
-            qs.Units = VolumePerTimeUnits.LitrePerMinute;
+            qs.Units = VolumePerTimeUnits.lpermin;
             // Standard volume flow is mass flow divided by standard density. For example, 300
             // kg/min / 0.8415 kg/m³ ≈ 356.5.
-            qs.Value = qm.InputUnit[MassPerTimeUnits.KilogramPerMinute] / ps.InputUnit[MassPerVolumeUnits.KilogramPerCubicMeter];
+            qs.Value = qm.InputUnit[MassPerTimeUnits.KgPermin] / ps.InputUnit[MassPerVolumeUnits.Kgperm3];
 
             double[] Resultqs;
-            double[] mUncqs = { U_qm.InputUnit[MassPerTimeUnits.KilogramPerMinute], U_ps.InputUnit[MassPerVolumeUnits.KilogramPerCubicMeter] };
+            double[] mUncqs = { U_qm.InputUnit[MassPerTimeUnits.KgPermin], U_ps.InputUnit[MassPerVolumeUnits.Kgperm3] };
             double[] PDCoefqs = { 2, 2 };
             // The sensitivities are ∂qs/∂qm = 1/ps and the magnitude of ∂qs/∂ps = qm/ps². For
             // example, with qm 300 and ps 0.8415 they are about 1.19 and 423.7.
-            double[] Sensqs = Sens_qs(qm.InputUnit[MassPerTimeUnits.KilogramPerMinute], ps.InputUnit[MassPerVolumeUnits.KilogramPerCubicMeter]);
-            Resultqs = Func_Comb_Unc(kfactor.Value, mUncqs, PDCoefqs, Sensqs, qs.InputUnit[VolumePerTimeUnits.LitrePerMinute]);
+            double[] Sensqs = Sens_qs(qm.InputUnit[MassPerTimeUnits.KgPermin], ps.InputUnit[MassPerVolumeUnits.Kgperm3]);
+            Resultqs = Func_Comb_Unc(kfactor.Value, mUncqs, PDCoefqs, Sensqs, qs.InputUnit[VolumePerTimeUnits.lpermin]);
 
             // # ---------- assigned to outputs -----------
-            this.U_qsstd.Units = VolumePerTimeUnits.LitrePerMinute;
-            this.U_qs.Units = VolumePerTimeUnits.LitrePerMinute;
-            this.U_qspc.Units = ScalarUnits.One;
+            this.U_qsstd.Units = VolumePerTimeUnits.lpermin;
+            this.U_qs.Units = VolumePerTimeUnits.lpermin;
+            this.U_qspc.Units = ScalarUnits.Scalar;
             this.U_qsstd.Value = Resultqs[2];
             this.U_qs.Value = Resultqs[0];
             this.U_qspc.Value = Resultqs[1];
 
 
             //#third calculation (qe(m), qemass) starts here
-            this.U_qevmasstd.Units = EnergyPerTimeUnits.kW;
-            this.U_qemas.Units = EnergyPerTimeUnits.kW;
-            this.U_qemaspc.Units = ScalarUnits.One;
-            this.U_qevolstd.Units = EnergyPerTimeUnits.kW;
-            this.U_qemaspc.Units = ScalarUnits.One;
-            this.U_qevol.Units = EnergyPerTimeUnits.kW;
-            this.U_qevolpc.Units = ScalarUnits.One;
-            this.qevol.Units = EnergyPerTimeUnits.kW;
-            this.qemass.Units = EnergyPerTimeUnits.kW;
+            this.U_qevmasstd.Units = EnergyPerTimeUnits.KJpers;
+            this.U_qemas.Units = EnergyPerTimeUnits.KJpers;
+            this.U_qemaspc.Units = ScalarUnits.Scalar;
+            this.U_qevolstd.Units = EnergyPerTimeUnits.KJpers;
+            this.U_qemaspc.Units = ScalarUnits.Scalar;
+            this.U_qevol.Units = EnergyPerTimeUnits.KJpers;
+            this.U_qevolpc.Units = ScalarUnits.Scalar;
+            this.qevol.Units = EnergyPerTimeUnits.KJpers;
+            this.qemass.Units = EnergyPerTimeUnits.KJpers;
             // Every energy array and result is reset here, so the branch that is not chosen
             // reports zeros rather than figures from an earlier call.
             double[] UqevSEmtpy = { 0, 0 };
@@ -1081,20 +1081,20 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] Resultqevmass, Resultqevol;
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true)
             {
-                qevol.Value = qs.Value * GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MegaJoulePerStandardCubicMeter];
+                qevol.Value = qs.Value * GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3];
                 // In the volume branch this array holds the divisors, both 2, despite its name.
                 // The array declared above it holds the component uncertainties.
                 UqevmSEmtpy = new double[] { 2, 2 };
                 UqevSEmtpy[0] = U_qs.Value;
-                UqevSEmtpy[1] = U_CVv.InputUnit[EnergyPerVolumeUnits.MegaJoulePerStandardCubicMeter];
+                UqevSEmtpy[1] = U_CVv.InputUnit[EnergyPerVolumeUnits.MJperm3];
 
-                SensVSEm = Sens_qe(qs.InputUnit[VolumePerTimeUnits.LitrePerMinute], GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MegaJoulePerStandardCubicMeter]);
+                SensVSEm = Sens_qe(qs.InputUnit[VolumePerTimeUnits.lpermin], GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3]);
 
                 // The combined uncertainty is computed only when the energy value is a number.
                 // Otherwise the zeroed results set above are kept.
-                if (!double.IsNaN(qevol.InputUnit[EnergyPerTimeUnits.kW]))
+                if (!double.IsNaN(qevol.InputUnit[EnergyPerTimeUnits.KJpers]))
                 {
-                    Resultqevol = Func_Comb_Unc(kfactor.Value, UqevSEmtpy, UqevmSEmtpy, SensVSEm, (double)qevol.InputUnit[EnergyPerTimeUnits.kW]);
+                    Resultqevol = Func_Comb_Unc(kfactor.Value, UqevSEmtpy, UqevmSEmtpy, SensVSEm, (double)qevol.InputUnit[EnergyPerTimeUnits.KJpers]);
                     this.U_qevolstd.Value = Resultqevol[2];
                     this.U_qevol.Value = Resultqevol[0];
                     this.U_qevolpc.Value = Resultqevol[1];
@@ -1104,13 +1104,13 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 // The mass-based energy flow is mass flow times the mass calorific value, with the
                 // divisors set to 2 for both components.
-                qemass.Value = qm.InputUnit[MassPerTimeUnits.KilogramPerMinute] * GetInput("CVmass").InputUnit[EnergyPerMassUnits.MegaJoulePerKilogram];
+                qemass.Value = qm.InputUnit[MassPerTimeUnits.KgPermin] * GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg];
                 UqemDiv = new double[] { 2, 2 };
-                UqemSE[0] = U_qm.InputUnit[MassPerTimeUnits.KilogramPerMinute];
-                UqemSE[1] = U_CVm.InputUnit[EnergyPerMassUnits.MegaJoulePerKilogram];
+                UqemSE[0] = U_qm.InputUnit[MassPerTimeUnits.KgPermin];
+                UqemSE[1] = U_CVm.InputUnit[EnergyPerMassUnits.MJperKg];
 
-                SensVSE = Sens_qe(qm.InputUnit[MassPerTimeUnits.KilogramPerMinute], GetInput("CVmass").InputUnit[EnergyPerMassUnits.MegaJoulePerKilogram]);
-                Resultqevmass = Func_Comb_Unc(kfactor.Value, UqemSE, UqemDiv, SensVSE, (double)qemass.InputUnit[EnergyPerTimeUnits.kW]);
+                SensVSE = Sens_qe(qm.InputUnit[MassPerTimeUnits.KgPermin], GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
+                Resultqevmass = Func_Comb_Unc(kfactor.Value, UqemSE, UqemDiv, SensVSE, (double)qemass.InputUnit[EnergyPerTimeUnits.KJpers]);
                 this.U_qevmasstd.Value = Resultqevmass[2];
                 this.U_qemas.Value = Resultqevmass[0];
                 this.U_qemaspc.Value = Resultqevmass[1];
@@ -1152,9 +1152,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 return new double[][]
                 {
                     new double[] {  ValueInSiunitfor(U_qevol), ValueInSiunitfor(U_qevolpc), ValueInSiunitfor(U_qevolstd), ValueInSiunitfor(qevol) },
-                    new double[] { U_qs.InputUnit[VolumePerTimeUnits.LitrePerSecond], U_qspc.InputUnit[ScalarUnits.One], U_qsstd.InputUnit[VolumePerTimeUnits.LitrePerSecond], qs.InputUnit[VolumePerTimeUnits.LitrePerSecond] },
+                    new double[] { U_qs.InputUnit[VolumePerTimeUnits.lpers], U_qspc.InputUnit[ScalarUnits.Scalar], U_qsstd.InputUnit[VolumePerTimeUnits.lpers], qs.InputUnit[VolumePerTimeUnits.lpers] },
                     new double[] {  ValueInSiunitfor(U_qevol), ValueInSiunitfor(U_qevolpc), ValueInSiunitfor(U_qevolstd), ValueInSiunitfor(qevol) },
-                    new double[] { U_qm.InputUnit[MassPerTimeUnits.kilogramPerSecond], U_qmpc.InputUnit[ScalarUnits.One], U_qmstd.InputUnit[MassPerTimeUnits.kilogramPerSecond], qm.InputUnit[MassPerTimeUnits.kilogramPerSecond]  },
+                    new double[] { U_qm.InputUnit[MassPerTimeUnits.KgPers], U_qmpc.InputUnit[ScalarUnits.Scalar], U_qmstd.InputUnit[MassPerTimeUnits.KgPers], qm.InputUnit[MassPerTimeUnits.KgPers]  },
                     UqevSEmtpy,
                     UqevmSEmtpy,
                     SensVSEm,
@@ -1177,9 +1177,9 @@ namespace Mitevik.UncertaintyPlus.Library
             return new double[][]
             {
                 new double[] {  ValueInSiunitfor(U_qevol), ValueInSiunitfor(U_qevolpc), ValueInSiunitfor(U_qevolstd), ValueInSiunitfor(qevol) },
-                new double[] { U_qs.InputUnit[VolumePerTimeUnits.LitrePerSecond], U_qspc.InputUnit[ScalarUnits.One], U_qsstd.InputUnit[VolumePerTimeUnits.LitrePerSecond], qs.InputUnit[VolumePerTimeUnits.LitrePerSecond] },
+                new double[] { U_qs.InputUnit[VolumePerTimeUnits.lpers], U_qspc.InputUnit[ScalarUnits.Scalar], U_qsstd.InputUnit[VolumePerTimeUnits.lpers], qs.InputUnit[VolumePerTimeUnits.lpers] },
                 new double[] {  ValueInSiunitfor(U_qemas), ValueInSiunitfor(U_qemaspc), ValueInSiunitfor(U_qevmasstd), ValueInSiunitfor(qemass) },
-                new double[] { U_qm.InputUnit[MassPerTimeUnits.kilogramPerSecond], U_qmpc.InputUnit[ScalarUnits.One], U_qmstd.InputUnit[MassPerTimeUnits.kilogramPerSecond], qm.InputUnit[MassPerTimeUnits.kilogramPerSecond] },
+                new double[] { U_qm.InputUnit[MassPerTimeUnits.KgPers], U_qmpc.InputUnit[ScalarUnits.Scalar], U_qmstd.InputUnit[MassPerTimeUnits.KgPers], qm.InputUnit[MassPerTimeUnits.KgPers] },
                 UqevSEmtpy,
                 UqevmSEmtpy,
                 SensVSEm,
@@ -1239,11 +1239,11 @@ namespace Mitevik.UncertaintyPlus.Library
                 {
                     // These labels are unit descriptions appended to the "√Σ" totals in each
                     // table.
-                    string deg = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.LengthUnits.Metre);
-                    string si = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.VolumePerTimeUnits.LitrePerMinute);
-                    string stdvol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.StandardVolumePerTimeUnits.StandardLitrePerMinute);
-                    string vol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.MassPerTimeUnits.KilogramPerMinute);
-                    string stdvolmass = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.EnergyPerTimeUnits.kW);
+                    string deg = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.LengthUnits.m);
+                    string si = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.VolumePerTimeUnits.lpermin);
+                    string stdvol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.StandardVolumePerTimeUnits.lpermin);
+                    string vol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.MassPerTimeUnits.KgPermin);
+                    string stdvolmass = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.EnergyPerTimeUnits.KJpers);
 
                     double sum0 = 0;
                     int x = 0;
@@ -1407,7 +1407,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     datatable.Rows.Add(r);
 
                     sum0 = 0;
-                    deg = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.DensityUnits.KilogramPerCubicMeter);
+                    deg = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.DensityUnits.Kgperm3);
 
                     x = 0;
                     r = datatableDensity.NewRow();
@@ -1447,7 +1447,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     if (BCALC[flags][0] > 0)
                     {
                         sum0 = 0;
-                        deg = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.DensityUnits.KilogramPerCubicMeter);
+                        deg = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.DensityUnits.Kgperm3);
                         x = 0;
                         r = datatablevol.NewRow();
                         r[0] = ""; //#'Symbol'
@@ -1541,7 +1541,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             DataTable datatableOut = CommonFunctions.CreateOutputTableAndColumns();
-            string si = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.MassPerTimeUnits.KilogramPerMinute);
+            string si = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.MassPerTimeUnits.KgPermin);
 
             DataRow row = datatableOut.NewRow();
             try
@@ -1551,32 +1551,32 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = datatableOut.NewRow();
                 row["Symbol"] = "qm";
                 row["Quantity"] = "Mass flow rate";
-                row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KilogramPerMinute], si);
-                row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerMinute], si);
+                row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPermin], si);
+                row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
                 row["Distribution"] = "Normal";
                 // The k column shows the coverage factor input that is also passed to every
                 // combined-uncertainty call.
                 row["k"] = (double)kfactor.InputUnit;
-                row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KilogramPerMinute], si);
-                row["Rel. unc. with k"] = (((double)base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %");
+                row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
+                row["Rel. unc. with k"] = (((double)base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 
                 datatableOut.Rows.Add(row);
 
 
-                string Stdvol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.StandardVolumePerTimeUnits.StandardLitrePerMinute);
+                string Stdvol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.StandardVolumePerTimeUnits.lpermin);
                 row = datatableOut.NewRow();
                 row["Symbol"] = "qs";
                 row["Quantity"] = "Standard volume flow rate";
-                row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.StandardLitrePerMinute], Stdvol);
-                row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StandardLitrePerMinute], Stdvol);
+                row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
+                row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
                 row["Distribution"] = "Normal";
                 row["k"] = (double)kfactor.InputUnit;
-                row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.StandardLitrePerMinute], Stdvol);
-                row["Rel. unc. with k"] = (((double)base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %");
+                row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
+                row["Rel. unc. with k"] = (((double)base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
                 datatableOut.Rows.Add(row);
 
 
-                string kw = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.EnergyPerTimeUnits.kW);
+                string kw = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.EnergyPerTimeUnits.KJpers);
                 row = datatableOut.NewRow();
                 // Volume mode reads the Vol outputs and mass mode reads the Energy outputs. Both
                 // describe the energy flow rate row.
@@ -1584,12 +1584,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 {
                     row["Symbol"] = "qe";
                     row["Quantity"] = "Energy flow rate";
-                    row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("VolFlowRate").OutputUnit[EnergyPerTimeUnits.kW], kw);
-                    row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("VolStdAbsUnc").OutputUnit[EnergyPerTimeUnits.kW], kw);
+                    row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("VolFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("VolStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
                     row["Distribution"] = "Normal";
                     row["k"] = (double)kfactor.InputUnit;
-                    row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("VolExpAbsUnc").OutputUnit[EnergyPerTimeUnits.kW], kw);
-                    row["Rel. unc. with k"] = (((double)base.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %");
+                    row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("VolExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row["Rel. unc. with k"] = (((double)base.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 
                     datatableOut.Rows.Add(row);
                 }
@@ -1598,12 +1598,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     row["Symbol"] = "qe";
                     row["Quantity"] = "Energy flow rate";
-                    row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.kW], kw);
-                    row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.kW], kw);
+                    row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
                     row["Distribution"] = "Normal";
                     row["k"] = (double)kfactor.InputUnit;
-                    row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.kW], kw);
-                    row["Rel. unc. with k"] = (((double)base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %");
+                    row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row["Rel. unc. with k"] = (((double)base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 
                     datatableOut.Rows.Add(row);
                 }

@@ -85,33 +85,33 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
         // Inputs
-            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Unit);
+            kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
             this.AddInput("Inputs", "Velocity", "Flow velocity", 30, false, new UTVelocity(), default(VelocityUnits));
-            this.AddInput("Inputs", "Remin", "Minimum Reynolds number", 20000, true, new UTScalar(), ScalarUnits.Unit);
-            this.AddInput("Inputs", "Remax", "Maximum Reynolds number", 20000000, true, new UTScalar(), ScalarUnits.Unit);
-            this.AddInput("Inputs", "u", "Viscosity", 0.02, true, new UTViscosity(), ViscosityUnits.CentiPoises);
+            this.AddInput("Inputs", "Remin", "Minimum Reynolds number", 20000, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "Remax", "Maximum Reynolds number", 20000000, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "u", "Viscosity", 0.02, true, new UTViscosity(), ViscosityUnits.cP);
 
-            this.AddInput("Meter Data", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Unit);
-            this.AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true, new UTLength(), LengthUnits.Millimeters);
-            this.AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.Millimeters);
+            this.AddInput("Meter Data", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true, new UTLength(), LengthUnits.mm);
+            this.AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.mm);
 
         // Uncertainty parameters
-            this.AddInput("Uncertainty parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.Percents);
-            this.AddInput("Uncertainty parameters", "Acc", "Accuracy", 1, true, new UTFactor(), FactorUnits.Percents);
-            this.AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.Percents);
-            this.AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.Percents);
-            this.AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.Percents);
-            this.AddInput("Uncertainty parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.Percents);
+            this.AddInput("Uncertainty parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "Acc", "Accuracy", 1, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            this.AddInput("Uncertainty parameters", "Comp", "Computation", 0.001, true, new UTFactor(), FactorUnits.PerCent);
 
         // Inputs from calculation BLXXX (aka B00x)
-            this.AddInput("Inputs", "Density", 89.831614262, true, new UTDensity(), DensityUnits.KilogramsPerCubicMeter).Description = "** Will come from B005 **";
-            this.AddInput("Inputs", "U_Density", "Uncertainty in line density", 0.4570379389, true, new UTDensity(), DensityUnits.KilogramsPerCubicMeter).Description = "** Will come from B005 **";
+            this.AddInput("Inputs", "Density", 89.831614262, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B005 **";
+            this.AddInput("Inputs", "U_Density", "Uncertainty in line density", 0.4570379389, true, new UTDensity(), DensityUnits.Kgperm3).Description = "** Will come from B005 **";
 
-            this.AddInput("Inputs", "VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Unit).Description = "** Will come from B007 **";
-            this.AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0.537453199, true, new UTScalar(), ScalarUnits.Unit).Description = "** Will come from B007 **";
+            this.AddInput("Inputs", "VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B007 **";
+            this.AddInput("Inputs", "U_VCF", "Uncertainty in VCF", 0.537453199, true, new UTScalar(), ScalarUnits.Scalar).Description = "** Will come from B007 **";
 
-            this.AddInput("Inputs", "ECF", 4618.86516, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.KilowattHourPerCubicMeter).Description = "** Will come from B010 **";
-            this.AddInput("Inputs", "U_ECF", "Uncertainty in ECF", 23.8176366702, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.KilowattHourPerCubicMeter).Description = "** Will come from B010 **";
+            this.AddInput("Inputs", "ECF", 4618.86516, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.KWHrperm3).Description = "** Will come from B010 **";
+            this.AddInput("Inputs", "U_ECF", "Uncertainty in ECF", 23.8176366702, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.KWHrperm3).Description = "** Will come from B010 **";
         }
 
         protected override void InitConstants()
@@ -120,7 +120,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitIntermediates()
         {
-            this.AddIntermediate("Calculation Parameters", "Re", "Reynold's number", this.ReynoldsNumber, true, new UTScalar(), ScalarUnits.Unit);
+            this.AddIntermediate("Calculation Parameters", "Re", "Reynold's number", this.ReynoldsNumber, true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
@@ -131,37 +131,37 @@ namespace Mitevik.UncertaintyPlus.Library
             this._outputValuesWithUncertainties.Add(
                 new OutputValuesWithUncertainties
                     {
-                        Value = this.AddOutput("Outputs", "VolFlowRate", "Volume", () => this.BlockCalculations()[0][3], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour),
-                        AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => this.BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour),
-                        AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => this.BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour),
-                        RelativeUncertaintyExpanded = this.AddOutput("Outputs", "VolExpRelUnc", "Volume", () => this.BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.Percents)
+                        Value = this.AddOutput("Outputs", "VolFlowRate", "Volume", () => this.BlockCalculations()[0][3], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                        AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => this.BlockCalculations()[0][2], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                        AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "VolExpAbsUnc", "Volume", () => this.BlockCalculations()[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr),
+                        RelativeUncertaintyExpanded = this.AddOutput("Outputs", "VolExpRelUnc", "Volume", () => this.BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             this._outputValuesWithUncertainties.Add(
                 new OutputValuesWithUncertainties
                     {
-                        Value = this.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => this.BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMeterPerHour),
-                        AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => this.BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMeterPerHour),
-                        AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => this.BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMeterPerHour),
-                        RelativeUncertaintyExpanded = this.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => this.BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.Percents)
+                        Value = this.AddOutput("Outputs", "StdFlowRate", "Standard volume", () => this.BlockCalculations()[1][3], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                        AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty", () => this.BlockCalculations()[1][2], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                        AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "StdExpAbsUnc", "Standard volume", () => this.BlockCalculations()[1][0], true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr),
+                        RelativeUncertaintyExpanded = this.AddOutput("Outputs", "StdExpRelUnc", "Standard volume", () => this.BlockCalculations()[1][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             this._outputValuesWithUncertainties.Add(
                 new OutputValuesWithUncertainties
                     {
-                        Value = this.AddOutput("Outputs", "MassFlowRate", "Mass", () => this.BlockCalculations()[2][3], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                        AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => this.BlockCalculations()[2][2], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                        AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => this.BlockCalculations()[2][0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour),
-                        RelativeUncertaintyExpanded = this.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => this.BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.Percents)
+                        Value = this.AddOutput("Outputs", "MassFlowRate", "Mass", () => this.BlockCalculations()[2][3], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                        AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty", () => this.BlockCalculations()[2][2], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                        AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "MassExpAbsUnc", "Mass", () => this.BlockCalculations()[2][0], true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr),
+                        RelativeUncertaintyExpanded = this.AddOutput("Outputs", "MassExpRelUnc", "Mass", () => this.BlockCalculations()[2][1], true, new UTFactor(), FactorUnits.PerCent)
             });
 
             this._outputValuesWithUncertainties.Add(
                 new OutputValuesWithUncertainties
                 {
-                    Value = this.AddOutput("Outputs", "EnergyFlowRate", "Energy", () => this.BlockCalculations()[3][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaJoulePerHour),
-                    AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", () => this.BlockCalculations()[3][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaJoulePerHour),
-                    AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => this.BlockCalculations()[3][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MegaJoulePerHour),
-                    RelativeUncertaintyExpanded = this.AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => this.BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.Percents)
+                    Value = this.AddOutput("Outputs", "EnergyFlowRate", "Energy", () => this.BlockCalculations()[3][3], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                    AbsoluteUncertaintyStandard = this.AddOutput("Outputs", "EnergyStdAbsUnc", "Standard absolute uncertainty", () => this.BlockCalculations()[3][2], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                    AbsoluteUncertaintyExpanded = this.AddOutput("Outputs", "EnergyExpAbsUnc", "Energy", () => this.BlockCalculations()[3][0], true, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr),
+                    RelativeUncertaintyExpanded = this.AddOutput("Outputs", "EnergyExpRelUnc", "Energy", () => this.BlockCalculations()[3][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -256,11 +256,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // ECF and U_ECF are read explicitly in kWh/m³ through the unit indexer instead of the
             // plain double cast. This pins their unit whatever unit the user entered.
-            double energyFlowRateAtObsConditions = flowRateAtObsConditions * this.GetInput("ECF").InputUnit[EnergyPerVolumeUnits.KilowattHourPerCubicMeter];
+            double energyFlowRateAtObsConditions = flowRateAtObsConditions * this.GetInput("ECF").InputUnit[EnergyPerVolumeUnits.KWHrperm3];
 
-            double[] ui3 = { outputVolumeFlowArr[0], this.GetInput("U_ECF").InputUnit[EnergyPerVolumeUnits.KilowattHourPerCubicMeter] };
+            double[] ui3 = { outputVolumeFlowArr[0], this.GetInput("U_ECF").InputUnit[EnergyPerVolumeUnits.KWHrperm3] };
             double[] kValues2 = { (double)this.kfactor.InputUnit, this.ecfKfactor };
-            double[] dYi2 = { this.GetInput("ECF").InputUnit[EnergyPerVolumeUnits.KilowattHourPerCubicMeter], flowRateAtObsConditions };
+            double[] dYi2 = { this.GetInput("ECF").InputUnit[EnergyPerVolumeUnits.KWHrperm3], flowRateAtObsConditions };
             double[] outputEnergyArr = CommonFunctions.Fun_Comb_Unc(ui3, kValues2, dYi2, energyFlowRateAtObsConditions, (double)this.kfactor.InputUnit);
 
             return new[]
@@ -303,11 +303,11 @@ namespace Mitevik.UncertaintyPlus.Library
             // rows and the reported results come from one evaluation.
             double[][] outputArr = this.BlockCalculations();
 
-            string lengthDesc = " " + EnumHelper.GetDescription(LengthUnits.Meter); // Meter
-            string volumePerTimeDesc = " " + EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeterPerHour); // m³/h
-            string standardVolumePerTimeDesc = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.CubicMeterPerHour); // m³/h
-            string massPerTimeDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour); // kg/h
-            string energyPerTimeDesc = " " + EnumHelper.GetDescription(EnergyPerTimeUnits.MegaJoulePerHour); // MJ/h
+            string lengthDesc = " " + EnumHelper.GetDescription(LengthUnits.m); // Meter
+            string volumePerTimeDesc = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr); // m³/h
+            string standardVolumePerTimeDesc = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr); // m³/h
+            string massPerTimeDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr); // kg/h
+            string energyPerTimeDesc = " " + EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr); // MJ/h
 
             // This running sum of squared contributions is recomputed here only for the
             // "√Σ(ci·ui)²" display row, independently of Fun_Comb_Unc. It is reset to 0 before
@@ -478,7 +478,7 @@ namespace Mitevik.UncertaintyPlus.Library
             massFlowRateBlockTable.Rows.Add(row);
             uncertaintyOutput = uncertaintyOutput + Math.Pow(ui2[0] / kValues1[0] * dYi1[0], 2);
 
-            string densityDesc = " " + EnumHelper.GetDescription(DensityUnits.KilogramsPerCubicMeter);
+            string densityDesc = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
             row = massFlowRateBlockTable.NewRow();
             row[0] = "ρl";
             row[1] = "Line density";
@@ -516,7 +516,7 @@ namespace Mitevik.UncertaintyPlus.Library
             energyFlowRateBlockTable.Rows.Add(row);
             uncertaintyOutput = uncertaintyOutput + Math.Pow(ui3[0] / kValues2[0] * dYi2[0], 2);
 
-            string energyDesc = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.KilowattHourPerCubicMeter);
+            string energyDesc = " " + EnumHelper.GetDescription(EnergyPerVolumeUnits.KWHrperm3);
             row = energyFlowRateBlockTable.NewRow();
             row[0] = "ECF";
             row[1] = "Energy correction factor";
@@ -549,12 +549,12 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             System.Data.DataTable olsAndDds = CommonFunctions.CreateOutputTableAndColumns();
-            string unitDesc = EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeterPerHour);
+            string unitDesc = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
 
             // Checking only the volume outputs is enough: the NaN from the accuracy term reaches
             // every block through the volume uncertainty.
             bool hasReynoldsIssue = double.IsNaN((double)this.GetOutput("VolStdAbsUnc").OutputUnit) || double.IsNaN((double)this.GetOutput("VolExpAbsUnc").OutputUnit)
-                                    || double.IsNaN((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percents]);
+                                    || double.IsNaN((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]);
             DataRow row = olsAndDds.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -567,10 +567,10 @@ namespace Mitevik.UncertaintyPlus.Library
             // expands with kfactor.
             row[5] = (double)(double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("VolExpAbsUnc").OutputUnit), unitDesc);
-            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percents]).ToString() + " %";
+            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             olsAndDds.Rows.Add(row);
 
-            unitDesc = EnumHelper.GetDescription(StandardVolumePerTimeUnits.CubicMeterPerHour);
+            unitDesc = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             row = olsAndDds.NewRow();
             row[0] = "qs";
             row[1] = "Standard volume flow rate";
@@ -579,10 +579,10 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)(double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("StdExpAbsUnc").OutputUnit), unitDesc);
-            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percents]).ToString() + " %";
+            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             olsAndDds.Rows.Add(row);
 
-            unitDesc = EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerHour);
+            unitDesc = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             row = olsAndDds.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";
@@ -591,7 +591,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)(double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("MassExpAbsUnc").OutputUnit), unitDesc);
-            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percents]).ToString() + " %";
+            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             olsAndDds.Rows.Add(row);
 
             // The unit text is taken from the output's own Units, but the value is read in MJ/h.
@@ -600,14 +600,14 @@ namespace Mitevik.UncertaintyPlus.Library
             row = olsAndDds.NewRow();
             row[0] = "qe";
             row[1] = "Energy flow rate";
-            row[2] = string.Format("{0} {1}", (double)this.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MegaJoulePerHour], unitDesc);
+            row[2] = string.Format("{0} {1}", (double)this.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
             row[3] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format(
-                "{0} {1}", (double)this.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MegaJoulePerHour], unitDesc);
+                "{0} {1}", (double)this.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
             row[4] = "Normal";
             row[5] = (double)(double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format(
-                "{0} {1}", (double)this.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MegaJoulePerHour], unitDesc);
-            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.Percents]).ToString() + " %";
+                "{0} {1}", (double)this.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
+            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             olsAndDds.Rows.Add(row);
 
             this.OutputTable = olsAndDds;

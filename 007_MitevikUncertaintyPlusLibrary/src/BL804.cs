@@ -52,61 +52,61 @@ namespace Mitevik.UncertaintyPlus.Library
             // them back where rc[0] is reused.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",
                 2,
-                false, new UTScalar(), ScalarUnits.None);
+                false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Inputs", "Velocity", "Flow velocity",
-                30, true, new UTVelocity(), VelocityUnits.MeterPerSecond);
+                30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
 
             AddInput("Inputs", "Remin", "Minimum Reynolds number",
-                20000, true, new UTScalar(), ScalarUnits.None);
+                20000, true, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Inputs", "Remax", "Maximum Reynolds number",
-                2000000, true, new UTScalar(), ScalarUnits.None);
+                2000000, true, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Inputs", "u", "Viscosity",
-                0.41, true, new UTViscosity(), ViscosityUnits.SquareMeterPerSecond);
+                0.41, true, new UTViscosity(), ViscosityUnits.Pas);
 
             AddInput("Meter Data", "MF", "Meter factor",
-                1, true, new UTScalar(), ScalarUnits.None);
+                1, true, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Meter Data", "Din", "Internal pipe diameter",
-                100, true, new UTLength(), LengthUnits.Millimeter);
+                100, true, new UTLength(), LengthUnits.mm);
 
             AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter",
-                0.5, true, new UTLength(), LengthUnits.Millimeter);
+                0.5, true, new UTLength(), LengthUnits.mm);
 
             AddInput("Uncertainty parameters", "Cal", "Calibration",
-                0.5, true, new UTFactor(), FactorUnits.Percent);
+                0.5, true, new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Uncertainty parameters", "Acc", "Accuracy",
-                1, true, new UTFactor(), FactorUnits.Percent);
+                1, true, new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Uncertainty parameters", "Drift",
-                0.5, true, new UTFactor(), FactorUnits.Percent);
+                0.5, true, new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Uncertainty parameters", "Rep", "Repeatability",
-                0.2, true, new UTFactor(), FactorUnits.Percent);
+                0.2, true, new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Uncertainty parameters", "Inst", "Installation effects",
-                0.5, true, new UTFactor(), FactorUnits.Percent);
+                0.5, true, new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Uncertainty parameters", "Comp", "Computation",
-                0.001, true, new UTFactor(), FactorUnits.Percent);
+                0.001, true, new UTFactor(), FactorUnits.PerCent);
 
             AddInput("Inputs", "Density",
-                799.9157358, true, new UTDensity(), DensityUnits.KilogramPerCubicMeter).
+                799.9157358, true, new UTDensity(), DensityUnits.Kgperm3).
                 Description = "** Will come from B012 **";
 
             AddInput("Inputs", "U_Density", "Uncertainty in line density",
-                0.45468069, true, new UTDensity(), DensityUnits.KilogramPerCubicMeter).
+                0.45468069, true, new UTDensity(), DensityUnits.Kgperm3).
                 Description = "** Will come from B012 **";
 
             AddInput("Inputs", "OilVCF", "Oil VCF",
-                1.00184196, true, new UTScalar(), ScalarUnits.None).
+                1.00184196, true, new UTScalar(), ScalarUnits.Scalar).
                 Description = "** Will come from B016 **";
 
             AddInput("Inputs", "U_OilVCF", "Uncertainty in Oil VCF",
-                0.000355784, true, new UTScalar(), ScalarUnits.None).
+                0.000355784, true, new UTScalar(), ScalarUnits.Scalar).
                 Description = "** Will come from B016 **";
         }
 
@@ -120,7 +120,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The warning delegate lets the intermediate show the out-of-range text next to its
             // value.
             AddIntermediate("Calculation Parameters", "Calculation Parameters", "Re", "Reynold's number",
-                ReynoldsNumber, true, new UTScalar(), ScalarUnits.None, ReynoldsNumberWarning);
+                ReynoldsNumber, true, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
         }
 
         protected override void InitOutputs()
@@ -129,19 +129,19 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 Value = AddOutput("Outputs", "VolFlowRate", "Volume",
                     () => { return BlockCalculations()[0][3]; },
-                    true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerSecond),
+                    true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Standard absolute uncertainty",
                     () => { return BlockCalculations()[0][2]; },
-                    true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerSecond),
+                    true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Volume",
                     () => { return BlockCalculations()[0][0]; },
-                    true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerSecond),
+                    true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Volume",
                     () => { return BlockCalculations()[0][1]; },
-                    true, new UTFactor(), FactorUnits.Percent),
+                    true, new UTFactor(), FactorUnits.PerCent),
 
             });
 
@@ -149,38 +149,38 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 Value = AddOutput("Outputs", "StdFlowRate", "Standard volume",
                     () => { return BlockCalculations()[1][3]; },
-                    true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMeterPerSecond),
+                    true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdStdAbsUnc", "Standard absolute uncertainty",
                     () => { return BlockCalculations()[1][2]; },
-                    true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMeterPerSecond),
+                    true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdExpAbsUnc", "Standard volume",
                     () => { return BlockCalculations()[1][0]; },
-                    true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMeterPerSecond),
+                    true, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdExpRelUnc", "Standard volume",
                     () => { return BlockCalculations()[1][1]; },
-                    true, new UTFactor(), FactorUnits.Percent)
+                    true, new UTFactor(), FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "MassFlowRate", "Mass",
                     () => { return BlockCalculations()[2][3]; },
-                    true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond),
+                    true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Standard absolute uncertainty",
                     () => { return BlockCalculations()[2][2]; },
-                    true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond),
+                    true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass",
                     () => { return BlockCalculations()[2][0]; },
-                    true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond),
+                    true, new UTMassPerTime(), MassPerTimeUnits.KgPers),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass",
                     () => { return BlockCalculations()[2][1]; },
-                    true, new UTFactor(), FactorUnits.Percent)
+                    true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -444,7 +444,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] qvStd_drw4_2 = drw1[8];
 
                 // The unit is appended as text, so these cells hold strings rather than numbers.
-                unitQ = " " + EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeterPerSecond);
+                unitQ = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 dr = dt2.NewRow();
                 dr[(int)ColumnHeaders.Symbol] = "qv";
@@ -493,7 +493,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // The unit is switched to density before the second row, because that row
                 // describes ρ rather than qv.
-                unitQ = " " + EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond);
+                unitQ = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 
                 dr = dt3.NewRow();
                 dr[(int)ColumnHeaders.Symbol] = "qv";
@@ -507,7 +507,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dt3.Rows.Add(dr);
                 sum += Math.Pow(qvMass_drw2_3[0] / qvMass_drw3_3[0] * qvMass_drw4_3[0], 2);
 
-                unitQ = " " + EnumHelper.GetDescription(DensityUnits.KilogramPerCubicMeter);
+                unitQ = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
                 dr = dt3.NewRow();
                 dr[(int)ColumnHeaders.Symbol] = "ρl";
@@ -540,7 +540,7 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable dt = CommonFunctions.CreateOutputTableAndColumns();
             // The volume row is always present. The other two rows follow the same IsActive checks
             // as the input tables.
-            string unitQ = EnumHelper.GetDescription(VolumePerTimeUnits.CubicMeterPerSecond);
+            string unitQ = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
             DataRow dr = dt.NewRow();
             dr[(int)OutputTableHeader.Symbol] = "qv";
@@ -554,12 +554,12 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[(int)OutputTableHeader.ExpandedAbsoluteUncertainty] = string.Format("{0} {1}",
                 (double)GetOutput("VolExpAbsUnc").OutputUnit, unitQ);
             dr[(int)OutputTableHeader.ExpandedPercentageUncertainty] =
-                ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dt.Rows.Add(dr);
 
             if (((Parameter<double, Output>)GetOutput("StdFlowRate")).IsActive)
             {
-                unitQ = EnumHelper.GetDescription(StandardVolumePerTimeUnits.CubicMeterPerSecond);
+                unitQ = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 
                 dr = dt.NewRow();
                 dr[(int)OutputTableHeader.Symbol] = "qs";
@@ -573,13 +573,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[(int)OutputTableHeader.ExpandedAbsoluteUncertainty] = string.Format("{0} {1}",
                     (double)GetOutput("StdExpAbsUnc").OutputUnit, unitQ);
                 dr[(int)OutputTableHeader.ExpandedPercentageUncertainty] =
-                    ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                    ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 dt.Rows.Add(dr);
             }
 
             if (((Parameter<double, Output>)GetOutput("MassFlowRate")).IsActive)
             {
-                unitQ = EnumHelper.GetDescription(MassPerTimeUnits.KilogramPerSecond);
+                unitQ = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 
                 dr = dt.NewRow();
                 dr[(int)OutputTableHeader.Symbol] = "qm";
@@ -593,7 +593,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[(int)OutputTableHeader.ExpandedAbsoluteUncertainty] = string.Format("{0} {1}",
                     (double)GetOutput("MassExpAbsUnc").OutputUnit, unitQ);
                 dr[(int)OutputTableHeader.ExpandedPercentageUncertainty] =
-                    ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent]).ToString() + " %";
+                    ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 dt.Rows.Add(dr);
             }
             OutputTable = dt;

@@ -38,24 +38,24 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor is kept in a field because it is read both in the calculation
             // and in the output table.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Inputs", "Velocity", "Flow velocity", 30.0, true, new UTVelocity(), VelocityUnits.MetersPerSecond);
-            AddInput("Inputs", "WaterDensity", "Water density", 1000.0, true, new UTDensity(), DensityUnits.KilogramsPerCubicMeter);
-            AddInput("Inputs", "U_WaterDensity", "Uncertainty in water density", 1.0, true, new UTDensity(), DensityUnits.KilogramsPerCubicMeter);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "Velocity", "Flow velocity", 30.0, true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Inputs", "WaterDensity", "Water density", 1000.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "U_WaterDensity", "Uncertainty in water density", 1.0, true, new UTDensity(), DensityUnits.Kgperm3);
 
 
-            AddInput("Meter Data", "MF", "Meter factor", 1.0, true, new UTScalar(), ScalarUnits.Dimensionless);
-            AddInput("Meter Data", "Din", "Internal pipe diameter", 100.0, true, new UTLength(), LengthUnits.Millimeters);
-            AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.Millimeters);
+            AddInput("Meter Data", "MF", "Meter factor", 1.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Meter Data", "Din", "Internal pipe diameter", 100.0, true, new UTLength(), LengthUnits.mm);
+            AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.mm);
 
-            AddInput("Uncertainty parameters", "Lin", "Linearity", 1.0, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Acc", "Accuracy", 1.0, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "TE", "Temperature effect", 0.25, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.25, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "Dat", "Data logging", 0.1, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Uncertainty parameters", "ADC", "ADC resolution", 0.05, true, new UTFactor(), FactorUnits.Percent);
+            AddInput("Uncertainty parameters", "Lin", "Linearity", 1.0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Acc", "Accuracy", 1.0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Drift", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "TE", "Temperature effect", 0.25, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.25, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Dat", "Data logging", 0.1, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "ADC", "ADC resolution", 0.05, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -81,22 +81,22 @@ namespace Mitevik.UncertaintyPlus.Library
                         Value = AddOutput
                         (
                             "Outputs", "VolFlowRate", "Volume", () => BlockCalculations()[0][3],
-                            true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetersPerHour
+                            true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr
                         ),
                         AbsoluteUncertaintyStandard = AddOutput
                         (
                             "Outputs", "VolStdAbsUnc", "Standard absolute uncertainty", () => BlockCalculations()[0][2],
-                            true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetersPerHour
+                            true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr
                         ),
                         AbsoluteUncertaintyExpanded = AddOutput
                         (
                             "Outputs", "VolExpAbsUnc", "Volume", () => BlockCalculations()[0][0],
-                            true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetersPerHour
+                            true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr
                         ),
                         RelativeUncertaintyExpanded = AddOutput
                         (
                             "Outputs", "VolExpRelUnc", "Volume", () => BlockCalculations()[0][1],
-                            true, new UTFactor(), FactorUnits.DecimalFraction
+                            true, new UTFactor(), FactorUnits.PerCent
                         ),
                     }
                 );
@@ -108,22 +108,22 @@ namespace Mitevik.UncertaintyPlus.Library
                         Value = AddOutput
                         (
                             "Outputs", "MassFlowRate", "Mass", () => BlockCalculations()[1][3],
-                            true, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour
+                            true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr
                         ),
                         AbsoluteUncertaintyStandard = AddOutput
                         (
                             "Outputs", "MassStdAbsUnc",  "Standard absolute uncertainty", () => BlockCalculations()[1][2],
-                            true, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour
+                            true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr
                         ),
                         AbsoluteUncertaintyExpanded = AddOutput
                         (
                             "Outputs", "MassExpAbsUnc", "Mass", () => BlockCalculations()[1][0],
-                            true, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour
+                            true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr
                         ),
                         RelativeUncertaintyExpanded = AddOutput
                         (
                             "Outputs", "MassExpRelUnc", "Mass", () => BlockCalculations()[1][1],
-                            true, new UTFactor(), FactorUnits.DecimalFraction
+                            true, new UTFactor(), FactorUnits.PerCent
                         ),
                     }
                 );
@@ -141,7 +141,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double qmeter = (double)GetInput("MF").InputUnit * (double)GetInput("Velocity").InputUnit * (Math.PI * Math.Pow((double)GetInput("Din").InputUnit, 2.0) / 4.0);
             // The result is read as m³/h and converted to m³/s, so qvol is qmeter / 3600. The
             // volume budget works in m³/s, and its results are turned back into m³/h further down.
-            double qvol = new UTVolumePerTime().Convert(qmeter, VolumePerTimeUnits.CubicMetersPerHour, VolumePerTimeUnits.CubicMetersPerSecond);
+            double qvol = new UTVolumePerTime().Convert(qmeter, VolumePerTimeUnits.m3perhr, VolumePerTimeUnits.m3pers);
 
             double qvol_acc = qvol * (double)GetInput("Acc").InputUnit;
             double qvol_lin = qvol * (double)GetInput("Lin").InputUnit;
@@ -151,7 +151,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double qvol_ise = qvol * (double)GetInput("Inst").InputUnit;
             double qvol_dlg = qvol * (double)GetInput("Dat").InputUnit;
             double qvol_adc = qvol * (double)GetInput("ADC").InputUnit;
-            double u_Din_unit = GetInput("U_Din").InputUnit[LengthUnits.Millimeters];
+            double u_Din_unit = GetInput("U_Din").InputUnit[LengthUnits.mm];
 
             double[] uncomb;
             double[] cvol;
@@ -176,9 +176,9 @@ namespace Mitevik.UncertaintyPlus.Library
             // The steps that follow must stay in this order. The diameter is read in metres,
             // scaled by 1e-6 and then converted from m to mm, so din ends up as the metre value
             // times 1e-3.
-            double din = (double)GetInput("Din").InputUnit[LengthUnits.Meters];
+            double din = (double)GetInput("Din").InputUnit[LengthUnits.m];
             din *= Math.Pow(10.0, -6.0);
-            din = new UTLength().Convert(din, LengthUnits.Meters, LengthUnits.Millimeters);
+            din = new UTLength().Convert(din, LengthUnits.m, LengthUnits.mm);
             // The diameter sensitivity has the form (π/2)·v·D, the derivative of π·D²·v/4 with
             // respect to D. Velocity is taken in m/h here while the flow terms are in m³/s, so the
             // budget row for this term mixes those units.
@@ -195,7 +195,7 @@ namespace Mitevik.UncertaintyPlus.Library
             qvol_combunc = new double[4] { comb[0], comb[1], comb[2], qmeter };
 
             double rhomass = qmeter * (double)GetInput("WaterDensity").InputUnit;
-            double qmass = new UTMassPerTime().Convert(rhomass, MassPerTimeUnits.KilogramsPerHour, MassPerTimeUnits.KilogramsPerSecond);
+            double qmass = new UTMassPerTime().Convert(rhomass, MassPerTimeUnits.KgPerhr, MassPerTimeUnits.KgPers);
             // The mass budget has two terms: the volume uncertainty taken from comb[0] and the
             // density uncertainty. Each one's sensitivity is the other quantity, so volume
             // uncertainty is weighted by density and density uncertainty by qvol.
@@ -211,9 +211,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Indices 0 and 2 are converted from m³/s to m³/h so that they match the m³/h units
             // declared in InitOutputs. Index 1 is a fraction and carries no unit.
-            qvol_combunc = new double[4] { new UTVolumePerTime().Convert(qvol_combunc[0], VolumePerTimeUnits.CubicMetersPerSecond, VolumePerTimeUnits.CubicMetersPerHour), qvol_combunc[1], new UTVolumePerTime().Convert(qvol_combunc[2], VolumePerTimeUnits.CubicMetersPerSecond, VolumePerTimeUnits.CubicMetersPerHour), qmeter };
+            qvol_combunc = new double[4] { new UTVolumePerTime().Convert(qvol_combunc[0], VolumePerTimeUnits.m3pers, VolumePerTimeUnits.m3perhr), qvol_combunc[1], new UTVolumePerTime().Convert(qvol_combunc[2], VolumePerTimeUnits.m3pers, VolumePerTimeUnits.m3perhr), qmeter };
             // Indices 0 and 2 go from kg/s to kg/h, and index 3 is the mass flow in kg/h.
-            qvol_expunc = new double[4] { new UTMassPerTime().Convert(qvol_expunc[0], MassPerTimeUnits.KilogramsPerSecond, MassPerTimeUnits.KilogramsPerHour), qvol_expunc[1], new UTMassPerTime().Convert(qvol_expunc[2], MassPerTimeUnits.KilogramsPerSecond, MassPerTimeUnits.KilogramsPerHour), rhomass };
+            qvol_expunc = new double[4] { new UTMassPerTime().Convert(qvol_expunc[0], MassPerTimeUnits.KgPers, MassPerTimeUnits.KgPerhr), qvol_expunc[1], new UTMassPerTime().Convert(qvol_expunc[2], MassPerTimeUnits.KgPers, MassPerTimeUnits.KgPerhr), rhomass };
 
             // Callers depend on this order: 0 holds the volume results, 1 the mass results, 2 to 4
             // the volume budget arrays and 5 to 7 the mass budget arrays.
@@ -243,7 +243,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The diameter row takes its unit from the unit the user chose for Din. All other
             // volume rows are labelled in m³/s.
             string unitlabel = string.Format(" {0}", GetInput("Din").Units.GetDescription());
-            string unitlabel1 = string.Format(" {0}", VolumePerTimeUnits.CubicMetersPerSecond.GetDescription());
+            string unitlabel1 = string.Format(" {0}", VolumePerTimeUnits.m3pers.GetDescription());
 
             row = tab.NewRow();
             row[0] = "U(Din)";
@@ -370,7 +370,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] avof = _calc[7];
             DataTable tab2 = CommonFunctions.CreateInputTableAndColumns();
 
-            unitlabel1 = string.Format(" {0}", MassPerTimeUnits.KilogramsPerSecond.GetDescription());
+            unitlabel1 = string.Format(" {0}", MassPerTimeUnits.KgPers.GetDescription());
 
             row = tab2.NewRow();
             row[0] = "Qv";
@@ -384,7 +384,7 @@ namespace Mitevik.UncertaintyPlus.Library
             tab2.Rows.Add(row);
             _combvolbudget += Math.Pow((combrunc[0] / acof[0] * avof[0]), 2.0);
 
-            string unitlabel2 = string.Format(" {0}", DensityUnits.KilogramsPerCubicMeter.GetDescription());
+            string unitlabel2 = string.Format(" {0}", DensityUnits.Kgperm3.GetDescription());
             row = tab2.NewRow();
             row[0] = "ρw";
             row[1] = "Line density";
@@ -432,31 +432,31 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable tab = CommonFunctions.CreateOutputTableAndColumns();
             DataRow row;
 
-            string unitlabel = VolumePerTimeUnits.CubicMetersPerSecond.GetDescription();
+            string unitlabel = VolumePerTimeUnits.m3pers.GetDescription();
 
             row = tab.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
-            row[2] = string.Format("{0} {1}", (double)GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.CubicMetersPerSecond], unitlabel);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.CubicMetersPerSecond], unitlabel);
+            row[2] = string.Format("{0} {1}", (double)GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
+            row[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.CubicMetersPerSecond], unitlabel);
+            row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
             // The relative uncertainty is stored as a decimal fraction and shown here as a
             // percentage.
-            row[7] = string.Format("{0}", (double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.Percent] + " %");
+            row[7] = string.Format("{0}", (double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
             tab.Rows.Add(row);
 
-            unitlabel = MassPerTimeUnits.KilogramsPerSecond.GetDescription();
+            unitlabel = MassPerTimeUnits.KgPers.GetDescription();
             row = tab.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";
-            row[2] = string.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KilogramsPerSecond], unitlabel);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KilogramsPerSecond], unitlabel);
+            row[2] = string.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
+            row[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KilogramsPerSecond], unitlabel);
-            row[7] = string.Format("{0}", (double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.Percent] + " %");
+            row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
+            row[7] = string.Format("{0}", (double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
             tab.Rows.Add(row);
 
             OutputTable = tab;

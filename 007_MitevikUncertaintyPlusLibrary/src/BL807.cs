@@ -47,21 +47,21 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-           kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.units);
-           AddInput("Inputs", "Velocity", "Flow velocity", 100, true, new UTVelocity(), VelocityUnits.MeterPerSecond);
-            AddInput("Inputs", "u", "Viscosity", 1, true, new UTViscosity(), ViscosityUnits.PascalSecond);
-            AddInput("Inputs", "Density", 1000, true, new UTDensity(), DensityUnits.KilogramPerMeterCubed);
+           kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+           AddInput("Inputs", "Velocity", "Flow velocity", 100, true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Inputs", "u", "Viscosity", 1, true, new UTViscosity(), ViscosityUnits.Pas);
+            AddInput("Inputs", "Density", 1000, true, new UTDensity(), DensityUnits.Kgperm3);
 
-            AddInput("Meter Data", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.units);
-            AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true, new UTLength(), LengthUnits.Millimeter);
-            AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.Millimeter);
-            AddInput("Meter Data", "Output_span", "Analog Output Span", 1500, false, new UTScalar(), ScalarUnits.units);
+            AddInput("Meter Data", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true, new UTLength(), LengthUnits.mm);
+            AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.mm);
+            AddInput("Meter Data", "Output_span", "Analog Output Span", 1500, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Uncertainty parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Drift", 0.2, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.percent);
-            AddInput("Uncertainty parameters", "Comp", "Computation", 0.01, true, new UTFactor(), FactorUnits.percent);
+            AddInput("Uncertainty parameters", "Cal", "Calibration", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Drift", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Rep", "Repeatability", 0.2, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Inst", "Installation effects", 0.5, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Uncertainty parameters", "Comp", "Computation", 0.01, true, new UTFactor(), FactorUnits.PerCent);
            
 
         }
@@ -72,14 +72,14 @@ namespace Mitevik.UncertaintyPlus.Library
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs","VolFlowRate" ,"Volume",
-                    () => BlockCalculations()[0][3], true, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerSecond),
+                    () => BlockCalculations()[0][3], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs","VolStdAbsUnc",
                 "Standard absolute uncertainty", () => (BlockCalculations())[0][2], true, new UTVolumePerTime(),
-                VolumePerTimeUnits.MeterCubedPerSecond),
+                VolumePerTimeUnits.m3pers),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs","VolExpAbsUnc" ,"Volume",
-                () => (BlockCalculations())[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.MeterCubedPerSecond),
+                () => (BlockCalculations())[0][0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc","Volume",
-                () => (BlockCalculations())[0][1], true, new UTFactor(), FactorUnits.percent)
+                () => (BlockCalculations())[0][1], true, new UTFactor(), FactorUnits.PerCent)
             });
         }
 
@@ -94,9 +94,9 @@ namespace Mitevik.UncertaintyPlus.Library
         {
 
             AddIntermediate("Calculation Parameters", "Calculation Parameters", "Re",
-                               "Reynold's number", ReynoldsNumber, true, new UTScalar(), ScalarUnits.units,ReynoldsNumberWarning);
+                               "Reynold's number", ReynoldsNumber, true, new UTScalar(), ScalarUnits.Scalar,ReynoldsNumberWarning);
             AddIntermediate("Calculation Parameters", "Calculation Parameters", "Re",
-                              "Accuracy", () => U_Acc_percent(), true, new UTScalar(), ScalarUnits.units, ReynoldsNumberWarning);
+                              "Accuracy", () => U_Acc_percent(), true, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
 
         }
         private double U_Acc_percent()
@@ -283,7 +283,7 @@ namespace Mitevik.UncertaintyPlus.Library
             string temp = string.Empty;
             DataRow row;
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
-            temp = UnitConverter.EnumHelper.GetDescription(VolumePerTimeUnits.MeterCubedPerSecond);
+            temp = UnitConverter.EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
             row = outputTable.NewRow();
             row[0] = "qv";
@@ -293,7 +293,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = (double)GetOutput("VolExpAbsUnc").OutputUnit + " " + temp;
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.percent]).ToString() + " %";
+            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
             OutputTable = outputTable;
         }

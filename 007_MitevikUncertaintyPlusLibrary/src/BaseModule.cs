@@ -32,13 +32,13 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            aps = AddInput("Inputs", "Pressure", "Absolute pressure", 60, true, new UTPressureU(), PressureUUnits.Bar);
-            gaugePressureInput = AddInput("Inputs", "GaugePressure", "Gauge pressure", 60, false, new UTPressureU(), PressureUUnits.Bar);
+            aps = AddInput("Inputs", "Pressure", "Absolute pressure", 60, true, new UTPressureU(), PressureUUnits.bar);
+            gaugePressureInput = AddInput("Inputs", "GaugePressure", "Gauge pressure", 60, false, new UTPressureU(), PressureUUnits.bar);
             atmosphericPressureInput =
-                AddInput("Inputs", "AtmosphericPressure", "Atmospheric pressure", 1.01325, true, new UTPressureU(), PressureUUnits.Bar);
-            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60, false, new UTPressureU(), PressureUUnits.Bar);
+                AddInput("Inputs", "AtmosphericPressure", "Atmospheric pressure", 1.01325, true, new UTPressureU(), PressureUUnits.bar);
+            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60, false, new UTPressureU(), PressureUUnits.bar);
 
-            pressureUnit = AddInput("Inputs", "PressureUnit", "pressure unit", 60, false, new UTPressureU(), PressureUUnits.Bar);
+            pressureUnit = AddInput("Inputs", "PressureUnit", "pressure unit", 60, false, new UTPressureU(), PressureUUnits.bar);
         }
 
         protected override void InitActivations()

@@ -380,22 +380,22 @@ namespace Mitevik.UncertaintyPlus.Library
             TemperatureToTemperatureDifferenceUnits(Mitevik.UnitConverter.TemperatureUnits tempUnits)
         {
             Mitevik.UnitConverter.TemperatureDifferenceUnits convertedUnit =
-                Mitevik.UnitConverter.TemperatureDifferenceUnits.kelvin;
+                Mitevik.UnitConverter.TemperatureDifferenceUnits.Kelvin;
 
             // Units not listed here fall back to kelvin.
             switch (tempUnits)
             {
-                case Mitevik.UnitConverter.TemperatureUnits.farenheit:
-                    convertedUnit = Mitevik.UnitConverter.TemperatureDifferenceUnits.farenheit;
+                case Mitevik.UnitConverter.TemperatureUnits.Fahrenheit:
+                    convertedUnit = Mitevik.UnitConverter.TemperatureDifferenceUnits.Fahrenheit;
                     break;
-                case Mitevik.UnitConverter.TemperatureUnits.rankine:
-                    convertedUnit = Mitevik.UnitConverter.TemperatureDifferenceUnits.rankine;
+                case Mitevik.UnitConverter.TemperatureUnits.Rankine:
+                    convertedUnit = Mitevik.UnitConverter.TemperatureDifferenceUnits.Rankine;
                     break;
-                case Mitevik.UnitConverter.TemperatureUnits.celsius:
-                    convertedUnit = Mitevik.UnitConverter.TemperatureDifferenceUnits.celsius;
+                case Mitevik.UnitConverter.TemperatureUnits.Celcius:
+                    convertedUnit = Mitevik.UnitConverter.TemperatureDifferenceUnits.Celcius;
                     break;
-                case Mitevik.UnitConverter.TemperatureUnits.kelvin:
-                    convertedUnit = Mitevik.UnitConverter.TemperatureDifferenceUnits.kelvin;
+                case Mitevik.UnitConverter.TemperatureUnits.Kelvin:
+                    convertedUnit = Mitevik.UnitConverter.TemperatureDifferenceUnits.Kelvin;
                     break;
             }
             return convertedUnit;

@@ -175,12 +175,12 @@ namespace Mitevik.UncertaintyPlus.Library
                                                     "Volume flow rate",
                                                     1000d,
                                                     true,
-                                                    new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
+                                                    new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
             kfactor = AddInput("Inputs", "KFactor",
                                                     "Coverage factor (k)",
                                                     2d,
                                                     false,
-                                                    new UTScalar(), ScalarUnits.Dimensionless);
+                                                    new UTScalar(), ScalarUnits.Scalar);
 
             //Line up rows
             base.InitInputs();
@@ -188,7 +188,7 @@ namespace Mitevik.UncertaintyPlus.Library
             temperatureInput = AddInput("Inputs", "Temperature",
                                                     50d,
                                                     true,
-                                                    new UTTemperature(), TemperatureUnits.Celsius);
+                                                    new UTTemperature(), TemperatureUnits.Celcius);
 
         }
 

@@ -48,11 +48,11 @@ namespace Mitevik.UncertaintyPlus.Library
             // KFactor is added before base.InitInputs so that it comes ahead of the inputs the
             // base class adds. Its default of 2 is the usual coverage factor for an expanded
             // uncertainty.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Unitless);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             base.InitInputs();
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.F); temperatureInput.Description = "The temperature at which the uncertainty is estimated";
-            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.KilogramsPerCubicMeter);
-            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PercentSynonyms); ; massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit); temperatureInput.Description = "The temperature at which the uncertainty is estimated";
+            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
+            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent); ; massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
         protected override void InitConstants() { }
         protected override void InitIntermediates() { }
@@ -71,14 +71,14 @@ namespace Mitevik.UncertaintyPlus.Library
             Output out167 = AddOutput(b112.GetOutput("StdWaterExpRelUnc"), true);
             // Flow outputs are fixed to kg/s and standard cubic feet. Relative uncertainties keep
             // the units given by b112.
-            outMF1.Units = MassPerTimeUnits.KilogramPerSecond;
-            outU1.Units = MassPerTimeUnits.KilogramPerSecond;
-            outMF.Units = MassPerTimeUnits.KilogramPerSecond;
-            outU.Units = MassPerTimeUnits.KilogramPerSecond;
-            outSV.Units = StandardVolumePerTimeUnits.StandardCubicFoot;
-            outU2.Units = StandardVolumePerTimeUnits.StandardCubicFoot;
-            outST.Units = StandardVolumePerTimeUnits.StandardCubicFoot;
-            outU3.Units = StandardVolumePerTimeUnits.StandardCubicFoot;
+            outMF1.Units = MassPerTimeUnits.KgPers;
+            outU1.Units = MassPerTimeUnits.KgPers;
+            outMF.Units = MassPerTimeUnits.KgPers;
+            outU.Units = MassPerTimeUnits.KgPers;
+            outSV.Units = StandardVolumePerTimeUnits.ft3perhr;
+            outU2.Units = StandardVolumePerTimeUnits.ft3perhr;
+            outST.Units = StandardVolumePerTimeUnits.ft3perhr;
+            outU3.Units = StandardVolumePerTimeUnits.ft3perhr;
             // Each entry groups a flow rate with its absolute and relative expanded uncertainty
             // for display.
             AddUncertaintyOutput("Mass flow rate (Net Oil)", outMF1, outU1, out210);

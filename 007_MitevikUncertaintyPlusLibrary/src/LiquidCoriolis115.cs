@@ -71,15 +71,15 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Added before base.InitInputs so the coverage factor is registered ahead of the
             // inputs the base adds; it defaults to k = 2.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Dimensionless);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             
             base.InitInputs();
             
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celsius);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
-            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.KilogramPerMeterCubed);
-            waterCutInput = AddInput("Inputs", "WC", "Water cut % Vol", 10, true, new UTFactor(), FactorUnits.Percentage);
-            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
+            waterCutInput = AddInput("Inputs", "WC", "Water cut % Vol", 10, true, new UTFactor(), FactorUnits.PerCent);
+            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
         
         protected override void InitConstants()
@@ -110,15 +110,15 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Only rates and absolute uncertainties are fixed to SI units; the relative
             // uncertainties q3, q6, q9 and q12 keep whatever units b112 gives them.
-            q1.Units = MassPerTimeUnits.KilogramPerSecond;
-            q2.Units = MassPerTimeUnits.KilogramPerSecond;
-            q4.Units = MassPerTimeUnits.KilogramPerSecond;
-            q5.Units = MassPerTimeUnits.KilogramPerSecond;
+            q1.Units = MassPerTimeUnits.KgPers;
+            q2.Units = MassPerTimeUnits.KgPers;
+            q4.Units = MassPerTimeUnits.KgPers;
+            q5.Units = MassPerTimeUnits.KgPers;
             
-            q7.Units = StandardVolumePerTimeUnits.CubicMeterPerSecond;
-            q8.Units = StandardVolumePerTimeUnits.CubicMeterPerSecond;
-            q10.Units = StandardVolumePerTimeUnits.CubicMeterPerSecond;
-            q11.Units = StandardVolumePerTimeUnits.CubicMeterPerSecond;
+            q7.Units = StandardVolumePerTimeUnits.m3pers;
+            q8.Units = StandardVolumePerTimeUnits.m3pers;
+            q10.Units = StandardVolumePerTimeUnits.m3pers;
+            q11.Units = StandardVolumePerTimeUnits.m3pers;
 
             // Each group takes its rate, then its absolute uncertainty, then its relative
             // uncertainty, in that order.

@@ -31,7 +31,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Set ambient pressure uncertainty to 0
             b001.GetInput("Upambient").Value = 0;
-            b001.GetInput("Upambient").Units = PressureUUnits.Mbar;
+            b001.GetInput("Upambient").Units = PressureUUnits.mbar;
             // Ambient-pressure uncertainty is fixed at zero and excluded from activation, so
             // activation logic cannot switch it back on.
             b001.ExcludeActivation(b001.GetInput("Upambient"));
@@ -50,7 +50,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Create uncertainty inputs
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
-            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.Mbar);
+            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.mbar);
         }
 
         protected override void InitConstants()
@@ -64,7 +64,7 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             // Create uncertainty outputs
-            Output mod_P = AddOutput("Pressure", () => (double)pressureInput.InputUnit, true, new UTPressureU(), PressureUUnits.Mbar);
+            Output mod_P = AddOutput("Pressure", () => (double)pressureInput.InputUnit, true, new UTPressureU(), PressureUUnits.mbar);
             Output mod_PUnc = AddOutput(b001.GetOutput("ExpAbsUnc"), true);
             Output mod_PRelUnc = AddOutput(b001.GetOutput("ExpRelUnc"), true);
 

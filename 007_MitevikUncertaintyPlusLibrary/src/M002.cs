@@ -42,7 +42,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Create uncertainty inputs
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
-            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 500, true, new UTPressureU(), PressureUUnits.Pascals);
+            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 500, true, new UTPressureU(), PressureUUnits.Pa);
         }
 
         protected override void InitConstants()
@@ -56,7 +56,7 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             // Create uncertainty outputs
-            Output mod_P = AddOutput("Pressure", () => (double)diffPressureInput.InputUnit, true, new UTPressureU(), PressureUUnits.Pascals);
+            Output mod_P = AddOutput("Pressure", () => (double)diffPressureInput.InputUnit, true, new UTPressureU(), PressureUUnits.Pa);
             Output mod_PUnc = AddOutput(b002.GetOutput("ExpAbsUnc"), true);
             Output mod_PRelUnc = AddOutput(b002.GetOutput("ExpRelUnc"), true);
 

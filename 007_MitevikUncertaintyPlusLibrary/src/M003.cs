@@ -41,7 +41,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Create uncertainty inputs
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Degrees_Celsius);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
 
         protected override void InitConstants()
@@ -55,7 +55,7 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             // Create uncertainty outputs
-            Output mod_P = AddOutput("Temperature", () => (double)temperatureInput.InputUnit, true, new UTTemperature(), TemperatureUnits.Degrees_Celsius);
+            Output mod_P = AddOutput("Temperature", () => (double)temperatureInput.InputUnit, true, new UTTemperature(), TemperatureUnits.Celcius);
             Output mod_PUnc = AddOutput(b003.GetOutput("ExpAbsUnc"), true);
             // A temperature uncertainty can only have an absolute uncertainty, no need for relative
             Output mod_PRelUnc = null;

@@ -41,7 +41,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            densityInput = AddInput("Inputs", "Dens", "Density", 800, true, new UTDensity(), DensityUnits.kgPm3);
+            densityInput = AddInput("Inputs", "Dens", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitConstants()
@@ -56,7 +56,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The output unit tracks whatever unit the user picked for the input, so the reported
             // density is shown in that unit.
-            var dens = AddOutput("Density", () => densityInput.InputUnit, true, new UTDensity(), DensityUnits.kgPm3);
+            var dens = AddOutput("Density", () => densityInput.InputUnit, true, new UTDensity(), DensityUnits.Kgperm3);
             var expAbsUnc = AddOutput(b012.GetOutput("ExpAbsUnc"), true);
             var expRelUnc = AddOutput(b012.GetOutput("ExpRelUnc"), true);
 

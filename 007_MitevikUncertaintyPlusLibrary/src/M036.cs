@@ -45,8 +45,8 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Coverage factor defaults to 2 and is added with false where the water cut input uses
             // true.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.none);
-            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.percent);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -59,7 +59,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOutputs()
         {
-            var waterCut = AddOutput("WC", () => waterCutInput.InputUnit, true, new UTFactor(), FactorUnits.percent);
+            var waterCut = AddOutput("WC", () => waterCutInput.InputUnit, true, new UTFactor(), FactorUnits.PerCent);
             var expAbsUnc = AddOutput(b036.GetOutput("ExpAbsUnc"), true);
             
             // No relative uncertainty is passed, so only the absolute expanded uncertainty is

@@ -100,12 +100,12 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // Default coverage factor k = 2. The same value reaches every block.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UnitConverter.UTScalar(), UnitConverter.ScalarUnits.Unitless);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UnitConverter.UTScalar(), UnitConverter.ScalarUnits.Scalar);
             // Default 60 psia. Its unit travels with the value to each block that reads it.
             pressureInput = AddInput("Inputs", "Pressure", 60, true, new UnitConverter.UTPressureU(), UnitConverter.PressureUUnits.psia);
             pressureInput.Description = "The pressure at which the uncertainty is estimated";
             // Default 50 °F. Like pressure, its unit is copied along with the value.
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UnitConverter.UTTemperature(), UnitConverter.TemperatureUnits.F);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UnitConverter.UTTemperature(), UnitConverter.TemperatureUnits.Fahrenheit);
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
         }
 

@@ -70,15 +70,15 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // The coverage factor defaults to 2.0.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Number);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
-            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.BarA);
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celsius);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.bar);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
             // The densitometer pressure and temperature default to 0.0. They pass straight to B016
             // and are not fed through B001 or B003.
-            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0.0, true, new UTPressureU(), PressureUUnits.BarA);
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celsius);
-            densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.KilogramPerCubicMeter);
+            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0.0, true, new UTPressureU(), PressureUUnits.bar);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitConstants()

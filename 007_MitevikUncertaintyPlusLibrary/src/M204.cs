@@ -89,16 +89,16 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // The default k of 2 applies to every block that receives it.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.ratio);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.BPD);
-            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.psig);
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.degF);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.barrelperd);
+            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.psia);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
             // The densitometer pressure and temperature go only to b404. The line pressure and
             // temperature serve both b001/b003 and b404.
-            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60, true, new UTPressureU(), PressureUUnits.psig);
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.degF);
-            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.kg_m3);
-            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.percentage);
+            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60, true, new UTPressureU(), PressureUUnits.psia);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
+            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()

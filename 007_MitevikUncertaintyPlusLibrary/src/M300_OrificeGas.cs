@@ -165,16 +165,16 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.none);
-            pressureInput = AddInput("Inputs", "Pressure", (double)60, true, new UTPressureU(), PressureUUnits.bar_g);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            pressureInput = AddInput("Inputs", "Pressure", (double)60, true, new UTPressureU(), PressureUUnits.bar);
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", (double)100, true, new UTPressureU(), PressureUUnits.mbar);
             AddInput("Inputs", "DP_Lo", "DP Transmitter Span", (double)125, false, new UTPressureU(), PressureUUnits.mbar);
             AddInput("Inputs", "DP_Mid", "Mid DP Transmitter Span", (double)250, false, new UTPressureU(), PressureUUnits.mbar);
             AddInput("Inputs", "DP_Hi", "High DP Transmitter Span", (double)500, false, new UTPressureU(), PressureUUnits.mbar);
             // The switch point is a percentage of a transmitter span. With the defaults, 95 % of
             // the 125 mbar low span puts the switch at 118.75 mbar.
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.percent);
-            temperatureInput = AddInput("Inputs", "Temperature", (double)50, true, new UTTemperature(), TemperatureUnits.celsius);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.PerCent);
+            temperatureInput = AddInput("Inputs", "Temperature", (double)50, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
 
         protected override void InitConstants()

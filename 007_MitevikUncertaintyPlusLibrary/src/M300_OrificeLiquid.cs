@@ -167,8 +167,8 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Coverage factor, defaulting to 2. It is copied into every block that takes a
             // KFactor.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.unitless);
-            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.psi);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.psia);
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.inH2O);
 
             // Spans for up to three DP transmitters. Only those enabled by the transmitter option
@@ -179,14 +179,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Switch point as a percentage of a transmitter's span. It is used only with two or
             // three transmitters.
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.percent);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.PerCent);
 
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.F);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
             // Densitometer conditions default to 0 psi and 0 F.
-            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0, true, new UTPressureU(), PressureUUnits.psi);
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0, true, new UTTemperature(), TemperatureUnits.F);
-            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.kgm3);
+            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0, true, new UTPressureU(), PressureUUnits.psia);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitConstants()

@@ -205,20 +205,20 @@ namespace Mitevik.UncertaintyPlus.Library
       #region Inputs
 
       // The coverage factor defaults to 2.
-      kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Number);
-      pressureInput = AddInput("Inputs", "Pressure", 60.0, true, new UTPressureU(), PressureUUnits.Psia);
-      diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100.0, true, new UTPressureU(), PressureUUnits.InH2O);
-      AddInput("Inputs", "DP_Lo", "DP Transmitter Span", 125.0, false, new UTPressureU(), PressureUUnits.InH2O);
-      AddInput("Inputs", "DP_Mid", "Mid DP Transmitter Span", 250.0, false, new UTPressureU(), PressureUUnits.InH2O);
-      AddInput("Inputs", "DP_Hi", "High DP Transmitter Span", 500.0, false, new UTPressureU(), PressureUUnits.InH2O);
+      kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+      pressureInput = AddInput("Inputs", "Pressure", 60.0, true, new UTPressureU(), PressureUUnits.psia);
+      diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100.0, true, new UTPressureU(), PressureUUnits.inH2O);
+      AddInput("Inputs", "DP_Lo", "DP Transmitter Span", 125.0, false, new UTPressureU(), PressureUUnits.inH2O);
+      AddInput("Inputs", "DP_Mid", "Mid DP Transmitter Span", 250.0, false, new UTPressureU(), PressureUUnits.inH2O);
+      AddInput("Inputs", "DP_Hi", "High DP Transmitter Span", 500.0, false, new UTPressureU(), PressureUUnits.inH2O);
       // The switch point is a percentage of each transmitter's span. It is used only when two or
       // three transmitters are chosen.
-      AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.Percent);
-      temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.F);
-      densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60.0, true, new UTPressureU(), PressureUUnits.Psia);
-      densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50.0, true, new UTTemperature(), TemperatureUnits.F);
+      AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.PerCent);
+      temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+      densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60.0, true, new UTPressureU(), PressureUUnits.psia);
+      densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
       densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), default(DensityUnits));
-      waterCutInput = AddInput("Inputs", "WC", "Water cut", 10.0, true, new UTFactor(), FactorUnits.Percent);
+      waterCutInput = AddInput("Inputs", "WC", "Water cut", 10.0, true, new UTFactor(), FactorUnits.PerCent);
 
       #endregion Inputs
 

@@ -73,14 +73,14 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // The coverage factor defaults to 2 and is unitless.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new Mitevik.UnitConverter.UTScalar(), Mitevik.UnitConverter.ScalarUnits.Unitless);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new Mitevik.UnitConverter.UTVolumePerTime(), Mitevik.UnitConverter.VolumePerTimeUnits.M3H);
-            pressureInput = AddInput("Inputs", "Pressure", 60, true, new Mitevik.UnitConverter.UTPressureU(), Mitevik.UnitConverter.PressureUUnits.Mpag);
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new Mitevik.UnitConverter.UTTemperature(), Mitevik.UnitConverter.TemperatureUnits.DegC);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new Mitevik.UnitConverter.UTScalar(), Mitevik.UnitConverter.ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new Mitevik.UnitConverter.UTVolumePerTime(), Mitevik.UnitConverter.VolumePerTimeUnits.m3perhr);
+            pressureInput = AddInput("Inputs", "Pressure", 60, true, new Mitevik.UnitConverter.UTPressureU(), Mitevik.UnitConverter.PressureUUnits.MPa);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new Mitevik.UnitConverter.UTTemperature(), Mitevik.UnitConverter.TemperatureUnits.Celcius);
             // Densitometer pressure and temperature default to 0 in MPag and °C.
-            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0, true, new Mitevik.UnitConverter.UTPressureU(), Mitevik.UnitConverter.PressureUUnits.Mpag);
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0, true, new Mitevik.UnitConverter.UTTemperature(), Mitevik.UnitConverter.TemperatureUnits.DegC);
-            densityInput = AddInput("Inputs", "Density", 800, true, new Mitevik.UnitConverter.UTDensity(), Mitevik.UnitConverter.DensityUnits.KgM3);
+            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0, true, new Mitevik.UnitConverter.UTPressureU(), Mitevik.UnitConverter.PressureUUnits.MPa);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0, true, new Mitevik.UnitConverter.UTTemperature(), Mitevik.UnitConverter.TemperatureUnits.Celcius);
+            densityInput = AddInput("Inputs", "Density", 800, true, new Mitevik.UnitConverter.UTDensity(), Mitevik.UnitConverter.DensityUnits.Kgperm3);
         }
 
         protected override void InitConstants()

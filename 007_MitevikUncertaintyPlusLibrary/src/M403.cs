@@ -120,22 +120,22 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // The default k of 2 is applied to every block through CalculateModule.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.None);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.BarrelPerDay);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.barrelperd);
 
             //B001
-            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.Psi);
+            pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.psia);
             
             //B003
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Farenheit);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
             
             //B404
-            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60, true, new UTPressureU(), PressureUUnits.Psi);
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.Farenheit);
-            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.KilogramPerMeterCubed); //B012
+            densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60, true, new UTPressureU(), PressureUUnits.psia);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3); //B012
 
             //B036
-            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.Percent);
+            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent);
 
         }
 

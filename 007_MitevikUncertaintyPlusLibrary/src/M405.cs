@@ -76,29 +76,29 @@ namespace Mitevik.UncertaintyPlus.Library
             // Coverage factor defaults to 2, matching the "(k=2)" labels on the uncertainty
             // outputs.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false,
-                new UTScalar(), ScalarUnits.One);
+                new UTScalar(), ScalarUnits.Scalar);
 
             volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true,
                new UTVolumePerTime(),
-               VolumePerTimeUnits.CubicMeterPerHour);
+               VolumePerTimeUnits.m3perhr);
 
             pressureInput = AddInput("Inputs", "Pressure", 60, true,
                new UTPressureU(),
-               PressureUUnits.BarU);
+               PressureUUnits.bar);
 
             temperatureInput = AddInput("Inputs", "Temperature", 50,
-              true, new UTTemperature(), TemperatureUnits.Celsius);
+              true, new UTTemperature(), TemperatureUnits.Celcius);
 
             // Densitometer pressure and temperature default to 0 and go straight to b016, not
             // through the transmitter blocks.
             densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0,
-                true, new UTPressureU(), PressureUUnits.BarU);
+                true, new UTPressureU(), PressureUUnits.bar);
 
             densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0,
-                true, new UTTemperature(), TemperatureUnits.Celsius);
+                true, new UTTemperature(), TemperatureUnits.Celcius);
 
             densityInput = AddInput("Inputs", "Density", 800,
-                true, new UTDensity(), DensityUnits.KilogramPerM3);
+                true, new UTDensity(), DensityUnits.Kgperm3);
 
           }
 

@@ -53,28 +53,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // qv and qvMax are passed separately to b410; both default to 1000 m3/h.
             volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true,
                new UTVolumePerTime(),
-               VolumePerTimeUnits.CubicMeterPerHour);
+               VolumePerTimeUnits.m3perhr);
 
             maxVolumeFlowRate = AddInput("Inputs", "qvMax", "Max volume flow rate", 1000, true,
                new UTVolumePerTime(),
-               VolumePerTimeUnits.CubicMeterPerHour);
+               VolumePerTimeUnits.m3perhr);
 
             // Line density is entered directly, defaulting to 997.68 kg/m3 with a 1 kg/m3 expanded
             // uncertainty.
             AddInput("Inputs", "Density", 997.68, true,
-               new UTDensity(), DensityUnits.KilogramPerM3).Description ="";
+               new UTDensity(), DensityUnits.Kgperm3).Description ="";
 
             // This uncertainty is entered as an absolute expanded value, not a relative one.
             AddInput("Inputs", "U_Density", "Uncertainty in line density", 1, true,
-              new UTDensity(), DensityUnits.KilogramPerM3).Description ="Combined expanded uncertainty in line density (absolute)";
+              new UTDensity(), DensityUnits.Kgperm3).Description ="Combined expanded uncertainty in line density (absolute)";
 
             // Standard density uses a standard-volume unit (kg/Sm3), so it converts separately
             // from line density.
             AddInput("Inputs", "StdDensity", "Standard density", 1000, true,
-               new UTStandardDensity(), StandardDensityUnits.KilogramPerSm3).Description ="";
+               new UTStandardDensity(), StandardDensityUnits.Kgperm3).Description ="";
 
             AddInput("Inputs", "U_StdDensity", "Uncertainty in standard density", 1, true,
-               new UTStandardDensity(), StandardDensityUnits.KilogramPerSm3).Description ="Combined expanded uncertainty in standard density (absolute)";
+               new UTStandardDensity(), StandardDensityUnits.Kgperm3).Description ="Combined expanded uncertainty in standard density (absolute)";
 
         }
 

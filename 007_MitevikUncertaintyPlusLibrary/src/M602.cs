@@ -255,7 +255,7 @@ namespace Mitevik.UncertaintyPlus.Library {
         /// </summary>
         protected override void InitInputs() {
             // The coverage factor defaults to 2 and is not shown in the table.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.UNITLESS);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             pressureInput = AddInput(
                 "Inputs",             // grouping title
                 "Pressure",           // variable name
@@ -263,7 +263,7 @@ namespace Mitevik.UncertaintyPlus.Library {
                 true,                 // show in table?
                 // ----------------- unit type override options -------------------
                 new UTPressureU(),
-                PressureUUnits.PSIG
+                PressureUUnits.psia
             );
 
             diffPressureInput = AddInput(
@@ -274,7 +274,7 @@ namespace Mitevik.UncertaintyPlus.Library {
                 true,                 // show in table?
                 // ----------------- unit type override options -------------------
                 new UTPressureU(),
-                PressureUUnits.INCH_H2O_60
+                PressureUUnits.inH2O_60
             );
 
             // The span inputs stay out of the table. The transmitter option decides which of them
@@ -287,7 +287,7 @@ namespace Mitevik.UncertaintyPlus.Library {
                 false,                // show in table?
                 // ----------------- unit type override options -------------------
                 new UTPressureU(),
-                PressureUUnits.INCH_H2O_60
+                PressureUUnits.inH2O_60
             );
 
             AddInput(
@@ -298,7 +298,7 @@ namespace Mitevik.UncertaintyPlus.Library {
                 false,                // show in table?
                 // ----------------- unit type override options -------------------
                 new UTPressureU(),
-                PressureUUnits.INCH_H2O_60
+                PressureUUnits.inH2O_60
             );
 
             AddInput(
@@ -309,7 +309,7 @@ namespace Mitevik.UncertaintyPlus.Library {
                 false,                // show in table?
                 // ----------------- unit type override options -------------------
                 new UTPressureU(),
-                PressureUUnits.INCH_H2O_60
+                PressureUUnits.inH2O_60
             );
 
             // This is a percentage of each transmitter's span, and it sets where the measurement
@@ -323,7 +323,7 @@ namespace Mitevik.UncertaintyPlus.Library {
                 false,                // show in table?
                 // ----------------- unit type override options -------------------
                 new UTFactor(),
-                FactorUnits.PERCENT
+                FactorUnits.PerCent
             );
 
             temperatureInput = AddInput(
@@ -333,7 +333,7 @@ namespace Mitevik.UncertaintyPlus.Library {
                 true,                     // show in table?
                 // ----------------- unit type override options -------------------
                 new UTTemperature(),
-                TemperatureUnits.DEG_C
+                TemperatureUnits.Celcius
             );
         }
 

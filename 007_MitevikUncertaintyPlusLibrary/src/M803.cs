@@ -133,14 +133,14 @@ namespace Mitevik.UncertaintyPlus.Library
       protected override void InitInputs()
       {
          // Coverage Factor
-         kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Each);
+         kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
 
          // Pressure
-         pressureInput = AddInput("Inputs", "Pressure", 60.0, true, new UTPressureU(), PressureUUnits.PSI);
+         pressureInput = AddInput("Inputs", "Pressure", 60.0, true, new UTPressureU(), PressureUUnits.psia);
          pressureInput.Description = "The pressure at which the uncertainty is estimated";
 
          // Temperature
-         temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.DegF);
+         temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
          temperatureInput.Description = "The temperature at which the uncertainty is estimated";
       }
 

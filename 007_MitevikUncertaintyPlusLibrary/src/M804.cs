@@ -109,20 +109,20 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			// The coverage factor defaults to 2 and is passed to every child block, so all
 			// expanded uncertainties here share one k.
-			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.none);
-			flowVelocity = AddInput("Inputs", "qv", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.m_per_sec);
+			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+			flowVelocity = AddInput("Inputs", "qv", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
 			flowVelocity.Description = "The flow velocity at which the uncertainty is estimated";
 
-			pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.barg);
+			pressureInput = AddInput("Inputs", "Pressure", 60, true, new UTPressureU(), PressureUUnits.bar);
 			pressureInput.Description = "The pressure at which the uncertainty is estimated";
 
-			temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.C);
+			temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
 			temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
-			densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0, true, new UTPressureU(), PressureUUnits.barg);
-			densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0, true, new UTTemperature(), TemperatureUnits.C);
+			densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0, true, new UTPressureU(), PressureUUnits.bar);
+			densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
 
-			densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.kg_per_m3);
+			densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
 			densityInput.Description = "The density at which the uncertainty is estimated";
 		}
 

@@ -67,11 +67,11 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			// The inputs are created without kept fields and are looked up again by name in
 			// CalculateModule, so each name here must match the string used there.
-			AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.m_per_sec);
-			AddInput("Inputs", "WaterDensity", "Water density", 1000, true, new UTDensity(), DensityUnits.kg_per_m3);
+			AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
+			AddInput("Inputs", "WaterDensity", "Water density", 1000, true, new UTDensity(), DensityUnits.Kgperm3);
 			// The density uncertainty defaults to 1 kg/m3 on a 1000 kg/m3 default density, which
 			// is 0.1 %.
-			AddInput("Inputs", "U_WaterDensity", "Uncertainty in water density", 1, true, new UTDensity(), DensityUnits.kg_per_m3);
+			AddInput("Inputs", "U_WaterDensity", "Uncertainty in water density", 1, true, new UTDensity(), DensityUnits.Kgperm3);
 		}
 
 		/// <summary>

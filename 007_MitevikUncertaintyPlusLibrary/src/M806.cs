@@ -109,28 +109,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // The same coverage factor is copied into B001, B003 and B804 so all expanded
             // uncertainties use one k.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",
-                        2.0000, false, new UTScalar(), ScalarUnits.Ratio);
+                        2.0000, false, new UTScalar(), ScalarUnits.Scalar);
 
             pressureInput = AddInput("Inputs", "Pressure", 60,
-                        true, new UTPressureU(), PressureUUnits.psig);
+                        true, new UTPressureU(), PressureUUnits.psia);
             pressureInput.Description = "The pressure at which the uncertainty is estimated";
 
             temperatureInput = AddInput("Inputs", "Temperature", 50,
-                        true, new UTTemperature(), TemperatureUnits.degF);
+                        true, new UTTemperature(), TemperatureUnits.Fahrenheit);
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
             densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60,
-                        true, new UTPressureU(), PressureUUnits.psig);
+                        true, new UTPressureU(), PressureUUnits.psia);
 
             densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50,
-                        true, new UTTemperature(), TemperatureUnits.degF);
+                        true, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
             densityInput = AddInput("Inputs", "Density", 800,
-                        true, new UTDensity(), DensityUnits.kgm3);
+                        true, new UTDensity(), DensityUnits.Kgperm3);
             densityInput.Description = "The density at which the uncertainty is estimated";
 
             waterCutInput = AddInput("Inputs", "WC", "Water cut", 10,
-                        true, new UTFactor(), FactorUnits.fraction);
+                        true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitIntermediates()

@@ -14,12 +14,12 @@ namespace Mitevik.UncertaintyPlus.Library
         public string RangeKey;
         public double[] RangeValues;
        
-        public Input QMax = new Input("QMax", 0, true, new UTMassPerTime(), MassPerTimeUnits.kgpm, (Func<string>)null);
-        public Input AccRead = new Input("AccReading", 0, true, new UTFactor(), FactorUnits.percent, (Func<string>)null);
-        public Input AccSpan = new Input("AccSpan", 0, true, new UTFactor(), FactorUnits.percent, (Func<string>)null);
-        public Input Rep = new Input("Rep", 0, true, new UTFactor(), FactorUnits.percent, (Func<string>)null);
-        public Input T_eff = new Input("T_eff", 0, true, new UTPerTemperature(), PerTemperatureUnits.perdegC, (Func<string>)null);
-        public Input P_eff = new Input("P_eff", 0, true, new UTPerPressure(), PerPressureUnits.perbar, (Func<string>)null);
+        public Input QMax = new Input("QMax", 0, true, new UTMassPerTime(), MassPerTimeUnits.KgPermin, (Func<string>)null);
+        public Input AccRead = new Input("AccReading", 0, true, new UTFactor(), FactorUnits.PerCent, (Func<string>)null);
+        public Input AccSpan = new Input("AccSpan", 0, true, new UTFactor(), FactorUnits.PerCent, (Func<string>)null);
+        public Input Rep = new Input("Rep", 0, true, new UTFactor(), FactorUnits.PerCent, (Func<string>)null);
+        public Input T_eff = new Input("T_eff", 0, true, new UTPerTemperature(), PerTemperatureUnits.Celcius, (Func<string>)null);
+        public Input P_eff = new Input("P_eff", 0, true, new UTPerPressure(), PerPressureUnits.Bar, (Func<string>)null);
 
 
         public RangeVal()
@@ -50,10 +50,10 @@ namespace Mitevik.UncertaintyPlus.Library
             RangeValues = Values;
             // QMax and the two accuracy inputs have their units set explicitly, while Rep, T_eff
             // and P_eff keep the units given in their field initialisers.
-            QMax.Units = MassPerTimeUnits.kgpm;
+            QMax.Units = MassPerTimeUnits.KgPermin;
             QMax.Value = Values[0];
-            AccRead.Units = FactorUnits.percent;
-            AccSpan.Units = FactorUnits.percent;
+            AccRead.Units = FactorUnits.PerCent;
+            AccSpan.Units = FactorUnits.PerCent;
             AccRead.Value = Values[1];
             AccSpan.Value = Values[2];
             Rep.Value = Values[3];

@@ -106,20 +106,20 @@ namespace Mitevik.UncertaintyPlus.Library
             base.InitInputs();
             // The default differential pressure is 125 in gauge units. Its active flag can be
             // changed by the PressureUnits activation below.
-            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 125, true, new UTPressureU(), PressureUUnits.PSIG);
+            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 125, true, new UTPressureU(), PressureUUnits.psia);
 
             // Inputs needed for BL005 calculations
-            pressureUnit = AddInput("Inputs", "PressureUnit", "pressure unit", 60, false, new UTPressureU(), PressureUUnits.PSIA);
+            pressureUnit = AddInput("Inputs", "PressureUnit", "pressure unit", 60, false, new UTPressureU(), PressureUUnits.psia);
 
             // Input for DP Threshold
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.PerCent);
             // The switch point is a single percentage with no range. The default of 95 % applies
             // to the DP transmitter switching.
             GetInput("DP_Threshold").IsRangable = false;
 
             // Initial GC inputs
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.F);
-            AddInput("Inputs", "qm", "Mass flow rate", 5, false, new UTMassPerTime(), MassPerTimeUnits.LbPerS);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            AddInput("Inputs", "qm", "Mass flow rate", 5, false, new UTMassPerTime(), MassPerTimeUnits.lbPers);
         }
 
         protected override void InitConstants()
@@ -403,7 +403,7 @@ namespace Mitevik.UncertaintyPlus.Library
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
             kfactor.Description = "** Will come from Input/Output block **";
 
-            pressureInput = AddInput("Inputs", "Pressure", 0, true, new UTPressureU(), PressureUUnits.PSIA);
+            pressureInput = AddInput("Inputs", "Pressure", 0, true, new UTPressureU(), PressureUUnits.psia);
             pressureInput.Description = "** Will come from Input/Output block **";
         }
 

@@ -96,7 +96,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor defaults to 2.00 and is dimensionless. With k = 2, a standard
             // uncertainty of 0.05 becomes an expanded uncertainty of 0.10.
-            this.kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.00, false, new UTScalar(), ScalarUnits.Dimensionless);
+            this.kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.00, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()

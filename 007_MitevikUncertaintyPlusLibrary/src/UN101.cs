@@ -95,12 +95,12 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Default k is 2, matching the coverage factor the blocks use when their own KFactor
             // is hidden.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Unitless);
-            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, isPrimary: true, unitType: new UTMassPerTime(), units: MassPerTimeUnits.KilogramPerHour);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, isPrimary: true, unitType: new UTMassPerTime(), units: MassPerTimeUnits.KgPerhr);
             // Base inputs are added between flow and temperature, so the order on screen follows
             // this call order.
             base.InitInputs();
-            temperatureInput = AddInput("Inputs", "Temperature", 50, isPrimary: true, unitType: new UTTemperature(), units: TemperatureUnits.DegF);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, isPrimary: true, unitType: new UTTemperature(), units: TemperatureUnits.Fahrenheit);
         }
 
         protected override void InitConstants()

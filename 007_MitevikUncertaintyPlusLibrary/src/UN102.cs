@@ -56,15 +56,15 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor defaults to 2 and scales standard uncertainties to the expanded
             // ones reported.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Fraction);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             // Mass flow is added ahead of base.InitInputs so it precedes whatever inputs the base
             // class adds; temperature and density come after them.
-            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000.0, true, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour);
+            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000.0, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
             base.InitInputs();
-            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             // Line density defaults to 0.0 and is passed to the block unchanged, so a run left at
             // the default feeds a zero density into the calculation.
-            lineDensityInput = AddInput("Inputs", "Line density", 0.0, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
+            lineDensityInput = AddInput("Inputs", "Line density", 0.0, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitConstants()

@@ -30,16 +30,16 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Fraction);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             base.InitInputs();
             // These inputs are looked up again by name in CalculateModule, so their names must
             // match the GetInput strings exactly.
-            AddInput("Inputs", "qm", "Mass flow rate", 5000.0, true, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour);
-            AddInput("Inputs", "pb", "Standard density", 800.0, true, new UTStandardDensity(), StandardDensityUnits.KilogramsPerCubicMetre);
+            AddInput("Inputs", "qm", "Mass flow rate", 5000.0, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddInput("Inputs", "pb", "Standard density", 800.0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             // Standard density uncertainty uses standard density units and defaults to 0.6 kg/m3
             // against an 800 kg/m3 default, an absolute value of 0.075 percent.
-            AddInput("Inputs", "U_ps", "Uncertainty in standard density", 0.6, true, new UTStandardDensity(), StandardDensityUnits.KilogramsPerCubicMetre);
-            AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+            AddInput("Inputs", "U_ps", "Uncertainty in standard density", 0.6, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
 
         protected override void InitConstants()
@@ -61,10 +61,10 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Output units are fixed to kg/h and m3/h after linking, overriding whatever the
             // block's outputs default to; relative uncertainties keep their own units.
-            massFlowOutput.Units = MassPerTimeUnits.KilogramsPerHour;
-            massExpAbsUncOutput.Units = MassPerTimeUnits.KilogramsPerHour;
-            stdFlowOutput.Units = StandardVolumePerTimeUnits.CubicMetrePerHour;
-            stdExpAbsUncOutput.Units = StandardVolumePerTimeUnits.CubicMetrePerHour;
+            massFlowOutput.Units = MassPerTimeUnits.KgPerhr;
+            massExpAbsUncOutput.Units = MassPerTimeUnits.KgPerhr;
+            stdFlowOutput.Units = StandardVolumePerTimeUnits.m3perhr;
+            stdExpAbsUncOutput.Units = StandardVolumePerTimeUnits.m3perhr;
 
             AddUncertaintyOutput("Mass flow rate", massFlowOutput, massExpAbsUncOutput, massExpRelUncOutput);
             AddUncertaintyOutput("Standard volume flow rate", stdFlowOutput, stdExpAbsUncOutput, stdExpRelUncOutput);

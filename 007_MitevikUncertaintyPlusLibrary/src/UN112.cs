@@ -75,12 +75,12 @@ namespace Mitevik.UncertaintyPlus.Library
       // The coverage factor is added before the base inputs so it comes first in the "Inputs"
       // group. It defaults to 2 and is passed to B-001, B-003 and B-102, so all three expand their
       // uncertainty with the same k.
-      kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Unitless);
+      kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
       base.InitInputs();
-      temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.C);
+      temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
       temperatureInput.Description = "The temperature at which the uncertainty is estimated";
-      densityInput = AddInput("Inputs", "Density", 850, true, new UTDensity(), DensityUnits.kgm3);
-      massFlowRateInput = AddInput("Inputs", "Mass flow rate", 50, true, new UTMassPerTime(), MassPerTimeUnits.kgs);
+      densityInput = AddInput("Inputs", "Density", 850, true, new UTDensity(), DensityUnits.Kgperm3);
+      massFlowRateInput = AddInput("Inputs", "Mass flow rate", 50, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
     }
     #endregion
 

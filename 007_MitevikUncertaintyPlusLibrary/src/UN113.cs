@@ -58,8 +58,8 @@ namespace Mitevik.UncertaintyPlus.Library
       var ExpRelOutput = AddOutput(bl104.GetOutput("MassExpRelUnc"), true);
       // Output units are fixed at kg/s whatever the block unit, and the absolute uncertainty gets
       // the same unit so the two stay comparable.
-      massFlowRateOutput.Units = MassPerTimeUnits.kgs;  //to keep this output rounded with g
-      ExpAbsOutput.Units = MassPerTimeUnits.kgs;
+      massFlowRateOutput.Units = MassPerTimeUnits.KgPers;  //to keep this output rounded with g
+      ExpAbsOutput.Units = MassPerTimeUnits.KgPers;
       AddUncertaintyOutput("Gross mass flow rate", massFlowRateOutput, ExpAbsOutput, ExpRelOutput);
 
       // Gross mass rows are added before the base outputs, so they are listed first.

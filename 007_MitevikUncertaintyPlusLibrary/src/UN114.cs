@@ -74,8 +74,8 @@ namespace Mitevik.UncertaintyPlus.Library
       var ExpAbsOutput = AddOutput(b102.GetOutput("MassExpAbsUnc"), true);
       var ExpRelOutput = AddOutput(b102.GetOutput("MassExpRelUnc"), true);
       // Output units are fixed at kg/s, and the absolute uncertainty shares that unit.
-      massFlowRateOutput.Units = MassPerTimeUnits.kgs;  //to keep this output rounded with g
-      ExpAbsOutput.Units = MassPerTimeUnits.kgs;
+      massFlowRateOutput.Units = MassPerTimeUnits.KgPers;  //to keep this output rounded with g
+      ExpAbsOutput.Units = MassPerTimeUnits.KgPers;
       AddUncertaintyOutput("Gross mass flow rate", massFlowRateOutput, ExpAbsOutput, ExpRelOutput);
 
       // Gross mass rows come before the base outputs.

@@ -45,8 +45,8 @@ namespace Mitevik.UncertaintyPlus.Library
             var massOutput = AddOutput(bl104.GetOutput("MassFlowRate"), true);
             var massAbsUncOutput = AddOutput(bl104.GetOutput("MassExpAbsUnc"), true);
             var massRelUncOutput = AddOutput(bl104.GetOutput("MassExpRelUnc"), true);
-            massOutput.Units = MassPerTimeUnits.Tons_per_hour_t_h;
-            massAbsUncOutput.Units = MassPerTimeUnits.Tons_per_hour_t_h;
+            massOutput.Units = MassPerTimeUnits.tonnePerhr;
+            massAbsUncOutput.Units = MassPerTimeUnits.tonnePerhr;
             AddUncertaintyOutput("Gross mass flow rate", massOutput, massAbsUncOutput, massRelUncOutput);
             base.InitOutputs();
         }

@@ -94,7 +94,7 @@ namespace Mitevik.UncertaintyPlus.Library
             diffPressureInput = GetInput("DiffPressure");
             // The pressure unit input defaults to kgf/cm2.
             pressureUnit = AddInput("Inputs", "PressureUnit",
-                "pressure unit", 60, false, new UTPressureU(), PressureUUnits.kgf_cm2);
+                "pressure unit", 60, false, new UTPressureU(), PressureUUnits.kgfpercm2);
             temperatureInput = GetInput("Temperature");
         }
 
@@ -112,14 +112,14 @@ namespace Mitevik.UncertaintyPlus.Library
             Output energyExpAbsUnc = AddOutput(bl501.GetOutput("EnergyExpAbsUnc"), true);
             Output energyExpRelUnc = AddOutput(bl501.GetOutput("EnergyExpRelUnc"), true);
 
-            massFlowRate.Units = MassPerTimeUnits.kg_d;
-            stdFlowRate.Units = StandardVolumePerTimeUnits.Sm3_d;
-            energyFlowRate.Units = EnergyPerTimeUnits.MWh_d;
-            massExpAbsUnc.Units = MassPerTimeUnits.kg_d;
-            stdExpAbsUnc.Units = StandardVolumePerTimeUnits.Sm3_d;
+            massFlowRate.Units = MassPerTimeUnits.KgPerd;
+            stdFlowRate.Units = StandardVolumePerTimeUnits.m3perd;
+            energyFlowRate.Units = EnergyPerTimeUnits.MWHrperd;
+            massExpAbsUnc.Units = MassPerTimeUnits.KgPerd;
+            stdExpAbsUnc.Units = StandardVolumePerTimeUnits.m3perd;
             // Energy expanded absolute uncertainty is shown in MJ/d while the energy flow rate
             // itself is in MWh/d, so the two differ by a factor of 3600 when compared directly.
-            energyExpAbsUnc.Units = EnergyPerTimeUnits.MJ_d;
+            energyExpAbsUnc.Units = EnergyPerTimeUnits.MJperd;
 
             // Each uncertainty output pairs a rate with its expanded absolute and relative
             // uncertainty in that order.

@@ -63,15 +63,15 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The default k = 2 is copied to b001, b003 and b008. b004 keeps its own per-component
             // coverage factors, which are passed to b008 via PDDivArray.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), (Enum)ScalarUnits.kSUUnits);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), (Enum)ScalarUnits.Scalar);
             // The default is 5000 kg/h. The flow itself is entered here, so b105's own qm input is
             // hidden and filled from this value.
-            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000.0, true, new UTMassPerTime(), (Enum)MassPerTimeUnits.kMTKilogramsPerHour);
+            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000.0, true, new UTMassPerTime(), (Enum)MassPerTimeUnits.KgPerhr);
             // The base inputs are added between qm and Temperature. Presumably this also creates
             // the Pressure and GaugePressure inputs used in InitActivations, so changing this
             // order changes their position.
             base.InitInputs();
-            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), (Enum)TemperatureUnits.kTKelvin);
+            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), (Enum)TemperatureUnits.Kelvin);
         }
 
         protected override void InitConstants()
@@ -99,12 +99,12 @@ namespace Mitevik.UncertaintyPlus.Library
             Output oStdRelUnc = AddOutput(b105.GetOutput("StdExpRelUnc"), true);
             Output oEnergyRelUnc = AddOutput(b105.GetOutput("EnergyExpRelUnc"), true);
 
-            oMassFlowRate.Units = MassPerTimeUnits.kMTKilogramsPerHour;
-            oStdFlowRate.Units = StandardVolumePerTimeUnits.kSVPTStandardCubicMetrePerHour;
-            oEnergyFlowRate.Units = EnergyPerTimeUnits.kEPTMegawatts;
-            oMassAbsUnc.Units = MassPerTimeUnits.kMTKilogramsPerHour;
-            oStdAbsUnc.Units = StandardVolumePerTimeUnits.kSVPTStandardCubicMetrePerHour;
-            oEnergyAbsUnc.Units = EnergyPerTimeUnits.kEPTMegawatts;
+            oMassFlowRate.Units = MassPerTimeUnits.KgPerhr;
+            oStdFlowRate.Units = StandardVolumePerTimeUnits.m3perhr;
+            oEnergyFlowRate.Units = EnergyPerTimeUnits.MJpers;
+            oMassAbsUnc.Units = MassPerTimeUnits.KgPerhr;
+            oStdAbsUnc.Units = StandardVolumePerTimeUnits.m3perhr;
+            oEnergyAbsUnc.Units = EnergyPerTimeUnits.MJpers;
 
             // The three results are grouped as triples: the rate, its expanded absolute
             // uncertainty, then its expanded relative uncertainty.

@@ -40,8 +40,8 @@ namespace Mitevik.UncertaintyPlus.Library
             Output outputMassExpRelUnc = AddOutput(b102.GetOutput("MassExpRelUnc"), true);
             // The flow and its absolute uncertainty are both shown in kg/h; the relative
             // uncertainty has no mass unit and is left unchanged.
-            outputMassFlowRate.Units = MassPerTimeUnits.KilogramPerHour;
-            outputMassExpAbsUnc.Units = MassPerTimeUnits.KilogramPerHour;
+            outputMassFlowRate.Units = MassPerTimeUnits.KgPerhr;
+            outputMassExpAbsUnc.Units = MassPerTimeUnits.KgPerhr;
 
             AddUncertaintyOutput("Gross mass flow rate", outputMassFlowRate, outputMassExpAbsUnc, outputMassExpRelUnc);
             base.InitOutputs();

@@ -86,14 +86,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The water cut is a mass percentage. With the default of 10, a tenth of the mass flow
             // is water.
-            waterCutInput = AddInput("Inputs", "WC_mass", "Watercut % Mass", 10, true, new UTScalar(), ScalarUnits.NotApplicable);
-            massFlowRateInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerHour);
+            waterCutInput = AddInput("Inputs", "WC_mass", "Watercut % Mass", 10, true, new UTScalar(), ScalarUnits.Scalar);
+            massFlowRateInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             // This single pressure and temperature pair serves both the densitometer and the
             // meter, because CalculateModule uses it for both sides.
-            denPressInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60.0, true, new UTPressureU(), PressureUUnits.PsiG);
+            denPressInput = AddInput("Inputs", "Pd", "Densitometer pressure", 60.0, true, new UTPressureU(), PressureUUnits.psia);
             denTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
-            measDenInput = AddInput("Inputs", "Dens", "Measured Density", 800, true, new UTDensity(), DensityUnits.KilogramsPerMetreCubed);
+            measDenInput = AddInput("Inputs", "Dens", "Measured Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitConstants()
@@ -112,39 +112,39 @@ namespace Mitevik.UncertaintyPlus.Library
             var output2 = AddOutput(b102.GetOutput("MassExpAbsUnc"));
             var output3 = AddOutput(b102.GetOutput("MassExpRelUnc"));
 
-            output1.Units = MassPerTimeUnits.KilogramsPerHour;
-            output2.Units = MassPerTimeUnits.KilogramsPerHour;
+            output1.Units = MassPerTimeUnits.KgPerhr;
+            output2.Units = MassPerTimeUnits.KgPerhr;
 
             var output4 = AddOutput(b102.GetOutput("StdFlowRate"));
             var output5 = AddOutput(b102.GetOutput("StdExpAbsUnc"));
             var output6 = AddOutput(b102.GetOutput("StdExpRelUnc"));
 
-            output4.Units = StandardVolumePerTimeUnits.CubicMetrePerHour;
-            output5.Units = StandardVolumePerTimeUnits.CubicMetrePerHour;
+            output4.Units = StandardVolumePerTimeUnits.m3perhr;
+            output5.Units = StandardVolumePerTimeUnits.m3perhr;
 
             var output7 = AddOutput(b120.GetOutput("yNetSVol"));
             var output8 = AddOutput(b120.GetOutput("U_q_svol_net_abs_exp"));
             var output9 = AddOutput(b120.GetOutput("U_q_svol_net_rel_exp"));
-            output7.Units = StandardVolumePerTimeUnits.CubicMetrePerHour;
-            output8.Units = StandardVolumePerTimeUnits.CubicMetrePerHour;
+            output7.Units = StandardVolumePerTimeUnits.m3perhr;
+            output8.Units = StandardVolumePerTimeUnits.m3perhr;
 
             var output10 = AddOutput(b120.GetOutput("yWaterSVol"));
             var output11 = AddOutput(b120.GetOutput("U_q_water_svol_net_abs_exp"));
             var output12 = AddOutput(b120.GetOutput("U_q_water_svol_net_rel_exp"));
-            output10.Units = StandardVolumePerTimeUnits.CubicMetrePerHour;
-            output11.Units = StandardVolumePerTimeUnits.CubicMetrePerHour;
+            output10.Units = StandardVolumePerTimeUnits.m3perhr;
+            output11.Units = StandardVolumePerTimeUnits.m3perhr;
 
             var output13 = AddOutput(b120.GetOutput("yMass"));
             var output14 = AddOutput(b120.GetOutput("U_q_mass_net_abs_exp"));
             var output15 = AddOutput(b120.GetOutput("U_q_mass_net_rel_exp"));
-            output13.Units = MassPerTimeUnits.KilogramsPerHour;
-            output14.Units = MassPerTimeUnits.KilogramsPerHour;
+            output13.Units = MassPerTimeUnits.KgPerhr;
+            output14.Units = MassPerTimeUnits.KgPerhr;
 
             var output16 = AddOutput(b120.GetOutput("yWaterMass"));
             var output17 = AddOutput(b120.GetOutput("U_q_water_mass_net_abs_exp"));
             var output18 = AddOutput(b120.GetOutput("U_q_water_mass_net_rel_exp"));
-            output16.Units = MassPerTimeUnits.KilogramsPerHour;
-            output17.Units = MassPerTimeUnits.KilogramsPerHour;
+            output16.Units = MassPerTimeUnits.KgPerhr;
+            output17.Units = MassPerTimeUnits.KgPerhr;
 
             // The display order follows this sequence: gross mass, gross standard volume, then net
             // oil and water.

@@ -46,8 +46,8 @@ namespace Mitevik.UncertaintyPlus.Library
             var output2 = AddOutput(bl104.GetOutput("MassExpAbsUnc"));
             var output3 = AddOutput(bl104.GetOutput("MassExpRelUnc"));
 
-            output1.Units = MassPerTimeUnits.KilogramsPerHour;
-            output2.Units = MassPerTimeUnits.KilogramsPerHour;
+            output1.Units = MassPerTimeUnits.KgPerhr;
+            output2.Units = MassPerTimeUnits.KgPerhr;
 
             AddUncertaintyOutput("Gross mass flow rate", output1, output2, output3);
 

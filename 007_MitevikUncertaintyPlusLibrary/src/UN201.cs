@@ -156,7 +156,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Every block's KFactor input is inactive and is filled from this single value, so all
             // blocks and bl201 use one coverage factor. The default is 2.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Unitless);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
 
             #endregion
 
@@ -174,10 +174,10 @@ namespace Mitevik.UncertaintyPlus.Library
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
             velocityInput = AddInput("Inputs", "v", "Velocity", 30,
-                true, new UTVelocity(), VelocityUnits.FeetPerSecond);
+                true, new UTVelocity(), VelocityUnits.FeetPerSec);
 
             volflowInput = AddInput("Inputs", "volflow", "Uncorrected Volume Flowrate",
-                30, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicFootPerSecond);
+                30, false, new UTVolumePerTime(), VolumePerTimeUnits.ft3pers);
 
             #endregion
         }

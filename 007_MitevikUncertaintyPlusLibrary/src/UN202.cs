@@ -179,18 +179,18 @@ namespace Mitevik.UncertaintyPlus.Library
 			// KFactor is added before base.InitInputs so that it is placed ahead of the inputs the
 			// base class adds.
 			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(),
-				ScalarUnits.CoverageFactor);
+				ScalarUnits.Scalar);
 
 			base.InitInputs();
 
 			// The defaults are 50 °C, 30 m/s and 25 kg/m³; each input carries its own unit, which
 			// is passed on with the value to the blocks.
-			temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celsius);
+			temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
 			temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
-			velocityInput = AddInput("Inputs", "v", "Velocity", 30, true, new UTVelocity(), VelocityUnits.Meterpersecond);
+			velocityInput = AddInput("Inputs", "v", "Velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
 
-			densityInput = AddInput("Inputs", "Density", 25, true, new UTDensity(), DensityUnits.Kilogrampercubicmeter);
+			densityInput = AddInput("Inputs", "Density", 25, true, new UTDensity(), DensityUnits.Kgperm3);
 		}
 
 		/// <summary>

@@ -117,14 +117,14 @@ namespace Mitevik.UncertaintyPlus.Library
             // The coverage factor is added before base.InitInputs so it sits first among the
             // inputs; its value is copied into every block, so one k applies to all expanded
             // uncertainties.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.unit);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             base.InitInputs();
             //a temperature input so we have something to pass
             temperatureInput = AddInput("Inputs", "Temperature", -160, true, new UTTemperature(),
-                TemperatureUnits.Celsius);
+                TemperatureUnits.Celcius);
             temperatureInput.Description= "The temperature at which the uncertainty is estimated";
             // Default velocity is 30 m/s, passed to bl201 only.
-            velocityInput = AddInput("Inputs", "v", "Velocity", 30, true, new UTVelocity(), VelocityUnits.meterspersecond);
+            velocityInput = AddInput("Inputs", "v", "Velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
         }
 
         protected override void InitConstants()

@@ -73,14 +73,14 @@ namespace Mitevik.UncertaintyPlus.Library
             // The coverage factor is added before the base inputs so it comes first in the
             // "Inputs" group; it is copied into every block that uses one, so all expanded
             // uncertainties share the same k.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, umScalar, ScalarUnits.One);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, umScalar, ScalarUnits.Scalar);
 
             base.InitInputs();
 
             aps.Value = 2.0;
-            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, umTemperature, TemperatureUnits.C);
+            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, umTemperature, TemperatureUnits.Celcius);
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
-            velocityInput = AddInput("Inputs", "v", "Velocity", 30.0, true, umVelocity, VelocityUnits.m_per_s);
+            velocityInput = AddInput("Inputs", "v", "Velocity", 30.0, true, umVelocity, VelocityUnits.MetresPerSec);
 
             // Seeds BL001 with the initial pressure and k so its tables hold consistent values
             // before the first calculation; CalculateModule repeats these copies, using

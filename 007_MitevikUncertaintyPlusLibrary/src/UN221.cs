@@ -181,13 +181,13 @@ namespace Mitevik.UncertaintyPlus.Library
             // Adding the specific inputs
 
             // Temperature input
-            this.temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.C);
+            this.temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
             // Default is 50 °C. This single value feeds b003, b005, b007 and b010 as the line
             // temperature.
             this.temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
             // Velocity input
-            var velocityInput = AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.m_per_sec);
+            var velocityInput = AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
             // Velocity is not used by this module's own calculation. It is mirrored into the
             // custom block's input with the same Id, so that block always sees what the user
             // entered.

@@ -212,14 +212,14 @@ namespace Mitevik.UncertaintyPlus.Library {
 		protected override void InitInputs() {
 			// The coverage factor is added before the base inputs and is copied into every block
 			// in CalculateModule, so all expanded uncertainties use the same k.
-			kFactorInput = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.none);
+			kFactorInput = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
 			base.InitInputs();
 			diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.inH2O_68);
-			AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.Percent);
+			AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.PerCent);
 			// The switch point is a single setting, not a swept value. It scales each transmitter
 			// span to give the point where the next transmitter takes over.
 			GetInput("DP_Threshold").IsRangable = false;
-			temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.F);
+			temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
     }
 
     protected override void InitConstants() {
@@ -243,12 +243,12 @@ namespace Mitevik.UncertaintyPlus.Library {
 			Output stdExpRelUnc = AddOutput(b301.GetOutput("StdExpRelUnc"), true);
 			Output energyExpRelUnc = AddOutput(b301.GetOutput("EnergyExpRelUnc"), true);
 
-			massFlow.Units = MassPerTimeUnits.lb_Min;
-			stdFlow.Units = StandardVolumePerTimeUnits.FT3_Min;
-			energyFlow.Units = EnergyPerTimeUnits.BTU60F_Min;
-			massExpAbsUnc.Units = MassPerTimeUnits.lb_Min;
-			stdExpAbsUnc.Units = StandardVolumePerTimeUnits.FT3_Min;
-			energyExpAbsUnc.Units = EnergyPerTimeUnits.BTU60F_Min;
+			massFlow.Units = MassPerTimeUnits.lbPermin;
+			stdFlow.Units = StandardVolumePerTimeUnits.ft3permin;
+			energyFlow.Units = EnergyPerTimeUnits.Btupermin;
+			massExpAbsUnc.Units = MassPerTimeUnits.lbPermin;
+			stdExpAbsUnc.Units = StandardVolumePerTimeUnits.ft3permin;
+			energyExpAbsUnc.Units = EnergyPerTimeUnits.Btupermin;
 
 			AddUncertaintyOutput("Mass flow", massFlow, massExpAbsUnc, massExpRelUnc);
 			AddUncertaintyOutput("Standard volume flow", stdFlow, stdExpAbsUnc, stdExpRelUnc);
@@ -266,12 +266,12 @@ namespace Mitevik.UncertaintyPlus.Library {
 			Output stdExpRelUncMM = AddOutput(b301.GetOutput("StdExpRelUncMM"), true, "MultipleMeterOutputGroup");
 			Output energyExpRelUncMM = AddOutput(b301.GetOutput("EnergyExpRelUncMM"), true, "MultipleMeterOutputGroup");
 
-			massFlow1.Units = MassPerTimeUnits.lb_Min;
-			stdFlow1.Units = StandardVolumePerTimeUnits.FT3_Min;
-			energyFlow1.Units = EnergyPerTimeUnits.BTU60F_Min;
-			massExpAbsUncMM.Units = MassPerTimeUnits.lb_Min;
-			stdExpAbsUncMM.Units = StandardVolumePerTimeUnits.FT3_Min;
-			energyExpAbsUncMM.Units = EnergyPerTimeUnits.BTU60F_Min;
+			massFlow1.Units = MassPerTimeUnits.lbPermin;
+			stdFlow1.Units = StandardVolumePerTimeUnits.ft3permin;
+			energyFlow1.Units = EnergyPerTimeUnits.Btupermin;
+			massExpAbsUncMM.Units = MassPerTimeUnits.lbPermin;
+			stdExpAbsUncMM.Units = StandardVolumePerTimeUnits.ft3permin;
+			energyExpAbsUncMM.Units = EnergyPerTimeUnits.Btupermin;
 
 			AddUncertaintyMMOutput("Mass flow", massFlow1, massExpAbsUncMM, massExpRelUncMM);
 			AddUncertaintyMMOutput("Standard volume flow", stdFlow1, stdExpAbsUncMM, stdExpRelUncMM);

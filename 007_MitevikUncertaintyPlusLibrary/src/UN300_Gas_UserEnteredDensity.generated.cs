@@ -168,13 +168,13 @@ namespace Mitevik.UncertaintyPlus.Library {
 			// Display units are fixed: mass in lb/min, standard volume in scf/min, energy in
 			// MMBtu/h. The energy uncertainty is shown in Btu/min, a different unit from its flow
 			// rate.
-			massFlowRateOutput.Units  =  (MassPerTimeUnits) MassPerTimeUnits.LbPerMin;
-			stdFlowRateOutput.Units =  (StandardVolumePerTimeUnits) StandardVolumePerTimeUnits.Scf_Min;
-			energyFlowRateOutput.Units  = (EnergyPerTimeUnits) EnergyPerTimeUnits.Mmbtu_Hr;
+			massFlowRateOutput.Units  =  (MassPerTimeUnits) MassPerTimeUnits.lbPermin;
+			stdFlowRateOutput.Units =  (StandardVolumePerTimeUnits) StandardVolumePerTimeUnits.ft3permin;
+			energyFlowRateOutput.Units  = (EnergyPerTimeUnits) EnergyPerTimeUnits.MMBtuperhr;
 
-			massExpAbsUncOutput.Units = (MassPerTimeUnits) MassPerTimeUnits.LbPerMin ;
-			stdExpAbsUncOutput.Units = (StandardVolumePerTimeUnits) StandardVolumePerTimeUnits.Scf_Min;
-			energyExpAbsUncOutput.Units = (EnergyPerTimeUnits) EnergyPerTimeUnits.Btu_Min;
+			massExpAbsUncOutput.Units = (MassPerTimeUnits) MassPerTimeUnits.lbPermin ;
+			stdExpAbsUncOutput.Units = (StandardVolumePerTimeUnits) StandardVolumePerTimeUnits.ft3permin;
+			energyExpAbsUncOutput.Units = (EnergyPerTimeUnits) EnergyPerTimeUnits.Btupermin;
 
 			// Each group ties a flow rate to its absolute and relative expanded uncertainty under
 			// one label.

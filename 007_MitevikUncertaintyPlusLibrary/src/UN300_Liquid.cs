@@ -210,18 +210,18 @@ namespace Mitevik.UncertaintyPlus.Library
             // The coverage factor is entered once here and passed only to b303. The per-block
             // coverage factors are hidden in the constructor.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
-            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.inH2O_68F);
+            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.inH2O_68);
             // The switch point is a fraction of full scale, so 95 means 0.95 of the span. It is
             // excluded from ranging.
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.FractionOfFullScale);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.PerCent);
             (GetInput("DP_Threshold") as IParameter<double>).IsRangable = false;
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.F);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
             // Densitometer temperature and density are added after base.InitInputs so they follow
             // the inputs the base adds.
             base.InitInputs();
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 49, true, new UTTemperature(), TemperatureUnits.F);
-            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.kg_m3);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 49, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected Input kfactor;

@@ -60,16 +60,16 @@ namespace Mitevik.UncertaintyPlus.Library
 			base.InitInputs();
 
 			relativeDensityInput = AddInput("Inputs", "RD", "Relative density", 0.6, true,
-				new UTScalar(), ScalarUnits.unit);
+				new UTScalar(), ScalarUnits.Scalar);
 
 			standardDensityInput = AddInput("Inputs", "pa", "Standard density of air", 1.225, true,
-				new UTStandardDensity(), StandardDensityUnits.kg_m3);
+				new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
 			calorificValueInput = AddInput("Inputs", "CV", "Calorific value", 38.6, true, new UTEnergyPerStandardVolume(),
-				EnergyPerStandardVolumeUnits.MJ_m3);
+				EnergyPerStandardVolumeUnits.MJperm3);
 
 			uncCalorificValueInput = AddInput("Inputs", "U_CV", "Uncertainty in calorific value", .04, true,
-				new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_m3);
+				new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
 		}
 
 		#endregion

@@ -139,20 +139,20 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Dimensionless);
-            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.PsiA);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.psia);
             // The switch point is a percentage of the Lo and Mid transmitter spans. It is marked
             // not rangable so it stays a single value. It is shown only for the 2 and 3
             // transmitter options.
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.PerCent);
             GetInput("DP_Threshold").IsRangable = false;
-            temperatureInput = this.AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.DegF);
+            temperatureInput = this.AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
             // The base inputs are added at this point, so their order in the "Inputs" group falls
             // between temperature and the densitometer inputs.
             base.InitInputs();
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.DegF);
-            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.LbFt3);
-            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.Percent);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.lbperft3);
+            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()

@@ -165,16 +165,16 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor defaults to 2.0 and is copied into every block before each
             // calculation, so all expanded uncertainties share one k.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.U1);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
 
             // The KFactor input is added before the base inputs, and the differential pressure,
             // threshold and temperature inputs are added after them.
             base.InitInputs();
-            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 60.0, true, new UTPressureU(), PressureUUnits.InH2O);
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.US);
+            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 60.0, true, new UTPressureU(), PressureUUnits.inH2O);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.PerCent);
             // The switch point is excluded from ranging, so it remains a single fixed value.
             GetInput("DP_Threshold").IsRangable = false;
-            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.F);
+            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
         }
 
         protected override void InitConstants()

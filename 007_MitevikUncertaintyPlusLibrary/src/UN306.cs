@@ -48,7 +48,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             base.InitInputs();
             // Measured density input, default 25 in kgSCM. CalculateModule passes it to bl012.
-            densityInput = AddInput("Inputs", "Density", 25d, true, new UTDensity(), DensityUnits.kgSCM);
+            densityInput = AddInput("Inputs", "Density", 25d, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         private void CalculateModule()

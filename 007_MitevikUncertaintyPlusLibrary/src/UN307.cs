@@ -97,10 +97,10 @@ public class UN307 : UN300_Gas
         Output expRelUncMass = AddOutput(b301.GetOutput("MassExpRelUnc"), true);
         Output expRelUncStd = AddOutput(b301.GetOutput("StdExpRelUnc"), true);
 
-        massFlowRate.Units = MassPerTimeUnits.kilogram_per_hour;
-        stdFlowRate.Units = StandardVolumePerTimeUnits.standard_cubic_meter_per_hour;
-        expAbsUncMass.Units = MassPerTimeUnits.kilogram_per_hour;
-        expAbsUncStd.Units = StandardVolumePerTimeUnits.standard_cubic_meter_per_hour;
+        massFlowRate.Units = MassPerTimeUnits.KgPerhr;
+        stdFlowRate.Units = StandardVolumePerTimeUnits.m3perhr;
+        expAbsUncMass.Units = MassPerTimeUnits.KgPerhr;
+        expAbsUncStd.Units = StandardVolumePerTimeUnits.m3perhr;
 
         AddUncertaintyOutput("Mass flow", massFlowRate, expAbsUncMass, expRelUncMass);
         AddUncertaintyOutput("Standard volume flow", stdFlowRate, expAbsUncStd, expRelUncStd);
@@ -112,10 +112,10 @@ public class UN307 : UN300_Gas
         Output expRelUncMassMM = AddOutput(b301.GetOutput("MassExpRelUncMM"), true, "MultipleMeterOutputGroup");
         Output expRelUncStdMM = AddOutput(b301.GetOutput("StdExpRelUncMM"), true, "MultipleMeterOutputGroup");
 
-        massFlowRateMM.Units = MassPerTimeUnits.kilogram_per_hour;
-        stdFlowRateMM.Units = StandardVolumePerTimeUnits.standard_cubic_meter_per_hour;
-        expAbsUncMassMM.Units = MassPerTimeUnits.kilogram_per_hour;
-        expAbsUncStdMM.Units = StandardVolumePerTimeUnits.standard_cubic_meter_per_hour;
+        massFlowRateMM.Units = MassPerTimeUnits.KgPerhr;
+        stdFlowRateMM.Units = StandardVolumePerTimeUnits.m3perhr;
+        expAbsUncMassMM.Units = MassPerTimeUnits.KgPerhr;
+        expAbsUncStdMM.Units = StandardVolumePerTimeUnits.m3perhr;
 
         AddUncertaintyMMOutput("Mass flow", massFlowRateMM, expAbsUncMassMM, expRelUncMassMM);
         AddUncertaintyMMOutput("Standard volume flow", stdFlowRateMM, expAbsUncStdMM, expRelUncStdMM);

@@ -204,11 +204,11 @@ namespace Mitevik.UncertaintyPlus.Library
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.inH2O);
             // DP_Threshold is a percentage of a transmitter span. It only takes effect in the two-
             // and three-transmitter cases, where it is activated from InitActivations.
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.Percent);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.PerCent);
             // The switch point is not offered as a range input.
             GetInput("DP_Threshold").IsRangable = false;
 
-            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.degC);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
 
         protected override void InitConstants()

@@ -50,7 +50,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             base.InitInputs();
 
-            densityInput = AddInput("Inputs", "Density", 25d, true, new UTDensity(), DensityUnits.kgPerm3);
+            densityInput = AddInput("Inputs", "Density", 25d, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         private void CalculateModule()

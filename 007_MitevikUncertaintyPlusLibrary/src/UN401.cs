@@ -91,15 +91,15 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Flow rate and temperature are added before base.InitInputs and the densitometer
             // inputs after it, which sets their order on the input screen.
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000d, true, new UTVolumePerTime(), VolumePerTimeUnits.m3PerHour);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000d, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
-            temperatureInput = AddInput("Inputs", "Temperature", 50d, true, new UTTemperature(), TemperatureUnits.C);
+            temperatureInput = AddInput("Inputs", "Temperature", 50d, true, new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
             base.InitInputs();
 
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50d, true, new UTTemperature(), TemperatureUnits.C);
-            densityInput = AddInput("Inputs", "Density", 800d, true, new UTDensity(), DensityUnits.kgPerm3);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50d, true, new UTTemperature(), TemperatureUnits.Celcius);
+            densityInput = AddInput("Inputs", "Density", 800d, true, new UTDensity(), DensityUnits.Kgperm3);
             densityInput.Description = "The density at which the uncertainty is estimated";
         }
 

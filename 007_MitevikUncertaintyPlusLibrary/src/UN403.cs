@@ -166,16 +166,16 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor defaults to 2.0 and is copied into BL-001, BL-003 and BL-401,
             // whose own KFactor inputs are hidden.
-            this.kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.None);
-            this.volumeFlowRate = this.AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetersPerHour);
-            this.temperatureInput = this.AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celsius);
+            this.kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            this.volumeFlowRate = this.AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            this.temperatureInput = this.AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             // The base inputs are added between Temperature and Td, so the shared inputs appear in
             // that position in the input list.
             base.InitInputs();
-            this.densitometerTempInput = this.AddInput("Inputs", "Td", "Densitometer temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celsius);
-            this.densityInput = this.AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.KilogramsPerCubicMeter);
+            this.densitometerTempInput = this.AddInput("Inputs", "Td", "Densitometer temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            this.densityInput = this.AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.Kgperm3);
             // Water cut is a percentage and defaults to 10 %.
-            this.waterCutInput = this.AddInput("Inputs", "WC", "Water cut", 10.0, true, new UTFactor(), FactorUnits.Percent);
+            this.waterCutInput = this.AddInput("Inputs", "WC", "Water cut", 10.0, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <summary>

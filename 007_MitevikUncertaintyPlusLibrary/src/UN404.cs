@@ -77,18 +77,18 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The one coverage factor is passed to b001, b003 and b405. A default of 2 makes the
             // reported uncertainties expanded rather than standard.
-            this.kfactor=AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Unitless);
-            this.volumeFlowRate= AddInput("Inputs", "qv", "Volume flow rate", 1000,true, new UTVolumePerTime(), VolumePerTimeUnits.m3hour);
-            this.temperatureInput= AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.C);
+            this.kfactor=AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
+            this.volumeFlowRate= AddInput("Inputs", "qv", "Volume flow rate", 1000,true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            this.temperatureInput= AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
             this.temperatureInput.Description = "The temperature at which the uncertainty is estimated";
             
             // The inputs defined by the base module come after KFactor, qv and Temperature and
             // before Td, Density and WC, which fixes the order in which the inputs are listed.
             base.InitInputs();
-            this.densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.C);
-            this.densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.kg_m3);
+            this.densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
+            this.densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
             this.densityInput.Description = "The density at which the uncertainty is estimated";
-            this.waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.Percent);
+            this.waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitIntermediates()

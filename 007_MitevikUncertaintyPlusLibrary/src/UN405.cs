@@ -95,19 +95,19 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The coverage factor defaults to 2 and is unitless.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",
-                2, false, new UTScalar(), ScalarUnits.One);
+                2, false, new UTScalar(), ScalarUnits.Scalar);
             volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true,
-                new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
+                new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
             temperatureInput = AddInput("Inputs", "Temperature", 50, true,
-                new UTTemperature(), TemperatureUnits.Celsius);
+                new UTTemperature(), TemperatureUnits.Celcius);
             base.InitInputs();
             densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true,
-                new UTTemperature(), TemperatureUnits.Celsius);
+                new UTTemperature(), TemperatureUnits.Celcius);
             densityInput = AddInput("Inputs", "Density", 800, true,
-                new UTDensity(), DensityUnits.KilogramPerCubicMeter);
+                new UTDensity(), DensityUnits.Kgperm3);
             // Water cut is entered as a volume percent. The default is 10.
             waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true,
-                new UTFactor(), FactorUnits.Percent);
+                new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()

@@ -85,16 +85,16 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // Default k = 2 is the usual coverage factor for an expanded uncertainty.
-            kfactor = AddInput("Inputs", "KFactor", @"Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.NONE);
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.BPD);
-            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.C);
+            kfactor = AddInput("Inputs", "KFactor", @"Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.barrelperd);
+            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             // The base inputs are added after flow and temperature, so they fall after them in the
             // "Inputs" group.
             base.InitInputs();
 
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50.0, true, new UTTemperature(), TemperatureUnits.C);
-            densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.KGM3);
-            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10.0, true, new UTFactor(), FactorUnits.Percentage);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10.0, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()

@@ -30,21 +30,21 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             
-            AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Value);
-            AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.m3_15C_per_hr);
-            AddInput("Inputs", "Pressure", 60.0, true, new UTPressureU(), PressureUUnits.psig);
+            AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Inputs", "Pressure", 60.0, true, new UTPressureU(), PressureUUnits.psia);
             AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
-            AddInput("Inputs", "Pd", "Densitometer pressure", 0.0, true, new UTPressureU(), PressureUUnits.psig);
+            AddInput("Inputs", "Pd", "Densitometer pressure", 0.0, true, new UTPressureU(), PressureUUnits.psia);
             AddInput("Inputs", "Td", "Densitometer temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
-            AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Manual Uncertainty Inputs", "U(Pressure)", 0.4, true, new UTPressureU(), PressureUUnits.psig);
+            AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Manual Uncertainty Inputs", "U(Pressure)", 0.4, true, new UTPressureU(), PressureUUnits.psia);
             AddInput("Manual Uncertainty Inputs", "U(Temperature)", 0.4, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
-            AddInput("Manual Uncertainty Inputs", "U(Density)", 0.4, true, new UTDensity(), DensityUnits.kg_m3);
+            AddInput("Manual Uncertainty Inputs", "U(Density)", 0.4, true, new UTDensity(), DensityUnits.Kgperm3);
 
             // Lin is hidden as an input because it is derived from the flow rate and not entered.
             b202.GetInput("Lin").IsActive = false;
             //Calculates Lin
-            b202.AddIntermediate("Linear", "Linearity Calculated", "Lin", "Linearity", () => { return LinCalc(); }, true, new UTFactor(), FactorUnits.Percent);
+            b202.AddIntermediate("Linear", "Linearity Calculated", "Lin", "Linearity", () => { return LinCalc(); }, true, new UTFactor(), FactorUnits.PerCent);
             // Sets Value of Lin for the confidence interval calculation
             b202.GetInput("Lin").Value = b202.GetIntermediate("Lin").Value;
           

@@ -86,18 +86,18 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Coverage factor applied by the blocks to turn a standard uncertainty into an
             // expanded one. It defaults to 2.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.none);
-            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.C);         
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
+            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);         
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
             // The base inputs are added between the module temperature and the densitometer
             // inputs.
             base.InitInputs();
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.C);
-            densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.kg_m3);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50, true, new UTTemperature(), TemperatureUnits.Celcius);
+            densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.Kgperm3);
             densityInput.Description = "The density at which the uncertainty is estimated";
             // The water cut is entered as a percentage and defaults to 10 %. It feeds both b036,
             // for its uncertainty, and b404, for the oil and water split.
-            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.Percent);
+            waterCutInput = AddInput("Inputs", "WC", "Water cut", 10, true, new UTFactor(), FactorUnits.PerCent);
         }
         protected override void InitIntermediates()
         {

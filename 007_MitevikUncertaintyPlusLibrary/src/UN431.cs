@@ -93,7 +93,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.BarrelsPerHour);
+            volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000, true, new UTVolumePerTime(), VolumePerTimeUnits.barrelperhr);
 
             temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
@@ -103,7 +103,7 @@ namespace Mitevik.UncertaintyPlus.Library
             base.InitInputs();
 
             densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 50.00, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
-            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
+            densityInput = AddInput("Inputs", "Density", 800, true, new UTDensity(), DensityUnits.Kgperm3);
             densityInput.Description = "The density at which the uncertainty is estimated";
 
         }

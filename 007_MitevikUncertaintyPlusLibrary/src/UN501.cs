@@ -39,9 +39,9 @@ namespace Mitevik.UncertaintyPlus.Library {
 
         protected override void InitInputs()
         {
-            AddInput("Inputs", BL805.Velocity, "Flow velocity", 30, required: true, unitType: new UTVelocity(), initialUnits: VelocityUnits.Metres_S);
-            AddInput("Inputs", BL805.WaterDensity, "Water density", 1000, required: true, unitType: new UTDensity(), initialUnits: DensityUnits.Kilograms_M3);
-            AddInput("Inputs", BL805.U_WaterDensity, "Uncertainty in water density", 1, required: true, unitType: new UTDensity(), initialUnits: DensityUnits.Kilograms_M3);
+            AddInput("Inputs", BL805.Velocity, "Flow velocity", 30, required: true, unitType: new UTVelocity(), initialUnits: VelocityUnits.MetresPerSec);
+            AddInput("Inputs", BL805.WaterDensity, "Water density", 1000, required: true, unitType: new UTDensity(), initialUnits: DensityUnits.Kgperm3);
+            AddInput("Inputs", BL805.U_WaterDensity, "Uncertainty in water density", 1, required: true, unitType: new UTDensity(), initialUnits: DensityUnits.Kgperm3);
         }
 
 
@@ -60,17 +60,17 @@ namespace Mitevik.UncertaintyPlus.Library {
             Output OutputVolUnc = AddOutput(b805.GetOutput(BL805.VolExpAbsUnc), true);
             Output OutputVolRel = AddOutput(b805.GetOutput(BL805.VolExpRelUnc), true);
 
-            OutputVolFlowRate.Units = VolumePerTimeUnits.LitresPerMinute;
-            OutputVolUnc.Units = VolumePerTimeUnits.LitresPerMinute;
-            OutputVolRel.Units = FactorUnits.Percentage;
+            OutputVolFlowRate.Units = VolumePerTimeUnits.lpermin;
+            OutputVolUnc.Units = VolumePerTimeUnits.lpermin;
+            OutputVolRel.Units = FactorUnits.PerCent;
 
             Output OutputMassFlowRate = AddOutput(b805.GetOutput(BL805.MassFlowRate), true);
             Output OutputMassUnc = AddOutput(b805.GetOutput(BL805.MassExpAbsUnc), true);
             Output OutputMassRel = AddOutput(b805.GetOutput(BL805.MassExpRelUnc), true);
 
-            OutputMassFlowRate.Units = MassPerTimeUnits.KilogramsPerMinute;
-            OutputMassUnc.Units = MassPerTimeUnits.KilogramsPerMinute;
-            OutputMassRel.Units = FactorUnits.Percentage;
+            OutputMassFlowRate.Units = MassPerTimeUnits.KgPermin;
+            OutputMassUnc.Units = MassPerTimeUnits.KgPermin;
+            OutputMassRel.Units = FactorUnits.PerCent;
 
             // Uncertainty report
             AddUncertaintyOutput("Volume flow rate", OutputVolFlowRate, OutputVolUnc, OutputVolRel);

@@ -211,24 +211,24 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             //Generic inputs
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.unit);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
 
-            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100.0, true, new UTPressureU(), PressureUUnits.inH2O060F);
+            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100.0, true, new UTPressureU(), PressureUUnits.inH2O_60);
             // The switch point is a percentage of the low transmitter's span and is only used when
             // two or three transmitters are selected.
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.percent);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.PerCent);
             GetInput("DP_Threshold").IsRangable = false;
 
-            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.DegF);
+            temperatureInput = AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
             // Base inputs are created here, after temperature and before the densitometer inputs,
             // so the input list shows them in that order.
             base.InitInputs();
 
-            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0.0, true, new UTTemperature(), TemperatureUnits.DegF);
+            densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
             //Density-related inputs
-            densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.kgm3);
+            densityInput = AddInput("Inputs", "Density", 800.0, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitOutputs()
@@ -241,10 +241,10 @@ namespace Mitevik.UncertaintyPlus.Library
             Output opUStd = AddOutput(bl501.GetOutput("StdExpAbsUnc"), true);
             Output opURelStd = AddOutput(bl501.GetOutput("StdExpRelUnc"), true);
 
-            opMassFlow.Units = MassPerTimeUnits.kgps;
-            opStdFlow.Units = StandardVolumePerTimeUnits.m3ps;
-            opUMass.Units = MassPerTimeUnits.kgps;
-            opUStd.Units = StandardVolumePerTimeUnits.m3ps;
+            opMassFlow.Units = MassPerTimeUnits.KgPers;
+            opStdFlow.Units = StandardVolumePerTimeUnits.m3pers;
+            opUMass.Units = MassPerTimeUnits.KgPers;
+            opUStd.Units = StandardVolumePerTimeUnits.m3pers;
 
             AddUncertaintyOutput("Mass flow", opMassFlow, opUMass, opURelMass);
             AddUncertaintyOutput("Standard volume flow", opStdFlow, opUStd, opURelStd);

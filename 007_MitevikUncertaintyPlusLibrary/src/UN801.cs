@@ -92,16 +92,16 @@ namespace Mitevik.UncertaintyPlus.Library
     protected override void InitInputs()
     {
         // 03/06/2025 - as per BL001 change to only coverage
-        kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.NUMBER);
+        kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
         base.InitInputs();
         // Set after base.InitInputs, so it replaces whatever value the base gave aps.
         this.aps.Value = 2.0;
         pressureUnit = AddInput("Inputs", "PressureUnit", "pressure unit", 1.0, false, new UTPressureU(), PressureUUnits.kPa);
-        AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.PERCENT);
+        AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0, false, new UTFactor(), FactorUnits.PerCent);
         // The switch point is excluded from ranging.
         GetInput("DP_Threshold").IsRangable = false;
-        temperatureInput = AddInput("Inputs", "Temperature", 10.0, true, new UTTemperature(), TemperatureUnits.DEG_C);
-        AddInput("Inputs", "qm","Mass flow rate", 5.0, true, new UTMassPerTime(), MassPerTimeUnits.Kg_PER_HR);
+        temperatureInput = AddInput("Inputs", "Temperature", 10.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+        AddInput("Inputs", "qm","Mass flow rate", 5.0, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
         // Pushes the starting pressure values into bl001 so it holds consistent inputs before the
         // first calculation. CalculateModule repeats the same assignments.
         bl001.GetInput("Pressure").Units = this.aps.Units;
@@ -128,23 +128,23 @@ namespace Mitevik.UncertaintyPlus.Library
       Output generatedMassFlowRate = AddOutput(b801.GetOutput("MassFlowRate"),true);
       Output generatedMassExpAbsUnc = AddOutput(b801.GetOutput("MassExpAbsUnc"), true);
       Output generatedMassExpRelUnc = AddOutput(b801.GetOutput("MassExpRelUnc"), true);
-      generatedMassFlowRate.Units = MassPerTimeUnits.Kg_PER_SEC;
-      generatedMassExpAbsUnc.Units = MassPerTimeUnits.Kg_PER_SEC;
+      generatedMassFlowRate.Units = MassPerTimeUnits.KgPers;
+      generatedMassExpAbsUnc.Units = MassPerTimeUnits.KgPers;
 
       // The standard volume flow and its absolute uncertainty are both shown in Sm3/s, so the two
       // can be compared directly.
       Output generatedStdFlowRate = AddOutput(b801.GetOutput("StdFlowRate"), true);
       Output generatedSdtlExpAbsUnc = AddOutput(b801.GetOutput("StdExpAbsUnc"), true);
       Output generatedStdExpRelUnc = AddOutput(b801.GetOutput("StdExpRelUnc"), true);
-      generatedSdtlExpAbsUnc.Units = StandardVolumePerTimeUnits.Sm3_PER_SEC;
-      generatedStdFlowRate.Units = StandardVolumePerTimeUnits.Sm3_PER_SEC;
+      generatedSdtlExpAbsUnc.Units = StandardVolumePerTimeUnits.m3pers;
+      generatedStdFlowRate.Units = StandardVolumePerTimeUnits.m3pers;
 
       // The energy flow and its absolute uncertainty are both shown in kW.
       Output generatedEnergyFlowRate = AddOutput(b801.GetOutput("EnergyFlowRate"), true);
       Output generatedEnergyExpAbsUnc = AddOutput(b801.GetOutput("EnergyExpAbsUnc"), true);
       Output generatedEnergyExpRelUnc = AddOutput(b801.GetOutput("EnergyExpRelUnc"), true);
-      generatedEnergyFlowRate.Units = EnergyPerTimeUnits.kW;
-      generatedEnergyExpAbsUnc.Units = EnergyPerTimeUnits.kW;
+      generatedEnergyFlowRate.Units = EnergyPerTimeUnits.KJpers;
+      generatedEnergyExpAbsUnc.Units = EnergyPerTimeUnits.KJpers;
 
       // Each call groups a flow value with its absolute and relative expanded uncertainty for
       // reporting.

@@ -23,7 +23,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Default coverage factor is 2, in dimensionless units. It is added before
             // base.InitInputs runs, so it comes ahead of the base inputs.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.DIM);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             base.InitInputs();
         }
 

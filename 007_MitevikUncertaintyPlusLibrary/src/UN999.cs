@@ -43,10 +43,10 @@ namespace Mitevik.UncertaintyPlus.Library
         private BL002 b002Lo = new BL002();
         private BL002 b002Mid = new BL002();
         private BL002 b002Hi = new BL002();
-        private Output BL002DiffPressure = new Output("DiffPressure", () => 0, true, new UTPressureU(), PressureUUnits.mmH2O_4C);
-        private Output BL002StdAbsUnc = new Output("StdAbsUnc", () => 0, true, new UTPressureU(), PressureUUnits.mmH2O_4C);
-        private Output BL002ExpAbsUnc = new Output("ExpAbsUnc", () => 0, true, new UTPressureU(), PressureUUnits.mmH2O_4C);
-        private Output BL002ExpRelUnc = new Output("ExpRelUnc", () => 0, true, new UTFactor(), FactorUnits.pct);
+        private Output BL002DiffPressure = new Output("DiffPressure", () => 0, true, new UTPressureU(), PressureUUnits.mmH2O);
+        private Output BL002StdAbsUnc = new Output("StdAbsUnc", () => 0, true, new UTPressureU(), PressureUUnits.mmH2O);
+        private Output BL002ExpAbsUnc = new Output("ExpAbsUnc", () => 0, true, new UTPressureU(), PressureUUnits.mmH2O);
+        private Output BL002ExpRelUnc = new Output("ExpRelUnc", () => 0, true, new UTFactor(), FactorUnits.PerCent);
 
         private double BadValue = double.NaN;
 
@@ -195,15 +195,15 @@ namespace Mitevik.UncertaintyPlus.Library
       
             base.InitInputs();
             // The coverage factor defaults to 2.
-            AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0000, true, new UTScalar(), ScalarUnits.Simple);
-            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0000, true, new UTFactor(), FactorUnits.pct);
+            AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0000, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95.0000, true, new UTFactor(), FactorUnits.PerCent);
             // The switch point is excluded from ranging.
             GetInput("DP_Threshold").IsRangable = false;
-            AddInput("Inputs", "Temperature", 50.0000, true, new UTTemperature(), TemperatureUnits.F);
-            AddInput("Inputs", "pd", "Measured density", 800.0000, true, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Inputs", "qm", "Mass flow rate", 5000.0000, true, new UTMassPerTime(), MassPerTimeUnits.kg_hr);
-            AddInput("Inputs", "qv", "Volume flow rate", 1000.0000, true, new UTVolumePerTime(), VolumePerTimeUnits.bbl_hr);
-            AddInput("Inputs", "v", "Velocity", 30.0000, false, new UTVelocity(), VelocityUnits.m_s);
+            AddInput("Inputs", "Temperature", 50.0000, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
+            AddInput("Inputs", "pd", "Measured density", 800.0000, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "qm", "Mass flow rate", 5000.0000, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddInput("Inputs", "qv", "Volume flow rate", 1000.0000, true, new UTVolumePerTime(), VolumePerTimeUnits.barrelperhr);
+            AddInput("Inputs", "v", "Velocity", 30.0000, false, new UTVelocity(), VelocityUnits.MetresPerSec);
         }
 
 
@@ -211,10 +211,10 @@ namespace Mitevik.UncertaintyPlus.Library
         {
 
             base.InitIntermediates();
-            AddIntermediate("BL002", "BL002 DiffPressure", "Differential pressure (output)", () => BL002DiffPressure.OutputUnit[PressureUUnits.mmH2O_4C], true, new UTPressureU(), PressureUUnits.mmH2O_4C);
-            AddIntermediate("BL002", "BL002 StdAbsUnc", "Diff pressure Standard absolute uncertainty (output)", () => BL002StdAbsUnc.OutputUnit[PressureUUnits.mmH2O_4C], true, new UTPressureU(), PressureUUnits.mmH2O_4C);
-            AddIntermediate("BL002", "BL002 ExpAbsUnc", "Diff pressure Expanded absolute uncertainty (output)", () => BL002ExpAbsUnc.OutputUnit[PressureUUnits.mmH2O_4C], true, new UTPressureU(), PressureUUnits.mmH2O_4C);
-            AddIntermediate("BL002", "BL002 ExpRelUnc", "Diff pressure Relative uncertainty (output)", () => BL002ExpRelUnc.OutputUnit[FactorUnits.pct], true, new UTFactor(), FactorUnits.pct);
+            AddIntermediate("BL002", "BL002 DiffPressure", "Differential pressure (output)", () => BL002DiffPressure.OutputUnit[PressureUUnits.mmH2O], true, new UTPressureU(), PressureUUnits.mmH2O);
+            AddIntermediate("BL002", "BL002 StdAbsUnc", "Diff pressure Standard absolute uncertainty (output)", () => BL002StdAbsUnc.OutputUnit[PressureUUnits.mmH2O], true, new UTPressureU(), PressureUUnits.mmH2O);
+            AddIntermediate("BL002", "BL002 ExpAbsUnc", "Diff pressure Expanded absolute uncertainty (output)", () => BL002ExpAbsUnc.OutputUnit[PressureUUnits.mmH2O], true, new UTPressureU(), PressureUUnits.mmH2O);
+            AddIntermediate("BL002", "BL002 ExpRelUnc", "Diff pressure Relative uncertainty (output)", () => BL002ExpRelUnc.OutputUnit[FactorUnits.PerCent], true, new UTFactor(), FactorUnits.PerCent);
 
         }
         protected override void InitOutputs()

@@ -40,59 +40,59 @@ namespace Mitevik.UncertaintyPlus.Model
         {
             // Where only one name is passed, it serves as both identifier and text. Single-word
             // names and hyphenated forms such as "n-Butane" are used as they stand.
-            methaneInput = AddInput(CompositionGroupName, "Methane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            ethaneInput = AddInput(CompositionGroupName, "Ethane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            propaneInput = AddInput(CompositionGroupName, "Propane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nButaneInput = AddInput(CompositionGroupName, "n-Butane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            iButaneInput = AddInput(CompositionGroupName, "i-Butane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nPentaneInput = AddInput(CompositionGroupName, "n-Pentane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            iPentaneInput = AddInput(CompositionGroupName, "i-Pentane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            neoPentaneInput = AddInput(CompositionGroupName, "neo-Pentane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nHexaneInput = AddInput(CompositionGroupName, "n-Hexane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nHeptaneInput = AddInput(CompositionGroupName, "n-Heptane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nOctaneInput = AddInput(CompositionGroupName, "n-Octane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nNonaneInput = AddInput(CompositionGroupName, "n-Nonane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nDecaneInput = AddInput(CompositionGroupName, "n-Decane", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nitrogenInput = AddInput(CompositionGroupName, "Nitrogen", 0, false, new UTFactor(), FactorUnits.mol_Mol);
+            methaneInput = AddInput(CompositionGroupName, "Methane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            ethaneInput = AddInput(CompositionGroupName, "Ethane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            propaneInput = AddInput(CompositionGroupName, "Propane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nButaneInput = AddInput(CompositionGroupName, "n-Butane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            iButaneInput = AddInput(CompositionGroupName, "i-Butane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nPentaneInput = AddInput(CompositionGroupName, "n-Pentane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            iPentaneInput = AddInput(CompositionGroupName, "i-Pentane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            neoPentaneInput = AddInput(CompositionGroupName, "neo-Pentane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nHexaneInput = AddInput(CompositionGroupName, "n-Hexane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nHeptaneInput = AddInput(CompositionGroupName, "n-Heptane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nOctaneInput = AddInput(CompositionGroupName, "n-Octane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nNonaneInput = AddInput(CompositionGroupName, "n-Nonane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nDecaneInput = AddInput(CompositionGroupName, "n-Decane", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nitrogenInput = AddInput(CompositionGroupName, "Nitrogen", 0, false, new UTFactor(), FactorUnits.Decimal);
             // Multi-word components use the overload with a separate display text, so the
             // identifier stays free of spaces while the text reads naturally.
-            carbonDioxideInput = AddInput(CompositionGroupName, "CarbonDioxide", "Carbon dioxide", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            hydrogenInput = AddInput(CompositionGroupName, "Hydrogen", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            waterInput = AddInput(CompositionGroupName, "Water", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            hydrogenSulphideInput = AddInput(CompositionGroupName, "HydrogenSulphide", "Hydrogen sulphide", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            heliumInput = AddInput(CompositionGroupName, "Helium", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            argonInput = AddInput(CompositionGroupName, "Argon", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            carbonMonoxideInput = AddInput(CompositionGroupName, "CarbonMonoxide", "Carbon monoxide", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            oxygenInput = AddInput(CompositionGroupName, "Oxygen", 0, false, new UTFactor(), FactorUnits.mol_Mol);
+            carbonDioxideInput = AddInput(CompositionGroupName, "CarbonDioxide", "Carbon dioxide", 0, false, new UTFactor(), FactorUnits.Decimal);
+            hydrogenInput = AddInput(CompositionGroupName, "Hydrogen", 0, false, new UTFactor(), FactorUnits.Decimal);
+            waterInput = AddInput(CompositionGroupName, "Water", 0, false, new UTFactor(), FactorUnits.Decimal);
+            hydrogenSulphideInput = AddInput(CompositionGroupName, "HydrogenSulphide", "Hydrogen sulphide", 0, false, new UTFactor(), FactorUnits.Decimal);
+            heliumInput = AddInput(CompositionGroupName, "Helium", 0, false, new UTFactor(), FactorUnits.Decimal);
+            argonInput = AddInput(CompositionGroupName, "Argon", 0, false, new UTFactor(), FactorUnits.Decimal);
+            carbonMonoxideInput = AddInput(CompositionGroupName, "CarbonMonoxide", "Carbon monoxide", 0, false, new UTFactor(), FactorUnits.Decimal);
+            oxygenInput = AddInput(CompositionGroupName, "Oxygen", 0, false, new UTFactor(), FactorUnits.Decimal);
 
             // Mole identifiers carry a "Mol" prefix so they differ from the Composition
             // identifiers for the same component, e.g. "MolMethane" against "Methane".
-            methaneMolInput = AddInput(MoleCompositionGroupName, "MolMethane", "Methane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            ethaneMolInput = AddInput(MoleCompositionGroupName, "MolEthane", "Ethane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            propaneMolInput = AddInput(MoleCompositionGroupName, "MolPropane", "Propane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
+            methaneMolInput = AddInput(MoleCompositionGroupName, "MolMethane", "Methane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            ethaneMolInput = AddInput(MoleCompositionGroupName, "MolEthane", "Ethane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            propaneMolInput = AddInput(MoleCompositionGroupName, "MolPropane", "Propane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
             // The prefix is joined directly to the hyphenated name, giving "Moln-Butane". Code
             // that looks up an input by identifier has to use this exact spelling.
-            nButaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Butane", "n-Butane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            iButaneMolInput = AddInput(MoleCompositionGroupName, "Moli-Butane", "i-Butane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nPentaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Pentane", "n-Pentane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            iPentaneMolInput = AddInput(MoleCompositionGroupName, "Moli-Pentane", "i-Pentane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            neoPentaneMolInput = AddInput(MoleCompositionGroupName, "Molneo-Pentane", "neo-Pentane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nHexaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Hexane", "n-Hexane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nHeptaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Heptane", "n-Heptane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nOctaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Octane", "n-Octane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nNonaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Nonane", "n-Nonane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nDecaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Decane", "n-Decane (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            nitrogenMolInput = AddInput(MoleCompositionGroupName, "MolNitrogen", "Nitrogen (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            carbonDioxideMolInput = AddInput(MoleCompositionGroupName, "MolCarbonDioxide", "Carbon dioxide (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            hydrogenMolInput = AddInput(MoleCompositionGroupName, "MolHydrogen", "Hydrogen (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            waterMolInput = AddInput(MoleCompositionGroupName, "MolWater", "Water (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            hydrogenSulphideMolInput = AddInput(MoleCompositionGroupName, "MolHydrogenSulphide", "Hydrogen sulphide (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            heliumMolInput = AddInput(MoleCompositionGroupName, "MolHelium", "Helium (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            argonMolInput = AddInput(MoleCompositionGroupName, "MolArgon", "Argon (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
+            nButaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Butane", "n-Butane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            iButaneMolInput = AddInput(MoleCompositionGroupName, "Moli-Butane", "i-Butane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nPentaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Pentane", "n-Pentane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            iPentaneMolInput = AddInput(MoleCompositionGroupName, "Moli-Pentane", "i-Pentane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            neoPentaneMolInput = AddInput(MoleCompositionGroupName, "Molneo-Pentane", "neo-Pentane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nHexaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Hexane", "n-Hexane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nHeptaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Heptane", "n-Heptane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nOctaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Octane", "n-Octane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nNonaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Nonane", "n-Nonane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nDecaneMolInput = AddInput(MoleCompositionGroupName, "Moln-Decane", "n-Decane (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            nitrogenMolInput = AddInput(MoleCompositionGroupName, "MolNitrogen", "Nitrogen (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            carbonDioxideMolInput = AddInput(MoleCompositionGroupName, "MolCarbonDioxide", "Carbon dioxide (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            hydrogenMolInput = AddInput(MoleCompositionGroupName, "MolHydrogen", "Hydrogen (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            waterMolInput = AddInput(MoleCompositionGroupName, "MolWater", "Water (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            hydrogenSulphideMolInput = AddInput(MoleCompositionGroupName, "MolHydrogenSulphide", "Hydrogen sulphide (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            heliumMolInput = AddInput(MoleCompositionGroupName, "MolHelium", "Helium (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            argonMolInput = AddInput(MoleCompositionGroupName, "MolArgon", "Argon (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
             // The display text here has a capital "Monoxide", unlike "Carbon monoxide" in the
             // Composition group.
-            carbonMonoxideMolInput = AddInput(MoleCompositionGroupName, "MolCarbonMonoxide", "Carbon Monoxide (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
-            oxygenMolInput = AddInput(MoleCompositionGroupName, "MolOxygen", "Oxygen (Mole)", 0, false, new UTFactor(), FactorUnits.mol_Mol);
+            carbonMonoxideMolInput = AddInput(MoleCompositionGroupName, "MolCarbonMonoxide", "Carbon Monoxide (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
+            oxygenMolInput = AddInput(MoleCompositionGroupName, "MolOxygen", "Oxygen (Mole)", 0, false, new UTFactor(), FactorUnits.Decimal);
         }
 
         /// <summary>

@@ -18,11 +18,11 @@ namespace Mitevik.UncertaintyPlus.Library.Helpers
             var qmInter = input.GetIntermediate("qm");
             // Written before the check, so the intermediate is updated even when the warning
             // fires.
-            qmInter.Value = qm.InputUnit[MassPerTimeUnits.KgPerHour];
+            qmInter.Value = qm.InputUnit[MassPerTimeUnits.KgPerhr];
             // Written as a negation so that a NaN flow rate also raises the warning.
-            if (!(qm.InputUnit[MassPerTimeUnits.KgPerHour] <= maxFlowRate))
+            if (!(qm.InputUnit[MassPerTimeUnits.KgPerhr] <= maxFlowRate))
             {
-                return $"Mass flow rate of {qm.InputUnit[MassPerTimeUnits.KgPerHour]}Kg/hr is out of range for model selected (max {maxFlowRate}Kg/hr)";
+                return $"Mass flow rate of {qm.InputUnit[MassPerTimeUnits.KgPerhr]}Kg/hr is out of range for model selected (max {maxFlowRate}Kg/hr)";
             }
 
             return string.Empty;

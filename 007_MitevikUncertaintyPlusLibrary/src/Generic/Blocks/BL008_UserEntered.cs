@@ -41,20 +41,20 @@ namespace Mitevik.UncertaintyPlus.Library.Generic.Blocks
             // Created with the unit type of the mode active at setup; later switches rely on the
             // handler above.
             _calorificValueInput = AddInput(INPUTS, CALORIFIC_VALUE, CalcTitle, 0, true, InputUnit, Unit);
-            _relativeUncertaintyInput = AddInput(INPUTS, RELATIVE_UNCERTAINTY, "Relative Uncertainty", 0, true, new UTFactor(), FactorUnits.PERC);
+            _relativeUncertaintyInput = AddInput(INPUTS, RELATIVE_UNCERTAINTY, "Relative Uncertainty", 0, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitOutputs()
         {
             // Both volume and mass outputs are always registered; the output table reads only the
             // set matching the current mode.
-            AddOutput("Outputs", "CVvol", "CV volume", CalculateCalorificValue, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_M3);
-            AddOutput("Outputs", "ExpAbsCVvol", "Absolute uncertainty in volumetric calorfic value", ExpandedAbsoluteCalorificValue, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_M3);
-            AddOutput("Outputs", "ExpRelCVvol", "Relative uncertainty in volumetric calorfic value", ExpandedRelativeCalorificValue, true, new UTFactor(), FactorUnits.PERC);
+            AddOutput("Outputs", "CVvol", "CV volume", CalculateCalorificValue, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddOutput("Outputs", "ExpAbsCVvol", "Absolute uncertainty in volumetric calorfic value", ExpandedAbsoluteCalorificValue, true, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddOutput("Outputs", "ExpRelCVvol", "Relative uncertainty in volumetric calorfic value", ExpandedRelativeCalorificValue, true, new UTFactor(), FactorUnits.PerCent);
 
-            AddOutput("Outputs", "CVmass", "CV mass", CalculateCalorificValue, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJ_KG);
-            AddOutput("Outputs", "ExpAbsCVmass", "Absolute uncertainty in mass calorfic value", ExpandedAbsoluteCalorificValue, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJ_KG);
-            AddOutput("Outputs", "RelAbsCVmass", "Relative uncertainty in mass calorfic value", ExpandedRelativeCalorificValue, true, new UTFactor(), FactorUnits.PERC);
+            AddOutput("Outputs", "CVmass", "CV mass", CalculateCalorificValue, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            AddOutput("Outputs", "ExpAbsCVmass", "Absolute uncertainty in mass calorfic value", ExpandedAbsoluteCalorificValue, true, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            AddOutput("Outputs", "RelAbsCVmass", "Relative uncertainty in mass calorfic value", ExpandedRelativeCalorificValue, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override double CalculateCalorificValue()
@@ -97,8 +97,8 @@ namespace Mitevik.UncertaintyPlus.Library.Generic.Blocks
             // is always MJ/m3 or MJ/kg, the same units used for the absolute outputs.
             var unitText = Unit.GetDescription();
             object[] row = IsVolumeMode ?
-                new object[] { "U(CVv)", "Volumetric calorific value", $"{GetOutput("CVvol").OutputUnit[Unit]} {unitText}", "Normal", Multiplier, $"{ GetOutput("ExpAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJ_M3]} {unitText}", $"{GetOutput("ExpRelCVvol").OutputUnit[FactorUnits.PERC]} %" }
-                : new object[] { "U(CVm)", "Mass calorific value", $"{GetOutput("CVmass").OutputUnit[Unit]} {unitText}", "Normal", Multiplier, $"{ GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.MJ_KG]} {unitText}", $"{GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.PERC]} %" };
+                new object[] { "U(CVv)", "Volumetric calorific value", $"{GetOutput("CVvol").OutputUnit[Unit]} {unitText}", "Normal", Multiplier, $"{ GetOutput("ExpAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unitText}", $"{GetOutput("ExpRelCVvol").OutputUnit[FactorUnits.PerCent]} %" }
+                : new object[] { "U(CVm)", "Mass calorific value", $"{GetOutput("CVmass").OutputUnit[Unit]} {unitText}", "Normal", Multiplier, $"{ GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unitText}", $"{GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.PerCent]} %" };
 
             resultsTable.Rows.Add(row);
 
@@ -114,7 +114,7 @@ namespace Mitevik.UncertaintyPlus.Library.Generic.Blocks
         /// Mass mode is whenever the "Vol" option is not set.
         /// </summary>
         private bool IsVolumeMode => GetOptionGroup(CALORIFIC_VALUE).GetOption("Vol").BoolValue;
-        private Enum Unit => IsVolumeMode ? (Enum)EnergyPerStandardVolumeUnits.MJ_M3 : EnergyPerMassUnits.MJ_KG;
+        private Enum Unit => IsVolumeMode ? (Enum)EnergyPerStandardVolumeUnits.MJperm3 : EnergyPerMassUnits.MJperKg;
         private UnitTypeBase InputUnit => IsVolumeMode ? (UnitTypeBase)new UTEnergyPerStandardVolume() : new UTEnergyPerMass();
     }
 }
