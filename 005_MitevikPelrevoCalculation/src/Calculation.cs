@@ -1,5 +1,4 @@
 using Mitevik.Pelrevo.ICalculation;
-using Mitevik.Pelrevo.IOptions;
 using Mitevik.UnitConverter;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ namespace Mitevik.Pelrevo.Calculation
     /// held in named groups. An input or option change marks intermediates and outputs dirty and
     /// raises change notifications for bound views.
     /// </summary>
-    public abstract class Calculation : ICalculation.ICalculation, INotifyPropertyChanged
+    public abstract class Calculation : ICalculation, INotifyPropertyChanged
     {
         #region Private Variables
         /// <summary>

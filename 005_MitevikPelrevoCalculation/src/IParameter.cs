@@ -1,5 +1,3 @@
-using Mitevik.Pelrevo.LicenceKey;
-
 namespace Mitevik.Pelrevo.Calculation
 {
     public interface IParameter

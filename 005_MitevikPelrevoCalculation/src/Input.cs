@@ -15,7 +15,7 @@ namespace Mitevik.Pelrevo.Calculation
         private WarningSeverity warningSeverity;
         private bool risingFallingInput;
         public Input(string id, double value, bool active)
-            : this(id, value, active, new UTNone(), NoneUnits.NotApplicable) { }
+            : this(id, value, active, new UTNone(), NoneUnits.None) { }
         public Input(string id, double value, bool active, UnitTypeBase unitType, Enum units, Func<string> warningMethod = null) :
             base(id,active)
         {

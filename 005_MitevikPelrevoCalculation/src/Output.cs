@@ -1,6 +1,3 @@
-using Mitevik.Pelrevo.CalculationInterface;
-using Mitevik.Pelrevo.LicenseCheck;
-using Mitevik.PelrevoInterface;
 using System;
 using Mitevik.UnitConverter;
 namespace Mitevik.Pelrevo.Calculation
@@ -29,15 +26,15 @@ namespace Mitevik.Pelrevo.Calculation
 
         }
         /// <summary>
-        /// Outputs without a unit use UTNone with NoneUnits.Microns as the display unit.
+        /// Outputs without a unit use UTNone with NoneUnits.None as the display unit.
         /// </summary>
         public Output(string id, Func<double> func, bool isActive)
-            : this(id, func, isActive, new UTNone(), NoneUnits.Microns, null)
+            : this(id, func, isActive, new UTNone(), NoneUnits.None, null)
         {
 
         }
         public Output(string id, Func<Output, double> funcWithOutput, bool isActive)
-            : this(id, funcWithOutput, isActive, new UTNone(), NoneUnits.Microns, null)
+            : this(id, funcWithOutput, isActive, new UTNone(), NoneUnits.None, null)
         {
 
         }

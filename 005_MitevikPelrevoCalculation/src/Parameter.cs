@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Mitevik.PelrevoInterface;
-using Mitevik.Pelrevo.CalculationInterface;
 
 namespace Mitevik.Pelrevo.Calculation
 {

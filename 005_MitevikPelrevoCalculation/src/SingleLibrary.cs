@@ -1,6 +1,4 @@
 using System;
-using Mitevik.Pelrevo.CalculationInterface;
-using Mitevik.PelrevoInterface;
 
 namespace Mitevik.Pelrevo.Calculation
 {

@@ -76,6 +76,14 @@ namespace Mitevik.Pelrevo.Calculation
                         case global::Mitevik.Pelrevo.Calculation.WarningType.OutwithTemperatureLimit: return "Outwith temperature limit";
                         case global::Mitevik.Pelrevo.Calculation.WarningType.OutwithPressureLimit: return "Outwith pressure limit";
                         case global::Mitevik.Pelrevo.Calculation.WarningType.ShouldNotBeLessThanMassFlowrate: return "Should not be less than the mass flowrate";
+                        case global::Mitevik.Pelrevo.Calculation.WarningType.NoIterativeSolution: return "No iterative solution";
+                        case global::Mitevik.Pelrevo.Calculation.WarningType.NoValidSolution: return "No valid solution";
+                        case global::Mitevik.Pelrevo.Calculation.WarningType.NoSolutionWithDensities: return "No solution with densities";
+                        case global::Mitevik.Pelrevo.Calculation.WarningType.NoValidLiquidSolution: return "No valid liquid solution";
+                        case global::Mitevik.Pelrevo.Calculation.WarningType.MaximumNumberOfNRIterationsExceeded: return "Maximum number of Newton-Raphson iterations exceeded";
+                        case global::Mitevik.Pelrevo.Calculation.WarningType.TemperatureTooLow: return "Temperature too low";
+                        case global::Mitevik.Pelrevo.Calculation.WarningType.PressureTooLow: return "Pressure too low";
+                        case global::Mitevik.Pelrevo.Calculation.WarningType.ValueMayBeTooHigh: return "Value may be too high";
                         // Reached by a WarningType value outside the listed members, such as one
                         // cast from an integer.
                         default:  return this.WarningType.ToString();

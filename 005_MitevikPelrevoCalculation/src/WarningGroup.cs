@@ -1,4 +1,3 @@
-using Mitevik.PelrevoInterface;
 
 namespace Mitevik.Pelrevo.Calculation
 {

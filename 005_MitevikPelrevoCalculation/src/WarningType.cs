@@ -58,6 +58,15 @@ namespace Mitevik.Pelrevo.Calculation
         /// <summary>
         /// Value should not be less than the mass flowrate
         /// </summary>
-        ShouldNotBeLessThanMassFlowrate
+        ShouldNotBeLessThanMassFlowrate,
+
+        NoIterativeSolution,
+        NoValidSolution,
+        NoSolutionWithDensities,
+        NoValidLiquidSolution,
+        MaximumNumberOfNRIterationsExceeded,
+        TemperatureTooLow,
+        PressureTooLow,
+        ValueMayBeTooHigh
     }
 }

@@ -1,0 +1,9 @@
+namespace Mitevik.Pelrevo.Calculation
+{
+    public interface IInputGroup
+    {
+        string Id { get; }
+        string Name { get; }
+        IInputList Inputs { get; }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Mitevik.Pelrevo.Calculation
+{
+    public interface IOutputGroupList : IList<IOutputGroup>
+    {
+    }
+}

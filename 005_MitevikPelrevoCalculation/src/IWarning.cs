@@ -1,0 +1,8 @@
+namespace Mitevik.Pelrevo.Calculation
+{
+    public interface IWarning
+    {
+        string ParameterName { get; }
+        string Description { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Mitevik.Pelrevo.Calculation
+{
+    public interface IWarningGroup
+    {
+        IWarningList Warnings { get; }
+    }
+}
