@@ -31,7 +31,7 @@ namespace Mitevik.UnitConverter
                     break;
                 // Only the area part scales, since both units are per second; for example, 1 cSt
                 // is 1e-6 m2/s.
-                case KinematicViscosityUnits.SqmmPerSec:
+                case KinematicViscosityUnits.SqMillimetrePerSec:
                 case KinematicViscosityUnits.cSt:
                     iV = new UTArea().Convert(value, AreaUnits.sqmm, AreaUnits.sqMetre);
                     break;
@@ -42,7 +42,7 @@ namespace Mitevik.UnitConverter
                 case KinematicViscosityUnits.SqMetrePerSec:
                     oV = iV;
                     break;
-                case KinematicViscosityUnits.SqmmPerSec:
+                case KinematicViscosityUnits.SqMillimetrePerSec:
                 case KinematicViscosityUnits.cSt:
                     oV = new UTArea().Convert(iV, AreaUnits.sqMetre, AreaUnits.sqmm);
                     break;
