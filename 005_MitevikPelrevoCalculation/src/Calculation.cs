@@ -242,6 +242,19 @@ namespace Mitevik.Pelrevo.Calculation
             group.PropertyChanged += new PropertyChangedEventHandler(PropertyChangedListener);
             return group;
         }
+
+        /// <summary>
+        /// The group is active.
+        /// </summary>
+        public OptionGroup AddOptionGroup(OptionGroupType type, string id)
+        {
+            return AddOptionGroup(type, id, true);
+        }
+
+        public OptionGroup AddOptionGroup(OptionGroupType type, string id, string name)
+        {
+            return AddOptionGroup(type, id, name, true);
+        }
         #endregion
 
         #region Input Methods
@@ -383,6 +396,27 @@ namespace Mitevik.Pelrevo.Calculation
 
         public Input AddInput(string id, double value, bool active, UnitTypeBase unit, Enum units) {
             return AddInput("Default", id, value, active, unit, units);
+        }
+
+        /// <summary>
+        /// Without units the value is taken in the unit type's SI unit.
+        /// </summary>
+        public Input AddInput(string groupId, string id, double value, bool active, UnitTypeBase unit)
+        {
+            return AddInput(groupId, id, value, active, unit, unit.SiUnit);
+        }
+
+        public Input AddInput(string groupId, string id, string displayName, double value, bool active, UnitTypeBase unit)
+        {
+            return AddInput(groupId, id, displayName, value, active, unit, unit.SiUnit);
+        }
+
+        /// <summary>
+        /// The group's display name is its id.
+        /// </summary>
+        public Input AddInput(string groupId, string id, string displayName, double value, bool active, UnitTypeBase unit, Enum units, Func<string> warningMethod)
+        {
+            return AddInput(groupId, groupId, id, displayName, value, active, unit, units, warningMethod);
         }
 
         public Input AddInput(string id, double value, bool active)
@@ -652,6 +686,30 @@ namespace Mitevik.Pelrevo.Calculation
             return AddIntermediate("Default", id, func, active, unit, units);
         }
 
+        /// <summary>
+        /// An active intermediate without a unit.
+        /// </summary>
+        public Output AddIntermediate(string groupId, string id, string displayName, Func<double> func)
+        {
+            return AddIntermediate(groupId, id, displayName, func, true, new UTNone(), NoneUnits.None);
+        }
+
+        /// <summary>
+        /// Without units the value is shown in the unit type's SI unit.
+        /// </summary>
+        public Output AddIntermediate(string groupId, string id, string displayName, Func<double> func, bool active, UnitTypeBase unit)
+        {
+            return AddIntermediate(groupId, id, displayName, func, active, unit, unit.SiUnit);
+        }
+
+        /// <summary>
+        /// The group's display name is its id.
+        /// </summary>
+        public Output AddIntermediate(string groupId, string id, string displayName, Func<double> func, bool active, UnitTypeBase unit, Enum units, Func<string> warningMethod)
+        {
+            return AddIntermediate(groupId, groupId, id, displayName, func, active, unit, units, warningMethod);
+        }
+
         public Output AddIntermediate(string id, Func<double> func, bool active)
         {
             return AddIntermediate("Default", id, func, active);
@@ -884,6 +942,31 @@ namespace Mitevik.Pelrevo.Calculation
         public Output AddOutput(string id, Func<double> func, bool active, UnitTypeBase unit, Enum units)
         {
             return AddOutput("Default", id, func, active, unit, units);
+        }
+
+        /// <summary>
+        /// Keeps the output's own IsActive and places it in the "Default" group, as AddInput(Input)
+        /// does.
+        /// </summary>
+        public Output AddOutput(Output output)
+        {
+            return AddOutput(output, output.IsActive, "Default");
+        }
+
+        /// <summary>
+        /// Without units the value is shown in the unit type's SI unit.
+        /// </summary>
+        public Output AddOutput(string groupId, string id, string displayName, Func<double> func, bool active, UnitTypeBase unit)
+        {
+            return AddOutput(groupId, id, displayName, func, active, unit, unit.SiUnit);
+        }
+
+        /// <summary>
+        /// The group's display name is its id.
+        /// </summary>
+        public Output AddOutput(string groupId, string id, string displayName, Func<double> func, bool active, UnitTypeBase unit, Enum units, Func<string> warningMethod)
+        {
+            return AddOutput(groupId, groupId, id, displayName, func, active, unit, units, warningMethod);
         }
 
         public Output AddOutput(string id, Func<double> func, bool active)

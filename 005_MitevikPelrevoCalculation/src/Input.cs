@@ -106,6 +106,15 @@ namespace Mitevik.Pelrevo.Calculation
             }
         }
 
+        /// <summary>
+        /// The value in the current Units.
+        /// </summary>
+        public double DoubleValue
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
         public override UnitTypeBase Unit { get { return InputUnit; } }
 
         public UnitTypeBase InputUnit

@@ -296,6 +296,19 @@ namespace Mitevik.Pelrevo.Calculation
             return newDataOption;
         }
 
+        /// <summary>
+        /// An active option that starts unselected (value false).
+        /// </summary>
+        public Option AddOption(string id)
+        {
+            return this.AddOption(id, false, true);
+        }
+
+        public Option AddNamedOption(string id, string name)
+        {
+            return this.AddNamedOption(id, name, false);
+        }
+
         public Option AddNamedOption(string id, string name, object optionValue)
         {
             Option newOption = new Option(id, true, optionValue, this);

@@ -161,6 +161,13 @@ namespace Mitevik.Pelrevo.Calculation
             // Writes are ignored; the value only ever comes from the delegate.
             set { }
         }
+        /// <summary>
+        /// The value in the current Units.
+        /// </summary>
+        public double DoubleValue
+        {
+            get { return this.Value; }
+        }
         public double SignificantFiguresValue
         {
             get

@@ -21,6 +21,13 @@ namespace Mitevik.Pelrevo.Calculation
             this.maxValue = maxValue;
             this.allowEqualTo = true;
         }
+        /// <summary>
+        /// A range with a lower bound only.
+        /// </summary>
+        public Range(Enum units, double minValue)
+            : this(units, minValue, null)
+        {
+        }
         public Range(Enum units, double? minValue, double? maxValue, bool allowEqualTo)
             : this(units, minValue, maxValue)
         {
