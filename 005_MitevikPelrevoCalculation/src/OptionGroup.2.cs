@@ -112,12 +112,13 @@ namespace Mitevik.Pelrevo.Calculation
         {
             get
             {
-                // The first active option whose value is true is cached, and from then on the
-                // getter never looks at Options again. Only the setter replaces the cached option.
-                if (this.selectedOption == null)
+                // The first active option whose value is true is cached until it is no longer
+                // selected; null when no option is selected.
+                if (this.selectedOption == null || !this.selectedOption.BoolValue)
                 {
                     this.selectedOption = this.Options.Where(x => x.BoolValue).FirstOrDefault();
-                    this.selectedOption.Value = true;
+                    if (this.selectedOption != null)
+                        this.selectedOption.Value = true;
                 }
 
                 return this.selectedOption;

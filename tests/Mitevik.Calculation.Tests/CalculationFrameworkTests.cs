@@ -132,9 +132,11 @@ namespace StackTests
             var raised = new List<string>();
             calculation.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
             IOptionGroup mode = calculation.OptionGroups.Single(g => g.Id == "Mode");
+            Assert.Equal("Double", ((OptionGroup)mode).SelectedOption.Id);
             mode.Options.Single(o => o.Id == "Triple").Value = true;
 
             Assert.False(mode.Options.Single(o => o.Id == "Double").BoolValue);
+            Assert.Equal("Triple", ((OptionGroup)mode).SelectedOption.Id);
             Assert.Equal(300, result.Value, 6);
             Assert.Contains("OptionGroups", raised);
             Assert.Contains("InputGroups", raised);
