@@ -1290,11 +1290,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var rOG = AddOptionGroup(OptionGroupType.OnePerGroup, "Signal", true);
+            var rOG = AddOptionGroup(OptionGroupType.Radio, "Signal", true);
             digitalOption = rOG.AddOption("Digital", true);
             analogueOption = rOG.AddOption("Analogue", false, true);
 
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.OnePerGroup, "Manufacturer", true);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", true);
             ABBOption = ManufacturerOptions.AddOption("ABB", false, true);
             AutrolOption = ManufacturerOptions.AddOption("Autrol", false, true);
             FoxboroOption = ManufacturerOptions.AddOption("Foxboro", false, true);
@@ -1307,7 +1307,7 @@ namespace Mitevik.UncertaintyPlus.Library
             YokogawaOption = ManufacturerOptions.AddOption("Yokogawa", false, true);
             UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false, true);
 
-            RosemountModels = AddOptionGroup(OptionGroupType.OnePerGroup, "RosemountModels", "Model");
+            RosemountModels = AddOptionGroup(OptionGroupType.Radio, "RosemountModels", "Model");
             // The attached table is what GetDataTable returns for this model. Its row order must
             // follow the Range group defined below for the model.
             Rosemount_3051CD = RosemountModels.AddDataOption("3051CD", true, true, R3051CD);
@@ -1326,7 +1326,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_2051L = RosemountModels.AddDataOption("2051L", false, true, R2051L);
             Rosemount_DVS205 = RosemountModels.AddDataOption("DVS205", false, true, RDVS205);
 
-            YokogawaModels = AddOptionGroup(OptionGroupType.OnePerGroup, "YokogawaModels", "Model");
+            YokogawaModels = AddOptionGroup(OptionGroupType.Radio, "YokogawaModels", "Model");
             Yokogawa_EJA110A = YokogawaModels.AddDataOption("EJA110A", true, true, REJA110A);
             Yokogawa_EJA118W = YokogawaModels.AddDataOption("EJA118W", false, true, REJA118W);
             Yokogawa_EJA130A = YokogawaModels.AddDataOption("EJA130A", false, true, REJA130A);
@@ -1336,7 +1336,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Yokogawa_EJX910A = YokogawaModels.AddDataOption("EJX910A", false, true, REJX910A);
             Yokogawa_EJX930A = YokogawaModels.AddDataOption("EJX930A", false, true, REJX930A);
 
-            HoneywellModels = AddOptionGroup(OptionGroupType.OnePerGroup, "HoneywellModels", "Model");
+            HoneywellModels = AddOptionGroup(OptionGroupType.Radio, "HoneywellModels", "Model");
             Honeywell_ST3000100Dig = HoneywellModels.AddDataOption("ST100D", "ST3000/100 Digital", true,
                                                                    true, RST3000100Dig);
             Honeywell_ST3000100Ana = HoneywellModels.AddDataOption("ST100A", "ST3000/100 Analogue", false,
@@ -1346,7 +1346,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Honeywell_ST3000900Ana = HoneywellModels.AddDataOption("ST900A", "ST3000/900 Analogue", false,
                                                                    true, RST3000900Anal);
 
-            ABBModels = AddOptionGroup(OptionGroupType.OnePerGroup, "ABBModels", "Model");
+            ABBModels = AddOptionGroup(OptionGroupType.Radio, "ABBModels", "Model");
             ABB_2600T264DS = ABBModels.AddDataOption("2600T264DS", "2600T/264DS", true, true, R2600T264DS);
             ABB_2600T264DF = ABBModels.AddDataOption("2600T264DF", "2600T/264DF", false, true, R2600T264DF);
             ABB_2600T264BS = ABBModels.AddDataOption("2600T264BS", "2600T/264BS", false, true, R2600T264BS);
@@ -1356,7 +1356,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ABB_KSC = ABBModels.AddDataOption("KSC", "K-SC", false, true, RKSC);
             ABB_2010TC = ABBModels.AddDataOption("2010TC", false, true, R2010TC);
 
-            FoxboroModels = AddOptionGroup(OptionGroupType.OnePerGroup, "FoxboroModels", "Model");
+            FoxboroModels = AddOptionGroup(OptionGroupType.Radio, "FoxboroModels", "Model");
             Foxboro_IDP10Ana = FoxboroModels.AddDataOption("IDP10A", "IDP10 Analogue", true, true,
                                                            RIDP10Analogue);
             Foxboro_IDP10Field = FoxboroModels.AddDataOption("IDP10F", "IDP10 Fieldbus", false, true,
@@ -1366,27 +1366,27 @@ namespace Mitevik.UncertaintyPlus.Library
             Foxboro_IDP25 = FoxboroModels.AddDataOption("IDP25", false, true, RIDP25);
             Foxboro_IDP50 = FoxboroModels.AddDataOption("IDP50", false, true, RIDP50);
 
-            AutrolModels = AddOptionGroup(OptionGroupType.OnePerGroup, "AutrolModels", "Model");
+            AutrolModels = AddOptionGroup(OptionGroupType.Radio, "AutrolModels", "Model");
             Autrol_APT3100 = AutrolModels.AddDataOption("APT3100", true, true, RAPT3100);
             Autrol_APT3700 = AutrolModels.AddDataOption("APT3700", false, true, RAPT3700);
 
-            HartmannBraunModels = AddOptionGroup(OptionGroupType.OnePerGroup, "HBModels", "Model");
+            HartmannBraunModels = AddOptionGroup(OptionGroupType.Radio, "HBModels", "Model");
             Hartmann_ASK800 = HartmannBraunModels.AddDataOption("ASK800", true, true, RASK800);
 
-            SolartronMobModels = AddOptionGroup(OptionGroupType.OnePerGroup, "SolMobModels", "Model");
+            SolartronMobModels = AddOptionGroup(OptionGroupType.Radio, "SolMobModels", "Model");
             SolartronMob_4301 = SolartronMobModels.AddDataOption("4301", true, true, R4301);
             SolartronMob_4301HP = SolartronMobModels.AddDataOption("4301HP", false, true, R4301HP);
 
 
-            FujiModels = AddOptionGroup(OptionGroupType.OnePerGroup, "FujiModels", "Model");
+            FujiModels = AddOptionGroup(OptionGroupType.Radio, "FujiModels", "Model");
             Fuji_FCXAIII = FujiModels.AddDataOption("FCXAIII", "FCX-AIII", true, true, RFCXAIII);
             Fuji_FCXAIIIHighAcc = FujiModels.AddDataOption("FCXAIIIHA", "FCX-AIII High Acc", false, true,
                                                            RFCXHA);
 
-            SolartronISAModels = AddOptionGroup(OptionGroupType.OnePerGroup, "SolISAModels", "Model");
+            SolartronISAModels = AddOptionGroup(OptionGroupType.Radio, "SolISAModels", "Model");
             SolatronISA_SST1505DP = SolartronISAModels.AddDataOption("SST1505DP", true, true, RSST1505DP);
 
-            Rosemount_3051CDRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "3051CD_Ranges", "Range");
+            Rosemount_3051CDRanges = AddOptionGroup(OptionGroupType.Radio, "3051CD_Ranges", "Range");
             Rosemount_3051CDRanges.AddOption("0");
             Rosemount_3051CDRanges.AddOption("1");
             Rosemount_3051CDRanges.AddOption("2", true);
@@ -1396,7 +1396,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_3051CDRanges.AddOption("H3", false, true, "High Acc 3");
             Rosemount_3051CDRanges.AddOption("H4", false, true, "High Acc 4");
 
-            Rosemount_3051SCDRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "3051SCD_Ranges", "Range");
+            Rosemount_3051SCDRanges = AddOptionGroup(OptionGroupType.Radio, "3051SCD_Ranges", "Range");
             Rosemount_3051SCDRanges.AddOption("C0", true, true, "Classic 0");
             Rosemount_3051SCDRanges.AddOption("C1", false, true, "Classic 1");
             Rosemount_3051SCDRanges.AddOption("C2", false, true, "Classic 2");
@@ -1410,43 +1410,43 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_3051SCDRanges.AddOption("UF2", false, true, "Ultra for flow 2");
             Rosemount_3051SCDRanges.AddOption("UF3", false, true, "Ultra for flow 3");
 
-            Rosemount_3051LRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "3051L_Ranges", "Range");
+            Rosemount_3051LRanges = AddOptionGroup(OptionGroupType.Radio, "3051L_Ranges", "Range");
             Rosemount_3051LRanges.AddOption("2", true);
             Rosemount_3051LRanges.AddOption("3");
             Rosemount_3051LRanges.AddOption("4");
 
-            Rosemount_1151DPSmartRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "1151DPSmart_Ranges", "Range");
+            Rosemount_1151DPSmartRanges = AddOptionGroup(OptionGroupType.Radio, "1151DPSmart_Ranges", "Range");
             Rosemount_1151DPSmartRanges.AddOption("3", true);
             Rosemount_1151DPSmartRanges.AddOption("4");
             Rosemount_1151DPSmartRanges.AddOption("5");
             Rosemount_1151DPSmartRanges.AddOption("6");
 
-            Rosemount_1151DPAnaRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "1151DPAna_Ranges", "Range");
+            Rosemount_1151DPAnaRanges = AddOptionGroup(OptionGroupType.Radio, "1151DPAna_Ranges", "Range");
             Rosemount_1151DPAnaRanges.AddOption("3", true);
             Rosemount_1151DPAnaRanges.AddOption("4");
             Rosemount_1151DPAnaRanges.AddOption("5");
             Rosemount_1151DPAnaRanges.AddOption("6");
 
-            Rosemount_1151HPSmartRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "1151HPSmart_Ranges", "Range");
+            Rosemount_1151HPSmartRanges = AddOptionGroup(OptionGroupType.Radio, "1151HPSmart_Ranges", "Range");
             Rosemount_1151HPSmartRanges.AddOption("3", true);
             Rosemount_1151HPSmartRanges.AddOption("4");
             Rosemount_1151HPSmartRanges.AddOption("5");
             Rosemount_1151HPSmartRanges.AddOption("6");
 
-            Rosemount_1151HPAnaRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "1151HPAna_Ranges", "Range");
+            Rosemount_1151HPAnaRanges = AddOptionGroup(OptionGroupType.Radio, "1151HPAna_Ranges", "Range");
             Rosemount_1151HPAnaRanges.AddOption("3", true);
             Rosemount_1151HPAnaRanges.AddOption("4");
             Rosemount_1151HPAnaRanges.AddOption("5");
             Rosemount_1151HPAnaRanges.AddOption("6");
 
-            Rosemount_3095MRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "3095M_Ranges", "Range");
+            Rosemount_3095MRanges = AddOptionGroup(OptionGroupType.Radio, "3095M_Ranges", "Range");
             Rosemount_3095MRanges.AddOption("1", true);
             Rosemount_3095MRanges.AddOption("2");
             Rosemount_3095MRanges.AddOption("3");
             Rosemount_3095MRanges.AddOption("UF2", false, true, "Ultra for flow 2");
             Rosemount_3095MRanges.AddOption("UF3", false, true, "Ultra for flow 3");
 
-            Rosemount_2051CDRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "2051CD_Ranges", "Range");
+            Rosemount_2051CDRanges = AddOptionGroup(OptionGroupType.Radio, "2051CD_Ranges", "Range");
             Rosemount_2051CDRanges.AddOption("1", true);
             Rosemount_2051CDRanges.AddOption("2");
             Rosemount_2051CDRanges.AddOption("3");
@@ -1457,23 +1457,23 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_2051CDRanges.AddOption("H4", false, true, "High Acc 4");
             Rosemount_2051CDRanges.AddOption("H5", false, true, "High Acc 5");
 
-            Rosemount_2051LRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "2051L_Ranges", "Range");
+            Rosemount_2051LRanges = AddOptionGroup(OptionGroupType.Radio, "2051L_Ranges", "Range");
             Rosemount_2051LRanges.AddOption("2", true);
             Rosemount_2051LRanges.AddOption("3");
             Rosemount_2051LRanges.AddOption("4");
 
-            Rosemount_DVS205Ranges = AddOptionGroup(OptionGroupType.OnePerGroup, "DVS205_Ranges", "Range");
+            Rosemount_DVS205Ranges = AddOptionGroup(OptionGroupType.Radio, "DVS205_Ranges", "Range");
             Rosemount_DVS205Ranges.AddOption("205E622m)", true, true, "205E (622 mbar)");
             Rosemount_DVS205Ranges.AddOption("205E25)", false, true, "205E (2.5 bar)");
             Rosemount_DVS205Ranges.AddOption("205P622m", false, true, "205P (622 mbar)");
             Rosemount_DVS205Ranges.AddOption("205P25", false, true, "205P (2.5 bar)");
 
-            Yokogawa_EJA110ARanges = AddOptionGroup(OptionGroupType.OnePerGroup, "EJA110A_Ranges", "Range");
+            Yokogawa_EJA110ARanges = AddOptionGroup(OptionGroupType.Radio, "EJA110A_Ranges", "Range");
             Yokogawa_EJA110ARanges.AddOption("L", true, true, "Capsule L");
             Yokogawa_EJA110ARanges.AddOption("M", false, true, "Capsule M");
             Yokogawa_EJA110ARanges.AddOption("H", false, true, "Capsule H");
 
-            Yokogawa_EJA118WRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "EJA118W_Ranges", "Range");
+            Yokogawa_EJA118WRanges = AddOptionGroup(OptionGroupType.Radio, "EJA118W_Ranges", "Range");
             Yokogawa_EJA118WRanges.AddOption("MS", true, true, "Capsule M (Steel)");
             Yokogawa_EJA118WRanges.AddOption("HS", false, true, "Capsule H (Steel)");
             Yokogawa_EJA118WRanges.AddOption("MH", false, true, "Capsule M (Hastelloy)");
@@ -1483,53 +1483,53 @@ namespace Mitevik.UncertaintyPlus.Library
             Yokogawa_EJA118WRanges.AddOption("MTit", false, true, "Capsule M (Titanium)");
             Yokogawa_EJA118WRanges.AddOption("HTit", false, true, "Capsule H (Titanium)");
 
-            Yokogawa_EJA130ARanges = AddOptionGroup(OptionGroupType.OnePerGroup, "EJA130A_Ranges", "Range");
+            Yokogawa_EJA130ARanges = AddOptionGroup(OptionGroupType.Radio, "EJA130A_Ranges", "Range");
             Yokogawa_EJA130ARanges.AddOption("M", true, true, "Capsule M");
             Yokogawa_EJA130ARanges.AddOption("H", false, true, "Capsule H");
 
-            Yokogawa_EJX110ARanges = AddOptionGroup(OptionGroupType.OnePerGroup, "EJX110A_Ranges", "Range");
+            Yokogawa_EJX110ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX110A_Ranges", "Range");
             Yokogawa_EJX110ARanges.AddOption("L", true, true, "Capsule L");
             Yokogawa_EJX110ARanges.AddOption("M", false, true, "Capsule M");
             Yokogawa_EJX110ARanges.AddOption("H", false, true, "Capsule H");
 
-            Yokogawa_EJX130ARanges = AddOptionGroup(OptionGroupType.OnePerGroup, "EJX130A_Ranges", "Range");
+            Yokogawa_EJX130ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX130A_Ranges", "Range");
             Yokogawa_EJX130ARanges.AddOption("M", true, true, "Capsule M");
             Yokogawa_EJX130ARanges.AddOption("H", false, true, "Capsule H");
 
-            Yokogawa_EJX210ARanges = AddOptionGroup(OptionGroupType.OnePerGroup, "EJX210A_Ranges", "Range");
+            Yokogawa_EJX210ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX210A_Ranges", "Range");
             Yokogawa_EJX210ARanges.AddOption("M", true, true, "Capsule M");
             Yokogawa_EJX210ARanges.AddOption("H", false, true, "Capsule H");
 
-            Yokogawa_EJX910ARanges = AddOptionGroup(OptionGroupType.OnePerGroup, "EJX910A_Ranges", "Range");
+            Yokogawa_EJX910ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX910A_Ranges", "Range");
             Yokogawa_EJX910ARanges.AddOption("L", true);
             Yokogawa_EJX910ARanges.AddOption("M");
             Yokogawa_EJX910ARanges.AddOption("H");
 
-            Yokogawa_EJX930ARanges = AddOptionGroup(OptionGroupType.OnePerGroup, "EJX930A_Ranges", "Range");
+            Yokogawa_EJX930ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX930A_Ranges", "Range");
             Yokogawa_EJX930ARanges.AddOption("M", true);
             Yokogawa_EJX930ARanges.AddOption("H");
 
-            Honeywell_ST3000100DigRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "ST3000100Dig_Ranges", "Range");
+            Honeywell_ST3000100DigRanges = AddOptionGroup(OptionGroupType.Radio, "ST3000100Dig_Ranges", "Range");
             Honeywell_ST3000100DigRanges.AddOption("STD120", true);
             Honeywell_ST3000100DigRanges.AddOption("STD125");
             Honeywell_ST3000100DigRanges.AddOption("STD130");
             Honeywell_ST3000100DigRanges.AddOption("STD120H", false, true, "STD120 High Acc");
 
-            Honeywell_ST3000100AnaRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "ST3000100Ana_Ranges", "Range");
+            Honeywell_ST3000100AnaRanges = AddOptionGroup(OptionGroupType.Radio, "ST3000100Ana_Ranges", "Range");
             Honeywell_ST3000100AnaRanges.AddOption("STD120", true);
             Honeywell_ST3000100AnaRanges.AddOption("STD125");
             Honeywell_ST3000100AnaRanges.AddOption("STD130");
             Honeywell_ST3000100AnaRanges.AddOption("STD120H", false, true, "STD120 High Acc");
 
-            Honeywell_ST3000900DigRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "ST3000900Dig_Ranges", "Range");
+            Honeywell_ST3000900DigRanges = AddOptionGroup(OptionGroupType.Radio, "ST3000900Dig_Ranges", "Range");
             Honeywell_ST3000900DigRanges.AddOption("STD924", true);
             Honeywell_ST3000900DigRanges.AddOption("STD930");
 
-            Honeywell_ST3000900AnaRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "ST3000900Ana_Ranges", "Range");
+            Honeywell_ST3000900AnaRanges = AddOptionGroup(OptionGroupType.Radio, "ST3000900Ana_Ranges", "Range");
             Honeywell_ST3000900AnaRanges.AddOption("STD924", true);
             Honeywell_ST3000900AnaRanges.AddOption("STD930");
 
-            ABB_2600T264DSRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "2600T264DS_Ranges", "Range");
+            ABB_2600T264DSRanges = AddOptionGroup(OptionGroupType.Radio, "2600T264DS_Ranges", "Range");
             ABB_2600T264DSRanges.AddOption("A", true);
             ABB_2600T264DSRanges.AddOption("B");
             ABB_2600T264DSRanges.AddOption("E");
@@ -1538,109 +1538,109 @@ namespace Mitevik.UncertaintyPlus.Library
             ABB_2600T264DSRanges.AddOption("H");
             ABB_2600T264DSRanges.AddOption("M");
 
-            ABB_2600T264DFRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "2600T264DF_Ranges", "Range");
+            ABB_2600T264DFRanges = AddOptionGroup(OptionGroupType.Radio, "2600T264DF_Ranges", "Range");
             ABB_2600T264DFRanges.AddOption("B", true);
             ABB_2600T264DFRanges.AddOption("E");
             ABB_2600T264DFRanges.AddOption("F");
             ABB_2600T264DFRanges.AddOption("G");
             ABB_2600T264DFRanges.AddOption("H");
 
-            ABB_2600T264BSRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "2600T264BS_Ranges", "Range");
+            ABB_2600T264BSRanges = AddOptionGroup(OptionGroupType.Radio, "2600T264BS_Ranges", "Range");
             ABB_2600T264BSRanges.AddOption("C", true);
             ABB_2600T264BSRanges.AddOption("F");
             ABB_2600T264BSRanges.AddOption("L");
             ABB_2600T264BSRanges.AddOption("N");
 
-            ABB_2600T265DSRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "2600T265DS_Ranges", "Range");
+            ABB_2600T265DSRanges = AddOptionGroup(OptionGroupType.Radio, "2600T265DS_Ranges", "Range");
             ABB_2600T265DSRanges.AddOption("A", true);
             ABB_2600T265DSRanges.AddOption("C");
             ABB_2600T265DSRanges.AddOption("F");
             ABB_2600T265DSRanges.AddOption("L");
             ABB_2600T265DSRanges.AddOption("N");
 
-            ABB_600T621DRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "600T621D_Ranges", "Range");
+            ABB_600T621DRanges = AddOptionGroup(OptionGroupType.Radio, "600T621D_Ranges", "Range");
             ABB_600T621DRanges.AddOption("B", true);
             ABB_600T621DRanges.AddOption("C");
             ABB_600T621DRanges.AddOption("D");
             ABB_600T621DRanges.AddOption("E");
 
-            ABB_KSBRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "KSB_Ranges", "Range");
+            ABB_KSBRanges = AddOptionGroup(OptionGroupType.Radio, "KSB_Ranges", "Range");
             ABB_KSBRanges.AddOption("H", true);
 
-            ABB_KSCRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "KSC_Ranges", "Range");
+            ABB_KSCRanges = AddOptionGroup(OptionGroupType.Radio, "KSC_Ranges", "Range");
             ABB_KSCRanges.AddOption("K", true);
             ABB_KSCRanges.AddOption("L");
             ABB_KSCRanges.AddOption("M");
             ABB_KSCRanges.AddOption("N");
             ABB_KSCRanges.AddOption("P");
 
-            ABB_2010TCRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "2010TC_Ranges", "Range");
+            ABB_2010TCRanges = AddOptionGroup(OptionGroupType.Radio, "2010TC_Ranges", "Range");
             ABB_2010TCRanges.AddOption("A", true);
             ABB_2010TCRanges.AddOption("B");
             ABB_2010TCRanges.AddOption("C");
             ABB_2010TCRanges.AddOption("D");
             ABB_2010TCRanges.AddOption("E");
 
-            Foxboro_IDP10AnaRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "IDP10Ana_Ranges", "Range");
+            Foxboro_IDP10AnaRanges = AddOptionGroup(OptionGroupType.Radio, "IDP10Ana_Ranges", "Range");
             Foxboro_IDP10AnaRanges.AddOption("A", true);
             Foxboro_IDP10AnaRanges.AddOption("B");
             Foxboro_IDP10AnaRanges.AddOption("C");
             Foxboro_IDP10AnaRanges.AddOption("D");
 
-            Foxboro_IDP10FieldRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "IDP10Field_Ranges", "Range");
+            Foxboro_IDP10FieldRanges = AddOptionGroup(OptionGroupType.Radio, "IDP10Field_Ranges", "Range");
             Foxboro_IDP10FieldRanges.AddOption("A", true);
             Foxboro_IDP10FieldRanges.AddOption("B");
             Foxboro_IDP10FieldRanges.AddOption("C");
             Foxboro_IDP10FieldRanges.AddOption("D");
 
-            Foxboro_IDP10HartRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "IDP10Hart_Ranges", "Range");
+            Foxboro_IDP10HartRanges = AddOptionGroup(OptionGroupType.Radio, "IDP10Hart_Ranges", "Range");
             Foxboro_IDP10HartRanges.AddOption("A", true);
             Foxboro_IDP10HartRanges.AddOption("B");
             Foxboro_IDP10HartRanges.AddOption("C");
             Foxboro_IDP10HartRanges.AddOption("D");
 
-            Foxboro_IDP25Ranges = AddOptionGroup(OptionGroupType.OnePerGroup, "IDP25_Ranges", "Range");
+            Foxboro_IDP25Ranges = AddOptionGroup(OptionGroupType.Radio, "IDP25_Ranges", "Range");
             Foxboro_IDP25Ranges.AddOption("B", true);
             Foxboro_IDP25Ranges.AddOption("C");
 
-            Foxboro_IDP50Ranges = AddOptionGroup(OptionGroupType.OnePerGroup, "IDP50_Ranges", "Range");
+            Foxboro_IDP50Ranges = AddOptionGroup(OptionGroupType.Radio, "IDP50_Ranges", "Range");
             Foxboro_IDP50Ranges.AddOption("B", true);
             Foxboro_IDP50Ranges.AddOption("C");
 
-            Autrol_APT3100Ranges = AddOptionGroup(OptionGroupType.OnePerGroup, "APT3100_Ranges", "Range");
+            Autrol_APT3100Ranges = AddOptionGroup(OptionGroupType.Radio, "APT3100_Ranges", "Range");
             Autrol_APT3100Ranges.AddOption("3", true);
             Autrol_APT3100Ranges.AddOption("4");
             Autrol_APT3100Ranges.AddOption("5");
             Autrol_APT3100Ranges.AddOption("6");
             Autrol_APT3100Ranges.AddOption("7");
 
-            Autrol_APT3700Ranges = AddOptionGroup(OptionGroupType.OnePerGroup, "APT3700_Ranges", "Range");
+            Autrol_APT3700Ranges = AddOptionGroup(OptionGroupType.Radio, "APT3700_Ranges", "Range");
             Autrol_APT3700Ranges.AddOption("3", true);
             Autrol_APT3700Ranges.AddOption("4");
             Autrol_APT3700Ranges.AddOption("5");
             Autrol_APT3700Ranges.AddOption("6");
             Autrol_APT3700Ranges.AddOption("7");
 
-            Hartmann_ASK800Ranges = AddOptionGroup(OptionGroupType.OnePerGroup, "ASK800_Ranges", "Range");
+            Hartmann_ASK800Ranges = AddOptionGroup(OptionGroupType.Radio, "ASK800_Ranges", "Range");
             Hartmann_ASK800Ranges.AddOption("1", true);
             Hartmann_ASK800Ranges.AddOption("2");
             Hartmann_ASK800Ranges.AddOption("3");
             Hartmann_ASK800Ranges.AddOption("4");
             Hartmann_ASK800Ranges.AddOption("5");
 
-            SolartronMob_4301Ranges = AddOptionGroup(OptionGroupType.OnePerGroup, "4301_Ranges", "Range");
+            SolartronMob_4301Ranges = AddOptionGroup(OptionGroupType.Radio, "4301_Ranges", "Range");
             SolartronMob_4301Ranges.AddOption("1", true);
             SolartronMob_4301Ranges.AddOption("2");
             SolartronMob_4301Ranges.AddOption("3");
             SolartronMob_4301Ranges.AddOption("4");
 
-            SolartronMob_4301HPRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "4301HP_Ranges", "Range");
+            SolartronMob_4301HPRanges = AddOptionGroup(OptionGroupType.Radio, "4301HP_Ranges", "Range");
             SolartronMob_4301HPRanges.AddOption("2", true);
             SolartronMob_4301HPRanges.AddOption("3");
             SolartronMob_4301HPRanges.AddOption("4");
             SolartronMob_4301HPRanges.AddOption("5");
 
-            Fuji_FCXAIIIRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "FCXAIII_Ranges", "Range");
+            Fuji_FCXAIIIRanges = AddOptionGroup(OptionGroupType.Radio, "FCXAIII_Ranges", "Range");
             Fuji_FCXAIIIRanges.AddOption("FKC11", true, true, "FKC-11");
             Fuji_FCXAIIIRanges.AddOption("FKC22", false, true, "FKC-22");
             Fuji_FCXAIIIRanges.AddOption("FKC23", false, true, "FKC-23");
@@ -1656,7 +1656,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Fuji_FCXAIIIRanges.AddOption("FKC48", false, true, "FKC-48");
             Fuji_FCXAIIIRanges.AddOption("FKC49", false, true, "FKC-49");
 
-            Fuji_FCXAIIIHighAccRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "FCXAIIIHighAcc_Ranges", "Range");
+            Fuji_FCXAIIIHighAccRanges = AddOptionGroup(OptionGroupType.Radio, "FCXAIIIHighAcc_Ranges", "Range");
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC11", true, true, "FKC-11");
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC22", false, true, "FKC-22");
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC23", false, true, "FKC-23");
@@ -1672,7 +1672,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC48", false, true, "FKC-48");
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC49", false, true, "FKC-49");
 
-            SolatronISA_SST1505DPRanges = AddOptionGroup(OptionGroupType.OnePerGroup, "SST1505DP_Ranges", "Range");
+            SolatronISA_SST1505DPRanges = AddOptionGroup(OptionGroupType.Radio, "SST1505DP_Ranges", "Range");
             SolatronISA_SST1505DPRanges.AddOption("M", true);
             SolatronISA_SST1505DPRanges.AddOption("H");
            

@@ -298,17 +298,17 @@ namespace Mitevik.UncertaintyPlus.Library
 
 		protected override void InitOptionGroups()
 		{
-			var signal = this.AddOptionGroup(OptionGroupType.Selection, "Signal");
+			var signal = this.AddOptionGroup(OptionGroupType.Radio, "Signal");
 			// The analogue option adds the resistor and ADC contributions. CalculateOutputs maps
 			// it to signal = 1 and digital to 0.
 			digitalOption = signal.AddOption("Digital", false);
 			analogueOption = signal.AddOption("Analogue", true);
 
-			var classGroup = this.AddOptionGroup(OptionGroupType.Selection, "Class");
+			var classGroup = this.AddOptionGroup(OptionGroupType.Radio, "Class");
 			ClassAOption = classGroup.AddOption("A", true);
 			ClassBOption = classGroup.AddOption("B");
 			#region Manufacturer·Options
-			ManufacturerOptions = this.AddOptionGroup(OptionGroupType.Selection, "Manufacturer");
+			ManufacturerOptions = this.AddOptionGroup(OptionGroupType.Radio, "Manufacturer");
 			ABBOption = ManufacturerOptions.AddOption("ABB");
 			EndressHauserOption = ManufacturerOptions.AddOption("EH", false, true, "Endress + Hauser");
 			FujiOption = ManufacturerOptions.AddOption("Fuji");
@@ -333,7 +333,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			#region Rosemount·Model·Options
 			// Each model option carries its data table as AttachedData. GetDataTable reads it back
 			// as double[][].
-			RosemountModels = this.AddOptionGroup(OptionGroupType.Selection, "RosemountModels", "Model");
+			RosemountModels = this.AddOptionGroup(OptionGroupType.Radio, "RosemountModels", "Model");
 			Rosemount_3144P = RosemountModels.AddDataOption("3144P", true, true, E3144P);
 			Rosemount_644 = RosemountModels.AddDataOption("644", false, true, E644);
 			Rosemount_3095M = RosemountModels.AddDataOption("3095M", false, true, E3095M);
@@ -346,19 +346,19 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			#endregion
 			#region Thermo·Model·Options
-			ThermoModels = this.AddOptionGroup(OptionGroupType.Selection, "ThermoModels", "Model");
+			ThermoModels = this.AddOptionGroup(OptionGroupType.Radio, "ThermoModels", "Model");
 
 			Thermo_TR32 = ThermoModels.AddDataOption("TR32", true, true, ETR32);
 
 			#endregion
 			#region Pheonix·Models·Options
-			PheonixModels = this.AddOptionGroup(OptionGroupType.Selection, "PheonixModels", "Model");
+			PheonixModels = this.AddOptionGroup(OptionGroupType.Radio, "PheonixModels", "Model");
 
 			Pheonix_MCR = PheonixModels.AddDataOption("MCR", true, true, EMCR);
 
 			#endregion
 			#region Yokogawa·Model·Options
-			YokogawaModels = this.AddOptionGroup(OptionGroupType.Selection, "YokogawaModels", "Model");
+			YokogawaModels = this.AddOptionGroup(OptionGroupType.Radio, "YokogawaModels", "Model");
 
 			Yokogawa_YTA110 = YokogawaModels.AddDataOption("YTA110", true, true, EYTA110);
 			Yokogawa_YTA310Field = YokogawaModels.AddDataOption("YTA310320F", "YTA310/320 Fieldbus", false, true, EYTAField);
@@ -367,7 +367,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			#endregion
 			#region ABB·Model·Options
-			ABBModels = this.AddOptionGroup(OptionGroupType.Selection, "ABBModels", "Model");
+			ABBModels = this.AddOptionGroup(OptionGroupType.Radio, "ABBModels", "Model");
 
 			ABB_TTH300 = ABBModels.AddDataOption("TTH300", true, true, ETTH300);
 			ABB_TR11 = ABBModels.AddDataOption("TR11", "TR11,TR01-EX", false, true, ETR11);
@@ -376,33 +376,33 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			#endregion
 			#region Honeywell·Model·Options
-			HoneywellModels = this.AddOptionGroup(OptionGroupType.Selection, "HoneywellModels", "Model");
+			HoneywellModels = this.AddOptionGroup(OptionGroupType.Radio, "HoneywellModels", "Model");
 
 			Honeywell_STT250 = HoneywellModels.AddDataOption("STT250", true, true, ESST250);
 
 			#endregion
 			#region Sandelius·Model·Options
-			SandeliusModels = this.AddOptionGroup(OptionGroupType.Selection, "SandModels", "Model");
+			SandeliusModels = this.AddOptionGroup(OptionGroupType.Radio, "SandModels", "Model");
 
 			Sandelius_PR5333 = SandeliusModels.AddDataOption("PR5333", true, true, EPR5333);
 			Sandelius_PR5333A = SandeliusModels.AddDataOption("PR5333A", false, true, EPR5333A);
 
 			#endregion
 			#region Fuji·Model·Options
-			FujiModels = this.AddOptionGroup(OptionGroupType.Selection, "FujiModels", "Model");
+			FujiModels = this.AddOptionGroup(OptionGroupType.Radio, "FujiModels", "Model");
 
 			Fuji_FRC = FujiModels.AddDataOption("FRC", true, true, EFRC);
 
 			#endregion
 			#region SolartronISA·Model·Options
-			SolartronISAModels = this.AddOptionGroup(OptionGroupType.Selection, "SolISAModels", "Model");
+			SolartronISAModels = this.AddOptionGroup(OptionGroupType.Radio, "SolISAModels", "Model");
 
 			SolartronISA_SST3010T = SolartronISAModels.AddDataOption("SST3010T", true, true, ESST3010T);
 
 
 			#endregion
 			#region PRT·Model·Options
-			PRTModels = this.AddOptionGroup(OptionGroupType.Selection, "PRTModels", "Model");
+			PRTModels = this.AddOptionGroup(OptionGroupType.Radio, "PRTModels", "Model");
 
 			// No table is attached, so selecting this model leaves the transmitter row empty.
 			PRT_NA = PRTModels.AddDataOption("0", "N/A", true, true, null);
@@ -410,7 +410,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			#endregion
 			#region EndressHauser·Model·Options
-			EndressHauserModels = this.AddOptionGroup(OptionGroupType.Selection, "EHModels", "Model");
+			EndressHauserModels = this.AddOptionGroup(OptionGroupType.Radio, "EHModels", "Model");
 
 			EndressHauser_TMT162R = EndressHauserModels.AddDataOption("TMT162R", true, true, E_TMT162R);
 
@@ -418,7 +418,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			#region Rosemount·Element·options
 			// Option order here is the row index into the model's data table (PT100 → 0, PT200 → 1
 			// …). Adding or reordering options shifts which row is used.
-			Rosemount_3144PRanges = this.AddOptionGroup(OptionGroupType.Selection, "3144P_Ranges", "Element");
+			Rosemount_3144PRanges = this.AddOptionGroup(OptionGroupType.Radio, "3144P_Ranges", "Element");
 
 			Rosemount_3144PRanges.AddOption("PT100", true);
 			Rosemount_3144PRanges.AddOption("PT200");
@@ -426,32 +426,32 @@ namespace Mitevik.UncertaintyPlus.Library
 			Rosemount_3144PRanges.AddOption("PT1000");
 
 
-			Rosemount_644Ranges = this.AddOptionGroup(OptionGroupType.Selection, "644_Ranges", "Element");
+			Rosemount_644Ranges = this.AddOptionGroup(OptionGroupType.Radio, "644_Ranges", "Element");
 
 			Rosemount_644Ranges.AddOption("PT100", true);
 			Rosemount_644Ranges.AddOption("PT200");
 			Rosemount_644Ranges.AddOption("PT500");
 			Rosemount_644Ranges.AddOption("PT1000");
 
-			Rosemount_3095MRanges = this.AddOptionGroup(OptionGroupType.Selection, "3095M_Ranges", "Element");
+			Rosemount_3095MRanges = this.AddOptionGroup(OptionGroupType.Radio, "3095M_Ranges", "Element");
 
 			Rosemount_3095MRanges.AddOption("PT100", true);
 
-			Rosemount_244RRanges = this.AddOptionGroup(OptionGroupType.Selection, "244R_Ranges", "Element");
+			Rosemount_244RRanges = this.AddOptionGroup(OptionGroupType.Radio, "244R_Ranges", "Element");
 
 			Rosemount_244RRanges.AddOption("PT100", true);
 
-			Rosemount_444Ranges = this.AddOptionGroup(OptionGroupType.Selection, "444_Ranges", "Element");
+			Rosemount_444Ranges = this.AddOptionGroup(OptionGroupType.Radio, "444_Ranges", "Element");
 
 			Rosemount_444Ranges.AddOption("PT100", true);
-			Rosemount_248Ranges = this.AddOptionGroup(OptionGroupType.Selection, "248_Ranges", "Element");
+			Rosemount_248Ranges = this.AddOptionGroup(OptionGroupType.Radio, "248_Ranges", "Element");
 
 			Rosemount_248Ranges.AddOption("PT100", true);
 			Rosemount_248Ranges.AddOption("PT200");
 			Rosemount_248Ranges.AddOption("PT500");
 			Rosemount_248Ranges.AddOption("PT1000");
 
-			Rosemount_648Ranges = this.AddOptionGroup(OptionGroupType.Selection, "648_Ranges", "Element");
+			Rosemount_648Ranges = this.AddOptionGroup(OptionGroupType.Radio, "648_Ranges", "Element");
 
 			Rosemount_648Ranges.AddOption("PT100", true);
 			Rosemount_648Ranges.AddOption("PT200");
@@ -462,7 +462,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			#endregion
 			#region Thermo·Element·Options
-			Thermo_TR32Ranges = this.AddOptionGroup(OptionGroupType.Selection, "TR32_Ranges", "Element");
+			Thermo_TR32Ranges = this.AddOptionGroup(OptionGroupType.Radio, "TR32_Ranges", "Element");
 
 			Thermo_TR32Ranges.AddOption("PT100", true);
 
@@ -470,26 +470,26 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			#endregion
 			#region Pheonix·Element·Options
-			Pheonix_MCRRanges = this.AddOptionGroup(OptionGroupType.Selection, "MCR_Ranges", "Element");
+			Pheonix_MCRRanges = this.AddOptionGroup(OptionGroupType.Radio, "MCR_Ranges", "Element");
 
 			Pheonix_MCRRanges.AddOption("PT100", true);
 
 			#endregion
 			#region Yokogawa·Element·Options
 			// Three elements match the three rows of the YTA110 table.
-			Yokogawa_YTA110Ranges = this.AddOptionGroup(OptionGroupType.Selection, "YTA110_Ranges", "Element");
+			Yokogawa_YTA110Ranges = this.AddOptionGroup(OptionGroupType.Radio, "YTA110_Ranges", "Element");
 
 			Yokogawa_YTA110Ranges.AddOption("PT100", true);
 			Yokogawa_YTA110Ranges.AddOption("PT200");
 			Yokogawa_YTA110Ranges.AddOption("PT500");
 
-			Yokogawa_YTA310FieldRanges = this.AddOptionGroup(OptionGroupType.Selection, "YTA310Field_Ranges", "Element");
+			Yokogawa_YTA310FieldRanges = this.AddOptionGroup(OptionGroupType.Radio, "YTA310Field_Ranges", "Element");
 
 			Yokogawa_YTA310FieldRanges.AddOption("PT100", true);
 			Yokogawa_YTA310FieldRanges.AddOption("PT200");
 			Yokogawa_YTA310FieldRanges.AddOption("PT500");
 
-			Yokogawa_YTA310HartRanges = this.AddOptionGroup(OptionGroupType.Selection, "YTA310Hart_Ranges", "Element");
+			Yokogawa_YTA310HartRanges = this.AddOptionGroup(OptionGroupType.Radio, "YTA310Hart_Ranges", "Element");
 
 			Yokogawa_YTA310HartRanges.AddOption("PT100", true);
 			Yokogawa_YTA310HartRanges.AddOption("PT200");
@@ -499,21 +499,21 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			#endregion
 			#region ABB·Element·Options
-			ABB_TTH300Ranges = this.AddOptionGroup(OptionGroupType.Selection, "TTH300_Ranges", "Element");
+			ABB_TTH300Ranges = this.AddOptionGroup(OptionGroupType.Radio, "TTH300_Ranges", "Element");
 			ABB_TTH300Ranges.AddOption("PT100", true);
 			ABB_TTH300Ranges.AddOption("PT200");
 			ABB_TTH300Ranges.AddOption("PT500");
 			ABB_TTH300Ranges.AddOption("PT1000");
-			ABB_TR11Ranges = this.AddOptionGroup(OptionGroupType.Selection, "TR11_Ranges", "Element");
+			ABB_TR11Ranges = this.AddOptionGroup(OptionGroupType.Radio, "TR11_Ranges", "Element");
 			ABB_TR11Ranges.AddOption("PT100", true);
-			ABB_TS11Ranges = this.AddOptionGroup(OptionGroupType.Selection, "TS11_Ranges", "Element");
+			ABB_TS11Ranges = this.AddOptionGroup(OptionGroupType.Radio, "TS11_Ranges", "Element");
 			ABB_TS11Ranges.AddOption("PT100", true);
-			ABB_2010TCRanges = this.AddOptionGroup(OptionGroupType.Selection, "2010TC_Ranges", "Element");
+			ABB_2010TCRanges = this.AddOptionGroup(OptionGroupType.Radio, "2010TC_Ranges", "Element");
 			ABB_2010TCRanges.AddOption("PT100", true);
 
 			#endregion
 			#region Honeywell·Element·Options
-			Honeywell_STT250Ranges = this.AddOptionGroup(OptionGroupType.Selection, "STT250", "Element");
+			Honeywell_STT250Ranges = this.AddOptionGroup(OptionGroupType.Radio, "STT250", "Element");
 
 			Honeywell_STT250Ranges.AddOption("PT100", true);
 			Honeywell_STT250Ranges.AddOption("PT200");
@@ -521,35 +521,35 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			#endregion
 			#region Sandelius·Element·Options
-			Sandelius_PR5333Ranges = this.AddOptionGroup(OptionGroupType.Selection, "PR5333_Ranges", "Element");
+			Sandelius_PR5333Ranges = this.AddOptionGroup(OptionGroupType.Radio, "PR5333_Ranges", "Element");
 
 			Sandelius_PR5333Ranges.AddOption("PT100", true);
 
-			Sandelius_PR5333ARanges = this.AddOptionGroup(OptionGroupType.Selection, "PR5333A_Ranges", "Element");
+			Sandelius_PR5333ARanges = this.AddOptionGroup(OptionGroupType.Radio, "PR5333A_Ranges", "Element");
 
 			Sandelius_PR5333ARanges.AddOption("PT100", true);
 
 
 			#endregion
 			#region Fuji·Element·Options
-			Fuji_FRCRanges = this.AddOptionGroup(OptionGroupType.Selection, "FRC_Ranges", "Element");
+			Fuji_FRCRanges = this.AddOptionGroup(OptionGroupType.Radio, "FRC_Ranges", "Element");
 
 			Fuji_FRCRanges.AddOption("PT100", true);
 
 			#endregion
 			#region SolartronISA·Element·Options
-			SolartronISA_SST3010TRanges = this.AddOptionGroup(OptionGroupType.Selection, "SST3010T_Ranges", "Element");
+			SolartronISA_SST3010TRanges = this.AddOptionGroup(OptionGroupType.Radio, "SST3010T_Ranges", "Element");
 
 			SolartronISA_SST3010TRanges.AddOption("PT100", true);
 			#endregion
 			#region PRT·Element·Options
-			PRT_NARanges = this.AddOptionGroup(OptionGroupType.Selection, "PRT_NARanges", "Element");
+			PRT_NARanges = this.AddOptionGroup(OptionGroupType.Radio, "PRT_NARanges", "Element");
 
 			PRT_NARanges.AddOption("0", true, true, "N/A");
 
 			#endregion
 			#region EndressHauser·Element·Options
-			EndressHauser_TMT162RRanges = this.AddOptionGroup(OptionGroupType.Selection, "TMT162R_Ranges", "Element");
+			EndressHauser_TMT162RRanges = this.AddOptionGroup(OptionGroupType.Radio, "TMT162R_Ranges", "Element");
 
 			EndressHauser_TMT162RRanges.AddOption("PT100", true);
 

@@ -88,7 +88,7 @@ namespace Mitevik.UncertaintyPlus.Library
             OptionGroup optionGroup;
             // The three choices decide where the per-component uncertainties come from. Only
             // Custom switches BlockCalculations to the user-entered values.
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "CompUnc", "Composition Uncertainty", true);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CompUnc", "Composition Uncertainty", true);
             astmOption = optionGroup.AddOption("Default", true, true, "ASTM D1945");
             // The NORSOK choice still uses the same band table in BlockCalculations, because that
             // method only tests for Custom.
@@ -97,15 +97,15 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The later groups are not referenced anywhere else in this file. Their values do not
             // affect BlockCalculations.
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "NorsokOptions", "NORSOK Composition", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "NorsokOptions", "NORSOK Composition", false);
             optionGroup.AddOption("Overall", true, true);
             optionGroup.AddOption("Detailed", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "NorsokCalGasOptions", "Calibration Gas Uncertainty", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "NorsokCalGasOptions", "Calibration Gas Uncertainty", false);
             optionGroup.AddOption("Norsok", true, true, "NORSOK I104");
             optionGroup.AddOption("User", false, true, "User entered");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "NorsokRepUncOptions", "Reproducibility Uncertainty", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "NorsokRepUncOptions", "Reproducibility Uncertainty", false);
             optionGroup.AddOption("Norsok", true, true, "NORSOK I104");
             optionGroup.AddOption("User", false, true, "User entered");
         }

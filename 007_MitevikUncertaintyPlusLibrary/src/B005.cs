@@ -54,7 +54,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitOptionGroups()
         {
-            AddOptionGroup(OptionGroupType.Normal, "Calc", "Reference", true).AddOption("AGA", true, true, "AGA 8");
+            AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true).AddOption("AGA", true, true, "AGA 8");
             AddOptionGroup(c156.GetOptionGroup("Std"));
             AddOptionGroup(c156.GetOptionGroup("addto"), false);
         }

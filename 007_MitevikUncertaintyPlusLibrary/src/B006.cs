@@ -59,16 +59,16 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The first option added with a true flag is the default: Aga8 for the reference, 1994
             // for the standard, iPentane for neo-pentane, and 1983 for the ISO standard.
-            var optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "Calc", "Reference", true);
+            var optionGroup = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             aga8Option = optionGroup.AddOption("AGA", true, true, "AGA 8");
             astmOption = optionGroup.AddOption("ASTM", false, true, "ASTM D3588");
             iso6976Option = optionGroup.AddOption("ISO", false, true, "ISO 6976");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "Std", "Standard", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "Std", "Standard", false);
             optionGroup.AddOption("85", false, true, "1985");
             optionGroup.AddOption("94", true, true, "1994");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "addto", "Add neo-Pentane to", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "addto", "Add neo-Pentane to", false);
             optionGroup.AddOption("iPentane", true);
             optionGroup.AddOption("nPentane", false);
 
@@ -78,7 +78,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The ISO standard selection is held in a field so that InitActivations can tie each
             // reference-temperature group to it.
-            c111StdGroup = optionGroup = AddOptionGroup(OptionGroupType.ComboBox, "C111Std", "Standard", false);
+            c111StdGroup = optionGroup = AddOptionGroup(OptionGroupType.Radio, "C111Std", "Standard", false);
             c11183Std = optionGroup.AddOption("83", true, true, "1983");
             c11189Std = optionGroup.AddOption("89", false, true, "1989");
             c11195Std = optionGroup.AddOption("95", false, true, "1995");
@@ -86,14 +86,14 @@ namespace Mitevik.UncertaintyPlus.Library
             // There is one reference-temperature group per ISO standard. Each later standard
             // offers a superset of the earlier pairs, and ConfigureC111 relies on this option
             // order.
-            optionGroup = AddOptionGroup(OptionGroupType.ComboBox,
+            optionGroup = AddOptionGroup(OptionGroupType.Radio,
                     "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.ComboBox,
+            optionGroup = AddOptionGroup(OptionGroupType.Radio,
                     "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
@@ -101,7 +101,7 @@ namespace Mitevik.UncertaintyPlus.Library
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
             optionGroup.AddNamedOption("25_20", "25/20", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.ComboBox,
+            optionGroup = AddOptionGroup(OptionGroupType.Radio,
                     "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);

@@ -65,11 +65,11 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOptionGroups()
         {
             OptionGroup optionGroup;
-            optionGroup = AddOptionGroup(OptionGroupType.Project, "CalcLineDensity", "Reference (Line Density)", true);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CalcLineDensity", "Reference (Line Density)", true);
             optionGroup.AddOption("AGA", true, true, "AGA 8");
 
             // Standard density
-            optionGroup = AddOptionGroup(OptionGroupType.Project, "CalcStdDensity", "Reference (Standard Density)", true);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CalcStdDensity", "Reference (Standard Density)", true);
             aga8Option = optionGroup.AddOption("AGA", true, true, "AGA 8");
             astmOption = optionGroup.AddOption("ASTM", false, true, "ASTM D3588");
             iso6976Option = optionGroup.AddOption("ISO", false, true, "ISO 6976");
@@ -79,25 +79,25 @@ namespace Mitevik.UncertaintyPlus.Library
 
             AddOptionGroup(c263.GetOptionGroup("TabYrOptnGp"), false);
 
-            c111StdGroup = optionGroup = AddOptionGroup(OptionGroupType.Default, "C111Std", "Standard", false);
+            c111StdGroup = optionGroup = AddOptionGroup(OptionGroupType.Radio, "C111Std", "Standard", false);
             c11183Std = optionGroup.AddOption("83", true, true, "1983");
             c11189Std = optionGroup.AddOption("89", false, true, "1989");
             c11195Std = optionGroup.AddOption("95", false, true, "1995");
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
             optionGroup.AddNamedOption("25_20", "25/20", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);

@@ -71,7 +71,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            OptionGroup o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "Calc", "Reference", true);
+            OptionGroup o = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             aga5Option = o.AddOption("AGA", false, true, "AGA 5");
             astmOption =o.AddOption("ASTM", false, true, "ASTM D3588");
             iso6976Option = o.AddOption("ISO", true, true, "ISO 6976");
@@ -79,15 +79,15 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "CalVal", "Calorific value", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", false);
             o.AddOption("Vol", true, true, "Volume based");
             o.AddOption("Mass", false, true, "Mass based");
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "HeatVal", "Heating Value Method", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "HeatVal", "Heating Value Method", false);
             o.AddOption("Mol", true, true, "Molar");
             o.AddOption("Vol", false, true, "Volumetric");
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "StdTempOptnGp", "Standard temperature", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "StdTempOptnGp", "Standard temperature", false);
             o.AddNamedOption("0COptn", "0°C", true);
             o.AddNamedOption("15COptn", "15°C", false);
             o.AddNamedOption("20COptn", "20°C", false);
@@ -95,7 +95,7 @@ namespace Mitevik.UncertaintyPlus.Library
             o.AddNamedOption("60FOptn", "60°F", false);
 
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "StdCondtnOptnGp", "Standard conditions", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "StdCondtnOptnGp", "Standard conditions", false);
             o.AddNamedOption("0C100Optn", "0°C, 100kPa", true);
             o.AddNamedOption("15C101325Optn", "15°C, 101.325kPa", false);
             o.AddNamedOption("20CO980665ptn", "20°C, 98.0665kPa", false);
@@ -108,31 +108,31 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "ASTMStd", "Standard", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "ASTMStd", "Standard", false);
             o.AddOption("89", true, true, "1989");
             o.AddOption("00", false, true, "2000");
             o.AddOption("03", false, true, "2003");
             o.AddOption("08", false, true, "2009");
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "ISOStd", "Standard", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "ISOStd", "Standard", false);
             o.AddOption("83", false, true, "1983");
             o.AddOption("89", false, true, "1989");
             o.AddOption("95", true, true, "1995");
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "RefTemp83", "Reference Temperature", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "RefTemp83", "Reference Temperature", false);
             o.AddNamedOption("25_0", "25/0", true, true);
             o.AddNamedOption("15_0", "15/0", false, true);
             o.AddNamedOption("0_0", "0/0", false, true);
             o.AddNamedOption("15_15", "15/15", false, true);
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "RefTemp89", "Reference Temperature", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "RefTemp89", "Reference Temperature", false);
             o.AddNamedOption("25_0", "25/0", true, true);
             o.AddNamedOption("15_0", "15/0", false, true);
             o.AddNamedOption("0_0", "0/0", false, true);
             o.AddNamedOption("15_15", "15/15", false, true);
             o.AddNamedOption("25_20", "25/20", false, true);
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "RefTemp95", "Reference Temperature", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "RefTemp95", "Reference Temperature", false);
             o.AddNamedOption("25_0", "25/0", false, true);
             o.AddNamedOption("15_0", "15/0", false, true);
             o.AddNamedOption("0_0", "0/0", false, true);
@@ -141,16 +141,16 @@ namespace Mitevik.UncertaintyPlus.Library
             o.AddNamedOption("20_20", "20/20", false, true);
             o.AddNamedOption("25_15", "25/15", false, true);
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "IdealCVmassMethod", "Ideal Gas CV (Mass) Method", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "IdealCVmassMethod", "Ideal Gas CV (Mass) Method", false);
             o.AddNamedOption("Definitive", "Definitive (Table 3)", true);
             o.AddNamedOption("Alternative", "Alternative (Table 4)", false);
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "IdealCVvolMethod", "Ideal Gas CV (Volumetric) Method", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "IdealCVvolMethod", "Ideal Gas CV (Volumetric) Method", false);
             o.AddNamedOption("Definitive", "Definitive (Table 3)", false, true);
             o.AddNamedOption("Alternative", "Alternative (Table 5)", true, true);
 
 
-            o = AddOptionGroup(OptionGroupType.RadioButtonGroup, "BasePress", "Base Pressure", false);
+            o = AddOptionGroup(OptionGroupType.Radio, "BasePress", "Base Pressure", false);
             o.AddOption("0", true, true, "14.696 psi");
             o.AddOption("1", false, true, "14.73 psi");
             o.AddOption("2", false, true, "14.7345 psi");

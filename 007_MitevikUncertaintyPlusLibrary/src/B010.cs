@@ -74,24 +74,24 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Option ids here are also looked up by string in InitActivations and the Configure
             // methods; renaming one needs the same change there.
-            OptionGroup b010_Calc = AddOptionGroup(OptionGroupType.Reference, "B010_Calc", "Reference", true);
+            OptionGroup b010_Calc = AddOptionGroup(OptionGroupType.Radio, "B010_Calc", "Reference", true);
             b010_aga5Option = b010_Calc.AddOption("AGA", true, true, "AGA 5");
             b010_astmOption = b010_Calc.AddOption("ASTM", false, true, "ASTM D3588");
             b010_iso6976Option = b010_Calc.AddOption("ISO", false, true, "ISO 6976");
             b010_apiOption = b010_Calc.AddOption("API", false, true, "API MPMS Ch 14.5/GPA 2172");
 
-            OptionGroup b010_HeatingValMeth = AddOptionGroup(OptionGroupType.Simple, "B010_HeatVal", "Heating Value Method");
+            OptionGroup b010_HeatingValMeth = AddOptionGroup(OptionGroupType.Radio, "B010_HeatVal", "Heating Value Method");
             b010_HeatingValMeth.AddOption("Mol", true, Description: "Molar");
             b010_HeatingValMeth.AddOption("Vol", false, Description: "Volumetric");
 
-            OptionGroup b010_StdTempOptnGp = AddOptionGroup(OptionGroupType.Simple, "B010_StdTempOptnGp", "Standard temperature");
+            OptionGroup b010_StdTempOptnGp = AddOptionGroup(OptionGroupType.Radio, "B010_StdTempOptnGp", "Standard temperature");
             b010_StdTempOptnGp.AddNamedOption("0COptn", "0°C", true);
             b010_StdTempOptnGp.AddNamedOption("15COptn", "15°C");
             b010_StdTempOptnGp.AddNamedOption("20COptn", "20°C");
             b010_StdTempOptnGp.AddNamedOption("25COptn", "25°C");
             b010_StdTempOptnGp.AddNamedOption("60FOptn", "60°F");
 
-            OptionGroup b010_StdCondtnOptnGp = AddOptionGroup(OptionGroupType.Simple, "B010_StdCondtnOptnGp", "Standard conditions");
+            OptionGroup b010_StdCondtnOptnGp = AddOptionGroup(OptionGroupType.Radio, "B010_StdCondtnOptnGp", "Standard conditions");
             b010_StdCondtnOptnGp.AddNamedOption("0C100Optn", "0°C, 100kPa", true);
             b010_StdCondtnOptnGp.AddNamedOption("15C101325Optn", "15°C, 101.325kPa");
             b010_StdCondtnOptnGp.AddNamedOption("20CO980665ptn", "20°C, 98.0665kPa");
@@ -102,31 +102,31 @@ namespace Mitevik.UncertaintyPlus.Library
             b010_StdCondtnOptnGp.AddNamedOption("60F1473Optn", "60°F, 14.73psi");
             b010_StdCondtnOptnGp.AddNamedOption("60F15025Optn", "60°F, 15.025psi");
 
-            OptionGroup b010_ASTMStd = AddOptionGroup(OptionGroupType.Simple, "B010_ASTMStd", "Standard");
+            OptionGroup b010_ASTMStd = AddOptionGroup(OptionGroupType.Radio, "B010_ASTMStd", "Standard");
             b010_ASTMStd.AddOption("89", true, Description: "1989");
             b010_ASTMStd.AddOption("00", false, Description: "2000");
             b010_ASTMStd.AddOption("03", false, Description: "2003");
             b010_ASTMStd.AddOption("08", false, Description: "2009");
 
-            OptionGroup b010_ISOStd = AddOptionGroup(OptionGroupType.Simple, "B010_ISOStd", "Standard");
+            OptionGroup b010_ISOStd = AddOptionGroup(OptionGroupType.Radio, "B010_ISOStd", "Standard");
             b010_ISOStd.AddOption("83", false, Description: "1983");
             b010_ISOStd.AddOption("89", false, Description: "1989");
             b010_ISOStd.AddOption("95", true, Description: "1995");
 
-            OptionGroup b010_RefTemp83 = AddOptionGroup(OptionGroupType.Simple, "B010_RefTemp83", "Reference Temperature");
+            OptionGroup b010_RefTemp83 = AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp83", "Reference Temperature");
             b010_RefTemp83.AddNamedOption("25_0", "25/0", true, true);
             b010_RefTemp83.AddNamedOption("15_0", "15/0", false, true);
             b010_RefTemp83.AddNamedOption("0_0", "0/0", false, true);
             b010_RefTemp83.AddNamedOption("15_15", "15/15", false, true);
 
-            OptionGroup b010_RefTemp89 = AddOptionGroup(OptionGroupType.Simple, "B010_RefTemp89", "Reference Temperature");
+            OptionGroup b010_RefTemp89 = AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp89", "Reference Temperature");
             b010_RefTemp89.AddNamedOption("25_0", "25/0", true, true);
             b010_RefTemp89.AddNamedOption("15_0", "15/0", false, true);
             b010_RefTemp89.AddNamedOption("0_0", "0/0", false, true);
             b010_RefTemp89.AddNamedOption("15_15", "15/15", false, true);
             b010_RefTemp89.AddNamedOption("25_20", "25/20", false, true);
 
-            OptionGroup b010_RefTemp95 = AddOptionGroup(OptionGroupType.Simple, "B010_RefTemp95", "Reference Temperature");
+            OptionGroup b010_RefTemp95 = AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp95", "Reference Temperature");
             b010_RefTemp95.AddNamedOption("25_0", "25/0", false, true);
             b010_RefTemp95.AddNamedOption("15_0", "15/0", false, true);
             b010_RefTemp95.AddNamedOption("0_0", "0/0", false, true);
@@ -135,7 +135,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b010_RefTemp95.AddNamedOption("20_20", "20/20", false, true);
             b010_RefTemp95.AddNamedOption("25_15", "25/15", false, true);
 
-            OptionGroup b010_BasePress = AddOptionGroup(OptionGroupType.Simple, "B010_BasePress", "Base Pressure");
+            OptionGroup b010_BasePress = AddOptionGroup(OptionGroupType.Radio, "B010_BasePress", "Base Pressure");
             b010_BasePress.AddOption("0", true, Description: "14.696 psi");
             b010_BasePress.AddOption("1", false, Description: "14.73 psi");
             b010_BasePress.AddOption("2", false, Description: "14.7345 psi");

@@ -291,7 +291,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Add the three level options - Manufacturer, Model and the range
             // Manufacturer
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.ListSingleSelect, "Manufacturer", true);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", true);
 
             // The first option is selected by default, so a new calculation starts with Solartron,
             // the 7835 and its single range.
@@ -306,7 +306,7 @@ namespace Mitevik.UncertaintyPlus.Library
             UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false, true);
 
             // Solartron
-            SolartronModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "SolartronModels", "Model", false);
+            SolartronModels = AddOptionGroup(OptionGroupType.Radio, "SolartronModels", "Model", false);
             Solartron_7835 = SolartronModels.AddDataOption("7835", true, true, R7835);
             Solartron_7845 = SolartronModels.AddDataOption("7845", false, true, R7845);
             Solartron_7812 = SolartronModels.AddDataOption("7812", false, true, R7812);
@@ -317,7 +317,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Solartron_7811 = SolartronModels.AddDataOption("7811", false, true, R7811);
 
             // Micromotion
-            MicromotionModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "MicromotionModels", "Model", false);
+            MicromotionModels = AddOptionGroup(OptionGroupType.Radio, "MicromotionModels", "Model", false);
             Micromotion_CMF2400 = MicromotionModels.AddDataOption("CMF2400S", "CMF 2400S", true, true, RCMF2400S);
             Micromotion_CMF2700 = MicromotionModels.AddDataOption("CMF2700MVD", "CMF 2700MVD", false, true, RCMF2700MVD);
             Micromotion_DSeriesExc = MicromotionModels.AddDataOption("DSexIFT9701", "D Series (exc IFT9701)", false, true, RDseriesExc);
@@ -325,54 +325,54 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CDM100 = MicromotionModels.AddDataOption("CDM100", false, true, RCDM100);
 
             // Sarasota
-            SarasotaModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "SarasotaModels", "Model", false);
+            SarasotaModels = AddOptionGroup(OptionGroupType.Radio, "SarasotaModels", "Model", false);
             Sarasota_FD910 = SarasotaModels.AddDataOption("FD910", "FD910/950/960", true, true, RFD910);
             Sarasota_FD900 = SarasotaModels.AddDataOption("FDIDPD", "FD/ID/PD 900", false, true, RFD900);
 
             // Endress + Hauser
-            EndressHauserModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "EHModels", "Model", false);
+            EndressHauserModels = AddOptionGroup(OptionGroupType.Radio, "EHModels", "Model", false);
             EndressHauser_PromassF = EndressHauserModels.AddDataOption("F", "Promass F", true, true, RPromassF);
             EndressHauser_PromassMEAH = EndressHauserModels.AddDataOption("MEAH", "Promass M/E/A/H", false, true, RPromassMEAH);
             EndressHauser_PromassI = EndressHauserModels.AddDataOption("I", "Promass I", false, true, RPromassI);
             EndressHauser_PromassS = EndressHauserModels.AddDataOption("S", "Promass S", false, true, RPromassS);
 
             // DensiTrak
-            DensiTrakModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "DensiTrakModels", "Model", false);
+            DensiTrakModels = AddOptionGroup(OptionGroupType.Radio, "DensiTrakModels", "Model", false);
             DensiTrak_D625 = DensiTrakModels.AddDataOption("D625", true, true, RD625);
 
             // Krohne
-            KrohneModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "KrohneModels", "Model", false);
+            KrohneModels = AddOptionGroup(OptionGroupType.Radio, "KrohneModels", "Model", false);
             Krohne_Optimass2000 = KrohneModels.AddDataOption("2000", "Optimass 2000", true, true, ROptimass2000);
             Krohne_Optimass6000 = KrohneModels.AddDataOption("6000", "Optimass 6000", false, true, ROptimass6000);
             Krohne_Optimass7000 = KrohneModels.AddDataOption("7000", "Optimass 7000", false, true, ROptimass7000);
 
             // Solartron ranges
-            Solartron_7835Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7835_Ranges", "Range", false);
+            Solartron_7835Ranges = AddOptionGroup(OptionGroupType.Radio, "7835_Ranges", "Range", false);
             Solartron_7835Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7845Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7845_Ranges", "Range", false);
+            Solartron_7845Ranges = AddOptionGroup(OptionGroupType.Radio, "7845_Ranges", "Range", false);
             Solartron_7845Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7812Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7812_Ranges", "Range", false);
+            Solartron_7812Ranges = AddOptionGroup(OptionGroupType.Radio, "7812_Ranges", "Range", false);
             Solartron_7812Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_78267828Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "78267828_Ranges", "Range", false);
+            Solartron_78267828Ranges = AddOptionGroup(OptionGroupType.Radio, "78267828_Ranges", "Range", false);
             Solartron_78267828Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7830Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7830_Ranges", "Range", false);
+            Solartron_7830Ranges = AddOptionGroup(OptionGroupType.Radio, "7830_Ranges", "Range", false);
             Solartron_7830Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7840Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7840_Ranges", "Range", false);
+            Solartron_7840Ranges = AddOptionGroup(OptionGroupType.Radio, "7840_Ranges", "Range", false);
             Solartron_7840Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7810Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7810_Ranges", "Range", false);
+            Solartron_7810Ranges = AddOptionGroup(OptionGroupType.Radio, "7810_Ranges", "Range", false);
             Solartron_7810Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7811Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7811_Ranges", "Range", false);
+            Solartron_7811Ranges = AddOptionGroup(OptionGroupType.Radio, "7811_Ranges", "Range", false);
             Solartron_7811Ranges.AddOption("0", true, true, "N/A");
 
             // Micromotion ranges
-            Micromotion_CMF2400Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "CMF2400_Ranges", "Range", false);
+            Micromotion_CMF2400Ranges = AddOptionGroup(OptionGroupType.Radio, "CMF2400_Ranges", "Range", false);
             // The order of the options added here is the row index into RCMF2400S, so it must
             // follow the table's row order.
             Micromotion_CMF2400Ranges.AddOption("CMF010", true, true);
@@ -386,7 +386,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CMF2400Ranges.AddOption("CMFHC3", false, true);
             Micromotion_CMF2400Ranges.AddOption("CMFHC4", false, true);
 
-            Micromotion_CMF2700Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "CMF2700_Ranges", "Range", false);
+            Micromotion_CMF2700Ranges = AddOptionGroup(OptionGroupType.Radio, "CMF2700_Ranges", "Range", false);
             Micromotion_CMF2700Ranges.AddOption("CMF010", true, true);
             Micromotion_CMF2700Ranges.AddOption("CMF025", false, true);
             Micromotion_CMF2700Ranges.AddOption("CMF050", false, true);
@@ -398,7 +398,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CMF2700Ranges.AddOption("CMFHC3", false, true);
             Micromotion_CMF2700Ranges.AddOption("CMFHC4", false, true);
 
-            Micromotion_DSeriesExcRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "DSeriesExc_Ranges", "Range", false);
+            Micromotion_DSeriesExcRanges = AddOptionGroup(OptionGroupType.Radio, "DSeriesExc_Ranges", "Range", false);
             Micromotion_DSeriesExcRanges.AddOption("D150T", true, true, "D150 Tefzel");
             Micromotion_DSeriesExcRanges.AddOption("D300", false, true);
             Micromotion_DSeriesExcRanges.AddOption("D300T", false, true, "D300 Tefzel");
@@ -410,7 +410,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_DSeriesExcRanges.AddOption("DT100", false, true);
             Micromotion_DSeriesExcRanges.AddOption("DT150", false, true);
 
-            Micromotion_DSeriesRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "DSeries_Ranges", "Range", false);
+            Micromotion_DSeriesRanges = AddOptionGroup(OptionGroupType.Radio, "DSeries_Ranges", "Range", false);
             Micromotion_DSeriesRanges.AddOption("D150T", true, true, "D150 Tefzel");
             Micromotion_DSeriesRanges.AddOption("D300", false, true);
             Micromotion_DSeriesRanges.AddOption("D300T", false, true, "D300 Tefzel");
@@ -422,52 +422,52 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_DSeriesRanges.AddOption("DT100", false, true);
             Micromotion_DSeriesRanges.AddOption("DT150", false, true);
 
-            Micromotion_CDM100Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "CDM100_Ranges", "Range", false);
+            Micromotion_CDM100Ranges = AddOptionGroup(OptionGroupType.Radio, "CDM100_Ranges", "Range", false);
             Micromotion_CDM100Ranges.AddOption("CDM100P", true, true);
             Micromotion_CDM100Ranges.AddOption("CDM100M", false, true);
 
             // Sarasota ranges
-            Sarasota_FD910Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "FD910_Ranges", "Range", false);
+            Sarasota_FD910Ranges = AddOptionGroup(OptionGroupType.Radio, "FD910_Ranges", "Range", false);
             Sarasota_FD910Ranges.AddOption("0", true, true, "N/A");
 
-            Sarasota_FD900Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "FD900_Ranges", "Range", false);
+            Sarasota_FD900Ranges = AddOptionGroup(OptionGroupType.Radio, "FD900_Ranges", "Range", false);
             Sarasota_FD900Ranges.AddOption("0", true, true, "N/A");
 
             // E+H ranges
-            EndressHauser_PromassFRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "PromassF_Ranges", "Range", false);
+            EndressHauser_PromassFRanges = AddOptionGroup(OptionGroupType.Radio, "PromassF_Ranges", "Range", false);
             // These three options index rows 0 to 2 of the matching Promass table, in order.
             EndressHauser_PromassFRanges.AddOption("Standard", true, true);
             EndressHauser_PromassFRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassFRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassMEAHRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "PromassMEAH_Ranges", "Range", false);
+            EndressHauser_PromassMEAHRanges = AddOptionGroup(OptionGroupType.Radio, "PromassMEAH_Ranges", "Range", false);
             EndressHauser_PromassMEAHRanges.AddOption("Standard", true, true);
             EndressHauser_PromassMEAHRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassMEAHRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassIRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "PromassI_Ranges", "Range", false);
+            EndressHauser_PromassIRanges = AddOptionGroup(OptionGroupType.Radio, "PromassI_Ranges", "Range", false);
             EndressHauser_PromassIRanges.AddOption("Standard", true, true);
             EndressHauser_PromassIRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassIRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassSRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "PromassS_Ranges", "Range", false);
+            EndressHauser_PromassSRanges = AddOptionGroup(OptionGroupType.Radio, "PromassS_Ranges", "Range", false);
             EndressHauser_PromassSRanges.AddOption("Standard", true, true);
             EndressHauser_PromassSRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassSRanges.AddOption("Field", false, true, "Field dens cal");
 
             // DensiTrak ranges
-            DensiTrak_D625Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "D625_Ranges", "Range", false);
+            DensiTrak_D625Ranges = AddOptionGroup(OptionGroupType.Radio, "D625_Ranges", "Range", false);
             DensiTrak_D625Ranges.AddOption("0", true, true, "N/A");
 
             // Krohne ranges
-            Krohne_Optimass2000Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "Optimass2000_Ranges", "Range", false);
+            Krohne_Optimass2000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass2000_Ranges", "Range", false);
             Krohne_Optimass2000Ranges.AddOption("0", true, true, "N/A");
 
-            Krohne_Optimass6000Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "Optimass6000_Ranges", "Range", false);
+            Krohne_Optimass6000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass6000_Ranges", "Range", false);
             Krohne_Optimass6000Ranges.AddOption("Standard", true, true);
             Krohne_Optimass6000Ranges.AddOption("Onsite", false, true, "On-site cal");
 
-            Krohne_Optimass7000Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "Optimass7000_Ranges", "Range", false);
+            Krohne_Optimass7000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass7000_Ranges", "Range", false);
             Krohne_Optimass7000Ranges.AddOption("Standard", true, true);
             Krohne_Optimass7000Ranges.AddOption("Onsite", false, true, "On-site cal");
         }

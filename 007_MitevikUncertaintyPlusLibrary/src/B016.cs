@@ -59,11 +59,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            OptionGroup calcOptGrp = AddOptionGroup(OptionGroupType.Dropdown, "FRT", "Flow rate", false);
+            OptionGroup calcOptGrp = AddOptionGroup(OptionGroupType.Radio, "FRT", "Flow rate", false);
             calcOptGrp.AddOption("Mass", true, true);
             calcOptGrp.AddOption("Volume", false, true);
 
-            calcOptGrp = AddOptionGroup(OptionGroupType.Dropdown, "Calc", "Reference", true);
+            calcOptGrp = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             calcOptGrp.AddOption("API2004", true, true, "API MPMS Ch11.1(2004)");
             calcOptGrp.AddOption("API1980", false, true, "API MPMS Ch11.1(1980)");
             calcOptGrp.AddOption("Table24", false, true, "Table 24:1952/API MPMS Ch11.2.1");
@@ -105,7 +105,7 @@ namespace Mitevik.UncertaintyPlus.Library
             calcOptGrp.AddOption("20", false, true, "20°C");
             calcOptGrp.AddOption("60", false, true, "60°F");
 
-            calcOptGrp = AddOptionGroup(OptionGroupType.Checkbox, "VapPress", "Vapour Pressure", false);
+            calcOptGrp = AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure", false);
             calcOptGrp.AddOption("VapPress", false, true, "Include");
 
             calcOptGrp = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure", false);

@@ -125,83 +125,83 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The option order within each group sets the index used by GetRangeIndex, and so the
             // table row selected.
-            OptionGroup grp = this.AddOptionGroup(OptionGroupType.SelectOne, "MS", string.Format("Level {0}", "Measured"), true);//default display on
+            OptionGroup grp = this.AddOptionGroup(OptionGroupType.Radio, "MS", string.Format("Level {0}", "Measured"), true);//default display on
             grp.AddOption("M", true, true, "Measured");//default true
             grp.AddOption("NM", false, true, "Not measured");
 
-            grp = this.AddOptionGroup(OptionGroupType.SelectOne, "TransType", string.Format("Level Transmitter Type"), false);
+            grp = this.AddOptionGroup(OptionGroupType.Radio, "TransType", string.Format("Level Transmitter Type"), false);
             grp.AddOption("GWR", true, true, "Guided Wave Radar");//default true
             grp.AddOption("M", false, true, "Magnetostrictive");
             grp.AddOption("SG", false, true, "Servo gauge");
             grp.AddOption("PT", false, true, "Pressure transmitter");
 
-            grp = this.AddOptionGroup(OptionGroupType.SelectOne, "UnitType", string.Format("Level {0}", "Measurement"), false);
+            grp = this.AddOptionGroup(OptionGroupType.Radio, "UnitType", string.Format("Level {0}", "Measurement"), false);
             grp.AddOption("Length", true, true);//default true
             grp.AddOption("Percent", false, true, "Percentage");
 
-            grp = this.AddOptionGroup(OptionGroupType.SelectOne, "GWR_Man", "Manufacturer", false);
+            grp = this.AddOptionGroup(OptionGroupType.Radio, "GWR_Man", "Manufacturer", false);
             RosemountOption = grp.AddOption("Rosemount", true, true);//default true
             MagnetrolOption = grp.AddOption("Magnetrol", false, true);
             EndressHauserOption = grp.AddOption("EH", false, true, "Endress + Hauser");
             KrohneOption = grp.AddOption("Krohne", false, true);
 
-            grp = this.AddOptionGroup(OptionGroupType.SelectOne, "Mag_Man", "Manufacturer", false);
+            grp = this.AddOptionGroup(OptionGroupType.Radio, "Mag_Man", "Manufacturer", false);
             ABBOption = grp.AddOption("ABB", true, true);//default true
 
-            grp = this.AddOptionGroup(OptionGroupType.SelectOne, "Servo_Man", "Manufacturer", false);
+            grp = this.AddOptionGroup(OptionGroupType.Radio, "Servo_Man", "Manufacturer", false);
             HoneywellOption = grp.AddOption("Honeywell", true, true);//default true
 
-            RosemountModels = this.AddOptionGroup(OptionGroupType.SelectOne, "RosemountModels", "Model", false);
+            RosemountModels = this.AddOptionGroup(OptionGroupType.Radio, "RosemountModels", "Model", false);
             Rosemount_3300 = RosemountModels.AddDataOption("3300", true, true, M_3300);//default true
             Rosemount_5300 = RosemountModels.AddDataOption("5300", false, true, M_5300);
 
-            MagnetrolModels = this.AddOptionGroup(OptionGroupType.SelectOne, "MagnetrolModels", "Model", false);
+            MagnetrolModels = this.AddOptionGroup(OptionGroupType.Radio, "MagnetrolModels", "Model", false);
             Magnetrol_Eclipse705 = MagnetrolModels.AddDataOption("705", "Eclipse 705", true, true, M_EC705);//default true
 
-            EndressHauserModels = this.AddOptionGroup(OptionGroupType.SelectOne, "EHModels", "Model", false);
+            EndressHauserModels = this.AddOptionGroup(OptionGroupType.Radio, "EHModels", "Model", false);
             EndressHauser_FMP40 = EndressHauserModels.AddDataOption("FMP40", true, true, M_FMP40);//default true
             EndressHauser_FMP51 = EndressHauserModels.AddDataOption("FMP51", false, true, M_FMP51);
 
-            KrohneModels = this.AddOptionGroup(OptionGroupType.SelectOne, "KrohneModels", "Model", false);
+            KrohneModels = this.AddOptionGroup(OptionGroupType.Radio, "KrohneModels", "Model", false);
             Krohne_BM700 = KrohneModels.AddDataOption("BM700", true, true, M_BM700);//default true
             Krohne_BM70A = KrohneModels.AddDataOption("BM70A", "BM70 A", false, true, M_BM70A);
 
-            ABBModels = this.AddOptionGroup(OptionGroupType.SelectOne, "ABBModels", "Model", false);
+            ABBModels = this.AddOptionGroup(OptionGroupType.Radio, "ABBModels", "Model", false);
             ABB_AT100 = ABBModels.AddDataOption("AT100", true, true, M_AT100);//default true
 
-            HoneywellModels = this.AddOptionGroup(OptionGroupType.SelectOne, "HoneywellModels", "Model", false);
+            HoneywellModels = this.AddOptionGroup(OptionGroupType.Radio, "HoneywellModels", "Model", false);
             Honeywell_854XTG = HoneywellModels.AddDataOption("854", "854 XTG", true, true, M_854_XTG);//default true
 
             // The Ids must contain "Ranges" so that GetRangeIndex finds these groups.
-            Rosemount_3300Ranges = this.AddOptionGroup(OptionGroupType.SelectOne, "3300_Ranges", "Probe", false);
+            Rosemount_3300Ranges = this.AddOptionGroup(OptionGroupType.Radio, "3300_Ranges", "Probe", false);
             Rosemount_3300Ranges.AddOption("Flexible", true, true);//default true
             Rosemount_3300Ranges.AddOption("Rigid", false, true);
 
-            Rosemount_5300Ranges = this.AddOptionGroup(OptionGroupType.SelectOne, "5300_Ranges", "Probe", false);
+            Rosemount_5300Ranges = this.AddOptionGroup(OptionGroupType.Radio, "5300_Ranges", "Probe", false);
             Rosemount_5300Ranges.AddOption("0", true, true, "N/A");//default true
 
-            Magnetrol_Eclipse705Ranges = this.AddOptionGroup(OptionGroupType.SelectOne, "Ec705_Ranges", "Probe", false);
+            Magnetrol_Eclipse705Ranges = this.AddOptionGroup(OptionGroupType.Radio, "Ec705_Ranges", "Probe", false);
             Magnetrol_Eclipse705Ranges.AddOption("Single", true, true);//default true
             Magnetrol_Eclipse705Ranges.AddOption("Twin", false, true, "Coaxial / twin");
 
-            EndressHauser_FMP40Ranges = this.AddOptionGroup(OptionGroupType.SelectOne, "FMP40_Ranges", "Output", false);
+            EndressHauser_FMP40Ranges = this.AddOptionGroup(OptionGroupType.Radio, "FMP40_Ranges", "Output", false);
             EndressHauser_FMP40Ranges.AddOption("Digital", true, true);//default true
             EndressHauser_FMP40Ranges.AddOption("Analogue", false, true);
 
-            EndressHauser_FMP51Ranges = this.AddOptionGroup(OptionGroupType.SelectOne, "FMP51_Ranges", "Output", false);
+            EndressHauser_FMP51Ranges = this.AddOptionGroup(OptionGroupType.Radio, "FMP51_Ranges", "Output", false);
             EndressHauser_FMP51Ranges.AddOption("Digital", true, true);//default true
             EndressHauser_FMP51Ranges.AddOption("Analogue", false, true);
 
-            Krohne_BM700Ranges = this.AddOptionGroup(OptionGroupType.SelectOne, "BM700_Ranges", "Output", false);
+            Krohne_BM700Ranges = this.AddOptionGroup(OptionGroupType.Radio, "BM700_Ranges", "Output", false);
             Krohne_BM700Ranges.AddOption("0", true, true, "N/A");//default true
 
-            Krohne_BM70ARanges = this.AddOptionGroup(OptionGroupType.SelectOne, "BM70A_Ranges", "Output", false);
+            Krohne_BM70ARanges = this.AddOptionGroup(OptionGroupType.Radio, "BM70A_Ranges", "Output", false);
             Krohne_BM70ARanges.AddOption("0", true, true, "N/A");//default true
 
-            ABB_AT100Ranges = this.AddOptionGroup(OptionGroupType.SelectOne, "AT100_Ranges", "Output", false);
+            ABB_AT100Ranges = this.AddOptionGroup(OptionGroupType.Radio, "AT100_Ranges", "Output", false);
             ABB_AT100Ranges.AddOption("0", true, true, "N/A");//default true
 
-            Honeywell_854XTGRanges = this.AddOptionGroup(OptionGroupType.SelectOne, "854XTG_Ranges", "Output", false);
+            Honeywell_854XTGRanges = this.AddOptionGroup(OptionGroupType.Radio, "854XTG_Ranges", "Output", false);
             Honeywell_854XTGRanges.AddOption("0", true, true, "N/A");//default true
         }
 

@@ -39,12 +39,12 @@ namespace Mitevik.UncertaintyPlus.Library
             OptionGroup optionGroup;
 
             // Sampling Method
-            optionGroup = AddOptionGroup(OptionGroupType.Array, "SM", "Sampling Method", true);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "SM", "Sampling Method", true);
             optionGroup.AddOption("ISO3171", true, true, "ISO 3171 automatic");
             optionGroup.AddOption("Manual", false, true);
 
             // Analysis Method
-            optionGroup = AddOptionGroup(OptionGroupType.Array, "AM", "Analysis Method", true);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "AM", "Analysis Method", true);
             optionGroup.AddOption("IP", true, true, "IP 386 (Karl Fischer)");
             optionGroup.AddOption("ASTM", false, true, "ASTM 4007 (centrifuge)");
             optionGroup.AddOption("User", false, true, "User entered");

@@ -549,11 +549,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            OptionGroup showDisplayCoverageGroup = this.AddOptionGroup(OptionGroupType.List, "ShowStdVol", "Show standard volume", false);
+            OptionGroup showDisplayCoverageGroup = this.AddOptionGroup(OptionGroupType.Radio, "ShowStdVol", "Show standard volume", false);
             showDisplayCoverageGroup.AddOption("Yes", true, true);
             showDisplayCoverageGroup.AddOption("No", false, true);
 
-            this.ManufacturerOptions = this.AddOptionGroup(OptionGroupType.ActivationList, "Manufacturer", true);
+            this.ManufacturerOptions = this.AddOptionGroup(OptionGroupType.Radio, "Manufacturer", true);
             this.MicroMotionOption = ManufacturerOptions.AddOption("Micro", true, true, "Micro Motion");
             this.EndressHauserOption = ManufacturerOptions.AddOption("EH", false, true, "Endress + Hauser");
             this.RheonikOption = ManufacturerOptions.AddOption("Rheonik", false, true);
@@ -562,7 +562,7 @@ namespace Mitevik.UncertaintyPlus.Library
             this.UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false, true);
 
             // ************************************************************************************
-            this.MicroMotionModels = this.AddOptionGroup(OptionGroupType.ActivationList, "MicroMotionModels", "Model", false);
+            this.MicroMotionModels = this.AddOptionGroup(OptionGroupType.Radio, "MicroMotionModels", "Model", false);
             this.MicroMotion_Elite2400S = MicroMotionModels.AddDataOption("Elite2400", "Elite (2400S)", true, true, M_Elite_2400S);
             this.MicroMotion_EliteMVD = MicroMotionModels.AddDataOption("EliteMVD", "Elite (MVD)", false, true, M_Elite_MVD);
             this.MicroMotion_EliteStandarad = MicroMotionModels.AddDataOption("EliteS", "Elite (Standard)", false, true, M_Elite_Std);
@@ -577,7 +577,7 @@ namespace Mitevik.UncertaintyPlus.Library
             this.MicroMotion_TSeries = MicroMotionModels.AddDataOption("T", "T Series", false, true, M_T_Ser);
 
             // ************************************************************************************
-            this.EndressHauserModels = this.AddOptionGroup(OptionGroupType.ActivationList, "EndressHauserModels", "Model", false);
+            this.EndressHauserModels = this.AddOptionGroup(OptionGroupType.Radio, "EndressHauserModels", "Model", false);
             this.EndressHauser_Promass40E = EndressHauserModels.AddDataOption("40E", "Promass 40E", true, true, M_40E);
             this.EndressHauser_Promass80E = EndressHauserModels.AddDataOption("80E", "Promass 80E", false, true, M_80E);
             this.EndressHauser_Promass83E = EndressHauserModels.AddDataOption("83E", "Promass 83E", false, true, M_83E);
@@ -596,16 +596,16 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
             // ************************************************************************************
-            this.RheonikModels = this.AddOptionGroup(OptionGroupType.ActivationList, "RheonikModels", "Model", false);
+            this.RheonikModels = this.AddOptionGroup(OptionGroupType.Radio, "RheonikModels", "Model", false);
             this.Rheonik_RHM = RheonikModels.AddDataOption("RHM", "RHM (Standard)", true, true, M_RHM);
 
             // ************************************************************************************
-            this.YokogawaModels = this.AddOptionGroup(OptionGroupType.ActivationList, "YokogawaModels", "Model", false);
+            this.YokogawaModels = this.AddOptionGroup(OptionGroupType.Radio, "YokogawaModels", "Model", false);
             this.Yokogawa_RotaMass3Steel = YokogawaModels.AddDataOption("Steel", "RotaMass 3 Steel", true, true, M_RM3S);
             this.Yokogawa_RotaMass3Hastelloy = YokogawaModels.AddDataOption("Haste", "RotaMass 3 Hastelloy", false, true, M_RM3H);
 
             // ************************************************************************************
-            this.KrohneModels = this.AddOptionGroup(OptionGroupType.ActivationList, "KrohneModels", "Model", false);
+            this.KrohneModels = this.AddOptionGroup(OptionGroupType.Radio, "KrohneModels", "Model", false);
             this.Krohne_Optimass1010 = KrohneModels.AddDataOption("10", "Optimass 1010/1300", true, true, M_OPT1);
             this.Krohne_Optimass2010 = KrohneModels.AddDataOption("20", "Optimass 2010/2300/2400", false, true, M_OPT2);
             this.Krohne_Optimass3010 = KrohneModels.AddDataOption("30", "Optimass 3010/3300", false, true, M_OPT3);
@@ -615,7 +615,7 @@ namespace Mitevik.UncertaintyPlus.Library
             this.Krohne_Optimass7010SS = KrohneModels.AddDataOption("70SS", "Optimass 7010/7400 SS/Hast/Tant", false, true, M_OPT7SHT);
 
             // ************************************************************************************
-            this.MicroMotion_Elite2400SRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "Elite2400S_Ranges", "Size", false);
+            this.MicroMotion_Elite2400SRanges = this.AddOptionGroup(OptionGroupType.Radio, "Elite2400S_Ranges", "Size", false);
             MicroMotion_Elite2400SRanges.AddOption("S010M", true, true, "CMFS010M");
             MicroMotion_Elite2400SRanges.AddOption("S010HP", false, true, "CMFS010H,P");
             MicroMotion_Elite2400SRanges.AddOption("S015M", false, true, "CMFS015M");
@@ -633,7 +633,7 @@ namespace Mitevik.UncertaintyPlus.Library
             MicroMotion_Elite2400SRanges.AddOption("HC4", false, true, "CMFHC4");
 
             // ************************************************************************************
-            this.MicroMotion_EliteMVDRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "EliteMVD_Ranges", "Size", false);
+            this.MicroMotion_EliteMVDRanges = this.AddOptionGroup(OptionGroupType.Radio, "EliteMVD_Ranges", "Size", false);
             MicroMotion_EliteMVDRanges.AddOption("S010M", true, true, "CMFS010M");
             MicroMotion_EliteMVDRanges.AddOption("S010HP", false, true, "CMFS010H,P");
             MicroMotion_EliteMVDRanges.AddOption("S015M", false, true, "CMFS015M");
@@ -651,7 +651,7 @@ namespace Mitevik.UncertaintyPlus.Library
             MicroMotion_EliteMVDRanges.AddOption("HC4", false, true, "CMFHC4");
 
             // ************************************************************************************
-            this.MicroMotion_EliteStandardRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "EliteStandard_Ranges", "Size", false);
+            this.MicroMotion_EliteStandardRanges = this.AddOptionGroup(OptionGroupType.Radio, "EliteStandard_Ranges", "Size", false);
             MicroMotion_EliteStandardRanges.AddOption("010", true, true, "CMF010");
             MicroMotion_EliteStandardRanges.AddOption("010P", false, true, "CMF010P");
             MicroMotion_EliteStandardRanges.AddOption("025", false, true, "CMF025");
@@ -662,7 +662,7 @@ namespace Mitevik.UncertaintyPlus.Library
             MicroMotion_EliteStandardRanges.AddOption("400", false, true, "CMF400");
 
             // ************************************************************************************
-            this.MicroMotion_DSeriesMVDRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "DSeriesMVD_Ranges", "Size", false);
+            this.MicroMotion_DSeriesMVDRanges = this.AddOptionGroup(OptionGroupType.Radio, "DSeriesMVD_Ranges", "Size", false);
             MicroMotion_DSeriesMVDRanges.AddOption("D150T", true, true, "D150 Tefzel");
             MicroMotion_DSeriesMVDRanges.AddOption("D300", false, true);
             MicroMotion_DSeriesMVDRanges.AddOption("D600", false, true);
@@ -674,7 +674,7 @@ namespace Mitevik.UncertaintyPlus.Library
             MicroMotion_DSeriesMVDRanges.AddOption("DT150", false, true);
 
             // ************************************************************************************
-            this.MicroMotion_DSeriesStandardRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "DSeriesStandard_Ranges", "Size", false);
+            this.MicroMotion_DSeriesStandardRanges = this.AddOptionGroup(OptionGroupType.Radio, "DSeriesStandard_Ranges", "Size", false);
             MicroMotion_DSeriesStandardRanges.AddOption("D150T", true, true, "D150 Tefzel");
             MicroMotion_DSeriesStandardRanges.AddOption("D300", false, true);
             MicroMotion_DSeriesStandardRanges.AddOption("D600", false, true);
@@ -686,19 +686,19 @@ namespace Mitevik.UncertaintyPlus.Library
             MicroMotion_DSeriesStandardRanges.AddOption("DT150", false, true);
 
             // ************************************************************************************
-            this.MicroMotion_DLSeriesMVDRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "DLSeriesMVD_Ranges", "Size", false);
+            this.MicroMotion_DLSeriesMVDRanges = this.AddOptionGroup(OptionGroupType.Radio, "DLSeriesMVD_Ranges", "Size", false);
             MicroMotion_DLSeriesMVDRanges.AddOption("DL065S", true, true);
             MicroMotion_DLSeriesMVDRanges.AddOption("DL100S", false, true);
             MicroMotion_DLSeriesMVDRanges.AddOption("DL200S", false, true);
 
             // ************************************************************************************
-            this.MicroMotion_DLSeriesStandardRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "DLSeriesStandard_Ranges", "Size", false);
+            this.MicroMotion_DLSeriesStandardRanges = this.AddOptionGroup(OptionGroupType.Radio, "DLSeriesStandard_Ranges", "Size", false);
             MicroMotion_DLSeriesStandardRanges.AddOption("DL065S", true, true);
             MicroMotion_DLSeriesStandardRanges.AddOption("DL100S", false, true);
             MicroMotion_DLSeriesStandardRanges.AddOption("DL200S", false, true);
 
             // ************************************************************************************
-            this.MicroMotion_FSeriesMVDRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "FSeriesMVD_Ranges", "Size", false);
+            this.MicroMotion_FSeriesMVDRanges = this.AddOptionGroup(OptionGroupType.Radio, "FSeriesMVD_Ranges", "Size", false);
             MicroMotion_FSeriesMVDRanges.AddOption("F025", true, true);
             MicroMotion_FSeriesMVDRanges.AddOption("F050", false, true);
             MicroMotion_FSeriesMVDRanges.AddOption("F100", false, true);
@@ -706,28 +706,28 @@ namespace Mitevik.UncertaintyPlus.Library
             MicroMotion_FSeriesMVDRanges.AddOption("F300", false, true);
 
             // ************************************************************************************
-            this.MicroMotion_FSeriesStandardRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "FSeriesStandard_Ranges", "Size", false);
+            this.MicroMotion_FSeriesStandardRanges = this.AddOptionGroup(OptionGroupType.Radio, "FSeriesStandard_Ranges", "Size", false);
             MicroMotion_FSeriesStandardRanges.AddOption("F025", true, true);
             MicroMotion_FSeriesStandardRanges.AddOption("F050", false, true);
             MicroMotion_FSeriesStandardRanges.AddOption("F100", false, true);
             MicroMotion_FSeriesStandardRanges.AddOption("F200", false, true);
 
             // ************************************************************************************
-            this.MicroMotion_RSeriesMVDRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "RSeriesMVD_Ranges", "Size", false);
+            this.MicroMotion_RSeriesMVDRanges = this.AddOptionGroup(OptionGroupType.Radio, "RSeriesMVD_Ranges", "Size", false);
             MicroMotion_RSeriesMVDRanges.AddOption("R025SP", true, true, "R025S/R025P");
             MicroMotion_RSeriesMVDRanges.AddOption("R050S", false, true);
             MicroMotion_RSeriesMVDRanges.AddOption("R100S", false, true);
             MicroMotion_RSeriesMVDRanges.AddOption("R200S", false, true);
 
             // ************************************************************************************
-            this.MicroMotion_RSeriesStandardRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "RSeriesStandard_Ranges", "Size", false);
+            this.MicroMotion_RSeriesStandardRanges = this.AddOptionGroup(OptionGroupType.Radio, "RSeriesStandard_Ranges", "Size", false);
             MicroMotion_RSeriesStandardRanges.AddOption("R025SP", true, true, "R025S/R025P");
             MicroMotion_RSeriesStandardRanges.AddOption("R050S", false, true);
             MicroMotion_RSeriesStandardRanges.AddOption("R100S", false, true);
             MicroMotion_RSeriesStandardRanges.AddOption("R200S", false, true);
 
             // ************************************************************************************
-            this.MicroMotion_TSeriesRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "TSeries_Ranges", "Size", false);
+            this.MicroMotion_TSeriesRanges = this.AddOptionGroup(OptionGroupType.Radio, "TSeries_Ranges", "Size", false);
             MicroMotion_TSeriesRanges.AddOption("T025", true, true);
             MicroMotion_TSeriesRanges.AddOption("T050", false, true);
             MicroMotion_TSeriesRanges.AddOption("T075", false, true);
@@ -735,7 +735,7 @@ namespace Mitevik.UncertaintyPlus.Library
             MicroMotion_TSeriesRanges.AddOption("T150", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass40ERanges = this.AddOptionGroup(OptionGroupType.ActivationList, "40E_Ranges", "Size", false);
+            this.EndressHauser_Promass40ERanges = this.AddOptionGroup(OptionGroupType.Radio, "40E_Ranges", "Size", false);
             EndressHauser_Promass40ERanges.AddOption("DN8", true, true);
             EndressHauser_Promass40ERanges.AddOption("DN15", false, true);
             EndressHauser_Promass40ERanges.AddOption("DN25", false, true);
@@ -743,7 +743,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass40ERanges.AddOption("DN50", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass80ERanges = this.AddOptionGroup(OptionGroupType.ActivationList, "80E_Ranges", "Size", false);
+            this.EndressHauser_Promass80ERanges = this.AddOptionGroup(OptionGroupType.Radio, "80E_Ranges", "Size", false);
             EndressHauser_Promass80ERanges.AddOption("DN8", true, true);
             EndressHauser_Promass80ERanges.AddOption("DN15", false, true);
             EndressHauser_Promass80ERanges.AddOption("DN25", false, true);
@@ -751,7 +751,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80ERanges.AddOption("DN50", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass83ERanges = this.AddOptionGroup(OptionGroupType.ActivationList, "83E_Ranges", "Size", false);
+            this.EndressHauser_Promass83ERanges = this.AddOptionGroup(OptionGroupType.Radio, "83E_Ranges", "Size", false);
             EndressHauser_Promass83ERanges.AddOption("DN8", true, true);
             EndressHauser_Promass83ERanges.AddOption("DN15", false, true);
             EndressHauser_Promass83ERanges.AddOption("DN25", false, true);
@@ -759,7 +759,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass83ERanges.AddOption("DN50", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass64FRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "64F_Ranges", "Size", false);
+            this.EndressHauser_Promass64FRanges = this.AddOptionGroup(OptionGroupType.Radio, "64F_Ranges", "Size", false);
             EndressHauser_Promass64FRanges.AddOption("DN8", true, true);
             EndressHauser_Promass64FRanges.AddOption("DN15", false, true);
             EndressHauser_Promass64FRanges.AddOption("DN25", false, true);
@@ -769,7 +769,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass64FRanges.AddOption("DN100", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass80FRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "80F_Ranges", "Size", false);
+            this.EndressHauser_Promass80FRanges = this.AddOptionGroup(OptionGroupType.Radio, "80F_Ranges", "Size", false);
             EndressHauser_Promass80FRanges.AddOption("DN8", true, true);
             EndressHauser_Promass80FRanges.AddOption("DN15", false, true);
             EndressHauser_Promass80FRanges.AddOption("DN25", false, true);
@@ -781,7 +781,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80FRanges.AddOption("DN250", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass8384FRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "83/84F_Ranges", "Size", false);
+            this.EndressHauser_Promass8384FRanges = this.AddOptionGroup(OptionGroupType.Radio, "83/84F_Ranges", "Size", false);
             EndressHauser_Promass8384FRanges.AddOption("DN8", true, true);
             EndressHauser_Promass8384FRanges.AddOption("DN15", false, true);
             EndressHauser_Promass8384FRanges.AddOption("DN25", false, true);
@@ -793,7 +793,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass8384FRanges.AddOption("DN250", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass64MRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "64M_Ranges", "Size", false);
+            this.EndressHauser_Promass64MRanges = this.AddOptionGroup(OptionGroupType.Radio, "64M_Ranges", "Size", false);
             EndressHauser_Promass64MRanges.AddOption("DN8", true, true);
             EndressHauser_Promass64MRanges.AddOption("DN15", false, true);
             EndressHauser_Promass64MRanges.AddOption("DN25", false, true);
@@ -802,7 +802,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass64MRanges.AddOption("DN80", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass80MRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "80M_Ranges", "Size", false);
+            this.EndressHauser_Promass80MRanges = this.AddOptionGroup(OptionGroupType.Radio, "80M_Ranges", "Size", false);
             EndressHauser_Promass80MRanges.AddOption("DN8", true, true);
             EndressHauser_Promass80MRanges.AddOption("DN15", false, true);
             EndressHauser_Promass80MRanges.AddOption("DN25", false, true);
@@ -811,7 +811,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80MRanges.AddOption("DN80", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass8384MRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "83/84M_Ranges", "Size", false);
+            this.EndressHauser_Promass8384MRanges = this.AddOptionGroup(OptionGroupType.Radio, "83/84M_Ranges", "Size", false);
             EndressHauser_Promass8384MRanges.AddOption("DN8", true, true);
             EndressHauser_Promass8384MRanges.AddOption("DN15", false, true);
             EndressHauser_Promass8384MRanges.AddOption("DN25", false, true);
@@ -820,7 +820,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass8384MRanges.AddOption("DN80", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass80HRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "80H_Ranges", "Size", false);
+            this.EndressHauser_Promass80HRanges = this.AddOptionGroup(OptionGroupType.Radio, "80H_Ranges", "Size", false);
             EndressHauser_Promass80HRanges.AddOption("DN8", true, true);
             EndressHauser_Promass80HRanges.AddOption("DN15", false, true);
             EndressHauser_Promass80HRanges.AddOption("DN25", false, true);
@@ -828,7 +828,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80HRanges.AddOption("DN50", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass83HRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "83H_Ranges", "Size", false);
+            this.EndressHauser_Promass83HRanges = this.AddOptionGroup(OptionGroupType.Radio, "83H_Ranges", "Size", false);
             EndressHauser_Promass83HRanges.AddOption("DN8", true, true);
             EndressHauser_Promass83HRanges.AddOption("DN15", false, true);
             EndressHauser_Promass83HRanges.AddOption("DN25", false, true);
@@ -836,7 +836,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass83HRanges.AddOption("DN50", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass80IRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "80I_Ranges", "Size", false);
+            this.EndressHauser_Promass80IRanges = this.AddOptionGroup(OptionGroupType.Radio, "80I_Ranges", "Size", false);
             EndressHauser_Promass80IRanges.AddOption("DN8", true, true);
             EndressHauser_Promass80IRanges.AddOption("DN15", false, true);
             EndressHauser_Promass80IRanges.AddOption("DN15FB", false, true, "DN15 FB");
@@ -849,7 +849,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80IRanges.AddOption("DN80", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass83IRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "83I_Ranges", "Size", false);
+            this.EndressHauser_Promass83IRanges = this.AddOptionGroup(OptionGroupType.Radio, "83I_Ranges", "Size", false);
             EndressHauser_Promass83IRanges.AddOption("DN8", true, true);
             EndressHauser_Promass83IRanges.AddOption("DN15", false, true);
             EndressHauser_Promass83IRanges.AddOption("DN15FB", false, true, "DN15 FB");
@@ -862,7 +862,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass83IRanges.AddOption("DN80", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass80SRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "80S_Ranges", "Size", false);
+            this.EndressHauser_Promass80SRanges = this.AddOptionGroup(OptionGroupType.Radio, "80S_Ranges", "Size", false);
             EndressHauser_Promass80SRanges.AddOption("DN8", true, true);
             EndressHauser_Promass80SRanges.AddOption("DN15", false, true);
             EndressHauser_Promass80SRanges.AddOption("DN25", false, true);
@@ -870,7 +870,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80SRanges.AddOption("DN50", false, true);
 
             // ************************************************************************************
-            this.EndressHauser_Promass83SRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "83S_Ranges", "Size", false);
+            this.EndressHauser_Promass83SRanges = this.AddOptionGroup(OptionGroupType.Radio, "83S_Ranges", "Size", false);
             EndressHauser_Promass83SRanges.AddOption("DN8", true, true);
             EndressHauser_Promass83SRanges.AddOption("DN15", false, true);
             EndressHauser_Promass83SRanges.AddOption("DN25", false, true);
@@ -879,7 +879,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
             // ************************************************************************************
-            this.Rheonik_RHMRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "RHM_Ranges", "Size", false);
+            this.Rheonik_RHMRanges = this.AddOptionGroup(OptionGroupType.Radio, "RHM_Ranges", "Size", false);
             Rheonik_RHMRanges.AddOption("RHM015", true, true);
             Rheonik_RHMRanges.AddOption("RHM03", false, true);
             Rheonik_RHMRanges.AddOption("RHM04", false, true);
@@ -896,7 +896,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Rheonik_RHMRanges.AddOption("RHM160", false, true);
 
             // ************************************************************************************
-            this.Yokogawa_RotaMass3SteelRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "RotaMass3Steel_Ranges", "Size", false);
+            this.Yokogawa_RotaMass3SteelRanges = this.AddOptionGroup(OptionGroupType.Radio, "RotaMass3Steel_Ranges", "Size", false);
             Yokogawa_RotaMass3SteelRanges.AddOption("RCCS30LR", true, true);
             Yokogawa_RotaMass3SteelRanges.AddOption("RCCS30", false, true);
             Yokogawa_RotaMass3SteelRanges.AddOption("RCCS31", false, true);
@@ -910,7 +910,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Yokogawa_RotaMass3SteelRanges.AddOption("RCCx39XR", false, true, "RCCx39 XR");
 
             // ************************************************************************************
-            this.Yokogawa_RotaMass3HastelloyRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "RotaMass3Hastelloy_Ranges", "Size", false);
+            this.Yokogawa_RotaMass3HastelloyRanges = this.AddOptionGroup(OptionGroupType.Radio, "RotaMass3Hastelloy_Ranges", "Size", false);
             Yokogawa_RotaMass3HastelloyRanges.AddOption("RCCS30LR", true, true);
             Yokogawa_RotaMass3HastelloyRanges.AddOption("RCCS30", false, true);
             Yokogawa_RotaMass3HastelloyRanges.AddOption("RCCS31", false, true);
@@ -924,26 +924,26 @@ namespace Mitevik.UncertaintyPlus.Library
             Yokogawa_RotaMass3HastelloyRanges.AddOption("RCCx39XR", false, true, "RCCx39 XR");
 
             // ************************************************************************************
-            this.Krohne_Optimass1010Ranges = this.AddOptionGroup(OptionGroupType.ActivationList, "Optimass1010_Ranges", "Size", false);
+            this.Krohne_Optimass1010Ranges = this.AddOptionGroup(OptionGroupType.Radio, "Optimass1010_Ranges", "Size", false);
             Krohne_Optimass1010Ranges.AddOption("S15", true, true);
             Krohne_Optimass1010Ranges.AddOption("S25", false, true);
             Krohne_Optimass1010Ranges.AddOption("S40", false, true);
             Krohne_Optimass1010Ranges.AddOption("S50", false, true);
 
             // ************************************************************************************
-            this.Krohne_Optimass2010Ranges = this.AddOptionGroup(OptionGroupType.ActivationList, "Optimass2010_Ranges", "Size", false);
+            this.Krohne_Optimass2010Ranges = this.AddOptionGroup(OptionGroupType.Radio, "Optimass2010_Ranges", "Size", false);
             Krohne_Optimass2010Ranges.AddOption("S100", true, true);
             Krohne_Optimass2010Ranges.AddOption("S150", false, true);
             Krohne_Optimass2010Ranges.AddOption("S250", false, true);
 
             // ************************************************************************************
-            this.Krohne_Optimass3010Ranges = this.AddOptionGroup(OptionGroupType.ActivationList, "Optimass3010_Ranges", "Size", false);
+            this.Krohne_Optimass3010Ranges = this.AddOptionGroup(OptionGroupType.Radio, "Optimass3010_Ranges", "Size", false);
             Krohne_Optimass3010Ranges.AddOption("01", true, true);
             Krohne_Optimass3010Ranges.AddOption("03", false, true);
             Krohne_Optimass3010Ranges.AddOption("04", false, true);
 
             // ************************************************************************************
-            this.Krohne_Optimass6400Ranges = this.AddOptionGroup(OptionGroupType.ActivationList, "Optimass6400_Ranges", "Size", false);
+            this.Krohne_Optimass6400Ranges = this.AddOptionGroup(OptionGroupType.Radio, "Optimass6400_Ranges", "Size", false);
             Krohne_Optimass6400Ranges.AddOption("08", true, true);
             Krohne_Optimass6400Ranges.AddOption("10", false, true);
             Krohne_Optimass6400Ranges.AddOption("15", false, true);
@@ -956,7 +956,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Krohne_Optimass6400Ranges.AddOption("250", false, true);
 
             // ************************************************************************************
-            this.Krohne_Optimass6400HiAccRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "Optimass6400HiAcc_Ranges", "Size", false);
+            this.Krohne_Optimass6400HiAccRanges = this.AddOptionGroup(OptionGroupType.Radio, "Optimass6400HiAcc_Ranges", "Size", false);
             Krohne_Optimass6400HiAccRanges.AddOption("08", true, true);
             Krohne_Optimass6400HiAccRanges.AddOption("10", false, true);
             Krohne_Optimass6400HiAccRanges.AddOption("15", false, true);
@@ -969,7 +969,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Krohne_Optimass6400HiAccRanges.AddOption("250", false, true);
 
             // ************************************************************************************
-            this.Krohne_Optimass7010TitaniumRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "Optimass7010Titanium_Ranges", "Size", false);
+            this.Krohne_Optimass7010TitaniumRanges = this.AddOptionGroup(OptionGroupType.Radio, "Optimass7010Titanium_Ranges", "Size", false);
             Krohne_Optimass7010TitaniumRanges.AddOption("08", true, true);
             Krohne_Optimass7010TitaniumRanges.AddOption("10", false, true);
             Krohne_Optimass7010TitaniumRanges.AddOption("15", false, true);
@@ -979,7 +979,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Krohne_Optimass7010TitaniumRanges.AddOption("80", false, true);
 
             // ************************************************************************************
-            this.Krohne_Optimass7010SSRanges = this.AddOptionGroup(OptionGroupType.ActivationList, "Optimass7010SS_Ranges", "Size", false);
+            this.Krohne_Optimass7010SSRanges = this.AddOptionGroup(OptionGroupType.Radio, "Optimass7010SS_Ranges", "Size", false);
             Krohne_Optimass7010SSRanges.AddOption("08", true, true);
             Krohne_Optimass7010SSRanges.AddOption("10", false, true);
             Krohne_Optimass7010SSRanges.AddOption("15", false, true);

@@ -89,7 +89,7 @@ namespace Mitevik.UncertaintyPlus.Library
             //it means there is an activation chain between this mandatory group 
             //and other option groups
             var calcOptions =
-                AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Mandatory, "Calc", "Reference", true);
+                AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "Calc", "Reference", true);
             //Mandatory Options
             calcOptions.AddOption("API2004", true, true, "API MPMS Ch11.1 (2004)");
             calcOptions.AddOption("API1980", false, true, "API MPMS Ch11.1 (1980)");            
@@ -100,7 +100,7 @@ namespace Mitevik.UncertaintyPlus.Library
             calcOptions.AddOption("TP25", false, true, "GPA TP-25");
             calcOptions.AddOption("TP27", false, true, "GPA TP-27");
 
-            var comGroupOptions = AddOptionGroup(OptionGroupType.Mandatory, "ComGroup", "Commodity Group", false);
+            var comGroupOptions = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group", false);
             comGroupOptions.AddOption("Crude", true, true, "Crude Oil");
             comGroupOptions.AddOption("Fuel", false, true, "Fuel Oils");
             comGroupOptions.AddOption("Jet", false, true, "Jet Fuels");
@@ -109,7 +109,7 @@ namespace Mitevik.UncertaintyPlus.Library
             comGroupOptions.AddOption("Lube", false, true, "Lubricating Oil");
             comGroupOptions.AddOption("User", false, true, "User entered");
 
-            var productOptions = AddOptionGroup(OptionGroupType.Mandatory, "ProductGroup", "Product Group", false);
+            var productOptions = AddOptionGroup(OptionGroupType.Radio, "ProductGroup", "Product Group", false);
             productOptions.AddOption("CrudeOil", true, true, "Crude Oil");
             productOptions.AddOption("GasolinesAndNapthenes", false, true, "Gasolines and Napthenes");
             productOptions.AddOption("JetsAndNapthenes", false, true, "Jets and Napthenes");
@@ -118,35 +118,35 @@ namespace Mitevik.UncertaintyPlus.Library
             productOptions.AddOption("LubricatingOil", false, true, "Lubricating Oil");
             productOptions.AddOption("Other", false, true);
 
-            var stdTemp = AddOptionGroup(OptionGroupType.Mandatory, "StdTemp", "Standard Temperature", false);
+            var stdTemp = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
             stdTemp.AddOption("15", true, true, "15°C");
             stdTemp.AddOption("60", false, true, "60°F");
 
-            var stdTemp2 = AddOptionGroup(OptionGroupType.Mandatory, "StdTemp2", "Standard Temperature", false);
+            var stdTemp2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature", false);
             stdTemp2.AddOption("15", true, true, "15°C");
             stdTemp2.AddOption("20", false, true, "20°C");
             stdTemp2.AddOption("60", false, true, "60°F");
 
-            var vp = AddOptionGroup(OptionGroupType.Optional, "VapPress", "Vapour Pressure", false);
+            var vp = AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure", false);
             vp.AddOption("VapPress", false, true, "Include");
 
-            var vp2 = AddOptionGroup(OptionGroupType.Mandatory, "VapPress2", "Vapour Pressure", false);
+            var vp2 = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure", false);
             vp2.AddOption("Include", true, true, "User entered");
             vp2.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            var precs = AddOptionGroup(OptionGroupType.Mandatory, "Precision", false);
+            var precs = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
             precs.AddOption("Full", true, true);
             precs.AddOption("Rounding", false, true);
 
-            var densityRef = AddOptionGroup(OptionGroupType.Mandatory, "DRUnc", "Density Referral Uncertainty", true);
+            var densityRef = AddOptionGroup(OptionGroupType.Radio, "DRUnc", "Density Referral Uncertainty", true);
             densityRef.AddOption("API", true, true, "API MPMS Ch11.1");
             densityRef.AddOption("Manual", false, true);
 
-            var water = AddOptionGroup(OptionGroupType.Mandatory, "WD", "Water Density", true);
+            var water = AddOptionGroup(OptionGroupType.Radio, "WD", "Water Density", true);
             water.AddOption("WB", true, true, "Wagenbreth & Blanke");
             water.AddOption("PM", false, true, "Patterson & Morris");
 
-            var waterChoice = AddOptionGroup(OptionGroupType.Mandatory, "WC", "Water Choice", false);
+            var waterChoice = AddOptionGroup(OptionGroupType.Radio, "WC", "Water Choice", false);
             waterChoice.AddOption("AirFree", true, true, "Air Free Water");
             waterChoice.AddOption("AirSat", false, true, "Air Saturated Water");
 

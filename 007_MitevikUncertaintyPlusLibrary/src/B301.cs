@@ -88,33 +88,33 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            OptionGroup group = base.AddOptionGroup(OptionGroupType.VerticalRadioButton, "Standard", "Reference", true);
+            OptionGroup group = base.AddOptionGroup(OptionGroupType.Radio, "Standard", "Reference", true);
             this.iso5167Option = group.AddOption("5167", true, true, "ISO 5167");
             this.agaOption = group.AddOption("AGA", false, true, "AGA 3");
 
-            group = base.AddOptionGroup(OptionGroupType.VerticalRadioButton, "AGA3Version", "Version", false);
+            group = base.AddOptionGroup(OptionGroupType.Radio, "AGA3Version", "Version", false);
             this.aga31992Option = group.AddOption("92", true, true, "1992");
             this.aga32012Option = group.AddOption("12", false, true, "2012");
 
-            group = base.AddOptionGroup(OptionGroupType.VerticalRadioButton, "5167Standard", "Version", false);
+            group = base.AddOptionGroup(OptionGroupType.Radio, "5167Standard", "Version", false);
             group.AddOption("91", false, true, "1991");
             group.AddOption("98", false, true, "1998");
             group.AddOption("03", true, true, "2003");
 
-            group = base.AddOptionGroup(OptionGroupType.VerticalRadioButton, "CalVal", "Calorific value", true);
+            group = base.AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", true);
             group.AddOption("Vol", true, true, "Volume based");
             group.AddOption("Mass", false, true, "Mass based");
 
-            group = base.AddOptionGroup(OptionGroupType.VerticalRadioButton, "Tapp", "Tapping type", false);
+            group = base.AddOptionGroup(OptionGroupType.Radio, "Tapp", "Tapping type", false);
             group.AddOption("Flange", true, true, "Flange");
             group.AddOption("DD2", false, true, "D/D2");
             group.AddOption("Corner", false, true, "Corner");
 
-            group = base.AddOptionGroup(OptionGroupType.VerticalRadioButton, "Drain", "Drain hole", false);
+            group = base.AddOptionGroup(OptionGroupType.Radio, "Drain", "Drain hole", false);
             group.AddOption("None", true, true, "None");
             group.AddOption("BS1042", false, true, "BS 1042");
 
-            group = base.AddOptionGroup(OptionGroupType.VerticalRadioButton, "Temperature", false);
+            group = base.AddOptionGroup(OptionGroupType.Radio, "Temperature", false);
             group.AddOption("P1", false, true, "Upstream (P1)");
             group.AddOption("P3", true, true, "Downstream (P3)");
         }

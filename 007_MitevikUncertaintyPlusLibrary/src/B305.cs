@@ -92,7 +92,7 @@ namespace Mitevik.UncertaintyPlus.Library
             stdTemp2.AddOption("20", false, true, "20°C");
             stdTemp2.AddOption("60", false, true, "60°F");
 
-            var vapPress = AddOptionGroup(OptionGroupType.Checkbox, "VapPress", "Vapour Pressure", false);
+            var vapPress = AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure", false);
             vapPress.AddOption("VapPress", false, true, "Include");
 
             var vapPress2 = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure", false);

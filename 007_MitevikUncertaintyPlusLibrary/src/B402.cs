@@ -96,7 +96,7 @@ namespace Mitevik.UncertaintyPlus.Library
             stdtemp2.AddOption("20", false, true, "20°C");
             stdtemp2.AddOption("60", false, true, "60°F");
 
-            OptionGroup vp = this.AddOptionGroup(OptionGroupType.Check, "VapPress",
+            OptionGroup vp = this.AddOptionGroup(OptionGroupType.Boolean, "VapPress",
                                                  "Vapour Pressure", false);
             vp.AddOption("VapPress", false, true, "Include");
 

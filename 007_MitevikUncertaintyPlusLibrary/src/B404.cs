@@ -54,7 +54,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitOptionGroups()
         {
-            OptionGroup cb = AddOptionGroup(OptionGroupType.Grid, "Calc", "Reference", true);
+            OptionGroup cb = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             cb.AddOption("API2004", true, true, "API MPMS Ch11.1 (2004)");
             cb.AddOption("API1980", false, true, "API MPMS Ch11.1 (1980)");
             cb.AddOption("Table24", false, true, "Table 24:1952/API MPMS Ch11.2.1");
@@ -64,7 +64,7 @@ namespace Mitevik.UncertaintyPlus.Library
             cb.AddOption("TP25", false, true, "GPA TP-25");
             cb.AddOption("TP27", false, true, "GPA TP-27");
 
-            OptionGroup ca = AddOptionGroup(OptionGroupType.Grid, "ComGroup", "Commodity Group", false);
+            OptionGroup ca = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group", false);
             ca.AddOption("Crude", true, true, "Crude Oil");
             ca.AddOption("Fuel", false, true, "Fuel Oils");
             ca.AddOption("Jet", false, true, "Jet Fuels");
@@ -73,7 +73,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ca.AddOption("Lube", false, true, "Lubricating Oil");
             ca.AddOption("User", false, true, "User entered");
 
-            OptionGroup cd = AddOptionGroup(OptionGroupType.Grid, "ProductGroup", "Product Group", false);
+            OptionGroup cd = AddOptionGroup(OptionGroupType.Radio, "ProductGroup", "Product Group", false);
             cd.AddOption("CrudeOil", true, true, "Crude Oil");
             cd.AddOption("GasolinesAndNapthenes", false, true, "Gasolines and Napthenes");
             cd.AddOption("JetsAndNapthenes", false, true, "Jets and Napthenes");
@@ -82,35 +82,35 @@ namespace Mitevik.UncertaintyPlus.Library
             cd.AddOption("LubricatingOil", false, true, "Lubricating Oil");
             cd.AddOption("Other", false, true);
 
-            OptionGroup cc = AddOptionGroup(OptionGroupType.Grid, "StdTemp", "Standard Temperature", false);
+            OptionGroup cc = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
             cc.AddOption("15", true, true, "15°C");
             cc.AddOption("60", false, true, "60°F");
 
-            OptionGroup ce = AddOptionGroup(OptionGroupType.Grid, "StdTemp2", "Standard Temperature", false);
+            OptionGroup ce = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature", false);
             ce.AddOption("15", true, true, "15°C");
             ce.AddOption("20", false, true, "20°C");
             ce.AddOption("60", false, true, "60°F");
 
-            OptionGroup cf = AddOptionGroup(OptionGroupType.CheckGroup, "VapPress", "Vapour Pressure", false);
+            OptionGroup cf = AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure", false);
             cf.AddOption("VapPress", false, true, "Include");
 
-            OptionGroup cg = AddOptionGroup(OptionGroupType.Grid, "VapPress2", "Vapour Pressure", false);
+            OptionGroup cg = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure", false);
             cg.AddOption("Include", true, true, "User entered");
             cg.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            OptionGroup ch = AddOptionGroup(OptionGroupType.Grid, "Precision", false);
+            OptionGroup ch = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
             ch.AddOption("Full", true, true);
             ch.AddOption("Rounding", false, true);
 
-            OptionGroup ci = AddOptionGroup(OptionGroupType.Grid, "DRUnc", "Density Referral Uncertainty", true);
+            OptionGroup ci = AddOptionGroup(OptionGroupType.Radio, "DRUnc", "Density Referral Uncertainty", true);
             ci.AddOption("API", true, true, "API MPMS Ch11.1");
             ci.AddOption("Manual", false, true);
 
-            OptionGroup cm = AddOptionGroup(OptionGroupType.Grid, "WD", "Water Density", true);
+            OptionGroup cm = AddOptionGroup(OptionGroupType.Radio, "WD", "Water Density", true);
             cm.AddOption("WB", true, true, "Wagenbreth & Blanke");
             cm.AddOption("PM", false, true, "Patterson & Morris");
 
-            OptionGroup cn = AddOptionGroup(OptionGroupType.Grid, "WC", "Water Choice", false);
+            OptionGroup cn = AddOptionGroup(OptionGroupType.Radio, "WC", "Water Choice", false);
             cn.AddOption("AirFree", true, true, "Air Free Water");
             cn.AddOption("AirSat", false, true, "Air Saturated Water");
         }

@@ -73,11 +73,11 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOptionGroups()
         {
             // Calorific Value
-            var calorificValue = AddOptionGroup(OptionGroupType.Selection, "CalVal", "Calorific value", true);
+            var calorificValue = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", true);
             calorificValue.AddOption("Vol", true, true, "Volume based");
             calorificValue.AddOption("Mass", false, true, "Mass based");
             // Discharge coefficient
-            var dischargeCoeff = AddOptionGroup(OptionGroupType.Selection, "DischargeCoeff", "Discharge Coefficient");
+            var dischargeCoeff = AddOptionGroup(OptionGroupType.Radio, "DischargeCoeff", "Discharge Coefficient");
             dischargeCoeff.AddNamedOption("UserEntered", "User entered", false);
             dischargeCoeff.AddNamedOption("ClassicalAsCast", "Classical venturi with 'as cast' convergent section",
                 false);
@@ -87,20 +87,20 @@ namespace Mitevik.UncertaintyPlus.Library
                 false);
             dischargeCoeff.AddNamedOption("VenturiNozzle", "Venturi Nozzle", true);
             // Temperature
-            var temperature = AddOptionGroup(OptionGroupType.Selection, "Temperature", true);
+            var temperature = AddOptionGroup(OptionGroupType.Radio, "Temperature", true);
             temperature.AddOption("Upstream", true);
             temperature.AddOption("Downstream");
             // Uncertainty in Wet Gas Correction
-            var uncInWetGasCorr = AddOptionGroup(OptionGroupType.Selection, "WGC", "Uncertainty in Wet Gas Correction",
+            var uncInWetGasCorr = AddOptionGroup(OptionGroupType.Radio, "WGC", "Uncertainty in Wet Gas Correction",
                 true);
             uncInWetGasCorr.AddOption("User", true, true, "User entered");
             uncInWetGasCorr.AddOption("Calculated");
             // Methanol Injection
-            var methInj = AddOptionGroup(OptionGroupType.Selection, "Meth", "Methanol Injection", true);
+            var methInj = AddOptionGroup(OptionGroupType.Radio, "Meth", "Methanol Injection", true);
             methInj.AddOption("Yes");
             methInj.AddOption("No", true);
             // Standard
-            var standard = AddOptionGroup(OptionGroupType.Selection, "YearStandard", "Standard", true);
+            var standard = AddOptionGroup(OptionGroupType.Radio, "YearStandard", "Standard", true);
             standard.AddOption("1991", true);
             standard.AddOption("2003");
         }

@@ -53,7 +53,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The three options form one group, and the branches below assume exactly one of them
             // is true.
-            var prov = AddOptionGroup(OptionGroupType.Setting, "Prov", CalcTitle, true);
+            var prov = AddOptionGroup(OptionGroupType.Radio, "Prov", CalcTitle, true);
             prov.AddOption("VolProv", (object)true, true, "Volume prover");
             prov.AddOption("MM", (object)false, true, "Master meter");
             prov.AddOption("VolProvMM", (object)false, true, "Volume prover + master meter");

@@ -860,17 +860,17 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var uncertaintyGroup = AddOptionGroup(OptionGroupType.Parallel, "Uncertainty", true);
+            var uncertaintyGroup = AddOptionGroup(OptionGroupType.Radio, "Uncertainty", true);
             uncertaintyGroup.AddOption("Calculated", true, true);
             uncertaintyGroup.AddOption("User", false, true, "User entered");
 
             // Signal
-            var signalGroup = AddOptionGroup(OptionGroupType.Parallel, "Signal", false);
+            var signalGroup = AddOptionGroup(OptionGroupType.Radio, "Signal", false);
             digitalOption = signalGroup.AddOption("Digital", true, true);
             analogueOption = signalGroup.AddOption("Analogue", false, true);
 
             // Manufacturers
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.Parallel, "Manufacturer", false);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", false);
             ABBOption = ManufacturerOptions.AddOption("ABB", false, true);
             AutrolOption = ManufacturerOptions.AddOption("Autrol", false, true);
             FoxboroOption = ManufacturerOptions.AddOption("Foxboro", false, true);
@@ -884,7 +884,7 @@ namespace Mitevik.UncertaintyPlus.Library
             UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false, true);
 
             // Rosemount
-            RosemountModels = AddOptionGroup(OptionGroupType.Parallel, "RosemountModels", "Model", false);
+            RosemountModels = AddOptionGroup(OptionGroupType.Radio, "RosemountModels", "Model", false);
             Rosemount_3051CD = RosemountModels.AddDataOption("3051CD", true, true, R3051CD);
             Rosemount_3051SCD = RosemountModels.AddDataOption("3051SCD", "3051S_CD", false, true, R3051SCD);
             Rosemount_3051L = RosemountModels.AddDataOption("3051L", false, true, R3051L);
@@ -898,7 +898,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_DVS205 = RosemountModels.AddDataOption("DVS205", false, true, RDVS205);
 
             // Yokogawa
-            YokogawaModels = AddOptionGroup(OptionGroupType.Parallel, "YokogawaModels", "Model", false);
+            YokogawaModels = AddOptionGroup(OptionGroupType.Radio, "YokogawaModels", "Model", false);
             Yokogawa_EJA110A = YokogawaModels.AddDataOption("EJA110A", true, true, REJA110A);
             Yokogawa_EJA118W = YokogawaModels.AddDataOption("EJA118W", false, true, REJA118W);
             Yokogawa_EJA130A = YokogawaModels.AddDataOption("EJA130A", false, true, REJA130A);
@@ -911,14 +911,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
             // Honeywell
-            HoneywellModels = AddOptionGroup(OptionGroupType.Parallel, "HoneywellModels", "Model", false);
+            HoneywellModels = AddOptionGroup(OptionGroupType.Radio, "HoneywellModels", "Model", false);
             Honeywell_ST3000100Dig = HoneywellModels.AddDataOption("ST100D", "ST3000/100 Digital", true, true, RST3000100Dig);
             Honeywell_ST3000100Ana = HoneywellModels.AddDataOption("ST100A", "ST3000/100 Analogue", false, true, RST3000100Anal);
             Honeywell_ST3000900Dig = HoneywellModels.AddDataOption("ST900D", "ST3000/900 Digital", false, true, RST3000900Dig);
             Honeywell_ST3000900Ana = HoneywellModels.AddDataOption("ST900A", "ST3000/900 Analogue", false, true, RST3000900Anal);
             
             //ABB
-            ABBModels = AddOptionGroup(OptionGroupType.Parallel, "ABBModels", "Model", false);
+            ABBModels = AddOptionGroup(OptionGroupType.Radio, "ABBModels", "Model", false);
             ABB_2600T264DS = ABBModels.AddDataOption("2600T264DS", "2600T/264DS", true, true, R2600T264DS);
             ABB_2600T264DF = ABBModels.AddDataOption("2600T264DF", "2600T/264DF", false, true, R2600T264DF);
             ABB_2600T264BS = ABBModels.AddDataOption("2600T264BS", "2600T/264BS", false, true, R2600T264BS);
@@ -930,7 +930,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
             //Foxboro
-            FoxboroModels = AddOptionGroup(OptionGroupType.Parallel, "FoxboroModels", "Model", false);
+            FoxboroModels = AddOptionGroup(OptionGroupType.Radio, "FoxboroModels", "Model", false);
             Foxboro_IDP10Ana = FoxboroModels.AddDataOption("IDP10A", "IDP10 Analogue", true, true, RIDP10Analogue);
             Foxboro_IDP10Field = FoxboroModels.AddDataOption("IDP10F", "IDP10 Fieldbus", false, true, RIDP10Fieldbus);
             Foxboro_IDP10Hart = FoxboroModels.AddDataOption("IDP10H", "IDP10 HART", false, true, RIDP10HART);
@@ -938,33 +938,33 @@ namespace Mitevik.UncertaintyPlus.Library
             Foxboro_IDP50 = FoxboroModels.AddDataOption("IDP50", false, true, RIDP50);
 
             //Autrol
-            AutrolModels = AddOptionGroup(OptionGroupType.Parallel, "AutrolModels", "Model", false);
+            AutrolModels = AddOptionGroup(OptionGroupType.Radio, "AutrolModels", "Model", false);
             Autrol_APT3100 = AutrolModels.AddDataOption("APT3100", true, true, RAPT3100);
             Autrol_APT3700 = AutrolModels.AddDataOption("APT3700", false, true, RAPT3700);
             
             //Hartmann Braun
-            HartmannBraunModels = AddOptionGroup(OptionGroupType.Parallel, "HBModels", "Model", false);
+            HartmannBraunModels = AddOptionGroup(OptionGroupType.Radio, "HBModels", "Model", false);
             Hartmann_ASK800 = HartmannBraunModels.AddDataOption("ASK800", true, true, RASK800); //Special - URV max = 2xURL not % order
 
 
             //Solatron Mobrey
-            SolartronMobModels = AddOptionGroup(OptionGroupType.Parallel, "SolMobModels", "Model", false);
+            SolartronMobModels = AddOptionGroup(OptionGroupType.Radio, "SolMobModels", "Model", false);
             SolartronMob_4301 = SolartronMobModels.AddDataOption("4301", true, true, R4301);
             SolartronMob_4301HP = SolartronMobModels.AddDataOption("4301HP", false, true, R4301HP);
 
             //Fuji
-            FujiModels = AddOptionGroup(OptionGroupType.Parallel, "FujiModels", "Model", false);
+            FujiModels = AddOptionGroup(OptionGroupType.Radio, "FujiModels", "Model", false);
             Fuji_FCXAIII = FujiModels.AddDataOption("FCXAIII", "FCX-AIII", true, true, RFCXAIII);
             Fuji_FCXAIIIHighAcc = FujiModels.AddDataOption("FCXAIIIHA", "FCX-AIII High Acc", false, true, RFCXHA);
 
             //Solartron ISA
-            SolartronISAModels = AddOptionGroup(OptionGroupType.Parallel, "SolISAModels", "Model", false);
+            SolartronISAModels = AddOptionGroup(OptionGroupType.Radio, "SolISAModels", "Model", false);
             SolatronISA_SST1505DP = SolartronISAModels.AddDataOption("SST1505DP", true, true, RSST1505DP);
 
 
             // The option order in each range group is the row index into the matching data table,
             // through GetRangeIndex. Reordering or inserting options shifts every lookup.
-            Rosemount_3051CDRanges = AddOptionGroup(OptionGroupType.Parallel, "3051CD_Ranges", "Range", false);
+            Rosemount_3051CDRanges = AddOptionGroup(OptionGroupType.Radio, "3051CD_Ranges", "Range", false);
             Rosemount_3051CDRanges.AddOption("0", false, true);                            // Range 1 in ruby
             Rosemount_3051CDRanges.AddOption("1", false, true);                            // Range 2 in ruby
             Rosemount_3051CDRanges.AddOption("2", true, true);                             // Range 3 in ruby
@@ -974,7 +974,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_3051CDRanges.AddOption("H3", false, true, "High Acc 3");             // Range 7 in ruby
             Rosemount_3051CDRanges.AddOption("H4", false, true, "High Acc 4");             // Range 8 in ruby
 
-            Rosemount_3051SCDRanges = AddOptionGroup(OptionGroupType.Parallel, "3051SCD_Ranges", "Range", false);
+            Rosemount_3051SCDRanges = AddOptionGroup(OptionGroupType.Radio, "3051SCD_Ranges", "Range", false);
             Rosemount_3051SCDRanges.AddOption("C0", true, true, "Classic 0");               // Range 1 in ruby
             Rosemount_3051SCDRanges.AddOption("C1", false, true, "Classic 1");              // Range 2 in ruby
             Rosemount_3051SCDRanges.AddOption("C2", false, true, "Classic 2");              // Range 3 in ruby
@@ -988,43 +988,43 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_3051SCDRanges.AddOption("UF2", false, true, "Ultra for flow 2");      // Range 11 in ruby
             Rosemount_3051SCDRanges.AddOption("UF3", false, true, "Ultra for flow 3");      // Range 12 in ruby
 
-            Rosemount_3051LRanges = AddOptionGroup(OptionGroupType.Parallel, "3051L_Ranges", "Range", false);
+            Rosemount_3051LRanges = AddOptionGroup(OptionGroupType.Radio, "3051L_Ranges", "Range", false);
             Rosemount_3051LRanges.AddOption("2", true, true);                              // Range 1 in ruby
             Rosemount_3051LRanges.AddOption("3", false, true);                             // Range 2 in ruby
             Rosemount_3051LRanges.AddOption("4", false, true);                             // Range 3 in ruby
 
-            Rosemount_1151DPSmartRanges = AddOptionGroup(OptionGroupType.Parallel, "1151DPSmart_Ranges", "Range", false);
+            Rosemount_1151DPSmartRanges = AddOptionGroup(OptionGroupType.Radio, "1151DPSmart_Ranges", "Range", false);
             Rosemount_1151DPSmartRanges.AddOption("3", true, true);                        // Range 1 in ruby
             Rosemount_1151DPSmartRanges.AddOption("4", false, true);                       // Range 2 in ruby
             Rosemount_1151DPSmartRanges.AddOption("5", false, true);                       // Range 3 in ruby
             Rosemount_1151DPSmartRanges.AddOption("6", false, true);                       // Range 4 in ruby
 
-            Rosemount_1151DPAnaRanges = AddOptionGroup(OptionGroupType.Parallel, "1151DPAna_Ranges", "Range", false);
+            Rosemount_1151DPAnaRanges = AddOptionGroup(OptionGroupType.Radio, "1151DPAna_Ranges", "Range", false);
             Rosemount_1151DPAnaRanges.AddOption("3", true, true);                          // Range 1 in ruby
             Rosemount_1151DPAnaRanges.AddOption("4", false, true);                         // Range 2 in ruby
             Rosemount_1151DPAnaRanges.AddOption("5", false, true);                         // Range 3 in ruby
             Rosemount_1151DPAnaRanges.AddOption("6", false, true);                         // Range 4 in ruby
 
-            Rosemount_1151HPSmartRanges = AddOptionGroup(OptionGroupType.Parallel, "1151HPSmart_Ranges", "Range", false);
+            Rosemount_1151HPSmartRanges = AddOptionGroup(OptionGroupType.Radio, "1151HPSmart_Ranges", "Range", false);
             Rosemount_1151HPSmartRanges.AddOption("3", true, true);                        // Range 1 in ruby
             Rosemount_1151HPSmartRanges.AddOption("4", false, true);                       // Range 2 in ruby
             Rosemount_1151HPSmartRanges.AddOption("5", false, true);                       // Range 3 in ruby
             Rosemount_1151HPSmartRanges.AddOption("6", false, true);                       // Range 4 in ruby
 
-            Rosemount_1151HPAnaRanges = AddOptionGroup(OptionGroupType.Parallel, "1151HPAna_Ranges", "Range", false);
+            Rosemount_1151HPAnaRanges = AddOptionGroup(OptionGroupType.Radio, "1151HPAna_Ranges", "Range", false);
             Rosemount_1151HPAnaRanges.AddOption("3", true, true);                          // Range 1 in ruby
             Rosemount_1151HPAnaRanges.AddOption("4", false, true);                         // Range 2 in ruby
             Rosemount_1151HPAnaRanges.AddOption("5", false, true);                         // Range 3 in ruby
             Rosemount_1151HPAnaRanges.AddOption("6", false, true);                         // Range 4 in ruby
 
-            Rosemount_3095MRanges = AddOptionGroup(OptionGroupType.Parallel, "3095M_Ranges", "Range", false);
+            Rosemount_3095MRanges = AddOptionGroup(OptionGroupType.Radio, "3095M_Ranges", "Range", false);
             Rosemount_3095MRanges.AddOption("1", true, true);                              // Range 1 in ruby
             Rosemount_3095MRanges.AddOption("2", false, true);                             // Range 2 in ruby
             Rosemount_3095MRanges.AddOption("3", false, true);                             // Range 3 in ruby
             Rosemount_3095MRanges.AddOption("UF2", false, true, "Ultra for flow 2");       // Range 4 in ruby
             Rosemount_3095MRanges.AddOption("UF3", false, true, "Ultra for flow 3");       // Range 5 in ruby
 
-            Rosemount_2051CDRanges = AddOptionGroup(OptionGroupType.Parallel, "2051CD_Ranges", "Range", false);
+            Rosemount_2051CDRanges = AddOptionGroup(OptionGroupType.Radio, "2051CD_Ranges", "Range", false);
             Rosemount_2051CDRanges.AddOption("1", true, true);                              // Range 1 in ruby
             Rosemount_2051CDRanges.AddOption("2", false, true);                             // Range 2 in ruby
             Rosemount_2051CDRanges.AddOption("3", false, true);                             // Range 3 in ruby
@@ -1035,24 +1035,24 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_2051CDRanges.AddOption("H4", false, true, "High Acc 4");              // Range 8 in ruby
             Rosemount_2051CDRanges.AddOption("H5", false, true, "High Acc 5");              // Range 9 in ruby
 
-            Rosemount_2051LRanges = AddOptionGroup(OptionGroupType.Parallel, "2051L_Ranges", "Range", false);
+            Rosemount_2051LRanges = AddOptionGroup(OptionGroupType.Radio, "2051L_Ranges", "Range", false);
             Rosemount_2051LRanges.AddOption("2", true, true);                              // Range 1 in ruby
             Rosemount_2051LRanges.AddOption("3", false, true);                             // Range 2 in ruby
             Rosemount_2051LRanges.AddOption("4", false, true);                             // Range 3 in ruby           
 
-            Rosemount_DVS205Ranges = AddOptionGroup(OptionGroupType.Parallel, "DVS205_Ranges", "Range", false);
+            Rosemount_DVS205Ranges = AddOptionGroup(OptionGroupType.Radio, "DVS205_Ranges", "Range", false);
             Rosemount_DVS205Ranges.AddOption("205E622m", true, true, "205E (622 mbar)");        // Range 1 in ruby
             Rosemount_DVS205Ranges.AddOption("205E25", false, true, "205E (2.5 bar)");          // Range 2 in ruby
             Rosemount_DVS205Ranges.AddOption("205P622m", false, true, "205P (622 mbar)");       // Range 3 in ruby
             Rosemount_DVS205Ranges.AddOption("205P25", false, true, "205P (2.5 bar)");          // Range 4 in ruby
 
 
-            Yokogawa_EJA110ARanges = AddOptionGroup(OptionGroupType.Parallel, "EJA110A_Ranges", "Range", false);
+            Yokogawa_EJA110ARanges = AddOptionGroup(OptionGroupType.Radio, "EJA110A_Ranges", "Range", false);
             Yokogawa_EJA110ARanges.AddOption("L", true, true, "Capsule L");              // Range 1 in ruby
             Yokogawa_EJA110ARanges.AddOption("M", false, true, "Capsule M");             // Range 2 in ruby
             Yokogawa_EJA110ARanges.AddOption("H", false, true, "Capsule H");             // Range 3 in ruby
 
-            Yokogawa_EJA118WRanges = AddOptionGroup(OptionGroupType.Parallel, "EJA118W_Ranges", "Range", false);
+            Yokogawa_EJA118WRanges = AddOptionGroup(OptionGroupType.Radio, "EJA118W_Ranges", "Range", false);
             Yokogawa_EJA118WRanges.AddOption("MS", true, true, "Capsule M (Steel)");              // Range 1 in ruby
             Yokogawa_EJA118WRanges.AddOption("HS", false, true, "Capsule H (Steel)");             // Range 2 in ruby
             Yokogawa_EJA118WRanges.AddOption("MH", false, true, "Capsule M (Hastelloy)");         // Range 3 in ruby
@@ -1062,61 +1062,61 @@ namespace Mitevik.UncertaintyPlus.Library
             Yokogawa_EJA118WRanges.AddOption("MTit", false, true, "Capsule M (Titanium)");        // Range 7 in ruby
             Yokogawa_EJA118WRanges.AddOption("HTit", false, true, "Capsule H (Titanium)");        // Range 8 in ruby
 
-            Yokogawa_EJA130ARanges = AddOptionGroup(OptionGroupType.Parallel, "EJA130A_Ranges", "Range", false);
+            Yokogawa_EJA130ARanges = AddOptionGroup(OptionGroupType.Radio, "EJA130A_Ranges", "Range", false);
             Yokogawa_EJA130ARanges.AddOption("M", true, true, "Capsule M");              // Range 1 in ruby
             Yokogawa_EJA130ARanges.AddOption("H", false, true, "Capsule H");             // Range 2 in ruby
 
-            Yokogawa_EJX110ARanges = AddOptionGroup(OptionGroupType.Parallel, "EJX110A_Ranges", "Range", false);
+            Yokogawa_EJX110ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX110A_Ranges", "Range", false);
             Yokogawa_EJX110ARanges.AddOption("L", true, true, "Capsule L");              // Range 1 in ruby
             Yokogawa_EJX110ARanges.AddOption("M", false, true, "Capsule M");             // Range 2 in ruby
             Yokogawa_EJX110ARanges.AddOption("H", false, true, "Capsule H");             // Range 3 in ruby
             Yokogawa_EJX110ARanges.AddOption("F", false, true, "Capsule F");             // Range 4 in ruby
             Yokogawa_EJX110ARanges.AddOption("V", false, true, "Capsule V");             // Range 5 in ruby
 
-            Yokogawa_EJX130ARanges = AddOptionGroup(OptionGroupType.Parallel, "EJX130A_Ranges", "Range", false);
+            Yokogawa_EJX130ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX130A_Ranges", "Range", false);
             Yokogawa_EJX130ARanges.AddOption("M", true, true, "Capsule M");              // Range 1 in ruby
             Yokogawa_EJX130ARanges.AddOption("H", false, true, "Capsule H");             // Range 2 in ruby
 
-            Yokogawa_EJX210ARanges = AddOptionGroup(OptionGroupType.Parallel, "EJX210A_Ranges", "Range", false);
+            Yokogawa_EJX210ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX210A_Ranges", "Range", false);
             Yokogawa_EJX210ARanges.AddOption("M", true, true, "Capsule M");              // Range 1 in ruby
             Yokogawa_EJX210ARanges.AddOption("H", false, true, "Capsule H");             // Range 2 in ruby
 
-            Yokogawa_EJX910ARanges = AddOptionGroup(OptionGroupType.Parallel, "EJX910A_Ranges", "Range", false);
+            Yokogawa_EJX910ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX910A_Ranges", "Range", false);
             Yokogawa_EJX910ARanges.AddOption("L", true, true);                             // Range 1 in ruby
             Yokogawa_EJX910ARanges.AddOption("M", false, true);                            // Range 2 in ruby
             Yokogawa_EJX910ARanges.AddOption("H", false, true);                            // Range 3 in ruby
 
-            Yokogawa_EJX930ARanges = AddOptionGroup(OptionGroupType.Parallel, "EJX930A_Ranges", "Range", false);
+            Yokogawa_EJX930ARanges = AddOptionGroup(OptionGroupType.Radio, "EJX930A_Ranges", "Range", false);
             Yokogawa_EJX930ARanges.AddOption("M", true, true);                             // Range 2 in ruby
             Yokogawa_EJX930ARanges.AddOption("H", false, true);                            // Range 3 in ruby
 
-            Yokogawa_EJA110ERanges = AddOptionGroup(OptionGroupType.Parallel, "EJA110E_Ranges", "Range", false);
+            Yokogawa_EJA110ERanges = AddOptionGroup(OptionGroupType.Radio, "EJA110E_Ranges", "Range", false);
             Yokogawa_EJA110ERanges.AddOption("F", true, true);                             // Range 1 in ruby
             Yokogawa_EJA110ERanges.AddOption("M", false, true);                            // Range 2 in ruby
             Yokogawa_EJA110ERanges.AddOption("H", false, true);                            // Range 3 in ruby
             Yokogawa_EJA110ERanges.AddOption("V", false, true);                            // Range 4 in ruby
 
-            Honeywell_ST3000100DigRanges = AddOptionGroup(OptionGroupType.Parallel, "ST3000100Dig_Ranges", "Range", false);
+            Honeywell_ST3000100DigRanges = AddOptionGroup(OptionGroupType.Radio, "ST3000100Dig_Ranges", "Range", false);
             Honeywell_ST3000100DigRanges.AddOption("STD120", true, true);                  // Range 1 in ruby
             Honeywell_ST3000100DigRanges.AddOption("STD125", false, true);                 // Range 2 in ruby
             Honeywell_ST3000100DigRanges.AddOption("STD130", false, true);                 // Range 3 in ruby
             Honeywell_ST3000100DigRanges.AddOption("STD120H", false, true, "STD120 High Acc");   // Range 4 in ruby
 
-            Honeywell_ST3000100AnaRanges = AddOptionGroup(OptionGroupType.Parallel, "ST3000100Ana_Ranges", "Range", false);
+            Honeywell_ST3000100AnaRanges = AddOptionGroup(OptionGroupType.Radio, "ST3000100Ana_Ranges", "Range", false);
             Honeywell_ST3000100AnaRanges.AddOption("STD120", true, true);                  // Range 1 in ruby
             Honeywell_ST3000100AnaRanges.AddOption("STD125", false, true);                 // Range 2 in ruby
             Honeywell_ST3000100AnaRanges.AddOption("STD130", false, true);                 // Range 3 in ruby
             Honeywell_ST3000100AnaRanges.AddOption("STD120H", false, true, "STD120 High Acc"); // Range 4 in ruby
 
-            Honeywell_ST3000900DigRanges = AddOptionGroup(OptionGroupType.Parallel, "ST3000900Dig_Ranges", "Range", false);
+            Honeywell_ST3000900DigRanges = AddOptionGroup(OptionGroupType.Radio, "ST3000900Dig_Ranges", "Range", false);
             Honeywell_ST3000900DigRanges.AddOption("STD924", true, true);                 // Range 1 in ruby
             Honeywell_ST3000900DigRanges.AddOption("STD930", false, true);                // Range 2 in ruby
 
-            Honeywell_ST3000900AnaRanges = AddOptionGroup(OptionGroupType.Parallel, "ST3000900Ana_Ranges", "Range", false);
+            Honeywell_ST3000900AnaRanges = AddOptionGroup(OptionGroupType.Radio, "ST3000900Ana_Ranges", "Range", false);
             Honeywell_ST3000900AnaRanges.AddOption("STD924", true, true);                // Range 1 in ruby
             Honeywell_ST3000900AnaRanges.AddOption("STD930", false, true);                // Range 2 in ruby
 
-            ABB_2600T264DSRanges = AddOptionGroup(OptionGroupType.Parallel, "2600T264DS_Ranges", "Range", false);
+            ABB_2600T264DSRanges = AddOptionGroup(OptionGroupType.Radio, "2600T264DS_Ranges", "Range", false);
             ABB_2600T264DSRanges.AddOption("A", true, true);                              // Range 1 in ruby
             ABB_2600T264DSRanges.AddOption("B", false, true);                             // Range 2 in ruby
             ABB_2600T264DSRanges.AddOption("E", false, true);                             // Range 3 in ruby
@@ -1125,109 +1125,109 @@ namespace Mitevik.UncertaintyPlus.Library
             ABB_2600T264DSRanges.AddOption("H", false, true);                             // Range 6 in ruby
             ABB_2600T264DSRanges.AddOption("M", false, true);                             // Range 7 in ruby
 
-            ABB_2600T264DFRanges = AddOptionGroup(OptionGroupType.Parallel, "2600T264DF_Ranges", "Range", false);
+            ABB_2600T264DFRanges = AddOptionGroup(OptionGroupType.Radio, "2600T264DF_Ranges", "Range", false);
             ABB_2600T264DFRanges.AddOption("B", true, true);                              // Range 1 in ruby
             ABB_2600T264DFRanges.AddOption("E", false, true);                             // Range 2 in ruby
             ABB_2600T264DFRanges.AddOption("F", false, true);                             // Range 3 in ruby
             ABB_2600T264DFRanges.AddOption("G", false, true);                             // Range 4 in ruby
             ABB_2600T264DFRanges.AddOption("H", false, true);                             // Range 5 in ruby
 
-            ABB_2600T264BSRanges = AddOptionGroup(OptionGroupType.Parallel, "2600T264BS_Ranges", "Range", false);
+            ABB_2600T264BSRanges = AddOptionGroup(OptionGroupType.Radio, "2600T264BS_Ranges", "Range", false);
             ABB_2600T264BSRanges.AddOption("C", true, true);                              // Range 1 in ruby
             ABB_2600T264BSRanges.AddOption("F", false, true);                             // Range 2 in ruby
             ABB_2600T264BSRanges.AddOption("L", false, true);                             // Range 3 in ruby
             ABB_2600T264BSRanges.AddOption("N", false, true);                             // Range 4 in ruby
 
-            ABB_2600T265DSRanges = AddOptionGroup(OptionGroupType.Parallel, "2600T265DS_Ranges", "Range", false);
+            ABB_2600T265DSRanges = AddOptionGroup(OptionGroupType.Radio, "2600T265DS_Ranges", "Range", false);
             ABB_2600T265DSRanges.AddOption("A", true, true);                              // Range 1 in ruby
             ABB_2600T265DSRanges.AddOption("C", false, true);                             // Range 2 in ruby
             ABB_2600T265DSRanges.AddOption("F", false, true);                             // Range 3 in ruby
             ABB_2600T265DSRanges.AddOption("L", false, true);                             // Range 4 in ruby
             ABB_2600T265DSRanges.AddOption("N", false, true);                             // Range 5 in ruby
 
-            ABB_600T621DRanges = AddOptionGroup(OptionGroupType.Parallel, "600T621D_Ranges", "Range", false);
+            ABB_600T621DRanges = AddOptionGroup(OptionGroupType.Radio, "600T621D_Ranges", "Range", false);
             ABB_600T621DRanges.AddOption("B", true, true);                                  // Range 1 in ruby
             ABB_600T621DRanges.AddOption("C", false, true);                                 // Range 2 in ruby
             ABB_600T621DRanges.AddOption("D", false, true);                                 // Range 3 in ruby
             ABB_600T621DRanges.AddOption("E", false, true);                                 // Range 4 in ruby
 
-            ABB_KSBRanges = AddOptionGroup(OptionGroupType.Parallel, "KSB_Ranges", "Range", false);
+            ABB_KSBRanges = AddOptionGroup(OptionGroupType.Radio, "KSB_Ranges", "Range", false);
             ABB_KSBRanges.AddOption("H", true, true);                                     // Range 1 in ruby
 
-            ABB_KSCRanges = AddOptionGroup(OptionGroupType.Parallel, "KSC_Ranges", "Range", false);
+            ABB_KSCRanges = AddOptionGroup(OptionGroupType.Radio, "KSC_Ranges", "Range", false);
             ABB_KSCRanges.AddOption("K", true, true);                                     // Range 1 in ruby
             ABB_KSCRanges.AddOption("L", false, true);                                    // Range 2 in ruby
             ABB_KSCRanges.AddOption("M", false, true);                                    // Range 3 in ruby
             ABB_KSCRanges.AddOption("N", false, true);                                    // Range 4 in ruby
             ABB_KSCRanges.AddOption("P", false, true);                                    // Range 5 in ruby
 
-            ABB_2010TCRanges = AddOptionGroup(OptionGroupType.Parallel, "2010TC_Ranges", "Range", false);
+            ABB_2010TCRanges = AddOptionGroup(OptionGroupType.Radio, "2010TC_Ranges", "Range", false);
             ABB_2010TCRanges.AddOption("A", true, true);                                  // Range 1 in ruby
             ABB_2010TCRanges.AddOption("B", false, true);                                 // Range 2 in ruby
             ABB_2010TCRanges.AddOption("C", false, true);                                 // Range 3 in ruby
             ABB_2010TCRanges.AddOption("D", false, true);                                 // Range 4 in ruby
             ABB_2010TCRanges.AddOption("E", false, true);                                 // Range 5 in ruby
 
-            Foxboro_IDP10AnaRanges = AddOptionGroup(OptionGroupType.Parallel, "IDP10Ana_Ranges", "Range", false);
+            Foxboro_IDP10AnaRanges = AddOptionGroup(OptionGroupType.Radio, "IDP10Ana_Ranges", "Range", false);
             Foxboro_IDP10AnaRanges.AddOption("A", true, true);                      // Range 1 in ruby
             Foxboro_IDP10AnaRanges.AddOption("B", false, true);                     // Range 2 in ruby
             Foxboro_IDP10AnaRanges.AddOption("C", false, true);                     // Range 3 in ruby
             Foxboro_IDP10AnaRanges.AddOption("D", false, true);                     // Range 4 in ruby
 
-            Foxboro_IDP10FieldRanges = AddOptionGroup(OptionGroupType.Parallel, "IDP10Field_Ranges", "Range", false);
+            Foxboro_IDP10FieldRanges = AddOptionGroup(OptionGroupType.Radio, "IDP10Field_Ranges", "Range", false);
             Foxboro_IDP10FieldRanges.AddOption("A", true, true);                    // Range 1 in ruby
             Foxboro_IDP10FieldRanges.AddOption("B", false, true);                   // Range 2 in ruby
             Foxboro_IDP10FieldRanges.AddOption("C", false, true);                   // Range 3 in ruby
             Foxboro_IDP10FieldRanges.AddOption("D", false, true);                   // Range 4 in ruby
 
-            Foxboro_IDP10HartRanges = AddOptionGroup(OptionGroupType.Parallel, "IDP10Hart_Ranges", "Range", false);
+            Foxboro_IDP10HartRanges = AddOptionGroup(OptionGroupType.Radio, "IDP10Hart_Ranges", "Range", false);
             Foxboro_IDP10HartRanges.AddOption("A", true, true);                    // Range 1 in ruby
             Foxboro_IDP10HartRanges.AddOption("B", false, true);                   // Range 2 in ruby
             Foxboro_IDP10HartRanges.AddOption("C", false, true);                   // Range 3 in ruby
             Foxboro_IDP10HartRanges.AddOption("D", false, true);                   // Range 4 in ruby
 
-            Foxboro_IDP25Ranges = AddOptionGroup(OptionGroupType.Parallel, "IDP25_Ranges", "Range", false);
+            Foxboro_IDP25Ranges = AddOptionGroup(OptionGroupType.Radio, "IDP25_Ranges", "Range", false);
             Foxboro_IDP25Ranges.AddOption("B", true, true);                          // Range 1 in ruby
             Foxboro_IDP25Ranges.AddOption("C", false, true);                         // Range 3 in ruby
 
-            Foxboro_IDP50Ranges = AddOptionGroup(OptionGroupType.Parallel, "IDP50_Ranges", "Range", false);
+            Foxboro_IDP50Ranges = AddOptionGroup(OptionGroupType.Radio, "IDP50_Ranges", "Range", false);
             Foxboro_IDP50Ranges.AddOption("B", true, true);                          // Range 1 in ruby
             Foxboro_IDP50Ranges.AddOption("C", false, true);                         // Range 3 in ruby
 
-            Autrol_APT3100Ranges = AddOptionGroup(OptionGroupType.Parallel, "APT3100_Ranges", "Range", false);
+            Autrol_APT3100Ranges = AddOptionGroup(OptionGroupType.Radio, "APT3100_Ranges", "Range", false);
             Autrol_APT3100Ranges.AddOption("3", true, true);                        // Range 1 in ruby
             Autrol_APT3100Ranges.AddOption("4", false, true);                       // Range 2 in ruby
             Autrol_APT3100Ranges.AddOption("5", false, true);                       // Range 3 in ruby
             Autrol_APT3100Ranges.AddOption("6", false, true);                       // Range 4 in ruby
             Autrol_APT3100Ranges.AddOption("7", false, true);                       // Range 5 in ruby
 
-            Autrol_APT3700Ranges = AddOptionGroup(OptionGroupType.Parallel, "APT3700_Ranges", "Range", false);
+            Autrol_APT3700Ranges = AddOptionGroup(OptionGroupType.Radio, "APT3700_Ranges", "Range", false);
             Autrol_APT3700Ranges.AddOption("3", true, true);                        // Range 1 in ruby
             Autrol_APT3700Ranges.AddOption("4", false, true);                       // Range 2 in ruby
             Autrol_APT3700Ranges.AddOption("5", false, true);                       // Range 3 in ruby
             Autrol_APT3700Ranges.AddOption("6", false, true);                       // Range 4 in ruby
             Autrol_APT3700Ranges.AddOption("7", false, true);                       // Range 5 in ruby
 
-            Hartmann_ASK800Ranges = AddOptionGroup(OptionGroupType.Parallel, "ASK800_Ranges", "Range", false);
+            Hartmann_ASK800Ranges = AddOptionGroup(OptionGroupType.Radio, "ASK800_Ranges", "Range", false);
             Hartmann_ASK800Ranges.AddOption("1", true, true);                            // Range 1 in ruby
             Hartmann_ASK800Ranges.AddOption("2", false, true);                           // Range 2 in ruby
             Hartmann_ASK800Ranges.AddOption("3", false, true);                           // Range 3 in ruby
             Hartmann_ASK800Ranges.AddOption("4", false, true);                           // Range 4 in ruby
             Hartmann_ASK800Ranges.AddOption("5", false, true);                           // Range 5 in ruby
 
-            SolartronMob_4301Ranges = AddOptionGroup(OptionGroupType.Parallel, "4301_Ranges", "Range", false);
+            SolartronMob_4301Ranges = AddOptionGroup(OptionGroupType.Radio, "4301_Ranges", "Range", false);
             SolartronMob_4301Ranges.AddOption("1", true, true);                          // Range 1 in ruby
             SolartronMob_4301Ranges.AddOption("2", false, true);                         // Range 2 in ruby
             SolartronMob_4301Ranges.AddOption("3", false, true);                         // Range 3 in ruby
             SolartronMob_4301Ranges.AddOption("4", false, true);                         // Range 4 in ruby
 
-            SolartronMob_4301HPRanges = AddOptionGroup(OptionGroupType.Parallel, "4301HP_Ranges", "Range", false);
+            SolartronMob_4301HPRanges = AddOptionGroup(OptionGroupType.Radio, "4301HP_Ranges", "Range", false);
             SolartronMob_4301HPRanges.AddOption("2", true, true);                        // Range 1 in ruby
             SolartronMob_4301HPRanges.AddOption("3", false, true);                       // Range 2 in ruby
             SolartronMob_4301HPRanges.AddOption("4", false, true);                       // Range 3 in ruby
             SolartronMob_4301HPRanges.AddOption("5", false, true);                       // Range 4 in ruby
 
-            Fuji_FCXAIIIRanges = AddOptionGroup(OptionGroupType.Parallel, "FCXAIII_Ranges", "Range", false);
+            Fuji_FCXAIIIRanges = AddOptionGroup(OptionGroupType.Radio, "FCXAIII_Ranges", "Range", false);
             Fuji_FCXAIIIRanges.AddOption("FKC11", true, true, "FKC-11");                 // Range 1 in ruby
             Fuji_FCXAIIIRanges.AddOption("FKC22", false, true, "FKC-22");                // Range 2 in ruby
             Fuji_FCXAIIIRanges.AddOption("FKC23", false, true, "FKC-23");                // Range 3 in ruby
@@ -1243,7 +1243,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Fuji_FCXAIIIRanges.AddOption("FKC48", false, true, "FKC-48");                // Range 13 in ruby
             Fuji_FCXAIIIRanges.AddOption("FKC49", false, true, "FKC-49");                // Range 14 in ruby
             
-            Fuji_FCXAIIIHighAccRanges = AddOptionGroup(OptionGroupType.Parallel, "FCXAIIIHighAcc_Ranges", "Range", false);
+            Fuji_FCXAIIIHighAccRanges = AddOptionGroup(OptionGroupType.Radio, "FCXAIIIHighAcc_Ranges", "Range", false);
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC11", true, true, "FKC-11");          // Range 1 in ruby
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC22", false, true, "FKC-22");         // Range 2 in ruby
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC23", false, true, "FKC-23");         // Range 3 in ruby
@@ -1259,7 +1259,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC48", false, true, "FKC-48");         // Range 13 in ruby
             Fuji_FCXAIIIHighAccRanges.AddOption("FKC49", false, true, "FKC-49");         // Range 14 in ruby
 
-            SolatronISA_SST1505DPRanges = AddOptionGroup(OptionGroupType.Parallel, "SST1505DP_Ranges", "Range", false);
+            SolatronISA_SST1505DPRanges = AddOptionGroup(OptionGroupType.Radio, "SST1505DP_Ranges", "Range", false);
             SolatronISA_SST1505DPRanges.AddOption("M", true, true);                      // Range 1 in ruby
             SolatronISA_SST1505DPRanges.AddOption("H", false, true);                     // Range 2 in ruby
         }
@@ -1270,15 +1270,15 @@ namespace Mitevik.UncertaintyPlus.Library
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 500, true, new UTPressureU(), PressureUUnits.Pa);
 
             AddInput("Inputs", "Inputs", "Span", "Span", 500, false, new UTPressureU(), PressureUUnits.Pa, () => SpanMessage());
-            AddInput("Inputs", "Inputs", "RefUnc", "Calibration uncertainty", 0.1, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Yellow;
-            AddInput("Inputs", "Inputs", "CalTol", "Calibration tolerance", 0.25, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)").WarningSeverity = WarningSeverity.Yellow;
+            AddInput("Inputs", "Inputs", "RefUnc", "Calibration uncertainty", 0.1, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
+            AddInput("Inputs", "Inputs", "CalTol", "Calibration tolerance", 0.25, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)").WarningSeverity = WarningSeverity.Information;
             AddInput("Inputs", "CalInt", "Calibration interval", 12, false, new UTInterval(), IntervalUnits.Month);
             AddInput("Inputs", "Pressure", 50, false, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "CalPress", "Calibration pressure", 30, false, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "TempDiff", "ΔT ambient", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             AddInput("Inputs", "VoltDiff", "Voltage difference", 5, false, new UTVoltage(), VoltageUnits.V);
-            AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Yellow;
-            AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)").WarningSeverity = WarningSeverity.Yellow;
+            AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
+            AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)").WarningSeverity = WarningSeverity.Information;
             AddInput("Inputs", "U_DP", "Expanded uncertainty in differential pressure (k = 2)", 1, false, new UTPressureU(), PressureUUnits.Pa);
 
             AddInput("Transmitter", "URL", "Upper range limit", 4, false, new UTPressureU(), PressureUUnits.bar);

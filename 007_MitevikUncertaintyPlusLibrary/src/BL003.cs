@@ -355,13 +355,13 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             OptionGroup group;
 
-            group = AddOptionGroup(OptionGroupType.Checkbox, "Uncertainty", true);
+            group = AddOptionGroup(OptionGroupType.Radio, "Uncertainty", true);
 
             group.AddOption("Calculated", true, true, "Transmitter");
             group.AddOption("PRT", false, true, "PRT only");
             group.AddOption("User", false, true, "User entered");
 
-            group = AddOptionGroup(OptionGroupType.Checkbox, "Class", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "Class", false);
 
             ClassAAOption = group.AddOption("AA", true, true);
             ClassAOption = group.AddOption("A", false, true);
@@ -369,12 +369,12 @@ namespace Mitevik.UncertaintyPlus.Library
             ClassDin13Option = group.AddOption("1/3 DIN", false, true);
             ClassDin110Option = group.AddOption("1/10 DIN", false, true);
 
-            group = AddOptionGroup(OptionGroupType.Checkbox, "Signal", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "Signal", false);
 
             digitalOption = group.AddOption("Digital", false, true);
             analogueOption = group.AddOption("Analogue", true, true);
 
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.Checkbox, "Manufacturer", false);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", false);
 
             ABBOption = ManufacturerOptions.AddOption("ABB", false, true);
             EndressHauserOption = ManufacturerOptions.AddOption("EH", false, true, "Endress + Hauser");
@@ -388,7 +388,7 @@ namespace Mitevik.UncertaintyPlus.Library
             YokogawaOption = ManufacturerOptions.AddOption("Yokogawa", true, true);
             UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false, true);
 
-            RosemountModels = AddOptionGroup(OptionGroupType.Checkbox, "RosemountModels", "Model", false);
+            RosemountModels = AddOptionGroup(OptionGroupType.Radio, "RosemountModels", "Model", false);
             Rosemount_3144P = RosemountModels.AddDataOption("3144P", true, true, E3144P);
             Rosemount_644 = RosemountModels.AddDataOption("644", false, true, E644);
             Rosemount_3095M = RosemountModels.AddDataOption("3095M", false, true, E3095M);
@@ -397,134 +397,134 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_248 = RosemountModels.AddDataOption("248", false, true, E248);
             Rosemount_648 = RosemountModels.AddDataOption("648", false, true, E648);
 
-            ThermoModels = AddOptionGroup(OptionGroupType.Checkbox, "ThermoModels", "Model", false);
+            ThermoModels = AddOptionGroup(OptionGroupType.Radio, "ThermoModels", "Model", false);
             Thermo_TR32 = ThermoModels.AddDataOption("TR32", true, true, ETR32);
-            PheonixModels = AddOptionGroup(OptionGroupType.Checkbox, "PheonixModels", "Model", false);
+            PheonixModels = AddOptionGroup(OptionGroupType.Radio, "PheonixModels", "Model", false);
             Pheonix_MCR = PheonixModels.AddDataOption("MCR", true, true, EMCR);
 
-            YokogawaModels = AddOptionGroup(OptionGroupType.Checkbox, "YokogawaModels", "Model", false);
+            YokogawaModels = AddOptionGroup(OptionGroupType.Radio, "YokogawaModels", "Model", false);
             Yokogawa_YTA110 = YokogawaModels.AddDataOption("YTA110", true, true, EYTA110);
             Yokogawa_YTA310Field = YokogawaModels.AddDataOption("YTA310320F", "YTA310/320 Fieldbus", false, true, EYTAField);
             Yokogawa_YTA310Hart = YokogawaModels.AddDataOption("YTA310320H", "YTA310/320 HART", false, true, EYTAHart);
             Yokogawa_YTA610 = YokogawaModels.AddDataOption("YTA610", "YTA610", false, true, E_YTA_610);
             Yokogawa_YTA710 = YokogawaModels.AddDataOption("YTA710", "YTA710", false, true, E_YTA_710);
 
-            ABBModels = AddOptionGroup(OptionGroupType.Checkbox, "ABBModels", "Model", false);
+            ABBModels = AddOptionGroup(OptionGroupType.Radio, "ABBModels", "Model", false);
             ABB_TTH300 = ABBModels.AddDataOption("TTH300", true, true, ETTH300);
             ABB_TR11 = ABBModels.AddDataOption("TR11", "TR11,TR01-EX", false, true, ETR11);
             ABB_TS11 = ABBModels.AddDataOption("TS11", false, true, ETS11);
             ABB_2010TC = ABBModels.AddDataOption("2010TC", false, true, E2010TC);
             
-            HoneywellModels = AddOptionGroup(OptionGroupType.Checkbox, "HoneywellModels", "Model", false);
+            HoneywellModels = AddOptionGroup(OptionGroupType.Radio, "HoneywellModels", "Model", false);
             Honeywell_STT250 = HoneywellModels.AddDataOption("STT250", true, true, ESST250);
-            SandeliusModels = AddOptionGroup(OptionGroupType.Checkbox, "SandModels", "Model", false);
+            SandeliusModels = AddOptionGroup(OptionGroupType.Radio, "SandModels", "Model", false);
             Sandelius_PR5333 = SandeliusModels.AddDataOption("PR5333", true, true, EPR5333);
             Sandelius_PR5333A = SandeliusModels.AddDataOption("PR5333A", false, true, EPR5333A);
-            FujiModels = AddOptionGroup(OptionGroupType.Checkbox, "FujiModels", "Model", false);
+            FujiModels = AddOptionGroup(OptionGroupType.Radio, "FujiModels", "Model", false);
             Fuji_FRC = FujiModels.AddDataOption("FRC", true, true, EFRC);
-            SolartronISAModels = AddOptionGroup(OptionGroupType.Checkbox, "SolISAModels", "Model", false);
+            SolartronISAModels = AddOptionGroup(OptionGroupType.Radio, "SolISAModels", "Model", false);
             SolartronISA_SST3010T = SolartronISAModels.AddDataOption("SST3010T", true, true, ESST3010T);
-            EndressHauserModels = AddOptionGroup(OptionGroupType.Checkbox, "EHModels", "Model", false);
+            EndressHauserModels = AddOptionGroup(OptionGroupType.Radio, "EHModels", "Model", false);
             EndressHauser_TMT162R = EndressHauserModels.AddDataOption("TMT162R", true, true, E_TMT162R);
 
-            Rosemount_3144PRanges = AddOptionGroup(OptionGroupType.Checkbox, "3144P_Ranges", "Element", false);
+            Rosemount_3144PRanges = AddOptionGroup(OptionGroupType.Radio, "3144P_Ranges", "Element", false);
             Rosemount_3144PRanges.AddOption("PT100", true, true);
             Rosemount_3144PRanges.AddOption("PT200", false, true);
             Rosemount_3144PRanges.AddOption("PT500", false, true);
             Rosemount_3144PRanges.AddOption("PT1000", false, true);
 
-            Rosemount_644Ranges = AddOptionGroup(OptionGroupType.Checkbox, "644_Ranges", "Element", false);
+            Rosemount_644Ranges = AddOptionGroup(OptionGroupType.Radio, "644_Ranges", "Element", false);
             Rosemount_644Ranges.AddOption("PT100", true, true);
             Rosemount_644Ranges.AddOption("PT200", false, true);
             Rosemount_644Ranges.AddOption("PT500", false, true);
             Rosemount_644Ranges.AddOption("PT1000", false, true);
 
-            Rosemount_3095MRanges = AddOptionGroup(OptionGroupType.Checkbox, "3095M_Ranges", "Element", false);
+            Rosemount_3095MRanges = AddOptionGroup(OptionGroupType.Radio, "3095M_Ranges", "Element", false);
             Rosemount_3095MRanges.AddOption("PT100", true, true);
 
-            Rosemount_244RRanges = AddOptionGroup(OptionGroupType.Checkbox, "244R_Ranges", "Element", false);
+            Rosemount_244RRanges = AddOptionGroup(OptionGroupType.Radio, "244R_Ranges", "Element", false);
             Rosemount_244RRanges.AddOption("PT100", true, true);
 
-            Rosemount_444Ranges = AddOptionGroup(OptionGroupType.Checkbox, "444_Ranges", "Element", false);
+            Rosemount_444Ranges = AddOptionGroup(OptionGroupType.Radio, "444_Ranges", "Element", false);
             Rosemount_444Ranges.AddOption("PT100", true, true);
 
-            Rosemount_248Ranges = AddOptionGroup(OptionGroupType.Checkbox, "248_Ranges", "Element", false);
+            Rosemount_248Ranges = AddOptionGroup(OptionGroupType.Radio, "248_Ranges", "Element", false);
             Rosemount_248Ranges.AddOption("PT100", true, true);
             Rosemount_248Ranges.AddOption("PT200", false, true);
             Rosemount_248Ranges.AddOption("PT500", false, true);
             Rosemount_248Ranges.AddOption("PT1000", false, true);
 
-            Rosemount_648Ranges = AddOptionGroup(OptionGroupType.Checkbox, "648_Ranges", "Element", false);
+            Rosemount_648Ranges = AddOptionGroup(OptionGroupType.Radio, "648_Ranges", "Element", false);
             Rosemount_648Ranges.AddOption("PT100", true, true);
             Rosemount_648Ranges.AddOption("PT200", false, true);
             Rosemount_648Ranges.AddOption("PT500", false, true);
             Rosemount_648Ranges.AddOption("PT1000", false, true);
 
-            Thermo_TR32Ranges = AddOptionGroup(OptionGroupType.Checkbox, "TR32_Ranges", "Element", false);
+            Thermo_TR32Ranges = AddOptionGroup(OptionGroupType.Radio, "TR32_Ranges", "Element", false);
             Thermo_TR32Ranges.AddOption("PT100", true, true);
 
-            Pheonix_MCRRanges = AddOptionGroup(OptionGroupType.Checkbox, "MCR_Ranges", "Element", false);
+            Pheonix_MCRRanges = AddOptionGroup(OptionGroupType.Radio, "MCR_Ranges", "Element", false);
             Pheonix_MCRRanges.AddOption("PT100", true, true);
 
-            Yokogawa_YTA110Ranges = AddOptionGroup(OptionGroupType.Checkbox, "YTA110_Ranges", "Element", false);
+            Yokogawa_YTA110Ranges = AddOptionGroup(OptionGroupType.Radio, "YTA110_Ranges", "Element", false);
             Yokogawa_YTA110Ranges.AddOption("PT100", true, true);
             Yokogawa_YTA110Ranges.AddOption("PT200", false, true);
             Yokogawa_YTA110Ranges.AddOption("PT500", false, true);
 
-            Yokogawa_YTA310FieldRanges = AddOptionGroup(OptionGroupType.Checkbox, "YTA310Field_Ranges", "Element", false);
+            Yokogawa_YTA310FieldRanges = AddOptionGroup(OptionGroupType.Radio, "YTA310Field_Ranges", "Element", false);
             Yokogawa_YTA310FieldRanges.AddOption("PT100", true, true);
             Yokogawa_YTA310FieldRanges.AddOption("PT200", false, true);
             Yokogawa_YTA310FieldRanges.AddOption("PT500", false, true);
 
-            Yokogawa_YTA310HartRanges = AddOptionGroup(OptionGroupType.Checkbox, "YTA310Hart_Ranges", "Element", false);
+            Yokogawa_YTA310HartRanges = AddOptionGroup(OptionGroupType.Radio, "YTA310Hart_Ranges", "Element", false);
             Yokogawa_YTA310HartRanges.AddOption("PT100", true, true);
             Yokogawa_YTA310HartRanges.AddOption("PT200", false, true);
             Yokogawa_YTA310HartRanges.AddOption("PT500", false, true);
 
-            Yokogawa_YTA610Ranges = AddOptionGroup(OptionGroupType.Checkbox, "YTA610_Ranges", "Element", false);
+            Yokogawa_YTA610Ranges = AddOptionGroup(OptionGroupType.Radio, "YTA610_Ranges", "Element", false);
             Yokogawa_YTA610Ranges.AddOption("PT100", true, true);
             Yokogawa_YTA610Ranges.AddOption("PT200", false, true);
             Yokogawa_YTA610Ranges.AddOption("PT500", false, true);
 
             // This group shares its name with the YTA610 group. Lookups by this name therefore
             // return the first one.
-            Yokogawa_YTA710Ranges = AddOptionGroup(OptionGroupType.Checkbox, "YTA610_Ranges", "Element", false);
+            Yokogawa_YTA710Ranges = AddOptionGroup(OptionGroupType.Radio, "YTA610_Ranges", "Element", false);
             Yokogawa_YTA710Ranges.AddOption("PT100", true, true);
             Yokogawa_YTA710Ranges.AddOption("PT200", false, true);
             Yokogawa_YTA710Ranges.AddOption("PT500", false, true);
 
-            ABB_TTH300Ranges = AddOptionGroup(OptionGroupType.Checkbox, "TTH300_Ranges", "Element", false);
+            ABB_TTH300Ranges = AddOptionGroup(OptionGroupType.Radio, "TTH300_Ranges", "Element", false);
             ABB_TTH300Ranges.AddOption("PT100", true, true);
             ABB_TTH300Ranges.AddOption("PT200", false, true);
             ABB_TTH300Ranges.AddOption("PT500", false, true);
             ABB_TTH300Ranges.AddOption("PT1000", false, true);
 
-            ABB_TR11Ranges = AddOptionGroup(OptionGroupType.Checkbox, "TR11_Ranges", "Element", false);
+            ABB_TR11Ranges = AddOptionGroup(OptionGroupType.Radio, "TR11_Ranges", "Element", false);
             ABB_TR11Ranges.AddOption("PT100", true, true);
 
-            ABB_TS11Ranges = AddOptionGroup(OptionGroupType.Checkbox, "TS11_Ranges", "Element", false);
+            ABB_TS11Ranges = AddOptionGroup(OptionGroupType.Radio, "TS11_Ranges", "Element", false);
             ABB_TS11Ranges.AddOption("PT100", true, true);
 
-            ABB_2010TCRanges = AddOptionGroup(OptionGroupType.Checkbox, "2010TC_Ranges", "Element", false);
+            ABB_2010TCRanges = AddOptionGroup(OptionGroupType.Radio, "2010TC_Ranges", "Element", false);
             ABB_2010TCRanges.AddOption("PT100", true, true);
 
-            Honeywell_STT250Ranges = AddOptionGroup(OptionGroupType.Checkbox, "STT250", "Element", false);
+            Honeywell_STT250Ranges = AddOptionGroup(OptionGroupType.Radio, "STT250", "Element", false);
             Honeywell_STT250Ranges.AddOption("PT100", true, true);
             Honeywell_STT250Ranges.AddOption("PT200", false, true);
 
-            Sandelius_PR5333Ranges = AddOptionGroup(OptionGroupType.Checkbox, "PR5333_Ranges", "Element", false);
+            Sandelius_PR5333Ranges = AddOptionGroup(OptionGroupType.Radio, "PR5333_Ranges", "Element", false);
             Sandelius_PR5333Ranges.AddOption("PT100", true, true);
 
-            Sandelius_PR5333ARanges = AddOptionGroup(OptionGroupType.Checkbox, "PR5333A_Ranges", "Element", false);
+            Sandelius_PR5333ARanges = AddOptionGroup(OptionGroupType.Radio, "PR5333A_Ranges", "Element", false);
             Sandelius_PR5333ARanges.AddOption("PT100", true, true);
 
-            Fuji_FRCRanges = AddOptionGroup(OptionGroupType.Checkbox, "FRC_Ranges", "Element", false);
+            Fuji_FRCRanges = AddOptionGroup(OptionGroupType.Radio, "FRC_Ranges", "Element", false);
             Fuji_FRCRanges.AddOption("PT100", true, true);
 
-            SolartronISA_SST3010TRanges = AddOptionGroup(OptionGroupType.Checkbox, "SST3010T_Ranges", "Element", false);
+            SolartronISA_SST3010TRanges = AddOptionGroup(OptionGroupType.Radio, "SST3010T_Ranges", "Element", false);
             SolartronISA_SST3010TRanges.AddOption("PT100", true, true);
 
-            EndressHauser_TMT162RRanges = AddOptionGroup(OptionGroupType.Checkbox, "TMT162R_Ranges", "Element", false);
+            EndressHauser_TMT162RRanges = AddOptionGroup(OptionGroupType.Radio, "TMT162R_Ranges", "Element", false);
             EndressHauser_TMT162RRanges.AddOption("PT100", true, true);
         }
 

@@ -164,24 +164,24 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "CompUnc", "Composition Uncertainty", true);
+            var optionGroup = AddOptionGroup(OptionGroupType.Radio, "CompUnc", "Composition Uncertainty", true);
             // CompUnc is a radio group, so exactly one of ASTM, NORSOK or Custom is selected. ASTM
             // is the default.
             astmOption = optionGroup.AddOption("Default", true, true, "ASTM D1945");
             norsokOption = optionGroup.AddOption("Norsok", false, true, "NORSOK I-106");
             customOption = optionGroup.AddOption("Custom", false, true);
-            optionGroup = AddOptionGroup(OptionGroupType.CheckBoxList, "LinOptions", "Linearity check data", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Boolean, "LinOptions", "Linearity check data", false);
             optionGroup.AddOption("Lin", false, true, "Include");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "NorsokOptions", "NORSOK", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "NorsokOptions", "NORSOK", false);
             optionGroup.AddOption("Simple", true, true, "Simple method");
             optionGroup.AddOption("Detailed", false, true, "Detailed method");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "CalGasOptions", "Calibration gas uncertainty", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CalGasOptions", "Calibration gas uncertainty", false);
             optionGroup.AddOption("User", true, true, "User entered");
             optionGroup.AddOption("UncLmt", false, true, "Uncertainity limits");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "RepUncOptions", "Repeatability", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RepUncOptions", "Repeatability", false);
             optionGroup.AddOption("User", true, true, "User entered");
             optionGroup.AddOption("UncLmt", false, true, "Uncertainty limits");
 

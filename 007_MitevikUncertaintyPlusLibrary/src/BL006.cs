@@ -151,32 +151,32 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitOptionGroups()
         {
-            var optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "Calc", "Reference", true);
+            var optionGroup = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             aga8Option = optionGroup.AddOption("AGA", true, true, "AGA 8");
             astmOption = optionGroup.AddOption("ASTM", false, true, "ASTM D3588");
             iso6976Option = optionGroup.AddOption("ISO", false, true, "ISO 6976");
 
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "Std", "Standard", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "Std", "Standard", false);
             optionGroup.AddOption("85", false, true, "1985");
             optionGroup.AddOption("94", false, true, "1994");
             optionGroup.AddOption("2017", true, true, "2017");
 
             // The addto group is also activated by the 2017 standard, so it can apply to both C156
             // and C318.
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "addto", "Add neo-Pentane to", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "addto", "Add neo-Pentane to", false);
             optionGroup.AddOption("iPentane", true);
             optionGroup.AddOption("nPentane", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "calcmethod", "Calculation Method", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "calcmethod", "Calculation Method", false);
             optionGroup.AddOption("No Phase checks", false);
             optionGroup.AddOption("Two Phase check", true);
             optionGroup.AddOption("Liquid Phase check", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "Gas Analysis", "Gas Analysis", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "Gas Analysis", "Gas Analysis", false);
             optionGroup.AddNamedOption("NoExtendedAnalysis", "No Extended Analysis", true);
             optionGroup.AddNamedOption("ExtendedAnalysis", "Extended Analysis", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "TabYrOptnGp", "GPA 2145 physical constants reference table", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "TabYrOptnGp", "GPA 2145 physical constants reference table", false);
             optionGroup.AddNamedOption("1989Optn", "1989", true);
             optionGroup.AddNamedOption("2000Optn", "2000", false);
             optionGroup.AddNamedOption("2003Optn", "2003", false);
@@ -184,26 +184,26 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Each C111 year has its own reference-temperature group, and later years add more
             // pairs. ConfigureC111 reads only the group for the selected year.
-            c111StdGroup = optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "C111Std", "Standard", false);
+            c111StdGroup = optionGroup = AddOptionGroup(OptionGroupType.Radio, "C111Std", "Standard", false);
             c11183Std = optionGroup.AddOption("83", false, true, "1983");
             c11189Std = optionGroup.AddOption("89", false, true, "1989");
             c11195Std = optionGroup.AddOption("95", false, true, "1995");
             c11116Std = optionGroup.AddOption("16", true, true, "2016");
 
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
            
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
             optionGroup.AddNamedOption("25_20", "25/20", false, true);
             
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
@@ -212,7 +212,7 @@ namespace Mitevik.UncertaintyPlus.Library
             optionGroup.AddNamedOption("20_20", "20/20", false, true);
             optionGroup.AddNamedOption("25_15", "25/15", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.SingleChoiceRadioButton, "RefTemp16", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp16", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);

@@ -74,25 +74,25 @@ namespace Mitevik.UncertaintyPlus.Library
             // The options in each Single group are mutually exclusive. The else branches in
             // ConfigureSubCalc, ConfigureC111 and CalculateSensitivity rely on exactly one option
             // being set.
-            var gUncertOption = AddOptionGroup(OptionGroupType.Single, "Calc", "Reference", true);
+            var gUncertOption = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             gpaOption = gUncertOption.AddOption("GPA", true, description: "GPA 2172");
             astmOption = gUncertOption.AddOption("ASTM", false, description: "ASTM D3588");
             iso6976Option = gUncertOption.AddOption("ISO", false, description: "ISO 6976");
 
-            var gStandard = AddOptionGroup(OptionGroupType.Single, "GpaStd", "Standard", false);
+            var gStandard = AddOptionGroup(OptionGroupType.Radio, "GpaStd", "Standard", false);
             gStandard.AddOption("89", true, description: "1989");
             gStandard.AddOption("00", false, description: "2000");
             gStandard.AddOption("03", false, description: "2003");
             gStandard.AddOption("09", false, description: "2009");
             gStandard.AddOption("16", false, description: "2016");
 
-            var gPress = AddOptionGroup(OptionGroupType.Single, "RefPressure", "Base Pressure", false);
+            var gPress = AddOptionGroup(OptionGroupType.Radio, "RefPressure", "Base Pressure", false);
             gPress.AddOption("1465", true, description: "14.65 psi");
             gPress.AddOption("14696", false, description: "14.696 psi");
             gPress.AddOption("1473", false, description: "14.73 psi");
             gPress.AddOption("15025", false, description: "15.025 psi");
 
-            var gTabOption = AddOptionGroup(OptionGroupType.Single, "TabYrOptnGp", "GPA 2145 physical constants reference table", false);
+            var gTabOption = AddOptionGroup(OptionGroupType.Radio, "TabYrOptnGp", "GPA 2145 physical constants reference table", false);
             gTabOption.AddNamedOption("1989Optn", "1989", true);
             gTabOption.AddNamedOption("2000Optn", "2000", false);
             gTabOption.AddNamedOption("2003Optn", "2003", false);
@@ -100,7 +100,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Only the 2016 edition is selected by default, and it is the edition ConfigureC111
             // falls back to when none of the other three is set.
-            var gStdOptn111 = AddOptionGroup(OptionGroupType.Single, "C111Std", "Standard", false);
+            var gStdOptn111 = AddOptionGroup(OptionGroupType.Radio, "C111Std", "Standard", false);
             c11183Std = gStdOptn111.AddOption("83", false, description: "1983");
             c11189Std = gStdOptn111.AddOption("89", false, description: "1989");
             c11195Std = gStdOptn111.AddOption("95", false, description: "1995");
@@ -110,20 +110,20 @@ namespace Mitevik.UncertaintyPlus.Library
             // The reference-temperature groups differ per ISO edition because each edition offers
             // a different set of combustion/metering pairs. InitActivations shows only the group
             // that matches the chosen edition.
-            var gRef83 = AddOptionGroup(OptionGroupType.Single, "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
+            var gRef83 = AddOptionGroup(OptionGroupType.Radio, "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
             gRef83.AddNamedOption("25_0", "25/0", true);
             gRef83.AddNamedOption("15_0", "15/0");
             gRef83.AddNamedOption("0_0", "0/0");
             gRef83.AddNamedOption("15_15", "15/15");
 
-            var gRef89 = AddOptionGroup(OptionGroupType.Single, "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
+            var gRef89 = AddOptionGroup(OptionGroupType.Radio, "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
             gRef89.AddNamedOption("25_0", "25/0", true);
             gRef89.AddNamedOption("15_0", "15/0");
             gRef89.AddNamedOption("0_0", "0/0");
             gRef89.AddNamedOption("15_15", "15/15");
             gRef89.AddNamedOption("25_20", "25/20");
 
-            var gRef95 = AddOptionGroup(OptionGroupType.Single, "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
+            var gRef95 = AddOptionGroup(OptionGroupType.Radio, "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
             gRef95.AddNamedOption("25_0", "25/0", true);
             gRef95.AddNamedOption("15_0", "15/0");
             gRef95.AddNamedOption("0_0", "0/0");
@@ -132,7 +132,7 @@ namespace Mitevik.UncertaintyPlus.Library
             gRef95.AddNamedOption("20_20", "20/20");
             gRef95.AddNamedOption("25_15", "25/15");
 
-            var gRef16 = AddOptionGroup(OptionGroupType.Single, "RefTemp16", "Reference Temperature (Combustion/Metering)", false);
+            var gRef16 = AddOptionGroup(OptionGroupType.Radio, "RefTemp16", "Reference Temperature (Combustion/Metering)", false);
             gRef16.AddNamedOption("25_0", "25/0", true);
             gRef16.AddNamedOption("15_0", "15/0");
             gRef16.AddNamedOption("0_0", "0/0");

@@ -66,28 +66,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
         override protected void InitOptionGroups()
         {
-            OptionGroup optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "Calc", "Reference", true);
+            OptionGroup optionGroup = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             aga5Option = optionGroup.AddOption("AGA", false, true, "AGA 5");
             astmOption = optionGroup.AddOption("ASTM", false, true, "ASTM D3588");
             iso6976Option = optionGroup.AddOption("ISO", true, true, "ISO 6976");
             apiOption = optionGroup.AddOption("API", false, true, "API MPMS Ch 14.5/GPA 2172");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, CALORIFIC_VALUE, "Calorific value", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, CALORIFIC_VALUE, "Calorific value", false);
             optionGroup.AddOption("Vol", true, true, "Volume based");
             optionGroup.AddOption("Mass", false, true, "Mass based");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "HeatVal", "Heating Value Method", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "HeatVal", "Heating Value Method", false);
             optionGroup.AddOption("Mol", true, true, "Molar");
             optionGroup.AddOption("Vol", false, true, "Volumetric");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "StdTempOptnGp", "Standard temperature", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "StdTempOptnGp", "Standard temperature", false);
             optionGroup.AddNamedOption("0COptn", "0°C", true);
             optionGroup.AddNamedOption("15COptn", "15°C", false);
             optionGroup.AddNamedOption("20COptn", "20°C", false);
             optionGroup.AddNamedOption("25COptn", "25°C", false);
             optionGroup.AddNamedOption("60FOptn", "60°F", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "StdCondtnOptnGp", "Standard conditions", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "StdCondtnOptnGp", "Standard conditions", false);
             optionGroup.AddNamedOption("0C100Optn", "0°C, 100kPa", true);
             optionGroup.AddNamedOption("15C101325Optn", "15°C, 101.325kPa", false);
             optionGroup.AddNamedOption("20CO980665ptn", "20°C, 98.0665kPa", false);
@@ -98,32 +98,32 @@ namespace Mitevik.UncertaintyPlus.Library
             optionGroup.AddNamedOption("60F1473Optn", "60°F, 14.73psi", false);
             optionGroup.AddNamedOption("60F15025Optn", "60°F, 15.025psi", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "ASTMStd", "Standard", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "ASTMStd", "Standard", false);
             optionGroup.AddOption("89", true, true, "1989");
             optionGroup.AddOption("00", false, true, "2000");
             optionGroup.AddOption("03", false, true, "2003");
             optionGroup.AddOption("08", false, true, "2009");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "ISOStd", "Standard", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "ISOStd", "Standard", false);
             optionGroup.AddOption("83", false, true, "1983");
             optionGroup.AddOption("89", false, true, "1989");
             optionGroup.AddOption("95", false, true, "1995");
             optionGroup.AddOption("16", true, true, "2016");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "RefTemp83", "Reference Temperature", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp83", "Reference Temperature", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "RefTemp89", "Reference Temperature", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp89", "Reference Temperature", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
             optionGroup.AddNamedOption("25_20", "25/20", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "RefTemp95", "Reference Temperature", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp95", "Reference Temperature", false);
             optionGroup.AddNamedOption("25_0", "25/0", false, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
@@ -132,7 +132,7 @@ namespace Mitevik.UncertaintyPlus.Library
             optionGroup.AddNamedOption("20_20", "20/20", false, true);
             optionGroup.AddNamedOption("25_15", "25/15", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "RefTemp16", "Reference Temperature", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp16", "Reference Temperature", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
@@ -142,15 +142,15 @@ namespace Mitevik.UncertaintyPlus.Library
             optionGroup.AddNamedOption("25_15", "25/15", false, true);
             optionGroup.AddNamedOption("60_60", "60/60", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "IdealCVmassMethod", "Ideal Gas CV (Mass) Method", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "IdealCVmassMethod", "Ideal Gas CV (Mass) Method", false);
             optionGroup.AddNamedOption("Definitive", "Definitive (Table 3)", true);
             optionGroup.AddNamedOption("Alternative", "Alternative (Table 4)", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "IdealCVvolMethod", "Ideal Gas CV (Volumetric) Method", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "IdealCVvolMethod", "Ideal Gas CV (Volumetric) Method", false);
             optionGroup.AddNamedOption("Definitive", "Definitive (Table 3)", false, true);
             optionGroup.AddNamedOption("Alternative", "Alternative (Table 5)", true, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RECALCULATION, "BasePress", "Base Pressure", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "BasePress", "Base Pressure", false);
             optionGroup.AddOption("0", true, true, "14.696 psi");
             optionGroup.AddOption("1", false, true, "14.73 psi");
             optionGroup.AddOption("2", false, true, "14.7345 psi");

@@ -75,24 +75,24 @@ namespace Mitevik.UncertaintyPlus.Library
             base.InitOptionGroups();
 
             // Only one heating-value reference can be active. ISO 6976 is the default.
-            var group = this.AddOptionGroup(OptionGroupType.Reference, "B010_Calc", "Reference", true);
+            var group = this.AddOptionGroup(OptionGroupType.Radio, "B010_Calc", "Reference", true);
             this.b010_aga5Option = group.AddOption("AGA", false, true, "AGA 5");
             this.b010_astmOption = group.AddOption("ASTM", false, true, "ASTM D3588");
             this.b010_iso6976Option = group.AddOption("ISO", true, true, "ISO 6976");
             this.b010_apiOption = group.AddOption("API", false, true, "API MPMS Ch 14.5/GPA 2172");
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_HeatVal", "Heating Value Method", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_HeatVal", "Heating Value Method", false);
             group.AddOption("Mol", true, true, "Molar");
             group.AddOption("Vol", false, true, "Volumetric");
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_StdTempOptnGp", "Standard temperature", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_StdTempOptnGp", "Standard temperature", false);
             group.AddNamedOption("0COptn", "0°C", true);
             group.AddNamedOption("15COptn", "15°C", false);
             group.AddNamedOption("20COptn", "20°C", false);
             group.AddNamedOption("25COptn", "25°C", false);
             group.AddNamedOption("60FOptn", "60°F", false);
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_StdCondtnOptnGp", "Standard conditions", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_StdCondtnOptnGp", "Standard conditions", false);
             group.AddNamedOption("0C100Optn", "0°C, 100kPa", true);
             group.AddNamedOption("15C101325Optn", "15°C, 101.325kPa", false);
             group.AddNamedOption("20CO980665ptn", "20°C, 98.0665kPa", false);
@@ -103,32 +103,32 @@ namespace Mitevik.UncertaintyPlus.Library
             group.AddNamedOption("60F1473Optn", "60°F, 14.73psi", false);
             group.AddNamedOption("60F15025Optn", "60°F, 15.025psi", false);
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_ASTMStd", "Standard", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_ASTMStd", "Standard", false);
             group.AddOption("89", true, true, "1989");
             group.AddOption("00", false, true, "2000");
             group.AddOption("03", false, true, "2003");
             group.AddOption("08", false, true, "2009");
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_ISOStd", "Standard", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_ISOStd", "Standard", false);
             group.AddOption("83", false, true, "1983");
             group.AddOption("89", false, true, "1989");
             group.AddOption("95", false, true, "1995");
             group.AddOption("16", true, true, "2016");
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_RefTemp83", "Reference Temperature", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp83", "Reference Temperature", false);
             group.AddNamedOption("25_0", "25/0", true, true);
             group.AddNamedOption("15_0", "15/0", false, true);
             group.AddNamedOption("0_0", "0/0", false, true);
             group.AddNamedOption("15_15", "15/15", false, true);
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_RefTemp89", "Reference Temperature", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp89", "Reference Temperature", false);
             group.AddNamedOption("25_0", "25/0", true, true);
             group.AddNamedOption("15_0", "15/0", false, true);
             group.AddNamedOption("0_0", "0/0", false, true);
             group.AddNamedOption("15_15", "15/15", false, true);
             group.AddNamedOption("25_20", "25/20", false, true);
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_RefTemp95", "Reference Temperature", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp95", "Reference Temperature", false);
             group.AddNamedOption("25_0", "25/0", false, true);
             group.AddNamedOption("15_0", "15/0", false, true);
             group.AddNamedOption("0_0", "0/0", false, true);
@@ -137,7 +137,7 @@ namespace Mitevik.UncertaintyPlus.Library
             group.AddNamedOption("20_20", "20/20", false, true);
             group.AddNamedOption("25_15", "25/15", false, true);
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_RefTemp16", "Reference Temperature", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp16", "Reference Temperature", false);
             group.AddNamedOption("25_0", "25/0", false, true);
             group.AddNamedOption("15_0", "15/0", false, true);
             group.AddNamedOption("0_0", "0/0", false, true);
@@ -146,7 +146,7 @@ namespace Mitevik.UncertaintyPlus.Library
             group.AddNamedOption("20_20", "20/20", false, true);
             group.AddNamedOption("60_60", "60/60", false, true);
 
-            group = this.AddOptionGroup(OptionGroupType.Reference, "B010_BasePress", "Base Pressure", false);
+            group = this.AddOptionGroup(OptionGroupType.Radio, "B010_BasePress", "Base Pressure", false);
             group.AddOption("0", true, true, "14.696 psi");
             group.AddOption("1", false, true, "14.73 psi");
             group.AddOption("2", false, true, "14.7345 psi");

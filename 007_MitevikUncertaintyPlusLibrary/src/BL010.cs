@@ -98,24 +98,24 @@ namespace Mitevik.UncertaintyPlus.Library
             // Only one option in this group is expected to be true. ConfigureSubCalc,
             // GetHeatingValueFromSubCalc, CalculateSensitivity and B010_GetSubCalcId all test AGA,
             // then ASTM, then ISO, and treat anything else as the API method.
-            OptionGroup og = AddOptionGroup(OptionGroupType.NonValue, "B010_Calc", "Reference", true);
+            OptionGroup og = AddOptionGroup(OptionGroupType.Radio, "B010_Calc", "Reference", true);
             b010_aga5Option = og.AddOption("AGA", false, true, "AGA 5");
             b010_astmOption = og.AddOption("ASTM", false, true, "ASTM D3588");
             b010_iso6976Option = og.AddOption("ISO", true, true, "ISO 6976");
             b010_apiOption = og.AddOption("API", false, true, "API MPMS Ch 14.5/GPA 2172");
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_HeatVal", "Heating Value Method", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_HeatVal", "Heating Value Method", false);
             og.AddOption("Mol", true, true, "Molar");
             og.AddOption("Vol", false, true, "Volumetric");
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_StdTempOptnGp", "Standard temperature", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_StdTempOptnGp", "Standard temperature", false);
             og.AddNamedOption("0COptn", "0°C", true);
             og.AddNamedOption("15COptn", "15°C", false);
             og.AddNamedOption("20COptn", "20°C", false);
             og.AddNamedOption("25COptn", "25°C", false);
             og.AddNamedOption("60FOptn", "60°F", false);
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_StdCondtnOptnGp", "Standard conditions", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_StdCondtnOptnGp", "Standard conditions", false);
             og.AddNamedOption("0C100Optn", "0°C, 100kPa", true);
             og.AddNamedOption("15C101325Optn", "15°C, 101.325kPa", false);
             og.AddNamedOption("20CO980665ptn", "20°C, 98.0665kPa", false);
@@ -126,7 +126,7 @@ namespace Mitevik.UncertaintyPlus.Library
             og.AddNamedOption("60F1473Optn", "60°F, 14.73psi", false);
             og.AddNamedOption("60F15025Optn", "60°F, 15.025psi", false);
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_ASTMStd", "Standard", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_ASTMStd", "Standard", false);
             // The ids "89", "00", "03" and "08" are the keys ConfigureC263 tests. The label text
             // is only for display.
             og.AddOption("89", true, true, "1989");
@@ -134,7 +134,7 @@ namespace Mitevik.UncertaintyPlus.Library
             og.AddOption("03", false, true, "2003");
             og.AddOption("08", false, true, "2009");
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_ISOStd", "Standard", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_ISOStd", "Standard", false);
             og.AddOption("83", false, true, "1983");
             og.AddOption("89", false, true, "1989");
             og.AddOption("95", false, true, "1995");
@@ -142,20 +142,20 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Each ISO edition has its own reference-temperature group, and ConfigureC111 reads
             // only the group matching the selected edition.
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_RefTemp83", "Reference Temperature", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp83", "Reference Temperature", false);
             og.AddNamedOption("25_0", "25/0", true, true);
             og.AddNamedOption("15_0", "15/0", false, true);
             og.AddNamedOption("0_0", "0/0", false, true);
             og.AddNamedOption("15_15", "15/15", false, true);
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_RefTemp89", "Reference Temperature", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp89", "Reference Temperature", false);
             og.AddNamedOption("25_0", "25/0", true, true);
             og.AddNamedOption("15_0", "15/0", false, true);
             og.AddNamedOption("0_0", "0/0", false, true);
             og.AddNamedOption("15_15", "15/15", false, true);
             og.AddNamedOption("25_20", "25/20", false, true);
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_RefTemp95", "Reference Temperature", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp95", "Reference Temperature", false);
             og.AddNamedOption("25_0", "25/0", false, true);
             og.AddNamedOption("15_0", "15/0", false, true);
             og.AddNamedOption("0_0", "0/0", false, true);
@@ -164,7 +164,7 @@ namespace Mitevik.UncertaintyPlus.Library
             og.AddNamedOption("20_20", "20/20", false, true);
             og.AddNamedOption("25_15", "25/15", false, true);
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_RefTemp16", "Reference Temperature", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp16", "Reference Temperature", false);
             og.AddNamedOption("25_0", "25/0", true, true);
             og.AddNamedOption("15_0", "15/0", false, true);
             og.AddNamedOption("0_0", "0/0", false, true);
@@ -174,7 +174,7 @@ namespace Mitevik.UncertaintyPlus.Library
             og.AddNamedOption("25_15", "25/15", false, true);
             og.AddNamedOption("60_60", "60/60", false, true);
 
-            og = AddOptionGroup(OptionGroupType.NonValue, "B010_BasePress", "Base Pressure", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "B010_BasePress", "Base Pressure", false);
             // The ids "0", "1" and "2" are mapped in ConfigureC103 to that calculation's own
             // PressureBase options. Any id other than "0" or "1" falls to the last mapping.
             og.AddOption("0", true, true, "14.696 psi");

@@ -293,12 +293,12 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOptionGroups()
         {
             // Calculated is the default; User bypasses the whole budget in CalculateOutputs.
-            var uncertaintyGroup = AddOptionGroup(OptionGroupType.BoolUser, "Uncertainty", true);
+            var uncertaintyGroup = AddOptionGroup(OptionGroupType.Radio, "Uncertainty", true);
             uncertaintyGroup.AddOption("Calculated", true);
             uncertaintyGroup.AddOption("User", false, true, "User entered");
 
             // Manufacturer Options
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.BoolUser, "Manufacturer", true);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", true);
             SolartronOption = ManufacturerOptions.AddOption("Solartron", true);
             MicromotionOption = ManufacturerOptions.AddOption("Micromotion", false);
             SarasotaOption = ManufacturerOptions.AddOption("Sarasota", false);
@@ -309,7 +309,7 @@ namespace Mitevik.UncertaintyPlus.Library
             UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false);
 
             // Solartron Models Options
-            SolartronModels = AddOptionGroup(OptionGroupType.BoolUser, "SolartronModels", "Model", false);
+            SolartronModels = AddOptionGroup(OptionGroupType.Radio, "SolartronModels", "Model", false);
             Solartron_7835 =      SolartronModels.AddDataOption("7835", true, true, R7835);
             Solartron_7845 =      SolartronModels.AddDataOption("7845", false, true, R7845);
             Solartron_7812 =      SolartronModels.AddDataOption("7812", false, true, R7812);
@@ -320,7 +320,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Solartron_7811 =      SolartronModels.AddDataOption("7811", false, true, R7811);
 
             // Micromotion Models Options
-            MicromotionModels = AddOptionGroup(OptionGroupType.BoolUser, "MicromotionModels", "Model", false);
+            MicromotionModels = AddOptionGroup(OptionGroupType.Radio, "MicromotionModels", "Model", false);
             Micromotion_CMF2400 =   MicromotionModels.AddDataOption("CMF2400S", "CMF 2400S", true, true, RCMF2400S);
             Micromotion_CMF2700 =   MicromotionModels.AddDataOption("CMF2700MVD", "CMF 2700MVD", false, true, RCMF2700MVD);
             Micromotion_DSeriesExc = MicromotionModels.AddDataOption("DSexIFT9701", "D Series (exc IFT9701)", false, true, RDseriesExc);
@@ -330,61 +330,61 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_GDM =       MicromotionModels.AddDataOption("GDM", false, true, RGDM);
 
             // Sarasota Model Options
-            SarasotaModels = AddOptionGroup(OptionGroupType.BoolUser, "SarasotaModels", "Model", false);
+            SarasotaModels = AddOptionGroup(OptionGroupType.Radio, "SarasotaModels", "Model", false);
             Sarasota_FD910 =        SarasotaModels.AddDataOption("FD910", "FD910/950/960", true, true, RFD910);
             Sarasota_FD900 =        SarasotaModels.AddDataOption("FDIDPD", "FD/ID/PD 900", false, true, RFD900);
 
             // Endress + Hauser Model Options
-            EndressHauserModels = AddOptionGroup(OptionGroupType.BoolUser, "EHModels", "Model", false);
+            EndressHauserModels = AddOptionGroup(OptionGroupType.Radio, "EHModels", "Model", false);
             EndressHauser_PromassF = EndressHauserModels.AddDataOption("F", "Promass F", true, true, RPromassF);
             EndressHauser_PromassMEAH = EndressHauserModels.AddDataOption("MEAH", "Promass M/E/A/H", false, true, RPromassMEAH);
             EndressHauser_PromassI = EndressHauserModels.AddDataOption("I", "Promass I", false, true, RPromassI);
             EndressHauser_PromassS = EndressHauserModels.AddDataOption("S", "Promass S", false, true, RPromassS);
 
             // DensiTrak Model Options
-            DensiTrakModels =        AddOptionGroup(OptionGroupType.BoolUser, "DensiTrakModels", "Model", false);
+            DensiTrakModels =        AddOptionGroup(OptionGroupType.Radio, "DensiTrakModels", "Model", false);
             DensiTrak_D625 =         DensiTrakModels.AddDataOption("D625", true, true, RD625);
 
             // Krohne Model Options
-            KrohneModels =           AddOptionGroup(OptionGroupType.BoolUser, "KrohneModels", "Model", false);
+            KrohneModels =           AddOptionGroup(OptionGroupType.Radio, "KrohneModels", "Model", false);
             Krohne_Optimass2000 =    KrohneModels.AddDataOption("2000", "Optimass 2000", true, true, ROptimass2000);
             Krohne_Optimass6000 =    KrohneModels.AddDataOption("6000", "Optimass 6000", false, true, ROptimass6000);
             Krohne_Optimass7000 =    KrohneModels.AddDataOption("7000", "Optimass 7000", false, true, ROptimass7000);
 
             // Rheonik Model Options
-            RheonikModels =          AddOptionGroup(OptionGroupType.BoolUser, "RheonikModels", "Model", false);
+            RheonikModels =          AddOptionGroup(OptionGroupType.Radio, "RheonikModels", "Model", false);
             Rheonik_RHMStandard =    RheonikModels.AddDataOption("RHMS", "RHM (Standard)", true, true, RRHMStandard);
             Rheonik_RHMGoldLine =    RheonikModels.AddDataOption("RHMGL", "RHM (Gold Line)", false, true, RRHMGoldLine);
 
             // Range Options
             #region Solartron Ranges
-            Solartron_7835Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "7835_Ranges", "Range", false);
+            Solartron_7835Ranges =       AddOptionGroup(OptionGroupType.Radio, "7835_Ranges", "Range", false);
             Solartron_7835Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7845Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "7845_Ranges", "Range", false);
+            Solartron_7845Ranges =       AddOptionGroup(OptionGroupType.Radio, "7845_Ranges", "Range", false);
             Solartron_7845Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7812Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "7812_Ranges", "Range", false);
+            Solartron_7812Ranges =       AddOptionGroup(OptionGroupType.Radio, "7812_Ranges", "Range", false);
             Solartron_7812Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_78267828Ranges =   AddOptionGroup(OptionGroupType.BoolUser, "78267828_Ranges", "Range", false);
+            Solartron_78267828Ranges =   AddOptionGroup(OptionGroupType.Radio, "78267828_Ranges", "Range", false);
             Solartron_78267828Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7830Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "7830_Ranges", "Range", false);
+            Solartron_7830Ranges =       AddOptionGroup(OptionGroupType.Radio, "7830_Ranges", "Range", false);
             Solartron_7830Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7840Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "7840_Ranges", "Range", false);
+            Solartron_7840Ranges =       AddOptionGroup(OptionGroupType.Radio, "7840_Ranges", "Range", false);
             Solartron_7840Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7810Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "7810_Ranges", "Range", false);
+            Solartron_7810Ranges =       AddOptionGroup(OptionGroupType.Radio, "7810_Ranges", "Range", false);
             Solartron_7810Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7811Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "7811_Ranges", "Range", false);
+            Solartron_7811Ranges =       AddOptionGroup(OptionGroupType.Radio, "7811_Ranges", "Range", false);
             Solartron_7811Ranges.AddOption("0", true, true, "N/A");
             #endregion
 
             #region Micromotion Ranges
-            Micromotion_CMF2400Ranges =  AddOptionGroup(OptionGroupType.BoolUser, "CMF2400_Ranges", "Range", false);
+            Micromotion_CMF2400Ranges =  AddOptionGroup(OptionGroupType.Radio, "CMF2400_Ranges", "Range", false);
             Micromotion_CMF2400Ranges.AddOption("CMF010", true);
             Micromotion_CMF2400Ranges.AddOption("CMF025", false);
             Micromotion_CMF2400Ranges.AddOption("CMF050", false);
@@ -396,7 +396,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CMF2400Ranges.AddOption("CMFHC3", false);
             Micromotion_CMF2400Ranges.AddOption("CMFHC4", false);
 
-            Micromotion_CMF2700Ranges =  AddOptionGroup(OptionGroupType.BoolUser, "CMF2700_Ranges", "Range", false);
+            Micromotion_CMF2700Ranges =  AddOptionGroup(OptionGroupType.Radio, "CMF2700_Ranges", "Range", false);
             Micromotion_CMF2700Ranges.AddOption("CMF010", true);
             Micromotion_CMF2700Ranges.AddOption("CMF025", false);
             Micromotion_CMF2700Ranges.AddOption("CMF050", false);
@@ -408,7 +408,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CMF2700Ranges.AddOption("CMFHC3", false);
             Micromotion_CMF2700Ranges.AddOption("CMFHC4", false);
 
-            Micromotion_DSeriesExcRanges = AddOptionGroup(OptionGroupType.BoolUser, "DSeriesExc_Ranges", "Range", false);
+            Micromotion_DSeriesExcRanges = AddOptionGroup(OptionGroupType.Radio, "DSeriesExc_Ranges", "Range", false);
             Micromotion_DSeriesExcRanges.AddOption("D150T", true, true, "D150 Tefzel");
             Micromotion_DSeriesExcRanges.AddOption("D300", false);
             Micromotion_DSeriesExcRanges.AddOption("D300T", false, true, "D300 Tefzel");
@@ -420,7 +420,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_DSeriesExcRanges.AddOption("DT100", false);
             Micromotion_DSeriesExcRanges.AddOption("DT150", false);
 
-            Micromotion_DSeriesRanges =  AddOptionGroup(OptionGroupType.BoolUser, "DSeries_Ranges", "Range", false);
+            Micromotion_DSeriesRanges =  AddOptionGroup(OptionGroupType.Radio, "DSeries_Ranges", "Range", false);
             Micromotion_DSeriesRanges.AddOption("D150T", true, true, "D150 Tefzel");
             Micromotion_DSeriesRanges.AddOption("D300", false);
             Micromotion_DSeriesRanges.AddOption("D300T", false, true, "D300 Tefzel");
@@ -432,70 +432,70 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_DSeriesRanges.AddOption("DT100", false);
             Micromotion_DSeriesRanges.AddOption("DT150", false);
 
-            Micromotion_CDM100Ranges =   AddOptionGroup(OptionGroupType.BoolUser, "CDM100_Ranges", "Range", false);
+            Micromotion_CDM100Ranges =   AddOptionGroup(OptionGroupType.Radio, "CDM100_Ranges", "Range", false);
             Micromotion_CDM100Ranges.AddOption("CDM100P", true);
             Micromotion_CDM100Ranges.AddOption("CDM100M", false);
 
-            Micromotion_FDMRanges =      AddOptionGroup(OptionGroupType.BoolUser, "FDM_Ranges", "Range", false);
+            Micromotion_FDMRanges =      AddOptionGroup(OptionGroupType.Radio, "FDM_Ranges", "Range", false);
             Micromotion_FDMRanges.AddOption("Range1", true, true, "Range 1");
 
-            Micromotion_GDMRanges =      AddOptionGroup(OptionGroupType.BoolUser, "GDM_Ranges", "Range", false);
+            Micromotion_GDMRanges =      AddOptionGroup(OptionGroupType.Radio, "GDM_Ranges", "Range", false);
             Micromotion_GDMRanges.AddOption("Range1", true, true, "Range 1");
             #endregion
 
             #region Sarasota Ranges
-            Sarasota_FD910Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "FD910_Ranges", "Range", false);
+            Sarasota_FD910Ranges =       AddOptionGroup(OptionGroupType.Radio, "FD910_Ranges", "Range", false);
             Sarasota_FD910Ranges.AddOption("0", true, true, "N/A");
 
-            Sarasota_FD900Ranges =       AddOptionGroup(OptionGroupType.BoolUser, "FD900_Ranges", "Range", false);
+            Sarasota_FD900Ranges =       AddOptionGroup(OptionGroupType.Radio, "FD900_Ranges", "Range", false);
             Sarasota_FD900Ranges.AddOption("0", true, true, "N/A");
             #endregion
 
             #region Endress + Hauser Ranges
-            EndressHauser_PromassFRanges = AddOptionGroup(OptionGroupType.BoolUser, "PromassF_Ranges", "Range", false);
+            EndressHauser_PromassFRanges = AddOptionGroup(OptionGroupType.Radio, "PromassF_Ranges", "Range", false);
             EndressHauser_PromassFRanges.AddOption("Standard", true);
             EndressHauser_PromassFRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassFRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassMEAHRanges = AddOptionGroup(OptionGroupType.BoolUser, "PromassMEAH_Ranges", "Range", false);
+            EndressHauser_PromassMEAHRanges = AddOptionGroup(OptionGroupType.Radio, "PromassMEAH_Ranges", "Range", false);
             EndressHauser_PromassMEAHRanges.AddOption("Standard", true);
             EndressHauser_PromassMEAHRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassMEAHRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassIRanges = AddOptionGroup(OptionGroupType.BoolUser, "PromassI_Ranges", "Range", false);
+            EndressHauser_PromassIRanges = AddOptionGroup(OptionGroupType.Radio, "PromassI_Ranges", "Range", false);
             EndressHauser_PromassIRanges.AddOption("Standard", true);
             EndressHauser_PromassIRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassIRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassSRanges = AddOptionGroup(OptionGroupType.BoolUser, "PromassS_Ranges", "Range", false);
+            EndressHauser_PromassSRanges = AddOptionGroup(OptionGroupType.Radio, "PromassS_Ranges", "Range", false);
             EndressHauser_PromassSRanges.AddOption("Standard", true);
             EndressHauser_PromassSRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassSRanges.AddOption("Field", false, true, "Field dens cal");
             #endregion
 
             #region DensiTrak Ranges
-            DensiTrak_D625Ranges = AddOptionGroup(OptionGroupType.BoolUser, "D625_Ranges", "Range", false);
+            DensiTrak_D625Ranges = AddOptionGroup(OptionGroupType.Radio, "D625_Ranges", "Range", false);
             DensiTrak_D625Ranges.AddOption("0", true, true, "N/A");
             #endregion
 
             #region Krohne Ranges
-            Krohne_Optimass2000Ranges = AddOptionGroup(OptionGroupType.BoolUser, "Optimass2000_Ranges", "Range", false);
+            Krohne_Optimass2000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass2000_Ranges", "Range", false);
             Krohne_Optimass2000Ranges.AddOption("0", true, true, "Standard");
             // Both options here start selected. GetRangeIndex takes the first selected option, so
             // Standard is used while both are set.
             Krohne_Optimass2000Ranges.AddOption("Onsite", true, true, "On-site cal");
 
-            Krohne_Optimass6000Ranges = AddOptionGroup(OptionGroupType.BoolUser, "Optimass6000_Ranges", "Range", false);
+            Krohne_Optimass6000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass6000_Ranges", "Range", false);
             Krohne_Optimass6000Ranges.AddOption("Standard", true);
             Krohne_Optimass6000Ranges.AddOption("Onsite", false, true, "On-site cal");
 
-            Krohne_Optimass7000Ranges = AddOptionGroup(OptionGroupType.BoolUser, "Optimass7000_Ranges", "Range", false);
+            Krohne_Optimass7000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass7000_Ranges", "Range", false);
             Krohne_Optimass7000Ranges.AddOption("Standard", true);
             Krohne_Optimass7000Ranges.AddOption("Onsite", false, true, "On-site cal");
             #endregion
 
             #region Rheonik Ranges
-            Rheonik_RHMStandardRanges = AddOptionGroup(OptionGroupType.BoolUser, "RHMStandardRanges", "Range", false);
+            Rheonik_RHMStandardRanges = AddOptionGroup(OptionGroupType.Radio, "RHMStandardRanges", "Range", false);
             Rheonik_RHMStandardRanges.AddOption("RHM12", true);
             Rheonik_RHMStandardRanges.AddOption("RHM15", false);
             Rheonik_RHMStandardRanges.AddOption("RHM20", false);
@@ -506,7 +506,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Rheonik_RHMStandardRanges.AddOption("RHM100", false);
             Rheonik_RHMStandardRanges.AddOption("RHM160", false);
 
-            Rheonik_RHMGoldLineRanges = AddOptionGroup(OptionGroupType.BoolUser, "RHMGoldLineRanges", "Range", false);
+            Rheonik_RHMGoldLineRanges = AddOptionGroup(OptionGroupType.Radio, "RHMGoldLineRanges", "Range", false);
             Rheonik_RHMGoldLineRanges.AddOption("RHM12", true);
             Rheonik_RHMGoldLineRanges.AddOption("RHM15", false);
             Rheonik_RHMGoldLineRanges.AddOption("RHM20", false);
@@ -526,26 +526,26 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("Inputs", "Dens", "Density value", 800, true, new UTDensity(), DensityUnits.Kgperm3).Description = "The density at which the uncertainty is estimated";
             var Ucalref = AddInput("Inputs", "Inputs", "Ucalref", "Reference uncertainty", 0.01, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             Ucalref.Description = "The reference uncertainty in the calibration of the density transducer";
-            Ucalref.WarningSeverity = WarningSeverity.INFORMATION;
+            Ucalref.WarningSeverity = WarningSeverity.Information;
 
             var Ucaltol= AddInput("Inputs", "Inputs", "Ucaltol", "Calibration tolerance", 0.02, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)");
             Ucaltol.Description = "The tolerance/acceptance limit for the temperature element calibration";
-            Ucaltol.WarningSeverity = WarningSeverity.INFORMATION;
+            Ucaltol.WarningSeverity = WarningSeverity.Information;
 
             var drift = AddInput("Inputs", "Inputs", "Drift", "Drift", 0.02, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             drift.Description = "The interval between density transducer calibrations (based on calibrations not the manufacturer's specification)";
-            drift.WarningSeverity = WarningSeverity.INFORMATION;
+            drift.WarningSeverity = WarningSeverity.Information;
 
             AddInput("Inputs", "Tcal", "Calibration temperature", 20, false, new UTTemperature(), TemperatureUnits.Celcius).Description = "Temperature at transmitter calibration";
             AddInput("Inputs", "Pcal", "Calibration pressure", 1, false, new UTPressureU(), PressureUUnits.bar).Description = "Pressure at transmitter calibration";
 
             var Uinst = AddInput("Inputs", "Inputs", "Inst", "Installation effect", 0.02, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             Uinst.Description = "The additional uncertainty due to installation effects (vibration, insulation levels, etc)";
-            Uinst.WarningSeverity = WarningSeverity.INFORMATION;
+            Uinst.WarningSeverity = WarningSeverity.Information;
 
             var Usig = AddInput("Inputs", "Inputs", "Usig", "Signal conversion", 0.01, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             Usig.Description = "Frequency signal conversion";
-            Usig.WarningSeverity = WarningSeverity.INFORMATION;
+            Usig.WarningSeverity = WarningSeverity.Information;
 
             // Transmitter
             AddInput("Transmitter", "Acc", "Accuracy", 0.025, false, new UTFactor(), FactorUnits.PerCent);

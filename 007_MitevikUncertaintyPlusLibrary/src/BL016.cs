@@ -72,11 +72,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            OptionGroup flowRateType = AddOptionGroup(OptionGroupType.Exclusive, "FRT", "Flow rate");
+            OptionGroup flowRateType = AddOptionGroup(OptionGroupType.Radio, "FRT", "Flow rate");
             flowRateType.AddOption("Mass");
             flowRateType.AddOption("Volume", false);
 
-            OptionGroup calc = AddOptionGroup(OptionGroupType.Exclusive, "Calc", "Reference", true);
+            OptionGroup calc = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             calc.AddOption("API2004", true, true, "API MPMS Ch11.1(2004)");
             calc.AddOption("API1980", false, true, "API MPMS Ch11.1(1980)");
             calc.AddOption("Table24", false, true, "Table 24:1952/API MPMS Ch11.2.1");
@@ -87,11 +87,11 @@ namespace Mitevik.UncertaintyPlus.Library
             calc.AddOption("TP27", false, true, "GPA TP-27");
             calc.AddOption("User", false, true, "Manual");
 
-            OptionGroup densRef = AddOptionGroup(OptionGroupType.Exclusive, "DR_Unc", "Density Referral Uncertainty", true);
+            OptionGroup densRef = AddOptionGroup(OptionGroupType.Radio, "DR_Unc", "Density Referral Uncertainty", true);
             densRef.AddOption("API", true, true, "API MPMS Ch11.1");
             densRef.AddOption("Manual");
 
-            OptionGroup commGroup = AddOptionGroup(OptionGroupType.Exclusive, "ComGroup", "Commodity Group");
+            OptionGroup commGroup = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group");
             commGroup.AddOption("Crude", true, true, "Crude Oil");
             commGroup.AddOption("Fuel", false, true, "Fuel Oils");
             commGroup.AddOption("Jet", false, true, "Jet Fuels");
@@ -100,7 +100,7 @@ namespace Mitevik.UncertaintyPlus.Library
             commGroup.AddOption("Lube", false, true, "Lubricating Oil");
             commGroup.AddOption("User", false, true, "User entered");
 
-            OptionGroup prodGroup = AddOptionGroup(OptionGroupType.Exclusive, "ProductGroup", "Product Group");
+            OptionGroup prodGroup = AddOptionGroup(OptionGroupType.Radio, "ProductGroup", "Product Group");
             prodGroup.AddOption("CrudeOil", true, true, "Crude Oil");
             prodGroup.AddOption("GasolinesAndNapthenes", false, true, "Gasolines and Napthenes");
             prodGroup.AddOption("JetsAndNapthenes", false, true, "Jets and Napthenes");
@@ -109,28 +109,28 @@ namespace Mitevik.UncertaintyPlus.Library
             prodGroup.AddOption("LubricatingOil", false, true, "Lubricating Oil");
             prodGroup.AddOption("Other", false, true);
 
-            OptionGroup stdTemp = AddOptionGroup(OptionGroupType.Exclusive, "StdTemp", "Standard Temperature");
+            OptionGroup stdTemp = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature");
             stdTemp.AddOption("15", true, true, "15°C");
             stdTemp.AddOption("60", false, true, "60°F");
 
-            OptionGroup stdTemp2 = AddOptionGroup(OptionGroupType.Exclusive, "StdTemp2", "Standard Temperature");
+            OptionGroup stdTemp2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature");
             stdTemp2.AddOption("15", true, true, "15°C");
             stdTemp2.AddOption("20", false, true, "20°C");
             stdTemp2.AddOption("60", false, true, "60°F");
 
-            OptionGroup vapPress = AddOptionGroup(OptionGroupType.Exclusive, "VapPress", "Vapour Pressure");
+            OptionGroup vapPress = AddOptionGroup(OptionGroupType.Radio, "VapPress", "Vapour Pressure");
             vapPress.AddOption("VapPress", false, true, "Include"); //only the special case Include should be expecting the value to be input
             vapPress.AddOption("No", true, true, "Don't include");
 
-            OptionGroup vapPress2 = AddOptionGroup(OptionGroupType.Exclusive, "VapPress2", "Vapour Pressure");
+            OptionGroup vapPress2 = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure");
             vapPress2.AddOption("Include", true, true, "User entered");
             vapPress2.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            OptionGroup precision = AddOptionGroup(OptionGroupType.Exclusive, "Precision");
+            OptionGroup precision = AddOptionGroup(OptionGroupType.Radio, "Precision");
             precision.AddOption("Full");
             precision.AddOption("Rounding", false);
 
-            OptionGroup hideLineAndVCFTables = AddOptionGroup(OptionGroupType.Exclusive, "HideLineAndVCFTables", "Hide Line And VCF Tables");
+            OptionGroup hideLineAndVCFTables = AddOptionGroup(OptionGroupType.Radio, "HideLineAndVCFTables", "Hide Line And VCF Tables");
             hideLineAndVCFTables.AddOption("Yes", true, false);
             hideLineAndVCFTables.AddOption("No", false, false);
         }

@@ -54,7 +54,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Exactly one of these two options is meant to be on. BlockCalculations checks only
             // "Calculated" to choose a branch.
-            OptionGroup densityOptions = AddOptionGroup(OptionGroupType.CalculateUserInput,
+            OptionGroup densityOptions = AddOptionGroup(OptionGroupType.Radio,
                 "Density", true);
             densityOptions.AddOption("Calculated", true, true, "Calculated from MW");
             densityOptions.AddOption("User", false, true, "User Entered");

@@ -60,14 +60,14 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOptionGroups()
         {
             // Method options
-            OptionGroup methodOption = AddOptionGroup(OptionGroupType.RadioButton, "Method", "Calculation Method", true);
+            OptionGroup methodOption = AddOptionGroup(OptionGroupType.Radio, "Method", "Calculation Method", true);
             // Klosek-McKinley is the default method. Selecting COSTALD enables the two groups
             // below (see InitActivations).
             methodOption.AddOption("KM", true, true, "Klosek-McKinley");
             methodOption.AddOption("COSTALD", false);
 
             // COTSALD method options
-            OptionGroup COSTALDOption = AddOptionGroup(OptionGroupType.RadioButton, "COSTALDMethod",
+            OptionGroup COSTALDOption = AddOptionGroup(OptionGroupType.Radio, "COSTALDMethod",
                 "COSTALD method", false);
             // Exactly one option in this group must be selected. ConfigureC180 reads the Id of the
             // selected option without a null check.
@@ -75,7 +75,7 @@ namespace Mitevik.UncertaintyPlus.Library
             COSTALDOption.AddOption("Enhanced COSTALD", false);
 
             // Pressure correction options
-            OptionGroup PressureOption = AddOptionGroup(OptionGroupType.RadioButton, "PressureOption",
+            OptionGroup PressureOption = AddOptionGroup(OptionGroupType.Radio, "PressureOption",
                 "Pressure Correction", false);
             // "None" is the default. Pressure is only passed to c180 when "COSTALD-Tait" is
             // selected.

@@ -121,57 +121,57 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var optionGroup = AddOptionGroup(OptionGroupType.Default, "CalcStdDensity", "Reference (Standard Density)", true);
+            var optionGroup = AddOptionGroup(OptionGroupType.Radio, "CalcStdDensity", "Reference (Standard Density)", true);
             aga8Option = optionGroup.AddOption("AGA", true, true, "AGA 8");
             astmOption = optionGroup.AddOption("ASTM", false, true, "ASTM D3588");
             iso6976Option = optionGroup.AddOption("ISO", false, true, "ISO 6976");
 
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "Std", "Standard", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "Std", "Standard", false);
             optionGroup.AddOption("85", false, true, "1985");
             optionGroup.AddOption("94", false, true, "1994");
             optionGroup.AddOption("2017", true, true, "2017");
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "addto", "Add neo-Pentane to", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "addto", "Add neo-Pentane to", false);
             optionGroup.AddOption("iPentane", true);
             optionGroup.AddOption("nPentane", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "calcmethod", "Calculation Method", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "calcmethod", "Calculation Method", false);
             optionGroup.AddOption("No Phase checks", false);
             optionGroup.AddOption("Two Phase check", true);
             optionGroup.AddOption("Liquid Phase check", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "Gas Analysis", "Gas Analysis", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "Gas Analysis", "Gas Analysis", false);
             optionGroup.AddNamedOption("NoExtendedAnalysis", "No Extended Analysis", true);
             optionGroup.AddNamedOption("ExtendedAnalysis", "Extended Analysis", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "TabYrOptnGp", "GPA 2145 physical constants reference table", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "TabYrOptnGp", "GPA 2145 physical constants reference table", false);
             optionGroup.AddNamedOption("1989Optn", "1989", true);
             optionGroup.AddNamedOption("2000Optn", "2000", false);
             optionGroup.AddNamedOption("2003Optn", "2003", false);
             optionGroup.AddNamedOption("2009Optn", "2009", false);
 
             //c11----------------------------------------------------------
-            c111StdGroup = optionGroup = AddOptionGroup(OptionGroupType.Default, "C111Std", "Standard", false);
+            c111StdGroup = optionGroup = AddOptionGroup(OptionGroupType.Radio, "C111Std", "Standard", false);
             c11183Std = optionGroup.AddOption("83", false, true, "1983");
             c11189Std = optionGroup.AddOption("89", false, true, "1989");
             c11195Std = optionGroup.AddOption("95", false, true, "1995");
             c11116Std = optionGroup.AddOption("16", true, true, "2016");
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp83", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp89", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
             optionGroup.AddNamedOption("15_15", "15/15", false, true);
             optionGroup.AddNamedOption("25_20", "25/20", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp95", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
@@ -180,7 +180,7 @@ namespace Mitevik.UncertaintyPlus.Library
             optionGroup.AddNamedOption("20_20", "20/20", false, true);
             optionGroup.AddNamedOption("25_15", "25/15", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "RefTemp16", "Reference Temperature (Combustion/Metering)", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "RefTemp16", "Reference Temperature (Combustion/Metering)", false);
             optionGroup.AddNamedOption("25_0", "25/0", true, true);
             optionGroup.AddNamedOption("15_0", "15/0", false, true);
             optionGroup.AddNamedOption("0_0", "0/0", false, true);
@@ -192,13 +192,13 @@ namespace Mitevik.UncertaintyPlus.Library
             //----------------------------------------------------------
 
             // C180 - COSTALD
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "Method", "Calculation Method", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "Method", "Calculation Method", false);
             optionGroup.AddOption("KM", true, true, "Klosek-McKinley");
             optionGroup.AddOption("COSTALD", false);
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "COSTALDMethod", "COSTALD method", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "COSTALDMethod", "COSTALD method", false);
             optionGroup.AddOption("COSTALD", true);
             optionGroup.AddOption("Enhanced COSTALD", false);
-            optionGroup = AddOptionGroup(OptionGroupType.Default, "PressureOption", "Pressure Correction", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "PressureOption", "Pressure Correction", false);
             optionGroup.AddOption("None", true);
             optionGroup.AddOption("COSTALD-Tait", false);
         }

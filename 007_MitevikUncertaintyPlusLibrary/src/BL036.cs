@@ -64,11 +64,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            OptionGroup wcmOptions = AddOptionGroup(OptionGroupType.AlwaysOne, "WCM", "Water Cut Measured", true);
+            OptionGroup wcmOptions = AddOptionGroup(OptionGroupType.Radio, "WCM", "Water Cut Measured", true);
             wcmOptions.AddOption("Yes", true, true);
             wcmOptions.AddOption("No", false, true);
 
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.AlwaysOne, "Manufacturer", false);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", false);
             RoxarOption = ManufacturerOptions.AddOption("Roxar", true, true);
             WeatherfordOption = ManufacturerOptions.AddOption("Weatherford", false, true);
             HydrilOption = ManufacturerOptions.AddOption("Hydril", false, true);
@@ -77,19 +77,19 @@ namespace Mitevik.UncertaintyPlus.Library
 
             #region Models
 
-            RoxarModels = AddOptionGroup(OptionGroupType.AlwaysOne, "RoxarModels", "Model", false);
+            RoxarModels = AddOptionGroup(OptionGroupType.Radio, "RoxarModels", "Model", false);
             Roxar_LowCut = RoxarModels.AddDataOption("LowCut", true, true, M_LC);
             Roxar_HighCut = RoxarModels.AddDataOption("HighCut", false, true, M_HC);
             Roxar_TopCut = RoxarModels.AddDataOption("TopCut", false, true, M_TC);
             Roxar_FullCut = RoxarModels.AddDataOption("FullCut", false, true, M_FC);
 
-            WeatherfordModels = AddOptionGroup(OptionGroupType.AlwaysOne, "WeatherfordModels", "Model", false);
+            WeatherfordModels = AddOptionGroup(OptionGroupType.Radio, "WeatherfordModels", "Model", false);
             Weatherford_RedEye2G = WeatherfordModels.AddDataOption("RedEye", "Red-Eye 2G", true, true, M_RE2G);
 
-            HydrilModels = AddOptionGroup(OptionGroupType.AlwaysOne, "HydrilModels", "Model", false);
+            HydrilModels = AddOptionGroup(OptionGroupType.Radio, "HydrilModels", "Model", false);
             Hydril_4210 = HydrilModels.AddDataOption("4210", true, true, M_4210);
 
-            PhaseDynamicsModels = AddOptionGroup(OptionGroupType.AlwaysOne, "PhaseDynamicsModels", "Model", false);
+            PhaseDynamicsModels = AddOptionGroup(OptionGroupType.Radio, "PhaseDynamicsModels", "Model", false);
             PhaseDynamics_WaterCutAnalyzer = PhaseDynamicsModels.AddDataOption("WaterCut", "Water-Cut Analyzer", true,
                 true, M_WCA);
 
@@ -97,32 +97,32 @@ namespace Mitevik.UncertaintyPlus.Library
 
             #region Ranges
 
-            Roxar_LowCutRanges = AddOptionGroup(OptionGroupType.AlwaysOne, "LowCut_Ranges", "Method", false);
+            Roxar_LowCutRanges = AddOptionGroup(OptionGroupType.Radio, "LowCut_Ranges", "Method", false);
             Roxar_LowCutRanges.AddOption("Uncal", true, true, "Uncalibrated");
             Roxar_LowCutRanges.AddOption("Inline", false, true, "In-line calibration");
 
-            Roxar_HighCutRanges = AddOptionGroup(OptionGroupType.AlwaysOne, "HighCut_Ranges", "Method", false);
+            Roxar_HighCutRanges = AddOptionGroup(OptionGroupType.Radio, "HighCut_Ranges", "Method", false);
             Roxar_HighCutRanges.AddOption("Uncal", true, true, "Uncalibrated");
             Roxar_HighCutRanges.AddOption("Inline", false, true, "In-line calibration");
 
-            Roxar_TopCutRanges = AddOptionGroup(OptionGroupType.AlwaysOne, "TopCut_Ranges", "Method", false);
+            Roxar_TopCutRanges = AddOptionGroup(OptionGroupType.Radio, "TopCut_Ranges", "Method", false);
             Roxar_TopCutRanges.AddOption("Uncal", true, true, "Uncalibrated");
             Roxar_TopCutRanges.AddOption("Inline", false, true, "In-line calibration");
             Roxar_TopCutRanges.AddOption("Density", false, true);
 
-            Roxar_FullCutRanges = AddOptionGroup(OptionGroupType.AlwaysOne, "FullCut_Ranges", "Method", false);
+            Roxar_FullCutRanges = AddOptionGroup(OptionGroupType.Radio, "FullCut_Ranges", "Method", false);
             Roxar_FullCutRanges.AddOption("Inline", true, true, "In-line calibration");
 
-            Weatherford_RedEye2GRanges = AddOptionGroup(OptionGroupType.AlwaysOne, "RedEye_Ranges", "Method", false);
+            Weatherford_RedEye2GRanges = AddOptionGroup(OptionGroupType.Radio, "RedEye_Ranges", "Method", false);
             Weatherford_RedEye2GRanges.AddOption("0", true, true, "N/A");
 
-            Hydril_4210Ranges = AddOptionGroup(OptionGroupType.AlwaysOne, "4210_Ranges", "Method", false);
+            Hydril_4210Ranges = AddOptionGroup(OptionGroupType.Radio, "4210_Ranges", "Method", false);
             Hydril_4210Ranges.AddOption("1", true, true, "0-1%");
             Hydril_4210Ranges.AddOption("3", false, true, "0-3%");
             Hydril_4210Ranges.AddOption("10", false, true, "0-10%");
             Hydril_4210Ranges.AddOption("25", false, true, "0-25%");
 
-            PhaseDynamics_WaterCutAnalyzerRanges = AddOptionGroup(OptionGroupType.AlwaysOne, "WaterCut_Ranges", "Method", false);
+            PhaseDynamics_WaterCutAnalyzerRanges = AddOptionGroup(OptionGroupType.Radio, "WaterCut_Ranges", "Method", false);
             PhaseDynamics_WaterCutAnalyzerRanges.AddOption("Low4", true, true, "Low Range 0-4%");
             PhaseDynamics_WaterCutAnalyzerRanges.AddOption("Low10", false, true, "Low Range 0-10%");
             PhaseDynamics_WaterCutAnalyzerRanges.AddOption("Low20", false, true, "Low Range 0-20%");

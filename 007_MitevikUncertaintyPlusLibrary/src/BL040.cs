@@ -60,11 +60,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
 		protected override void InitOptionGroups()
 		{
-			OptionGroup sm = AddOptionGroup(OptionGroupType.Dropdown, "SM", "Sampling Method", true);
+			OptionGroup sm = AddOptionGroup(OptionGroupType.Radio, "SM", "Sampling Method", true);
 			sm.AddOption("ISO3171", true, true, "ISO 3171 automatic");
 			sm.AddOption("Manual", false, true);
 
-			OptionGroup am = AddOptionGroup(OptionGroupType.Dropdown, "AM", "Analysis Method", true);
+			OptionGroup am = AddOptionGroup(OptionGroupType.Radio, "AM", "Analysis Method", true);
 			am.AddOption("IP", true, true, "IP 386 (Karl Fischer)");
 			am.AddOption("ASTM", false, true, "ASTM 4007 (centrifuge)");
 			am.AddOption("User", false, true, "User entered");

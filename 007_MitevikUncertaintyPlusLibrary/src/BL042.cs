@@ -37,11 +37,11 @@ namespace Mitevik.UncertaintyPlus.Library
 		 }
 		 protected override void InitOptionGroups()
 		 {
-			 OptionGroup og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.LIST, "Calc", "Calculation", true);
+			 OptionGroup og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "Calc", "Calculation", true);
 			 og.AddOption("API2004", true, true, "API MPMS Ch11.1(2004)");
 			 og.AddOption("API1980", false, true, "API MPMS Ch11.1(1980)");
 
-			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.LIST, "ComGroup", "Commodity Group", false);
+			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "ComGroup", "Commodity Group", false);
 			 og.AddOption("Crude", true, true, "Crude Oil");
 			 og.AddOption("Fuel", false, true, "Fuel Oils");
 			 og.AddOption("Jet", false, true, "Jet Fuels");
@@ -50,12 +50,12 @@ namespace Mitevik.UncertaintyPlus.Library
 			 og.AddOption("Lube", false, true, "Lubricating Oil");
 			 og.AddOption("User", false, true, "User Entered alpha60");
 
-			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.LIST, "StdTemp", "Standard Temperature", false);
+			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
 			 og.AddOption("15", true, true, "15°C");
 			 og.AddOption("20", true, true, "20°C");
 			 og.AddOption("60", false, true, "60°F");
 
-			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.LIST, "ProductGroup", "Product Group", false);
+			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "ProductGroup", "Product Group", false);
 			 og.AddOption("CrudeOil", true, true, "Crude Oil");
 			 og.AddOption("GasolinesAndNapthenes", false, true, "Gasolines and Napthenes");
 			 og.AddOption("JetsAndNapthenes", false, true, "Jets Fuel Napthenes");
@@ -64,11 +64,11 @@ namespace Mitevik.UncertaintyPlus.Library
 			 og.AddOption("LubricatingOil", false, true, "Lubricating Oil");
 			 og.AddOption("Other", false, true);
 
-			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.LIST, "StdTemp2", "Standard Temperature", false);
+			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "StdTemp2", "Standard Temperature", false);
 			 og.AddOption("15", true, true, "15°C");
 			 og.AddOption("60", false, true, "60°F");
 
-			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.LIST, "Precision", false);
+			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "Precision", false);
 			 og.AddOption("Full", true, true);
 			 og.AddOption("Rounding", false, true);
 		 }

@@ -521,21 +521,21 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOptionGroups()
         {
 
-            OptionGroup CALVAL = AddOptionGroup(OptionGroupType.List_Radio, "CalVal", "Calorific value", true);
+            OptionGroup CALVAL = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", true);
             CALVAL.AddOption("Vol", true, true, "Volume based");
             CALVAL.AddOption("Mass", false, true, "Mass based");
 
-            Option calDate = (Option)(AddOptionGroup(OptionGroupType.CheckBox, "MeterCal", "Meter Calibration", true).AddOption("CalDate", false, true, "Include calibration date"));
+            Option calDate = (Option)(AddOptionGroup(OptionGroupType.Boolean, "MeterCal", "Meter Calibration", true).AddOption("CalDate", false, true, "Include calibration date"));
             calDate.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(MeterCalibration_propertyChanged);
 
 
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.List_Radio, "Manufacturer", true);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", true);
             MicromotionOption = ManufacturerOptions.AddOption("Micromotion", true);
             EndressHauserOption = ManufacturerOptions.AddOption("EH", false, true, "Endress + Hauser");
             KrohneOption = ManufacturerOptions.AddOption("Krohne", false);
             YokogawaOption = ManufacturerOptions.AddOption("Yokogawa", false);
 
-            MicromotionModels = AddOptionGroup(OptionGroupType.List_Radio, "MicroMotionModels", "Model");
+            MicromotionModels = AddOptionGroup(OptionGroupType.Radio, "MicroMotionModels", "Model");
             Micromotion_EliteCMF = MicromotionModels.AddDataOption("EliteCMF", "Elite CMF", true, true, M_Elite_CMF);
             Micromotion_CMFS = MicromotionModels.AddDataOption("EliteCMFS", "Elite CMFS", false, true, M_Elite_CMFS);
             Micromotion_RFTTx = MicromotionModels.AddDataOption("EliteRFTTx", "Elite RFT Tx", false, true, M_Elite_RFT);
@@ -548,7 +548,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_RSeriesMVD = MicromotionModels.AddDataOption("RMVD", "R Series (MVD)", false, true, M_R_MVD);
             Micromotion_RSeriesS = MicromotionModels.AddDataOption("RS", "R Series (Standard)", false, true, M_R_Std);
 
-            EndressHauserModels = AddOptionGroup(OptionGroupType.List_Radio, "EndressHauserModels", "Model");
+            EndressHauserModels = AddOptionGroup(OptionGroupType.Radio, "EndressHauserModels", "Model");
             EndressHauser_Promass40E = EndressHauserModels.AddDataOption("40E", "Promass 40E", true, true, M_40E);
             EndressHauser_Promass80E = EndressHauserModels.AddDataOption("80E", "Promass 80/83E", false, true, M_80E);
             EndressHauser_Promass80F = EndressHauserModels.AddDataOption("80F", "Promass 80/83/84F", false, true, M_80F);
@@ -560,7 +560,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_PromassF200 = EndressHauserModels.AddDataOption("F200", "Promass F200", false, true, M_80M_F200);
             EndressHauser_PromassF300 = EndressHauserModels.AddDataOption("F300", "Promass F300", false, true, M_80M_F300);
 
-            KrohneModels = AddOptionGroup(OptionGroupType.List_Radio, "KrohneModels", "Model");
+            KrohneModels = AddOptionGroup(OptionGroupType.Radio, "KrohneModels", "Model");
             Krohne_Optimass1000 = KrohneModels.AddDataOption("10", "Optimass 1000", true, true, M_1000);
             Krohne_Optimass2000 = KrohneModels.AddDataOption("20", "Optimass 2000", false, true, M_2000);
             Krohne_Optimass3000 = KrohneModels.AddDataOption("30", "Optimass 3000", false, true, M_3000);
@@ -568,11 +568,11 @@ namespace Mitevik.UncertaintyPlus.Library
             Krohne_Optimass7000Tit = KrohneModels.AddDataOption("70Tit", "Optimass 7000 Titanium", false, true, M_7000T);
             Krohne_Optimass7000SS = KrohneModels.AddDataOption("70SS", "Optimass 7000 SS/Hastelloy/Tantalum", false, true, M_7000SHT);
 
-            YokogawaModels = AddOptionGroup(OptionGroupType.List_Radio, "YokogawaModels", "Model");
+            YokogawaModels = AddOptionGroup(OptionGroupType.Radio, "YokogawaModels", "Model");
             Yokogawa_RotamassSteel = YokogawaModels.AddDataOption("Steel", "RotaMass 3 Steel", true, true, M_RM3S);
             Yokogawa_RotamassHastelloy = YokogawaModels.AddDataOption("Haste", "RotaMass 3 Hastelloy", false, true, M_RM3H);
 
-            Micromotion_EliteCMFRanges = AddOptionGroup(OptionGroupType.List_Radio, "CMF_Ranges", "Size");
+            Micromotion_EliteCMFRanges = AddOptionGroup(OptionGroupType.Radio, "CMF_Ranges", "Size");
             Micromotion_EliteCMFRanges.AddOption("CMF010MLH", true, true, "CMF010M,L,H");
             Micromotion_EliteCMFRanges.AddOption("CMF010P");
             Micromotion_EliteCMFRanges.AddOption("CMF025");
@@ -587,7 +587,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_EliteCMFRanges.AddOption("CMFHC3");
             Micromotion_EliteCMFRanges.AddOption("CMFHC4");
 
-            Micromotion_CMFSRanges = AddOptionGroup(OptionGroupType.List_Radio, "CMFS_Ranges", "Size");
+            Micromotion_CMFSRanges = AddOptionGroup(OptionGroupType.Radio, "CMFS_Ranges", "Size");
             Micromotion_CMFSRanges.AddOption("CMFS007M", true);
             Micromotion_CMFSRanges.AddOption("CMFS010M");
             Micromotion_CMFSRanges.AddOption("CMFS010HP", false, true, "CMFS010H,P");
@@ -604,7 +604,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CMFSRanges.AddOption("CMFS150M");
             Micromotion_CMFSRanges.AddOption("CMFS150HP", false, true, "CMFS150H,P");
 
-            Micromotion_RFTTxRanges = AddOptionGroup(OptionGroupType.List_Radio, "RFTTx_Ranges", "Size");
+            Micromotion_RFTTxRanges = AddOptionGroup(OptionGroupType.Radio, "RFTTx_Ranges", "Size");
             Micromotion_RFTTxRanges.AddOption("CMF010", true);
             Micromotion_RFTTxRanges.AddOption("CMF010P");
             Micromotion_RFTTxRanges.AddOption("CMF025");
@@ -614,7 +614,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_RFTTxRanges.AddOption("CMF300");
             Micromotion_RFTTxRanges.AddOption("CMF400");
 
-            Micromotion_DSeriesMVDRanges = AddOptionGroup(OptionGroupType.List_Radio, "DSeriesMVD_Ranges", "Size");
+            Micromotion_DSeriesMVDRanges = AddOptionGroup(OptionGroupType.Radio, "DSeriesMVD_Ranges", "Size");
             Micromotion_DSeriesMVDRanges.AddOption("D150T", true, true, "D150 Tefzel");
             Micromotion_DSeriesMVDRanges.AddOption("D600");
             Micromotion_DSeriesMVDRanges.AddOption("DH100");
@@ -623,7 +623,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_DSeriesMVDRanges.AddOption("DT100");
             Micromotion_DSeriesMVDRanges.AddOption("DT150");
 
-            Micromotion_DSeriesSRanges = AddOptionGroup(OptionGroupType.List_Radio, "DSeriesS_Ranges", "Size");
+            Micromotion_DSeriesSRanges = AddOptionGroup(OptionGroupType.Radio, "DSeriesS_Ranges", "Size");
             Micromotion_DSeriesSRanges.AddOption("D150T", true, true, "D150 Tefzel");
             Micromotion_DSeriesSRanges.AddOption("D600");
             Micromotion_DSeriesSRanges.AddOption("DH100");
@@ -632,42 +632,42 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_DSeriesSRanges.AddOption("DT100");
             Micromotion_DSeriesSRanges.AddOption("DT150");
 
-            Micromotion_DLSeriesMVDRanges = AddOptionGroup(OptionGroupType.List_Radio, "DLSeriesMVD_Ranges", "Size");
+            Micromotion_DLSeriesMVDRanges = AddOptionGroup(OptionGroupType.Radio, "DLSeriesMVD_Ranges", "Size");
             Micromotion_DLSeriesMVDRanges.AddOption("DL065S", true);
             Micromotion_DLSeriesMVDRanges.AddOption("DL100S");
             Micromotion_DLSeriesMVDRanges.AddOption("DL200S");
 
-            Micromotion_DLSeriesSRanges = AddOptionGroup(OptionGroupType.List_Radio, "DLSeriesS_Ranges", "Size");
+            Micromotion_DLSeriesSRanges = AddOptionGroup(OptionGroupType.Radio, "DLSeriesS_Ranges", "Size");
             Micromotion_DLSeriesSRanges.AddOption("DL065S", true);
             Micromotion_DLSeriesSRanges.AddOption("DL100S");
             Micromotion_DLSeriesSRanges.AddOption("DL200S");
 
-            Micromotion_FSeriesMVDRanges = AddOptionGroup(OptionGroupType.List_Radio, "FSeriesMVD_Ranges", "Size");
+            Micromotion_FSeriesMVDRanges = AddOptionGroup(OptionGroupType.Radio, "FSeriesMVD_Ranges", "Size");
             Micromotion_FSeriesMVDRanges.AddOption("F025", true);
             Micromotion_FSeriesMVDRanges.AddOption("F050");
             Micromotion_FSeriesMVDRanges.AddOption("F100");
             Micromotion_FSeriesMVDRanges.AddOption("F200");
             Micromotion_FSeriesMVDRanges.AddOption("F300");
 
-            Micromotion_FSeriesSRanges = AddOptionGroup(OptionGroupType.List_Radio, "FSeriesS_Ranges", "Size");
+            Micromotion_FSeriesSRanges = AddOptionGroup(OptionGroupType.Radio, "FSeriesS_Ranges", "Size");
             Micromotion_FSeriesSRanges.AddOption("F025", true);
             Micromotion_FSeriesSRanges.AddOption("F050");
             Micromotion_FSeriesSRanges.AddOption("F100");
             Micromotion_FSeriesSRanges.AddOption("F200");
 
-            Micromotion_RSeriesMVDRanges = AddOptionGroup(OptionGroupType.List_Radio, "RSeriesMVD_Ranges", "Size");
+            Micromotion_RSeriesMVDRanges = AddOptionGroup(OptionGroupType.Radio, "RSeriesMVD_Ranges", "Size");
             Micromotion_RSeriesMVDRanges.AddOption("R025", true, true, "R025S/R025P");
             Micromotion_RSeriesMVDRanges.AddOption("R050S");
             Micromotion_RSeriesMVDRanges.AddOption("R100S");
             Micromotion_RSeriesMVDRanges.AddOption("R200S");
 
-            Micromotion_RSeriesSRanges = AddOptionGroup(OptionGroupType.List_Radio, "RSeriesS_Ranges", "Size");
+            Micromotion_RSeriesSRanges = AddOptionGroup(OptionGroupType.Radio, "RSeriesS_Ranges", "Size");
             Micromotion_RSeriesSRanges.AddOption("R025", true, true, "R025S/R025P");
             Micromotion_RSeriesSRanges.AddOption("R050S");
             Micromotion_RSeriesSRanges.AddOption("R100S");
             Micromotion_RSeriesSRanges.AddOption("R200S");
 
-            EndressHauser_Promass40ERanges = AddOptionGroup(OptionGroupType.List_Radio, "40E_Ranges", "Size");
+            EndressHauser_Promass40ERanges = AddOptionGroup(OptionGroupType.Radio, "40E_Ranges", "Size");
             EndressHauser_Promass40ERanges.AddOption("DN8", true);
             EndressHauser_Promass40ERanges.AddOption("DN15");
             EndressHauser_Promass40ERanges.AddOption("DN25");
@@ -675,7 +675,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass40ERanges.AddOption("DN50");
             EndressHauser_Promass40ERanges.AddOption("DN80");
 
-            EndressHauser_Promass80ERanges = AddOptionGroup(OptionGroupType.List_Radio, "80E_Ranges", "Size");
+            EndressHauser_Promass80ERanges = AddOptionGroup(OptionGroupType.Radio, "80E_Ranges", "Size");
             EndressHauser_Promass80ERanges.AddOption("DN8", true);
             EndressHauser_Promass80ERanges.AddOption("DN15");
             EndressHauser_Promass80ERanges.AddOption("DN25");
@@ -683,7 +683,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80ERanges.AddOption("DN50");
             EndressHauser_Promass80ERanges.AddOption("DN80");
 
-            EndressHauser_Promass80FRanges = AddOptionGroup(OptionGroupType.List_Radio, "80F_Ranges", "Size");
+            EndressHauser_Promass80FRanges = AddOptionGroup(OptionGroupType.Radio, "80F_Ranges", "Size");
             EndressHauser_Promass80FRanges.AddOption("DN8", true);
             EndressHauser_Promass80FRanges.AddOption("DN15");
             EndressHauser_Promass80FRanges.AddOption("DN25");
@@ -694,7 +694,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80FRanges.AddOption("DN150");
             EndressHauser_Promass80FRanges.AddOption("DN250");
 
-            EndressHauser_Promass80MRanges = AddOptionGroup(OptionGroupType.List_Radio, "80M_Ranges", "Size");
+            EndressHauser_Promass80MRanges = AddOptionGroup(OptionGroupType.Radio, "80M_Ranges", "Size");
             EndressHauser_Promass80MRanges.AddOption("DN8", true);
             EndressHauser_Promass80MRanges.AddOption("DN15");
             EndressHauser_Promass80MRanges.AddOption("DN25");
@@ -703,7 +703,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80MRanges.AddOption("DN80");
 
             // The FB variants interleave with the plain sizes to match the ten rows of M_80I.
-            EndressHauser_Promass80IRanges = AddOptionGroup(OptionGroupType.List_Radio, "80I_Ranges", "Size");
+            EndressHauser_Promass80IRanges = AddOptionGroup(OptionGroupType.Radio, "80I_Ranges", "Size");
             EndressHauser_Promass80IRanges.AddOption("DN8", true);
             EndressHauser_Promass80IRanges.AddOption("DN15");
             EndressHauser_Promass80IRanges.AddOption("DN15FB", false, true, "DN15 FB");
@@ -715,24 +715,24 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_Promass80IRanges.AddOption("DN50FB", false, true, "DN50 FB");
             EndressHauser_Promass80IRanges.AddOption("DN80");
 
-            EndressHauser_Promass80SRanges = AddOptionGroup(OptionGroupType.List_Radio, "80S_Ranges", "Size");
+            EndressHauser_Promass80SRanges = AddOptionGroup(OptionGroupType.Radio, "80S_Ranges", "Size");
             EndressHauser_Promass80SRanges.AddOption("DN8", true);
             EndressHauser_Promass80SRanges.AddOption("DN15");
             EndressHauser_Promass80SRanges.AddOption("DN25");
             EndressHauser_Promass80SRanges.AddOption("DN40");
             EndressHauser_Promass80SRanges.AddOption("DN50");
 
-            EndressHauser_Promass83ORanges = AddOptionGroup(OptionGroupType.List_Radio, "83O_Ranges", "Size");
+            EndressHauser_Promass83ORanges = AddOptionGroup(OptionGroupType.Radio, "83O_Ranges", "Size");
             EndressHauser_Promass83ORanges.AddOption("DN80", true);
             EndressHauser_Promass83ORanges.AddOption("DN100");
             EndressHauser_Promass83ORanges.AddOption("DN150");
 
-            EndressHauser_Promass83XRanges = AddOptionGroup(OptionGroupType.List_Radio, "83X_Ranges", "Size");
+            EndressHauser_Promass83XRanges = AddOptionGroup(OptionGroupType.Radio, "83X_Ranges", "Size");
             EndressHauser_Promass83XRanges.AddOption("DN350");
 
             // This group reuses "80M_Ranges", and the F300 group reuses "80F_Ranges". Selection
             // still goes through the field references and activation.
-            EndressHauser_PromassF200Ranges = AddOptionGroup(OptionGroupType.List_Radio, "80M_Ranges", "Size");
+            EndressHauser_PromassF200Ranges = AddOptionGroup(OptionGroupType.Radio, "80M_Ranges", "Size");
             EndressHauser_PromassF200Ranges.AddOption("DN8", true);
             EndressHauser_PromassF200Ranges.AddOption("DN15");
             EndressHauser_PromassF200Ranges.AddOption("DN25");
@@ -740,7 +740,7 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_PromassF200Ranges.AddOption("DN50");
             EndressHauser_PromassF200Ranges.AddOption("DN80");
 
-            EndressHauser_PromassF300Ranges = AddOptionGroup(OptionGroupType.List_Radio, "80F_Ranges", "Size");
+            EndressHauser_PromassF300Ranges = AddOptionGroup(OptionGroupType.Radio, "80F_Ranges", "Size");
             EndressHauser_PromassF300Ranges.AddOption("DN8", true);
             EndressHauser_PromassF300Ranges.AddOption("DN15");
             EndressHauser_PromassF300Ranges.AddOption("DN25");
@@ -751,24 +751,24 @@ namespace Mitevik.UncertaintyPlus.Library
             EndressHauser_PromassF300Ranges.AddOption("DN150");
             EndressHauser_PromassF300Ranges.AddOption("DN250");
 
-            Krohne_Optimass1000Ranges = AddOptionGroup(OptionGroupType.List_Radio, "1000_Ranges", "Size");
+            Krohne_Optimass1000Ranges = AddOptionGroup(OptionGroupType.Radio, "1000_Ranges", "Size");
             Krohne_Optimass1000Ranges.AddOption("S15", true);
             Krohne_Optimass1000Ranges.AddOption("S25");
             Krohne_Optimass1000Ranges.AddOption("S40");
             Krohne_Optimass1000Ranges.AddOption("S50");
 
-            Krohne_Optimass2000Ranges = AddOptionGroup(OptionGroupType.List_Radio, "2000_Ranges", "Size");
+            Krohne_Optimass2000Ranges = AddOptionGroup(OptionGroupType.Radio, "2000_Ranges", "Size");
             Krohne_Optimass2000Ranges.AddOption("S100", true);
             Krohne_Optimass2000Ranges.AddOption("S150");
             Krohne_Optimass2000Ranges.AddOption("S250");
             Krohne_Optimass2000Ranges.AddOption("S400");
 
-            Krohne_Optimass3000Ranges = AddOptionGroup(OptionGroupType.List_Radio, "3000_Ranges", "Size");
+            Krohne_Optimass3000Ranges = AddOptionGroup(OptionGroupType.Radio, "3000_Ranges", "Size");
             Krohne_Optimass3000Ranges.AddOption("01", true);
             Krohne_Optimass3000Ranges.AddOption("03");
             Krohne_Optimass3000Ranges.AddOption("04");
 
-            Krohne_Optimass6000Ranges = AddOptionGroup(OptionGroupType.List_Radio, "6000_Ranges", "Size");
+            Krohne_Optimass6000Ranges = AddOptionGroup(OptionGroupType.Radio, "6000_Ranges", "Size");
             Krohne_Optimass6000Ranges.AddOption("8", true);
             Krohne_Optimass6000Ranges.AddOption("10");
             Krohne_Optimass6000Ranges.AddOption("15");
@@ -780,7 +780,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Krohne_Optimass6000Ranges.AddOption("200");
             Krohne_Optimass6000Ranges.AddOption("250");
 
-            Krohne_Optimass7000TitRanges = AddOptionGroup(OptionGroupType.List_Radio, "7000Tit_Ranges", "Size");
+            Krohne_Optimass7000TitRanges = AddOptionGroup(OptionGroupType.Radio, "7000Tit_Ranges", "Size");
             Krohne_Optimass7000TitRanges.AddOption("8", true);
             Krohne_Optimass7000TitRanges.AddOption("10");
             Krohne_Optimass7000TitRanges.AddOption("15");
@@ -789,7 +789,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Krohne_Optimass7000TitRanges.AddOption("50");
             Krohne_Optimass7000TitRanges.AddOption("80");
 
-            Krohne_Optimass7000SSRanges = AddOptionGroup(OptionGroupType.List_Radio, "7000SS_Ranges", "Size");
+            Krohne_Optimass7000SSRanges = AddOptionGroup(OptionGroupType.Radio, "7000SS_Ranges", "Size");
             Krohne_Optimass7000SSRanges.AddOption("8", true);
             Krohne_Optimass7000SSRanges.AddOption("10");
             Krohne_Optimass7000SSRanges.AddOption("15");
@@ -798,7 +798,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Krohne_Optimass7000SSRanges.AddOption("50");
             Krohne_Optimass7000SSRanges.AddOption("80");
 
-            Yokogawa_RotamassSteelRanges = AddOptionGroup(OptionGroupType.List_Radio, "RotamassSteel_Ranges", "Size");
+            Yokogawa_RotamassSteelRanges = AddOptionGroup(OptionGroupType.Radio, "RotamassSteel_Ranges", "Size");
             Yokogawa_RotamassSteelRanges.AddOption("RCCS30LR", true);
             Yokogawa_RotamassSteelRanges.AddOption("RCCS30");
             Yokogawa_RotamassSteelRanges.AddOption("RCCS31");
@@ -811,7 +811,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Yokogawa_RotamassSteelRanges.AddOption("RCCx39IR", false, true, "RCCx39 IR");
             Yokogawa_RotamassSteelRanges.AddOption("RCCx39XR", false, true, "RCCx39 XR");
 
-            Yokogawa_RotamassHastelloyRanges = AddOptionGroup(OptionGroupType.List_Radio, "RotamassHaste_Ranges", "Size");
+            Yokogawa_RotamassHastelloyRanges = AddOptionGroup(OptionGroupType.Radio, "RotamassHaste_Ranges", "Size");
             Yokogawa_RotamassHastelloyRanges.AddOption("RCCS30LR", true);
             Yokogawa_RotamassHastelloyRanges.AddOption("RCCS30");
             Yokogawa_RotamassHastelloyRanges.AddOption("RCCS31");
@@ -837,17 +837,17 @@ namespace Mitevik.UncertaintyPlus.Library
 
             Input calref = AddInput("Inputs", "calref", "Calibration uncertainty", 25.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             calref.Description = "Reference uncertainty in calibration of coriolis meter";
-            calref.WarningSeverity = WarningSeverity.Required;
+            calref.WarningSeverity = WarningSeverity.Information;
 
             Input calerr = AddInput("Inputs", "calerr", "Calibration tolerance", 5.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             calerr.Description = "Uncertainty due to uncorrected small errors observed in calibration process";
-            calerr.WarningSeverity = WarningSeverity.Required;
+            calerr.WarningSeverity = WarningSeverity.Information;
 
-            AddInput("Inputs", "drift", "Drift", 25.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Required;
+            AddInput("Inputs", "drift", "Drift", 25.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)").WarningSeverity = WarningSeverity.Information;
 
             Input ufc = AddInput("Inputs", "ufc", "Computation uncertainty", 1.0 / 100.0, true, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             ufc.Description = "Uncertainty due to flow computer calculations";
-            ufc.WarningSeverity = WarningSeverity.Required;
+            ufc.WarningSeverity = WarningSeverity.Information;
 
             AddInput("Prerequisites", "pb", "Standard density", 0.8415503, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             AddInput("Prerequisites", "U_ps", "Uncertainty in standard density", 0.00112771, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);

@@ -576,15 +576,15 @@ namespace Mitevik.UncertaintyPlus.Library
 		protected override void InitOptionGroups()
 		{
 			OptionGroup g;
-			g = AddOptionGroup(OptionGroupType.Auto, "ShowStdVol", "Show standard volume", false);
+			g = AddOptionGroup(OptionGroupType.Radio, "ShowStdVol", "Show standard volume", false);
 			g.AddOption("Yes", true, true);
 			g.AddOption("No", false, true);
 
-			g = AddOptionGroup(OptionGroupType.Checkbox, "MeterCal", "Meter Calibration", true);
+			g = AddOptionGroup(OptionGroupType.Boolean, "MeterCal", "Meter Calibration", true);
 			g.AddOption("CalDate",false,true,"Include calibration date").PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(MeterCalibration_propertyChanged);
 			
 			// Manufacturers.
-			ManufacturerOptions = AddOptionGroup(OptionGroupType.Auto, "Manufacturer", true);
+			ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", true);
 			MicroMotionOption = ManufacturerOptions.AddOption("Micro", true, true, "Micro Motion");
 			EndressHauserOption = ManufacturerOptions.AddOption("EH", false, true, "Endress + Hauser");
 			RheonikOption = ManufacturerOptions.AddOption("Rheonik", false, true);
@@ -593,7 +593,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false, true);
 			
 			// Micro Motion Models.
-			MicroMotionModels = AddOptionGroup(OptionGroupType.Auto, "MicroMotionModels", "Model", false);
+			MicroMotionModels = AddOptionGroup(OptionGroupType.Radio, "MicroMotionModels", "Model", false);
 			MicroMotion_Elite2400S = MicroMotionModels.AddDataOption("Elite2400", "Elite (2400S)", false, true, M_Elite_2400S);
 			MicroMotion_EliteMVD = MicroMotionModels.AddDataOption("EliteMVD", "Elite (MVD)", false, true, M_Elite_MVD);
 			MicroMotion_EliteStandarad = MicroMotionModels.AddDataOption("EliteS", "Elite (Standard)", true, true, M_Elite_Std);
@@ -609,7 +609,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			
 			
 			// E+H Models.
-			EndressHauserModels = AddOptionGroup(OptionGroupType.Auto, "EndressHauserModels", "Model", false);
+			EndressHauserModels = AddOptionGroup(OptionGroupType.Radio, "EndressHauserModels", "Model", false);
 			EndressHauser_Promass40E = EndressHauserModels.AddDataOption("40E", "Promass 40E", true, true, M_40E);
 			EndressHauser_Promass80E = EndressHauserModels.AddDataOption("80E", "Promass 80E", false, true, M_80E);
 			EndressHauser_Promass83E = EndressHauserModels.AddDataOption("83E", "Promass 83E", false, true, M_83E);
@@ -630,16 +630,16 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_PromassF300 = EndressHauserModels.AddDataOption("F300", "Promass F300", false, true, M_F300);
 			
 			// Rheonik Models
-			RheonikModels = AddOptionGroup(OptionGroupType.Auto, "RheonikModels", "Model", false);
+			RheonikModels = AddOptionGroup(OptionGroupType.Radio, "RheonikModels", "Model", false);
 			Rheonik_RHM = RheonikModels.AddDataOption("RHM", "RHM (Standard)", true, true, M_RHM);
 			
 			// Yokogawa Models
-			YokogawaModels = AddOptionGroup(OptionGroupType.Auto, "YokogawaModels", "Model", false);
+			YokogawaModels = AddOptionGroup(OptionGroupType.Radio, "YokogawaModels", "Model", false);
 			Yokogawa_RotaMass3Steel = YokogawaModels.AddDataOption("Steel", "RotaMass 3 Steel", true, true, M_RM3S);
 			Yokogawa_RotaMass3Hastelloy = YokogawaModels.AddDataOption("Haste", "RotaMass 3 Hastelloy", false, true, M_RM3H);
 			
 			// Krohne Models
-			KrohneModels = AddOptionGroup(OptionGroupType.Auto, "KrohneModels", "Model", false);
+			KrohneModels = AddOptionGroup(OptionGroupType.Radio, "KrohneModels", "Model", false);
 			Krohne_Optimass1010 = KrohneModels.AddDataOption("10", "Optimass 1010/1300", true, true, M_OPT1);
 			Krohne_Optimass2010 = KrohneModels.AddDataOption("20", "Optimass 2010/2300/2400", false, true, M_OPT2);
 			Krohne_Optimass3010 = KrohneModels.AddDataOption("30", "Optimass 3010/3300", false, true, M_OPT3);
@@ -649,7 +649,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			Krohne_Optimass7010SS = KrohneModels.AddDataOption("70SS", "Optimass 7010/7400 SS/Hast/Tant", false, true, M_OPT7SHT);
 			
 			// Micro Motion Ranges
-			MicroMotion_Elite2400SRanges = AddOptionGroup(OptionGroupType.Auto, "Elite2400S_Ranges", "Size", false);
+			MicroMotion_Elite2400SRanges = AddOptionGroup(OptionGroupType.Radio, "Elite2400S_Ranges", "Size", false);
 			MicroMotion_Elite2400SRanges.AddOption("S010M", true, true, "CMFS010M");
 			MicroMotion_Elite2400SRanges.AddOption("S010HP", false, true, "CMFS010H,P");
 			MicroMotion_Elite2400SRanges.AddOption("S015M", false, true, "CMFS015M");
@@ -669,7 +669,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			MicroMotion_Elite2400SRanges.AddOption("HC3", false, true, "CMFHC3");
 			MicroMotion_Elite2400SRanges.AddOption("HC4", false, true, "CMFHC4");
 			
-			MicroMotion_EliteMVDRanges = AddOptionGroup(OptionGroupType.Auto, "EliteMVD_Ranges", "Size", false);
+			MicroMotion_EliteMVDRanges = AddOptionGroup(OptionGroupType.Radio, "EliteMVD_Ranges", "Size", false);
 			MicroMotion_EliteMVDRanges.AddOption("S010M", true, true, "CMFS010M");
 			MicroMotion_EliteMVDRanges.AddOption("S010HP", false, true, "CMFS010H,P");
 			MicroMotion_EliteMVDRanges.AddOption("S015M", false, true, "CMFS015M");
@@ -686,7 +686,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			MicroMotion_EliteMVDRanges.AddOption("HC3", false, true, "CMFHC3");
 			MicroMotion_EliteMVDRanges.AddOption("HC4", false, true, "CMFHC4");
 
-			MicroMotion_EliteStandardRanges = AddOptionGroup(OptionGroupType.Auto, "EliteStandard_Ranges", "Size", false);
+			MicroMotion_EliteStandardRanges = AddOptionGroup(OptionGroupType.Radio, "EliteStandard_Ranges", "Size", false);
 			MicroMotion_EliteStandardRanges.AddOption("010", false, true, "CMF010");
 			MicroMotion_EliteStandardRanges.AddOption("010P", false, true, "CMF010P");
 			MicroMotion_EliteStandardRanges.AddOption("025", false, true, "CMF025");
@@ -696,7 +696,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			MicroMotion_EliteStandardRanges.AddOption("300", true, true, "CMF300");
 			MicroMotion_EliteStandardRanges.AddOption("400", false, true, "CMF400");
 			
-			MicroMotion_DSeriesMVDRanges = AddOptionGroup(OptionGroupType.Auto, "DSeriesMVD_Ranges", "Size", false);
+			MicroMotion_DSeriesMVDRanges = AddOptionGroup(OptionGroupType.Radio, "DSeriesMVD_Ranges", "Size", false);
 			MicroMotion_DSeriesMVDRanges.AddOption("D150T", true, true, "D150 Tefzel");
 			MicroMotion_DSeriesMVDRanges.AddOption("D300", false, true);
 			MicroMotion_DSeriesMVDRanges.AddOption("D600", false, true);
@@ -707,7 +707,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			MicroMotion_DSeriesMVDRanges.AddOption("DT100", false, true);
 			MicroMotion_DSeriesMVDRanges.AddOption("DT150", false, true);
 			
-			MicroMotion_DSeriesStandardRanges = AddOptionGroup(OptionGroupType.Auto, "DSeriesStandard_Ranges", "Size", false);
+			MicroMotion_DSeriesStandardRanges = AddOptionGroup(OptionGroupType.Radio, "DSeriesStandard_Ranges", "Size", false);
 			MicroMotion_DSeriesStandardRanges.AddOption("D150T", true, true, "D150 Tefzel");
 			MicroMotion_DSeriesStandardRanges.AddOption("D300", false, true);
 			MicroMotion_DSeriesStandardRanges.AddOption("D600", false, true);
@@ -718,42 +718,42 @@ namespace Mitevik.UncertaintyPlus.Library
 			MicroMotion_DSeriesStandardRanges.AddOption("DT100", false, true);
 			MicroMotion_DSeriesStandardRanges.AddOption("DT150", false, true);
 			
-			MicroMotion_DLSeriesMVDRanges = AddOptionGroup(OptionGroupType.Auto, "DLSeriesMVD_Ranges", "Size", false);
+			MicroMotion_DLSeriesMVDRanges = AddOptionGroup(OptionGroupType.Radio, "DLSeriesMVD_Ranges", "Size", false);
 			MicroMotion_DLSeriesMVDRanges.AddOption("DL065S", true, true);
 			MicroMotion_DLSeriesMVDRanges.AddOption("DL100S", false, true);
 			MicroMotion_DLSeriesMVDRanges.AddOption("DL200S", false, true);
 			
-			MicroMotion_DLSeriesStandardRanges = AddOptionGroup(OptionGroupType.Auto, "DLSeriesStandard_Ranges", "Size", false);
+			MicroMotion_DLSeriesStandardRanges = AddOptionGroup(OptionGroupType.Radio, "DLSeriesStandard_Ranges", "Size", false);
 			MicroMotion_DLSeriesStandardRanges.AddOption("DL065S", true, true);
 			MicroMotion_DLSeriesStandardRanges.AddOption("DL100S", false, true);
 			MicroMotion_DLSeriesStandardRanges.AddOption("DL200S", false, true);
 			
-			MicroMotion_FSeriesMVDRanges = AddOptionGroup(OptionGroupType.Auto, "FSeriesMVD_Ranges", "Size", false);
+			MicroMotion_FSeriesMVDRanges = AddOptionGroup(OptionGroupType.Radio, "FSeriesMVD_Ranges", "Size", false);
 			MicroMotion_FSeriesMVDRanges.AddOption("F025", true, true);
 			MicroMotion_FSeriesMVDRanges.AddOption("F050", false, true);
 			MicroMotion_FSeriesMVDRanges.AddOption("F100", false, true);
 			MicroMotion_FSeriesMVDRanges.AddOption("F200", false, true);
 			MicroMotion_FSeriesMVDRanges.AddOption("F300", false, true);
 			
-			MicroMotion_FSeriesStandardRanges = AddOptionGroup(OptionGroupType.Auto, "FSeriesStandard_Ranges", "Size", false);
+			MicroMotion_FSeriesStandardRanges = AddOptionGroup(OptionGroupType.Radio, "FSeriesStandard_Ranges", "Size", false);
 			MicroMotion_FSeriesStandardRanges.AddOption("F025", true, true);
 			MicroMotion_FSeriesStandardRanges.AddOption("F050", false, true);
 			MicroMotion_FSeriesStandardRanges.AddOption("F100", false, true);
 			MicroMotion_FSeriesStandardRanges.AddOption("F200", false, true);
 			
-			MicroMotion_RSeriesMVDRanges = AddOptionGroup(OptionGroupType.Auto, "RSeriesMVD_Ranges", "Size", false);
+			MicroMotion_RSeriesMVDRanges = AddOptionGroup(OptionGroupType.Radio, "RSeriesMVD_Ranges", "Size", false);
 			MicroMotion_RSeriesMVDRanges.AddOption("R025SP", true, true, "R025S/R025P");
 			MicroMotion_RSeriesMVDRanges.AddOption("R050S", false, true);
 			MicroMotion_RSeriesMVDRanges.AddOption("R100S", false, true);
 			MicroMotion_RSeriesMVDRanges.AddOption("R200S", false, true);
 			
-			MicroMotion_RSeriesStandardRanges = AddOptionGroup(OptionGroupType.Auto, "RSeriesStandard_Ranges", "Size", false);
+			MicroMotion_RSeriesStandardRanges = AddOptionGroup(OptionGroupType.Radio, "RSeriesStandard_Ranges", "Size", false);
 			MicroMotion_RSeriesStandardRanges.AddOption("R025SP", true, true, "R025S/R025P");
 			MicroMotion_RSeriesStandardRanges.AddOption("R050S", false, true);
 			MicroMotion_RSeriesStandardRanges.AddOption("R100S", false, true);
 			MicroMotion_RSeriesStandardRanges.AddOption("R200S", false, true);
 			
-			MicroMotion_TSeriesRanges = AddOptionGroup(OptionGroupType.Auto, "TSeries_Ranges", "Size", false);
+			MicroMotion_TSeriesRanges = AddOptionGroup(OptionGroupType.Radio, "TSeries_Ranges", "Size", false);
 			MicroMotion_TSeriesRanges.AddOption("T025", true, true);
 			MicroMotion_TSeriesRanges.AddOption("T050", false, true);
 			MicroMotion_TSeriesRanges.AddOption("T075", false, true);
@@ -761,28 +761,28 @@ namespace Mitevik.UncertaintyPlus.Library
 			MicroMotion_TSeriesRanges.AddOption("T150", false, true);
 			
 			// Endress+Hauser Ranges.
-			EndressHauser_Promass40ERanges = AddOptionGroup(OptionGroupType.Auto, "40E_Ranges", "Size", false);
+			EndressHauser_Promass40ERanges = AddOptionGroup(OptionGroupType.Radio, "40E_Ranges", "Size", false);
 			EndressHauser_Promass40ERanges.AddOption("DN8", true, true);
 			EndressHauser_Promass40ERanges.AddOption("DN15", false, true);
 			EndressHauser_Promass40ERanges.AddOption("DN25", false, true);
 			EndressHauser_Promass40ERanges.AddOption("DN40", false, true);
 			EndressHauser_Promass40ERanges.AddOption("DN50", false, true);
 
-			EndressHauser_Promass80ERanges = AddOptionGroup(OptionGroupType.Auto, "80E_Ranges", "Size", false);
+			EndressHauser_Promass80ERanges = AddOptionGroup(OptionGroupType.Radio, "80E_Ranges", "Size", false);
 			EndressHauser_Promass80ERanges.AddOption("DN8", true, true);
 			EndressHauser_Promass80ERanges.AddOption("DN15", false, true);
 			EndressHauser_Promass80ERanges.AddOption("DN25", false, true);
 			EndressHauser_Promass80ERanges.AddOption("DN40", false, true);
 			EndressHauser_Promass80ERanges.AddOption("DN50", false, true);
 
-			EndressHauser_Promass83ERanges = AddOptionGroup(OptionGroupType.Auto, "83E_Ranges", "Size", false);
+			EndressHauser_Promass83ERanges = AddOptionGroup(OptionGroupType.Radio, "83E_Ranges", "Size", false);
 			EndressHauser_Promass83ERanges.AddOption("DN8", true, true);
 			EndressHauser_Promass83ERanges.AddOption("DN15", false, true);
 			EndressHauser_Promass83ERanges.AddOption("DN25", false, true);
 			EndressHauser_Promass83ERanges.AddOption("DN40", false, true);
 			EndressHauser_Promass83ERanges.AddOption("DN50", false, true);
 
-			EndressHauser_Promass64FRanges = AddOptionGroup(OptionGroupType.Auto, "64F_Ranges", "Size", false);
+			EndressHauser_Promass64FRanges = AddOptionGroup(OptionGroupType.Radio, "64F_Ranges", "Size", false);
 			EndressHauser_Promass64FRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass64FRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass64FRanges.AddOption("DN25", false, true);
@@ -791,7 +791,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_Promass64FRanges.AddOption("DN80", false, true);
 			EndressHauser_Promass64FRanges.AddOption("DN100", false, true);
 
-			EndressHauser_Promass80FRanges = AddOptionGroup(OptionGroupType.Auto, "80F_Ranges", "Size", false);
+			EndressHauser_Promass80FRanges = AddOptionGroup(OptionGroupType.Radio, "80F_Ranges", "Size", false);
 			EndressHauser_Promass80FRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass80FRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass80FRanges.AddOption("DN25", false, true);
@@ -802,7 +802,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_Promass80FRanges.AddOption("DN150", false, true);
 			EndressHauser_Promass80FRanges.AddOption("DN250", false, true);
 
-			EndressHauser_Promass8384FRanges = AddOptionGroup(OptionGroupType.Auto, "83/84F_Ranges", "Size", false);
+			EndressHauser_Promass8384FRanges = AddOptionGroup(OptionGroupType.Radio, "83/84F_Ranges", "Size", false);
 			EndressHauser_Promass8384FRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass8384FRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass8384FRanges.AddOption("DN25", false, true);
@@ -813,7 +813,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_Promass8384FRanges.AddOption("DN150", false, true);
 			EndressHauser_Promass8384FRanges.AddOption("DN250", false, true);
 
-			EndressHauser_Promass64MRanges = AddOptionGroup(OptionGroupType.Auto, "64M_Ranges", "Size", false);
+			EndressHauser_Promass64MRanges = AddOptionGroup(OptionGroupType.Radio, "64M_Ranges", "Size", false);
 			EndressHauser_Promass64MRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass64MRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass64MRanges.AddOption("DN25", false, true);
@@ -821,7 +821,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_Promass64MRanges.AddOption("DN50", false, true);
 			EndressHauser_Promass64MRanges.AddOption("DN80", false, true);
 
-			EndressHauser_Promass80MRanges = AddOptionGroup(OptionGroupType.Auto, "80M_Ranges", "Size", false);
+			EndressHauser_Promass80MRanges = AddOptionGroup(OptionGroupType.Radio, "80M_Ranges", "Size", false);
 			EndressHauser_Promass80MRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass80MRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass80MRanges.AddOption("DN25", false, true);
@@ -829,7 +829,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_Promass80MRanges.AddOption("DN50", false, true);
 			EndressHauser_Promass80MRanges.AddOption("DN80", false, true);
 
-			EndressHauser_Promass8384MRanges = AddOptionGroup(OptionGroupType.Auto, "83/84M_Ranges", "Size", false);
+			EndressHauser_Promass8384MRanges = AddOptionGroup(OptionGroupType.Radio, "83/84M_Ranges", "Size", false);
 			EndressHauser_Promass8384MRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass8384MRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass8384MRanges.AddOption("DN25", false, true);
@@ -837,21 +837,21 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_Promass8384MRanges.AddOption("DN50", false, true);
 			EndressHauser_Promass8384MRanges.AddOption("DN80", false, true);
 
-			EndressHauser_Promass80HRanges = AddOptionGroup(OptionGroupType.Auto, "80H_Ranges", "Size", false);
+			EndressHauser_Promass80HRanges = AddOptionGroup(OptionGroupType.Radio, "80H_Ranges", "Size", false);
 			EndressHauser_Promass80HRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass80HRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass80HRanges.AddOption("DN25", false, true);
 			EndressHauser_Promass80HRanges.AddOption("DN40", false, true);
 			EndressHauser_Promass80HRanges.AddOption("DN50", false, true);
 			
-			EndressHauser_Promass83HRanges = AddOptionGroup(OptionGroupType.Auto, "83H_Ranges", "Size", false);
+			EndressHauser_Promass83HRanges = AddOptionGroup(OptionGroupType.Radio, "83H_Ranges", "Size", false);
 			EndressHauser_Promass83HRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass83HRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass83HRanges.AddOption("DN25", false, true);
 			EndressHauser_Promass83HRanges.AddOption("DN40", false, true);
 			EndressHauser_Promass83HRanges.AddOption("DN50", false, true);
 
-			EndressHauser_Promass80IRanges = AddOptionGroup(OptionGroupType.Auto, "80I_Ranges", "Size", false);
+			EndressHauser_Promass80IRanges = AddOptionGroup(OptionGroupType.Radio, "80I_Ranges", "Size", false);
 			EndressHauser_Promass80IRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass80IRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass80IRanges.AddOption("DN15FB", false, true, "DN15 FB");
@@ -863,7 +863,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_Promass80IRanges.AddOption("DN50FB", false, true, "DN50 FB");
 			EndressHauser_Promass80IRanges.AddOption("DN80", false, true);
 			
-			EndressHauser_Promass83IRanges = AddOptionGroup(OptionGroupType.Auto, "83I_Ranges", "Size", false);
+			EndressHauser_Promass83IRanges = AddOptionGroup(OptionGroupType.Radio, "83I_Ranges", "Size", false);
 			EndressHauser_Promass83IRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass83IRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass83IRanges.AddOption("DN15FB", false, true, "DN15 FB");
@@ -875,25 +875,25 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_Promass83IRanges.AddOption("DN50FB", false, true, "DN50 FB");
 			EndressHauser_Promass83IRanges.AddOption("DN80", false, true);
 
-			EndressHauser_Promass80SRanges = AddOptionGroup(OptionGroupType.Auto, "80S_Ranges", "Size", false);
+			EndressHauser_Promass80SRanges = AddOptionGroup(OptionGroupType.Radio, "80S_Ranges", "Size", false);
 			EndressHauser_Promass80SRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass80SRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass80SRanges.AddOption("DN25", false, true);
 			EndressHauser_Promass80SRanges.AddOption("DN40", false, true);
 			EndressHauser_Promass80SRanges.AddOption("DN50", false, true);
 
-			EndressHauser_Promass83SRanges = AddOptionGroup(OptionGroupType.Auto, "83S_Ranges", "Size", false);
+			EndressHauser_Promass83SRanges = AddOptionGroup(OptionGroupType.Radio, "83S_Ranges", "Size", false);
 			EndressHauser_Promass83SRanges.AddOption("DN8", true, true);
 			EndressHauser_Promass83SRanges.AddOption("DN15", false, true);
 			EndressHauser_Promass83SRanges.AddOption("DN25", false, true);
 			EndressHauser_Promass83SRanges.AddOption("DN40", false, true);
 			EndressHauser_Promass83SRanges.AddOption("DN50", false, true);
 
-			EndressHauser_Promass8384XRanges = AddOptionGroup(OptionGroupType.Auto, "8384X_Ranges", "Size", false);
+			EndressHauser_Promass8384XRanges = AddOptionGroup(OptionGroupType.Radio, "8384X_Ranges", "Size", false);
 			EndressHauser_Promass8384XRanges.AddOption("DN350Std", true, true, "DN350 Std");
 			EndressHauser_Promass8384XRanges.AddOption("DN350PremiumCal", false, true, "DN350 PremiumCal");
 
-			EndressHauser_PromassF200Ranges = AddOptionGroup(OptionGroupType.Auto, "F200_Ranges", "Size", false);
+			EndressHauser_PromassF200Ranges = AddOptionGroup(OptionGroupType.Radio, "F200_Ranges", "Size", false);
 			EndressHauser_PromassF200Ranges.AddOption("DN8", true, true);
 			EndressHauser_PromassF200Ranges.AddOption("DN15", false, true);
 			EndressHauser_PromassF200Ranges.AddOption("DN25", false, true);
@@ -901,7 +901,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_PromassF200Ranges.AddOption("DN50", false, true);
 			EndressHauser_PromassF200Ranges.AddOption("DN80", false, true);
 
-			EndressHauser_PromassF300Ranges = AddOptionGroup(OptionGroupType.Auto, "F300_Ranges", "Size", false);
+			EndressHauser_PromassF300Ranges = AddOptionGroup(OptionGroupType.Radio, "F300_Ranges", "Size", false);
 			EndressHauser_PromassF300Ranges.AddOption("DN8Std", true, true, "DN8 Std");
 			EndressHauser_PromassF300Ranges.AddOption("DN8PremiumCal", false, true, "DN8 Premium Cal");
 			EndressHauser_PromassF300Ranges.AddOption("DN15Std", false, true, "DN15 Std");
@@ -922,7 +922,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			EndressHauser_PromassF300Ranges.AddOption("DN250PremiumCal", false, true, "DN250 Premium Cal");
 			
 			// Rheonik Ranges.
-			Rheonik_RHMRanges = AddOptionGroup(OptionGroupType.Auto, "RHM_Ranges", "Size", false);
+			Rheonik_RHMRanges = AddOptionGroup(OptionGroupType.Radio, "RHM_Ranges", "Size", false);
 			Rheonik_RHMRanges.AddOption("RHM015", true, true);
 			Rheonik_RHMRanges.AddOption("RHM03", false, true);
 			Rheonik_RHMRanges.AddOption("RHM04", false, true);
@@ -939,7 +939,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			Rheonik_RHMRanges.AddOption("RHM160", false, true);
 			
 			// Yokogawa Ranges.
-			Yokogawa_RotaMass3SteelRanges = AddOptionGroup(OptionGroupType.Auto, "RotaMass3Steel_Ranges", "Size", false);
+			Yokogawa_RotaMass3SteelRanges = AddOptionGroup(OptionGroupType.Radio, "RotaMass3Steel_Ranges", "Size", false);
 			Yokogawa_RotaMass3SteelRanges.AddOption("RCCS30LR", true, true);
 			Yokogawa_RotaMass3SteelRanges.AddOption("RCCS30", false, true);
 			Yokogawa_RotaMass3SteelRanges.AddOption("RCCS31", false, true);
@@ -952,7 +952,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			Yokogawa_RotaMass3SteelRanges.AddOption("RCCx39IR", false, true, "RCCx39 IR");
 			Yokogawa_RotaMass3SteelRanges.AddOption("RCCx39XR", false, true, "RCCx39 XR");
 			
-			Yokogawa_RotaMass3HastelloyRanges = AddOptionGroup(OptionGroupType.Auto, "RotaMass3Hastelloy_Ranges", "Size", false);
+			Yokogawa_RotaMass3HastelloyRanges = AddOptionGroup(OptionGroupType.Radio, "RotaMass3Hastelloy_Ranges", "Size", false);
 			Yokogawa_RotaMass3HastelloyRanges.AddOption("RCCS30LR", true, true);
 			Yokogawa_RotaMass3HastelloyRanges.AddOption("RCCS30", false, true);
 			Yokogawa_RotaMass3HastelloyRanges.AddOption("RCCS31", false, true);
@@ -966,13 +966,13 @@ namespace Mitevik.UncertaintyPlus.Library
 			Yokogawa_RotaMass3HastelloyRanges.AddOption("RCCx39XR", false, true, "RCCx39 XR");
 			
 			// Krohne Ranges.
-			Krohne_Optimass1010Ranges = AddOptionGroup(OptionGroupType.Auto, "Optimass1010_Ranges", "Size", false);
+			Krohne_Optimass1010Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass1010_Ranges", "Size", false);
 			Krohne_Optimass1010Ranges.AddOption("S15", true, true);
 			Krohne_Optimass1010Ranges.AddOption("S25", false, true);
 			Krohne_Optimass1010Ranges.AddOption("S40", false, true);
 			Krohne_Optimass1010Ranges.AddOption("S50", false, true);
 			
-			Krohne_Optimass2010Ranges = AddOptionGroup(OptionGroupType.Auto, "Optimass2010_Ranges", "Size", false);
+			Krohne_Optimass2010Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass2010_Ranges", "Size", false);
 			Krohne_Optimass2010Ranges.AddOption("S100", true, true, "S100 Standard");
 			Krohne_Optimass2010Ranges.AddOption("S100Optional", false, true, "S100 Optional");
 			Krohne_Optimass2010Ranges.AddOption("S150", false, true, "S150 Standard");
@@ -982,12 +982,12 @@ namespace Mitevik.UncertaintyPlus.Library
 			Krohne_Optimass2010Ranges.AddOption("S400", false, true, "S400 Standard");
 			Krohne_Optimass2010Ranges.AddOption("S400Optional", false, true, "S400 Optional");
 
-			Krohne_Optimass3010Ranges = AddOptionGroup(OptionGroupType.Auto, "Optimass3010_Ranges", "Size", false);
+			Krohne_Optimass3010Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass3010_Ranges", "Size", false);
 			Krohne_Optimass3010Ranges.AddOption("01", true, true);
 			Krohne_Optimass3010Ranges.AddOption("03", false, true);
 			Krohne_Optimass3010Ranges.AddOption("04", false, true);
 			
-			Krohne_Optimass6400Ranges = AddOptionGroup(OptionGroupType.Auto, "Optimass6400_Ranges", "Size", false);
+			Krohne_Optimass6400Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass6400_Ranges", "Size", false);
 			Krohne_Optimass6400Ranges.AddOption("08", true, true);
 			Krohne_Optimass6400Ranges.AddOption("10", false, true);
 			Krohne_Optimass6400Ranges.AddOption("15", false, true);
@@ -999,7 +999,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			Krohne_Optimass6400Ranges.AddOption("200", false, true);
 			Krohne_Optimass6400Ranges.AddOption("250", false, true);
 			
-			Krohne_Optimass6400HiAccRanges = AddOptionGroup(OptionGroupType.Auto, "Optimass6400HiAcc_Ranges", "Size", false);
+			Krohne_Optimass6400HiAccRanges = AddOptionGroup(OptionGroupType.Radio, "Optimass6400HiAcc_Ranges", "Size", false);
 			Krohne_Optimass6400HiAccRanges.AddOption("08", true, true);
 			Krohne_Optimass6400HiAccRanges.AddOption("10", false, true);
 			Krohne_Optimass6400HiAccRanges.AddOption("15", false, true);
@@ -1011,7 +1011,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			Krohne_Optimass6400HiAccRanges.AddOption("200", false, true);
 			Krohne_Optimass6400HiAccRanges.AddOption("250", false, true);
 			
-			Krohne_Optimass7010TitaniumRanges = AddOptionGroup(OptionGroupType.Auto, "Optimass7010Titanium_Ranges", "Size", false);
+			Krohne_Optimass7010TitaniumRanges = AddOptionGroup(OptionGroupType.Radio, "Optimass7010Titanium_Ranges", "Size", false);
 			Krohne_Optimass7010TitaniumRanges.AddOption("08", true, true);
 			Krohne_Optimass7010TitaniumRanges.AddOption("10", false, true);
 			Krohne_Optimass7010TitaniumRanges.AddOption("15", false, true);
@@ -1020,7 +1020,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			Krohne_Optimass7010TitaniumRanges.AddOption("50", false, true);
 			Krohne_Optimass7010TitaniumRanges.AddOption("80", false, true);
 			
-			Krohne_Optimass7010SSRanges = AddOptionGroup(OptionGroupType.Auto, "Optimass7010SS_Ranges", "Size", false);
+			Krohne_Optimass7010SSRanges = AddOptionGroup(OptionGroupType.Radio, "Optimass7010SS_Ranges", "Size", false);
 			Krohne_Optimass7010SSRanges.AddOption("08", true, true);
 			Krohne_Optimass7010SSRanges.AddOption("10", false, true);
 			Krohne_Optimass7010SSRanges.AddOption("15", false, true);

@@ -113,7 +113,7 @@ namespace Mitevik.UncertaintyPlus.Library
             og.AddOption("20", false, false, "20°C");
             og.AddOption("60", false, true, "60°F");
 
-            og = AddOptionGroup(OptionGroupType.Check, "IncludeVapourPressure", "Vapour Pressure");
+            og = AddOptionGroup(OptionGroupType.Boolean, "IncludeVapourPressure", "Vapour Pressure");
             og.AddOption("Include", true, true);
 
             og = AddOptionGroup(OptionGroupType.Radio, "VapourPressure", "Vapour Pressure");

@@ -60,7 +60,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitOptionGroups()
         {
-            var option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "Calc", "Reference", true);
+            var option = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             option.AddOption("API2004", true, true, "API MPMS Ch11.1 (2004)");
             option.AddOption("API1980", false, true, "API MPMS Ch11.1 (1980)");
             option.AddOption("Table24", false, true, "Table 24:1952/API MPMS Ch11.2.1");
@@ -70,7 +70,7 @@ namespace Mitevik.UncertaintyPlus.Library
             option.AddOption("TP25", false, true, "GPA TP-25");
             option.AddOption("TP27", false, true, "GPA TP-27");
 			
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "ComGroup", "Commodity Group", false);
+			option = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group", false);
             option.AddOption("Crude", true, true, "Crude Oil");
             option.AddOption("Fuel", false, true, "Fuel Oils");
             option.AddOption("Jet", false, true, "Jet Fuels");
@@ -79,7 +79,7 @@ namespace Mitevik.UncertaintyPlus.Library
             option.AddOption("Lube", false, true, "Lubricating Oil");
             option.AddOption("User", false, true, "User entered");
 			
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "ProductGroup", "Product Group", false);
+			option = AddOptionGroup(OptionGroupType.Radio, "ProductGroup", "Product Group", false);
             option.AddOption("CrudeOil", true, true, "Crude Oil");
             option.AddOption("GasolinesAndNapthenes", false, true, "Gasolines and Napthenes");
             option.AddOption("JetsAndNapthenes", false, true, "Jets and Napthenes");
@@ -88,39 +88,39 @@ namespace Mitevik.UncertaintyPlus.Library
             option.AddOption("LubricatingOil", false, true, "Lubricating Oil");
             option.AddOption("Other", false, true);
 			
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "StdTemp", "Standard Temperature", false);
+			option = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
             option.AddOption("15", true, true, "15°C");
             option.AddOption("60", false, true, "60°F");
 			
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "StdTemp2", "Standard Temperature", false);
+			option = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature", false);
             option.AddOption("15", true, true, "15°C");
             option.AddOption("20", false, true, "20°C");
             option.AddOption("60", false, true, "60°F");
 			
-			option = AddOptionGroup(OptionGroupType.DisplayCheckBox, "VapPress", "Vapour Pressure", false);
+			option = AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure", false);
             option.AddOption("VapPress", false, true, "Include");
 			
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "VapPress2", "Vapour Pressure", false);
+			option = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure", false);
             option.AddOption("Include", true, true, "User entered");
             option.AddOption("Calculated", false, true, "Calculated using TP-15");
 			
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "Precision", false);
+			option = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
             option.AddOption("Full", true, true);
             option.AddOption("Rounding", false, true);
 			
 			// API derives the oil correction-factor uncertainties from meter pressure and
 			// temperature. Manual takes them from U_Cplmo and U_Ctlmo instead.
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "DRUnc", "Density Referral Uncertainty", true);
+			option = AddOptionGroup(OptionGroupType.Radio, "DRUnc", "Density Referral Uncertainty", true);
             option.AddOption("API", true, true, "API MPMS Ch11.1");
             option.AddOption("Manual", false, true);
 			
 			// WB and PM choose which water density polynomial Comp_wat uses. Only PM also honours
 			// the air-free or air-saturated choice.
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "WD", "Water Density", true);
+			option = AddOptionGroup(OptionGroupType.Radio, "WD", "Water Density", true);
             option.AddOption("WB", true, true, "Wagenbreth & Blanke");
             option.AddOption("PM", false, true, "Patterson & Morris");
 			
-			option = AddOptionGroup(OptionGroupType.SwitchableHorizontal, "WC", "Water Choice", false);
+			option = AddOptionGroup(OptionGroupType.Radio, "WC", "Water Choice", false);
             option.AddOption("AirFree", true, true, "Air Free Water");
             option.AddOption("AirSat", false, true, "Air Saturated Water");
         }

@@ -136,46 +136,46 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "UncCalCorrection", "Uncertainty calibration correction", true);
+            var optionGroup = AddOptionGroup(OptionGroupType.Radio, "UncCalCorrection", "Uncertainty calibration correction", true);
             optionGroup.AddOption("Fixed", true, true, "Fixed");
             optionGroup.AddOption("VariableWithFR", false, true, "Variable with flow rate");
 
-            CalCorrOptionGroup = AddOptionGroup(OptionGroupType.Mandatory, "CalCorr", "Calibration correction", false);
+            CalCorrOptionGroup = AddOptionGroup(OptionGroupType.Integer, "CalCorr", "Calibration correction", false);
             // Default of 5 matches DataPoints, so the CalValue/UncCalValue inputs made in
             // InitInputs line up with the option before the user changes it.
             CalCorrOptionGroup.AddNamedOption("DataPoints", "No. of data points", 5);
             // Changing the point count adds or removes calibration inputs through DataPointsInput.
             CalCorrOptionGroup.PropertyChanged += NoOfDataPointsOption_PropertyChanged;
 
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "CorrType", "Correction type", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrType", "Correction type", false);
             optionGroup.AddNamedOption("CorrFactor", "Correction Factor", true);
             optionGroup.AddNamedOption("CorrValue", "Correction Value", false);
             optionGroup.AddNamedOption("ErrorDiff", "Error (Difference)", false);
             optionGroup.AddNamedOption("ErrorActual", ErrorActualId, false);
             optionGroup.AddNamedOption("ErrorReading", ErrorReadingId, false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "InterpOn", "Interpolate On", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "InterpOn", "Interpolate On", false);
             optionGroup.AddNamedOption("Absolute", "Absolute Value", true);
             optionGroup.AddNamedOption("Correction", "Correction Factor", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "InterpOn2", "Interpolate On", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "InterpOn2", "Interpolate On", false);
             optionGroup.AddNamedOption("Absolute", "Absolute Value", true);
             optionGroup.AddNamedOption("Correction", "Correction Factor", false);
             optionGroup.AddNamedOption("Error", "% Error", false);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "Module", "Module", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "Module", "Module", false);
             optionGroup.AddOption("CalculatedDensity", true, true, "Calculated density");
             optionGroup.AddOption("MeasuredDensity", false, true, "Measured density");
 
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "CalVal", "Calorific value", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", false);
             optionGroup.AddOption("Vol", true, true, "Volume based");
             optionGroup.AddOption("Mass", false, true, "Mass based");
 
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "StationUnc", "Station Uncertainty", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", false);
             optionGroup.AddNamedOption("SingleStream", "Single stream", true, true);
             optionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "CorrelationCoeff", "Correlation Coefficient", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Correlation Coefficient", false);
             optionGroup.AddNamedOption("Default", "Default", true, true);
             optionGroup.AddNamedOption("UserEntered", "User entered", false, true);
         }

@@ -63,20 +63,20 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <inheritdoc/>
         protected override void InitOptionGroups()
         {
-            var MFactorOptionGroup = AddOptionGroup(OptionGroupType.RadioButton, "M_Factor_Option", "Apply Meter Factor Lookup Table");
+            var MFactorOptionGroup = AddOptionGroup(OptionGroupType.Radio, "M_Factor_Option", "Apply Meter Factor Lookup Table");
             MFactorOptionGroup.AddNamedOption("Yes", "Yes", true);
             MFactorOptionGroup.AddNamedOption("No", "No", false);
 
-            var RangeOptionGroup = AddOptionGroup(OptionGroupType.RadioButton, "Range_Option", "Standard or Extended Range");
+            var RangeOptionGroup = AddOptionGroup(OptionGroupType.Radio, "Range_Option", "Standard or Extended Range");
             RangeOptionGroup.AddNamedOption("Standard", "Standard", true);
             RangeOptionGroup.AddNamedOption("Extended", "Extended (GF868)", false);
 
-            var PathOptionGroup = AddOptionGroup(OptionGroupType.RadioButton, "Path_Option", "Paths");
+            var PathOptionGroup = AddOptionGroup(OptionGroupType.Radio, "Path_Option", "Paths");
             PathOptionGroup.AddNamedOption("1", "1", true);
             PathOptionGroup.AddNamedOption("2", "2", false);
 
             // Relating to choosing an MFactor via a lookup table.
-            var mfSizeOptionGroup = AddOptionGroup(OptionGroupType.MultipleInputs, "Mfac_SizeOptnGp", "Meter Factor Lookup Size", false);
+            var mfSizeOptionGroup = AddOptionGroup(OptionGroupType.Integer, "Mfac_SizeOptnGp", "Meter Factor Lookup Size", false);
             mfSizeOptionGroup.AddNamedOption("Mfac_SizeOptn", "Meter Factor Size", 5);
         }
 

@@ -54,11 +54,11 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Single or parallel stream decides the budget table layout; the correlation choice
             // and the VCF or standard-density module feed the calculations.
-            OptionGroup opg = AddOptionGroup(OptionGroupType.RadioButtonGroup, "StationUnc", "Station Uncertainty", false);    // A grouping of options
+            OptionGroup opg = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", false);    // A grouping of options
 
-            OptionGroup opg2 = AddOptionGroup(OptionGroupType.RadioButtonGroup, "CorrelationCoeff", "Correlation Coefficient", false);    // A grouping of options
+            OptionGroup opg2 = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Correlation Coefficient", false);    // A grouping of options
 
-            OptionGroup opg3 = AddOptionGroup(OptionGroupType.RadioButtonGroup, "Module", "Module", false);    // A grouping of options
+            OptionGroup opg3 = AddOptionGroup(OptionGroupType.Radio, "Module", "Module", false);    // A grouping of options
 
             opg.AddNamedOption("SingleStream", "Single stream", true, true);         // An option in that group
 

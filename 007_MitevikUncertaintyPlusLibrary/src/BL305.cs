@@ -60,7 +60,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		/// </summary>
 		protected override void InitOptionGroups()
 		{
-			var og27_09_03Mode = AddOptionGroup(OptionGroupType.SingleWithText, "Calc", "Reference", true);
+			var og27_09_03Mode = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
 			og27_09_03Mode.AddOption("API2004", true, true, "API MPMS Ch11.1 (2004)");
 			og27_09_03Mode.AddOption("API1980", false, true, "API MPMS Ch11.1 (1980)");
 			og27_09_03Mode.AddOption("Table24", false, true, "Table 24:1952/API MPMS Ch11.2.1");
@@ -70,7 +70,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			og27_09_03Mode.AddOption("TP25", false, true, "GPA TP-25");
 			og27_09_03Mode.AddOption("TP27", false, true, "GPA TP-27");
 
-			var og27_09_03Mode6 = AddOptionGroup(OptionGroupType.SingleWithText, "ComGroup", "Commodity Group", false);
+			var og27_09_03Mode6 = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group", false);
 			og27_09_03Mode6.AddOption("Crude", true, true, "Crude Oil");
 			og27_09_03Mode6.AddOption("Fuel", false, true, "Fuel Oils");
 			og27_09_03Mode6.AddOption("Jet", false, true, "Jet Fuels");
@@ -79,7 +79,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			og27_09_03Mode6.AddOption("Lube", false, true, "Lubricating Oil");
 			og27_09_03Mode6.AddOption("User", false, true, "User entered");
 
-			var og27_09_03Mode11 = AddOptionGroup(OptionGroupType.SingleWithText, "ProductGroup", "Product Group", false);
+			var og27_09_03Mode11 = AddOptionGroup(OptionGroupType.Radio, "ProductGroup", "Product Group", false);
 			og27_09_03Mode11.AddOption("CrudeOil", true, true, "Crude Oil");
 			og27_09_03Mode11.AddOption("GasolinesAndNapthenes", false, true, "Gasolines and Napthenes");
 			og27_09_03Mode11.AddOption("JetsAndNapthenes", false, true, "Jets and Napthenes");
@@ -88,39 +88,39 @@ namespace Mitevik.UncertaintyPlus.Library
 			og27_09_03Mode11.AddOption("LubricatingOil", false, true, "Lubricating Oil");
 			og27_09_03Mode11.AddOption("Other", false, true);
 
-			var og27_09_03Mode14 = AddOptionGroup(OptionGroupType.SingleWithText, "StdTemp", "Standard Temperature", false);
+			var og27_09_03Mode14 = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
 			og27_09_03Mode14.AddOption("15", true, true, "15°C");
 			og27_09_03Mode14.AddOption("60", false, true, "60°F");
 
-			var og27_09_03Mode1000 = AddOptionGroup(OptionGroupType.SingleWithText, "StdTemp2", "Standard Temperature", false);
+			var og27_09_03Mode1000 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature", false);
 			og27_09_03Mode1000.AddOption("15", true, true, "15°C");
 			og27_09_03Mode1000.AddOption("20", false, true, "20°C");
 			og27_09_03Mode1000.AddOption("60", false, true, "60°F");
 
-			var og27_09_03Mode15 = AddOptionGroup(OptionGroupType.SingleNoText, "VapPress", "Vapour Pressure", false);
+			var og27_09_03Mode15 = AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure", false);
 			og27_09_03Mode15.AddOption("VapPress", false, true, "Include");
 
-			var og27_09_03Mode17 = AddOptionGroup(OptionGroupType.SingleWithText, "VapPress2", "Vapour Pressure", false);
+			var og27_09_03Mode17 = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure", false);
 			og27_09_03Mode17.AddOption("Include", true, true, "User entered");
 			og27_09_03Mode17.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-			var og27_09_03Mode19 = AddOptionGroup(OptionGroupType.SingleWithText, "Precision", false);
+			var og27_09_03Mode19 = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
 			og27_09_03Mode19.AddOption("Full", true, true);
 			og27_09_03Mode19.AddOption("Rounding", false, true);
 
 			// With "API" the oil correction uncertainties come from the Pm and Tm bands in
 			// Fun_UCpl_API and Fun_UCtl_API. With "Manual" they come from the U_Cplmo and U_Ctlmo
 			// inputs.
-			var og27_09_04Mode = AddOptionGroup(OptionGroupType.SingleWithText, "DRUnc", "Density Referral Uncertainty", true);
+			var og27_09_04Mode = AddOptionGroup(OptionGroupType.Radio, "DRUnc", "Density Referral Uncertainty", true);
 			og27_09_04Mode.AddOption("API", true, true, "API MPMS Ch11.1");
 			og27_09_04Mode.AddOption("Manual", false, true);
 
 			// Option order matters: MainFunction passes 1 to Comp_wat for "PM" and 0 for "WB".
-			var og27_09_04Mode8 = AddOptionGroup(OptionGroupType.SingleWithText, "WD", "Water Density", true);
+			var og27_09_04Mode8 = AddOptionGroup(OptionGroupType.Radio, "WD", "Water Density", true);
 			og27_09_04Mode8.AddOption("WB", true, true, "Wagenbreth & Blanke");
 			og27_09_04Mode8.AddOption("PM", false, true, "Patterson & Morris");
 
-			var og27_09_04Mode10 = AddOptionGroup(OptionGroupType.SingleWithText, "WC", "Water Choice", false);
+			var og27_09_04Mode10 = AddOptionGroup(OptionGroupType.Radio, "WC", "Water Choice", false);
 			og27_09_04Mode10.AddOption("AirFree", true, true, "Air Free Water");
 			og27_09_04Mode10.AddOption("AirSat", false, true, "Air Saturated Water");
 		}

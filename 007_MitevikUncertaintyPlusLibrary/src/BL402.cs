@@ -82,7 +82,7 @@ namespace Mitevik.UncertaintyPlus.Library
             standardTemperature2.AddOption("20", false, true, "20°C");
             standardTemperature2.AddOption("60", false, true, "60°F");
 
-            AddOptionGroup(OptionGroupType.CheckBox, "VapPress", "Vapour Pressure", false).AddOption("VapPress", false, true, "Include");
+            AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure", false).AddOption("VapPress", false, true, "Include");
 
             OptionGroup vapourPressure2 = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure", false);
             vapourPressure2.AddOption("Include", true, true, "User entered");

@@ -48,7 +48,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var calcOptGrp = AddOptionGroup(OptionGroupType.None, "Calc", "Reference", true);
+            var calcOptGrp = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
             calcOptGrp.AddOption("API2004", true, true, "API MPMS Ch11.1 (2004)");
             calcOptGrp.AddOption("API1980", false, true, "API MPMS Ch11.1 (1980)");
             calcOptGrp.AddOption("Table24", false, true, "Table 24:1952/API MPMS Ch11.2.1");
@@ -58,7 +58,7 @@ namespace Mitevik.UncertaintyPlus.Library
             calcOptGrp.AddOption("TP25", false, true, "GPA TP-25");
             calcOptGrp.AddOption("TP27", false, true, "GPA TP-27");
 
-            var commodityOptGrp = AddOptionGroup(OptionGroupType.None, "ComGroup", "Commodity Group");
+            var commodityOptGrp = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group");
             commodityOptGrp.AddOption("Crude", true, true, "Crude Oil");
             commodityOptGrp.AddOption("Fuel", false, true, "Fuel Oils");
             commodityOptGrp.AddOption("Jet", false, true, "Jet Fuels");
@@ -67,7 +67,7 @@ namespace Mitevik.UncertaintyPlus.Library
             commodityOptGrp.AddOption("Lube", false, true, "Lubricating Oil");
             commodityOptGrp.AddOption("User", false, true, "User entered");
 
-            var productOptGrp = AddOptionGroup(OptionGroupType.None, "ProductGroup", "Product Group");
+            var productOptGrp = AddOptionGroup(OptionGroupType.Radio, "ProductGroup", "Product Group");
             productOptGrp.AddOption("CrudeOil", true, true, "Crude Oil");
             productOptGrp.AddOption("GasolinesAndNapthenes", false, true, "Gasolines and Napthenes");
             productOptGrp.AddOption("JetsAndNapthenes", false, true, "Jets and Napthenes");
@@ -76,11 +76,11 @@ namespace Mitevik.UncertaintyPlus.Library
             productOptGrp.AddOption("LubricatingOil", false, true, "Lubricating Oil");
             productOptGrp.AddOption("Other", false, true);
 
-            var tempOption = AddOptionGroup(OptionGroupType.None, "StdTemp", "Standard Temperature");
+            var tempOption = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature");
             tempOption.AddOption("15", true, true, "15°C");
             tempOption.AddOption("60", false, true, "60°F");
 
-            var tempOption2 = AddOptionGroup(OptionGroupType.None, "StdTemp2", "Standard Temperature");
+            var tempOption2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature");
             tempOption2.AddOption("15", true, true, "15°C");
             tempOption2.AddOption("20", false, true, "20°C");
             tempOption2.AddOption("60", false, true, "60°F");
@@ -88,23 +88,23 @@ namespace Mitevik.UncertaintyPlus.Library
             var vapPressureOpt = AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure");
             vapPressureOpt.AddOption("VapPress", false, true, "Include");
 
-            var vapPressureOpt2 = AddOptionGroup(OptionGroupType.None, "VapPress2", "Vapour Pressure");
+            var vapPressureOpt2 = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure");
             vapPressureOpt2.AddOption("Include", true, true, "User entered");
             vapPressureOpt2.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            var roundingOption = AddOptionGroup(OptionGroupType.None, "Precision");
+            var roundingOption = AddOptionGroup(OptionGroupType.Radio, "Precision");
             roundingOption.AddOption(BoolOptions.Full.ToString(), true, true);
             roundingOption.AddOption(BoolOptions.Rounding.ToString(), false, true);
 
-            var sensitivityOption = AddOptionGroup(OptionGroupType.None, "DRUnc", "Density Referral Uncertainty", true);
+            var sensitivityOption = AddOptionGroup(OptionGroupType.Radio, "DRUnc", "Density Referral Uncertainty", true);
             sensitivityOption.AddOption("API", true, true, "API MPMS Ch11.1");
             sensitivityOption.AddOption(BoolOptions.Manual.ToString(), false, true);
 
-            var waterDenOption = AddOptionGroup(OptionGroupType.None, "WD", "Water Density", true);
+            var waterDenOption = AddOptionGroup(OptionGroupType.Radio, "WD", "Water Density", true);
             waterDenOption.AddOption("WB", true, true, "Wagenbreth & Blanke");
             waterDenOption.AddOption("PM", false, true, "Patterson & Morris");
 
-            var wcOption = AddOptionGroup(OptionGroupType.None, "WC", "Water Choice");
+            var wcOption = AddOptionGroup(OptionGroupType.Radio, "WC", "Water Choice");
             wcOption.AddOption("AirFree", true, true, "Air Free Water");
             wcOption.AddOption("AirSat", false, true, "Air Saturated Water");
         }

@@ -47,7 +47,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var group = this.AddOptionGroup(OptionGroupType.ButtonGroup, "MeterCal", "Meter Calibration", true)
+            var group = this.AddOptionGroup(OptionGroupType.Radio, "MeterCal", "Meter Calibration", true)
                 .AddOption("CalDate", false, true, "Include calibration date");
             group.PropertyChanged += this.MeterCalibration_propertyChanged;
         }

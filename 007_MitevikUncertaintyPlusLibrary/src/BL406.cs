@@ -99,7 +99,7 @@ namespace Mitevik.UncertaintyPlus.Library
             //
             // *******************************
         
-            OptionGroup Calc = AddOptionGroup(OptionGroupType.None, "Calc", "Calculation", true);
+            OptionGroup Calc = AddOptionGroup(OptionGroupType.Radio, "Calc", "Calculation", true);
       
             // The option ids are matched by string in Add_in and GetSubCalcOutputs, so renaming
             // one means updating those lookups too.
@@ -112,7 +112,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Calc.AddOption("TP25", false, true, "GPA TP-25");
             Calc.AddOption("TP27", false, true, "GPA TP-27");
 
-            OptionGroup ComGroup = AddOptionGroup(OptionGroupType.None, "ComGroup", "Commodity Group", false);
+            OptionGroup ComGroup = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group", false);
             ComGroup.AddOption("Crude", true, true, "Crude Oil");
             ComGroup.AddOption("Fuel", false, true, "Fuel Oils");
             ComGroup.AddOption("Jet", false, true, "Jet Fuels");
@@ -121,7 +121,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ComGroup.AddOption("Lube", false, true, "Lubricating Oil");
             ComGroup.AddOption("User", false, true, "User entered");
 
-            OptionGroup ProductGroup = AddOptionGroup(OptionGroupType.None, "ProductGroup", "Product Group", false);
+            OptionGroup ProductGroup = AddOptionGroup(OptionGroupType.Radio, "ProductGroup", "Product Group", false);
             ProductGroup.AddOption("CrudeOil", true, true, "Crude Oil");
             ProductGroup.AddOption("GasolinesAndNapthenes", false, true, "Gasolines and Napthenes");
             ProductGroup.AddOption("JetsAndNapthenes", false, true, "Jets and Napthenes");
@@ -130,35 +130,35 @@ namespace Mitevik.UncertaintyPlus.Library
             ProductGroup.AddOption("LubricatingOil", false, true, "Lubricating Oil");
             ProductGroup.AddOption("Other", false, true);
 
-            OptionGroup StdTemp = AddOptionGroup(OptionGroupType.None, "StdTemp", "Standard Temperature", false);
+            OptionGroup StdTemp = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
             StdTemp.AddOption("15", true, true, "15°C");
             StdTemp.AddOption("60", false, true, "60°F");
 
-            OptionGroup StdTemp2 = AddOptionGroup(OptionGroupType.None, "StdTemp2", "Standard Temperature", false);
+            OptionGroup StdTemp2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature", false);
             StdTemp2.AddOption("15", true, true, "15°C");
             StdTemp2.AddOption("20", false, true, "20°C");
             StdTemp2.AddOption("60", false, true, "60°F");
 
-            OptionGroup VapPress = AddOptionGroup(OptionGroupType.Checkbox, "VapPress", "Vapour Pressure", false);
+            OptionGroup VapPress = AddOptionGroup(OptionGroupType.Boolean, "VapPress", "Vapour Pressure", false);
             VapPress.AddOption("VapPress", false, true, "Include");
 
-            OptionGroup VapPress2 = AddOptionGroup(OptionGroupType.None, "VapPress2", "Vapour Pressure", false);
+            OptionGroup VapPress2 = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour Pressure", false);
             VapPress2.AddOption("Include", true, true, "User entered");
             VapPress2.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            OptionGroup Precision = AddOptionGroup(OptionGroupType.None, "Precision", false);
+            OptionGroup Precision = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
             Precision.AddOption("Full", true, true);
             Precision.AddOption("Rounding", false, true);
 
-            OptionGroup DRUnc = AddOptionGroup(OptionGroupType.None, "DRUnc", "Density Referral Uncertainty", true);
+            OptionGroup DRUnc = AddOptionGroup(OptionGroupType.Radio, "DRUnc", "Density Referral Uncertainty", true);
             DRUnc.AddOption("API", true, true, "API MPMS Ch11.1");
             DRUnc.AddOption("Manual", false, true);
 
-            OptionGroup WD = AddOptionGroup(OptionGroupType.None, "WD", "Water Density", true);
+            OptionGroup WD = AddOptionGroup(OptionGroupType.Radio, "WD", "Water Density", true);
             WD.AddOption("WB", true, true, "Wagenbreth & Blanke");
             WD.AddOption("PM", false, true, "Patterson & Morris");
 
-            OptionGroup WC = AddOptionGroup(OptionGroupType.None, "WC", "Water Choice", false);
+            OptionGroup WC = AddOptionGroup(OptionGroupType.Radio, "WC", "Water Choice", false);
             WC.AddOption("AirFree", true, true, "Air Free Water");
             WC.AddOption("AirSat", false, true, "Air Saturated Water");
 

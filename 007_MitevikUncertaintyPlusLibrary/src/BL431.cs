@@ -101,11 +101,11 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOptionGroups()
         {
             // Exactly one option per group is selected; single stream is the default.
-            OptionGroup optionGr1 = AddOptionGroup(OptionGroupType.ExcludeAll, "StationUnc", "Station Uncertainty", false);
+            OptionGroup optionGr1 = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", false);
             optionGr1.AddNamedOption("SingleStream", "Single stream", true, true);
             optionGr1.AddNamedOption("ParallelStreams", "Parallel streams", false, true);
 
-            OptionGroup optionGr2 = AddOptionGroup(OptionGroupType.ExcludeAll, "CorrelationCoeff", "Correlation Coefficient", false);
+            OptionGroup optionGr2 = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Correlation Coefficient", false);
             optionGr2.AddNamedOption("Default", "Default", true, true);
             optionGr2.AddNamedOption("UserEntered", "User entered", false, true);
 

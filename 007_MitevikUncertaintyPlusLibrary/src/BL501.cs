@@ -66,15 +66,15 @@ namespace Mitevik.UncertaintyPlus.Library
             //The factors applied to the uncertainty in the certified discharge coefficients
             base.AddOptionGroup(c288.GetOptionGroup("DisCoeffValOptnGp"));
 
-            OptionGroup PipeDiameterUnc = base.AddOptionGroup(OptionGroupType.RadioButton, "PipeDiameterUnc", "Pipe diameter uncertainty", true);
+            OptionGroup PipeDiameterUnc = base.AddOptionGroup(OptionGroupType.Radio, "PipeDiameterUnc", "Pipe diameter uncertainty", true);
             PipeDiameterUnc.AddOption("UserEntered", true, name: "User entered");
             PipeDiameterUnc.AddOption("UncLimit", false, name: "Uncertainty Limit");
 
-            OptionGroup ConeDiameterUnc = base.AddOptionGroup(OptionGroupType.RadioButton, "ConeDiameterUnc", "Cone diameter uncertainty", true);
+            OptionGroup ConeDiameterUnc = base.AddOptionGroup(OptionGroupType.Radio, "ConeDiameterUnc", "Cone diameter uncertainty", true);
             ConeDiameterUnc.AddOption("UserEntered", true, name: "User entered");
             ConeDiameterUnc.AddOption("UncLimit", false, name: "Uncertainty Limit");
 
-            OptionGroup calVal = base.AddOptionGroup(OptionGroupType.RadioButton, "CalVal", "Calorific value", false);
+            OptionGroup calVal = base.AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", false);
             calVal.AddOption("Vol", true, name: "Volume based");
             calVal.AddOption("Mass", false, name: "Mass based");
 

@@ -392,40 +392,40 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var calVal = AddOptionGroup(OptionGroupType.Simple, "CalVal", "Calorific value", true);
+            var calVal = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", true);
             calVal.AddOption("Vol", true, true, "Volume based");
             calVal.AddOption("Mass", false, true, "Mass based");
 
-            var o_v_CdOptnGp = AddOptionGroup(OptionGroupType.Simple, "o_v_CdOptnGp", "Discharge coefficient", true);
+            var o_v_CdOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", true);
             o_v_CdOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
             o_v_CdOptnGp.AddNamedOption("as_castOptn", "Classical venturi with 'as cast' convergent section", false);
             o_v_CdOptnGp.AddNamedOption("rough-weldedOptn", "Classical venturi with rough-welded convergent section", false);
             o_v_CdOptnGp.AddNamedOption("machinedOptn", "Classical venturi with a machined convergent section", false);
             o_v_CdOptnGp.AddNamedOption("nozzleOptn", "Venturi nozzle", false);
 
-            var Temperature = AddOptionGroup(OptionGroupType.Simple, "Temperature", true);
+            var Temperature = AddOptionGroup(OptionGroupType.Radio, "Temperature", true);
             Temperature.AddNamedOption("UpstrmOptn", "Upstream", true);
             Temperature.AddNamedOption("DownstrmOptn", "Downstream", false);
             
 
-            var YearStandard = AddOptionGroup(OptionGroupType.Simple, "YearStandard", "Standard", true);
+            var YearStandard = AddOptionGroup(OptionGroupType.Radio, "YearStandard", "Standard", true);
             YearStandard.AddOption("1991Optn", true, true, "1991");
             YearStandard.AddOption("2003Optn", false, true, "2003");
 
-            var PipeDiaUncO_UD = AddOptionGroup(OptionGroupType.Simple, "PipeDiaUncO_UD", "Pipe diameter uncertainty", true);
+            var PipeDiaUncO_UD = AddOptionGroup(OptionGroupType.Radio, "PipeDiaUncO_UD", "Pipe diameter uncertainty", true);
             PipeDiaUncO_UD.AddOption("StandDefault", true, true, "Standard default");
             PipeDiaUncO_UD.AddOption("UserEntered", false, true, "User entered");
 
-            var PipeDiaUncO_Ud = AddOptionGroup(OptionGroupType.Simple, "PipeDiaUncO_Ud", "Venturi diameter uncertainty", true);
+            var PipeDiaUncO_Ud = AddOptionGroup(OptionGroupType.Radio, "PipeDiaUncO_Ud", "Venturi diameter uncertainty", true);
             PipeDiaUncO_Ud.AddOption("StandDefault", true, true, "Standard default");
             PipeDiaUncO_Ud.AddOption("UserEntered", false, true, "User entered");
 
-            var StationUnc = AddOptionGroup(OptionGroupType.Simple, "StationUnc", "Station Uncertainty", false);
+            var StationUnc = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", false);
             StationUnc.AddNamedOption("SingleStream", "Single stream", true, true);
             StationUnc.AddNamedOption("ParallelStreams", "Parallel streams", false, true);
 
 
-            var CorrelationCoeff = AddOptionGroup(OptionGroupType.Simple, "CorrelationCoeff", "Correlation coefficient", false);
+            var CorrelationCoeff = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Correlation coefficient", false);
             CorrelationCoeff.AddNamedOption("Default", "Default", true, true);
             CorrelationCoeff.AddNamedOption("UserEntered", "User entered", false, true);
         }

@@ -52,38 +52,38 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var CalVal = AddOptionGroup(Dtos.OptionGroupType.SingleSelect, "CalVal", "Calorific value", true);
+            var CalVal = AddOptionGroup(Dtos.OptionGroupType.Radio, "CalVal", "Calorific value", true);
             CalVal.AddOption("Vol", true, true, "Volume based");
             CalVal.AddOption("Mass", false, true, "Mass based");
 
-            var DischargeCoeff = AddOptionGroup(Dtos.OptionGroupType.SingleSelect, "DischargeCoeff", "Discharge Coefficient", true);
+            var DischargeCoeff = AddOptionGroup(Dtos.OptionGroupType.Radio, "DischargeCoeff", "Discharge Coefficient", true);
             DischargeCoeff.AddNamedOption("UserEntered", "User entered", false);
             DischargeCoeff.AddNamedOption("ClassicalAsCast", "Classical venturi with 'as cast' convergent section", false);
             DischargeCoeff.AddNamedOption("ClassicalRoughWelded", "Classical venturi with rough welded sheet iron convergent section", false);
             DischargeCoeff.AddNamedOption("ClassicalMachined", "Classical venturi with machined convergent section", false);
             DischargeCoeff.AddNamedOption("VenturiNozzle", "Venturi Nozzle", true);
 
-            var Temperature = AddOptionGroup(Dtos.OptionGroupType.SingleSelect, "Temperature", true);
+            var Temperature = AddOptionGroup(Dtos.OptionGroupType.Radio, "Temperature", true);
             Temperature.AddOption("Upstream", true);
             Temperature.AddOption("Downstream", false);
 
-            var PipeDiaUncO_UD = AddOptionGroup(Dtos.OptionGroupType.SingleSelect, "PipeDiaUncO_UD", "Pipe diameter uncertainty", true);
+            var PipeDiaUncO_UD = AddOptionGroup(Dtos.OptionGroupType.Radio, "PipeDiaUncO_UD", "Pipe diameter uncertainty", true);
             PipeDiaUncO_UD.AddOption("StandDefault", true, true, "Standard default");
             PipeDiaUncO_UD.AddOption("UserEntered", false, true, "User entered");
 
-            var PipeDiaUncO_Ud = AddOptionGroup(Dtos.OptionGroupType.SingleSelect, "PipeDiaUncO_Ud", "Venturi diameter uncertainty", true);
+            var PipeDiaUncO_Ud = AddOptionGroup(Dtos.OptionGroupType.Radio, "PipeDiaUncO_Ud", "Venturi diameter uncertainty", true);
             PipeDiaUncO_Ud.AddOption("StandDefault", true, true, "Standard default");
             PipeDiaUncO_Ud.AddOption("UserEntered", false, true, "User entered");
 
-            var WGC = AddOptionGroup(Dtos.OptionGroupType.SingleSelect, "WGC", "Uncertainty in Wet Gas Correction", true);
+            var WGC = AddOptionGroup(Dtos.OptionGroupType.Radio, "WGC", "Uncertainty in Wet Gas Correction", true);
             WGC.AddOption("User", true, true, "User entered");
             WGC.AddOption("Calculated", false);
 
-            var Meth = AddOptionGroup(Dtos.OptionGroupType.SingleSelect, "Meth", "Methanol Injection", true);
+            var Meth = AddOptionGroup(Dtos.OptionGroupType.Radio, "Meth", "Methanol Injection", true);
             Meth.AddOption("Yes", false);
             Meth.AddOption("No", true);
 
-            var YearStandard = AddOptionGroup(Dtos.OptionGroupType.SingleSelect, "YearStandard", "Standard", true);
+            var YearStandard = AddOptionGroup(Dtos.OptionGroupType.Radio, "YearStandard", "Standard", true);
             YearStandard.AddOption("1991", true);
             YearStandard.AddOption("2003", false);
         }

@@ -456,14 +456,14 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOptionGroups()
         {
 
-            OptionGroup calvalo = AddOptionGroup(OptionGroupType.Exclusive, "CalVal", "Calorific value", false);
+            OptionGroup calvalo = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", false);
             calvalo.AddOption("Vol", true, true, "Volume based");
             calvalo.AddOption("Mass", false, true, "Mass based");
 
-            MeterOutput = AddOptionGroup(OptionGroupType.Activation, "Meter Output", true);
+            MeterOutput = AddOptionGroup(OptionGroupType.Radio, "Meter Output", true);
             MeterOutput.AddOption("Analogue", true, true, "Analogue");
             MeterOutput.AddOption("HartPulse", false, true, "HART/Pulse");
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.Activation, "Manufacturer", true);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", true);
             ManufacturerABB = ManufacturerOptions.AddOption("ABB", true, true, "ABB");
             ManufacturerBrooks = ManufacturerOptions.AddOption("Brooks", false, true, "Brooks");
             ManufacturerFCI = ManufacturerOptions.AddOption("FCI", false, true, "FCI");
@@ -471,16 +471,16 @@ namespace Mitevik.UncertaintyPlus.Library
             ManufacturerBronkhorst = ManufacturerOptions.AddOption("Bronkhorst", false, true, "Bronkhorst");
             ManufacturerFoxThermal = ManufacturerOptions.AddOption("FoxThermal", false, true, "Fox Thermal");
             ManufacturerUnspecified = ManufacturerOptions.AddOption("Unspecified", false, true, "Unspecified");
-            ManufacturerModelsABB = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsABB", "Model", true);
+            ManufacturerModelsABB = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsABB", "Model", true);
             ABB_FMT400 = ManufacturerModelsABB.AddOption("FMT400", true, true, "Sensyflow FMT400");
             ABB_FMT500 = ManufacturerModelsABB.AddOption("FMT500", false, true, "Sensyflow FMT500");
             ABB_FMT230 = ManufacturerModelsABB.AddOption("FMT230", false, true, "Sensyflow FMT230");
             ABB_FMT250 = ManufacturerModelsABB.AddOption("FMT250", false, true, "Sensyflow FMT250");
             ABB_FMT430 = ManufacturerModelsABB.AddOption("FMT430", false, true, "Sensyflow FMT430");
             ABB_FMT450 = ManufacturerModelsABB.AddOption("FMT450", false, true, "Sensyflow FMT450");
-            ManufacturerModelsBrooks = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsBrooks", "Model", false);
+            ManufacturerModelsBrooks = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsBrooks", "Model", false);
             Brooks_4800 = ManufacturerModelsBrooks.AddOption("4800", true, true, "4800 Series");
-            ManufacturerModelsFCI = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsFCI", "Model", false);
+            ManufacturerModelsFCI = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsFCI", "Model", false);
             FCI_GF90 = ManufacturerModelsFCI.AddOption("GF90", true, true, "GF90/92");
             FCI_MT86 = ManufacturerModelsFCI.AddOption("MT86", false, true, "MT86");
             FCI_MT91 = ManufacturerModelsFCI.AddOption("MT91", false, true, "MT91");
@@ -489,13 +489,13 @@ namespace Mitevik.UncertaintyPlus.Library
             FCI_ST80 = ManufacturerModelsFCI.AddOption("ST80", false, true, "ST80");
             FCI_ST100 = ManufacturerModelsFCI.AddOption("ST100", false, true, "ST100 series");
             FCI_MT100 = ManufacturerModelsFCI.AddOption("MT100", false, true, "MT100 series");
-            ManufacturerModelsMagnetrol = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsMagnetrol", "Model", false);
+            ManufacturerModelsMagnetrol = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsMagnetrol", "Model", false);
             Magnetrol_TA2 = ManufacturerModelsMagnetrol.AddOption("TA2", true, true, "N/A");
-            ManufacturerModelsBronkhorst = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsBronkhorst", "Model", false);
+            ManufacturerModelsBronkhorst = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsBronkhorst", "Model", false);
             Bronkhorst_Inflow = ManufacturerModelsBronkhorst.AddOption("Inflow", true, true, "In-Flow");
             Bronkhorst_Exflow = ManufacturerModelsBronkhorst.AddOption("Exflow", false, true, "Ex-Flow");
             Bronkhorst_LowDPFlow = ManufacturerModelsBronkhorst.AddOption("LowDPFlow", false, true, "Low-DP-Flow");
-            ManufacturerModelsFoxThermal = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsFoxThermal", "Model", false);
+            ManufacturerModelsFoxThermal = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsFoxThermal", "Model", false);
             FoxThermal_FT1Ins = ManufacturerModelsFoxThermal.AddOption("FT1Ins", true, true, "FT1 Insertion");
             FoxThermal_FT2AIns = ManufacturerModelsFoxThermal.AddOption("FT2AIns", false, true, "FT2A Insertion");
             FoxThermal_FT3Ins = ManufacturerModelsFoxThermal.AddOption("FT3Ins", false, true, "FT3 Insertion");
@@ -507,7 +507,7 @@ namespace Mitevik.UncertaintyPlus.Library
             FoxThermal_FT4AInline = ManufacturerModelsFoxThermal.AddOption("FT4AInline", false, true, "FT4A Inline");
             FoxThermal_FT4XInline = ManufacturerModelsFoxThermal.AddOption("FT4XInline", false, true, "FT4X Inline");
 
-            ManufacturerModelsRange_ABBR1 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeABBR1", "Range", true);
+            ManufacturerModelsRange_ABBR1 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeABBR1", "Range", true);
             ManufacturerModelsRange_ABBR1.AddOption("DN25", true, true, "DN 25");
             ManufacturerModelsRange_ABBR1.AddOption("DN40", false, true, "DN 40");
             ManufacturerModelsRange_ABBR1.AddOption("DN50", false, true, "DN 50");
@@ -517,23 +517,23 @@ namespace Mitevik.UncertaintyPlus.Library
             ManufacturerModelsRange_ABBR1.AddOption("DN125", false, true, "DN 125");
             ManufacturerModelsRange_ABBR1.AddOption("DN150", false, true, "DN 150");
             ManufacturerModelsRange_ABBR1.AddOption("DN200", false, true, "DN 200");
-            ManufacturerModelsRange_BrooksR1 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeBrooksR1", "Range", false);
+            ManufacturerModelsRange_BrooksR1 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeBrooksR1", "Range", false);
             ManufacturerModelsRange_BrooksR1.AddOption("STD", true, true, "Standard accuracy");
             ManufacturerModelsRange_BrooksR1.AddOption("OPT", false, true, "Optional accuracy");
-            ManufacturerModelsRange_FCIR1 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeFCIR1", "Range", false);
+            ManufacturerModelsRange_FCIR1 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeFCIR1", "Range", false);
             ManufacturerModelsRange_FCIR1.AddOption("NA", true, true, "N/A");
-            ManufacturerModelsRange_FCIR3 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeFCIR3", "Range", false);
+            ManufacturerModelsRange_FCIR3 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeFCIR3", "Range", false);
             ManufacturerModelsRange_FCIR3.AddOption("Low", true, true, "Low temp range");
             ManufacturerModelsRange_FCIR3.AddOption("High", false, true, "High temp range");
-            ManufacturerModelsRange_FCIR4 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeFCIR4", "Range", false);
+            ManufacturerModelsRange_FCIR4 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeFCIR4", "Range", false);
             ManufacturerModelsRange_FCIR4.AddOption("STD", true, true, "Standard calibration");
             ManufacturerModelsRange_FCIR4.AddOption("OPT", false, true, "Optional calibration");
-            ManufacturerModelsRange_FCIR5 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeFCIR5", "Range", false);
+            ManufacturerModelsRange_FCIR5 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeFCIR5", "Range", false);
             ManufacturerModelsRange_FCIR5.AddOption("STD", true, true, "Standard calibration");
             ManufacturerModelsRange_FCIR5.AddOption("SR2X", false, true, "SR2X calibration");
-            ManufacturerModelsRange_MagnetrolR1 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeMagnetrolR1", "Range", false);
+            ManufacturerModelsRange_MagnetrolR1 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeMagnetrolR1", "Range", false);
             ManufacturerModelsRange_MagnetrolR1.AddOption("NA", true, true, "N/A");
-            ManufacturerModelsRange_BronkhorstR1 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeBronkhorstR1", "Range", false);
+            ManufacturerModelsRange_BronkhorstR1 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeBronkhorstR1", "Range", false);
             ManufacturerModelsRange_BronkhorstR1.AddOption("F116AI", true, true, "F-116AI");
             ManufacturerModelsRange_BronkhorstR1.AddOption("F116BI", false, true, "F-116BI");
             ManufacturerModelsRange_BronkhorstR1.AddOption("F106AI", false, true, "F-106AI/F-107AI/F-117AI");
@@ -543,7 +543,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ManufacturerModelsRange_BronkhorstR1.AddOption("F106EI", false, true, "F-106EI");
             ManufacturerModelsRange_BronkhorstR1.AddOption("F106FI", false, true, "F-106FI");
             ManufacturerModelsRange_BronkhorstR1.AddOption("F106GI", false, true, "F-106GI");
-            ManufacturerModelsRange_BronkhorstR2 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeBronkhorstR2", "Range", false);
+            ManufacturerModelsRange_BronkhorstR2 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeBronkhorstR2", "Range", false);
             ManufacturerModelsRange_BronkhorstR2.AddOption("F116AX", true, true, "F-116AX");
             ManufacturerModelsRange_BronkhorstR2.AddOption("F116BX", false, true, "F-116BX");
             ManufacturerModelsRange_BronkhorstR2.AddOption("F106AX", false, true, "F-106AX/F-107AX/F-117AX");
@@ -553,9 +553,9 @@ namespace Mitevik.UncertaintyPlus.Library
             ManufacturerModelsRange_BronkhorstR2.AddOption("F106EX", false, true, "F-106EX");
             ManufacturerModelsRange_BronkhorstR2.AddOption("F106FX", false, true, "F-106FX");
             ManufacturerModelsRange_BronkhorstR2.AddOption("F106GX", false, true, "F-106GX");
-            ManufacturerModelsRange_BronkhorstR3 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeBronkhorstR3", "Range", false);
+            ManufacturerModelsRange_BronkhorstR3 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeBronkhorstR3", "Range", false);
             ManufacturerModelsRange_BronkhorstR3.AddOption("F106Z", true, true, "F-106Z/F-107Z");
-            ManufacturerModelsRange_FoxR1 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeFoxR1", "Range", false);
+            ManufacturerModelsRange_FoxR1 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeFoxR1", "Range", false);
             ManufacturerModelsRange_FoxR1.AddOption("15", true, true, "1.5\" (40 mm)");
             ManufacturerModelsRange_FoxR1.AddOption("20", false, true, "2\" (50 mm)");
             ManufacturerModelsRange_FoxR1.AddOption("25", false, true, "2.5\" (63 mm)");
@@ -565,7 +565,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ManufacturerModelsRange_FoxR1.AddOption("80", false, true, "8\" (200 mm)");
             ManufacturerModelsRange_FoxR1.AddOption("100", false, true, "10\" (250 mm)");
             ManufacturerModelsRange_FoxR1.AddOption("120", false, true, "12\" (300 mm)");
-            ManufacturerModelsRange_FoxR2 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeFoxR2", "Range", false);
+            ManufacturerModelsRange_FoxR2 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeFoxR2", "Range", false);
             ManufacturerModelsRange_FoxR2.AddOption("75", true, true, "0.75\"");
             ManufacturerModelsRange_FoxR2.AddOption("100", false, true, "1\"");
             ManufacturerModelsRange_FoxR2.AddOption("125", false, true, "1.25\"");
@@ -575,7 +575,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ManufacturerModelsRange_FoxR2.AddOption("300", false, true, "3\"");
             ManufacturerModelsRange_FoxR2.AddOption("400", false, true, "4\"");
             ManufacturerModelsRange_FoxR2.AddOption("600", false, true, "6\"");
-            ManufacturerModelsRange_FoxR3 = AddOptionGroup(OptionGroupType.Activation, "ManufacturerModelsRangeFoxR3", "Range", false);
+            ManufacturerModelsRange_FoxR3 = AddOptionGroup(OptionGroupType.Radio, "ManufacturerModelsRangeFoxR3", "Range", false);
             ManufacturerModelsRange_FoxR3.AddOption("25", true, true, "0.25\"");
             ManufacturerModelsRange_FoxR3.AddOption("50", false, true, "0.50\"");
             ManufacturerModelsRange_FoxR3.AddOption("75", false, true, "0.75\"");

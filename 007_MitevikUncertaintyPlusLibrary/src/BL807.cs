@@ -36,11 +36,11 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOptionGroups()
         {
 
-            OptionGroup meterOutput = AddOptionGroup(OptionGroupType.Radiobutton, "Output_type", "Meter Output", true);
+            OptionGroup meterOutput = AddOptionGroup(OptionGroupType.Radio, "Output_type", "Meter Output", true);
             meterOutput.AddOption("DigitalPulse", true, true, "Digital/Pulse");
             meterOutput.AddOption("Analog", false, true, "Analog");
 
-            OptionGroup meterType = AddOptionGroup(OptionGroupType.Radiobutton, "Meter_type", "Meter Type", true);
+            OptionGroup meterType = AddOptionGroup(OptionGroupType.Radio, "Meter_type", "Meter Type", true);
             meterType.AddOption("Rosemount8800D", true, true, "Rosemount 8800D");
             meterType.AddOption("Rosemount8800DR", false, true, "Rosemount 8800DR");
         }

@@ -25,7 +25,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            var group = AddOptionGroup(OptionGroupType.Radiobutton, "PressureUnits", "Pressure units", true);
+            var group = AddOptionGroup(OptionGroupType.Radio, "PressureUnits", "Pressure units", true);
             group.AddOption("Absolute", true, true, "Absolute");
             group.AddOption("Gauge", false, true, "Gauge");
         }

@@ -509,7 +509,7 @@ namespace Mitevik.UncertaintyPlus.Library
                             {
                                 switch (optionGroup.Type)
                                 {
-                                    case OptionGroupType.CheckBoxes:
+                                    case OptionGroupType.Boolean:
                                         option.Value = false;
                                         break;
                                     case OptionGroupType.ComboBox:
@@ -588,7 +588,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         {
                             switch (optionGroup.Type)
                             {
-                                case OptionGroupType.CheckBoxes:
+                                case OptionGroupType.Boolean:
                                     option.Value = false;
                                     break;
                                 case OptionGroupType.ComboBox:

@@ -56,20 +56,20 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            stationUncOptionGroup = AddOptionGroup(OptionGroupType.CheckBox, "StationUnc",
+            stationUncOptionGroup = AddOptionGroup(OptionGroupType.Radio, "StationUnc",
                                                    "Station Uncertainty", true);
             stationUncOptionGroup.AddNamedOption("SingleStream", "Single stream", true);
             stationUncOptionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false);
             stationUncOptionGroup.PropertyChanged += StationUncOptionChange;
 
-            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.CheckBox, "CorrelationCoeff",
+            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff",
                                                          "Meter run correlation coefficients", false);
             correlationCoeffOptionGroup.AddNamedOption("Default", "Default", true);
             correlationCoeffOptionGroup.AddNamedOption("UserEntered", "User entered",
                                                        false);
             correlationCoeffOptionGroup.PropertyChanged += CorrelationCoeffOptionChange;
 
-            NMOptionGroup = AddOptionGroup(OptionGroupType.CheckBox, "NMx", "Number of parallel meters", false);
+            NMOptionGroup = AddOptionGroup(OptionGroupType.Radio, "NMx", "Number of parallel meters", false);
             NMOptionGroup.AddNamedOption("2", "2", true);
             // The upper bound is exclusive, so the selectable counts run from 2 to 99. The count 2
             // is added separately above as the default.

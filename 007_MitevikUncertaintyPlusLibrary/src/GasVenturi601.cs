@@ -88,23 +88,23 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.RadioGroup, "DP_Transmitters", "DP Transmitters", true);
+            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
             dpTransmitterOptionGroup.AddOption("1", true, true);
             dpTransmitterOptionGroup.AddOption("2", false, true);
             dpTransmitterOptionGroup.AddOption("3", false, true);
             dpTransmitterOptionGroup.PropertyChanged += DPTransmitterOptionChange;
 
-            stationUncOptionGroup = AddOptionGroup(OptionGroupType.RadioGroup, "StationUnc", "Station Uncertainty", true);
+            stationUncOptionGroup = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", true);
             stationUncOptionGroup.AddNamedOption("SingleStream", "Single stream", true, true);
             stationUncOptionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false, true);
             stationUncOptionGroup.PropertyChanged += StationUncOptionChange;
 
-            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.RadioGroup, "CorrelationCoeff", "Meter run correlation coefficients", false);
+            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Meter run correlation coefficients", false);
             correlationCoeffOptionGroup.AddNamedOption("Default", "Default", true, true);
             correlationCoeffOptionGroup.AddNamedOption("UserEntered", "User entered", false, true);
             correlationCoeffOptionGroup.PropertyChanged += CorrelationCoeffOptionChange;
 
-            NMOptionGroup = AddOptionGroup(OptionGroupType.RadioGroup, "NMx", "Number of parallel meters", false);
+            NMOptionGroup = AddOptionGroup(OptionGroupType.Radio, "NMx", "Number of parallel meters", false);
             NMOptionGroup.AddNamedOption("2", "2", true, true);
             for (int i = 3; i < 100; i++)
             {

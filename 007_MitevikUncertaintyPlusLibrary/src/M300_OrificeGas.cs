@@ -111,7 +111,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitOptionGroups()
         {
-            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.DROPDOWN_BOX, "DP_Transmitters", "DP Transmitters", true);
+            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
             dpTransmitterOptionGroup.AddOption("1", true, true);
             dpTransmitterOptionGroup.AddOption("2", false, true);
             dpTransmitterOptionGroup.AddOption("3", false, true);

@@ -151,7 +151,7 @@ namespace Mitevik.UncertaintyPlus.Library
     {
       // Transmitter count defaults to one. DPTransmitterOptionChange rebuilds the block list
       // whenever the option changes.
-      dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Option, "DP_Transmitters", "DP Transmitters", true);
+      dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
       dpTransmitterOptionGroup.AddOption("1", true, true);
       dpTransmitterOptionGroup.AddOption("2", false, true);
       dpTransmitterOptionGroup.AddOption("3", false, true);

@@ -199,7 +199,7 @@ namespace Mitevik.UncertaintyPlus.Library {
         /// </summary>
         protected override void InitOptionGroups() {
             // DP Transmitters
-            this.dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.SINGLE, "DP_Transmitters", "DP Transmitters", true);
+            this.dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
             dpTransmitterOptionGroup.AddOption("1", true, true);
             dpTransmitterOptionGroup.AddOption("2", false, true);
             dpTransmitterOptionGroup.AddOption("3", false, true);

@@ -59,19 +59,19 @@ namespace Mitevik.UncertaintyPlus.Library
     {
       base.InitOptionGroups();
       // Single stream is the default selection, matching the single meter default described above.
-      stationUncOptionGroup = AddOptionGroup(OptionGroupType.Alternative, "StationUnc", "Station Uncertainty", true);
+      stationUncOptionGroup = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", true);
       stationUncOptionGroup.AddNamedOption("SingleStream", "Single stream", true, true);
       stationUncOptionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false, true);
       stationUncOptionGroup.PropertyChanged += StationUncOptionChange;
 
-      correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.Alternative, "CorrelationCoeff", "Meter run correlation coefficients", false);
+      correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Meter run correlation coefficients", false);
       // CK198, CK199: Default or user-entered?
       correlationCoeffOptionGroup.AddNamedOption("Default", "Default", true, true);
       correlationCoeffOptionGroup.AddNamedOption("UserEntered", "User entered", false, true);
       correlationCoeffOptionGroup.PropertyChanged += CorrelationCoeffOptionChange;
 
       //N M: Number of parallel meters
-      NMOptionGroup = AddOptionGroup(OptionGroupType.Alternative, "NMx", "Number of parallel meters", false);
+      NMOptionGroup = AddOptionGroup(OptionGroupType.Radio, "NMx", "Number of parallel meters", false);
       NMOptionGroup.AddNamedOption("2", "2", true, true);
       // Adds options "3" to "99", so together with "2" the user can pick between 2 and 99 parallel
       // meters. A single meter is covered by the station option, not by this group.

@@ -142,7 +142,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             base.InitOptionGroups();
 
-            velOrVolOptionGroup = AddOptionGroup(OptionGroupType.NamedOptions, "VelOrVol", "Flow input", true);
+            velOrVolOptionGroup = AddOptionGroup(OptionGroupType.Radio, "VelOrVol", "Flow input", true);
             velOrVolOptionGroup.AddNamedOption("FromVelocity", "From velocity", true, true);
             velOrVolOptionGroup.AddNamedOption("FromUncorrectedVolumeFlowrate", "From uncorrected volume flowrate", false, true);
         }

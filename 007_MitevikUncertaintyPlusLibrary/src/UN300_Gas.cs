@@ -97,23 +97,23 @@ namespace Mitevik.UncertaintyPlus.Library {
 		#region Base Overrides
 
 		protected override void InitOptionGroups() {
-			dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.MultiSelect, "DP_Transmitters", "DP Transmitters", true);
+			dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
 			dpTransmitterOptionGroup.AddOption("1", true, true);
 			dpTransmitterOptionGroup.AddOption("2", false, true);
 			dpTransmitterOptionGroup.AddOption("3", false, true);
 			dpTransmitterOptionGroup.PropertyChanged += DPTransmitterOptionChange;
 
-			stationUncOptionGroup = AddOptionGroup(OptionGroupType.MultiSelect, "StationUnc", "Station Uncertainty", true);
+			stationUncOptionGroup = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", true);
 			stationUncOptionGroup.AddNamedOption("SingleStream", "Single stream", true, true);
 			stationUncOptionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false, true);
 			stationUncOptionGroup.PropertyChanged += StationUncOptionChange;
 
-			correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.MultiSelect, "CorrelationCoeff", "Meter run correlation coefficients", false);
+			correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Meter run correlation coefficients", false);
 			correlationCoeffOptionGroup.AddNamedOption("Default", "Default", true, true);
 			correlationCoeffOptionGroup.AddNamedOption("UserEntered", "User entered", false, true);
 			correlationCoeffOptionGroup.PropertyChanged += CorrelationCoeffOptionChange;
 
-			NMOptionGroup = AddOptionGroup(OptionGroupType.MultiSelect, "NMx", "Number of parallel meters", false);
+			NMOptionGroup = AddOptionGroup(OptionGroupType.Radio, "NMx", "Number of parallel meters", false);
 			NMOptionGroup.AddNamedOption("2", "2", true, true);
 			// Together with the "2" option above, this gives meter counts from 2 to 99. Each id is
 			// a plain integer string, which CalculateModule parses into NM.

@@ -73,24 +73,24 @@ namespace Mitevik.UncertaintyPlus.Library
         #region Option Groups
         protected override void InitOptionGroups()
         {
-            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.RadioButton, "DP_Transmitters", "DP Transmitters", true);
+            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
             dpTransmitterOptionGroup.AddOption("1", true);
             dpTransmitterOptionGroup.AddOption("2", false);
             dpTransmitterOptionGroup.AddOption("3", false);
             dpTransmitterOptionGroup.PropertyChanged += DPTransmitterOptionChange;
 
-            stationUncOptionGroup = AddOptionGroup(OptionGroupType.RadioButton, "StationUnc", "Station Uncertainty", true);
+            stationUncOptionGroup = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", true);
             stationUncOptionGroup.AddNamedOption("SingleStream", "Single stream", true);
             stationUncOptionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false);
             stationUncOptionGroup.PropertyChanged += StationUncOptionChange;
 
-            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.RadioButton, "CorrelationCoeff", "Meter run correlation coefficients", false);
+            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Meter run correlation coefficients", false);
             correlationCoeffOptionGroup.AddNamedOption("Default", "Default", true);
             correlationCoeffOptionGroup.AddNamedOption("UserEntered", "User entered", false);
             correlationCoeffOptionGroup.PropertyChanged += CorrelationCoeffOptionChange;
 
 
-            NMOptionGroup = AddOptionGroup(OptionGroupType.RadioButton, "NMx", "Number of parallel meters", false);
+            NMOptionGroup = AddOptionGroup(OptionGroupType.Radio, "NMx", "Number of parallel meters", false);
             NMOptionGroup.AddNamedOption("2", "2", true);
             // The meter counts offered run from 2 to 99, and each option's Id is the count as
             // text.

@@ -97,7 +97,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The options form a list where "1" is on by default. A change to any of them rebuilds
             // the DP block list.
-            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.List, "DP_Transmitters", "DP Transmitters", true);
+            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
             dpTransmitterOptionGroup.AddOption("1", true, true);
             dpTransmitterOptionGroup.AddOption("2", false, true);
             dpTransmitterOptionGroup.AddOption("3", false, true);

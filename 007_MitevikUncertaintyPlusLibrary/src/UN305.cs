@@ -112,7 +112,7 @@ namespace Mitevik.UncertaintyPlus.Library
         #region ModuleMethods
         protected override void InitOptionGroups()
         {
-            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.General, "DP_Transmitters", "DP Transmitters");
+            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters");
             // A single transmitter is the default selection.
             dpTransmitterOptionGroup.AddOption("1", true);
             dpTransmitterOptionGroup.AddOption("2");

@@ -134,7 +134,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // and CalculateModule check "1" first, then "2", and treat anything else as three
             // transmitters. Option "1" is the default, which matches the block list built in the
             // constructor.
-            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Combobox, "DP_Transmitters", "DP Transmitters", true);
+            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
             dpTransmitterOptionGroup.AddOption("1", true, true);
             dpTransmitterOptionGroup.AddOption("2", false, true);
             dpTransmitterOptionGroup.AddOption("3", false, true);

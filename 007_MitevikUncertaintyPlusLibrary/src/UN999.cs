@@ -104,7 +104,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The transmitter group is created before the base groups. Its options are keyed "1"
             // to "3", and the handlers look them up by those keys.
-            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.SelectOne, "DP_Transmitters", "DP Transmitters", true);
+            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
             dpTransmitterOptionGroup.AddOption("1", true, true);
             dpTransmitterOptionGroup.AddOption("2", false, true);
             dpTransmitterOptionGroup.AddOption("3", false, true);
@@ -114,18 +114,18 @@ namespace Mitevik.UncertaintyPlus.Library
 
             base.InitOptionGroups();
 
-            stationUncOptionGroup = base.AddOptionGroup(OptionGroupType.SelectOne, "StationUnc", "Station Uncertainty", true);
+            stationUncOptionGroup = base.AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", true);
             stationUncOptionGroup.AddNamedOption("SingleStream", "Single stream", true, true);
             stationUncOptionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false, true);
             stationUncOptionGroup.PropertyChanged += new PropertyChangedEventHandler(StationUncOptionChange);
 
-            correlationCoeffOptionGroup = base.AddOptionGroup(OptionGroupType.SelectOne, "CorrelationCoeff", "Meter run correlation coefficients", true);
+            correlationCoeffOptionGroup = base.AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Meter run correlation coefficients", true);
             correlationCoeffOptionGroup.AddNamedOption("Default", "Default", true, true);
             correlationCoeffOptionGroup.AddNamedOption("UserEntered", "User entered", false, true);
             correlationCoeffOptionGroup.PropertyChanged += new PropertyChangedEventHandler(CorrelationCoeffOptionChange);
 
             // The options run from 2 to 99 meters, and 2 is selected by default.
-            NMOptionGroup = base.AddOptionGroup(OptionGroupType.SelectOne, "NMx", "Number of parallel meters", true);
+            NMOptionGroup = base.AddOptionGroup(OptionGroupType.Radio, "NMx", "Number of parallel meters", true);
 
             NMOptionGroup.AddNamedOption("2", "2", true, true);
             for (int i = 3; i < 100; i++)
@@ -670,7 +670,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         // A drop-down option carries its index as an int, and that index also
                         // becomes the numeric value. Other options carry a bool, and the numeric
                         // value is NaN.
-                        if (fromOption.ParentGroup.Type == OptionGroupType.DropDownList)
+                        if (fromOption.ParentGroup.Type == OptionGroupType.Integer)
                         {
                             fromOPtionInt = (int)fromOption.Value;
                             fromValue = fromOPtionInt.Value;

@@ -86,7 +86,7 @@ namespace Mitevik.UncertaintyPlus.Library.Models
         /// </summary>
         public void AddNamedOptionToGroup(OptionGroup parent)
         {
-            if (parent.Type == OptionGroupType.Directional)
+            if (parent.Type == OptionGroupType.Integer)
             {
                 parent.AddOption(Id, ValueAsInt(), IsActive, Title);
             }
