@@ -1,8 +1,6 @@
 using System;
 using Mitevik.Pelrevo.ICalculation;
 using Mitevik.Pelrevo.Calculation;
-using Mitevik.UncertaintyPlus.Extern.BL006Impl;
-using Mitevik.UncertaintyPlus.Extern.BL006.Table;
 
 namespace Mitevik.UncertaintyPlus.Library
 {

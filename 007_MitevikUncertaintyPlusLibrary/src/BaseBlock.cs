@@ -1,7 +1,6 @@
 namespace Mitevik.UncertaintyPlus.Library
 {
     using Mitevik.Pelrevo.Calculation;
-    using Mitevik.UncertaintyPlus.Library.PressureReference;
     using Mitevik.UncertaintyPlus.Model;
     using Mitevik.UnitConverter;
 

@@ -1,10 +1,7 @@
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.Pelrevo.Calculation.Impl;
-using Mitevik.Pelrevo.Calculation.ValidatationRules;
 using Mitevik.UncertaintyPlus.Model;
-using Mitevik.UncertaintyPlus.Model.UncAPI;
 using Mitevik.UnitConverter;
-using Mitevik.UnitConverter.Impl;
 
 namespace Mitevik.UncertaintyPlus.Library
 {

@@ -1,7 +1,6 @@
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UnitConverter;
 using Mitevik.UncertaintyPlus.Model;
-using Mitevik.UncertaintyPlus.Library.Blocks;
 
 namespace Mitevik.UncertaintyPlus.Library
 {

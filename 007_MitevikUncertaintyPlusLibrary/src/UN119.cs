@@ -1,6 +1,5 @@
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UnitConverter;
-using Mitevik.UncertaintyPlus.Library.Blocks; 
 
 namespace Mitevik.UncertaintyPlus.Library
 {

@@ -1,6 +1,5 @@
 namespace Mitevik.UncertaintyPlus.Library
 {
-    using Mitevik.UncertaintyPlus.Data;
     using Mitevik.UncertaintyPlus.Model;
     using Mitevik.UnitConverter;
     using Mitevik.Pelrevo.Calculation;

@@ -2,7 +2,6 @@ using System.Data;
 using System.Linq;
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UnitConverter;
-using Mitevik.UncertaintyPlus.Model.Extensions;
 
 namespace Mitevik.UncertaintyPlus.Library;
 

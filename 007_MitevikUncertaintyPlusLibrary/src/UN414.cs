@@ -1,6 +1,5 @@
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.Pelrevo.Calculation.Impl;
-using Mitevik.UncertaintyPlus.Library.BL;
 using Mitevik.UncertaintyPlus.Model;
 using Mitevik.UnitConverter;
 

@@ -1,5 +1,4 @@
 using Mitevik.Pelrevo.Calculation.Impl;
-using Mitevik.UncertaintyPlus.Library.BL;
 using Mitevik.UncertaintyPlus.Model;
 using Mitevik.UnitConverter;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UnitConverter;
 using Mitevik.UncertaintyPlus.Model;
-using Mitevik.Pelrevo.Calculation.Impl.Formats;
 
 namespace Mitevik.UncertaintyPlus.Library {
     /// <summary>
