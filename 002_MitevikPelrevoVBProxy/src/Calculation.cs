@@ -5,10 +5,11 @@ using System.ComponentModel;
 using System.Reflection;
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UnitConverter;
-using ICalculation = Mitevik.Pelrevo.Calculation.ICalculation;
 
 namespace Mitevik.Pelrevo.VBProxy
 {
+    using ICalculation = Mitevik.Pelrevo.Calculation.ICalculation;
+
     /// <summary>
     /// Adapts a late-bound COM calculation object to ICalculation. Every member call goes through
     /// reflection InvokeMember, so a misspelled member name only fails at run time. Option groups,

@@ -14,7 +14,7 @@ namespace Mitevik.Pelrevo.VBProxy
         const string AppUncertaintyPlus = "{3CA9C727-BA5C-49E6-99EE-0432680B7EF0}";
 
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "The exception is rethrown.")]
-        public static ICalculation CreateInstance(string cRef)
+        public static Mitevik.Pelrevo.Calculation.ICalculation CreateInstance(string cRef)
         {
             Type migaslibType;
             object migaslibObject = null;

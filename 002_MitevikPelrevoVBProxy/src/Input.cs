@@ -63,7 +63,7 @@ namespace Mitevik.Pelrevo.VBProxy
             get
             {
                 // While the cache is empty, the value is read from COM. After that, the cached
-                // value is returned until the Units setter clears it.
+                // value is returned until the Units or SiValue setter clears it.
                 if (!value.HasValue)
                 {
                     object[] param1 = { };
@@ -117,6 +117,7 @@ namespace Mitevik.Pelrevo.VBProxy
                 object[] paramMembers = { value };
                 input.GetType().InvokeMember("SIValue", BindingFlags.SetProperty, null,
                                             input, paramMembers);
+                this.value = null;//reset local var to get new vb value
                 resetCalculation();
             }
         }
@@ -164,6 +165,16 @@ namespace Mitevik.Pelrevo.VBProxy
                 return activeInput;
             }
             set { activeInput = value; }
+        }
+
+        public void Activate(object activator)
+        {
+            IsActive = true;
+        }
+
+        public void Deactivate(object activator)
+        {
+            IsActive = false;
         }
 
         public string GroupName
@@ -224,14 +235,14 @@ namespace Mitevik.Pelrevo.VBProxy
         #endregion
         #region WarningManager
         /// <summary>
-        /// These inputs carry no warnings. Severity is always BLANK, the setter ignores its value,
+        /// These inputs carry no warnings. Severity is always None, the setter ignores its value,
         /// and InputWarning is always empty.
         /// </summary>
         public WarningSeverity WarningSeverity
         {
             get
             {
-                return WarningSeverity.BLANK;
+                return WarningSeverity.None;
             }
             set
             {

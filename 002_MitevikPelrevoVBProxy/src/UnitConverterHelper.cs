@@ -110,10 +110,10 @@ namespace Mitevik.Pelrevo.VBProxy
             var temp = units;
             switch ((ConversionType)unitType)
             {
-                case (ConversionType.AbsolutePressure):
+                case (ConversionType.Pressure):
                     temp = RemapFromVBPressure(units);
                     break;
-                case (ConversionType.EnergyTotal):
+                case (ConversionType.Energy):
                     temp = RemapFromVBEnergy(units);
                     break;
                 case (ConversionType.Mass):
@@ -125,9 +125,9 @@ namespace Mitevik.Pelrevo.VBProxy
                 case (ConversionType.MolePerVolume):
                     temp = RemapFromVBMolePerVolume(units);
                     break;
-                case (ConversionType.ActualVolume):
-                case (ConversionType.StandardVolume):
-                case (ConversionType.NormalVolume):
+                case (ConversionType.Volume):
+                case (ConversionType.StdVolume):
+                case (ConversionType.NormVolume):
                     temp = RemapFromVBVolume(units);
                     break;
                 case (ConversionType.PerLength):
@@ -136,14 +136,14 @@ namespace Mitevik.Pelrevo.VBProxy
                 case (ConversionType.PerPressure):
                     temp = RemapFromVBPerPressure(units);
                     break;
-                case (ConversionType.PulsesActualVolume):
-                case (ConversionType.PulsesNormalVolume):
-                case (ConversionType.PulsesStandardVolume):
+                case (ConversionType.PulsesPerVolume):
+                case (ConversionType.PulsesPerNormVolume):
+                case (ConversionType.PulsesPerStdVolume):
                     temp = RemapFromVBPulsesPerVolume(units);
                     break;
-                case (ConversionType.ActualDensity):
-                case (ConversionType.NormalDensity):
-                case (ConversionType.StandardDensity):
+                case (ConversionType.Density):
+                case (ConversionType.NormDensity):
+                case (ConversionType.StdDensity):
                     temp = RemapFromVBDensity(units);
                     break;
             }
@@ -173,7 +173,7 @@ namespace Mitevik.Pelrevo.VBProxy
                         temp = 12;
                         break;
                     case 18:
-                        temp = 22;
+                        temp = 28;
                         break;
                     case 19:
                         temp = 25;
@@ -498,10 +498,10 @@ namespace Mitevik.Pelrevo.VBProxy
 
             switch ((ConversionType)unitType)
             {
-                case (ConversionType.AbsolutePressure):
+                case (ConversionType.Pressure):
                     temp = RemapToVBPressure(units);
                     break;
-                case (ConversionType.EnergyTotal):
+                case (ConversionType.Energy):
                     temp = RemapToVBEnergy(units);
                     break;
                 case (ConversionType.Mass):
@@ -513,9 +513,9 @@ namespace Mitevik.Pelrevo.VBProxy
                 case (ConversionType.MolePerVolume):
                     temp = RemapToVBMolePerVolume(units);
                     break;
-                case (ConversionType.ActualVolume):
-                case (ConversionType.StandardVolume):
-                case (ConversionType.NormalVolume):
+                case (ConversionType.Volume):
+                case (ConversionType.StdVolume):
+                case (ConversionType.NormVolume):
                     temp = RemapToVBVolume(units);
                     break;
                 case (ConversionType.PerLength):
@@ -524,14 +524,14 @@ namespace Mitevik.Pelrevo.VBProxy
                 case (ConversionType.PerPressure):
                     temp = RemapToVBPerPressure(units);
                     break;
-                case (ConversionType.PulsesActualVolume):
-                case (ConversionType.PulsesNormalVolume):
-                case (ConversionType.PulsesStandardVolume):
+                case (ConversionType.PulsesPerVolume):
+                case (ConversionType.PulsesPerNormVolume):
+                case (ConversionType.PulsesPerStdVolume):
                     temp = RemapToVBPulsesPerVolume(units);
                     break;
-                case (ConversionType.ActualDensity):
-                case (ConversionType.NormalDensity):
-                case (ConversionType.StandardDensity):
+                case (ConversionType.Density):
+                case (ConversionType.NormDensity):
+                case (ConversionType.StdDensity):
                     temp = RemapToVBDensity(units);
                     break;
             }
@@ -543,9 +543,7 @@ namespace Mitevik.Pelrevo.VBProxy
         {
             var temp = units;
 
-            // Undoes RemapFromVBPressure's ranges: 2–8 go down one and 15–22 go down five. Because
-            // 22 falls in the range, it gives 17 and never reaches its own case in the switch
-            // below.
+            // Undoes RemapFromVBPressure's ranges: 2–8 go down one and 15–22 go down five.
             if (units >= 2 && units <= 8)
                 temp = units - 1;
             else if (units >= 15 && units <= 22)
@@ -560,7 +558,7 @@ namespace Mitevik.Pelrevo.VBProxy
                     case 12:
                         temp = 9;
                         break;
-                    case 22:
+                    case 28:
                         temp = 18;
                         break;
                     case 25:
@@ -614,7 +612,6 @@ namespace Mitevik.Pelrevo.VBProxy
                     case 21:
                     case 26:
                     case 27:
-                    case 28:
                         break;
                 }
             }
