@@ -46,6 +46,14 @@ namespace Mitevik.UnitConverter
         /// kW.h/hr is numerically equal to kW.
         /// </summary>
         [EnumDescription("kW.h/hr")]
-        KWHrperhr
+        KWHrperhr,
+        [EnumDescription("Btu/min")]
+        Btupermin,
+        [EnumDescription("MW.h/d")]
+        MWHrperd,
+        [EnumDescription("GW.h/d")]
+        GWHrperd,
+        [EnumDescription("TJ/s")]
+        TJpers
     }
 }

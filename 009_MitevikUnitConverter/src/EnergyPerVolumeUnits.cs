@@ -16,5 +16,7 @@ namespace Mitevik.UnitConverter
         Btuperft3,
         [EnumDescription("kW.h/m³")]
         KWHrperm3,
+        [EnumDescription("MMBtu/ft³")]
+        MMBtuperft3,
     }
 }

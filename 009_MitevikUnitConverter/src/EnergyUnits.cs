@@ -35,6 +35,10 @@ namespace Mitevik.UnitConverter
         [EnumDescription("kcal")]
         Kcal,
         [EnumDescription("MMkcal")]
-        MMKcal
+        MMKcal,
+        [EnumDescription("MW.h")]
+        MWHr,
+        [EnumDescription("GW.h")]
+        GWHr
     }
 }

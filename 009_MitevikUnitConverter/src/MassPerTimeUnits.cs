@@ -39,6 +39,14 @@ namespace Mitevik.UnitConverter
         [EnumDescription("long ton/hr")]
         longtonPerhr,
         [EnumDescription("long ton/d")]
-        longtonPerd
+        longtonPerd,
+        [EnumDescription("kg/min")]
+        KgPermin,
+        [EnumDescription("g/s")]
+        gPers,
+        [EnumDescription("g/hr")]
+        gPerhr,
+        [EnumDescription("lb/min")]
+        lbPermin
     }
 }

@@ -19,6 +19,16 @@ namespace Mitevik.UnitConverter
 		[EnumDescription("bar")]
 		bar,
 		[EnumDescription("mbar")]
-		mbar
+		mbar,
+		[EnumDescription("inH2O")]
+		inH2O,
+		[EnumDescription("inH2O @ 60°F")]
+		inH2O_60,
+		[EnumDescription("inH2O @ 68°F")]
+		inH2O_68,
+		[EnumDescription("mmH2O")]
+		mmH2O,
+		[EnumDescription("kgf/cm²")]
+		kgfpercm2
 	}
 }

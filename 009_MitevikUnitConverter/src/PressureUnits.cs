@@ -95,6 +95,10 @@ namespace Mitevik.UnitConverter
 		[EnumDescription("Torr")]
 		torr,
 		[EnumDescription("atm")]
-		atm
+		atm,
+		[EnumDescription("cmH2O (con)")]
+		cmH2O,
+		[EnumDescription("inH2O @ 68°F")]
+		inH2O_68
 	}
 }

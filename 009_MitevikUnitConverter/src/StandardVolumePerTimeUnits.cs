@@ -52,6 +52,14 @@ namespace Mitevik.UnitConverter
 		[EnumDescription( @"MMSft³/hr" ) ]
 		MMft3hr,
 		[EnumDescription( @"MMSft³/d" ) ]
-		MMft3day
+		MMft3day,
+		[EnumDescription("Sft³/min")]
+		ft3permin,
+		[EnumDescription("Sl/min")]
+		lpermin,
+		[EnumDescription("Sl/s")]
+		lpers,
+		[EnumDescription("kSft³/min")]
+		kft3permin
 	}
 }

@@ -56,6 +56,14 @@ namespace Mitevik.UnitConverter
                     siValue = value * 3600000;
                     break;
 
+                case EnergyUnits.MWHr:
+                    siValue = value * 3600000000;
+                    break;
+
+                case EnergyUnits.GWHr:
+                    siValue = value * 3600000000000;
+                    break;
+
                 case EnergyUnits.Btu:
                     // International Table Btu.
                     siValue = value * 1055.05585262;
@@ -121,6 +129,14 @@ namespace Mitevik.UnitConverter
 
                 case EnergyUnits.KWHr:
                     result = siValue / 3600000;
+                    break;
+
+                case EnergyUnits.MWHr:
+                    result = siValue / 3600000000;
+                    break;
+
+                case EnergyUnits.GWHr:
+                    result = siValue / 3600000000000;
                     break;
 
                 case EnergyUnits.Btu:

@@ -87,6 +87,13 @@ namespace Mitevik.UnitConverter
                     return PerTimeUnits.Sec;
                 case EnergyPerTimeUnits.KWHrperhr:
                     return PerTimeUnits.Hour;
+                case EnergyPerTimeUnits.Btupermin:
+                    return PerTimeUnits.Minute;
+                case EnergyPerTimeUnits.MWHrperd:
+                case EnergyPerTimeUnits.GWHrperd:
+                    return PerTimeUnits.Day;
+                case EnergyPerTimeUnits.TJpers:
+                    return PerTimeUnits.Sec;
                 // A member missing from this switch is read as per-second.
                 default:
                     return PerTimeUnits.Sec;
@@ -134,6 +141,14 @@ namespace Mitevik.UnitConverter
                     return EnergyUnits.Btu;
                 case EnergyPerTimeUnits.KWHrperhr:
                     return EnergyUnits.KWHr;
+                case EnergyPerTimeUnits.Btupermin:
+                    return EnergyUnits.Btu;
+                case EnergyPerTimeUnits.MWHrperd:
+                    return EnergyUnits.MWHr;
+                case EnergyPerTimeUnits.GWHrperd:
+                    return EnergyUnits.GWHr;
+                case EnergyPerTimeUnits.TJpers:
+                    return EnergyUnits.TJ;
                 // A member missing from this switch is read as J, so adding a unit only to the
                 // enum gives wrong results without any error.
                 default:

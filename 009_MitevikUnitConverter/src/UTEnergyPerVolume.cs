@@ -54,6 +54,8 @@ namespace Mitevik.UnitConverter
                     return PerVolumeUnits.CubicMetre;
                 case EnergyPerVolumeUnits.Btuperft3:
                     return PerVolumeUnits.CubicFoot;
+                case EnergyPerVolumeUnits.MMBtuperft3:
+                    return PerVolumeUnits.CubicFoot;
                 case EnergyPerVolumeUnits.KWHrperm3:
                     return PerVolumeUnits.CubicMetre;
                 default:
@@ -75,6 +77,8 @@ namespace Mitevik.UnitConverter
                     return EnergyUnits.MJ;
                 case EnergyPerVolumeUnits.Btuperft3:
                     return EnergyUnits.Btu;
+                case EnergyPerVolumeUnits.MMBtuperft3:
+                    return EnergyUnits.MMBtu;
                 case EnergyPerVolumeUnits.KWHrperm3:
                     return EnergyUnits.KWHr;
                 default:

@@ -131,6 +131,18 @@ namespace Mitevik.UnitConverter
 						targetValue = (new UTPerTime()).Convert(m10, PerTimeUnits.Day, PerTimeUnits.Sec);
 					}
 					break;
+				case MassPerTimeUnits.KgPermin:
+					targetValue = value / 60;
+					break;
+				case MassPerTimeUnits.gPers:
+					targetValue = value / 1000;
+					break;
+				case MassPerTimeUnits.gPerhr:
+					targetValue = (new UTPerTime()).Convert(value / 1000, PerTimeUnits.Hour, PerTimeUnits.Sec);
+					break;
+				case MassPerTimeUnits.lbPermin:
+					targetValue = (new UTPerTime()).Convert((new UTMass()).Convert(value, MassUnits.lb, MassUnits.Kg), PerTimeUnits.Minute, PerTimeUnits.Sec);
+					break;
 			}
 			// From here the kg/s value is turned into the target unit, with each case mirroring
 			// its input branch in reverse.
@@ -222,6 +234,18 @@ namespace Mitevik.UnitConverter
 						double temp = (new UTMass()).Convert(targetValue, MassUnits.Kg, MassUnits.longton);
 						convertedValue = (new UTPerTime()).Convert(temp, PerTimeUnits.Sec, PerTimeUnits.Day);
 					}
+					break;
+				case MassPerTimeUnits.KgPermin:
+					convertedValue = targetValue * 60;
+					break;
+				case MassPerTimeUnits.gPers:
+					convertedValue = targetValue * 1000;
+					break;
+				case MassPerTimeUnits.gPerhr:
+					convertedValue = (new UTPerTime()).Convert(targetValue * 1000, PerTimeUnits.Sec, PerTimeUnits.Hour);
+					break;
+				case MassPerTimeUnits.lbPermin:
+					convertedValue = (new UTPerTime()).Convert((new UTMass()).Convert(targetValue, MassUnits.Kg, MassUnits.lb), PerTimeUnits.Sec, PerTimeUnits.Minute);
 					break;
 			}
 			return convertedValue;

@@ -88,6 +88,13 @@ namespace Mitevik.UnitConverter
                 case PressureUnits.inH2O_60:
                     fu = value * 248.84;
                     break;
+                case PressureUnits.inH2O_68:
+                    fu = value * 248.64;
+                    break;
+                // One cm of water column is ten mm, 98.0665 Pa.
+                case PressureUnits.cmH2O:
+                    fu = value * GravitationalConstant * 10;
+                    break;
                 case PressureUnits.inHg_60:
                     fu = value * 3376.85;
                     break;
@@ -244,6 +251,12 @@ namespace Mitevik.UnitConverter
                     break;
                 case PressureUnits.inH2O_60:
                     tu = fu / 248.84;
+                    break;
+                case PressureUnits.inH2O_68:
+                    tu = fu / 248.64;
+                    break;
+                case PressureUnits.cmH2O:
+                    tu = fu / (GravitationalConstant * 10);
                     break;
                 case PressureUnits.inHg:
                     tu = fu / 3386.389;

@@ -47,6 +47,21 @@ namespace Mitevik.UnitConverter
                 case PressureUUnits.mbar:
                     from2 = PressureUnits.mbar;
                     break;
+                case PressureUUnits.inH2O:
+                    from2 = PressureUnits.inH2O;
+                    break;
+                case PressureUUnits.inH2O_60:
+                    from2 = PressureUnits.inH2O_60;
+                    break;
+                case PressureUUnits.inH2O_68:
+                    from2 = PressureUnits.inH2O_68;
+                    break;
+                case PressureUUnits.mmH2O:
+                    from2 = PressureUnits.mmH2O;
+                    break;
+                case PressureUUnits.kgfpercm2:
+                    from2 = PressureUnits.kgfpercm2;
+                    break;
 
                 default:
                     from2 = PressureUnits.Pa;
@@ -75,6 +90,21 @@ namespace Mitevik.UnitConverter
                     break;
                 case PressureUUnits.mbar:
                     to2 = PressureUnits.mbar;
+                    break;
+                case PressureUUnits.inH2O:
+                    to2 = PressureUnits.inH2O;
+                    break;
+                case PressureUUnits.inH2O_60:
+                    to2 = PressureUnits.inH2O_60;
+                    break;
+                case PressureUUnits.inH2O_68:
+                    to2 = PressureUnits.inH2O_68;
+                    break;
+                case PressureUUnits.mmH2O:
+                    to2 = PressureUnits.mmH2O;
+                    break;
+                case PressureUUnits.kgfpercm2:
+                    to2 = PressureUnits.kgfpercm2;
                     break;
 
                 default:

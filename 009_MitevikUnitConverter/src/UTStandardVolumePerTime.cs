@@ -51,6 +51,18 @@ namespace Mitevik.UnitConverter
             // converts with the same factors as an actual one.
             switch(from)
             {
+                case StandardVolumePerTimeUnits.ft3permin:
+                    fvpt = VolumePerTimeUnits.ft3permin;
+                    break;
+                case StandardVolumePerTimeUnits.lpermin:
+                    fvpt = VolumePerTimeUnits.lpermin;
+                    break;
+                case StandardVolumePerTimeUnits.lpers:
+                    fvpt = VolumePerTimeUnits.lpers;
+                    break;
+                case StandardVolumePerTimeUnits.kft3permin:
+                    fvpt = VolumePerTimeUnits.kft3permin;
+                    break;
                 case StandardVolumePerTimeUnits.m3pers:
                     fvpt = VolumePerTimeUnits.m3pers;
                     break;
@@ -123,6 +135,18 @@ namespace Mitevik.UnitConverter
             // switches, otherwise that side silently falls back to m3pers.
             switch (to)
             {
+                case StandardVolumePerTimeUnits.ft3permin:
+                    tvpt = VolumePerTimeUnits.ft3permin;
+                    break;
+                case StandardVolumePerTimeUnits.lpermin:
+                    tvpt = VolumePerTimeUnits.lpermin;
+                    break;
+                case StandardVolumePerTimeUnits.lpers:
+                    tvpt = VolumePerTimeUnits.lpers;
+                    break;
+                case StandardVolumePerTimeUnits.kft3permin:
+                    tvpt = VolumePerTimeUnits.kft3permin;
+                    break;
                 case StandardVolumePerTimeUnits.m3pers:
                     tvpt = VolumePerTimeUnits.m3pers;
                     break;

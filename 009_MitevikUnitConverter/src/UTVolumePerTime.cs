@@ -60,6 +60,13 @@ namespace Mitevik.UnitConverter
 				// UTVolume's fixed volume per pound.
 				case VolumePerTimeUnits.lbsPerS:
 					return VolumeUnits.lb;
+				case VolumePerTimeUnits.lpermin:
+				case VolumePerTimeUnits.lpers:
+					return VolumeUnits.l;
+				case VolumePerTimeUnits.ft3permin:
+					return VolumeUnits.ft3;
+				case VolumePerTimeUnits.kft3permin:
+					return VolumeUnits.Kft3;
 				default:
 					return VolumeUnits.m3;
 			}
@@ -70,6 +77,9 @@ namespace Mitevik.UnitConverter
 			switch (units)
 			{
 				case VolumePerTimeUnits.barrelperm:
+				case VolumePerTimeUnits.lpermin:
+				case VolumePerTimeUnits.ft3permin:
+				case VolumePerTimeUnits.kft3permin:
 					return 60;
 				case VolumePerTimeUnits.m3perhr:
 				case VolumePerTimeUnits.ft3perhr:

@@ -57,6 +57,14 @@ namespace Mitevik.UnitConverter
 		[EnumDescription("ft³/s")]
 		ft3pers,
 		[EnumDescription("lb/s")]
-		lbsPerS
+		lbsPerS,
+		[EnumDescription("l/min")]
+		lpermin,
+		[EnumDescription("l/s")]
+		lpers,
+		[EnumDescription("ft³/min")]
+		ft3permin,
+		[EnumDescription("kft³/min")]
+		kft3permin
 	}
 }
