@@ -66,15 +66,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             AddInput("Inputs", "Ds", "Support diameter (D′)", 0.00, true, new UTLength(), LengthUnits.mm);
             AddInput("Inputs", "din", "Orifice diameter (d)", 0.00, false, new UTLength(), LengthUnits.mm);
-            AddInput("Inputs", "sigmay", "Orifice plate yield stress (σy)", 0.00, false, new UTPressure(), PressureUnits.N_per_mm2);
+            AddInput("Inputs", "sigmay", "Orifice plate yield stress (σy)", 0.00, false, new UTPressure(), PressureUnits.MPa);
             AddInput("Inputs", "t", "Orifice plate thickness (E)", 0.00, false, new UTLength(), LengthUnits.mm);
-            AddInput("Inputs", "dP", "Differential pressure (Δp)", 0.00, false, new UTPressure(), PressureUnits.mBar);
+            AddInput("Inputs", "dP", "Differential pressure (Δp)", 0.00, false, new UTPressure(), PressureUnits.mbar);
             AddInput("Inputs", "E", "Youngs modulus (E′)", 0.00, false, new UTPressure(), PressureUnits.kPa);
             AddInput("Inputs", "D1", "Static deformation (D1)", 0.00, false, new UTLength(), LengthUnits.mm);
             AddInput("Inputs", "D", "Meter tube diameter (D)", 0.00, false, new UTLength(), LengthUnits.mm);
             // The 0.2 to 0.7 range matches the span of vB. Outside it the coefficients are
             // extrapolated from the end segments.
-            AddInput("Inputs", "Beta", "Diameter ratio (β)", 0, false, new UTFactor(), FactorUnits.None).ValidRange = (new Range(FactorUnits.None, 0.2, 0.7));
+            AddInput("Inputs", "Beta", "Diameter ratio (β)", 0, false, new UTFactor(), FactorUnits.Decimal).ValidRange = (new Range(FactorUnits.Decimal, 0.2, 0.7));
        }
         protected override void InitConstants()
         {
@@ -102,17 +102,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Uses the same coefficient polynomial as Cc, evaluated at the static angle thetap
             // instead of the deflected angle theta.
             AddIntermediate("Intermediates", "Cc2", "Cc2", () => { return Calc_Cc((double)GetIntermediate("K1").OutputUnit, (double)GetIntermediate("K2").OutputUnit, (double)GetIntermediate("K3").OutputUnit, (double)GetIntermediate("thetap").OutputUnit); });
-            AddIntermediate("Intermediates", "Beta", "Beta ratio (β)", () => { return GetInputB(); }, false, new UTFactor(), FactorUnits.None);
+            AddIntermediate("Intermediates", "Beta", "Beta ratio (β)", () => { return GetInputB(); }, false, new UTFactor(), FactorUnits.Decimal);
         }
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "dPy", "Maximum DP before yield (ΔPy)", () => { return Calc_DPyOutput(); }, false, new UTPressure(), PressureUnits.mBar);
-            AddOutput("Outputs", "Eqm", "Fractional Error on Mass Flow (Eqm)", () => { return Calc_EqmOutput(); }, false, new UTFactor(), FactorUnits.per_Cent);
-            AddOutput("Outputs", "Eqms", "Static error on mass flow (Eqms)", () => { return Calc_EqmsOutput(); }, false, new UTFactor(), FactorUnits.per_Cent);
+            AddOutput("Outputs", "dPy", "Maximum DP before yield (ΔPy)", () => { return Calc_DPyOutput(); }, false, new UTPressure(), PressureUnits.mbar);
+            AddOutput("Outputs", "Eqm", "Fractional Error on Mass Flow (Eqm)", () => { return Calc_EqmOutput(); }, false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "Eqms", "Static error on mass flow (Eqms)", () => { return Calc_EqmsOutput(); }, false, new UTFactor(), FactorUnits.PerCent);
             // The total reads both error outputs, so it only becomes active when both Eqm and Eqms
             // are selected.
-            AddOutput("Outputs", "Eqmt", "Total error on mass flow (Eqmt)", () => { return (double)GetOutput("Eqm").OutputUnit + (double)GetOutput("Eqms").OutputUnit; }, false, new UTFactor(), FactorUnits.per_Cent);
-            AddOutput("Outputs", "Eft", "Total error on flatness (Eft)", () => { return Calc_EftOutput(); }, false, new UTFactor(), FactorUnits.per_Cent);
+            AddOutput("Outputs", "Eqmt", "Total error on mass flow (Eqmt)", () => { return (double)GetOutput("Eqm").OutputUnit + (double)GetOutput("Eqms").OutputUnit; }, false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Outputs", "Eft", "Total error on flatness (Eft)", () => { return Calc_EftOutput(); }, false, new UTFactor(), FactorUnits.PerCent);
         }
         protected override void InitActivations()
         {

@@ -55,15 +55,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            AddInput("Default", "T", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.oC);
-            AddInput(           "Pressure", 0, true, new UTPressure(), PressureUnits.Bar);
+            AddInput("Default", "T", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(           "Pressure", 0, true, new UTPressure(), PressureUnits.bara);
 
             // The vapour pressure input is shared with c223 and renamed here. Its unit is set back
             // to bar only after the SI conversion below.
             var vapourPressure = AddInput(c223.GetInput("Equilibrium Pressure"));
             vapourPressure.Name = "Vapour Pressure";
-            AddInput("Standard Density", 0,             false, new UTStandardDensity(), StandardDensityUnits.kg_per_m3);
-            AddInput("Density", 0,                      false, new UTDensity(), DensityUnits.kg_per_m3);
+            AddInput("Standard Density", 0,             false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Density", 0,                      false, new UTDensity(), DensityUnits.Kgperm3);
 
             // assign inputs to object with respect to SI units
             c223.AllInputsToSiUnit();
@@ -72,7 +72,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c219.AllInputsToSiUnit();
 
             // Set after AllInputsToSiUnit, because otherwise that call would overwrite it.
-            vapourPressure.Units = PressureUnits.Bar;
+            vapourPressure.Units = PressureUnits.bara;
         }
         protected override void InitConstants()
         {
@@ -84,8 +84,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         }
         protected override void InitOutputs()
         {
-            AddOutput("Density", DensityOutput, false, new UTDensity(), DensityUnits.kg_per_m3);
-            AddOutput("Standard Density", StandardDensityOutput, false, new UTStandardDensity(), StandardDensityUnits.kg_per_m3);
+            AddOutput("Density", DensityOutput, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Standard Density", StandardDensityOutput, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
         protected override void InitActivations()
         {

@@ -41,8 +41,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddInput("Inputs", "D", "Meter tube bore", 0.0, true, new UTLength(), LengthUnits.mm);
 			AddInput("Inputs", "EdgeThick", "Edge thickness", 0.0, true, new UTLength(), LengthUnits.mm);
 			AddInput("Inputs", "Thick", "Thickness", 0.0, true, new UTLength(), LengthUnits.mm);
-			AddInput("Inputs", "F", "Angle of bevel", 0.0, true, new UTAngle(), AngleUnits.Degrees);
-			AddInput("Inputs", "Ra", "Roughness", 0.0, true, new UTLength(), LengthUnits.um);
+			AddInput("Inputs", "F", "Angle of bevel", 0.0, true, new UTAngle(), AngleUnits.Deg);
+			AddInput("Inputs", "Ra", "Roughness", 0.0, true, new UTLength(), LengthUnits.mic);
 
 			AddInput("Inputs", "gap", "Flatness (gap)", 0.0, false, new UTLength(), LengthUnits.mm);
 			AddInput("Inputs", "Fl", "Flatness", 0.0, false, new UTFactor(), FactorUnits.Decimal);
@@ -66,16 +66,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		{
 			AddOutput("Diameter", "Diameter", "Orifice", "Orifice diameter", () => OrificeDiameterOutput(), true, new UTLength(), LengthUnits.mm, () => OrificeDiameterMessage());
 			// Beta is the mean of the four bore readings divided by the meter tube bore D.
-			AddOutput("Diameter", "Diameter", "Beta", "Beta ratio", () => OrificeDiameterOutput() / GetInput("D").InputUnit, true, new UTScalar(), ScalarUnits.Decimal, () => BetaRatioMessage());
+			AddOutput("Diameter", "Diameter", "Beta", "Beta ratio", () => OrificeDiameterOutput() / GetInput("D").InputUnit, true, new UTScalar(), ScalarUnits.Scalar, () => BetaRatioMessage());
 			AddOutput("Thickness", "Thickness", "OrificeThick", "Edge thickness", () => GetInput("EdgeThick").InputUnit, true, new UTLength(), LengthUnits.mm, () => OrificeThicknessMessage());
 			AddOutput("Thickness", "Thickness", "PlateThick", "Thickness", () => GetInput("Thick").InputUnit, true, new UTLength(), LengthUnits.mm, () => PlateThicknessMessage());
-			AddOutput("Angle of Bevel", "Angle of Bevel", "Bevel", "Angle of bevel", () => GetInput("F").InputUnit, true, new UTAngle(), AngleUnits.Degrees, () => AngleOfBevelMessage());
-			AddOutput("Roughness", "Roughness", "Rough", "Roughness", () => GetInput("Ra").InputUnit, true, new UTLength(), LengthUnits.um, () => RoughnessMessage());
+			AddOutput("Angle of Bevel", "Angle of Bevel", "Bevel", "Angle of bevel", () => GetInput("F").InputUnit, true, new UTAngle(), AngleUnits.Deg, () => AngleOfBevelMessage());
+			AddOutput("Roughness", "Roughness", "Rough", "Roughness", () => GetInput("Ra").InputUnit, true, new UTLength(), LengthUnits.mic, () => RoughnessMessage());
 
 			AddOutput("Flatness", "Flatness", "FlatnessLength", "Flatness", () => GetInput("gap").InputUnit, false, new UTLength(), LengthUnits.mm, () => FlatnessMessage());
 			AddOutput("Flatness", "Flatness", "FlatnessFactor", "Flatness", () => GetInput("Fl").InputUnit, false, new UTFactor(), FactorUnits.Decimal, () => FlatnessMessage());
 
-			AddOutput("Validation Result", "Validation Result", "PassFail", "Result", () => PassFailOutput(), true, new UTScalar(), ScalarUnits.Decimal, () => PassFailMessage());
+			AddOutput("Validation Result", "Validation Result", "PassFail", "Result", () => PassFailOutput(), true, new UTScalar(), ScalarUnits.Scalar, () => PassFailMessage());
 		}
 
 		protected override void InitActivations()

@@ -177,23 +177,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         /// Adds and initialises all Inputs.
         /// </summary>
         protected override void InitInputs() {
-            AddInput(String.Empty, InputRelativeHumidityId, InputRelativeHumidityName, 10, false, new UTFactor(), FactorUnits.Percent);
-            AddInput(String.Empty, InputDewPointTemperatureId, InputDewPointTemperatureName, 20, false, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput(String.Empty, InputVapourMolFraction, InputVapourMolFraction, 0.2, false, new UTFactor(), FactorUnits.Percent);
-            AddInput(String.Empty, InputTemperatureId, InputTemperatureName, 20, true, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput(String.Empty, InputPressureId, InputPressureName, 110, true, new UTPressure(), PressureUnits.Mbar);
+            AddInput(String.Empty, InputRelativeHumidityId, InputRelativeHumidityName, 10, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput(String.Empty, InputDewPointTemperatureId, InputDewPointTemperatureName, 20, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(String.Empty, InputVapourMolFraction, InputVapourMolFraction, 0.2, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput(String.Empty, InputTemperatureId, InputTemperatureName, 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(String.Empty, InputPressureId, InputPressureName, 110, true, new UTPressure(), PressureUnits.mbar);
             // The default of 400e-6 equals the 0.0004 reference used in
             // CalculateCarbonDioxideCorrection, so the default produces no correction.
-            AddInput(String.Empty, InputCarbonDioxideId, InputCarbonDioxideName, 400 * (Math.Pow(10, -6)), false, new UTFactor(), FactorUnits.Unitless);
+            AddInput(String.Empty, InputCarbonDioxideId, InputCarbonDioxideName, 400 * (Math.Pow(10, -6)), false, new UTFactor(), FactorUnits.Decimal);
         }
 
         /// <summary>
         /// Adds and initialises all Constants.
         /// </summary>
         protected override void InitConstants() {
-            AddConstant(C033.ConstantGas, () => GasConstantValue, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.Jmol);
-            AddConstant(C033.ConstantMolarMassOfDryAir, () => MolarMassOfAirValue, true, new UTMassPerMole(), MassPerMoleUnits.KgMol);
-            AddConstant(C033.ConstantMolarMassOfWater, () => MolarMassOfWaterValue, true, new UTMassPerMole(), MassPerMoleUnits.KgMol);
+            AddConstant(C033.ConstantGas, () => GasConstantValue, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
+            AddConstant(C033.ConstantMolarMassOfDryAir, () => MolarMassOfAirValue, true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            AddConstant(C033.ConstantMolarMassOfWater, () => MolarMassOfWaterValue, true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
         }
 
         /// <summary>
@@ -201,16 +201,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         /// </summary>
         protected override void InitIntermediates() {
             AddIntermediate(IntermediateVapourPressureAtSaturation, () => this.GetVapourPressureAtSaturation(), false, new UTPressure(), PressureUnits.Pa);
-            AddIntermediate(IntermediateEnchancementFactor, () => this.GetEnhancementFactor(), false, new UTFactor(), FactorUnits.Unitless);
-            AddIntermediate(IntermediateCompressibility, () => this.GetCompressibility(), true, new UTFactor(), FactorUnits.Unitless);
-            AddIntermediate(IntermediateCorrectionForCarbonDioxide, () => this.GetCarbonDioxideCorrection(), true, new UTMassPerMole(), MassPerMoleUnits.KgMol); 
+            AddIntermediate(IntermediateEnchancementFactor, () => this.GetEnhancementFactor(), false, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate(IntermediateCompressibility, () => this.GetCompressibility(), true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate(IntermediateCorrectionForCarbonDioxide, () => this.GetCarbonDioxideCorrection(), true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole); 
         }
 
         /// <summary>
         /// Adds and initialises all Outputs.
         /// </summary>
         protected override void InitOutputs() {
-            AddOutput(String.Empty, OutputAirDensityId, OutputAirDensityName, () => GetDensityOfAir(), true, new UTDensity(), DensityUnits.KgM3);
+            AddOutput(String.Empty, OutputAirDensityId, OutputAirDensityName, () => GetDensityOfAir(), true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         /// <summary>

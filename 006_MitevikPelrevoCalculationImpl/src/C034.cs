@@ -171,80 +171,80 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             AddInput("Pressure", 0d, true, new UTPressure(), PressureUnits.barg);
             // Paraffins
-            AddInput("Paraffins", "Methane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "Ethane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "Propane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Butane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "iso-Butane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Pentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "iso-Pentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "neo-Pentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Hexane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "2-Methylpentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "3-Methylpentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "22-Dimethylbutane", "2,2-Dimethylbutane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "23-Dimethylbutane", "2,3-Dimethylbutane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "24-Dimethylpentane", "2,4-Dimethylpentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "223-Trimethylbutane", "2,2,3-Trimethylbutane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "33-Dimethylpentane", "3,3-Dimethylpentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "23-Dimethylpentane", "2,3-Dimethylpentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "3-Methylhexane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "3-Ethylpentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "2-Methylhexane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "22-Dimethylpentane", "2,2-Dimethylpentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Heptane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Octane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Nonane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Decane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Undecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Dodecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Tridecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Tetradecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Pentadecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Hexadecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Heptadecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Octadecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Nonadecane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Paraffins", "n-Icosane", 0, false, new UTFactor(), FactorUnits.molpercent);
+            AddInput("Paraffins", "Methane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "Ethane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "Propane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Butane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "iso-Butane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Pentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "iso-Pentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "neo-Pentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Hexane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "2-Methylpentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "3-Methylpentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "22-Dimethylbutane", "2,2-Dimethylbutane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "23-Dimethylbutane", "2,3-Dimethylbutane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "24-Dimethylpentane", "2,4-Dimethylpentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "223-Trimethylbutane", "2,2,3-Trimethylbutane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "33-Dimethylpentane", "3,3-Dimethylpentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "23-Dimethylpentane", "2,3-Dimethylpentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "3-Methylhexane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "3-Ethylpentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "2-Methylhexane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "22-Dimethylpentane", "2,2-Dimethylpentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Heptane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Octane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Nonane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Decane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Undecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Dodecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Tridecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Tetradecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Pentadecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Hexadecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Heptadecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Octadecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Nonadecane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Paraffins", "n-Icosane", 0, false, new UTFactor(), FactorUnits.PerCent);
             // Aromatics
-            AddInput("Aromatics", "Benzene", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Aromatics", "Toluene", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Aromatics", "Ethylbenzene", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Aromatics", "o-Xylene", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Aromatics", "m-Xylene", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Aromatics", "p-Xylene", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Aromatics", "124-Trimethylbenzene", "1,2,4-Trimethylbenzene", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Aromatics", "135-Trimethylbenzene", "1,3,5-Trimethylbenzene", 0, false, new UTFactor(), FactorUnits.molpercent);
+            AddInput("Aromatics", "Benzene", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Aromatics", "Toluene", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Aromatics", "Ethylbenzene", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Aromatics", "o-Xylene", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Aromatics", "m-Xylene", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Aromatics", "p-Xylene", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Aromatics", "124-Trimethylbenzene", "1,2,4-Trimethylbenzene", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Aromatics", "135-Trimethylbenzene", "1,3,5-Trimethylbenzene", 0, false, new UTFactor(), FactorUnits.PerCent);
             // Naphthenes
-            AddInput("Naphthenes", "Cyclohexane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Naphthenes", "Methylcyclopentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Naphthenes", "11-Dimethylcyclopentane", "1,1-Dimethylcyclopentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Naphthenes", "Ethylcyclopentane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Naphthenes", "Methylcyclohexane", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Naphthenes", "Ethylcyclohexane", 0, false, new UTFactor(), FactorUnits.molpercent);
+            AddInput("Naphthenes", "Cyclohexane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Naphthenes", "Methylcyclopentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Naphthenes", "11-Dimethylcyclopentane", "1,1-Dimethylcyclopentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Naphthenes", "Ethylcyclopentane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Naphthenes", "Methylcyclohexane", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Naphthenes", "Ethylcyclohexane", 0, false, new UTFactor(), FactorUnits.PerCent);
             // Non-Organics
-            AddInput("Non-Organics", "Hydrogen", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Nitrogen", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Water", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Hydrogen Sulfide", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Carbon Monoxide", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Carbon Dioxide", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Oxygen", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Helium", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Neon", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Argon", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Carbonyl Sulfide", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Non-Organics", "Carbon Disulfide", 0, false, new UTFactor(), FactorUnits.molpercent);
+            AddInput("Non-Organics", "Hydrogen", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Nitrogen", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Water", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Hydrogen Sulfide", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Carbon Monoxide", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Carbon Dioxide", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Oxygen", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Helium", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Neon", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Argon", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Carbonyl Sulfide", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Non-Organics", "Carbon Disulfide", 0, false, new UTFactor(), FactorUnits.PerCent);
             // Sulfur Compounds
-            AddInput("Sulfur Compounds", "Methyl Mercaptan", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Sulfur Compounds", "Ethyl Mercaptan", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Sulfur Compounds", "n-Propyl Mercaptan", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Sulfur Compounds", "iso-Propyl Mercaptan", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Sulfur Compounds", "n-Butyl Mercaptan", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Sulfur Compounds", "iso-Butyl Mercaptan", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Sulfur Compounds", "t-Butyl Mercaptan", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Sulfur Compounds", "Dimethyl Sulfide", 0, false, new UTFactor(), FactorUnits.molpercent);
-            AddInput("Sulfur Compounds", "Diethyl Sulfide", 0, false, new UTFactor(), FactorUnits.molpercent);
+            AddInput("Sulfur Compounds", "Methyl Mercaptan", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Sulfur Compounds", "Ethyl Mercaptan", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Sulfur Compounds", "n-Propyl Mercaptan", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Sulfur Compounds", "iso-Propyl Mercaptan", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Sulfur Compounds", "n-Butyl Mercaptan", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Sulfur Compounds", "iso-Butyl Mercaptan", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Sulfur Compounds", "t-Butyl Mercaptan", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Sulfur Compounds", "Dimethyl Sulfide", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Sulfur Compounds", "Diethyl Sulfide", 0, false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -254,41 +254,41 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitIntermediates()
         {
-            AddIntermediate("Normalised Totals", "Paraffins", () => { return Paraffins_NT(); }, false, new UTFactor(), FactorUnits.molpercent);
-            AddIntermediate("Normalised Totals", "Aromatics", () => { return Aromatics_NT(); }, false, new UTFactor(), FactorUnits.molpercent);
-            AddIntermediate("Normalised Totals", "Naphthenes", () => { return Naphthenes_NT(); }, false, new UTFactor(), FactorUnits.molpercent);
-            AddIntermediate("Normalised Totals", "Non-Organics", () => { return Nonorganics_NT(); }, false, new UTFactor(), FactorUnits.molpercent);
-            AddIntermediate("Normalised Totals", "Sulfur Compounds", () => { return Sulfurcompounds_NT(); }, false, new UTFactor(), FactorUnits.molpercent);
+            AddIntermediate("Normalised Totals", "Paraffins", () => { return Paraffins_NT(); }, false, new UTFactor(), FactorUnits.PerCent);
+            AddIntermediate("Normalised Totals", "Aromatics", () => { return Aromatics_NT(); }, false, new UTFactor(), FactorUnits.PerCent);
+            AddIntermediate("Normalised Totals", "Naphthenes", () => { return Naphthenes_NT(); }, false, new UTFactor(), FactorUnits.PerCent);
+            AddIntermediate("Normalised Totals", "Non-Organics", () => { return Nonorganics_NT(); }, false, new UTFactor(), FactorUnits.PerCent);
+            AddIntermediate("Normalised Totals", "Sulfur Compounds", () => { return Sulfurcompounds_NT(); }, false, new UTFactor(), FactorUnits.PerCent);
 
-            AddIntermediate("Feed", "Average molar mass F", () => { return AverageMolarMassF(); }, false, new UTMassPerMole(), MassPerMoleUnits.kgkmol);
-            AddIntermediate("Feed", "Molar Density F", () => { return MolarDensityF(); }, false, new UTMolePerVolume(), MolePerVolumeUnits.kmolm3);
+            AddIntermediate("Feed", "Average molar mass F", () => { return AverageMolarMassF(); }, false, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            AddIntermediate("Feed", "Molar Density F", () => { return MolarDensityF(); }, false, new UTMolePerVolume(), MolePerVolumeUnits.kmolperm3);
 
-            AddIntermediate("Liquid", "Average molar mass L", () => { return AverageMolarMassL(); }, false, new UTMassPerMole(), MassPerMoleUnits.kgkmol);
-            AddIntermediate("Liquid", "Molar Density L", () => { return MolarDensityL(); }, false, new UTMolePerVolume(), MolePerVolumeUnits.kmolm3);
+            AddIntermediate("Liquid", "Average molar mass L", () => { return AverageMolarMassL(); }, false, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            AddIntermediate("Liquid", "Molar Density L", () => { return MolarDensityL(); }, false, new UTMolePerVolume(), MolePerVolumeUnits.kmolperm3);
 
-            AddIntermediate("Vapour", "Average molar mass V", () => { return AverageMolarMassV(); }, false, new UTMassPerMole(), MassPerMoleUnits.kgkmol);
-            AddIntermediate("Vapour", "Molar Density V", () => { return MolarDensityV(); }, false, new UTMolePerVolume(), MolePerVolumeUnits.kmolm3);
+            AddIntermediate("Vapour", "Average molar mass V", () => { return AverageMolarMassV(); }, false, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            AddIntermediate("Vapour", "Molar Density V", () => { return MolarDensityV(); }, false, new UTMolePerVolume(), MolePerVolumeUnits.kmolperm3);
         }
 
         protected override void InitOutputs()
         {
-            AddOutput("Dew Point", "Dew Point Temperature", "Temperature", () => { return DewPointTemperature(); }, true, new UTTemperature(), TemperatureUnits.degC);
-            AddOutput("Cricondentherm", "CricondenthermTemperature", "Temperature", () => { return CricondenthermTemperature(); }, true, new UTTemperature(), TemperatureUnits.degC);
+            AddOutput("Dew Point", "Dew Point Temperature", "Temperature", () => { return DewPointTemperature(); }, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddOutput("Cricondentherm", "CricondenthermTemperature", "Temperature", () => { return CricondenthermTemperature(); }, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddOutput("Cricondentherm", "CricondenthermPressure", "Pressure", () => { return CricondenthermPressure(); }, true, new UTPressure(), PressureUnits.barg);
 
          
-            AddOutput("Feed", "Fraction F", () => { return FractionF(); }, false, new UTFactor(), FactorUnits.molpercent);
-            AddOutput("Feed", "Compressibility Factor F", () => { return CompressibilityFactorF(); }, false, new UTFactor(), FactorUnits.copy);
-            AddOutput("Feed", "Mass Density F", () => { return MassDensityF(); }, false, new UTDensity(), DensityUnits.copy);
+            AddOutput("Feed", "Fraction F", () => { return FractionF(); }, false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Feed", "Compressibility Factor F", () => { return CompressibilityFactorF(); }, false, new UTFactor(), FactorUnits.Decimal);
+            AddOutput("Feed", "Mass Density F", () => { return MassDensityF(); }, false, new UTDensity(), DensityUnits.Kgperm3);
 
-            AddOutput("Liquid", "Liquid formed per volume of feed", () => { return LiquidFormed(); }, false, new UTNormalDensity(), NormalDensityUnits.Lperm3);
-            AddOutput("Liquid", "Fraction L", () => { return FractionL(); }, false, new UTFactor(), FactorUnits.molpercent);
-            AddOutput("Liquid", "Compressibility Factor L", () => { return CompressibilityFactorL(); }, false, new UTFactor(), FactorUnits.copy);
-            AddOutput("Liquid", "Mass Density L", () => { return MassDensityL(); }, false, new UTDensity(), DensityUnits.copy);
+            AddOutput("Liquid", "Liquid formed per volume of feed", () => { return LiquidFormed(); }, false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
+            AddOutput("Liquid", "Fraction L", () => { return FractionL(); }, false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Liquid", "Compressibility Factor L", () => { return CompressibilityFactorL(); }, false, new UTFactor(), FactorUnits.Decimal);
+            AddOutput("Liquid", "Mass Density L", () => { return MassDensityL(); }, false, new UTDensity(), DensityUnits.Kgperm3);
 
-            AddOutput("Vapour", "Fraction V", () => { return FractionV(); }, false, new UTFactor(), FactorUnits.molpercent);
-            AddOutput("Vapour", "Compressibility Factor V", () => { return CompressibilityFactorV(); }, false, new UTFactor(), FactorUnits.copy);
-            AddOutput("Vapour", "Mass Density V", () => { return MassDensityV(); }, false, new UTDensity(), DensityUnits.copy);
+            AddOutput("Vapour", "Fraction V", () => { return FractionV(); }, false, new UTFactor(), FactorUnits.PerCent);
+            AddOutput("Vapour", "Compressibility Factor V", () => { return CompressibilityFactorV(); }, false, new UTFactor(), FactorUnits.Decimal);
+            AddOutput("Vapour", "Mass Density V", () => { return MassDensityV(); }, false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         /// <summary>

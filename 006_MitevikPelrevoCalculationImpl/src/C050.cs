@@ -170,29 +170,29 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // FLOW RATES TO USE LATER IN THE CALC
             AddInput(
                 "Flow rate", "C262Standard", "Standard volume flow rate", 0, false,
-                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetrePerSecond);
+                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             AddInput(
                 "Flow rate", "C262Normal", "Normal volume flow rate", 0, false,
-                new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.CubicMetrePerSecond);
+                new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
 
             // DENSITIES TO USE FOR MASS OUTPUT
             AddInput(
                 "Density", "C262LineDen", "Line density", 0, false,
-                new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                new UTDensity(), DensityUnits.Kgperm3);
             AddInput(
                 "Density", "C262StandardDen", "Standard density", 0, false,
-                new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMetre);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             AddInput(
                 "Density", "C262NormDen", "Normal density", 0, false,
-                new UTNormalDensity(), NormalDensityUnits.KilogramPerNormalCubicMetre);
+                new UTNormalDensity(), NormalDensityUnits.Kgperm3);
 
             // INPUTS USED FOR DENSITY CALCS
             AddInput(
                 "Inputs", "C262EqPress", "Vapour pressure", 0, false,
-                new UTPressure(), PressureUnits.KiloPascal);
+                new UTPressure(), PressureUnits.kPa);
             AddInput(
                 "Inputs", "C262Thermal", "Thermal expansion coefficient", 0, false,
-                new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
+                new UTPerTemperature(), PerTemperatureUnits.Kelvin);
             AddInput(
                 "Inputs", "C262RelDen", "Relative density", 0, false,
                 new UTScalar());
@@ -220,10 +220,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // CALORIFIC VALUES TO USE FOR MASS OUTPUT
             AddInput(
                 "Calorific value", "CVvolInput", "Ideal calorific value", 0, false,
-                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerStandardCubicMetre);
+                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
             AddInput(
                 "Calorific value", "CVmassInput", "Calorific value", 0, false,
-                new UTEnergyPerMass(), EnergyPerMassUnits.KiloJoulePerKilogram);
+                new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
         }
 
         protected override void InitConstants()
@@ -237,39 +237,39 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             AddIntermediate(
                 "Uncorrected flow rate", "UncorrVolRate", "Volume", () => FlowRateOutput(0),
-                false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate(
                 "Uncorrected flow rate", "UncorrMassRate", "Mass", () => FlowRateOutput(0),
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddIntermediate(
                 "PTCorrected", "P&T corrected flow rate", "PTCorrVolRate",
                 "Volume", PTCorrectedFlowRate,
-                false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate(
                 "PTCorrected", "P&T corrected flow rate", "PTCorrMassRate",
                 "Mass", PTCorrectedFlowRate,
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddIntermediate(
                 "Corrected flow rate", "Calibration corrected flow rate", "CorrVolRate",
                 "Volume", CorrectedFlowRate,
-                false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate(
                 "Corrected flow rate", "Calibration corrected flow rate", "CorrMassRate",
                 "Mass", CorrectedFlowRate,
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddIntermediate(
                 "Density", "C262Density", "Line density", () => GetC262Output("C262Density", true),
-                false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                false, new UTDensity(), DensityUnits.Kgperm3);
 
             AddIntermediate(
                 "Density", "C262StdDensity", "Standard density", () => GetC262Output("C262StdDensity", true),
-                false, new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMetre);
+                false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         protected override void InitOutputs()
@@ -278,27 +278,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             AddOutput(
                 "Flow rates", "C262Mass", "Mass", () => GetC262Output("Mass"),
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddOutput(
                 "Flow rates", "C262Observed", "Observed volume", () => GetC262Output("Observed"),
-                false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddOutput(
                 "Flow rates", "C262Standard", "Standard volume", () => GetC262Output("Standard"),
-                false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
 
             AddOutput(
                 "Flow rates", "C262Normal", "Normal volume", () => GetC262Output("Normal"),
-                false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
 
             AddOutput(
                 "Flow rates", "C262Energy", "Energy", () => GetC262Output("Energy"),
-                false, new UTEnergyPerTime(), EnergyPerTimeUnits.KiloJoulePerSecond);
+                false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
 
             AddOutput(
                 "Flow rates", "Qm_air", "Mass in air flow rate", Qm_air,
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         protected override void InitActivations()

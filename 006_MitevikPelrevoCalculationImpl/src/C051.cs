@@ -135,110 +135,110 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             #region C248
 
             AddInput("Density", "C248Density", "Density", 0, false,
-                new UTDensity(), DensityUnits.kgpm3);
+                new UTDensity(), DensityUnits.Kgperm3);
 
             AddInput("Density", "C248StdDensity", "Standard density", 0, false,
-                new UTStandardDensity(), StandardDensityUnits.kgpsm3);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             AddInput("Density", "C248NormDensity", "Normal density", 0, false,
-                new UTNormalDensity(), NormalDensityUnits.kgpNm3);
+                new UTNormalDensity(), NormalDensityUnits.Kgperm3);
 
             AddInput("Density", "C248RelDen", "Relative density", 0, false,
-                new UTScalar(), ScalarUnits.None);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Density", "C248DensityAir", "Density of air", 0, false,
-                new UTStandardDensity(), StandardDensityUnits.kgpsm3);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             AddInput("Volume correction factor", "C248VolCorrFactor", "Volume correction factor", 0,
-                false, new UTScalar(), ScalarUnits.None);
+                false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Calorific value", "C248StdCalValue", "Calorific value", 0, false,
-                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJpsm3);
+                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
 
             AddInput("Calorific value", "C248MassCalValue", "Calorific value", 0, false,
-                new UTEnergyPerMass(), EnergyPerMassUnits.MJpkg);
+                new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
 
             AddInput("PTZ", "C248LineCompress", "Line compressibility", 1,
-                false, new UTFactor(), FactorUnits.None);
+                false, new UTFactor(), FactorUnits.Decimal);
 
             // The defaults of 15 °C, 1.01325 bara and compressibility 1 give standard reference
             // conditions for C248. Its normal-condition inputs default to 0 °C and 0 bara, so the
             // user must enter the normal pressure.
             AddInput("PTZ", "C248BaseTemp", "Base temperature", 15,
-                false, new UTTemperature(), TemperatureUnits.C);
+                false, new UTTemperature(), TemperatureUnits.Celcius);
 
             AddInput("PTZ", "C248BasePressure", "Base pressure", 1.01325,
                 false, new UTPressure(), PressureUnits.bara);
 
             AddInput("PTZ", "C248BaseCompress", "Base compressibility", 1,
-                false, new UTFactor(), FactorUnits.None);
+                false, new UTFactor(), FactorUnits.Decimal);
 
             AddInput("PTZ", "C248NormalTemp", "Base temperature (Normal)", 0, false,
-                new UTTemperature(), TemperatureUnits.C);
+                new UTTemperature(), TemperatureUnits.Celcius);
 
             AddInput("PTZ", "C248NormalPressure", "Base pressure (Normal)", 0, false,
                 new UTPressure(), PressureUnits.bara);
 
             AddInput("PTZ", "C248NormalCompress", "Base compressibility (Normal)", 1, false,
-                new UTFactor(), FactorUnits.None);
+                new UTFactor(), FactorUnits.Decimal);
 
             #endregion
 
             #region C261
 
             AddInput("Density", "C261pInput", "Density", 0, false,
-                new UTDensity(), DensityUnits.kgpm3);
+                new UTDensity(), DensityUnits.Kgperm3);
 
             AddInput("Density", "C261psInput", "Standard density", 0, false,
-                new UTStandardDensity(), StandardDensityUnits.kgpsm3);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             AddInput("Density", "C261pnInput", "Normal density", 0, false,
-                new UTNormalDensity(), NormalDensityUnits.kgpNm3);
+                new UTNormalDensity(), NormalDensityUnits.Kgperm3);
 
             // This is the only C261 input with a nonzero default. It is the air density used when
             // the standard density is entered as a relative density.
             AddInput("Density", "C261pAirInput", "Density of air", 1.22541, false,
-                new UTDensity(), DensityUnits.kgpm3);
+                new UTDensity(), DensityUnits.Kgperm3);
 
             AddInput("Density", "C261RD", "Relative density", 0, false,
-                new UTScalar(), ScalarUnits.None);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Volume correction factor", "C261VCFslInput", "Standard to line density " +
-                "(VCFsl)", 0, false, new UTScalar(), ScalarUnits.None);
+                "(VCFsl)", 0, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Volume correction factor", "C261VCFnlInput", "Normal to line density (VCFnl)",
-                0, false, new UTScalar(), ScalarUnits.None);
+                0, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Volume correction factor", "C261VCFsnInput", "Standard to normal density " +
                 "(VCFsn)",
-                0, false, new UTScalar(), ScalarUnits.None);
+                0, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("PTZ", "C261ZInput", "Line compressibility", 0, false,
-                new UTScalar(), ScalarUnits.None);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("PTZ", "C261TbInput", "Base temperature", 0, false,
-                new UTTemperature(), TemperatureUnits.C);
+                new UTTemperature(), TemperatureUnits.Celcius);
 
             AddInput("PTZ", "C261PbInput", "Base pressure", 0, false,
                 new UTPressure(), PressureUnits.bara);
 
             AddInput("PTZ", "C261ZbInput", "Base compressibilty", 0, false,
-                new UTScalar(), ScalarUnits.None);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("PTZ", "C261TnInput", "Normal temperature", 0, false,
-                new UTTemperature(), TemperatureUnits.C);
+                new UTTemperature(), TemperatureUnits.Celcius);
 
             AddInput("PTZ", "C261PnInput", "Normal pressure", 0, false,
                 new UTPressure(), PressureUnits.bara);
 
             AddInput("PTZ", "C261ZnInput", "Normal compressibilty", 0, false,
-                new UTScalar(), ScalarUnits.None);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Calorific value", "C261CVvolInput", "Real calorific value", 0, false,
-                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJpsm3);
+                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
 
             AddInput("Calorific value", "C261CVmassInput", "Calorific value", 0, false,
-                new UTEnergyPerMass(), EnergyPerMassUnits.MJpkg);
+                new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
 
             #endregion
         }
@@ -256,61 +256,61 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // FlowRateOutput stage index (0, 1, 2). The volume and mass intermediates of each pair
             // share one function and differ only in their units.
             AddIntermediate("Uncorrected flow rate", "UncorrVolRate", "Volume", () =>
-                FlowRateOutput(0), false, new UTVolumePerTime(), VolumePerTimeUnits.m3ps);
+                FlowRateOutput(0), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate("Uncorrected flow rate", "UncorrMassRate", "Mass", () =>
-                FlowRateOutput(0), false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+                FlowRateOutput(0), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddIntermediate("PTCorrected", "P&T corrected flow rate", "PTCorrVolRate",
-                "Volume", PTCorrectedFlowRate, false, new UTVolumePerTime(), VolumePerTimeUnits.m3ps);
+                "Volume", PTCorrectedFlowRate, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate("PTCorrected", "P&T corrected flow rate", "PTCorrMassRate",
-                "Mass", PTCorrectedFlowRate, false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+                "Mass", PTCorrectedFlowRate, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddIntermediate("Corrected flow rate", "CorrVolRate", "Volume", CorrectedFlowRate, false,
-                new UTVolumePerTime(), VolumePerTimeUnits.m3ps);
+                new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate("Corrected flow rate", "CorrMassRate", "Mass", CorrectedFlowRate,
-                false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             #region C248
 
             // Every read of a C248 or C261 intermediate or output runs a full reconfigure first,
             // so the cost scales with the number of active values that are shown.
             AddIntermediate("Correction factor", "C248VCF", "VCF", () =>
-                GetC248Output("VCF", true), false, new UTScalar(), ScalarUnits.None);
+                GetC248Output("VCF", true), false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("Correction factor", "C248VCFn", "VCFn", () =>
-                GetC248Output("VCFn", true), false, new UTScalar(), ScalarUnits.None);
+                GetC248Output("VCFn", true), false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("Density", "StdDensity", "Standard density", () =>
                 GetC248Output("StdDensity", true), false, new UTStandardDensity(),
-                StandardDensityUnits.kgpsm3);
+                StandardDensityUnits.Kgperm3);
 
             #endregion
 
             #region C261
 
             AddIntermediate("Correction factor", "C261slVCFOutput", "VCFsl", () =>
-                GetC261Output("slVCFOutput", true), false, new UTScalar(), ScalarUnits.None);
+                GetC261Output("slVCFOutput", true), false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("Correction factor", "C261nlVCFOutput", "VCFnl", () =>
-                GetC261Output("nlVCFOutput", true), false, new UTScalar(), ScalarUnits.None);
+                GetC261Output("nlVCFOutput", true), false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("Correction factor", "C261snVCFOutput", "VCFsn", () =>
-                GetC261Output("snVCFOutput", true), false, new UTScalar(), ScalarUnits.None);
+                GetC261Output("snVCFOutput", true), false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("Density", "C261pOutput", "Density", () =>
                 GetC261Output("pOutput", true), false, new UTDensity(),
-                DensityUnits.kgpm3);
+                DensityUnits.Kgperm3);
 
             AddIntermediate("Density", "C261psOutput", "Standard density", () =>
                 GetC261Output("psOutput", true), false, new UTStandardDensity(),
-                StandardDensityUnits.kgpsm3);
+                StandardDensityUnits.Kgperm3);
 
             AddIntermediate("Density", "C261pnOutput", "Normal density", () =>
                 GetC261Output("pnOutput", true), false, new UTNormalDensity(),
-                NormalDensityUnits.kgpNm3);
+                NormalDensityUnits.Kgperm3);
 
             #endregion
         }
@@ -322,44 +322,44 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Reports mass for mass meters when "Mass" is chosen in CalcOptnGp. No C261 output is
             // used here; the value comes from MassFlowRateOutput.
             AddOutput("Flow rates", "MainMassFlowRate", "Mass",
-                MassFlowRateOutput, false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+                MassFlowRateOutput, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             #region Standard Output
 
             AddOutput("Flow rates", "C248Mass", "Mass", () =>
-                GetC248Output("Mass", false), false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+                GetC248Output("Mass", false), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddOutput("Flow rates", "C248Volume", "Observed volume", () =>
-                GetC248Output("Volume", false), false, new UTVolumePerTime(), VolumePerTimeUnits.m3ps);
+                GetC248Output("Volume", false), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddOutput("Flow rates", "C248StdVolume", "Standard volume", () =>
                 GetC248Output("StdVolume", false), false, new UTStandardVolumePerTime(),
-                StandardVolumePerTimeUnits.sm3ps);
+                StandardVolumePerTimeUnits.m3pers);
 
             AddOutput("Flow rates", "C248NormVolume", "Normal volume", () =>
                 GetC248Output("NormVolume", false), false, new UTNormalVolumePerTime(),
-                NormalVolumePerTimeUnits.Nm3ps);
+                NormalVolumePerTimeUnits.m3pers);
 
             AddOutput("Flow rates", "C248Energy", "Energy", () =>
                 GetC248Output("Energy", false), false, new UTEnergyPerTime(),
-                EnergyPerTimeUnits.GJph);
+                EnergyPerTimeUnits.GJperhr);
 
             AddOutput("Flow rates", "C261QvOutput", "Observed volume", () =>
                 GetC261Output("QvOutput", false), false, new UTVolumePerTime(),
-                VolumePerTimeUnits.m3ps);
+                VolumePerTimeUnits.m3pers);
 
             AddOutput("Flow rates", "C261QsOutput", "Standard volume", () =>
                 GetC261Output("QsOutput", false), false, new UTStandardVolumePerTime(),
-                StandardVolumePerTimeUnits.sm3ps);
+                StandardVolumePerTimeUnits.m3pers);
 
             AddOutput("Flow rates", "C261QnOutput", "Normal volume", () =>
                 GetC261Output("QnOutput", false), false, new UTNormalVolumePerTime(),
-                NormalVolumePerTimeUnits.Nm3ps);
+                NormalVolumePerTimeUnits.m3pers);
 
             // The C261 energy output is in MW, while the C248 energy output is in GJ/h.
             AddOutput("Flow rates", "C261QeOutput", "Energy", () =>
                 GetC261Output("QeOutput", false), false, new UTEnergyPerTime(),
-                EnergyPerTimeUnits.MWatts);
+                EnergyPerTimeUnits.MJpers);
 
             #endregion
         }

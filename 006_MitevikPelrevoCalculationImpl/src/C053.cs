@@ -95,7 +95,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Added before base.InitInputs so that Pulses is placed ahead of the base inputs; it
             // is unitless and defaults to 0, which gives zero injected totals until set.
-            AddInput("Inputs", "Pulses", "Injected pulses", 0.0, false, new UTScalar(), ScalarUnits.None);
+            AddInput("Inputs", "Pulses", "Injected pulses", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
             base.InitInputs();
             // c203 works in SI units, so its inputs must be switched before they are shared below;
             // the rate values copied into it in ConfigureC203 are assumed to be SI too.
@@ -132,47 +132,47 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitIntermediates()
         {
             base.InitIntermediates();
-            AddIntermediate("Uncorrected flow rate", "C051UncorrVolRate", "Volume", () => { return (double)this.GetIntermediate("UncorrVolRate").OutputUnit; }, false, new UTVolumePerTime(), VolumePerTimeUnits.None);
-            AddIntermediate("Uncorrected flow rate", "C051UncorrMassRate", "Mass", () => { return (double)this.GetIntermediate("UncorrMassRate").OutputUnit; }, false, new UTMassPerTime(), MassPerTimeUnits.None);
-            AddIntermediate("Corrected flow rate", "C051CorrVolRate", "Volume", () => { return (double)this.GetIntermediate("CorrVolRate").OutputUnit; }, false, new UTVolumePerTime(), VolumePerTimeUnits.None);
-            AddIntermediate("Corrected flow rate", "C051CorrMassRate", "Mass", () => { return (double)this.GetIntermediate("CorrMassRate").OutputUnit; }, false, new UTMassPerTime(), MassPerTimeUnits.None);
+            AddIntermediate("Uncorrected flow rate", "C051UncorrVolRate", "Volume", () => { return (double)this.GetIntermediate("UncorrVolRate").OutputUnit; }, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddIntermediate("Uncorrected flow rate", "C051UncorrMassRate", "Mass", () => { return (double)this.GetIntermediate("UncorrMassRate").OutputUnit; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddIntermediate("Corrected flow rate", "C051CorrVolRate", "Volume", () => { return (double)this.GetIntermediate("CorrVolRate").OutputUnit; }, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddIntermediate("Corrected flow rate", "C051CorrMassRate", "Mass", () => { return (double)this.GetIntermediate("CorrMassRate").OutputUnit; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
         protected override void InitOutputs()
         {
             base.InitOutputs();
 
             // Get a clone of the C203 outputs, with default unit for configuration (method)
-            this.AddOutput("Duration", "Duration", () => { return Get203Output("Duration"); }, false, new UTTime(), TimeUnits.None);
-            this.AddOutput("Totals", "TotalMass", "Mass", () => { return Get203Output("TotalMass"); }, false, new UTMass(), MassUnits.None);
-            this.AddOutput("Totals", "TotalVolume", "Observed volume", () => { return Get203Output("TotalVolume"); }, false, new UTVolume(), VolumeUnits.None);
-            this.AddOutput("Totals", "TotalStdVolume", "Standard volume", () => { return Get203Output("TotalStdVolume"); }, false, new UTStandardVolume(), StandardVolumeUnits.None);
-            this.AddOutput("Totals", "TotalNormVolume", "Normal volume", () => { return Get203Output("TotalNormVolume"); }, false, new UTNormalVolume(), NormalVolumeUnits.None);
-            this.AddOutput("Totals", "TotalEnergy", "Energy", () => { return Get203Output("TotalEnergy"); }, false, new UTEnergy(), EnergyUnits.None);
-            this.AddOutput("Displayed Totals", "DisplayedMass", "Mass", () => { return Get203Output("DisplayedMass"); }, false, new UTMass(), MassUnits.None);
-            this.AddOutput("Displayed Totals", "DisplayedVolume", "Observed volume", () => { return Get203Output("DisplayedVolume"); }, false, new UTVolume(), VolumeUnits.None);
-            this.AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", () => { return Get203Output("DisplayedStdVolume"); }, false, new UTStandardVolume(), StandardVolumeUnits.None);
-            this.AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", () => { return Get203Output("DisplayedNormVolume"); }, false, new UTNormalVolume(), NormalVolumeUnits.None);
-            this.AddOutput("Displayed Totals", "DisplayedEnergy", "Energy", () => { return Get203Output("DisplayedEnergy"); }, false, new UTEnergy(), EnergyUnits.None);
+            this.AddOutput("Duration", "Duration", () => { return Get203Output("Duration"); }, false, new UTTime(), TimeUnits.s);
+            this.AddOutput("Totals", "TotalMass", "Mass", () => { return Get203Output("TotalMass"); }, false, new UTMass(), MassUnits.Kg);
+            this.AddOutput("Totals", "TotalVolume", "Observed volume", () => { return Get203Output("TotalVolume"); }, false, new UTVolume(), VolumeUnits.m3);
+            this.AddOutput("Totals", "TotalStdVolume", "Standard volume", () => { return Get203Output("TotalStdVolume"); }, false, new UTStandardVolume(), StandardVolumeUnits.m3);
+            this.AddOutput("Totals", "TotalNormVolume", "Normal volume", () => { return Get203Output("TotalNormVolume"); }, false, new UTNormalVolume(), NormalVolumeUnits.m3);
+            this.AddOutput("Totals", "TotalEnergy", "Energy", () => { return Get203Output("TotalEnergy"); }, false, new UTEnergy(), EnergyUnits.MJ);
+            this.AddOutput("Displayed Totals", "DisplayedMass", "Mass", () => { return Get203Output("DisplayedMass"); }, false, new UTMass(), MassUnits.Kg);
+            this.AddOutput("Displayed Totals", "DisplayedVolume", "Observed volume", () => { return Get203Output("DisplayedVolume"); }, false, new UTVolume(), VolumeUnits.m3);
+            this.AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", () => { return Get203Output("DisplayedStdVolume"); }, false, new UTStandardVolume(), StandardVolumeUnits.m3);
+            this.AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", () => { return Get203Output("DisplayedNormVolume"); }, false, new UTNormalVolume(), NormalVolumeUnits.m3);
+            this.AddOutput("Displayed Totals", "DisplayedEnergy", "Energy", () => { return Get203Output("DisplayedEnergy"); }, false, new UTEnergy(), EnergyUnits.MJ);
 
             // Injected totals outputs
-            this.AddOutput("Totals", "InjectedMass", "Mass", this.MassOutput, false, new UTMass(), MassUnits.None);
+            this.AddOutput("Totals", "InjectedMass", "Mass", this.MassOutput, false, new UTMass(), MassUnits.Kg);
             // NOTE: this is the (C248) Observed Volume (Qv output), NOT the corrected volume
-            this.AddOutput("Totals", "InjectedVol", "Observed volume", this.ObservedVolumeOutput, false, new UTVolume(), VolumeUnits.None);
-            this.AddOutput("Totals", "InjectedStdVol", "Standard volume", this.StandardVolumeOutput, false, new UTStandardVolume(), StandardVolumeUnits.None);
-            this.AddOutput("Totals", "InjectedNormVol", "Normal volume", this.NormalVolumeOutput, false, new UTNormalVolume(), NormalVolumeUnits.None);
-            this.AddOutput("Totals", "InjectedEnergy", "Energy", this.EnergyOutput, false, new UTEnergy(), EnergyUnits.None);
+            this.AddOutput("Totals", "InjectedVol", "Observed volume", this.ObservedVolumeOutput, false, new UTVolume(), VolumeUnits.m3);
+            this.AddOutput("Totals", "InjectedStdVol", "Standard volume", this.StandardVolumeOutput, false, new UTStandardVolume(), StandardVolumeUnits.m3);
+            this.AddOutput("Totals", "InjectedNormVol", "Normal volume", this.NormalVolumeOutput, false, new UTNormalVolume(), NormalVolumeUnits.m3);
+            this.AddOutput("Totals", "InjectedEnergy", "Energy", this.EnergyOutput, false, new UTEnergy(), EnergyUnits.MJ);
 
             // Frequency outputs - a bit pointless as all the outputs are in each group, but they're there so we keep them.
-            this.AddOutput("Flow rates", "C051FreqMass", "Mass", () => { return (double)GetOutput("MainMassFlowRate").OutputUnit; }, false, new UTMassPerTime(), MassPerTimeUnits.None);
-            this.AddOutput("Flow rates", "C261FreqObserved", "Observed volume", () => { return (double)GetOutput("C261QvOutput").OutputUnit; }, false, new UTVolumePerTime(), VolumePerTimeUnits.None);
-            this.AddOutput("Flow rates", "C261FreqStandard", "Standard volume", () => { return (double)GetOutput("C261QsOutput").OutputUnit; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.None);
-            this.AddOutput("Flow rates", "C261FreqNormal", "Normal volume", () => { return (double)GetOutput("C261QnOutput").OutputUnit; }, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.None);
-            this.AddOutput("Flow rates", "C261FreqEnergy", "Energy", () => { return (double)GetOutput("C261QeOutput").OutputUnit; }, false, new UTEnergyPerTime(), EnergyPerTimeUnits.GJ);
-            this.AddOutput("Flow rates", "C248FreqMass", "Mass", () => { return (double)GetOutput("C248Mass").OutputUnit; }, false, new UTMassPerTime(), MassPerTimeUnits.None);
-            this.AddOutput("Flow rates", "C248FreqObserved", "Observed volume", () => { return (double)GetOutput("C248Volume").OutputUnit; }, false, new UTVolumePerTime(), VolumePerTimeUnits.None);
-            this.AddOutput("Flow rates", "C248FreqStandard", "Standard volume", () => { return (double)GetOutput("C248StdVolume").OutputUnit; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.None);
-            this.AddOutput("Flow rates", "C248FreqNormal", "Normal volume", () => { return (double)GetOutput("C248NormVolume").OutputUnit; }, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.None);
-            this.AddOutput("Flow rates", "C248FreqEnergy", "Energy", () => { return (double)GetOutput("C248Energy").OutputUnit; }, false, new UTEnergyPerTime(), EnergyPerTimeUnits.None);
+            this.AddOutput("Flow rates", "C051FreqMass", "Mass", () => { return (double)GetOutput("MainMassFlowRate").OutputUnit; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            this.AddOutput("Flow rates", "C261FreqObserved", "Observed volume", () => { return (double)GetOutput("C261QvOutput").OutputUnit; }, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            this.AddOutput("Flow rates", "C261FreqStandard", "Standard volume", () => { return (double)GetOutput("C261QsOutput").OutputUnit; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            this.AddOutput("Flow rates", "C261FreqNormal", "Normal volume", () => { return (double)GetOutput("C261QnOutput").OutputUnit; }, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+            this.AddOutput("Flow rates", "C261FreqEnergy", "Energy", () => { return (double)GetOutput("C261QeOutput").OutputUnit; }, false, new UTEnergyPerTime(), EnergyPerTimeUnits.GJpers);
+            this.AddOutput("Flow rates", "C248FreqMass", "Mass", () => { return (double)GetOutput("C248Mass").OutputUnit; }, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            this.AddOutput("Flow rates", "C248FreqObserved", "Observed volume", () => { return (double)GetOutput("C248Volume").OutputUnit; }, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            this.AddOutput("Flow rates", "C248FreqStandard", "Standard volume", () => { return (double)GetOutput("C248StdVolume").OutputUnit; }, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            this.AddOutput("Flow rates", "C248FreqNormal", "Normal volume", () => { return (double)GetOutput("C248NormVolume").OutputUnit; }, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+            this.AddOutput("Flow rates", "C248FreqEnergy", "Energy", () => { return (double)GetOutput("C248Energy").OutputUnit; }, false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
         }
 
         protected override void InitActivations()

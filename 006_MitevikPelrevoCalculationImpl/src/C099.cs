@@ -84,27 +84,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             var fpName = "FlowProperties";
             var fpTitle = "Flow properties";
 
-            AddInput(fpName, fpTitle, "qVInput", "Volumetric flow rate", 0, true, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetresPerSecond);
-            AddInput(fpName, fpTitle, "nuInput", "Kinematic viscosity", 0, true, new UTKinematicViscosity(), KinematicViscosityUnits.SquareMillimetresPerSecond);
-            AddInput(fpName, fpTitle, "rhoInput", "Crude oil density", 0, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-            AddInput(fpName, fpTitle, "rhoDInput", "Water density", 0, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-            AddInput(fpName, fpTitle, "sigmaInput", "Surface tension", 0, true, new UTForcePerLength(), ForcePerLengthUnits.NewtonsPerMetre);
-            AddInput(fpName, fpTitle, "cRatioInput", "Water concentration ratio (C1/C2)", 0, false, new UTFactor(), FactorUnits.Unitless);
+            AddInput(fpName, fpTitle, "qVInput", "Volumetric flow rate", 0, true, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddInput(fpName, fpTitle, "nuInput", "Kinematic viscosity", 0, true, new UTKinematicViscosity(), KinematicViscosityUnits.SqMillimetrePerSec);
+            AddInput(fpName, fpTitle, "rhoInput", "Crude oil density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput(fpName, fpTitle, "rhoDInput", "Water density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput(fpName, fpTitle, "sigmaInput", "Surface tension", 0, true, new UTForcePerLength(), ForcePerLengthUnits.Nperm);
+            AddInput(fpName, fpTitle, "cRatioInput", "Water concentration ratio (C1/C2)", 0, false, new UTFactor(), FactorUnits.Decimal);
 
             var peName = "PipingFlowElement";
             var peTitle = "Piping and flow element";
 
-            AddInput(peName, peTitle, "dInput1", "Pipe diameter", 0, false, new UTLength(), LengthUnits.Metres);
-            AddInput(peName, peTitle, "dInput2", "Pipe diameter (small)", 0, false, new UTLength(), LengthUnits.Metres);
-            AddInput(peName, peTitle, "dOInput1", "Pipe diameter (large)", 0, false, new UTLength(), LengthUnits.Metres);
-            AddInput(peName, peTitle, "dOInput2", "Pipe diameter (small)", 0, false, new UTLength(), LengthUnits.Metres);
-            AddInput(peName, peTitle, "dInput3", "Pipe diameter (large)", 0, false, new UTLength(), LengthUnits.Metres);
-            AddInput(peName, peTitle, "dOInput3", "Orifice bore", 0, false, new UTLength(), LengthUnits.Metres);
-            AddInput(peName, peTitle, "deltaPInput", "Pressure drop across piping element", 0, false, new UTPressure(), PressureUnits.Pascal);
-            AddInput(peName, peTitle, "deltaXInput", "Dissipation distance", 0, false, new UTLength(), LengthUnits.Metres);
-            AddInput(peName, peTitle, "thetaInput", "Turn angle", 0, false, new UTAngle(), AngleUnits.Degrees);
-            AddInput(peName, peTitle, "rInput", "Radius of bend", 0, false, new UTLength(), LengthUnits.Metres);
-            AddInput(peName, peTitle, "phiInput", "Nozzle diameter", 0, false, new UTLength(), LengthUnits.Metres);
+            AddInput(peName, peTitle, "dInput1", "Pipe diameter", 0, false, new UTLength(), LengthUnits.m);
+            AddInput(peName, peTitle, "dInput2", "Pipe diameter (small)", 0, false, new UTLength(), LengthUnits.m);
+            AddInput(peName, peTitle, "dOInput1", "Pipe diameter (large)", 0, false, new UTLength(), LengthUnits.m);
+            AddInput(peName, peTitle, "dOInput2", "Pipe diameter (small)", 0, false, new UTLength(), LengthUnits.m);
+            AddInput(peName, peTitle, "dInput3", "Pipe diameter (large)", 0, false, new UTLength(), LengthUnits.m);
+            AddInput(peName, peTitle, "dOInput3", "Orifice bore", 0, false, new UTLength(), LengthUnits.m);
+            AddInput(peName, peTitle, "deltaPInput", "Pressure drop across piping element", 0, false, new UTPressure(), PressureUnits.Pa);
+            AddInput(peName, peTitle, "deltaXInput", "Dissipation distance", 0, false, new UTLength(), LengthUnits.m);
+            AddInput(peName, peTitle, "thetaInput", "Turn angle", 0, false, new UTAngle(), AngleUnits.Deg);
+            AddInput(peName, peTitle, "rInput", "Radius of bend", 0, false, new UTLength(), LengthUnits.m);
+            AddInput(peName, peTitle, "phiInput", "Nozzle diameter", 0, false, new UTLength(), LengthUnits.m);
 
 
         }
@@ -130,7 +130,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         protected override void InitConstants() {
 
             // Reference surface tension; SettlingRate scales by (sigma/sigmaO)².
-            AddConstant("Constant", "Constant", "sigmaO", "sigmaO", () => 0.025, false, new UTForcePerLength(), ForcePerLengthUnits.NewtonsPerMetre);
+            AddConstant("Constant", "Constant", "sigmaO", "sigmaO", () => 0.025, false, new UTForcePerLength(), ForcePerLengthUnits.Nperm);
 
         }
 
@@ -139,15 +139,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             var interName = "Intermediates";
             var interTitle = "Intermediates";
 
-            AddIntermediate(interName, interTitle, "deltaX", "Dissipation distance", () => GetDeltaX(), false, new UTLength(), LengthUnits.Metres);
-            AddIntermediate(interName, interTitle, "deltaP", "Pressure drop", () => GetDeltaP(), false, new UTPressure(), PressureUnits.Kilopascal);
+            AddIntermediate(interName, interTitle, "deltaX", "Dissipation distance", () => GetDeltaX(), false, new UTLength(), LengthUnits.m);
+            AddIntermediate(interName, interTitle, "deltaP", "Pressure drop", () => GetDeltaP(), false, new UTPressure(), PressureUnits.kPa);
 
             AddIntermediate(interName, interTitle, "g", "G", () => CalculateG(), true, new UTScalar(), ScalarUnits.Scalar);
-            AddIntermediate(interName, interTitle, "epsilonD", "Turbulence characteristic", () => TurbulanceCharacteristic(), true, new UTVelocity(), VelocityUnits.MetresPerSecond);
-            AddIntermediate(interName, interTitle, "SR", "Settling rate", () => SettlingRate(), true, new UTVelocity(), VelocityUnits.MetresPerSecond);
-            AddIntermediate(interName, interTitle, "d", "Droplet diameter", () => DropletDiameter(), true, new UTLength(), LengthUnits.Millimetres);
-            AddIntermediate(interName, interTitle, "v", "Flow velocity", () => FlowVelocity(), true, new UTVelocity(), VelocityUnits.MetresPerSecond);
-            AddIntermediate(interName, interTitle, "vJ", "Flow velocity at nozzle exit", () => FlowVelocityAtNozzleExit(), false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetresPerSecond);
+            AddIntermediate(interName, interTitle, "epsilonD", "Turbulence characteristic", () => TurbulanceCharacteristic(), true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddIntermediate(interName, interTitle, "SR", "Settling rate", () => SettlingRate(), true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddIntermediate(interName, interTitle, "d", "Droplet diameter", () => DropletDiameter(), true, new UTLength(), LengthUnits.mm);
+            AddIntermediate(interName, interTitle, "v", "Flow velocity", () => FlowVelocity(), true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddIntermediate(interName, interTitle, "vJ", "Flow velocity at nozzle exit", () => FlowVelocityAtNozzleExit(), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
         }
 
         protected override void InitOutputs() {
@@ -155,11 +155,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             var outputTitle = "Outputs";
 
             AddOutput(outputName, outputTitle, "e", "Available energy",
-                () => GetE(), true, new UTPowerPerMass(), PowerPerMassUnits.JoulesPerKilogram);
+                () => GetE(), true, new UTPowerPerMass(), PowerPerMassUnits.WperKg);
             AddOutput(outputName, outputTitle, "eR", "Required energy",
-                () => EnergyRequired(), true, new UTPowerPerMass(), PowerPerMassUnits.JoulesPerKilogram);
+                () => EnergyRequired(), true, new UTPowerPerMass(), PowerPerMassUnits.WperKg);
             AddOutput(outputName, outputTitle, "cRatio", "Water concentration ratio (C1/C2)",
-                () => WaterConcentrationRatio(), false, new UTFactor(), FactorUnits.Unitless);
+                () => WaterConcentrationRatio(), false, new UTFactor(), FactorUnits.Decimal);
 
 
         }

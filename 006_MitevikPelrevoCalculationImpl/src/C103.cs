@@ -96,43 +96,43 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The one Range instance is shared by every component, and each value is limited to
             // 0–100 percent.
-            Range validRange = new Range(FactorUnits.Percent, 0.0, 100.0, true);
+            Range validRange = new Range(FactorUnits.PerCent, 0.0, 100.0, true);
 
-            AddInput("Hydrocarbons", "ch4", "Methane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c2h6", "Ethane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c3h8", "Propane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "ic4h10", "iso-Butane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c4h10", "n-Butane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "ic5h12", "iso-Pentane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c5h12", "n-Pentane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c6h14", "n-Hexane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c7h16", "n-Heptane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c8h18", "n-Octane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c9h20", "n-Nonane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Hydrocarbons", "c10h22", "n-Decane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "h2", "Hydrogen", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "he", "Helium", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "h2o", "Water", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "co", "Carbon Monoxide", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "n2", "Nitrogen", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "o2", "Oxygen", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "h2s", "Hydrogen Sulfide", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "ar", "Argon", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "co2", "Carbon Dioxide", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "Nc5h12", "Neopentane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "2c6h14", "2-Methylpentane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "3c6h14", "3-Methylpentane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "22c6h14", "2,2-Dimethylebutane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "23c6h14", "2,3-Dimethylebutane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "c3h6", "Cyclopropane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "c4h8", "Cyclobutane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "c5h10", "Cyclopentane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "c6h12", "Cyclohexane", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "c2h2", "Ethyne", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "c2h4", "Ethene", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "pc3h6", "Propene", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "c6h6", "Benzene", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
-            AddInput("Non-Hydrocarbons", "air", "Air", 0.0, true, new UTFactor(), FactorUnits.Percent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "ch4", "Methane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c2h6", "Ethane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c3h8", "Propane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "ic4h10", "iso-Butane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c4h10", "n-Butane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "ic5h12", "iso-Pentane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c5h12", "n-Pentane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c6h14", "n-Hexane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c7h16", "n-Heptane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c8h18", "n-Octane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c9h20", "n-Nonane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Hydrocarbons", "c10h22", "n-Decane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "h2", "Hydrogen", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "he", "Helium", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "h2o", "Water", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "co", "Carbon Monoxide", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "n2", "Nitrogen", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "o2", "Oxygen", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "h2s", "Hydrogen Sulfide", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "ar", "Argon", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "co2", "Carbon Dioxide", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "Nc5h12", "Neopentane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "2c6h14", "2-Methylpentane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "3c6h14", "3-Methylpentane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "22c6h14", "2,2-Dimethylebutane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "23c6h14", "2,3-Dimethylebutane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "c3h6", "Cyclopropane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "c4h8", "Cyclobutane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "c5h10", "Cyclopentane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "c6h12", "Cyclohexane", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "c2h2", "Ethyne", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "c2h4", "Ethene", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "pc3h6", "Propene", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "c6h6", "Benzene", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
+            AddInput("Non-Hydrocarbons", "air", "Air", 0.0, true, new UTFactor(), FactorUnits.PerCent).ValidRange = validRange;
 	    }
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitConstants()
         {
-            AddConstant("Universal Gas Constant", UniversalGasConstant, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.KiloJoulePerKiloMolePerKelvin);
+            AddConstant("Universal Gas Constant", UniversalGasConstant, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
         }
 
         /// <summary>
@@ -150,13 +150,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Intermediates depend on one another. Gid and Zgas read MF and SatFrac, and the
             // relative density reads Gid, Zair and Zgas.
-            AddIntermediate("", "MF", "Mole Fraction", GetMoleFraction, true, new UTScalar(), ScalarUnits.Unitary);
-            AddIntermediate("", "SatFrac", "Saturated Fraction", GetSaturatedFraction, true, new UTScalar(), ScalarUnits.Unitary);
-            AddIntermediate("", "Gid", "Ideal Relative Density", GetGid, true, new UTScalar(), ScalarUnits.Unitary);
-            AddIntermediate("", "Zgas", "Gas Compressibility", GetZgas, true,new UTScalar(),ScalarUnits.Unitary);
-            AddIntermediate("", "Zair", "Air Compressibility", GetZair, true, new UTScalar(), ScalarUnits.Unitary);            
-            AddIntermediate("", "Gsat_gas_sat_air", "Real Relative Density", GetGasSaturatedAir, true, new UTScalar(), ScalarUnits.Unitary);            
-            AddIntermediate("", "H2OFrac", "Water Fraction", GetNonHydroCarbons, true, new UTFactor(), FactorUnits.Percent);
+            AddIntermediate("", "MF", "Mole Fraction", GetMoleFraction, true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("", "SatFrac", "Saturated Fraction", GetSaturatedFraction, true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("", "Gid", "Ideal Relative Density", GetGid, true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("", "Zgas", "Gas Compressibility", GetZgas, true,new UTScalar(),ScalarUnits.Scalar);
+            AddIntermediate("", "Zair", "Air Compressibility", GetZair, true, new UTScalar(), ScalarUnits.Scalar);            
+            AddIntermediate("", "Gsat_gas_sat_air", "Real Relative Density", GetGasSaturatedAir, true, new UTScalar(), ScalarUnits.Scalar);            
+            AddIntermediate("", "H2OFrac", "Water Fraction", GetNonHydroCarbons, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         /// <summary>
@@ -215,8 +215,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOutputs()
         {
-            AddOutput("", "Hvid_sat_gas_dry_air", "Ideal", GetIdeal, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulePerSCM);
-            AddOutput("", "Hvid_z", "Real", GetReal, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MegaJoulePerSCM);
+            AddOutput("", "Hvid_sat_gas_dry_air", "Ideal", GetIdeal, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddOutput("", "Hvid_z", "Real", GetReal, true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
         }
 
         /// <summary>
@@ -479,7 +479,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
              var moleFraction = (double)GetIntermediate("MF").OutputUnit;
              var ideal = GetIdeal(AssembleTransfer(), moleFraction, pressureBase, saturatedFraction);
 
-             return new UTEnergyPerVolume().Convert(ideal, EnergyPerVolumeUnits.MegaJoulePerSCM, EnergyPerVolumeUnits.JoulePerSCM);
+             return new UTEnergyPerVolume().Convert(ideal, EnergyPerVolumeUnits.MJperm3, EnergyPerVolumeUnits.Jperm3);
          }
 
          /// <summary>
@@ -535,13 +535,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The already-computed ideal output is read back, so Hvid_sat_gas_dry_air must be
             // evaluated before Hvid_z.
-            var ideal = GetOutput("Hvid_sat_gas_dry_air").OutputUnit[EnergyPerVolumeUnits.MegaJoulePerSCM];
+            var ideal = GetOutput("Hvid_sat_gas_dry_air").OutputUnit[EnergyPerVolumeUnits.MJperm3];
 
             var zGas = (double)GetIntermediate("Zgas").OutputUnit;
 
             var real = GetReal(zGas, ideal);
 
-            return new UTEnergyPerVolume().Convert(real, EnergyPerVolumeUnits.MegaJoulePerSCM, EnergyPerVolumeUnits.JoulePerSCM);
+            return new UTEnergyPerVolume().Convert(real, EnergyPerVolumeUnits.MJperm3, EnergyPerVolumeUnits.Jperm3);
         }
 
          /// <summary>

@@ -36,24 +36,24 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             AddInput("Flow Conditions", "Differential pressure", 0, true, new UTPressure(), PressureUnits.kPa);
             AddInput("Flow Conditions", "Upstream pressure", 0, true, new UTPressure(), PressureUnits.kPa);
-            AddInput("Flow Conditions", "Upstream temperature", 0, true, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Flow Conditions", "Compressibility of gas at flowing conditions", 0, true, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Flow Conditions", "Isentropic exponent", 0, true, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Flow Conditions", "Dynamic viscosity", 0, true, new UTViscosity(), ViscosityUnits.Centipoise);
+            AddInput("Flow Conditions", "Upstream temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Flow Conditions", "Compressibility of gas at flowing conditions", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Flow Conditions", "Isentropic exponent", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Flow Conditions", "Dynamic viscosity", 0, true, new UTViscosity(), ViscosityUnits.cP);
 
             AddInput("Base Conditions", "Base pressure", 0, true, new UTPressure(), PressureUnits.kPa);
-            AddInput("Base Conditions", "Base temperature", 0, true, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Base Conditions", "Compressibility of air at base conditions", 0, true, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Base Conditions", "Compressibility of gas at base conditions", 0, true, new UTScalar(), ScalarUnits.Unitless);
-            AddInput("Base Conditions", "Real gas relative density", 0, true, new UTScalar(), ScalarUnits.Unitless);
+            AddInput("Base Conditions", "Base temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Base Conditions", "Compressibility of air at base conditions", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Base Conditions", "Compressibility of gas at base conditions", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Base Conditions", "Real gas relative density", 0, true, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Pipe Data", "Pipe diameter", 0, true, new UTLength(), LengthUnits.mm);
-            AddInput("Pipe Data", "Pipe temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.PerDegC);
-            AddInput("Pipe Data", "Pipe reference temperature", 0, true, new UTTemperature(), TemperatureUnits.DegC);
+            AddInput("Pipe Data", "Pipe temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Pipe Data", "Pipe reference temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
 
             AddInput("Orifice Data", "Orifice diameter", 0, true, new UTLength(), LengthUnits.mm);
-            AddInput("Orifice Data", "Orifice temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.PerDegC);
-            AddInput("Orifice Data", "Orifice reference temperature", 0, true, new UTTemperature(), TemperatureUnits.DegC);
+            AddInput("Orifice Data", "Orifice temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Orifice Data", "Orifice reference temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
         protected override void InitConstants()
         {
@@ -61,28 +61,28 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitIntermediates()
         {
             // Indexes must match the array layout built at the end of Calc_Qv.
-            AddIntermediate("Numeric conversion factor", () => IterativeFlowCalculation()[1, 0], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Orifice calculation factor", () => IterativeFlowCalculation()[1, 1], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Slope factor", () => IterativeFlowCalculation()[1, 2], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Ratio of differential to upstream pressure", () => IterativeFlowCalculation()[2, 0], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Expansion factor", () => IterativeFlowCalculation()[2, 1], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Pressure base factor", () => IterativeFlowCalculation()[2, 2], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Base temperature factor", () => IterativeFlowCalculation()[3, 0], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Flowing temperature factor", () => IterativeFlowCalculation()[3, 1], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Real gas relative density (specific gravity) factor", () => IterativeFlowCalculation()[3, 2], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Super compressibility factor", () => IterativeFlowCalculation()[1, 3], true, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Reynolds number", () => IterativeFlowCalculation()[2, 3], true, new UTScalar(), ScalarUnits.Unitless);
+            AddIntermediate("Numeric conversion factor", () => IterativeFlowCalculation()[1, 0], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Orifice calculation factor", () => IterativeFlowCalculation()[1, 1], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Slope factor", () => IterativeFlowCalculation()[1, 2], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Ratio of differential to upstream pressure", () => IterativeFlowCalculation()[2, 0], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Expansion factor", () => IterativeFlowCalculation()[2, 1], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Pressure base factor", () => IterativeFlowCalculation()[2, 2], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Base temperature factor", () => IterativeFlowCalculation()[3, 0], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Flowing temperature factor", () => IterativeFlowCalculation()[3, 1], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Real gas relative density (specific gravity) factor", () => IterativeFlowCalculation()[3, 2], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Super compressibility factor", () => IterativeFlowCalculation()[1, 3], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Reynolds number", () => IterativeFlowCalculation()[2, 3], true, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Orifice diameter at flowing temperature", OrificeDiameterFlowTemperature, true, new UTLength(), LengthUnits.mm);
             AddIntermediate("Pipe diameter at flowing temperature", PipeDiameterFlowTemperature, true, new UTLength(), LengthUnits.mm);
             // Depends on the two diameter intermediates above, which must be registered first for
             // GetIntermediate to find them.
-            AddIntermediate("Diameter Ratio", DiameterRatio, true, new UTScalar(), ScalarUnits.Unitless);
+            AddIntermediate("Diameter Ratio", DiameterRatio, true, new UTScalar(), ScalarUnits.Scalar);
         }
         protected override void InitOutputs()
         {
             // Each call reruns the whole iteration; every intermediate built from
             // IterativeFlowCalculation does the same.
-            AddOutput("Standard volume flow rate", () => IterativeFlowCalculation()[0, 0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perh);
+            AddOutput("Standard volume flow rate", () => IterativeFlowCalculation()[0, 0], true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
         }
         protected override void InitActivations()
         {

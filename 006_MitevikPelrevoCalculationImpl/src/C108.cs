@@ -161,72 +161,72 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             const string certVFlowR = "Certificate volume flow rates";
             const string certMFlowR = "Certificate mass flow rates";
 
-            AddInput(inputs, "IntFact", "Interpolation factor", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(inputs, "BaseVol", "Base volume", 0.0, false, new UTVolume(), VolumeUnits.L);
-            AddInput(inputs, "Density", "Density", 0.0, false, new UTDensity(), DensityUnits.Kilogram_per_Metre3);
-            AddInput(inputs, "StdDensity", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.Kilogram_per_Metre3_at15);
-            AddInput(inputs, "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Per_Fahrenheit);
-            AddInput(inputs, "Viscosity", "Dynamic viscosity", 0.0, false, new UTViscosity(), ViscosityUnits.CP);
-            AddInput(inputs, "VapourPress", "Vapour pressure", 1.01325, false, new UTPressure(), PressureUnits.BarA);
+            AddInput(inputs, "IntFact", "Interpolation factor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(inputs, "BaseVol", "Base volume", 0.0, false, new UTVolume(), VolumeUnits.l);
+            AddInput(inputs, "Density", "Density", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput(inputs, "StdDensity", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput(inputs, "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Fahrenheit);
+            AddInput(inputs, "Viscosity", "Dynamic viscosity", 0.0, false, new UTViscosity(), ViscosityUnits.cP);
+            AddInput(inputs, "VapourPress", "Vapour pressure", 1.01325, false, new UTPressure(), PressureUnits.bara);
 
-            AddInput(meter, "Meter", "Meter pulses", 0.0, true, new UTScalar(), ScalarUnits.E0);
-            AddInput(meter, "BaseKMass", "Base K-factor", 0.0, false, new UTPulsesPerMass(), PulsesPerMassUnits.Per_Kilogram);
-            AddInput(meter, "BaseKVol", "Base K-factor", 0.0, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.Per_Metre3);
-            AddInput(meter, "MeterTemp", "Meter temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput(meter, "MeterPress", "Meter pressure", 0.0, false, new UTPressure(), PressureUnits.BarA);
+            AddInput(meter, "Meter", "Meter pulses", 0.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(meter, "BaseKMass", "Base K-factor", 0.0, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
+            AddInput(meter, "BaseKVol", "Base K-factor", 0.0, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre);
+            AddInput(meter, "MeterTemp", "Meter temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(meter, "MeterPress", "Meter pressure", 0.0, false, new UTPressure(), PressureUnits.bara);
 
-            AddInput(prover, "ProveTemp", "Prover temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput(prover, "ProveRefTemp", "Prover reference temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput(prover, "ProveLinCo", "Prover linear expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Per_C);
-            AddInput(prover, "ProveCubCo", "Prover cubic expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Per_C);
-            AddInput(prover, "ProveAreaCo", "Prover area expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Per_C);
+            AddInput(prover, "ProveTemp", "Prover temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(prover, "ProveRefTemp", "Prover reference temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(prover, "ProveLinCo", "Prover linear expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput(prover, "ProveCubCo", "Prover cubic expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput(prover, "ProveAreaCo", "Prover area expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
-            AddInput(prover, "ProvePress", "Prover pressure", 0.0, false, new UTPressure(), PressureUnits.BarA);
-            AddInput(prover, "ProveRefPress", "Prover reference pressure", 1.01325, false, new UTPressure(), PressureUnits.BarA);
-            AddInput(prover, "ProvePressCo", "Pressure coefficient", 0.0, false, new UTPerPressure(), PerPressureUnits.Per_Bar);
+            AddInput(prover, "ProvePress", "Prover pressure", 0.0, false, new UTPressure(), PressureUnits.bara);
+            AddInput(prover, "ProveRefPress", "Prover reference pressure", 1.01325, false, new UTPressure(), PressureUnits.bara);
+            AddInput(prover, "ProvePressCo", "Pressure coefficient", 0.0, false, new UTPerPressure(), PerPressureUnits.Bar);
             AddInput(prover, "ProveWall", "Prover wall thickness", 0.0, false, new UTLength(), LengthUnits.mm);
-            AddInput(prover, "ProveYoungMod", "Prover young modulus of elasticity", 0.0, false, new UTPressure(), PressureUnits.Psi);
+            AddInput(prover, "ProveYoungMod", "Prover young modulus of elasticity", 0.0, false, new UTPressure(), PressureUnits.psia);
             AddInput(prover, "ProveDia", "Prover internal diameter", 0.0, false, new UTLength(), LengthUnits.mm);
             AddInput(prover, "ProveRad", "Prover internal radius", 0.0, false, new UTLength(), LengthUnits.mm);
 
-            AddInput(masterMeter, "MasterMet", "Master meter pulses", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(masterMeter, "MasterKMass", "Master meter K-factor", 0.0, false, new UTPulsesPerMass(), PulsesPerMassUnits.Per_Kilogram);
-            AddInput(masterMeter, "MasterKVol", "Master meter K-factor", 0.0, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.Per_Metre3);
-            AddInput(masterMeter, "MasterFreq", "Master master frequency", 0.0, false, new UTPerTime(), PerTimeUnits.Per_Second);
-            AddInput(masterMeter, "MasterTemp", "Master meter temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput(masterMeter, "MasterRefTemp", "Master meter reference temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput(masterMeter, "MasterLinCo", "Master meter linear expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Per_C);
-            AddInput(masterMeter, "MasterCubCo", "Master meter cubic expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Per_C);
-            AddInput(masterMeter, "MasterPress", "Master meter pressure", 0.0, false, new UTPressure(), PressureUnits.BarA);
-            AddInput(masterMeter, "MasterRefPress", "Master meter reference pressure", 1.01325, false, new UTPressure(), PressureUnits.BarA);
-            AddInput(masterMeter, "MasterPressCo", "Master meter pressure coefficient", 0.0, false, new UTPerPressure(), PerPressureUnits.Per_Bar);
+            AddInput(masterMeter, "MasterMet", "Master meter pulses", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(masterMeter, "MasterKMass", "Master meter K-factor", 0.0, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
+            AddInput(masterMeter, "MasterKVol", "Master meter K-factor", 0.0, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre);
+            AddInput(masterMeter, "MasterFreq", "Master master frequency", 0.0, false, new UTPerTime(), PerTimeUnits.Sec);
+            AddInput(masterMeter, "MasterTemp", "Master meter temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(masterMeter, "MasterRefTemp", "Master meter reference temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(masterMeter, "MasterLinCo", "Master meter linear expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput(masterMeter, "MasterCubCo", "Master meter cubic expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput(masterMeter, "MasterPress", "Master meter pressure", 0.0, false, new UTPressure(), PressureUnits.bara);
+            AddInput(masterMeter, "MasterRefPress", "Master meter reference pressure", 1.01325, false, new UTPressure(), PressureUnits.bara);
+            AddInput(masterMeter, "MasterPressCo", "Master meter pressure coefficient", 0.0, false, new UTPerPressure(), PerPressureUnits.Bar);
             AddInput(masterMeter, "MasterWall", "Master meter wall thickness", 0.0, false, new UTLength(), LengthUnits.mm);
-            AddInput(masterMeter, "MasterYoungMod", "Master meter young modulus of elasticity", 0.0, false, new UTPressure(), PressureUnits.Psi);
+            AddInput(masterMeter, "MasterYoungMod", "Master meter young modulus of elasticity", 0.0, false, new UTPressure(), PressureUnits.psia);
             AddInput(masterMeter, "MasterDia", "Master meter internal diameter", 0.0, false, new UTLength(), LengthUnits.mm);
             AddInput(masterMeter, "MasterRad", "Master meter internal radius", 0.0, false, new UTLength(), LengthUnits.mm);
 
-            AddInput(detector, "DectTemp", "Detector temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput(detector, "DectCo", "Detector expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Per_C);
+            AddInput(detector, "DectTemp", "Detector temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput(detector, "DectCo", "Detector expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
-            AddInput(corrFactor, "Ctsp", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(corrFactor, "Cpsp", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(corrFactor, "Ctlp", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(corrFactor, "Ctlm", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(corrFactor, "Cplp", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(corrFactor, "Cplm", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(corrFactor, "Ctsp_barrel", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(corrFactor, "Ctsp_rod", 0.0, false, new UTScalar(), ScalarUnits.E0);
+            AddInput(corrFactor, "Ctsp", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(corrFactor, "Cpsp", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(corrFactor, "Ctlp", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(corrFactor, "Ctlm", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(corrFactor, "Cplp", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(corrFactor, "Cplm", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(corrFactor, "Ctsp_barrel", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(corrFactor, "Ctsp_rod", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput(prodCons, "K0", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(prodCons, "K1", 0.0, false, new UTScalar(), ScalarUnits.E0);
-            AddInput(prodCons, "K2", 0.0, false, new UTScalar(), ScalarUnits.E0);
+            AddInput(prodCons, "K0", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(prodCons, "K1", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(prodCons, "K2", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
             // Certificate inputs are multiples, one per calibration point, named by index.
-            AddInput(certK, "KfVol", 0.0, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.Per_Metre3).UseIndexForMultipleName = true;
-            AddInput(certK, "KfMass", 0.0, false, new UTPulsesPerMass(), PulsesPerMassUnits.Per_Kilogram).UseIndexForMultipleName = true;
-            AddInput(certRey, "Re", 0.0, false, new UTScalar(), ScalarUnits.E0).UseIndexForMultipleName = true;
-            AddInput(certVFlowR, "QVol", 0.0, false, new UTVolumePerTime(), VolumePerTimeUnits.Barrel_per_Day).UseIndexForMultipleName = true;
-            AddInput(certMFlowR, "QMass", 0.0, false, new UTMassPerTime(), MassPerTimeUnits.Kilogram_per_Second).UseIndexForMultipleName = true;
+            AddInput(certK, "KfVol", 0.0, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre).UseIndexForMultipleName = true;
+            AddInput(certK, "KfMass", 0.0, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg).UseIndexForMultipleName = true;
+            AddInput(certRey, "Re", 0.0, false, new UTScalar(), ScalarUnits.Scalar).UseIndexForMultipleName = true;
+            AddInput(certVFlowR, "QVol", 0.0, false, new UTVolumePerTime(), VolumePerTimeUnits.barrelperd).UseIndexForMultipleName = true;
+            AddInput(certMFlowR, "QMass", 0.0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers).UseIndexForMultipleName = true;
         }
 
         protected override void InitConstants()
@@ -244,45 +244,45 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // The first four liquid intermediates are shown to the user from the same GetCValue
             // used in the K-factor, so displayed and applied values agree.
-            AddIntermediate(corrFactor, "Cplm", delegate() { return GetCValue(CType.Cplm); }, false, new UTScalar(), ScalarUnits.E0);
-            AddIntermediate(corrFactor, "Cplp", delegate() { return GetCValue(CType.Cplp); }, false, new UTScalar(), ScalarUnits.E0);
-            AddIntermediate(corrFactor, "Ctlm", delegate() { return GetCValue(CType.Ctlm); }, false, new UTScalar(), ScalarUnits.E0);
-            AddIntermediate(corrFactor, "Ctlp", delegate() { return GetCValue(CType.Ctlp); }, false, new UTScalar(), ScalarUnits.E0);
-            AddIntermediate(corrFactor, "Ctsp", CtspOutput, false, new UTScalar(), ScalarUnits.E0);
-            AddIntermediate(corrFactor, "Cpsp", CpspOutput, false, new UTScalar(), ScalarUnits.E0);
+            AddIntermediate(corrFactor, "Cplm", delegate() { return GetCValue(CType.Cplm); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(corrFactor, "Cplp", delegate() { return GetCValue(CType.Cplp); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(corrFactor, "Ctlm", delegate() { return GetCValue(CType.Ctlm); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(corrFactor, "Ctlp", delegate() { return GetCValue(CType.Ctlp); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(corrFactor, "Ctsp", CtspOutput, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(corrFactor, "Cpsp", CpspOutput, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddIntermediate(flowProperties, "Density", DensityOutput, false, new UTDensity(), DensityUnits.Kilogram_per_Metre3);
-            AddIntermediate(flowProperties, "VolFlowRate", "Volume flow rate", GetFlowRate, false, new UTVolumePerTime(), VolumePerTimeUnits.Barrel_per_Day);
-            AddIntermediate(flowProperties, "MassFlowRate", "Mass flow rate", GetFlowRate, false, new UTMassPerTime(), MassPerTimeUnits.Kilogram_per_Second);
+            AddIntermediate(flowProperties, "Density", DensityOutput, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate(flowProperties, "VolFlowRate", "Volume flow rate", GetFlowRate, false, new UTVolumePerTime(), VolumePerTimeUnits.barrelperd);
+            AddIntermediate(flowProperties, "MassFlowRate", "Mass flow rate", GetFlowRate, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
             // The array indices here must match the layout returned by KvRe.
-            AddIntermediate(flowProperties, "ReyNum", "Reynolds number", delegate() { return ReynoldsNumberOutputs()[1, 0]; }, false, new UTScalar(), ScalarUnits.E0);
-            AddIntermediate(flowProperties, "Velocity", delegate() { return ReynoldsNumberOutputs()[1, 1]; }, false, new UTVelocity(), VelocityUnits.Meter_per_Second);
+            AddIntermediate(flowProperties, "ReyNum", "Reynolds number", delegate() { return ReynoldsNumberOutputs()[1, 0]; }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(flowProperties, "Velocity", delegate() { return ReynoldsNumberOutputs()[1, 1]; }, false, new UTVelocity(), VelocityUnits.MetresPerSec);
 
-            AddIntermediate(prover, "ProvePressCo", "Pressure coefficient", PressureCoEfficient, false, new UTPerPressure(), PerPressureUnits.Per_Bar);
-            AddIntermediate(prover, "ProveVol", "Corrected prover volume", ProverVolumeOutput, false, new UTVolume(), VolumeUnits.L);
+            AddIntermediate(prover, "ProvePressCo", "Pressure coefficient", PressureCoEfficient, false, new UTPerPressure(), PerPressureUnits.Bar);
+            AddIntermediate(prover, "ProveVol", "Corrected prover volume", ProverVolumeOutput, false, new UTVolume(), VolumeUnits.l);
 
-            AddIntermediate(mMeter, "MasterPressCo", "Pressure coefficient", PressureCoEfficient, false, new UTPerPressure(), PerPressureUnits.Per_Bar);
+            AddIntermediate(mMeter, "MasterPressCo", "Pressure coefficient", PressureCoEfficient, false, new UTPerPressure(), PerPressureUnits.Bar);
             AddIntermediate(mMeter, "CorrMasterDia", "Corrected master meter diameter", delegate() { return ReynoldsNumberOutputs()[1, 2]; }, false, new UTLength(), LengthUnits.mm);
-            AddIntermediate(mMeter, "MasterMeterArea", "Master meter area", delegate() { return ReynoldsNumberOutputs()[0, 2]; }, false, new UTArea(), AreaUnits.mm2);
-            AddIntermediate(mMeter, "MasterKfactMass", "Master meter K-factor", GetMasterMeterKFactor, false, new UTPulsesPerMass(), PulsesPerMassUnits.Per_Kilogram);
-            AddIntermediate(mMeter, "MasterKfactVol", "Master meter K-factor", GetMasterMeterKFactor, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.Per_Metre3);
+            AddIntermediate(mMeter, "MasterMeterArea", "Master meter area", delegate() { return ReynoldsNumberOutputs()[0, 2]; }, false, new UTArea(), AreaUnits.sqmm);
+            AddIntermediate(mMeter, "MasterKfactMass", "Master meter K-factor", GetMasterMeterKFactor, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
+            AddIntermediate(mMeter, "MasterKfactVol", "Master meter K-factor", GetMasterMeterKFactor, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre);
 
-            AddIntermediate(meter, "PulseVol", "One-pulse volume", OnePulseVolume, false, new UTVolume(), VolumeUnits.L);
-            AddIntermediate(meter, "UncorrKfactMass", "Uncorrected K-factor", UncorrectedKFactor, false, new UTPulsesPerMass(), PulsesPerMassUnits.Per_Kilogram);
-            AddIntermediate(meter, "UncorrKfactVol", "Uncorrected K-factor", UncorrectedKFactor, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.Per_Metre3);
+            AddIntermediate(meter, "PulseVol", "One-pulse volume", OnePulseVolume, false, new UTVolume(), VolumeUnits.l);
+            AddIntermediate(meter, "UncorrKfactMass", "Uncorrected K-factor", UncorrectedKFactor, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
+            AddIntermediate(meter, "UncorrKfactVol", "Uncorrected K-factor", UncorrectedKFactor, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre);
 
-            AddIntermediate(productGroup, "K0", delegate() { return GetKValue("K0"); }, false, new UTScalar(), ScalarUnits.E0);
-            AddIntermediate(productGroup, "K1", delegate() { return GetKValue("K1"); }, false, new UTScalar(), ScalarUnits.E0);
-            AddIntermediate(productGroup, "K2", delegate() { return GetKValue("K2"); }, false, new UTScalar(), ScalarUnits.E0);
+            AddIntermediate(productGroup, "K0", delegate() { return GetKValue("K0"); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(productGroup, "K1", delegate() { return GetKValue("K1"); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(productGroup, "K2", delegate() { return GetKValue("K2"); }, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
         {
             const string outputs = "Outputs";
 
-            AddOutput(outputs, "KfactMass", "K-factor", KFactor, false, new UTPulsesPerMass(), PulsesPerMassUnits.Per_Kilogram);
-            AddOutput(outputs, "KfactVol", "K-factor", KFactor, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.Per_Metre3);
-            AddOutput(outputs, "MeterFact", "Meter factor", MeterFactor, false, new UTScalar(), ScalarUnits.E0);
+            AddOutput(outputs, "KfactMass", "K-factor", KFactor, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
+            AddOutput(outputs, "KfactVol", "K-factor", KFactor, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre);
+            AddOutput(outputs, "MeterFact", "Meter factor", MeterFactor, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         /// <summary>
@@ -886,7 +886,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                                 calc.GetInput("Rho15").Value = (Double)GetInput("StdDensity").InputUnit;
                                 // Base temperature is 15 °C, given in kelvin because the
                                 // sub-calculation's inputs were switched to SI.
-                                calc.GetInput("BaseT").Value = new UTTemperature().Convert(15.0, TemperatureUnits.C, TemperatureUnits.K);
+                                calc.GetInput("BaseT").Value = new UTTemperature().Convert(15.0, TemperatureUnits.Celcius, TemperatureUnits.Kelvin);
                                 calc.GetInput("K0").Value = (Double)GetInput("K0").InputUnit;
                                 calc.GetInput("K1").Value = (Double)GetInput("K1").InputUnit;
                                 calc.GetInput("K2").Value = (Double)GetInput("K2").InputUnit;
@@ -904,8 +904,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                                 calc.GetInput("StdDensity").Value = (Double)GetInput("StdDensity").InputUnit;
                                 // Pressure and vapour pressure are set to 0 psig so that only the
                                 // temperature effect is returned as Ctl.
-                                calc.GetInput("Pressure").Value = new UTPressure().Convert(0.0, PressureUnits.PsigA, PressureUnits.Pa);
-                                calc.GetInput("Vapour").Value = new UTPressure().Convert(0.0, PressureUnits.PsigA, PressureUnits.Pa);
+                                calc.GetInput("Pressure").Value = new UTPressure().Convert(0.0, PressureUnits.psig, PressureUnits.Pa);
+                                calc.GetInput("Vapour").Value = new UTPressure().Convert(0.0, PressureUnits.psig, PressureUnits.Pa);
                                 calc.GetInput("Thermal").Value = (Double)GetInput("Thermal").InputUnit;
                                 calc.GetInput("Temp").Value = (Double)GetInput("MeterTemp").InputUnit;
                                 // This standard exposes Ctl as an intermediate, not an output.
@@ -957,7 +957,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                                 IOption productGroup = GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue == true).FirstOrDefault();
                                 calc.GetOptionGroup("ProductGroup").GetOption(productGroup.Id).Value = true;
                                 calc.GetInput("Rho15").Value = (Double)GetInput("StdDensity").InputUnit;
-                                calc.GetInput("BaseT").Value = new UTTemperature().Convert(15.0, TemperatureUnits.C, TemperatureUnits.K);
+                                calc.GetInput("BaseT").Value = new UTTemperature().Convert(15.0, TemperatureUnits.Celcius, TemperatureUnits.Kelvin);
                                 calc.GetInput("K0").Value = (Double)GetInput("K0").InputUnit;
                                 calc.GetInput("K1").Value = (Double)GetInput("K1").InputUnit;
                                 calc.GetInput("K2").Value = (Double)GetInput("K2").InputUnit;
@@ -980,8 +980,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                                 IOption group = GetOptionGroup("ComGroup").Options.Where(x => x.BoolValue == true).FirstOrDefault();
                                 calc.GetOptionGroup("ComGroup").GetOption(group.Id).Value = true;
                                 calc.GetInput("StdDensity").Value = (Double)GetInput("StdDensity").InputUnit;
-                                calc.GetInput("Pressure").Value = new UTPressure().Convert(0.0, PressureUnits.PsigA, PressureUnits.Pa);
-                                calc.GetInput("Vapour").Value = new UTPressure().Convert(0.0, PressureUnits.PsigA, PressureUnits.Pa);
+                                calc.GetInput("Pressure").Value = new UTPressure().Convert(0.0, PressureUnits.psig, PressureUnits.Pa);
+                                calc.GetInput("Vapour").Value = new UTPressure().Convert(0.0, PressureUnits.psig, PressureUnits.Pa);
                                 calc.GetInput("Thermal").Value = (Double)GetInput("Thermal").InputUnit;
                                 if (GetOptionGroup("ProverType").GetOption("Master").BoolValue)
                                 {

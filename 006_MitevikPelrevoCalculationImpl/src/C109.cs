@@ -50,10 +50,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             base.InitOutputs();
             AddOutput("Outputs",
                  "ProverVol", "Corrected prover volume", CorrectedProverVolume, false, 
-                 new UTVolume(), VolumeUnits.M3);
+                 new UTVolume(), VolumeUnits.m3);
             AddOutput("Outputs",
                  "Pulses", "Required pulses", RequiredPulses, false,
-                 new UTScalar(), ScalarUnits.PULSES);
+                 new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitActivations()

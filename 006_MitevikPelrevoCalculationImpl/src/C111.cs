@@ -445,49 +445,49 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             {
                 // Input ids double as intermediate ids and table ParamName keys, so all three must
                 // stay identical.
-                this.AddInput("StandardAnalysis", "Standard Analysis", this.allStandardIds[i], this.allStandardDisplayNames[i], 0d, false, new UTFactor(), FactorUnits.Fraction);
+                this.AddInput("StandardAnalysis", "Standard Analysis", this.allStandardIds[i], this.allStandardDisplayNames[i], 0d, false, new UTFactor(), FactorUnits.Decimal);
             }
-            this.AddInput("StandardAnalysis", "Standard Analysis", "C6+", "C6+", 0d, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddInput("StandardAnalysis", "Standard Analysis", "C7+", "C7+", 0d, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddInput("StandardAnalysis", "Standard Analysis", "C9+", "C9+", 0d, false, new UTFactor(), FactorUnits.Fraction);
+            this.AddInput("StandardAnalysis", "Standard Analysis", "C6+", "C6+", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("StandardAnalysis", "Standard Analysis", "C7+", "C7+", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("StandardAnalysis", "Standard Analysis", "C9+", "C9+", 0d, false, new UTFactor(), FactorUnits.Decimal);
             for (int i = 0; i < this.allRefineryIds.Length; i++)
             {
-                this.AddInput("RefineryTraceGases", "Refinery Trace Gases", this.allRefineryIds[i], this.allRefineryDisplayNames[i], 0d, false, new UTFactor(), FactorUnits.Fraction);
+                this.AddInput("RefineryTraceGases", "Refinery Trace Gases", this.allRefineryIds[i], this.allRefineryDisplayNames[i], 0d, false, new UTFactor(), FactorUnits.Decimal);
             }
             for (int i = 0; i < this.allExtendedIds.Length; i++)
             {
-                this.AddInput("ExtendedAnalysis", "Extended Analysis", this.allExtendedIds[i], this.allExtendedDisplayNames[i], 0d, false, new UTFactor(), FactorUnits.Fraction);
+                this.AddInput("ExtendedAnalysis", "Extended Analysis", this.allExtendedIds[i], this.allExtendedDisplayNames[i], 0d, false, new UTFactor(), FactorUnits.Decimal);
             }
-            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C6Tail", "C6 Split", 0d, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C7Tail", "C7 Split", 0d, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C8Tail", "C8 Split", 0d, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C9Tail", "C9 Split", 0d, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C10Tail", "C10 Split", 0d, false, new UTFactor(), FactorUnits.Fraction);
+            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C6Tail", "C6 Split", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C7Tail", "C7 Split", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C8Tail", "C8 Split", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C9Tail", "C9 Split", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("HydrocarbonTail", "Hydrocarbon Tail", "C10Tail", "C10 Split", 0d, false, new UTFactor(), FactorUnits.Decimal);
             // Ranges are declared in kelvin even though entry defaults to Celsius.
-            this.AddInput("Inputs", "T1", "Combustion temperature", 25d, false, new UTTemperature(), TemperatureUnits.Celsius).ValidRange = (new Range(TemperatureUnits.Kelvin, 270, 300));
-            this.AddInput("Inputs", "T2", "Metering temperature", 15d, false, new UTTemperature(), TemperatureUnits.Celsius).ValidRange = (new Range(TemperatureUnits.Kelvin, 270, 300));
-            this.AddInput("Inputs", "P2", "Metering pressure", 101.325, false, new UTPressure(), PressureUnits.Kilopascal).ValidRange = (new Range(PressureUnits.Kilopascal, 95, 105));
-            this.AddInput("Inputs", "BasePress", "Base pressure", 101.325, false, new UTPressure(), PressureUnits.Kilopascal).ValidRange = (new Range(PressureUnits.Kilopascal, 90, 110));
+            this.AddInput("Inputs", "T1", "Combustion temperature", 25d, false, new UTTemperature(), TemperatureUnits.Celcius).ValidRange = (new Range(TemperatureUnits.Kelvin, 270, 300));
+            this.AddInput("Inputs", "T2", "Metering temperature", 15d, false, new UTTemperature(), TemperatureUnits.Celcius).ValidRange = (new Range(TemperatureUnits.Kelvin, 270, 300));
+            this.AddInput("Inputs", "P2", "Metering pressure", 101.325, false, new UTPressure(), PressureUnits.kPa).ValidRange = (new Range(PressureUnits.kPa, 95, 105));
+            this.AddInput("Inputs", "BasePress", "Base pressure", 101.325, false, new UTPressure(), PressureUnits.kPa).ValidRange = (new Range(PressureUnits.kPa, 90, 110));
         }
         protected override void InitConstants()
         {
-            this.AddConstant("MW", "Atomic Weight", "C_MW", "Carbon", () => 0.012010999999999999, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "C_MW2016", "Carbon", () => 0.0120107, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "H_MW", "Hydrogen", () => 0.0010079400000000001, true, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "O_MW", "Oxygen", () => 0.0159994, true, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "N_MW", "Nitrogen", () => 0.01400674, true, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "N_MW2016", "Nitrogen", () => 0.0140067, true, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "S_MW", "Sulphur", () => 0.032066000000000004, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "S_MW2016", "Sulphur", () => 0.032064999999999996, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "He_MW", "Helium", () => 0.0040026, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "He_MW2016", "Helium", () => 0.004002602, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "Ne_MW", "Neon", () => 0.020179700000000002, true, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "Ar_MW", "Argon", () => 0.039948, true, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "Kr_MW", "Krypton", () => 0.0838, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("MW", "Atomic Weight", "Xe_MW", "Xenon", () => 0.13129, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("GasConstant", "Gas Constant", "R", "R", () => 8.3144621, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulePerKelvin);
-            this.AddConstant("MWAir", "Molar Mass", "Mair", "Air", () => 0.028965460000000002, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddConstant("2016Constants", "pISO", () => 101.325, false, new UTPressure(), PressureUnits.Kilopascal);
+            this.AddConstant("MW", "Atomic Weight", "C_MW", "Carbon", () => 0.012010999999999999, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "C_MW2016", "Carbon", () => 0.0120107, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "H_MW", "Hydrogen", () => 0.0010079400000000001, true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "O_MW", "Oxygen", () => 0.0159994, true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "N_MW", "Nitrogen", () => 0.01400674, true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "N_MW2016", "Nitrogen", () => 0.0140067, true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "S_MW", "Sulphur", () => 0.032066000000000004, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "S_MW2016", "Sulphur", () => 0.032064999999999996, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "He_MW", "Helium", () => 0.0040026, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "He_MW2016", "Helium", () => 0.004002602, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "Ne_MW", "Neon", () => 0.020179700000000002, true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "Ar_MW", "Argon", () => 0.039948, true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "Kr_MW", "Krypton", () => 0.0838, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("MW", "Atomic Weight", "Xe_MW", "Xenon", () => 0.13129, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("GasConstant", "Gas Constant", "R", "R", () => 8.3144621, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
+            this.AddConstant("MWAir", "Molar Mass", "Mair", "Air", () => 0.028965460000000002, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddConstant("2016Constants", "pISO", () => 101.325, false, new UTPressure(), PressureUnits.kPa);
             this.AddConstant("2016Constants", "TISO", () => 288.15, false, new UTTemperature(), TemperatureUnits.Kelvin);
         }
 
@@ -498,86 +498,86 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 Input StandardInput = this.GetInput(this.allStandardIds[i]);
                 // Standard components go through TailComponent so the tail paraffins can be
                 // derived from a lump input.
-                this.AddIntermediate("StandardAnalysis", "Standard Analysis", this.allStandardIds[i], this.allStandardDisplayNames[i], () => TailComponent(StandardInput.Id), false, new UTFactor(), FactorUnits.Fraction);
+                this.AddIntermediate("StandardAnalysis", "Standard Analysis", this.allStandardIds[i], this.allStandardDisplayNames[i], () => TailComponent(StandardInput.Id), false, new UTFactor(), FactorUnits.Decimal);
             }
             for (int i = 0; i < this.allRefineryIds.Length; i++)
             {
                 Input RefineryInput = this.GetInput(this.allRefineryIds[i]);
                 // Other components are their raw input over the raw composition total.
-                this.AddIntermediate("RefineryTraceGases", "Refinery Trace Gases", this.allRefineryIds[i], this.allRefineryDisplayNames[i], () => RefineryInput.InputUnit / GetIntermediate("CompositionMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Fraction);
+                this.AddIntermediate("RefineryTraceGases", "Refinery Trace Gases", this.allRefineryIds[i], this.allRefineryDisplayNames[i], () => RefineryInput.InputUnit / GetIntermediate("CompositionMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
             }
             for (int i = 0; i < this.allExtendedIds.Length; i++)
             {
                 Input ExtendedInput = this.GetInput(this.allExtendedIds[i]);
-                this.AddIntermediate("ExtendedAnalysis", "Extended Analysis", this.allExtendedIds[i], this.allExtendedDisplayNames[i], () => ExtendedInput.InputUnit / GetIntermediate("CompositionMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Fraction);
+                this.AddIntermediate("ExtendedAnalysis", "Extended Analysis", this.allExtendedIds[i], this.allExtendedDisplayNames[i], () => ExtendedInput.InputUnit / GetIntermediate("CompositionMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
             }
-            this.AddIntermediate("ComponentTotals", "Component Totals", "CompositionMolePcnt", "Composition Mole", () => this.CompositionMole(), true, new UTFactor(), FactorUnits.Fraction);
-            this.AddIntermediate("ComponentTotals", "Component Totals", "CompositionMolePcntNorm", "Normailsed Composition Mole", () => this.NormalisedCompositionMole(), true, new UTFactor(), FactorUnits.Fraction);
-            this.AddIntermediate("ComponentTotals", "Component Totals", "HydrocarbonTotal", "Hydrocarbon Total", () => this.HydrocarbonTotal(), true, new UTFactor(), FactorUnits.Fraction);
-            this.AddIntermediate("ComponentTotals", "Component Totals", "TailMolePcnt", "Tail Mole", () => this.TailMole(), false, new UTFactor(), FactorUnits.Fraction);
-            this.AddIntermediate("ComponentTotals", "Component Totals", "TailMolePcntNorm", "Normalised Tail Mole", () => this.NormalisedTailMole(), false, new UTFactor(), FactorUnits.Fraction);
+            this.AddIntermediate("ComponentTotals", "Component Totals", "CompositionMolePcnt", "Composition Mole", () => this.CompositionMole(), true, new UTFactor(), FactorUnits.Decimal);
+            this.AddIntermediate("ComponentTotals", "Component Totals", "CompositionMolePcntNorm", "Normailsed Composition Mole", () => this.NormalisedCompositionMole(), true, new UTFactor(), FactorUnits.Decimal);
+            this.AddIntermediate("ComponentTotals", "Component Totals", "HydrocarbonTotal", "Hydrocarbon Total", () => this.HydrocarbonTotal(), true, new UTFactor(), FactorUnits.Decimal);
+            this.AddIntermediate("ComponentTotals", "Component Totals", "TailMolePcnt", "Tail Mole", () => this.TailMole(), false, new UTFactor(), FactorUnits.Decimal);
+            this.AddIntermediate("ComponentTotals", "Component Totals", "TailMolePcntNorm", "Normalised Tail Mole", () => this.NormalisedTailMole(), false, new UTFactor(), FactorUnits.Decimal);
             // Each split share is its raw split over the sum of the splits in the selected lump.
-            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C6TailN", "C6 Split", () => GetInput("C6Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C7TailN", "C7 Split", () => GetInput("C7Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C8TailN", "C8 Split", () => GetInput("C8Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C9TailN", "C9 Split", () => GetInput("C9Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Fraction);
-            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C10TailN", "C10 Split", () => GetInput("C10Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Fraction);
+            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C6TailN", "C6 Split", () => GetInput("C6Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C7TailN", "C7 Split", () => GetInput("C7Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C8TailN", "C8 Split", () => GetInput("C8Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C9TailN", "C9 Split", () => GetInput("C9Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddIntermediate("NormalisedHydrocarbonTail", "Normalised Hydrocarbon Tail", "C10TailN", "C10 Split", () => GetInput("C10Tail").InputUnit / GetIntermediate("TailMolePcnt").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
 
         }
 
         protected override void InitOutputs()
         {
-            this.AddOutput("Default", "CompMW", "Molecular Weight", new Func<double>(this.MolecularWeight), false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
-            this.AddOutput("Default", "CompFact", "Compressibility Factor", new Func<double>(this.CompressibilityFactor), false, new UTFactor(), FactorUnits.None);
-            this.AddOutput("Default", "CompZair", "Compressibility of air at metering reference conditions", new Func<double>(this.ZairCompressibility), false, new UTFactor(), FactorUnits.None);
-            this.AddOutput("Ideal", "IdealDensSC", "Standard Density", new Func<double>(IdealStandardDensity), false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardMeterCubed);
-            this.AddOutput("Ideal", "IdealRD", "Relative Density", new Func<double>(IdealRelativeDensity), false, new UTFactor(), FactorUnits.None);
-            this.AddOutput("Ideal", "IdealCVSm", "Calorific Value (Superior)", new Func<double>(() => IdealCV("m", true)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Ideal", "IdealCVSkg", "Calorific Value (Superior)", new Func<double>(() => IdealCV("kg", true)), false, new UTEnergyPerMass(), EnergyPerMassUnits.JoulePerKilogram);
-            this.AddOutput("Ideal", "IdealCVSmol", "Calorific Value (Superior)", new Func<double>(() => IdealCV("mol", true)), false, new UTEnergyPerMole(), EnergyPerMoleUnits.JoulePerMole);
-            this.AddOutput("Ideal", "IdealCVIm", "Calorific Value (Inferior)", new Func<double>(() => IdealCV("m", false)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Ideal", "IdealCVIkg", "Calorific Value (Inferior)", new Func<double>(() => IdealCV("kg", false)), false, new UTEnergyPerMass(), EnergyPerMassUnits.JoulePerKilogram);
-            this.AddOutput("Ideal", "IdealCVImol", "Calorific Value (Inferior)", new Func<double>(() => IdealCV("mol", false)), false, new UTEnergyPerMole(), EnergyPerMoleUnits.JoulePerMole);
+            this.AddOutput("Default", "CompMW", "Molecular Weight", new Func<double>(this.MolecularWeight), false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            this.AddOutput("Default", "CompFact", "Compressibility Factor", new Func<double>(this.CompressibilityFactor), false, new UTFactor(), FactorUnits.Decimal);
+            this.AddOutput("Default", "CompZair", "Compressibility of air at metering reference conditions", new Func<double>(this.ZairCompressibility), false, new UTFactor(), FactorUnits.Decimal);
+            this.AddOutput("Ideal", "IdealDensSC", "Standard Density", new Func<double>(IdealStandardDensity), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            this.AddOutput("Ideal", "IdealRD", "Relative Density", new Func<double>(IdealRelativeDensity), false, new UTFactor(), FactorUnits.Decimal);
+            this.AddOutput("Ideal", "IdealCVSm", "Calorific Value (Superior)", new Func<double>(() => IdealCV("m", true)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Ideal", "IdealCVSkg", "Calorific Value (Superior)", new Func<double>(() => IdealCV("kg", true)), false, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
+            this.AddOutput("Ideal", "IdealCVSmol", "Calorific Value (Superior)", new Func<double>(() => IdealCV("mol", true)), false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
+            this.AddOutput("Ideal", "IdealCVIm", "Calorific Value (Inferior)", new Func<double>(() => IdealCV("m", false)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Ideal", "IdealCVIkg", "Calorific Value (Inferior)", new Func<double>(() => IdealCV("kg", false)), false, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
+            this.AddOutput("Ideal", "IdealCVImol", "Calorific Value (Inferior)", new Func<double>(() => IdealCV("mol", false)), false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
             // Wobbe index = volumetric superior value / √relative density. Example: 37.7 MJ/m³
             // with RD 0.6 gives ≈ 48.67.
-            this.AddOutput("Ideal", "IdealWI", "Wobbe Index (Superior)", new Func<double>(() => GetOutput("IdealCVSm").OutputUnit / Math.Sqrt(GetOutput("IdealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Ideal", "2016IdealWIGross", "Wobbe Index (Superior)", new Func<double>(() => GetOutput("IdealCVSm").OutputUnit / Math.Sqrt(GetOutput("IdealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Ideal", "2016IdealWINet", "Wobbe Index (Inferior)", new Func<double>(() => GetOutput("IdealCVIm").OutputUnit / Math.Sqrt(GetOutput("IdealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
+            this.AddOutput("Ideal", "IdealWI", "Wobbe Index (Superior)", new Func<double>(() => GetOutput("IdealCVSm").OutputUnit / Math.Sqrt(GetOutput("IdealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Ideal", "2016IdealWIGross", "Wobbe Index (Superior)", new Func<double>(() => GetOutput("IdealCVSm").OutputUnit / Math.Sqrt(GetOutput("IdealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Ideal", "2016IdealWINet", "Wobbe Index (Inferior)", new Func<double>(() => GetOutput("IdealCVIm").OutputUnit / Math.Sqrt(GetOutput("IdealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
             // Real density is ideal density over Z, since a real gas packs more mass per volume
             // when Z < 1.
-            this.AddOutput("Real", "RealDensSC", "Standard Density", new Func<double>(() => GetOutput("IdealDensSC").OutputUnit / GetOutput("CompFact").OutputUnit), false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardMeterCubed);
-            this.AddOutput("Real", "RealRD", "Relative Density", new Func<double>(this.RealRelativeDensity), false, new UTFactor(), FactorUnits.None);
-            this.AddOutput("Real", "RealCVSm", "Calorific Value (Superior)", new Func<double>(() => RealCV("m", true)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Real", "RealCVSkg", "Calorific Value (Superior)", new Func<double>(() => RealCV("kg", true)), false, new UTEnergyPerMass(), EnergyPerMassUnits.JoulePerKilogram);
-            this.AddOutput("Real", "RealCVSmol", "Calorific Value (Superior)", new Func<double>(() => RealCV("mol", true)), false, new UTEnergyPerMole(), EnergyPerMoleUnits.JoulePerMole);
-            this.AddOutput("Real", "RealCVIm", "Calorific Value (Inferior)", new Func<double>(() => RealCV("m", false)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Real", "RealCVIkg", "Calorific Value (Inferior)", new Func<double>(() => RealCV("kg", false)), false, new UTEnergyPerMass(), EnergyPerMassUnits.JoulePerKilogram);
-            this.AddOutput("Real", "RealCVImol", "Calorific Value (Inferior)", new Func<double>(() => RealCV("mol", false)), false, new UTEnergyPerMole(), EnergyPerMoleUnits.JoulePerMole);
-            this.AddOutput("Real", "RealWI", "Wobbe Index (Superior)", new Func<double>(() => GetOutput("RealCVSm").OutputUnit / Math.Sqrt(GetOutput("RealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Real", "2016RealWIGross", "Wobbe Index (Superior)", new Func<double>(() => GetOutput("RealCVSm").OutputUnit / Math.Sqrt(GetOutput("RealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Real", "2016RealWINet", "Wobbe Index (Inferior)", new Func<double>(() => GetOutput("RealCVIm").OutputUnit / Math.Sqrt(GetOutput("RealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Outputs", "UserCompMW", "Molecular Weight", () => GetOutput("CompMW").OutputUnit, false, new UTMassPerMole(), MassPerMoleUnits.Kilogram);
+            this.AddOutput("Real", "RealDensSC", "Standard Density", new Func<double>(() => GetOutput("IdealDensSC").OutputUnit / GetOutput("CompFact").OutputUnit), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            this.AddOutput("Real", "RealRD", "Relative Density", new Func<double>(this.RealRelativeDensity), false, new UTFactor(), FactorUnits.Decimal);
+            this.AddOutput("Real", "RealCVSm", "Calorific Value (Superior)", new Func<double>(() => RealCV("m", true)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Real", "RealCVSkg", "Calorific Value (Superior)", new Func<double>(() => RealCV("kg", true)), false, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
+            this.AddOutput("Real", "RealCVSmol", "Calorific Value (Superior)", new Func<double>(() => RealCV("mol", true)), false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
+            this.AddOutput("Real", "RealCVIm", "Calorific Value (Inferior)", new Func<double>(() => RealCV("m", false)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Real", "RealCVIkg", "Calorific Value (Inferior)", new Func<double>(() => RealCV("kg", false)), false, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
+            this.AddOutput("Real", "RealCVImol", "Calorific Value (Inferior)", new Func<double>(() => RealCV("mol", false)), false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
+            this.AddOutput("Real", "RealWI", "Wobbe Index (Superior)", new Func<double>(() => GetOutput("RealCVSm").OutputUnit / Math.Sqrt(GetOutput("RealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Real", "2016RealWIGross", "Wobbe Index (Superior)", new Func<double>(() => GetOutput("RealCVSm").OutputUnit / Math.Sqrt(GetOutput("RealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Real", "2016RealWINet", "Wobbe Index (Inferior)", new Func<double>(() => GetOutput("RealCVIm").OutputUnit / Math.Sqrt(GetOutput("RealRD").OutputUnit)), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Outputs", "UserCompMW", "Molecular Weight", () => GetOutput("CompMW").OutputUnit, false, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
             // Each user output recomputes the whole array and takes one index, which must match
             // the order returned by Output1/2/3.
-            this.AddOutput("Outputs", "UserCompFact", "Compressibility Factor", () => (CalculateUserOutputs())[0], false, new UTFactor(), FactorUnits.None);
-            this.AddOutput("Ideal", "UserIdealDensSC", "Standard Density", () => (CalculateUserOutputs())[1], false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardMeterCubed);
-            this.AddOutput("Ideal", "UserIdealRD", "Relative Density", () => GetOutput("IdealRD").OutputUnit, false, new UTFactor(), FactorUnits.None);
-            this.AddOutput("Ideal", "UserIdealCVSm", "Calorific Value (Superior)", () => (CalculateUserIdeals())[0], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Ideal", "UserIdealCVSkg", "Calorific Value (Superior)", () => (CalculateUserIdeals())[1], false, new UTEnergyPerMass(), EnergyPerMassUnits.JoulePerKilogram);
-            this.AddOutput("Ideal", "UserIdealCVSmol", "Calorific Value (Superior)", () => (CalculateUserIdeals())[2], false, new UTEnergyPerMole(), EnergyPerMoleUnits.JoulePerMole);
-            this.AddOutput("Ideal", "UserIdealCVIm", "Calorific Value (Inferior)", () => (CalculateUserIdeals())[3], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Ideal", "UserIdealCVIkg", "Calorific Value (Inferior)", () => (CalculateUserIdeals())[4], false, new UTEnergyPerMass(), EnergyPerMassUnits.JoulePerKilogram);
-            this.AddOutput("Ideal", "UserIdealCVImol", "Calorific Value (Inferior)", () => (CalculateUserIdeals())[5], false, new UTEnergyPerMole(), EnergyPerMoleUnits.JoulePerMole);
-            this.AddOutput("Ideal", "UserIdealWI", "Wobbe Index (Superior)", () => (CalculateUserIdeals())[6], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Real", "UserRealDensSC", "Standard Density", () => (CalculateUserOutputs())[2], false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardMeterCubed);
-            this.AddOutput("Real", "UserRealRD", "Relative Density", () => (CalculateUserOutputs())[3], false, new UTFactor(), FactorUnits.None);
-            this.AddOutput("Real", "UserRealCVSm", "Calorific Value (Superior)", () => (CalculateUserReals())[0], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Real", "UserRealCVSkg", "Calorific Value (Superior)", () => (CalculateUserReals())[1], false, new UTEnergyPerMass(), EnergyPerMassUnits.JoulePerKilogram);
-            this.AddOutput("Real", "UserRealCVSmol", "Calorific Value (Superior)", () => (CalculateUserReals())[2], false, new UTEnergyPerMole(), EnergyPerMoleUnits.JoulePerMole);
-            this.AddOutput("Real", "UserRealCVIm", "Calorific Value (Inferior)", () => (CalculateUserReals())[3], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
-            this.AddOutput("Real", "UserRealCVIkg", "Calorific Value (Inferior)", () => (CalculateUserReals())[4], false, new UTEnergyPerMass(), EnergyPerMassUnits.JoulePerKilogram);
-            this.AddOutput("Real", "UserRealCVImol", "Calorific Value (Inferior)", () => (CalculateUserReals())[5], false, new UTEnergyPerMole(), EnergyPerMoleUnits.JoulePerMole);
-            this.AddOutput("Real", "UserRealWI", "Wobbe Index (Superior)", () => (CalculateUserReals())[6], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.JoulePerStandardMeterCubed);
+            this.AddOutput("Outputs", "UserCompFact", "Compressibility Factor", () => (CalculateUserOutputs())[0], false, new UTFactor(), FactorUnits.Decimal);
+            this.AddOutput("Ideal", "UserIdealDensSC", "Standard Density", () => (CalculateUserOutputs())[1], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            this.AddOutput("Ideal", "UserIdealRD", "Relative Density", () => GetOutput("IdealRD").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddOutput("Ideal", "UserIdealCVSm", "Calorific Value (Superior)", () => (CalculateUserIdeals())[0], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Ideal", "UserIdealCVSkg", "Calorific Value (Superior)", () => (CalculateUserIdeals())[1], false, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
+            this.AddOutput("Ideal", "UserIdealCVSmol", "Calorific Value (Superior)", () => (CalculateUserIdeals())[2], false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
+            this.AddOutput("Ideal", "UserIdealCVIm", "Calorific Value (Inferior)", () => (CalculateUserIdeals())[3], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Ideal", "UserIdealCVIkg", "Calorific Value (Inferior)", () => (CalculateUserIdeals())[4], false, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
+            this.AddOutput("Ideal", "UserIdealCVImol", "Calorific Value (Inferior)", () => (CalculateUserIdeals())[5], false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
+            this.AddOutput("Ideal", "UserIdealWI", "Wobbe Index (Superior)", () => (CalculateUserIdeals())[6], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Real", "UserRealDensSC", "Standard Density", () => (CalculateUserOutputs())[2], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            this.AddOutput("Real", "UserRealRD", "Relative Density", () => (CalculateUserOutputs())[3], false, new UTFactor(), FactorUnits.Decimal);
+            this.AddOutput("Real", "UserRealCVSm", "Calorific Value (Superior)", () => (CalculateUserReals())[0], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Real", "UserRealCVSkg", "Calorific Value (Superior)", () => (CalculateUserReals())[1], false, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
+            this.AddOutput("Real", "UserRealCVSmol", "Calorific Value (Superior)", () => (CalculateUserReals())[2], false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
+            this.AddOutput("Real", "UserRealCVIm", "Calorific Value (Inferior)", () => (CalculateUserReals())[3], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
+            this.AddOutput("Real", "UserRealCVIkg", "Calorific Value (Inferior)", () => (CalculateUserReals())[4], false, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
+            this.AddOutput("Real", "UserRealCVImol", "Calorific Value (Inferior)", () => (CalculateUserReals())[5], false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
+            this.AddOutput("Real", "UserRealWI", "Wobbe Index (Superior)", () => (CalculateUserReals())[6], false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Jperm3);
         }
 
         /// <summary>
@@ -1538,7 +1538,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 num += this.ComponentMolecularWeight(current);
             }
             UTMassPerMole massPerMole = new UTMassPerMole();
-            ((UnitType<MassPerMoleUnits>)massPerMole)[MassPerMoleUnits.Kilogram] = num;
+            ((UnitType<MassPerMoleUnits>)massPerMole)[MassPerMoleUnits.KgPerMole] = num;
             return (double)(UnitType<MassPerMoleUnits>)massPerMole;
         }
         /// <summary>
@@ -1898,7 +1898,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     num += current2.OutputUnit * this.GetResourceValue(this.ConstantsResource, current2.Id, columnName);
                 }
                 {
-                    double num2 = this.GetInput("BasePress").InputUnit[PressureUnits.Kilopascal];
+                    double num2 = this.GetInput("BasePress").InputUnit[PressureUnits.kPa];
                     {
                         double value = (double)this.GetConstant("pISO").OutputUnit;
                         // The 2016 edition scales the squared term by base pressure over the
@@ -1953,11 +1953,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             }
             else if (this.GetOptionGroup("Std").GetOption(Iso697689).GetBoolValue())
             {
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] * this.ISO6976_89RefPress / (this.ISO6976_89GasConst * this.RefTemp);
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] * this.ISO6976_89RefPress / (this.ISO6976_89GasConst * this.RefTemp);
             }
             else if (this.GetOptionGroup("Std").GetOption(Iso697695).GetBoolValue())
             {
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] * this.ISO6976_95RefPress / (this.ISO6976_95GasConst * this.RefTemp);
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] * this.ISO6976_95RefPress / (this.ISO6976_95GasConst * this.RefTemp);
             }
             else if (this.GetOptionGroup("Std").GetOption(Gpa214500).GetBoolValue())
             {
@@ -1971,7 +1971,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             {
                 // Same ideal-gas relation written as M/(R·T/p), using the 2016 gas constant and
                 // the user base pressure.
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] / ((double)this.GetConstant("R").OutputUnit * (this.RefTemp / this.GetInput("BasePress").InputUnit[PressureUnits.Kilopascal]));
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] / ((double)this.GetConstant("R").OutputUnit * (this.RefTemp / this.GetInput("BasePress").InputUnit[PressureUnits.kPa]));
             }
             return num;
         }
@@ -1984,27 +1984,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double num = 0.0;
             if (this.GetOptionGroup("Std").GetOption(Iso697683).GetBoolValue())
             {
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] / this.ISO6976_83MassMoleAir;
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] / this.ISO6976_83MassMoleAir;
             }
             else if (this.GetOptionGroup("Std").GetOption(Iso697689).GetBoolValue())
             {
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] / this.ISO6976_89MassMoleAir;
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] / this.ISO6976_89MassMoleAir;
             }
             else if (this.GetOptionGroup("Std").GetOption(Iso697695).GetBoolValue())
             {
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] / this.ISO6976_95MassMoleAir;
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] / this.ISO6976_95MassMoleAir;
             }
             else if (this.GetOptionGroup("Std").GetOption(Gpa214500).GetBoolValue())
             {
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] / this.GPA2145_00MassMoleAir;
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] / this.GPA2145_00MassMoleAir;
             }
             else if (this.GetOptionGroup("Std").GetOption(Gpa214503).GetBoolValue())
             {
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] / this.GPA2145_03MassMoleAir;
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] / this.GPA2145_03MassMoleAir;
             }
             else if (this.GetOptionGroup("Std").GetOption(Iso697616).GetBoolValue())
             {
-                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] / this.GetConstant("Mair").OutputUnit[MassPerMoleUnits.Kilogram];
+                num = this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] / this.GetConstant("Mair").OutputUnit[MassPerMoleUnits.KgPerMole];
             }
             return num;
         }
@@ -2091,11 +2091,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     // For the 1995 definitive method, the volumetric value is the molar value ×
                     // p/(R·T). It uses p = 101325 Pa and R = 8.314510 J/(mol·K), both scaled by
                     // 1000 so that the unit wrapper below receives the expected magnitude.
-                    num = this.GetOutput(string.Format("IdealCV{0}mol", (superior ? "S" : "I"))).OutputUnit[EnergyPerMoleUnits.JoulePerMole] * 1.0132499999999999E+08 / (8.3145009999999995E+06 * this.RefTemp);
+                    num = this.GetOutput(string.Format("IdealCV{0}mol", (superior ? "S" : "I"))).OutputUnit[EnergyPerMoleUnits.Jpermol] * 1.0132499999999999E+08 / (8.3145009999999995E+06 * this.RefTemp);
                 }
                 else if (this.GetOptionGroup("Std").GetOption(Iso697616).GetBoolValue())
                 {
-                    num = this.GetOutput(string.Format("IdealCV{0}mol", (superior ? "S" : "I"))).OutputUnit[EnergyPerMoleUnits.JoulePerMole] / ((double)this.GetConstant("R").OutputUnit * (this.RefTemp / this.GetInput("BasePress").InputUnit[PressureUnits.Kilopascal]));
+                    num = this.GetOutput(string.Format("IdealCV{0}mol", (superior ? "S" : "I"))).OutputUnit[EnergyPerMoleUnits.Jpermol] / ((double)this.GetConstant("R").OutputUnit * (this.RefTemp / this.GetInput("BasePress").InputUnit[PressureUnits.kPa]));
                 }
                 else
                 {
@@ -2111,7 +2111,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     }
                 }
                 UTEnergyPerVolume energyPerVolume = new UTEnergyPerVolume();
-                ((UnitType<EnergyPerVolumeUnits>)energyPerVolume)[EnergyPerVolumeUnits.JoulePerMeterCubed] = num;
+                ((UnitType<EnergyPerVolumeUnits>)energyPerVolume)[EnergyPerVolumeUnits.Jperm3] = num;
                 num = (double)(UnitType<EnergyPerVolumeUnits>)energyPerVolume;
             }
             else if (type == "mol")
@@ -2152,7 +2152,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 							// being available.
 							num2 += 0.5 * current.OutputUnit * this.GetResourceValue(this.ConstantsResource, current.Id, columnName3) * this.GetResourceValue(this.ConstantsResource, "H2O", columnName);
                         }
-                        num = this.GetOutput("IdealCVSmol").OutputUnit[EnergyPerMoleUnits.JoulePerMole] - num2;
+                        num = this.GetOutput("IdealCVSmol").OutputUnit[EnergyPerMoleUnits.Jpermol] - num2;
                     }
                 }
                 else
@@ -2166,7 +2166,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     }
                 }
                 UTEnergyPerMole energyPerMole = new UTEnergyPerMole();
-                ((UnitType<EnergyPerMoleUnits>)energyPerMole)[EnergyPerMoleUnits.JoulePerMole] = num;
+                ((UnitType<EnergyPerMoleUnits>)energyPerMole)[EnergyPerMoleUnits.Jpermol] = num;
                 num = (double)(UnitType<EnergyPerMoleUnits>)energyPerMole;
             }
             else if (type == "kg")
@@ -2180,7 +2180,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                             // Mass-basis value is the mass-fraction-weighted sum. The mass
                             // fraction is xᵢMᵢ/M, and ComponentMolecularWeight already includes
                             // xᵢ.
-                            num += this.ComponentMolecularWeight(current) / this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] * this.GetResourceValue(this.ConstantsResource, current.Id, columnName);
+                            num += this.ComponentMolecularWeight(current) / this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] * this.GetResourceValue(this.ConstantsResource, current.Id, columnName);
                         }
                     }
                 }
@@ -2188,17 +2188,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 {
                     foreach (Mitevik.Pelrevo.Calculation.Output current in this.ActiveComponents())
                     {
-                        num += this.ComponentMolecularWeight(current) / this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram] * this.GetResourceValue(this.ConstantsResource, current.Id, columnName);
+                        num += this.ComponentMolecularWeight(current) / this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole] * this.GetResourceValue(this.ConstantsResource, current.Id, columnName);
                     }
                 }
                 else
                 {
                     // The default mass value is the molar value divided by molar mass. Example:
                     // 891000 J/mol ÷ 16.043 gives about 55540 per unit of the stored molar mass.
-                    num = this.GetOutput(string.Format("IdealCV{0}mol", (superior ? "S" : "I"))).OutputUnit[EnergyPerMoleUnits.JoulePerMole] / this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.Kilogram];
+                    num = this.GetOutput(string.Format("IdealCV{0}mol", (superior ? "S" : "I"))).OutputUnit[EnergyPerMoleUnits.Jpermol] / this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole];
                 }
                 UTEnergyPerMass energyPerMass = new UTEnergyPerMass();
-                ((UnitType<EnergyPerMassUnits>)energyPerMass)[EnergyPerMassUnits.JoulePerKilogram] = num;
+                ((UnitType<EnergyPerMassUnits>)energyPerMass)[EnergyPerMassUnits.JperKg] = num;
                 num = (double)(UnitType<EnergyPerMassUnits>)energyPerMass;
             }
             return num;
@@ -2232,7 +2232,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double t = this.GetInput("T1").InputUnit;
             double t2 = this.GetInput("T2").InputUnit;
             double tiso = this.RefTemp;
-            double p = this.GetInput("P2").InputUnit[PressureUnits.Kilopascal];
+            double p = this.GetInput("P2").InputUnit[PressureUnits.kPa];
             double piso = this.ISO6976_95RefPress;
             double z = this.GetOutput("CompFact").OutputUnit;
             double rho_id = this.GetOutput("IdealDensSC").OutputUnit;
@@ -2249,7 +2249,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double t = this.GetInput("T1").InputUnit;
             double t2 = this.GetInput("T2").InputUnit;
             double tiso = this.RefTemp;
-            double p = this.GetInput("P2").InputUnit[PressureUnits.Kilopascal];
+            double p = this.GetInput("P2").InputUnit[PressureUnits.kPa];
             double piso = this.ISO6976_95RefPress;
             double sup_CV_vol_id = this.GetOutput("IdealCVSm").OutputUnit;
             double sup_CV_mas_id = this.GetOutput("IdealCVSkg").OutputUnit;
@@ -2273,7 +2273,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double t = this.GetInput("T1").InputUnit;
             double t2 = this.GetInput("T2").InputUnit;
             double tiso = this.RefTemp;
-            double p = this.GetInput("P2").InputUnit[PressureUnits.Kilopascal];
+            double p = this.GetInput("P2").InputUnit[PressureUnits.kPa];
             double piso = this.ISO6976_95RefPress;
             double sup_CV_vol_re = this.GetOutput("RealCVSm").OutputUnit;
             double sup_CV_mas_re = this.GetOutput("RealCVSkg").OutputUnit;

@@ -51,12 +51,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            this.AddInput("Calibration values", "TTimePeriodInput", "Certified time period", 0.0, true, new UTTime(), TimeUnits.MicroS);
-            this.AddInput("Calibration values", "TrefInput", "Reference temperature", 20.0, false, new UTTemperature(), TemperatureUnits.C);
-            this.AddInput("Air check", "TaInput", "Measured time period", 0, true, new UTTime(), TimeUnits.MicroS);
-            this.AddInput("Air check", "TInput", "Measured temperature", 20, false, new UTTemperature(), TemperatureUnits.C);
-            this.AddInput("Temperature effect", "TtInput", "Air check limit at 20 °C", 60, false, new UTTime(), TimeUnits.NanoS);
-            this.AddInput("Temperature effect", "alphaInput", "Added temperature effect", 0.01, false, new UTTimePerTemperature(), TimePerTemperatureUnits.MicroSPerC);
+            this.AddInput("Calibration values", "TTimePeriodInput", "Certified time period", 0.0, true, new UTTime(), TimeUnits.us);
+            this.AddInput("Calibration values", "TrefInput", "Reference temperature", 20.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            this.AddInput("Air check", "TaInput", "Measured time period", 0, true, new UTTime(), TimeUnits.us);
+            this.AddInput("Air check", "TInput", "Measured temperature", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
+            this.AddInput("Temperature effect", "TtInput", "Air check limit at 20 °C", 60, false, new UTTime(), TimeUnits.ns);
+            this.AddInput("Temperature effect", "alphaInput", "Added temperature effect", 0.01, false, new UTTimePerTemperature(), TimePerTemperatureUnits.usperdegcelcius);
         }
 
         protected override void InitConstants()
@@ -67,21 +67,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             this.AddIntermediate("Intermediates", "deltaTIntermediate", "Change in Temperature",
                 () => (double)this.GetInput("TInput").InputUnit - (double)this.GetInput("TrefInput").InputUnit, false,
-                new UTTemperature(), TemperatureUnits.C);
+                new UTTemperature(), TemperatureUnits.Celcius);
             this.AddIntermediate("Intermediates", "alphaIntermediate", "Added temperature effect",
-                this.GetTemperatureEffect, false, new UTTimePerTemperature(), TimePerTemperatureUnits.MicroSPerC);
+                this.GetTemperatureEffect, false, new UTTimePerTemperature(), TimePerTemperatureUnits.usperdegcelcius);
             this.AddIntermediate("Intermediates", "TtIntermediate", "Air check limit at 20 °C", this.GetAirCheckLimit,
-                false, new UTTime(), TimeUnits.NanoS);
+                false, new UTTime(), TimeUnits.ns);
             this.AddIntermediate("Intermediates", "testTolIntermediate", "Test Tolerance", this.GetTestTolerance, false,
-                new UTTime(), TimeUnits.NanoS);
+                new UTTime(), TimeUnits.ns);
         }
 
         protected override void InitOutputs()
         {
             this.AddOutput("Outputs", "deltaTOutput", "Time period difference", this.GetTimePeriodDifference, true,
-                new UTTime(), TimeUnits.NanoS);
+                new UTTime(), TimeUnits.ns);
             this.AddOutput("Outputs", "tolExceedOutput", "Tolerance exceeded ", this.GetToleranceExceeded, false,
-                new UTTime(), TimeUnits.NanoS);
+                new UTTime(), TimeUnits.ns);
         }
 
         protected override void InitActivations()

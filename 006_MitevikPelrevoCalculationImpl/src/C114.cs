@@ -40,8 +40,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            this.AddInput("Calibration values", "TInput", "Certified time period", 0.0, true, new UTTime(), TimeUnits.MicroS);
-            this.AddInput("Vacuum check", "TmInput", "Measured time period", 0.0, true, new UTTime(), TimeUnits.MicroS);
+            this.AddInput("Calibration values", "TInput", "Certified time period", 0.0, true, new UTTime(), TimeUnits.us);
+            this.AddInput("Vacuum check", "TmInput", "Measured time period", 0.0, true, new UTTime(), TimeUnits.us);
         }
 
         protected override void InitConstants()
@@ -54,7 +54,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOutputs()
         {
-            this.AddOutput("Output", "deltaTOutput", "Time period difference", this.GetTimePeriodDifference, true, new UTTime(), TimeUnits.NanoS);
+            this.AddOutput("Output", "deltaTOutput", "Time period difference", this.GetTimePeriodDifference, true, new UTTime(), TimeUnits.ns);
         }
 
         protected override void InitActivations()

@@ -40,8 +40,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            this.AddInput("Temperature", "TrefInput", "Reference temperature", 20, true, new UTTemperature(), TemperatureUnits.C);
-            this.AddInput("Temperature", "TInput", "Displayed temperature", 25, true, new UTTemperature(), TemperatureUnits.C);
+            this.AddInput("Temperature", "TrefInput", "Reference temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            this.AddInput("Temperature", "TInput", "Displayed temperature", 25, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
 
         protected override void InitConstants()
@@ -57,8 +57,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // This output carries the reference temperature unchanged, even though its key says
             // delta.
-            this.AddOutput("Output", "deltaTOutput", "Temperature", () => (double)this.GetInput("TrefInput").InputUnit, true, new UTTemperature(), TemperatureUnits.C);
-            this.AddOutput("Output", "deltaMOutput", "Displayed temperature", () => (double)this.GetInput("TInput").InputUnit, true, new UTTemperature(), TemperatureUnits.C);
+            this.AddOutput("Output", "deltaTOutput", "Temperature", () => (double)this.GetInput("TrefInput").InputUnit, true, new UTTemperature(), TemperatureUnits.Celcius);
+            this.AddOutput("Output", "deltaMOutput", "Displayed temperature", () => (double)this.GetInput("TInput").InputUnit, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
 
         protected override void InitActivations()

@@ -41,8 +41,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             this.AddInput("Total Export Volume For Period", 0, true, new UTVolume(), new VolumeUnits()).ValidRange = new Range(new VolumeUnits(), new double?(0), new double?());
-            this.AddInput("Total Sample Volume Required", 0, true, new UTVolume(), VolumeUnits.L).ValidRange = new Range(VolumeUnits.L, new double?(0), new double?());
-            this.AddInput("Volume Of Sample Increment", 0, true, new UTVolume(), VolumeUnits.L).ValidRange = new Range(VolumeUnits.L, new double?(0), new double?());
+            this.AddInput("Total Sample Volume Required", 0, true, new UTVolume(), VolumeUnits.l).ValidRange = new Range(VolumeUnits.l, new double?(0), new double?());
+            this.AddInput("Volume Of Sample Increment", 0, true, new UTVolume(), VolumeUnits.l).ValidRange = new Range(VolumeUnits.l, new double?(0), new double?());
             this.AddInput("Displayed Flowrate", 0, true, new UTVolumePerTime(), new VolumePerTimeUnits()).ValidRange = new Range(new VolumePerTimeUnits(), new double?(0), new double?());
         }
 

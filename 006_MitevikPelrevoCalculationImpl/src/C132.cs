@@ -53,17 +53,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             this.AddInput(VBInputs, "Vs", "Total at start", 0, true,
-                new UTVolume(), VolumeUnits.cuM);
+                new UTVolume(), VolumeUnits.m3);
             this.AddInput(VBInputs, "Ve", "Total at end", 0, true,
-                new UTVolume(), VolumeUnits.cuM);
+                new UTVolume(), VolumeUnits.m3);
             this.AddInput(VBInputs, "Vp", "Pulse significance factor", 0, true,
-                new UTVolumePerPulse(), VolumePerPulseUnits.cuMPerPulse);
+                new UTVolumePerPulse(), VolumePerPulseUnits.m3);
             this.AddInput(MBInputs, "Ms", "Total at start", 0, false,
-                new UTMass(), MassUnits.kg);
+                new UTMass(), MassUnits.Kg);
             this.AddInput(MBInputs, "Me", "Total at end", 0, false,
-                new UTMass(), MassUnits.kg);
+                new UTMass(), MassUnits.Kg);
             this.AddInput(MBInputs, "Mp", "Pulse significance factor", 0, false,
-                new UTMassPerPulse(), MassPerPulseUnits.kgPerPulse);
+                new UTMassPerPulse(), MassPerPulseUnits.Kg);
         }
 
         protected override void InitConstants()
@@ -77,7 +77,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOutputs()
         {
             this.AddOutput("Output", "Nc", "Pulses", this.SamplerOutput, true,
-                new UTScalar(), ScalarUnits.Unitless);
+                new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitActivations()

@@ -37,7 +37,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // Rho is set to the default density unit so the value written from GasDensityOutput is
             // read in the same unit this class computes in.
-            c150.GetInput("Rho").Units = DensityUnits.Default;
+            c150.GetInput("Rho").Units = DensityUnits.Kgperm3;
 
         }
 
@@ -112,56 +112,56 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            AddInput("Inputs", "T", "Time period", 0.0, true, new UTTime(), TimeUnits.Default);
-            AddInput("Inputs", "VosMeasuredGas", "Velocity of sound of measured gas", 0.0, false, new UTVelocity(), VelocityUnits.Default);
-            AddInput("Inputs", "VosCalibratedGas", "Velocity of sound of calibration gas", 0.0, false, new UTVelocity(), VelocityUnits.Default);
-            AddInput("Inputs", "K", "Velocity of sound constant for sensor", 0.0, false, new UTScalar(), ScalarUnits.Default);
+            AddInput("Inputs", "T", "Time period", 0.0, true, new UTTime(), TimeUnits.s);
+            AddInput("Inputs", "VosMeasuredGas", "Velocity of sound of measured gas", 0.0, false, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Inputs", "VosCalibratedGas", "Velocity of sound of calibration gas", 0.0, false, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Inputs", "K", "Velocity of sound constant for sensor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Densitometer Calibration Constants", "K0", 0.0, true, new UTScalar(), ScalarUnits.Default);
-            AddInput("Densitometer Calibration Constants", "K1", 0.0, true, new UTScalar(), ScalarUnits.Default);
-            AddInput("Densitometer Calibration Constants", "K2", 0.0, true, new UTScalar(), ScalarUnits.Default);
+            AddInput("Densitometer Calibration Constants", "K0", 0.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Densitometer Calibration Constants", "K1", 0.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Densitometer Calibration Constants", "K2", 0.0, true, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Temperature", "Tden", "Densitometer", 20.0, false, new UTTemperature(), TemperatureUnits.KELVIN);
-            AddInput("Temperature", "Tref", "Reference", 20.0, false, new UTTemperature(), TemperatureUnits.KELVIN);
-            AddInput("Temperature Calibration Constants", "K18", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Temperature Calibration Constants", "K19", 0.0, false, new UTScalar(), ScalarUnits.Default);
+            AddInput("Temperature", "Tden", "Densitometer", 20.0, false, new UTTemperature(), TemperatureUnits.Kelvin);
+            AddInput("Temperature", "Tref", "Reference", 20.0, false, new UTTemperature(), TemperatureUnits.Kelvin);
+            AddInput("Temperature Calibration Constants", "K18", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Temperature Calibration Constants", "K19", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Pressure", "Pden", "Densitometer", 1.01325, false, new UTPressure(), PressureUnits.bara);
-            AddInput("Pressure", "Pref", "Reference", 1.0, false, new UTPressure(), PressureUnits.bar);
-            AddInput("Pressure Calibration Constants", "K20A", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Pressure Calibration Constants", "K20B", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Pressure Calibration Constants", "K20C", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Pressure Calibration Constants", "K21A", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Pressure Calibration Constants", "K21B", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Pressure Calibration Constants", "K21C", 0.0, false, new UTScalar(), ScalarUnits.Default);
+            AddInput("Pressure", "Pref", "Reference", 1.0, false, new UTPressure(), PressureUnits.bara);
+            AddInput("Pressure Calibration Constants", "K20A", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Pressure Calibration Constants", "K20B", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Pressure Calibration Constants", "K20C", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Pressure Calibration Constants", "K21A", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Pressure Calibration Constants", "K21B", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Pressure Calibration Constants", "K21C", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Temperature-Pressure Coupling Calibration Constants", "K22", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("Temperature-Pressure Coupling Calibration Constants", "K23", 0.0, false, new UTScalar(), ScalarUnits.Default);
+            AddInput("Temperature-Pressure Coupling Calibration Constants", "K22", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Temperature-Pressure Coupling Calibration Constants", "K23", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("User Gas", "TmGas", "Measured gas temperature", 20.0, false, new UTTemperature(), TemperatureUnits.KELVIN);
-            AddInput("User Gas", "MeasuredRatio", "Measured gas ratio (G)", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("User Gas", "SGg", "Measured gas specific gravity (SG)", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("User Gas", "RhoOg", "Measured gas ratio of specific heats", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("User Gas", "TcGas", "Calibration gas temperature", 20.0, false, new UTTemperature(), TemperatureUnits.KELVIN);
-            AddInput("User Gas", "CalibratedRatio", "Calibration gas ratio (G)", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("User Gas", "SGc", "Calibration gas specific gravity (SG)", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("User Gas", "RhoOc", "Calibration gas ratio of specific heats", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("User Gas", "GasConstantC", "Calibration gas constant (C)", 0.00236, false, new UTScalar(), ScalarUnits.Default);
+            AddInput("User Gas", "TmGas", "Measured gas temperature", 20.0, false, new UTTemperature(), TemperatureUnits.Kelvin);
+            AddInput("User Gas", "MeasuredRatio", "Measured gas ratio (G)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("User Gas", "SGg", "Measured gas specific gravity (SG)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("User Gas", "RhoOg", "Measured gas ratio of specific heats", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("User Gas", "TcGas", "Calibration gas temperature", 20.0, false, new UTTemperature(), TemperatureUnits.Kelvin);
+            AddInput("User Gas", "CalibratedRatio", "Calibration gas ratio (G)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("User Gas", "SGc", "Calibration gas specific gravity (SG)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("User Gas", "RhoOc", "Calibration gas ratio of specific heats", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("User Gas", "GasConstantC", "Calibration gas constant (C)", 0.00236, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("VOS Calibration Constants", "K3", "K3", 0.0, false, new UTScalar(), ScalarUnits.Default);
-            AddInput("VOS Calibration Constants", "K4", "K4", 0.0, false, new UTScalar(), ScalarUnits.Default);
+            AddInput("VOS Calibration Constants", "K3", "K3", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("VOS Calibration Constants", "K4", "K4", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Composition", "Methane", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
-            AddInput("Composition", "Ethane", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
-            AddInput("Composition", "Propane", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
-            AddInput("Composition", "i-Butane", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
-            AddInput("Composition", "n-Pentane", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
-            AddInput("Composition", "Hexane", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
-            AddInput("Composition", "Heptane", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
+            AddInput("Composition", "Methane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Composition", "Ethane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Composition", "Propane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Composition", "i-Butane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Composition", "n-Pentane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Composition", "Hexane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Composition", "Heptane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
             // The input key is spelt "Nitorgen". GetNormalisedCompositions and InitActivations
             // look it up by that exact key.
-            AddInput("Composition", "Nitorgen", "Nitrogen", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
-            AddInput("Composition", "CO2", "Carbon dioxide", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
+            AddInput("Composition", "Nitorgen", "Nitrogen", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Composition", "CO2", "Carbon dioxide", 0.0, false, new UTFactor(), FactorUnits.PerCent);
 
             AddInput(c150.GetInput("P1"), false, "Inputs");
             AddInput(c150.GetInput("DP"), false, "Inputs");
@@ -178,34 +178,34 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitIntermediates()
         {
-            AddIntermediate("Intermediates", "UncorrDensity", "Uncorrected density", UncorrectedDensityIntermediate, true, new UTDensity(), DensityUnits.Default);
-            AddIntermediate("Intermediates", "TempCorrDensity", "Temperature corrected density", TemperatureDensityIntermediate, false, new UTDensity(), DensityUnits.Default);
-            AddIntermediate("Intermediates", "PressCorrDensity", "Pressure corrected density", PressureDensityIntermediate, false, new UTDensity(), DensityUnits.Default);
-            AddIntermediate("Corrections", "UserGasCorr", "User gas correction", UserGasCorrectionIntermediate, false, new UTScalar(), ScalarUnits.Default);
+            AddIntermediate("Intermediates", "UncorrDensity", "Uncorrected density", UncorrectedDensityIntermediate, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "TempCorrDensity", "Temperature corrected density", TemperatureDensityIntermediate, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "PressCorrDensity", "Pressure corrected density", PressureDensityIntermediate, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Corrections", "UserGasCorr", "User gas correction", UserGasCorrectionIntermediate, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddIntermediate("User Gas", "CalSpecGrav", "Calibration specific gravity (SG)", CalibrationGasSpecificGravityIntermediate, false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("User Gas", "CalGasRatioHeats", "Calibration gas ratio of specific heats", CalibrationGasSpecificHeatsIntermediate, false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("User Gas", "CalGasConstant", "Calibration gas constant (C)", CalibrationGasConstantIntermediate, false, new UTPerTemperature(), PerTemperatureUnits.Default);
-            AddIntermediate("User Gas", "CalGasRatio", "Calibration gas ratio (G)", CalibrationGasRatioIntermediate, false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("User Gas", "MeasuredGasRatio", "Measured gas ratio (G)", MeasuredGasRatioIntermediate, false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("User Gas", "MeasuredGasConstant", "Measured gas constant (C)", MeasuredGasConstantIntermediate, false, new UTPerTemperature(), PerTemperatureUnits.Default);
+            AddIntermediate("User Gas", "CalSpecGrav", "Calibration specific gravity (SG)", CalibrationGasSpecificGravityIntermediate, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("User Gas", "CalGasRatioHeats", "Calibration gas ratio of specific heats", CalibrationGasSpecificHeatsIntermediate, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("User Gas", "CalGasConstant", "Calibration gas constant (C)", CalibrationGasConstantIntermediate, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddIntermediate("User Gas", "CalGasRatio", "Calibration gas ratio (G)", CalibrationGasRatioIntermediate, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("User Gas", "MeasuredGasRatio", "Measured gas ratio (G)", MeasuredGasRatioIntermediate, false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("User Gas", "MeasuredGasConstant", "Measured gas constant (C)", MeasuredGasConstantIntermediate, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
-            AddIntermediate("P/D Method", "VosCalibratedGas", "VOS of calibrated gas", VosCalibratedGasIntermediate, false, new UTVelocity(), VelocityUnits.Default);
-            AddIntermediate("P/D Method", "VosMeasuredGas", "VOS of measured gas", VosMeasuredGasIntermediate, false, new UTVelocity(), VelocityUnits.Default);
+            AddIntermediate("P/D Method", "VosCalibratedGas", "VOS of calibrated gas", VosCalibratedGasIntermediate, false, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddIntermediate("P/D Method", "VosMeasuredGas", "VOS of measured gas", VosMeasuredGasIntermediate, false, new UTVelocity(), VelocityUnits.MetresPerSec);
 
-            AddIntermediate("Density Correction Factor", "r0", "γ.o", () => DensityCorrectionFactorIntermediate(0), false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("Density Correction Factor", "K5", "K5", () => DensityCorrectionFactorIntermediate(1), false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("Density Correction Factor", "K6", "K6", () => DensityCorrectionFactorIntermediate(2), false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("Density Correction Factor", "KA", "KA", () => DensityCorrectionFactorIntermediate(3), false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("Density Correction Factor", "KB", "KB", () => DensityCorrectionFactorIntermediate(4), false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("Density Correction Factor", "KC", "KC", () => DensityCorrectionFactorIntermediate(5), false, new UTScalar(), ScalarUnits.Default);
-            AddIntermediate("Density Correction Factor", "KD", "KD", () => DensityCorrectionFactorIntermediate(6), false, new UTScalar(), ScalarUnits.Default);
+            AddIntermediate("Density Correction Factor", "r0", "γ.o", () => DensityCorrectionFactorIntermediate(0), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Density Correction Factor", "K5", "K5", () => DensityCorrectionFactorIntermediate(1), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Density Correction Factor", "K6", "K6", () => DensityCorrectionFactorIntermediate(2), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Density Correction Factor", "KA", "KA", () => DensityCorrectionFactorIntermediate(3), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Density Correction Factor", "KB", "KB", () => DensityCorrectionFactorIntermediate(4), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Density Correction Factor", "KC", "KC", () => DensityCorrectionFactorIntermediate(5), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Density Correction Factor", "KD", "KD", () => DensityCorrectionFactorIntermediate(6), false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "LiqDensity", "Corrected density", LiquidDensityOutput, false, new UTDensity(), DensityUnits.Default);
-            AddOutput("Outputs", "GasDensity", "Corrected density", GasDensityOutput, false, new UTDensity(), DensityUnits.Default);
+            AddOutput("Outputs", "LiqDensity", "Corrected density", LiquidDensityOutput, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "GasDensity", "Corrected density", GasDensityOutput, false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitActivations()

@@ -77,16 +77,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitInputs()
         {
-            this.AddInput("Inputs", "Rho", "Downstream density", 0.0, true, new UTDensity(), DensityUnits.gcm3);
+            this.AddInput("Inputs", "Rho", "Downstream density", 0.0, true, new UTDensity(), DensityUnits.gpercm3);
             // P1 and DP are both in psi, so their difference P1 - DP is the downstream pressure in
             // the same unit, and their ratio does not depend on the unit.
             this.AddInput("Inputs", "P1", "Upstream pressure", 0.0, true, new UTPressure(), PressureUnits.psia);
-            this.AddInput("Inputs", "DP", "Differential pressure", 0.0, true, new UTPressure(), PressureUnits.psid);
-            this.AddInput("Inputs", "Exp", "Density exponent", 0.0, false, new UTScalar(), ScalarUnits.Ratio);
+            this.AddInput("Inputs", "DP", "Differential pressure", 0.0, true, new UTPressure(), PressureUnits.psia);
+            this.AddInput("Inputs", "Exp", "Density exponent", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
             this.AddInput("Inputs", "T1", "Upstream temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Fahrenheit);
             this.AddInput("Inputs", "T3", "Downstream temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Fahrenheit);
-            this.AddInput("Inputs", "Z1", "Upstream compressibility", 0.0, false, new UTScalar(), ScalarUnits.Ratio);
-            this.AddInput("Inputs", "Zrho", "Compressibility at densitometer", 0.0, false, new UTScalar(), ScalarUnits.Ratio);
+            this.AddInput("Inputs", "Z1", "Upstream compressibility", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            this.AddInput("Inputs", "Zrho", "Compressibility at densitometer", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
         }
         /// <summary>
         /// Initialise the constants for C150.
@@ -107,7 +107,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOutputs()
         {
-            this.AddOutput("Outputs", "Rho1", "Upstream density", this.UpstreamDensityOutput,true, new UTDensity(), DensityUnits.gcm3);
+            this.AddOutput("Outputs", "Rho1", "Upstream density", this.UpstreamDensityOutput,true, new UTDensity(), DensityUnits.gpercm3);
         }
 
         /// <summary>

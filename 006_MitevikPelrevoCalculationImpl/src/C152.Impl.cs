@@ -138,11 +138,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     AddInput("StreamStart" + suffix, "Stream " + suffix + " Start",
                         "StreamStartVol" + suffix, "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
                     AddInput("StreamStart" + suffix, "Stream " + suffix + " Start",
-                        "StreamStartStdVol" + suffix, "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                        "StreamStartStdVol" + suffix, "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
                     AddInput("StreamStart" + suffix, "Stream " + suffix + " Start",
-                        "StreamStartNormVol" + suffix, "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                        "StreamStartNormVol" + suffix, "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
                     AddInput("StreamStart" + suffix, "Stream " + suffix + " Start",
-                        "StreamStartMass" + suffix, "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                        "StreamStartMass" + suffix, "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
                     AddInput("StreamStart" + suffix, "Stream " + suffix + " Start",
                         "StreamStartEnergy" + suffix, "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
 
@@ -150,11 +150,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     AddInput("StreamEnd" + suffix, "Stream " + suffix + " End",
                         "StreamEndVol" + suffix, "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
                     AddInput("StreamEnd" + suffix, "Stream " + suffix + " End",
-                        "StreamEndStdVol" + suffix, "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                        "StreamEndStdVol" + suffix, "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
                     AddInput("StreamEnd" + suffix, "Stream " + suffix + " End",
-                        "StreamEndNormVol" + suffix, "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                        "StreamEndNormVol" + suffix, "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
                     AddInput("StreamEnd" + suffix, "Stream " + suffix + " End",
-                        "StreamEndMass" + suffix, "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                        "StreamEndMass" + suffix, "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
                     AddInput("StreamEnd" + suffix, "Stream " + suffix + " End",
                         "StreamEndEnergy" + suffix, "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
 
@@ -162,11 +162,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     AddInput("Stream" + suffix, "Stream " + suffix + " Total",
                         "StreamVol" + suffix, "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
                     AddInput("Stream" + suffix, "Stream " + suffix + " Total",
-                        "StreamStdVol" + suffix, "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                        "StreamStdVol" + suffix, "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
                     AddInput("Stream" + suffix, "Stream " + suffix + " Total",
-                        "StreamNormVol" + suffix, "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                        "StreamNormVol" + suffix, "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
                     AddInput("Stream" + suffix, "Stream " + suffix + " Total",
-                        "StreamMass" + suffix, "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                        "StreamMass" + suffix, "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
                     AddInput("Stream" + suffix, "Stream " + suffix + " Total",
                         "StreamEnergy" + suffix, "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
 
@@ -302,11 +302,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("StationStart", "Station Start",
                 "StartVol", "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
             AddInput("StationStart", "Station Start",
-                "StartStdVol", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                "StartStdVol", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
             AddInput("StationStart", "Station Start",
-                "StartNormVol", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                "StartNormVol", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
             AddInput("StationStart", "Station Start",
-                "StartMass", "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                "StartMass", "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
             AddInput("StationStart", "Station Start",
                 "StartEnergy", "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
 
@@ -314,22 +314,22 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("StationEnd", "Station End",
                 "EndVol", "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
             AddInput("StationEnd", "Station End",
-                "EndStdVol", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                "EndStdVol", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
             AddInput("StationEnd", "Station End",
-                "EndNormVol", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                "EndNormVol", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
             AddInput("StationEnd", "Station End",
-                "EndMass", "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                "EndMass", "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
             AddInput("StationEnd", "Station End",
                 "EndEnergy", "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
 
             AddInput("StationTotal", "Station Total",
                 "StationVol", "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
             AddInput("StationTotal", "Station Total",
-                "StationStdVol", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                "StationStdVol", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
             AddInput("StationTotal", "Station Total",
-                "StationNormVol", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                "StationNormVol", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
             AddInput("StationTotal", "Station Total",
-                "StationMass", "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                "StationMass", "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
             AddInput("StationTotal", "Station Total",
                 "StationEnergy", "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
 
@@ -337,11 +337,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("StreamStart1", "Stream 1 Start",
                 "StreamStartVol1", "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
             AddInput("StreamStart1", "Stream 1 Start",
-                "StreamStartStdVol1", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                "StreamStartStdVol1", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
             AddInput("StreamStart1", "Stream 1 Start",
-                "StreamStartNormVol1", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                "StreamStartNormVol1", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
             AddInput("StreamStart1", "Stream 1 Start",
-                "StreamStartMass1", "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                "StreamStartMass1", "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
             AddInput("StreamStart1", "Stream 1 Start",
                 "StreamStartEnergy1", "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
 
@@ -349,11 +349,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("StreamEnd1", "Stream 1 End",
                 "StreamEndVol1", "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
             AddInput("StreamEnd1", "Stream 1 End",
-                "StreamEndStdVol1", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                "StreamEndStdVol1", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
             AddInput("StreamEnd1", "Stream 1 End",
-                "StreamEndNormVol1", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                "StreamEndNormVol1", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
             AddInput("StreamEnd1", "Stream 1 End",
-                "StreamEndMass1", "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                "StreamEndMass1", "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
             AddInput("StreamEnd1", "Stream 1 End",
                 "StreamEndEnergy1", "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
 
@@ -361,11 +361,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("Stream1", "Stream 1 Total",
                 "StreamVol1", "Volume", 0.0, false, new UTVolume(), VolumeUnits.m3);
             AddInput("Stream1", "Stream 1 Total",
-                "StreamStdVol1", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                "StreamStdVol1", "Standard Volume", 0.0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
             AddInput("Stream1", "Stream 1 Total",
-                "StreamNormVol1", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                "StreamNormVol1", "Normal Volume", 0.0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
             AddInput("Stream1", "Stream 1 Total",
-                "StreamMass1", "Mass", 0.0, false, new UTMass(), MassUnits.kg);
+                "StreamMass1", "Mass", 0.0, false, new UTMass(), MassUnits.Kg);
             AddInput("Stream1", "Stream 1 Total",
                 "StreamEnergy1", "Energy", 0.0, false, new UTEnergy(), EnergyUnits.MJ);
         }
@@ -390,13 +390,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 false, new UTVolume(), VolumeUnits.m3);
             AddOutput("Station Total", "StationStdVolume", "Standard Volume",
                 () => StationStdVolTotal(),
-                false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                false, new UTStandardVolume(), StandardVolumeUnits.m3);
             AddOutput("Station Total", "StationNormVolume", "Normal Volume",
                 () => StationNormVolTotal(),
-                false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                false, new UTNormalVolume(), NormalVolumeUnits.m3);
             AddOutput("Station Total", "StationMass", "Mass",
                 () => StationMassTotal(),
-                false, new UTMass(), MassUnits.kg);
+                false, new UTMass(), MassUnits.Kg);
             AddOutput("Station Total", "StationEnergy", "Energy",
                 () => StationEnergyTotal(),
                 false, new UTEnergy(), EnergyUnits.MJ);
@@ -406,13 +406,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 false, new UTVolume(), VolumeUnits.m3);
             AddOutput("Stream Totals", "StreamStdVolume", "Standard Volume",
                 () => StreamStandardVolumeTotal(),
-                false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+                false, new UTStandardVolume(), StandardVolumeUnits.m3);
             AddOutput("Stream Totals", "StreamNormVolume", "Normal Volume",
                 () => StreamNormalVolumeTotal(),
-                false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+                false, new UTNormalVolume(), NormalVolumeUnits.m3);
             AddOutput("Stream Totals", "StreamMass", "Mass",
                 () => StreamMassTotal(),
-                false, new UTMass(), MassUnits.kg);
+                false, new UTMass(), MassUnits.Kg);
             AddOutput("Stream Totals", "StreamEnergy", "Energy",
                 () => StreamEnergyTotal(),
                 false, new UTEnergy(), EnergyUnits.MJ);
@@ -598,7 +598,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 foreach (Input input in inputList)
                 {
                     if (input.Id.StartsWith("StreamStdVol"))
-                        totalVol += input.InputUnit[StandardVolumeUnits.Sm3];
+                        totalVol += input.InputUnit[StandardVolumeUnits.m3];
                 }
             }
             else
@@ -607,9 +607,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 foreach (Input input in inputList)
                 {
                     if (input.Id.StartsWith("StreamStartStdVol"))
-                        inputStartVol += input.InputUnit[StandardVolumeUnits.Sm3];
+                        inputStartVol += input.InputUnit[StandardVolumeUnits.m3];
                     else if (input.Id.StartsWith("StreamEndStdVol"))
-                        inputEndVol += input.InputUnit[StandardVolumeUnits.Sm3];
+                        inputEndVol += input.InputUnit[StandardVolumeUnits.m3];
                 }
                 totalVol = inputEndVol - inputStartVol;
             }
@@ -628,7 +628,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 foreach (Input input in inputList)
                 {
                     if (input.Id.StartsWith("StreamNormVol"))
-                        totalVol += input.InputUnit[NormalVolumeUnits.Nm3];
+                        totalVol += input.InputUnit[NormalVolumeUnits.m3];
                 }
             }
             else
@@ -637,9 +637,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 foreach (Input input in inputList)
                 {
                     if (input.Id.StartsWith("StreamStartNormVol"))
-                        inputStartVol += input.InputUnit[NormalVolumeUnits.Nm3];
+                        inputStartVol += input.InputUnit[NormalVolumeUnits.m3];
                     else if (input.Id.StartsWith("StreamEndNormVol"))
-                        inputEndVol += input.InputUnit[NormalVolumeUnits.Nm3];
+                        inputEndVol += input.InputUnit[NormalVolumeUnits.m3];
                 }
                 totalVol = inputEndVol - inputStartVol;
             }
@@ -658,7 +658,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 foreach (Input input in inputList)
                 {
                     if (input.Id.StartsWith("StreamMass"))
-                        totalMass += input.InputUnit[MassUnits.kg];
+                        totalMass += input.InputUnit[MassUnits.Kg];
                 }
             }
             else
@@ -667,9 +667,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     foreach (Input input in inputList)
                     {
                         if (input.Id.StartsWith("StreamStartMass"))
-                            inputStartMass += input.InputUnit[MassUnits.kg];
+                            inputStartMass += input.InputUnit[MassUnits.Kg];
                         else if (input.Id.StartsWith("StreamEndMass"))
-                            inputEndMass += input.InputUnit[MassUnits.kg];
+                            inputEndMass += input.InputUnit[MassUnits.Kg];
                     }
                     totalMass = inputEndMass - inputStartMass;
             }
@@ -727,9 +727,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             if (GetOptionGroup("CalculateUsing").GetOption("Increment").BoolValue)
             {
-                return GetInput("StationStdVol").InputUnit[StandardVolumeUnits.Sm3];
+                return GetInput("StationStdVol").InputUnit[StandardVolumeUnits.m3];
             }
-            return GetInput("EndStdVol").InputUnit[StandardVolumeUnits.Sm3] - GetInput("StartStdVol").InputUnit[StandardVolumeUnits.Sm3];
+            return GetInput("EndStdVol").InputUnit[StandardVolumeUnits.m3] - GetInput("StartStdVol").InputUnit[StandardVolumeUnits.m3];
         }
 
         /// <summary>
@@ -739,9 +739,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             if (GetOptionGroup("CalculateUsing").GetOption("Increment").BoolValue)
             {
-                return GetInput("StationNormVol").InputUnit[NormalVolumeUnits.Nm3];
+                return GetInput("StationNormVol").InputUnit[NormalVolumeUnits.m3];
             }
-            return GetInput("EndNormVol").InputUnit[NormalVolumeUnits.Nm3] - GetInput("StartNormVol").InputUnit[NormalVolumeUnits.Nm3];
+            return GetInput("EndNormVol").InputUnit[NormalVolumeUnits.m3] - GetInput("StartNormVol").InputUnit[NormalVolumeUnits.m3];
         }
 
         /// <summary>
@@ -751,9 +751,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             if (GetOptionGroup("CalculateUsing").GetOption("Increment").BoolValue)
             {
-                return GetInput("StationMass").InputUnit[MassUnits.kg];
+                return GetInput("StationMass").InputUnit[MassUnits.Kg];
             }
-            return GetInput("EndMass").InputUnit[MassUnits.kg] - GetInput("StartMass").InputUnit[MassUnits.kg];
+            return GetInput("EndMass").InputUnit[MassUnits.Kg] - GetInput("StartMass").InputUnit[MassUnits.Kg];
         }
 
         /// <summary>

@@ -74,105 +74,105 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             AddInput("BaseConditions", "Base conditions", "BaseTemp", " Temperature"
                 , 15D, true, new UTTemperature()
-                , TemperatureUnits.Celsius);
+                , TemperatureUnits.Celcius);
             AddInput("BaseConditions", "Base conditions", "BasePressure", "Pressure"
                 , 1.01325D, true, new UTPressure()
-                , PressureUnits.Barg);
+                , PressureUnits.barg);
 
             AddInput("LineConditions", "Line conditions", "LineTemp", "Temperature"
                 , 0D, true, new UTTemperature()
-                , TemperatureUnits.Celsius
+                , TemperatureUnits.Celcius
                 , () => LineTempWarning());
             AddInput("LineConditions", "Line conditions", "LinePressure", "Pressure"
                 , 0D, true, new UTPressure()
-                , PressureUnits.Barg
+                , PressureUnits.barg
                 , () => LinePressureWarning());
 
             AddInput("Components", "Components", "CH4", "Methane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => MethaneWarning());
             AddInput("Components", "Components", "C2H6", "Ethane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => EthaneWarning());
             AddInput("Components", "Components", "C3H8", "Propane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => PropaneWarning());
             AddInput("Components", "Components", "C4H10_n", "n-Butane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => ButaneWarning());
             // This overload, like those for iso-pentane, neo-pentane and C7 to C10 below, attaches
             // no warning. Their values are checked only inside the grouped butane, pentane and C6+
             // warnings.
             AddInput("Components", "C4H10_iso", "Iso-Butane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1);
+                , FactorUnits.PerCent);
             AddInput("Components", "Components", "C5H12_n", "n-Pentane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => PentaneWarning());
             AddInput("Components", "C5H12_iso", "Iso-Pentane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1);
+                , FactorUnits.PerCent);
             AddInput("Components", "C5H12_neo", "neo-Pentane*"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1);
+                , FactorUnits.PerCent);
             AddInput("Components", "Components", "C6H14_n", "n-Hexane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => HexaneWarning());
             AddInput("Components", "C7H16_n", "n-Heptane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1);
+                , FactorUnits.PerCent);
             AddInput("Components", "C8H18_n", "n-Octane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1);
+                , FactorUnits.PerCent);
             AddInput("Components", "C9H20_n", "n-Nonane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1);
+                , FactorUnits.PerCent);
             AddInput("Components", "C10H22_n", "n-Decane"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1);
+                , FactorUnits.PerCent);
             AddInput("Components", "Components", "N2", "Nitrogen"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => NitrogenWarning());
             AddInput("Components", "Components", "CO2", "Carbon Dioxide"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => CarbonDioxideWarning());
             AddInput("Components", "Components", "H2", "Hydrogen"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => HydrogenWarning());
             AddInput("Components", "Components", "H2O", "Water"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => WaterWarning());
             AddInput("Components", "Components", "H2S", "Hydrogen Sulphide"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => HydrogenSulphideWarning());
             AddInput("Components", "Components", "He", "Helium"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => HeliumWarning());
             // Argon is the only component that starts inactive. InitActivations enables it only
             // under the 1994 edition, and the 1985 composition total leaves it out.
             AddInput("Components", "Components", "Ar", "Argon"
                 , 0D, false, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => ArgonWarning());
             AddInput("Components", "Components", "CO", "Carbon Monoxide"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => CarbonMonoxideWarning());
             AddInput("Components", "Components", "O2", "Oxygen"
                 , 0D, true, new UTFactor()
-                , FactorUnits.Percent1
+                , FactorUnits.PerCent
                 , () => OxygenWarning());
         }
 
@@ -186,10 +186,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // total of zero makes every normalised value non-finite.
             AddIntermediate("CompTotal", "Components", "CompTotal", "Composition (%)"
                 , () => CompositionMolePercent()
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CompTotalNorm", "Normalised components total", "CompTotalNorm", "Normalised Composition (%)"
                 , () => NormalisedCompositionMolePercent()
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
 
             // Normalised n-pentane, with neo-pentane included when the n-pentane option is chosen.
             // Example: n-pentane 0.3, neo-pentane 0.1 and a total of 100 give 0.4/100 when the
@@ -214,71 +214,71 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // filed under any other id would drop out of the normalised total.
             AddIntermediate("CH4N", "Normalised components", "CH4N", "Methane"
                 , () => GetInput("CH4").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             // Example of the normalisation: ethane 5 in a total of 95 gives 5/95 ≈ 0.0526, which
             // is about 5.26%.
             AddIntermediate("CH4N", "Normalised components", "C2H6N", "Ethane"
                 , () => GetInput("C2H6").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C3H8N", "Propane"
                 , () => GetInput("C3H8").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C4H10_nN", "n-Butane"
                 , () => GetInput("C4H10_n").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C4H10_isoN", "Iso-Butane"
                 , () => GetInput("C4H10_iso").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C5H12_nN", "n-Pentane"
                 , c5nExpression
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C5H12_isoN", "Iso-Pentane"
                 , c5isoExpression
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C6H14_nN", "n-Hexane"
                 , () => GetInput("C6H14_n").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C7H16_nN", "n-Heptane"
                 , () => GetInput("C7H16_n").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C8H18_nN", "n-Octane"
                 , () => GetInput("C8H18_n").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C9H20_nN", "n-Nonane"
                 , () => GetInput("C9H20_n").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "C10H22_nN", "n-Decane"
                 , () => GetInput("C10H22_n").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "N2N", "Nitrogen"
                 , () => GetInput("N2").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "CO2N", "Carbon Dioxide"
                 , () => GetInput("CO2").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "H2N", "Hydrogen"
                 , () => GetInput("H2").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "H2ON", "Water"
                 , () => GetInput("H2O").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "H2SN", "Hydrogen Sulphide"
                 , () => GetInput("H2S").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "HeN", "Helium"
                 , () => GetInput("He").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             // Argon's normalised value is inactive by default, like its input, and only the 1994
             // option enables it.
             AddIntermediate("CH4N", "Normalised components", "ArN", "Argon"
                 , () => GetInput("Ar").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , false, new UTFactor(), FactorUnits.Percent1);
+                , false, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "CON", "Carbon Monoxide"
                 , () => GetInput("CO").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("CH4N", "Normalised components", "O2N", "Oxygen"
                 , () => GetInput("O2").InputUnit / GetIntermediate("CompTotal").OutputUnit
-                , true, new UTFactor(), FactorUnits.Percent1);
+                , true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitOutputs()
@@ -287,31 +287,31 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // unit.
             AddOutput("CompMW", "Outputs", "CompMW", "Composition molecular weight"
                 , () => { PerformAgaCalculation(); return molecularWeight / 1000; }
-                , true, new UTMassPerMole(), MassPerMoleUnits.KilogramPerMole);
+                , true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
             // Each output calls PerformAgaCalculation itself, so every value reflects the current
             // inputs even when it is read alone. The cost is one full calculation per output read.
             AddOutput("CompMW", "Outputs", "SuperComp", "Supercompressibility"
                 , () => { PerformAgaCalculation(); return supercompressibility; }
-                , true, new UTFactor(), FactorUnits.Base);
+                , true, new UTFactor(), FactorUnits.Decimal);
             AddOutput("BaseDensity", "Base conditions", "BaseDensity", "Base density"
                 , () => { PerformAgaCalculation(); return baseDensity; }
-                , true, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                , true, new UTDensity(), DensityUnits.Kgperm3);
             AddOutput("BaseDensity", "Base conditions", "CompFactor", "Compressibility"
                 , () => { PerformAgaCalculation(); return baseCompressionFactor; }
-                , true, new UTFactor(), FactorUnits.Base);
+                , true, new UTFactor(), FactorUnits.Decimal);
             // Echoes the line pressure input without running the calculation.
             AddOutput("OutLinePressure", "Line conditions", "OutLinePressure", "Pressure"
                 , () => GetInput("LinePressure").InputUnit
-                , true, new UTPressure(), PressureUnits.Barg);
+                , true, new UTPressure(), PressureUnits.barg);
             AddOutput("OutLinePressure", "Line conditions", "OutLineTemp", "Temperature"
                 , () => GetInput("LineTemp").InputUnit
-                , true, new UTTemperature(), TemperatureUnits.Celsius);
+                , true, new UTTemperature(), TemperatureUnits.Celcius);
             AddOutput("OutLinePressure", "Line conditions", "LineDensity", "Density"
                 , () => { PerformAgaCalculation(); return lineDensity; }
-                , true, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                , true, new UTDensity(), DensityUnits.Kgperm3);
             AddOutput("OutLinePressure", "Line conditions", "LineCompFactor", "Compressibility"
                 , () => { PerformAgaCalculation(); return lineCompressionFactor; }
-                , true, new UTFactor(), FactorUnits.Base);
+                , true, new UTFactor(), FactorUnits.Decimal);
         }
 
         protected override void InitActivations()
@@ -343,10 +343,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // Converted pressures and temperatures are handed to the 1994 calculation in the
                 // units shown, and the AGA_85 branch below uses psia and Rankine. The two branches
                 // must not share conversions.
-                AGA8_94.LinePressureInBarA = GetInput("LinePressure").InputUnit[PressureUnits.Barg];
-                AGA8_94.LineTempInCelius = GetInput("LineTemp").InputUnit[TemperatureUnits.Celsius];
-                AGA8_94.BasePressureInBarA = GetInput("BasePressure").InputUnit[PressureUnits.Barg];
-                AGA8_94.BaseTempInCelius = GetInput("BaseTemp").InputUnit[TemperatureUnits.Celsius];
+                AGA8_94.LinePressureInBarA = GetInput("LinePressure").InputUnit[PressureUnits.barg];
+                AGA8_94.LineTempInCelius = GetInput("LineTemp").InputUnit[TemperatureUnits.Celcius];
+                AGA8_94.BasePressureInBarA = GetInput("BasePressure").InputUnit[PressureUnits.barg];
+                AGA8_94.BaseTempInCelius = GetInput("BaseTemp").InputUnit[TemperatureUnits.Celcius];
 
                 AGA8_94.Calculate();
 
@@ -373,9 +373,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
                 var aga85 = new AGA_85();
                 aga85.NormalisedValues = compArray;
-                aga85.LinePressureInPsi = GetInput("LinePressure").InputUnit[PressureUnits.Psia];
+                aga85.LinePressureInPsi = GetInput("LinePressure").InputUnit[PressureUnits.psia];
                 aga85.LineTempInRankine = GetInput("LineTemp").InputUnit[TemperatureUnits.Rankine];
-                aga85.BasePressureInPsi = GetInput("BasePressure").InputUnit[PressureUnits.Psia];
+                aga85.BasePressureInPsi = GetInput("BasePressure").InputUnit[PressureUnits.psia];
                 aga85.BaseTempInRankine = GetInput("BaseTemp").InputUnit[TemperatureUnits.Rankine];
 
                 aga85.Calculate();
@@ -409,7 +409,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // Index 0 also carries an empty intermediate id, so skipping it here prevents a
                 // lookup of "".
                 if (tuple.Item3 != 0)
-                    indexedComponentsDictionary.Add(tuple.Item3, GetIntermediate(tuple.Item2).OutputUnit[FactorUnits.Percent1]);
+                    indexedComponentsDictionary.Add(tuple.Item3, GetIntermediate(tuple.Item2).OutputUnit[FactorUnits.PerCent]);
             }
 
             return indexedComponentsDictionary;
@@ -526,7 +526,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
             {
-                var temp = GetInput("LineTemp").InputUnit[TemperatureUnits.Celsius];
+                var temp = GetInput("LineTemp").InputUnit[TemperatureUnits.Celcius];
                 // The 1994 limits are in Celsius and the 1985 limits in Fahrenheit. The same input
                 // is converted differently per edition, so the numbers are not comparable.
                 if (temp < -130 || temp > 200)
@@ -546,13 +546,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
             {
                 // The 1994 limit is in MPa and the 1985 limit in psia.
-                var pressure = GetInput("LinePressure").InputUnit[PressureUnits.MegaPascal];
+                var pressure = GetInput("LinePressure").InputUnit[PressureUnits.MPa];
                 if (pressure < 0 || pressure > 140)
                     return "Out of expanded range";
             }
             else
             {
-                var pressure = GetInput("LinePressure").InputUnit[PressureUnits.Psia];
+                var pressure = GetInput("LinePressure").InputUnit[PressureUnits.psia];
                 if (pressure < 0 || pressure > 20000)
                     return "Out of range";
             }
@@ -561,7 +561,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string MethaneWarning()
         {
-            var methane = GetInput("CH4").InputUnit[FactorUnits.Percent1];
+            var methane = GetInput("CH4").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("85").BoolValue)
             {
                 if (methane < 50 || methane > 100)
@@ -577,7 +577,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string EthaneWarning()
         {
-            var ethane = GetInput("C2H6").InputUnit[FactorUnits.Percent1];
+            var ethane = GetInput("C2H6").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("85").BoolValue)
             {
                 if (ethane < 0 || ethane > 20)
@@ -593,7 +593,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string PropaneWarning()
         {
-            var propane = GetInput("C3H8").InputUnit[FactorUnits.Percent1];
+            var propane = GetInput("C3H8").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("85").BoolValue)
             {
                 if (propane < 0 || propane > 5)
@@ -609,7 +609,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string NitrogenWarning()
         {
-            var nitrogen = GetInput("N2").InputUnit[FactorUnits.Percent1];
+            var nitrogen = GetInput("N2").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("85").BoolValue)
             {
                 if (nitrogen < 0 || nitrogen > 50)
@@ -625,7 +625,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string CarbonDioxideWarning()
         {
-            var carbonDioxide = GetInput("CO2").InputUnit[FactorUnits.Percent1];
+            var carbonDioxide = GetInput("CO2").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("85").BoolValue)
             {
                 if (carbonDioxide < 0 || carbonDioxide > 50)
@@ -641,7 +641,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string HydrogenWarning()
         {
-            var hydrogen = GetInput("H2").InputUnit[FactorUnits.Percent1];
+            var hydrogen = GetInput("H2").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
             {
                 if (hydrogen < 0 || hydrogen > 100)
@@ -652,12 +652,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // Under 1985, hydrogen's warning checks the combined minor components, including
                 // argon. Example: water 0.2, H2S 0.3, H2 0.4 and CO 0.2 sum to 1.1, which exceeds
                 // the 1% limit.
-                var water = GetInput("H2O").InputUnit[FactorUnits.Percent1];
-                var hydrogenSulphide = GetInput("H2S").InputUnit[FactorUnits.Percent1];
-                var carbonMonoxide = GetInput("CO").InputUnit[FactorUnits.Percent1];
-                var oxygen = GetInput("O2").InputUnit[FactorUnits.Percent1];
-                var helium = GetInput("He").InputUnit[FactorUnits.Percent1];
-                var argon = GetInput("Ar").InputUnit[FactorUnits.Percent1];
+                var water = GetInput("H2O").InputUnit[FactorUnits.PerCent];
+                var hydrogenSulphide = GetInput("H2S").InputUnit[FactorUnits.PerCent];
+                var carbonMonoxide = GetInput("CO").InputUnit[FactorUnits.PerCent];
+                var oxygen = GetInput("O2").InputUnit[FactorUnits.PerCent];
+                var helium = GetInput("He").InputUnit[FactorUnits.PerCent];
+                var argon = GetInput("Ar").InputUnit[FactorUnits.PerCent];
                 var total = water + hydrogenSulphide + hydrogen + carbonMonoxide + oxygen + helium + argon;
                 if (total < 0 || total > 1)
                     return "Additional components out of range, should sum to 1% or less";
@@ -667,7 +667,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string HydrogenSulphideWarning()
         {
-            var hydrogenSulphide = GetInput("H2S").InputUnit[FactorUnits.Percent1];
+            var hydrogenSulphide = GetInput("H2S").InputUnit[FactorUnits.PerCent];
             // Under 1985 this component has no separate check. It is covered by the combined
             // minor-component sum in HydrogenWarning.
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
@@ -680,7 +680,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string CarbonMonoxideWarning()
         {
-            var carbonMonoxide = GetInput("CO").InputUnit[FactorUnits.Percent1];
+            var carbonMonoxide = GetInput("CO").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
             {
                 if (carbonMonoxide < 0 || carbonMonoxide > 3)
@@ -691,7 +691,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string OxygenWarning()
         {
-            var oxygen = GetInput("O2").InputUnit[FactorUnits.Percent1];
+            var oxygen = GetInput("O2").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
             {
                 if (oxygen < 0 || oxygen > 21)
@@ -702,7 +702,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string HeliumWarning()
         {
-            var helium = GetInput("He").InputUnit[FactorUnits.Percent1];
+            var helium = GetInput("He").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
             {
                 if (helium < 0 || helium > 3)
@@ -714,7 +714,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         private string ArgonWarning()
         {
             // The variable holds the argon value despite its name.
-            var helium = GetInput("Ar").InputUnit[FactorUnits.Percent1];
+            var helium = GetInput("Ar").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
             {
                 if (helium < 0 || helium > 1)
@@ -725,7 +725,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string WaterWarning()
         {
-            var water = GetInput("H2O").InputUnit[FactorUnits.Percent1];
+            var water = GetInput("H2O").InputUnit[FactorUnits.PerCent];
             if (GetOptionGroup("Std").GetOption("94").BoolValue)
             {
                 // The limit is in percent, so 0.05 means 0.05 mol%.
@@ -737,8 +737,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string ButaneWarning()
         {
-            var nButane = GetInput("C4H10_n").InputUnit[FactorUnits.Percent1];
-            var isoButane = GetInput("C4H10_iso").InputUnit[FactorUnits.Percent1];
+            var nButane = GetInput("C4H10_n").InputUnit[FactorUnits.PerCent];
+            var isoButane = GetInput("C4H10_iso").InputUnit[FactorUnits.PerCent];
             // Butane limits apply to the sum of n- and iso-butane. Example: 2 + 1.5 = 3.5 passes
             // under 1994 but exceeds 3 under 1985.
             var sum = nButane + isoButane;
@@ -758,9 +758,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string PentaneWarning()
         {
-            var nPentane = GetInput("C5H12_n").InputUnit[FactorUnits.Percent1];
-            var isoPentane = GetInput("C5H12_iso").InputUnit[FactorUnits.Percent1];
-            var neoPentane = GetInput("C5H12_neo").InputUnit[FactorUnits.Percent1];
+            var nPentane = GetInput("C5H12_n").InputUnit[FactorUnits.PerCent];
+            var isoPentane = GetInput("C5H12_iso").InputUnit[FactorUnits.PerCent];
+            var neoPentane = GetInput("C5H12_neo").InputUnit[FactorUnits.PerCent];
             // Neo-pentane counts here even though neither option moves it into a normalised
             // component.
             var sum = nPentane + isoPentane + neoPentane;
@@ -780,11 +780,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private string HexaneWarning()
         {
-            var nHexane = GetInput("C6H14_n").InputUnit[FactorUnits.Percent1];
-            var nHeptane = GetInput("C7H16_n").InputUnit[FactorUnits.Percent1];
-            var nOctane = GetInput("C8H18_n").InputUnit[FactorUnits.Percent1];
-            var nNonane = GetInput("C9H20_n").InputUnit[FactorUnits.Percent1];
-            var nDecane = GetInput("C10H22_n").InputUnit[FactorUnits.Percent1];
+            var nHexane = GetInput("C6H14_n").InputUnit[FactorUnits.PerCent];
+            var nHeptane = GetInput("C7H16_n").InputUnit[FactorUnits.PerCent];
+            var nOctane = GetInput("C8H18_n").InputUnit[FactorUnits.PerCent];
+            var nNonane = GetInput("C9H20_n").InputUnit[FactorUnits.PerCent];
+            var nDecane = GetInput("C10H22_n").InputUnit[FactorUnits.PerCent];
             // Rounding to 8 places keeps floating-point noise in the sum, such as 0.2000000000001,
             // from tripping the limit at exactly 0.2 or 1.
             var sum = Math.Round(nHexane + nHeptane + nOctane + nNonane + nDecane, 8);

@@ -74,21 +74,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Inputs default to 0. Each region divides by temperature, and Regions 2 and 5 take
             // the log of pressure, so a zero input that is left as it is gives infinity or NaN
             // rather than an error.
-            AddInput("Inputs", "Inputs", "TInput", "Temperature", 0.0, false, new UTTemperature(), TemperatureUnits.K);
-            AddInput("Inputs", "Inputs", "RhoInput", "Density", 0.0, false, new UTDensity(), DensityUnits.kgPerm3);
+            AddInput("Inputs", "Inputs", "TInput", "Temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Kelvin);
+            AddInput("Inputs", "Inputs", "RhoInput", "Density", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Inputs", "Inputs", "PInput", "Pressure", 0.0, false, new UTPressure(), PressureUnits.MPa);
         }
         protected override void InitConstants()
         {
             // Each constant is a lambda. R is multiplied straight into every property formula, so
             // the unit chosen here sets the scale of every energy, entropy and speed result.
-            AddConstant("Constants", "Constants", "R", "Specific gas constant of ordinary water", () => 461.526, true, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddConstant("Constants", "Constants", "Tc", "Critical temperature of water", () => 647.096, true, new UTTemperature(), TemperatureUnits.C);
+            AddConstant("Constants", "Constants", "R", "Specific gas constant of ordinary water", () => 461.526, true, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddConstant("Constants", "Constants", "Tc", "Critical temperature of water", () => 647.096, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddConstant("Constants", "Constants", "Pc", "Critical pressure of water", () => 22.064 * Math.Pow(10, 6), true, new UTPressure(), PressureUnits.MPa);
             // The critical density and critical temperature reduce the inputs only in Region 3:
             // delta = rho / RhoC and tau = Tc / T.
-            AddConstant("Constants", "Constants", "RhoC", "Critical density of water", () => 322, true, new UTDensity(), DensityUnits.kgPerm3);
-            AddConstant("Constants", "Constants", "Tt", "Triple point temperature of water", () => 273.16, true, new UTTemperature(), TemperatureUnits.C);
+            AddConstant("Constants", "Constants", "RhoC", "Critical density of water", () => 322, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddConstant("Constants", "Constants", "Tt", "Triple point temperature of water", () => 273.16, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddConstant("Constants", "Constants", "Pt", "Triple point of pressure of water", () => 611.657, true, new UTPressure(), PressureUnits.Pa);
         }
         protected override void InitIntermediates()
@@ -96,89 +96,89 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The Region 1 intermediates read row 0 of the Region1 result by position: 0 pi, 1
             // tau, 2 gamma, 3 to 7 the derivatives. Reordering the array in Region1 silently swaps
             // these values.
-            AddIntermediate("Intermediates1", "Intermediates", "pie1", "Reduced pressure (π)", () => Region1()[0, 0], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates1", "Intermediates", "tau1", "Inverse reduced temperature (τ)", () => Region1()[0, 1], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates1", "Intermediates", "gamma1", "Dimensionless Gibbs free energy (γ)", () => Region1()[0, 2], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammapie1", "γπ", () => Region1()[0, 3], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammapiepie1", "γππ", () => Region1()[0, 4], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammatau1", "γτ", () => Region1()[0, 5], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammatautau1", "γττ", () => Region1()[0, 6], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammapietau1", "γπτ", () => Region1()[0, 7], false, new UTScalar(), ScalarUnits.One);
+            AddIntermediate("Intermediates1", "Intermediates", "pie1", "Reduced pressure (π)", () => Region1()[0, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates1", "Intermediates", "tau1", "Inverse reduced temperature (τ)", () => Region1()[0, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates1", "Intermediates", "gamma1", "Dimensionless Gibbs free energy (γ)", () => Region1()[0, 2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammapie1", "γπ", () => Region1()[0, 3], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammapiepie1", "γππ", () => Region1()[0, 4], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammatau1", "γτ", () => Region1()[0, 5], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammatautau1", "γττ", () => Region1()[0, 6], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region1", "Derivatives of dimensionless Gibbs free energy", "gammapietau1", "γπτ", () => Region1()[0, 7], false, new UTScalar(), ScalarUnits.Scalar);
             // The Region 2 and Region 5 intermediates share these keys because Region() serves
             // both regions. Columns 0 to 13 of row 0 follow the order built in Region().
-            AddIntermediate("Intermediates", "Intermediates", "pie", "Reduced Pressure (π)", () => Region()[0, 0], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates", "Intermediates", "tau", "Inverse reduced temperature (τ)", () => Region()[0, 1], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionY", "Dimensionless Gibbs free energy (γ)", "gammao", "Ideal part", () => Region()[0, 2], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionY", "Dimensionless Gibbs free energy (γ)", "gammar", "Residual part", () => Region()[0, 3], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionY", "Dimensionless Gibbs free energy (γ)", "gamma", "γ", () => Region()[0, 4], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammaopie", "γoπ", () => Region()[0, 5], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammaopiepie", "γoππ", () => Region()[0, 6], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammaotau", "γoτ", () => Region()[0, 7], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammaotautau", "γoττ", () => Region()[0, 8], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammarpie", "γrπ", () => Region()[0, 9], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammarpiepie", "γrππ", () => Region()[0, 10], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammartau", "γrτ", () => Region()[0, 11], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammartauta", "γrττ", () => Region()[0, 12], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammarpietau", "γrπτ", () => Region()[0, 13], false, new UTScalar(), ScalarUnits.One);
+            AddIntermediate("Intermediates", "Intermediates", "pie", "Reduced Pressure (π)", () => Region()[0, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Intermediates", "tau", "Inverse reduced temperature (τ)", () => Region()[0, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionY", "Dimensionless Gibbs free energy (γ)", "gammao", "Ideal part", () => Region()[0, 2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionY", "Dimensionless Gibbs free energy (γ)", "gammar", "Residual part", () => Region()[0, 3], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionY", "Dimensionless Gibbs free energy (γ)", "gamma", "γ", () => Region()[0, 4], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammaopie", "γoπ", () => Region()[0, 5], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammaopiepie", "γoππ", () => Region()[0, 6], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammaotau", "γoτ", () => Region()[0, 7], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammaotautau", "γoττ", () => Region()[0, 8], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammarpie", "γrπ", () => Region()[0, 9], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammarpiepie", "γrππ", () => Region()[0, 10], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammartau", "γrτ", () => Region()[0, 11], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammartauta", "γrττ", () => Region()[0, 12], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("RegionT", "Derivatives of dimensionless Gibbs free energy", "gammarpietau", "γrπτ", () => Region()[0, 13], false, new UTScalar(), ScalarUnits.Scalar);
             // Row 0 of the Region3BasicEquation result, in the order: delta, tau, phi, then the
             // derivatives.
-            AddIntermediate("Intermediates3", "Intermediates", "delta3", "Reduced density (δ)", () => Region3BasicEquation()[0, 0], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates3", "Intermediates", "tau3", "Inverse reduced temperature (τ)", () => Region3BasicEquation()[0, 1], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates3", "Intermediates", "phi", "Dimensionless Helmholtz Free energy (ϕ)", () => Region3BasicEquation()[0, 2], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiDelta", "ϕδ", () => Region3BasicEquation()[0, 3], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiDeltaDelta", "ϕδδ", () => Region3BasicEquation()[0, 4], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiTau", "ϕτ", () => Region3BasicEquation()[0, 5], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiTauTau", "ϕττ", () => Region3BasicEquation()[0, 6], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiDeltaTau", "ϕδτ", () => Region3BasicEquation()[0, 7], false, new UTScalar(), ScalarUnits.One);
+            AddIntermediate("Intermediates3", "Intermediates", "delta3", "Reduced density (δ)", () => Region3BasicEquation()[0, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates3", "Intermediates", "tau3", "Inverse reduced temperature (τ)", () => Region3BasicEquation()[0, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates3", "Intermediates", "phi", "Dimensionless Helmholtz Free energy (ϕ)", () => Region3BasicEquation()[0, 2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiDelta", "ϕδ", () => Region3BasicEquation()[0, 3], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiDeltaDelta", "ϕδδ", () => Region3BasicEquation()[0, 4], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiTau", "ϕτ", () => Region3BasicEquation()[0, 5], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiTauTau", "ϕττ", () => Region3BasicEquation()[0, 6], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Region3", "Derivatives of dimensionless Helmholtz free energy", "phiDeltaTau", "ϕδτ", () => Region3BasicEquation()[0, 7], false, new UTScalar(), ScalarUnits.Scalar);
             // These index the flat array returned by Region4SaturationCurve. Index 4 (pressure)
             // and index 10 (temperature) are outputs, which is why beta reads index 5.
-            AddIntermediate("TransformedTemp", "Transformed temperature (ϑ)", "teta", "ϑ", () => Region4SaturationCurve()[0], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates4t", "Intermediates", "a", "a", () => Region4SaturationCurve()[1], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates4t", "Intermediates", "b", "b", () => Region4SaturationCurve()[2], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates4t", "Intermediates", "c", "c", () => Region4SaturationCurve()[3], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("TransformedPress", "Transformed pressure (β)", "beta", "β", () => Region4SaturationCurve()[5], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates4", "Intermediates", "e", "e", () => Region4SaturationCurve()[6], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates4", "Intermediates", "f", "f", () => Region4SaturationCurve()[7], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates4", "Intermediates", "g", "g", () => Region4SaturationCurve()[8], false, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates4", "Intermediates", "d", "d", () => Region4SaturationCurve()[9], false, new UTScalar(), ScalarUnits.One);
+            AddIntermediate("TransformedTemp", "Transformed temperature (ϑ)", "teta", "ϑ", () => Region4SaturationCurve()[0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates4t", "Intermediates", "a", "a", () => Region4SaturationCurve()[1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates4t", "Intermediates", "b", "b", () => Region4SaturationCurve()[2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates4t", "Intermediates", "c", "c", () => Region4SaturationCurve()[3], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("TransformedPress", "Transformed pressure (β)", "beta", "β", () => Region4SaturationCurve()[5], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates4", "Intermediates", "e", "e", () => Region4SaturationCurve()[6], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates4", "Intermediates", "f", "f", () => Region4SaturationCurve()[7], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates4", "Intermediates", "g", "g", () => Region4SaturationCurve()[8], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates4", "Intermediates", "d", "d", () => Region4SaturationCurve()[9], false, new UTScalar(), ScalarUnits.Scalar);
         }
         protected override void InitOutputs()
         {
             // The outputs read row 1 of the Region1 result by position. Keep these indices in step
             // with the order of the res array in Region1.
-            AddOutput("Outputs", "Outputs", "v1", "Specific volume", () => Region1()[1, 0], false, new UTVolumePerMass(), VolumePerMassUnits.m3perkg);
-            AddOutput("Outputs", "Outputs", "u1", "Specific internal energy", () => Region1()[1, 1], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
-            AddOutput("Outputs", "Outputs", "sent1", "Specific entropy", () => Region1()[1, 2], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "h1", "Specific enthalpy", () => Region1()[1, 3], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
-            AddOutput("Outputs", "Outputs", "cp1", "Specific isobaric heat capacity", () => Region1()[1, 4], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "cv1", "Specific isochoric heat capacity", () => Region1()[1, 5], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "w1", "Speed of sound", () => Region1()[1, 6], false, new UTVelocity(), VelocityUnits.mPers);
-            AddOutput("Outputs", "Outputs", "g1", "Specific gibbs free energy", () => Region1()[1, 7], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
-            AddOutput("Outputs", "Outputs", "den1", "Density", () => Region1()[1, 8], false, new UTMassPerVolume(), MassPerVolumeUnits.kgPerm3);
+            AddOutput("Outputs", "Outputs", "v1", "Specific volume", () => Region1()[1, 0], false, new UTVolumePerMass(), VolumePerMassUnits.m3PerKg);
+            AddOutput("Outputs", "Outputs", "u1", "Specific internal energy", () => Region1()[1, 1], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "Outputs", "sent1", "Specific entropy", () => Region1()[1, 2], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "h1", "Specific enthalpy", () => Region1()[1, 3], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "Outputs", "cp1", "Specific isobaric heat capacity", () => Region1()[1, 4], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "cv1", "Specific isochoric heat capacity", () => Region1()[1, 5], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "w1", "Speed of sound", () => Region1()[1, 6], false, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddOutput("Outputs", "Outputs", "g1", "Specific gibbs free energy", () => Region1()[1, 7], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "Outputs", "den1", "Density", () => Region1()[1, 8], false, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
             // Regions 2 and 5 share these outputs. Only columns 0 to 8 of row 1 hold values;
             // columns 9 to 13 are NaN padding.
-            AddOutput("Outputs", "Outputs", "v", "Specific volume", () => Region()[1, 0], false, new UTVolumePerMass(), VolumePerMassUnits.m3perkg);
-            AddOutput("Outputs", "Outputs", "u", "Specific internal energy", () => Region()[1, 1], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
-            AddOutput("Outputs", "Outputs", "s", "Specific entropy", () => Region()[1, 2], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "h", "Specific enthalpy", () => Region()[1, 3], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
-            AddOutput("Outputs", "Outputs", "cp", "Specific isobaric heat capacity", () => Region()[1, 4], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "cv", "Specific isochoric heat capacity", () => Region()[1, 5], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "w", "Speed of sound", () => Region()[1, 6], false, new UTVelocity(), VelocityUnits.mPers);
-            AddOutput("Outputs", "Outputs", "g", "Specific gibbs free energy", () => Region()[1, 7], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
-            AddOutput("Outputs", "Outputs", "den", "Density", () => Region()[1, 8], false, new UTMassPerVolume(), MassPerVolumeUnits.kgPerm3);
+            AddOutput("Outputs", "Outputs", "v", "Specific volume", () => Region()[1, 0], false, new UTVolumePerMass(), VolumePerMassUnits.m3PerKg);
+            AddOutput("Outputs", "Outputs", "u", "Specific internal energy", () => Region()[1, 1], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "Outputs", "s", "Specific entropy", () => Region()[1, 2], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "h", "Specific enthalpy", () => Region()[1, 3], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "Outputs", "cp", "Specific isobaric heat capacity", () => Region()[1, 4], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "cv", "Specific isochoric heat capacity", () => Region()[1, 5], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "w", "Speed of sound", () => Region()[1, 6], false, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddOutput("Outputs", "Outputs", "g", "Specific gibbs free energy", () => Region()[1, 7], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "Outputs", "den", "Density", () => Region()[1, 8], false, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
             AddOutput("Outputs", "Outputs", "p3", "Pressure", () => Region3BasicEquation()[1, 0], false, new UTPressure(), PressureUnits.MPa);
-            AddOutput("Outputs", "Outputs", "u3", "Specific internal energy", () => Region3BasicEquation()[1, 1], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
-            AddOutput("Outputs", "Outputs", "s3", "Specific entropy", () => Region3BasicEquation()[1, 2], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "h3", "Specific enthalpy", () => Region3BasicEquation()[1, 3], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
-            AddOutput("Outputs", "Outputs", "cv3", "Specific isochoric heat capacity", () => Region3BasicEquation()[1, 4], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "cp3", "Specific isobaric heat capacity", () => Region3BasicEquation()[1, 5], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.kJperkgK);
-            AddOutput("Outputs", "Outputs", "w3", "Speed of sound", () => Region3BasicEquation()[1, 6], false, new UTVelocity(), VelocityUnits.mPers);
-            AddOutput("Outputs", "Outputs", "f3", "Specific Helmholtz free energy", () => Region3BasicEquation()[1, 7], false, new UTEnergyPerMass(), EnergyPerMassUnits.kJperkg);
+            AddOutput("Outputs", "Outputs", "u3", "Specific internal energy", () => Region3BasicEquation()[1, 1], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "Outputs", "s3", "Specific entropy", () => Region3BasicEquation()[1, 2], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "h3", "Specific enthalpy", () => Region3BasicEquation()[1, 3], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
+            AddOutput("Outputs", "Outputs", "cv3", "Specific isochoric heat capacity", () => Region3BasicEquation()[1, 4], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "cp3", "Specific isobaric heat capacity", () => Region3BasicEquation()[1, 5], false, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.KJperKgK);
+            AddOutput("Outputs", "Outputs", "w3", "Speed of sound", () => Region3BasicEquation()[1, 6], false, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddOutput("Outputs", "Outputs", "f3", "Specific Helmholtz free energy", () => Region3BasicEquation()[1, 7], false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
             // Region23 returns temperature at index 0 and pressure at index 1.
-            AddOutput("Outputs", "Outputs", "tbc23", "Boundary temperature", () => Region23()[0], false, new UTTemperature(), TemperatureUnits.K);
+            AddOutput("Outputs", "Outputs", "tbc23", "Boundary temperature", () => Region23()[0], false, new UTTemperature(), TemperatureUnits.Kelvin);
             AddOutput("Outputs", "Outputs", "pbc23", "Boundary pressure", () => Region23()[1], false, new UTPressure(), PressureUnits.MPa);
             AddOutput("SaturatnPress", "Saturation pressure", "ps", "Ps", () => Region4SaturationCurve()[4], false, new UTPressure(), PressureUnits.MPa);
-            AddOutput("SaturatnTemp", "Saturation temperature", "ts", "Ts", () => Region4SaturationCurve()[10], false, new UTTemperature(), TemperatureUnits.K);
+            AddOutput("SaturatnTemp", "Saturation temperature", "ts", "Ts", () => Region4SaturationCurve()[10], false, new UTTemperature(), TemperatureUnits.Kelvin);
         }
         protected override void InitActivations()
         {

@@ -62,32 +62,32 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // and is enabled only for the meter factor option.
             AddInput("Inputs", "nm", "Duty meter pulses", 0.0, true, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "np", "Master meter pulses", 0.0, true, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Inputs", "Kp", "Master meter K-factor", 0.0, true, new UTPulsesPerMass(), PulsesPerMassUnits.PulsesPerKilogram);
-            AddInput("Inputs", "Kb", "Duty meter base K-factor", 0.0, false, new UTPulsesPerMass(), PulsesPerMassUnits.PulsesPerKilogram);
+            AddInput("Inputs", "Kp", "Master meter K-factor", 0.0, true, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
+            AddInput("Inputs", "Kb", "Duty meter base K-factor", 0.0, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
 
             // These inputs share the key "Ctsp" with the option group and the intermediate. The
             // intermediate returns this value only when "User" is selected.
             AddInput("Master meter temperature correction", "Ctsp", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Master meter temperature correction", "Tp", "Meter temperature", 0.0, false, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Master meter temperature correction", "Tpr", "Meter reference temperature", 0.0, false, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Master meter temperature correction", "omegaP", "Linear expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.PerDegC);
-            AddInput("Master meter temperature correction", "omegaCP", "Cubic expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.PerDegC);
+            AddInput("Master meter temperature correction", "Tp", "Meter temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Master meter temperature correction", "Tpr", "Meter reference temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Master meter temperature correction", "omegaP", "Linear expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Master meter temperature correction", "omegaCP", "Cubic expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
             AddInput("Master meter pressure correction", "Cpsp", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Master meter pressure correction", "Pp", "Meter pressure", 0.0, false, new UTPressure(), PressureUnits.BarG);
-            AddInput("Master meter pressure correction", "Ppr", "Meter reference pressure", 0.0, false, new UTPressure(), PressureUnits.BarG);
-            AddInput("Master meter pressure correction", "lambaP", "Pressure coefficient", 0.0, false, new UTPerPressure(), PerPressureUnits.PerBar);
+            AddInput("Master meter pressure correction", "Pp", "Meter pressure", 0.0, false, new UTPressure(), PressureUnits.barg);
+            AddInput("Master meter pressure correction", "Ppr", "Meter reference pressure", 0.0, false, new UTPressure(), PressureUnits.barg);
+            AddInput("Master meter pressure correction", "lambaP", "Pressure coefficient", 0.0, false, new UTPerPressure(), PerPressureUnits.Bar);
 
             AddInput("Duty meter temperature correction", "Ctsm", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Duty meter temperature correction", "Tm", "Meter temperature", 0.0, false, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Duty meter temperature correction", "Tmr", "Meter reference temperature", 0.0, false, new UTTemperature(), TemperatureUnits.DegC);
-            AddInput("Duty meter temperature correction", "omegaM", "Linear expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.PerDegC);
-            AddInput("Duty meter temperature correction", "omegaCM", "Cubic expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.PerDegC);
+            AddInput("Duty meter temperature correction", "Tm", "Meter temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Duty meter temperature correction", "Tmr", "Meter reference temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Duty meter temperature correction", "omegaM", "Linear expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Duty meter temperature correction", "omegaCM", "Cubic expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
             AddInput("Duty meter pressure correction", "Cpsm", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Duty meter pressure correction", "Pm", "Meter pressure", 0.0, false, new UTPressure(), PressureUnits.BarG);
-            AddInput("Duty meter pressure correction", "Pmr", "Meter reference pressure", 0.0, false, new UTPressure(), PressureUnits.BarG);
-            AddInput("Duty meter pressure correction", "lambaM", "Pressure coefficient", 0.0, false, new UTPerPressure(), PerPressureUnits.PerBar);
+            AddInput("Duty meter pressure correction", "Pm", "Meter pressure", 0.0, false, new UTPressure(), PressureUnits.barg);
+            AddInput("Duty meter pressure correction", "Pmr", "Meter reference pressure", 0.0, false, new UTPressure(), PressureUnits.barg);
+            AddInput("Duty meter pressure correction", "lambaM", "Pressure coefficient", 0.0, false, new UTPerPressure(), PerPressureUnits.Bar);
         }
 
         protected override void InitConstants()
@@ -103,13 +103,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddIntermediate("Intermediates", "Cpsp", () => CpspOutput(), true, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "Ctsm", () => CtsmOutput(), true, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "Cpsm", () => CpsmOutput(), true, new UTScalar(), ScalarUnits.Scalar);
-            AddIntermediate("Intermediates", "Kuf", "Uncorrected K-factor", () => UncorrectedKFactorOutput(), true, new UTPulsesPerMass(), PulsesPerMassUnits.PulsesPerKilogram);
+            AddIntermediate("Intermediates", "Kuf", "Uncorrected K-factor", () => UncorrectedKFactorOutput(), true, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
         }
 
         protected override void InitOutputs()
         {
             // MF starts inactive and is turned on by the "Meter" option.
-            AddOutput("Outputs", "Kf", "K-factor", () => KFactorOutput(), true, new UTPulsesPerMass(), PulsesPerMassUnits.PulsesPerKilogram);
+            AddOutput("Outputs", "Kf", "K-factor", () => KFactorOutput(), true, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
             AddOutput("Outputs", "MF", "Meter factor", () => MeterFactorOutput(), false, new UTScalar(), ScalarUnits.Scalar);
         }
 

@@ -97,17 +97,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             base.InitInputs();
 
-            this.AddInput("CorrFactors", "Correction Factors", "SpoolCorrFact", "Spool Correction Factor", 0, false, new UTFactor(), FactorUnits.factor);
+            this.AddInput("CorrFactors", "Correction Factors", "SpoolCorrFact", "Spool Correction Factor", 0, false, new UTFactor(), FactorUnits.Decimal);
 
-            this.AddInput("Spool", "SpoolDiam", "Spool Internal Diameter", 0, false, new UTLength(), LengthUnits.metres);
-            this.AddInput("Spool", "WallThick", "Wall Thickness", 0, false, new UTLength(), LengthUnits.metres);
+            this.AddInput("Spool", "SpoolDiam", "Spool Internal Diameter", 0, false, new UTLength(), LengthUnits.m);
+            this.AddInput("Spool", "WallThick", "Wall Thickness", 0, false, new UTLength(), LengthUnits.m);
             // Pressure and temperature are shared with c248 so that its line conditions match
             // those used in the spool correction.
             c248.LinePressure = this.AddInput("Spool", "Pressure", 0, false, new UTPressure(), PressureUnits.barg);
             this.AddInput("Spool", "CalPressure", "Calibration Pressure", 0, false, new UTPressure(), PressureUnits.barg);
-            c248.LineTemp = this.AddInput("Spool", "Temperature", 0, false, new UTTemperature(), TemperatureUnits.degC);
-            this.AddInput("Spool", "CalTemp", "Calibration Temperature", 0, false, new UTTemperature(), TemperatureUnits.degC);
-            this.AddInput("Spool", "TempCo", "Temperature Coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.C);
+            c248.LineTemp = this.AddInput("Spool", "Temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            this.AddInput("Spool", "CalTemp", "Calibration Temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            this.AddInput("Spool", "TempCo", "Temperature Coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
             this.AddInput("Spool", "YoungMod", "Young Modulus of Elasticity", 0, false, new UTPressure(), PressureUnits.Pa);
 
             // Density and PTZ inputs belong to c248 and are exposed here so they can be entered on
@@ -143,10 +143,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // excluded from activation. It is active only when a calibration correction is
             // selected.
             AddIntermediate("Intermediates", "C170CorrFactor", "Linear correction factor",
-                delegate() { return (double)GetIntermediate("CorrFactor").OutputUnit; }, false, new UTScalar(), ScalarUnits.scalar);
+                delegate() { return (double)GetIntermediate("CorrFactor").OutputUnit; }, false, new UTScalar(), ScalarUnits.Scalar);
             // SCF is evaluated before Qv reads it, because CorrectedFlowRate takes the value from
             // this intermediate's output.
-            AddIntermediate("Correction Factors", "SCF", "Spool Correction Factor", SpoolCorrectedFactor, true, new UTFactor(), FactorUnits.factor);
+            AddIntermediate("Correction Factors", "SCF", "Spool Correction Factor", SpoolCorrectedFactor, true, new UTFactor(), FactorUnits.Decimal);
             base.AddIntermediate(c248.GetIntermediate("VCF"));
             base.AddIntermediate(c248.GetIntermediate("VCFn"));
             base.AddIntermediate(c248.GetIntermediate("StdDensity"));
@@ -156,7 +156,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOutputs()
         {
             base.InitOutputs();
-            var volFlowOutput = AddOutput("Flowrates", "Qv", "Corrected Flowrate", CorrectedFlowRate, true, new UTVolumePerTime(), VolumePerTimeUnits.AM3PH);
+            var volFlowOutput = AddOutput("Flowrates", "Qv", "Corrected Flowrate", CorrectedFlowRate, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
             volFlowOutput.PropertyChanged += FlowrateOutput_PropertyChanged;
             // Called once directly so c248 receives an initial flow value before any change
             // notification fires.
@@ -168,7 +168,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             base.AddOutput(c248.GetOutput("Energy"), false);
 
-            AddOutput("Flowrates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.kg_sec);
+            AddOutput("Flowrates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         protected override void InitActivations()

@@ -42,38 +42,38 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            var Gravity = AddInput("", "Inputs", "G", "Specific gravity", 0.000000, false, new UTScalar(), ScalarUnits.none);
-            Gravity.ValidRange = new Range(ScalarUnits.none, 0.554000, 1.000000);
-            var Carbondioxide = AddInput("", "Inputs", "Xc", "Carbon dioxide", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            Carbondioxide.ValidRange = new Range(FactorUnits.PercentDry, 0.000000, 15.000000);
-            var Nitrogen = AddInput("", "Inputs", "Xn", "Nitrogen", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            Nitrogen.ValidRange = new Range(FactorUnits.PercentDry, 0.000000, 15.000000);
+            var Gravity = AddInput("", "Inputs", "G", "Specific gravity", 0.000000, false, new UTScalar(), ScalarUnits.Scalar);
+            Gravity.ValidRange = new Range(ScalarUnits.Scalar, 0.554000, 1.000000);
+            var Carbondioxide = AddInput("", "Inputs", "Xc", "Carbon dioxide", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            Carbondioxide.ValidRange = new Range(FactorUnits.PerCent, 0.000000, 15.000000);
+            var Nitrogen = AddInput("", "Inputs", "Xn", "Nitrogen", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            Nitrogen.ValidRange = new Range(FactorUnits.PerCent, 0.000000, 15.000000);
             var Temperature = AddInput("", "Inputs", "T", "Temperature", 0.000000, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
             Temperature.ValidRange = new Range(TemperatureUnits.Fahrenheit, -40.000000, 240.000000);
-            var Pressure = AddInput("", "Inputs", "p", "Pressure", 0.000000, true, new UTPressure(), PressureUnits.PSIG);
-            Pressure.ValidRange = new Range(PressureUnits.PSIG, 0.000000, 5000.000000);
+            var Pressure = AddInput("", "Inputs", "p", "Pressure", 0.000000, true, new UTPressure(), PressureUnits.psig);
+            Pressure.ValidRange = new Range(PressureUnits.psig, 0.000000, 5000.000000);
             var BaseTemperature = AddInput("", "Inputs", "Tb", "Base temperature", 60.000000, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
-            var BasePressure = AddInput("", "Inputs", "Pb", "Base pressure", 0.000000, true, new UTPressure(), PressureUnits.PSIG);
-            var DensityofAir = AddInput("", "Inputs", "RHOa", "Density of air", 1.225000, true, new UTDensity(), DensityUnits.kg_per_m3);
-            var HeatingValue = AddInput("", "Inputs", "CV", "Heating value (wet)", 0.000000, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_per_m3);
-            var Methane = AddInput("", "Inputs", "Xm", "Methane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Methane1 = AddInput("Composition", "Methane", "Methane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Ethane = AddInput("Composition", "Ethane", "Ethane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Propane = AddInput("Composition", "Propane", "Propane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var iBut = AddInput("Composition", "IsoButane", "iso-Butane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var NBu = AddInput("Composition", "nButane", "n-Butane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var iPen = AddInput("Composition", "IsoPentane", "iso-Pentane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var nPen = AddInput("Composition", "nPentane", "n-Pentane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var nHe = AddInput("Composition", "nHexane", "n-Hexane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var nHep = AddInput("Composition", "nHeptane", "n-Heptane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var nOc = AddInput("Composition", "nOctane", "n-Octane", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var CarbonDioxide = AddInput("Composition", "CarbonDioxide", "Carbon dioxide", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Nitrogen1 = AddInput("Composition", "Nitrogen", "Nitrogen", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Air = AddInput("Composition", "Air", "Air", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Oxygen = AddInput("Composition", "Oxygen", "Oxygen", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Helium = AddInput("Composition", "Helium", "Helium", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Hydrogen = AddInput("Composition", "Hydrogen", "Hydrogen", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
-            var Hydrogensulphide = AddInput("Composition", "HydrogenSulphide", "Hydrogen sulphide", 0.000000, false, new UTFactor(), FactorUnits.PercentDry);
+            var BasePressure = AddInput("", "Inputs", "Pb", "Base pressure", 0.000000, true, new UTPressure(), PressureUnits.psig);
+            var DensityofAir = AddInput("", "Inputs", "RHOa", "Density of air", 1.225000, true, new UTDensity(), DensityUnits.Kgperm3);
+            var HeatingValue = AddInput("", "Inputs", "CV", "Heating value (wet)", 0.000000, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            var Methane = AddInput("", "Inputs", "Xm", "Methane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Methane1 = AddInput("Composition", "Methane", "Methane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Ethane = AddInput("Composition", "Ethane", "Ethane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Propane = AddInput("Composition", "Propane", "Propane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var iBut = AddInput("Composition", "IsoButane", "iso-Butane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var NBu = AddInput("Composition", "nButane", "n-Butane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var iPen = AddInput("Composition", "IsoPentane", "iso-Pentane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var nPen = AddInput("Composition", "nPentane", "n-Pentane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var nHe = AddInput("Composition", "nHexane", "n-Hexane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var nHep = AddInput("Composition", "nHeptane", "n-Heptane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var nOc = AddInput("Composition", "nOctane", "n-Octane", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var CarbonDioxide = AddInput("Composition", "CarbonDioxide", "Carbon dioxide", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Nitrogen1 = AddInput("Composition", "Nitrogen", "Nitrogen", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Air = AddInput("Composition", "Air", "Air", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Oxygen = AddInput("Composition", "Oxygen", "Oxygen", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Helium = AddInput("Composition", "Helium", "Helium", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Hydrogen = AddInput("Composition", "Hydrogen", "Hydrogen", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
+            var Hydrogensulphide = AddInput("Composition", "HydrogenSulphide", "Hydrogen sulphide", 0.000000, false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -84,45 +84,45 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitIntermediates()
         {
 
-            var FpIm = AddIntermediate("Factors", "Temperature and pressure adjusting factors", "Fp", "Fp", () => FpFt()[1], true, new UTScalar(), ScalarUnits.none);
-            var FtIm = AddIntermediate("Factors", "Temperature and pressure adjusting factors", "Ft", "Ft", () => FpFt()[0], true, new UTScalar(), ScalarUnits.none);
-            var PiIm = AddIntermediate("CorrPara", "Correlation Parameters", "pi", "π", () => Func1Output()[1,0], true, new UTScalar(), ScalarUnits.none);
-            var TauIm = AddIntermediate("CorrPara", "Correlation Parameters", "tau", "τ", () => Func1Output()[0,0], true, new UTScalar(), ScalarUnits.none);
-            var YIm = AddIntermediate("CorrPara", "Correlation Parameters", "Y", "Y", () => Func1Output()[0,1], false, new UTScalar(), ScalarUnits.none);
-            var UIm = AddIntermediate("CorrPara", "Correlation Parameters", "U", "U", () => Func1Output()[1,1], false, new UTScalar(), ScalarUnits.none);
-            var EIm = AddIntermediate("CorrPara", "Correlation Parameters", "E", "E", () => Func2Output()[3], true, new UTScalar(), ScalarUnits.none);
-            var Rhog = AddIntermediate("DenCompress", "Density and compressiblity", "Rhog", "Ideal specific gravity", () => Calc_G(), false, new UTScalar(), ScalarUnits.none);
-            var RHOb = AddIntermediate("DenCompress", "Density and compressiblity", "RHOb", "Base density", () => Calc_G()*(double)GetInput("RHOa").InputUnit, true, new UTDensity(), DensityUnits.kg_per_m3);
-            var Zbase = AddIntermediate("DenCompress", "Density and compressiblity", "Zbase", "Base compressibility", () => Func2Output()[1], true, new UTScalar(), ScalarUnits.none);
-            var Zline = AddIntermediate("DenCompress", "Density and compressiblity", "Zline", "Line compressibility", () => Func2Output()[2], true, new UTScalar(), ScalarUnits.none);
-            var Fpv = AddIntermediate("DenCompress", "Density and compressiblity", "Fpv", "Supercompressibility factor", () => Func2Output()[0], true, new UTScalar(), ScalarUnits.none);
-            var VCFIm = AddIntermediate("DenCompress","Density and compressiblity","VCF","Volume correction factor",()=>VCF(),false,new UTScalar(),ScalarUnits.none);
-            var N = AddIntermediate("Com", "Composition", "N", "N", () => Composition().Length, false, new UTScalar(), ScalarUnits.none);
-            var ComTotal = AddIntermediate("Com", "Composition", "ComTotal", "Composition total", () => Calc_CompositionTotal(), false, new UTFactor(), FactorUnits.PercentDry);
-            var Methanen = AddIntermediate("Methanen", "Normalised composition", "Methanen", "Methane", () => Calc_NormalizedComponents()[0], false, new UTFactor(), FactorUnits.PercentDry);
-            var Ethanen = AddIntermediate("Methanen", "Normalised composition", "Ethanen", "Ethane", () => Calc_NormalizedComponents()[1], false, new UTFactor(), FactorUnits.PercentDry);
-            var Propanen = AddIntermediate("Methanen", "Normalised composition", "Propanen", "Propane", () => Calc_NormalizedComponents()[2], false, new UTFactor(), FactorUnits.PercentDry);
-            var IsoButanen = AddIntermediate("Methanen", "Normalised composition", "IsoButanen", "i-Butane", () => Calc_NormalizedComponents()[3], false, new UTFactor(), FactorUnits.PercentDry);
-            var nButanen = AddIntermediate("Methanen", "Normalised composition", "nButanen", "n-Butane", () => Calc_NormalizedComponents()[4], false, new UTFactor(), FactorUnits.PercentDry);
-            var IsoPentanen = AddIntermediate("Methanen", "Normalised composition", "IsoPentanen", "i-Pentane", () => Calc_NormalizedComponents()[5], false, new UTFactor(), FactorUnits.PercentDry);
-            var nPentanen = AddIntermediate("Methanen", "Normalised composition", "nPentanen", "n-Pentane", () => Calc_NormalizedComponents()[6], false, new UTFactor(), FactorUnits.PercentDry);
-            var nHexanen = AddIntermediate("Methanen", "Normalised composition", "nHexanen", "n-Hexane", () => Calc_NormalizedComponents()[7], false, new UTFactor(), FactorUnits.PercentDry);
-            var nHeptanen = AddIntermediate("Methanen", "Normalised composition", "nHeptanen", "n-Heptane", () => Calc_NormalizedComponents()[8], false, new UTFactor(), FactorUnits.PercentDry);
-            var nOctanen = AddIntermediate("Methanen", "Normalised composition", "nOctanen", "n-octane", () => Calc_NormalizedComponents()[9], false, new UTFactor(), FactorUnits.PercentDry);
-            var CarbonDioxiden = AddIntermediate("Methanen", "Normalised composition", "CarbonDioxiden", "Carbon dioxide", () => Calc_NormalizedComponents()[10], false, new UTFactor(), FactorUnits.PercentDry);
-            var Nitrogenn = AddIntermediate("Methanen", "Normalised composition", "Nitrogenn", "Nitrogen", () => Calc_NormalizedComponents()[11], false, new UTFactor(), FactorUnits.PercentDry);
-            var Airn = AddIntermediate("Methanen", "Normalised composition", "Airn", "Air", () => Calc_NormalizedComponents()[12], false, new UTFactor(), FactorUnits.PercentDry);
-            var Oxygenn = AddIntermediate("Methanen", "Normalised composition", "Oxygenn", "Oxygen", () => Calc_NormalizedComponents()[13], false, new UTFactor(), FactorUnits.PercentDry);
-            var Heliumn = AddIntermediate("Methanen", "Normalised composition", "Heliumn", "Helium", () => Calc_NormalizedComponents()[14], false, new UTFactor(), FactorUnits.PercentDry);
-            var Hydrogenn = AddIntermediate("Methanen", "Normalised composition", "Hydrogenn", "Hydrogen", () => Calc_NormalizedComponents()[15], false, new UTFactor(), FactorUnits.PercentDry);
-            var HydrogenSulphiden = AddIntermediate("Methanen", "Normalised composition", "HydrogenSulphiden", "Hydrogen sulphide", () => Calc_NormalizedComponents()[16], false, new UTFactor(), FactorUnits.PercentDry);
+            var FpIm = AddIntermediate("Factors", "Temperature and pressure adjusting factors", "Fp", "Fp", () => FpFt()[1], true, new UTScalar(), ScalarUnits.Scalar);
+            var FtIm = AddIntermediate("Factors", "Temperature and pressure adjusting factors", "Ft", "Ft", () => FpFt()[0], true, new UTScalar(), ScalarUnits.Scalar);
+            var PiIm = AddIntermediate("CorrPara", "Correlation Parameters", "pi", "π", () => Func1Output()[1,0], true, new UTScalar(), ScalarUnits.Scalar);
+            var TauIm = AddIntermediate("CorrPara", "Correlation Parameters", "tau", "τ", () => Func1Output()[0,0], true, new UTScalar(), ScalarUnits.Scalar);
+            var YIm = AddIntermediate("CorrPara", "Correlation Parameters", "Y", "Y", () => Func1Output()[0,1], false, new UTScalar(), ScalarUnits.Scalar);
+            var UIm = AddIntermediate("CorrPara", "Correlation Parameters", "U", "U", () => Func1Output()[1,1], false, new UTScalar(), ScalarUnits.Scalar);
+            var EIm = AddIntermediate("CorrPara", "Correlation Parameters", "E", "E", () => Func2Output()[3], true, new UTScalar(), ScalarUnits.Scalar);
+            var Rhog = AddIntermediate("DenCompress", "Density and compressiblity", "Rhog", "Ideal specific gravity", () => Calc_G(), false, new UTScalar(), ScalarUnits.Scalar);
+            var RHOb = AddIntermediate("DenCompress", "Density and compressiblity", "RHOb", "Base density", () => Calc_G()*(double)GetInput("RHOa").InputUnit, true, new UTDensity(), DensityUnits.Kgperm3);
+            var Zbase = AddIntermediate("DenCompress", "Density and compressiblity", "Zbase", "Base compressibility", () => Func2Output()[1], true, new UTScalar(), ScalarUnits.Scalar);
+            var Zline = AddIntermediate("DenCompress", "Density and compressiblity", "Zline", "Line compressibility", () => Func2Output()[2], true, new UTScalar(), ScalarUnits.Scalar);
+            var Fpv = AddIntermediate("DenCompress", "Density and compressiblity", "Fpv", "Supercompressibility factor", () => Func2Output()[0], true, new UTScalar(), ScalarUnits.Scalar);
+            var VCFIm = AddIntermediate("DenCompress","Density and compressiblity","VCF","Volume correction factor",()=>VCF(),false,new UTScalar(),ScalarUnits.Scalar);
+            var N = AddIntermediate("Com", "Composition", "N", "N", () => Composition().Length, false, new UTScalar(), ScalarUnits.Scalar);
+            var ComTotal = AddIntermediate("Com", "Composition", "ComTotal", "Composition total", () => Calc_CompositionTotal(), false, new UTFactor(), FactorUnits.PerCent);
+            var Methanen = AddIntermediate("Methanen", "Normalised composition", "Methanen", "Methane", () => Calc_NormalizedComponents()[0], false, new UTFactor(), FactorUnits.PerCent);
+            var Ethanen = AddIntermediate("Methanen", "Normalised composition", "Ethanen", "Ethane", () => Calc_NormalizedComponents()[1], false, new UTFactor(), FactorUnits.PerCent);
+            var Propanen = AddIntermediate("Methanen", "Normalised composition", "Propanen", "Propane", () => Calc_NormalizedComponents()[2], false, new UTFactor(), FactorUnits.PerCent);
+            var IsoButanen = AddIntermediate("Methanen", "Normalised composition", "IsoButanen", "i-Butane", () => Calc_NormalizedComponents()[3], false, new UTFactor(), FactorUnits.PerCent);
+            var nButanen = AddIntermediate("Methanen", "Normalised composition", "nButanen", "n-Butane", () => Calc_NormalizedComponents()[4], false, new UTFactor(), FactorUnits.PerCent);
+            var IsoPentanen = AddIntermediate("Methanen", "Normalised composition", "IsoPentanen", "i-Pentane", () => Calc_NormalizedComponents()[5], false, new UTFactor(), FactorUnits.PerCent);
+            var nPentanen = AddIntermediate("Methanen", "Normalised composition", "nPentanen", "n-Pentane", () => Calc_NormalizedComponents()[6], false, new UTFactor(), FactorUnits.PerCent);
+            var nHexanen = AddIntermediate("Methanen", "Normalised composition", "nHexanen", "n-Hexane", () => Calc_NormalizedComponents()[7], false, new UTFactor(), FactorUnits.PerCent);
+            var nHeptanen = AddIntermediate("Methanen", "Normalised composition", "nHeptanen", "n-Heptane", () => Calc_NormalizedComponents()[8], false, new UTFactor(), FactorUnits.PerCent);
+            var nOctanen = AddIntermediate("Methanen", "Normalised composition", "nOctanen", "n-octane", () => Calc_NormalizedComponents()[9], false, new UTFactor(), FactorUnits.PerCent);
+            var CarbonDioxiden = AddIntermediate("Methanen", "Normalised composition", "CarbonDioxiden", "Carbon dioxide", () => Calc_NormalizedComponents()[10], false, new UTFactor(), FactorUnits.PerCent);
+            var Nitrogenn = AddIntermediate("Methanen", "Normalised composition", "Nitrogenn", "Nitrogen", () => Calc_NormalizedComponents()[11], false, new UTFactor(), FactorUnits.PerCent);
+            var Airn = AddIntermediate("Methanen", "Normalised composition", "Airn", "Air", () => Calc_NormalizedComponents()[12], false, new UTFactor(), FactorUnits.PerCent);
+            var Oxygenn = AddIntermediate("Methanen", "Normalised composition", "Oxygenn", "Oxygen", () => Calc_NormalizedComponents()[13], false, new UTFactor(), FactorUnits.PerCent);
+            var Heliumn = AddIntermediate("Methanen", "Normalised composition", "Heliumn", "Helium", () => Calc_NormalizedComponents()[14], false, new UTFactor(), FactorUnits.PerCent);
+            var Hydrogenn = AddIntermediate("Methanen", "Normalised composition", "Hydrogenn", "Hydrogen", () => Calc_NormalizedComponents()[15], false, new UTFactor(), FactorUnits.PerCent);
+            var HydrogenSulphiden = AddIntermediate("Methanen", "Normalised composition", "HydrogenSulphiden", "Hydrogen sulphide", () => Calc_NormalizedComponents()[16], false, new UTFactor(), FactorUnits.PerCent);
          
         }
 
         protected override void InitOutputs()
         {
-            var VolumeCorrectionFactor = AddOutput("VCF", "Volume correction factor","VCF", "VCF", () => VCF(), false, new UTScalar(), ScalarUnits.none);
-            var FlowingDensity = AddOutput("RHOf", "Density","RHOf", "Flowing (Line) density", () => (double)GetIntermediate("RHOb").OutputUnit * (double)GetOutput("VCF").OutputUnit, false, new UTDensity(), DensityUnits.kg_per_m3);
+            var VolumeCorrectionFactor = AddOutput("VCF", "Volume correction factor","VCF", "VCF", () => VCF(), false, new UTScalar(), ScalarUnits.Scalar);
+            var FlowingDensity = AddOutput("RHOf", "Density","RHOf", "Flowing (Line) density", () => (double)GetIntermediate("RHOb").OutputUnit * (double)GetOutput("VCF").OutputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitActivations()

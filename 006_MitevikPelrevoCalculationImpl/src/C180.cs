@@ -76,19 +76,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            AddInput("Temperature of Fluid", 0.0, true, new UTTemperature(), TemperatureUnits.Celsius);
+            AddInput("Temperature of Fluid", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Pressure of Fluid", 0.0, false, new UTPressure(), PressureUnits.kPa);
 
             //Mole fractions of Fluid
             for (int i = 0; i < molWtIds.Length; i++)
             {
-                AddInput("Mole Fraction", molWtIds[i], molWtNames[i], 0.0, true, new UTFactor(), FactorUnits.MolPerMol);
+                AddInput("Mole Fraction", molWtIds[i], molWtNames[i], 0.0, true, new UTFactor(), FactorUnits.Decimal);
             }
         }
 
         protected override void InitConstants()
         {
-            AddConstant("Universal Gas Constant", () => { return 8.31441; }, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.Joules_Mole_Kelvin);
+            AddConstant("Universal Gas Constant", () => { return 8.31441; }, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
 
             for (int i = 0; i < molWtIds.Length; i++)
             {
@@ -108,7 +108,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOutputs()
         {
-            AddOutput("Density", this.CalculateDensityOutput, true, new UTDensity(), DensityUnits.kgPerCubicMetre);
+            AddOutput("Density", this.CalculateDensityOutput, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitActivations()

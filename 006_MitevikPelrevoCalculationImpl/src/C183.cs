@@ -168,27 +168,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             // The default temperature of -163.5 °C lies inside the valid range set below.
-            this.temperatureInput = base.AddInput("Temperature", -163.5, true, new UTTemperature(), TemperatureUnits.C);
-            this.compositionMethaneInput = base.AddInput("Composition (%)", "Methane", 0.0, true, new UTFactor(), FactorUnits.S);
+            this.temperatureInput = base.AddInput("Temperature", -163.5, true, new UTTemperature(), TemperatureUnits.Celcius);
+            this.compositionMethaneInput = base.AddInput("Composition (%)", "Methane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
             // Methane is the only component whose valid range does not start at zero.
-            this.compositionMethaneInput.ValidRange = new Range(FactorUnits.S, 80, 100, true);
-            this.compositionEthaneInput = base.AddInput("Composition (%)", "Ethane", 0.0, true, new UTFactor(), FactorUnits.S);
-            this.compositionEthaneInput.ValidRange = new Range(FactorUnits.S, 0, 20, true);
-            this.compositionPropaneInput = base.AddInput("Composition (%)", "Propane", 0.0, true, new UTFactor(), FactorUnits.S);
-            this.compositionPropaneInput.ValidRange = new Range(FactorUnits.S, 0, 15, true);
-            this.compositionNButaneInput = base.AddInput("Composition (%)", "n-Butane", 0.0, true, new UTFactor(), FactorUnits.S);
+            this.compositionMethaneInput.ValidRange = new Range(FactorUnits.PerCent, 80, 100, true);
+            this.compositionEthaneInput = base.AddInput("Composition (%)", "Ethane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            this.compositionEthaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 20, true);
+            this.compositionPropaneInput = base.AddInput("Composition (%)", "Propane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            this.compositionPropaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 15, true);
+            this.compositionNButaneInput = base.AddInput("Composition (%)", "n-Butane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
             this.compositionNButaneInput.WarningMethod = ButaneWarning;
-            this.compositionIsoButaneInput = base.AddInput("Composition (%)", "iso-Butane", 0.0, true, new UTFactor(), FactorUnits.S);
-            this.compositionNPentaneInput = base.AddInput("Composition (%)", "n-Pentane", 0.0, true, new UTFactor(), FactorUnits.S);
+            this.compositionIsoButaneInput = base.AddInput("Composition (%)", "iso-Butane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            this.compositionNPentaneInput = base.AddInput("Composition (%)", "n-Pentane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
             this.compositionNPentaneInput.WarningMethod = PentaneWarning;
-            this.compositionIsoPentaneInput = base.AddInput("Composition (%)", "iso-Pentane", 0.0, true, new UTFactor(), FactorUnits.S);
-            this.compositionHexaneInput = base.AddInput("Composition (%)", "Hexane", 0.0, true, new UTFactor(), FactorUnits.S);
-            this.compositionNitrogenInput = base.AddInput("Composition (%)", "Nitrogen", 0.0, true, new UTFactor(), FactorUnits.S);
-            this.compositionOxygenInput = base.AddInput("Composition (%)", "Oxygen", 0.0, true, new UTFactor(), FactorUnits.S);
+            this.compositionIsoPentaneInput = base.AddInput("Composition (%)", "iso-Pentane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            this.compositionHexaneInput = base.AddInput("Composition (%)", "Hexane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            this.compositionNitrogenInput = base.AddInput("Composition (%)", "Nitrogen", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            this.compositionOxygenInput = base.AddInput("Composition (%)", "Oxygen", 0.0, true, new UTFactor(), FactorUnits.PerCent);
             // These temperature bounds match the -180 to -140 °C span of the table columns, so
             // temperatures inside the range are interpolated rather than extrapolated.
-            this.temperatureInput.ValidRange = new Range(TemperatureUnits.C, -180, -140, true);
-            this.compositionNitrogenInput.ValidRange = new Range(FactorUnits.S, 0, 5, true);
+            this.temperatureInput.ValidRange = new Range(TemperatureUnits.Celcius, -180, -140, true);
+            this.compositionNitrogenInput.ValidRange = new Range(FactorUnits.PerCent, 0, 5, true);
             // Oxygen's range is given in PPM while the input is entered in percent, so the Range
             // must convert the value. 1000 PPM equals 0.1 percent.
             this.compositionOxygenInput.ValidRange = new Range(FactorUnits.PPM, 0, 1000, true);
@@ -200,8 +200,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         private string ButaneWarning()
         {
-            double nButane = (compositionNButaneInput.InputUnit)[FactorUnits.S];
-            double isoButane = (compositionIsoButaneInput.InputUnit)[FactorUnits.S];
+            double nButane = (compositionNButaneInput.InputUnit)[FactorUnits.PerCent];
+            double isoButane = (compositionIsoButaneInput.InputUnit)[FactorUnits.PerCent];
             // The limit applies to n-butane and iso-butane together, not to each one alone. It is
             // the same 5 percent bound that the Sum Butanes intermediate uses.
             if (((nButane + isoButane) > 5))
@@ -213,9 +213,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private string PentaneWarning()
         {
-            double nPentane = (compositionNPentaneInput.InputUnit)[FactorUnits.S];
-            double isoPentane = (compositionIsoPentaneInput.InputUnit)[FactorUnits.S];
-            double hexane = (compositionHexaneInput.InputUnit)[FactorUnits.S];
+            double nPentane = (compositionNPentaneInput.InputUnit)[FactorUnits.PerCent];
+            double isoPentane = (compositionIsoPentaneInput.InputUnit)[FactorUnits.PerCent];
+            double hexane = (compositionHexaneInput.InputUnit)[FactorUnits.PerCent];
             // The limit applies to both pentanes and hexane combined above 1 percent, matching the
             // Sum Propane/Hexane intermediate range.
             if ((((nPentane + isoPentane) + hexane) > 1))
@@ -227,37 +227,37 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         protected override void InitConstants()
         {
-            this.molarMassCH4MConstant = base.AddConstant("Molar mass", "Methane", new Func<double>(GetMolarMassCH4), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassC2H6MConstant = base.AddConstant("Molar mass", "Ethane", new Func<double>(GetMolarMassC2H6), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassC3H8MConstant = base.AddConstant("Molar mass", "Propane", new Func<double>(GetMolarMassC3H8), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassNC4H10MConstant = base.AddConstant("Molar mass", "n-Butane", new Func<double>(GetMolarMassC4H10), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassIC4H10MConstant = base.AddConstant("Molar mass", "iso-Butane", new Func<double>(GetMolarMassC4H10Iso), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassNC5H12MConstant = base.AddConstant("Molar mass", "n-Pentane", new Func<double>(GetMolarMassC5H12), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassIC5H12MConstant = base.AddConstant("Molar mass", "iso-Pentane", new Func<double>(GetMolarMassC5H12Iso), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassNC6H14MConstant = base.AddConstant("Molar mass", "Hexane", new Func<double>(GetMolarMassC6H14), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassN2MConstant = base.AddConstant("Molar mass", "Nitrogen", new Func<double>(GetMolarMassN2), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
-            this.molarMassO2MConstant = base.AddConstant("Molar mass", "Oxygen", new Func<double>(GetMolarMassO2), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
+            this.molarMassCH4MConstant = base.AddConstant("Molar mass", "Methane", new Func<double>(GetMolarMassCH4), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassC2H6MConstant = base.AddConstant("Molar mass", "Ethane", new Func<double>(GetMolarMassC2H6), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassC3H8MConstant = base.AddConstant("Molar mass", "Propane", new Func<double>(GetMolarMassC3H8), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassNC4H10MConstant = base.AddConstant("Molar mass", "n-Butane", new Func<double>(GetMolarMassC4H10), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassIC4H10MConstant = base.AddConstant("Molar mass", "iso-Butane", new Func<double>(GetMolarMassC4H10Iso), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassNC5H12MConstant = base.AddConstant("Molar mass", "n-Pentane", new Func<double>(GetMolarMassC5H12), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassIC5H12MConstant = base.AddConstant("Molar mass", "iso-Pentane", new Func<double>(GetMolarMassC5H12Iso), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassNC6H14MConstant = base.AddConstant("Molar mass", "Hexane", new Func<double>(GetMolarMassC6H14), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassN2MConstant = base.AddConstant("Molar mass", "Nitrogen", new Func<double>(GetMolarMassN2), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+            this.molarMassO2MConstant = base.AddConstant("Molar mass", "Oxygen", new Func<double>(GetMolarMassO2), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
         }
         
         protected override void InitIntermediates()
         {
-            this.sumIntermediate = base.AddIntermediate("Composition Total", new Func<double>(this.Sum), true, new UTFactor(), FactorUnits.S);
-            this.sumIntermediate.ValidRange = new Range(FactorUnits.S, 0, null);
-            this.thek1Intermediate = base.AddIntermediate("k1", new Func<double>(this.K1), true, new UTScalar(), ScalarUnits.__);
-            this.thek2Intermediate = base.AddIntermediate("k2", new Func<double>(this.K2), true, new UTScalar(), ScalarUnits.__);
-            this.vcIntermediate = base.AddIntermediate("Vc", new Func<double>(this.Vc), true, new UTScalar(), ScalarUnits.__);
+            this.sumIntermediate = base.AddIntermediate("Composition Total", new Func<double>(this.Sum), true, new UTFactor(), FactorUnits.PerCent);
+            this.sumIntermediate.ValidRange = new Range(FactorUnits.PerCent, 0, null);
+            this.thek1Intermediate = base.AddIntermediate("k1", new Func<double>(this.K1), true, new UTScalar(), ScalarUnits.Scalar);
+            this.thek2Intermediate = base.AddIntermediate("k2", new Func<double>(this.K2), true, new UTScalar(), ScalarUnits.Scalar);
+            this.vcIntermediate = base.AddIntermediate("Vc", new Func<double>(this.Vc), true, new UTScalar(), ScalarUnits.Scalar);
             // Each molar volume intermediate is registered under a key ending in MV, and its
             // display Name is then set to the plain component name further down.
-            this.molarVolumeCH4VIntermediate = base.AddIntermediate("Molar Volume", "MethaneMV", new Func<double>(this.CH4V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeC2H6VIntermediate = base.AddIntermediate("Molar Volume", "EthaneMV", new Func<double>(this.C2H6V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeC3H8VIntermediate = base.AddIntermediate("Molar Volume", "PropaneMV", new Func<double>(this.C3H8V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeNC4H10VIntermediate = base.AddIntermediate("Molar Volume", "n-ButaneMV", new Func<double>(this.NC4H10V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeIC4H10VIntermediate = base.AddIntermediate("Molar Volume", "iso-ButaneMV", new Func<double>(this.IC4H10V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeNC5H12VIntermediate = base.AddIntermediate("Molar Volume", "n-PentaneMV", new Func<double>(this.NC5H12V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeIC5H12VIntermediate = base.AddIntermediate("Molar Volume", "iso-PentaneMV", new Func<double>(this.IC5H12V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeNC6H14VIntermediate = base.AddIntermediate("Molar Volume", "HexaneMV", new Func<double>(this.NC6H14V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeN2VIntermediate = base.AddIntermediate("Molar Volume", "NitrogenMV", new Func<double>(this.N2V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
-            this.molarVolumeO2VIntermediate = base.AddIntermediate("Molar Volume", "OxygenMV", new Func<double>(this.O2V), true, new UTVolume(), VolumeUnits.M3PERKMOL);
+            this.molarVolumeCH4VIntermediate = base.AddIntermediate("Molar Volume", "MethaneMV", new Func<double>(this.CH4V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeC2H6VIntermediate = base.AddIntermediate("Molar Volume", "EthaneMV", new Func<double>(this.C2H6V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeC3H8VIntermediate = base.AddIntermediate("Molar Volume", "PropaneMV", new Func<double>(this.C3H8V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeNC4H10VIntermediate = base.AddIntermediate("Molar Volume", "n-ButaneMV", new Func<double>(this.NC4H10V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeIC4H10VIntermediate = base.AddIntermediate("Molar Volume", "iso-ButaneMV", new Func<double>(this.IC4H10V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeNC5H12VIntermediate = base.AddIntermediate("Molar Volume", "n-PentaneMV", new Func<double>(this.NC5H12V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeIC5H12VIntermediate = base.AddIntermediate("Molar Volume", "iso-PentaneMV", new Func<double>(this.IC5H12V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeNC6H14VIntermediate = base.AddIntermediate("Molar Volume", "HexaneMV", new Func<double>(this.NC6H14V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeN2VIntermediate = base.AddIntermediate("Molar Volume", "NitrogenMV", new Func<double>(this.N2V), true, new UTVolume(), VolumeUnits.m3);
+            this.molarVolumeO2VIntermediate = base.AddIntermediate("Molar Volume", "OxygenMV", new Func<double>(this.O2V), true, new UTVolume(), VolumeUnits.m3);
             this.molarVolumeCH4VIntermediate.Name = "Methane";
             this.molarVolumeC2H6VIntermediate.Name = "Ethane";
             this.molarVolumeC3H8VIntermediate.Name = "Propane";
@@ -270,29 +270,29 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             this.molarVolumeO2VIntermediate.Name = "Oxygen";
             // These aggregate intermediates repeat the checks done by ButaneWarning and
             // PentaneWarning, as values with ranges.
-            this.aggregateLimitAIntermediate = base.AddIntermediate("Aggregate Limit", "Sum Butanes", new Func<double>(this.SumC4), true, new UTFactor(), FactorUnits.S);
-            this.aggregateLimitBIntermediate = base.AddIntermediate("Aggregate Limit", "Sum Propane/Hexane", new Func<double>(this.SumC56), true, new UTFactor(), FactorUnits.S);
-            this.aggregateLimitAIntermediate.ValidRange = new Range(FactorUnits.S, 0, 5);
-            this.aggregateLimitBIntermediate.ValidRange = new Range(FactorUnits.S, 0, 1);
-            this.moleFractionCH4XIntermediate = base.AddIntermediate("Mole Fraction", "Methane", new Func<double>(this.CH4X), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionC2H6XIntermediate = base.AddIntermediate("Mole Fraction", "Ethane", new Func<double>(this.C2H6X), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionC3H8XIntermediate = base.AddIntermediate("Mole Fraction", "Propane", new Func<double>(this.C3H8X), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionNc4H10XIntermediate = base.AddIntermediate("Mole Fraction", "n-Butane", new Func<double>(this.NC4H10x), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionIc4H10XIntermediate = base.AddIntermediate("Mole Fraction", "iso-Butane", new Func<double>(this.IC4H10x), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionNC5H12xIntermediate = base.AddIntermediate("Mole Fraction", "n-Pentane", new Func<double>(this.NC5H12x), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionIC5H12xIntermediate = base.AddIntermediate("Mole Fraction", "iso-Pentane", new Func<double>(this.IC5H12x), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionNC6H14xIntermediate = base.AddIntermediate("Mole Fraction", "Hexane", new Func<double>(this.Nc6H14X), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionN2XIntermediate = base.AddIntermediate("Mole Fraction", "Nitrogen", new Func<double>(this.N2X), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.moleFractionO2XIntermediate = base.AddIntermediate("Mole Fraction", "Oxygen", new Func<double>(this.O2X), true, new UTMole(), MoleUnits.MOLEFRACTION);
-            this.averagesMolWtIntermediate = base.AddIntermediate("Averages", "Average Molar Mass", new Func<double>(this.MolWt), true, new UTMassPerMole(), MassPerMoleUnits.KGPERKMOL);
+            this.aggregateLimitAIntermediate = base.AddIntermediate("Aggregate Limit", "Sum Butanes", new Func<double>(this.SumC4), true, new UTFactor(), FactorUnits.PerCent);
+            this.aggregateLimitBIntermediate = base.AddIntermediate("Aggregate Limit", "Sum Propane/Hexane", new Func<double>(this.SumC56), true, new UTFactor(), FactorUnits.PerCent);
+            this.aggregateLimitAIntermediate.ValidRange = new Range(FactorUnits.PerCent, 0, 5);
+            this.aggregateLimitBIntermediate.ValidRange = new Range(FactorUnits.PerCent, 0, 1);
+            this.moleFractionCH4XIntermediate = base.AddIntermediate("Mole Fraction", "Methane", new Func<double>(this.CH4X), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionC2H6XIntermediate = base.AddIntermediate("Mole Fraction", "Ethane", new Func<double>(this.C2H6X), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionC3H8XIntermediate = base.AddIntermediate("Mole Fraction", "Propane", new Func<double>(this.C3H8X), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionNc4H10XIntermediate = base.AddIntermediate("Mole Fraction", "n-Butane", new Func<double>(this.NC4H10x), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionIc4H10XIntermediate = base.AddIntermediate("Mole Fraction", "iso-Butane", new Func<double>(this.IC4H10x), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionNC5H12xIntermediate = base.AddIntermediate("Mole Fraction", "n-Pentane", new Func<double>(this.NC5H12x), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionIC5H12xIntermediate = base.AddIntermediate("Mole Fraction", "iso-Pentane", new Func<double>(this.IC5H12x), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionNC6H14xIntermediate = base.AddIntermediate("Mole Fraction", "Hexane", new Func<double>(this.Nc6H14X), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionN2XIntermediate = base.AddIntermediate("Mole Fraction", "Nitrogen", new Func<double>(this.N2X), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionO2XIntermediate = base.AddIntermediate("Mole Fraction", "Oxygen", new Func<double>(this.O2X), true, new UTMole(), MoleUnits.KMole);
+            this.averagesMolWtIntermediate = base.AddIntermediate("Averages", "Average Molar Mass", new Func<double>(this.MolWt), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
             // An average molar mass above 20 kg/kmol falls outside this range.
-            this.averagesMolWtIntermediate.ValidRange = new Range(MassPerMoleUnits.KGPERKMOL, 0, 20);
-            this.averagesMolVolIntermediate = base.AddIntermediate("Averages", "Average Molar Volume", new Func<double>(this.MolVol), true, new UTMole(), MoleUnits.MOLEFRACTION);
+            this.averagesMolWtIntermediate.ValidRange = new Range(MassPerMoleUnits.KgPerKMole, 0, 20);
+            this.averagesMolVolIntermediate = base.AddIntermediate("Averages", "Average Molar Volume", new Func<double>(this.MolVol), true, new UTMole(), MoleUnits.KMole);
         }
         
         protected override void InitOutputs()
         {
-            this.AddOutput("LNG Density", new Func<double>(this.Rhot), true, new UTDensity(), DensityUnits.kgPERm3);
+            this.AddOutput("LNG Density", new Func<double>(this.Rhot), true, new UTDensity(), DensityUnits.Kgperm3);
         }
         
         protected override void InitActivations()
@@ -647,7 +647,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double C2H6V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("C2H6", temperature);
         }
         
@@ -666,7 +666,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double C3H8V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("C3H8", temperature);
         }
         
@@ -678,7 +678,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double CH4V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("CH4", temperature);
         }
         
@@ -690,7 +690,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double IC4H10V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("IC4H10", temperature);
         }
         
@@ -702,7 +702,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double IC5H12V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("IC5H12", temperature);
         }
         
@@ -718,19 +718,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         private double K1()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
-            return GetFactorK1((averagesMolWtIntermediate.OutputUnit)[MassPerMoleUnits.KGPERKMOL], temperature);
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
+            return GetFactorK1((averagesMolWtIntermediate.OutputUnit)[MassPerMoleUnits.KgPerKMole], temperature);
         }
         
         private double K2()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
-            return GetFactorK2((averagesMolWtIntermediate.OutputUnit)[MassPerMoleUnits.KGPERKMOL], temperature);
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
+            return GetFactorK2((averagesMolWtIntermediate.OutputUnit)[MassPerMoleUnits.KgPerKMole], temperature);
         }
         
         private double NC4H10V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("NC4H10", temperature);
         }
         
@@ -742,7 +742,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double NC5H12V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("NC5H12", temperature);
         }
         
@@ -754,7 +754,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double NC6H14V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("NC6H14", temperature);
         }
         
@@ -766,7 +766,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double N2V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("N2", temperature);
         }
         
@@ -778,7 +778,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         
         private double O2V()
         {
-            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.C];
+            double temperature = (temperatureInput.InputUnit)[TemperatureUnits.Celcius];
             return GetMolarVolume("O2", temperature);
         }
         
@@ -837,35 +837,35 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         private double MolWt()
         {
             double total = 0.0;
-            double term = (((((((molarMassCH4MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+            double term = (((((((molarMassCH4MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                                     * ((double)(moleFractionCH4XIntermediate.OutputUnit))) 
-                                + (((molarMassC2H6MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+                                + (((molarMassC2H6MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                                     * ((double)(moleFractionC2H6XIntermediate.OutputUnit)))) 
-                                + (((molarMassC3H8MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+                                + (((molarMassC3H8MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                                     * ((double)(moleFractionC3H8XIntermediate.OutputUnit)))) 
-                                + (((molarMassNC4H10MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+                                + (((molarMassNC4H10MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                                     * ((double)(moleFractionNc4H10XIntermediate.OutputUnit)))) 
-                                + (((molarMassIC4H10MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+                                + (((molarMassIC4H10MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                                     * ((double)(moleFractionIc4H10XIntermediate.OutputUnit))));
             total = (total 
                         + term);
-            term = (((molarMassNC5H12MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+            term = (((molarMassNC5H12MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                         * ((double)(moleFractionNC5H12xIntermediate.OutputUnit)));
             total = (total 
                         + term);
-            term = (((molarMassIC5H12MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+            term = (((molarMassIC5H12MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                         * ((double)(moleFractionIC5H12xIntermediate.OutputUnit)));
             total = (total 
                         + term);
-            term = (((molarMassNC6H14MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+            term = (((molarMassNC6H14MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                         * ((double)(moleFractionNC6H14xIntermediate.OutputUnit)));
             total = (total 
                         + term);
-            term = (((molarMassN2MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+            term = (((molarMassN2MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                         * ((double)(moleFractionN2XIntermediate.OutputUnit)));
             total = (total 
                         + term);
-            term = (((molarMassO2MConstant.OutputUnit)[MassPerMoleUnits.KGPERKMOL]) 
+            term = (((molarMassO2MConstant.OutputUnit)[MassPerMoleUnits.KgPerKMole]) 
                         * ((double)(moleFractionO2XIntermediate.OutputUnit)));
             return ((total 
                         + term) 
@@ -878,7 +878,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         private double Rhot()
         {
-            double molarMass = (averagesMolWtIntermediate.OutputUnit)[MassPerMoleUnits.KGPERKMOL];
+            double molarMass = (averagesMolWtIntermediate.OutputUnit)[MassPerMoleUnits.KgPerKMole];
             double molarVolume = ((double)(averagesMolVolIntermediate.OutputUnit));
             double vc = ((double)(vcIntermediate.OutputUnit));
             return GetRhot(molarMass, molarVolume, vc);

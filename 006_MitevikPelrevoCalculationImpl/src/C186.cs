@@ -134,23 +134,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // residual-pressure default of 1.01325 bar matches ResidualPressureDefaultValue,
             // 101325 Pa.
             AddInput("Head data", "Height above instrument", 0.1, false, new UTLength(), LengthUnits.m);
-            AddInput("Head data", "Fluid density", 850, false, new UTDensity(), DensityUnits.kgm3);
+            AddInput("Head data", "Fluid density", 850, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Head data", "Local gravity", LocalGravityDefaultValue, false, new UTAcceleration(), AccelerationUnits.ms2);
 
-            AddInput("Pressure", "Residual pressure", 1.01325, false, new UTPressure(), PressureUnits.benchmarkbar);
-            AddInput("Pressure", "Pressure ratio", 0.5, false, new UTPressurePerMass(), PressurePerMassUnits.barkg);
-            AddInput("Pressure", "Pressure", 50, false, new UTPressure(), PressureUnits.benchmarkbar);
-            AddInput("Force data", "Density of the mass", 7800, false, new UTDensity(), DensityUnits.kgm3);
-            AddInput("Force data", "Density of air", 1.25, false, new UTDensity(), DensityUnits.kgm3);
+            AddInput("Pressure", "Residual pressure", 1.01325, false, new UTPressure(), PressureUnits.bara);
+            AddInput("Pressure", "Pressure ratio", 0.5, false, new UTPressurePerMass(), PressurePerMassUnits.BarPerKg);
+            AddInput("Pressure", "Pressure", 50, false, new UTPressure(), PressureUnits.bara);
+            AddInput("Force data", "Density of the mass", 7800, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Force data", "Density of air", 1.25, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Force data", "Force due to surface tension", 0.042, false, new UTForce(), ForceUnits.N);
             AddInput("Force data", "Force due to piston buoyancy", 0.02, false, new UTForce(), ForceUnits.N);
             AddInput("Force data", "Calibration gravity", LocalGravityDefaultValue, false, new UTAcceleration(), AccelerationUnits.ms2);
-            AddInput("Force data", "Mass", 10, false, new UTMass(), MassUnits.kg);
-            AddInput("Piston/cylinder data", "Effective area", 19.61, false, new UTArea(), AreaUnits.cm2);
-            AddInput("Piston/cylinder data", "Pressure coefficient", 7e-006, false, new UTPerPressure(), PerPressureUnits.per_bar);
-            AddInput("Piston/cylinder data", "Temperature coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.per_degC);
-            AddInput("Piston/cylinder data", "Calibration temperature", 0, false, new UTTemperature(), TemperatureUnits.degC);
-            AddInput("Piston/cylinder data", "PC temperature", 0, false, new UTTemperature(), TemperatureUnits.degC);
+            AddInput("Force data", "Mass", 10, false, new UTMass(), MassUnits.Kg);
+            AddInput("Piston/cylinder data", "Effective area", 19.61, false, new UTArea(), AreaUnits.sqcm);
+            AddInput("Piston/cylinder data", "Pressure coefficient", 7e-006, false, new UTPerPressure(), PerPressureUnits.Bar);
+            AddInput("Piston/cylinder data", "Temperature coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Piston/cylinder data", "Calibration temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Piston/cylinder data", "PC temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
 
             base.InitInputs();
 
@@ -197,11 +197,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // PressureOutput_PropertyChanged is called once straight away. This seeds "x" and the
             // c245 pressure with the initial result before any change event fires.
-            var pressure = AddOutput("Default", "Outputs", "Pressure", "Pressure", PressureOutput, false, new UTPressure(), PressureUnits.benchmarkbar);
+            var pressure = AddOutput("Default", "Outputs", "Pressure", "Pressure", PressureOutput, false, new UTPressure(), PressureUnits.bara);
             pressure.PropertyChanged += PressureOutput_PropertyChanged;
             PressureOutput_PropertyChanged(null, null);
 
-            AddOutput("Mass", MassOutput, false, new UTMass(), MassUnits.kg);
+            AddOutput("Mass", MassOutput, false, new UTMass(), MassUnits.Kg);
 
             // output(s) from C245
             AddOutput(c245.GetOutput("Current"), false);
@@ -214,7 +214,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The corrected current and voltage outputs are added after base.InitOutputs because
             // both read the base "y" output.
             base.InitOutputs();
-            AddOutput("Default", "CorrectCurrent", "Corrected Current", CorrectedCurrentOutput, false, new UTCurrent(), CurrentUnits.mA);
+            AddOutput("Default", "CorrectCurrent", "Corrected Current", CorrectedCurrentOutput, false, new UTCurrent(), CurrentUnits.MilliAmps);
             AddOutput("Default", "CorrectVoltage", "Corrected Voltage", CorrectedVoltageOutput, false, new UTVoltage(), VoltageUnits.V);
         }
 

@@ -112,26 +112,26 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             AddInput("Head data", "Height above instrument", 0.1, false, new UTLength(), LengthUnits.m);
-            AddInput("Head data", "Fluid density", 850, false, new UTDensity(), DensityUnits.kg_m3);
+            AddInput("Head data", "Fluid density", 850, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Head data", "Local gravity", LocalGravityDefaultValue, false, new UTAcceleration(), AccelerationUnits.m_s2);
 
-            AddInput("Pressure", "Residual pressure", 1.01325, false, new UTPressure(), PressureUnits.bar);
-            AddInput("Pressure", "Pressure ratio", 0.5, false, new UTPressurePerMass(), PressurePerMassUnits.MPa_kg);
-            AddInput("Pressure", "Pressure", 50, false, new UTPressure(), PressureUnits.bar);
+            AddInput("Pressure", "Residual pressure", 1.01325, false, new UTPressure(), PressureUnits.bara);
+            AddInput("Pressure", "Pressure ratio", 0.5, false, new UTPressurePerMass(), PressurePerMassUnits.MPaPerKg);
+            AddInput("Pressure", "Pressure", 50, false, new UTPressure(), PressureUnits.bara);
 
-            AddInput("Force data", "Density of the mass", 7800, false, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("Force data", "Density of air", 1.25, false, new UTDensity(), DensityUnits.kg_m3);
+            AddInput("Force data", "Density of the mass", 7800, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Force data", "Density of air", 1.25, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Force data", "Force due to surface tension", 0.042, false, new UTForce(), ForceUnits.N);
             AddInput("Force data", "Force due to piston buoyancy", 0.02, false, new UTForce(), ForceUnits.N);
             AddInput("Force data", "Calibration gravity", LocalGravityDefaultValue, false, new UTAcceleration(), AccelerationUnits.m_s2);
 
-            AddInput("Force data", "Mass", 10, false, new UTMass(), MassUnits.kg);
+            AddInput("Force data", "Mass", 10, false, new UTMass(), MassUnits.Kg);
 
-            AddInput("Piston/cylinder data", "Effective area", 19.61, false, new UTArea(), AreaUnits.mm2);
-            AddInput("Piston/cylinder data", "Pressure coefficient", 7E-6, false, new UTPerPressure(), PerPressureUnits._1_MPa);
-            AddInput("Piston/cylinder data", "Temperature coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits._1_C);
-            AddInput("Piston/cylinder data", "Calibration temperature", 0, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Piston/cylinder data", "PC temperature", 0, false, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Piston/cylinder data", "Effective area", 19.61, false, new UTArea(), AreaUnits.sqmm);
+            AddInput("Piston/cylinder data", "Pressure coefficient", 7E-6, false, new UTPerPressure(), PerPressureUnits.MPascal);
+            AddInput("Piston/cylinder data", "Temperature coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Piston/cylinder data", "Calibration temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Piston/cylinder data", "PC temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
 
             base.InitInputs();
             Input x = GetInput("x");
@@ -167,11 +167,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOutputs()
         {
-            AddOutput("Default", "Outputs", "Pressure", "Pressure", PressureOutput, false, new UTPressure(), PressureUnits.bar).PropertyChanged += this.PressureOutput_PropertyChanged;
+            AddOutput("Default", "Outputs", "Pressure", "Pressure", PressureOutput, false, new UTPressure(), PressureUnits.bara).PropertyChanged += this.PressureOutput_PropertyChanged;
             // Called once directly so that c245 and x hold the current pressure before any change
             // event occurs.
             this.PressureOutput_PropertyChanged(null, null);
-            AddOutput("Mass", MassOutput, false, new UTMass(), Mitevik.UnitConverter.MassUnits.kg);
+            AddOutput("Mass", MassOutput, false, new UTMass(), Mitevik.UnitConverter.MassUnits.Kg);
             AddOutput(c245.GetOutput("Current"), false);
             AddOutput(c245.GetOutput("Voltage"), false);
             AddOutput(c245.GetOutput("FactorOutput"), false);
@@ -181,7 +181,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             
             base.InitOutputs();
-            AddOutput("Default", "CorrectCurrent", "Corrected Current", CorrectedCurrentOutput, false, new UTCurrent(), CurrentUnits.mA);
+            AddOutput("Default", "CorrectCurrent", "Corrected Current", CorrectedCurrentOutput, false, new UTCurrent(), CurrentUnits.MilliAmps);
             AddOutput("Default", "CorrectVoltage", "Corrected Voltage", CorrectedVoltageOutput, false, new UTVoltage(), VoltageUnits.V);
         }
 

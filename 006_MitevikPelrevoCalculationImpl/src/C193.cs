@@ -75,12 +75,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            AddInput("PRT Resistance at 0°C", 100, true, new UTResistance(), ResistanceUnits.Milliohms);
-            AddInput("PRT Resistance", 100, false, new UTResistance(), ResistanceUnits.Milliohms);
-            AddInput("Temperature", 0, false, new UTTemperature(), TemperatureUnits.Degree_C);
-            AddInput("A", 0, false, new UTScalar(), ScalarUnits.DIMENSIONLESS);
-            AddInput("B", 0, false, new UTScalar(), ScalarUnits.DIMENSIONLESS);
-            AddInput("C", 0, false, new UTScalar(), ScalarUnits.DIMENSIONLESS);
+            AddInput("PRT Resistance at 0°C", 100, true, new UTResistance(), ResistanceUnits.Ohm);
+            AddInput("PRT Resistance", 100, false, new UTResistance(), ResistanceUnits.Ohm);
+            AddInput("Temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("A", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("B", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("C", 0, false, new UTScalar(), ScalarUnits.Scalar);
 
             // This must run before the PropertyChanged handler copies values across, so the
             // transmitter side works in the same kelvin unit as the temperature output.
@@ -124,14 +124,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             Output o;
 
-            o = AddOutput("Default", "Outputs", "Temperature", "Temperature", new Func<double>(TemperatureOutput), false, new UTTemperature(), TemperatureUnits.Degree_C);
+            o = AddOutput("Default", "Outputs", "Temperature", "Temperature", new Func<double>(TemperatureOutput), false, new UTTemperature(), TemperatureUnits.Celcius);
             o.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(TemperatureOutput_PropertyChanged);
 
             // Called once directly so c245 holds a temperature before the output first raises
             // PropertyChanged.
             TemperatureOutput_PropertyChanged(null, null);
 
-            AddOutput("Default", "Outputs", "PRT Resistance", "PRT Resistance", new Func<double>(ResistanceOutput), false, new UTResistance(), ResistanceUnits.Milliohms);
+            AddOutput("Default", "Outputs", "PRT Resistance", "PRT Resistance", new Func<double>(ResistanceOutput), false, new UTResistance(), ResistanceUnits.Ohm);
 
             AddOutput(c245.GetOutput("Current"));
             AddOutput(c245.GetOutput("Voltage"));

@@ -70,40 +70,40 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // C, C1 and C2 default to 0. C2 is a divisor in CompensatedOutput, so an unset C2
             // gives an infinite or NaN result, not an error.
-            this.AddInput("Inputs", "C", "Scale factor", 0d, true, new UTFactor(), FactorUnits.Factor);
-            this.AddInput("Inputs", "C1", "Correction constant C1", 0d, true, new UTFactor(), FactorUnits.Factor);
-            this.AddInput("Inputs", "C2", "Correction constant C2", 0d, true, new UTFactor(), FactorUnits.Factor);
+            this.AddInput("Inputs", "C", "Scale factor", 0d, true, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("Inputs", "C1", "Correction constant C1", 0d, true, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("Inputs", "C2", "Correction constant C2", 0d, true, new UTFactor(), FactorUnits.Decimal);
 
              //Input for PV1 calculation
-            this.AddInput("Inputs", "Fmass", "Uncompensated flow input", 0d, false, new UTMassPerTime(), MassPerTimeUnits.KgPerSec);
-            this.AddInput("Inputs", "Fvol", "Uncompensated flow input", 0d, false, new UTVolumePerTime(), VolumePerTimeUnits.M3PerSec);
-            this.AddInput("Inputs", "Fenergy", "Uncompensated flow input", 0d, false, new UTEnergyPerTime(), EnergyPerTimeUnits.Watt);
+            this.AddInput("Inputs", "Fmass", "Uncompensated flow input", 0d, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            this.AddInput("Inputs", "Fvol", "Uncompensated flow input", 0d, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            this.AddInput("Inputs", "Fenergy", "Uncompensated flow input", 0d, false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
       
             // Fr is the percentage reading used only by the "% Linear" and "% Square root" input
             // methods. The absolute inputs Fmass, Fvol and Fenergy are used only by "Lin".
-            this.AddInput("Inputs", "Fr", "Uncompensated input", 0d, false, new UTFactor(), FactorUnits.Percent);
+            this.AddInput("Inputs", "Fr", "Uncompensated input", 0d, false, new UTFactor(), FactorUnits.PerCent);
 
-            this.AddInput("Inputs", "URVm", "Upper range value", 0d, false, new UTMassPerTime(), MassPerTimeUnits.KgPerSec);
-            this.AddInput("Inputs", "LRVm", "Lower range value", 0d, false, new UTMassPerTime(), MassPerTimeUnits.KgPerSec);
-            this.AddInput("Inputs", "URVv", "Upper range value", 0d, false, new UTVolumePerTime(), VolumePerTimeUnits.M3PerSec);
-            this.AddInput("Inputs", "LRVv", "Lower range value", 0d, false, new UTVolumePerTime(), VolumePerTimeUnits.M3PerSec);
-            this.AddInput("Inputs", "URVe", "Upper range value", 0d, false, new UTEnergyPerTime(), EnergyPerTimeUnits.Watt);
-            this.AddInput("Inputs", "LRVe", "Lower range value", 0d, false, new UTEnergyPerTime(), EnergyPerTimeUnits.Watt);
+            this.AddInput("Inputs", "URVm", "Upper range value", 0d, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            this.AddInput("Inputs", "LRVm", "Lower range value", 0d, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            this.AddInput("Inputs", "URVv", "Upper range value", 0d, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            this.AddInput("Inputs", "LRVv", "Lower range value", 0d, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            this.AddInput("Inputs", "URVe", "Upper range value", 0d, false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
+            this.AddInput("Inputs", "LRVe", "Lower range value", 0d, false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
 
             //Inputs for input constants 
-            this.AddInput("Inputs", "T", "Temperature", 0d, false, new UTTemperature(), TemperatureUnits.K);
+            this.AddInput("Inputs", "T", "Temperature", 0d, false, new UTTemperature(), TemperatureUnits.Kelvin);
             // Each process value has a design counterpart, and every compensation term is a ratio
             // of the two. A zero default in a denominator (RG, RP, T, RX, Q, or G for method D)
             // yields infinity or NaN under IEEE double arithmetic.
-            this.AddInput("Inputs", "RT", "Design temperature", 0d, false, new UTTemperature(), TemperatureUnits.K);
-            this.AddInput("Inputs", "P", "Pressure", 0d, false, new UTPressure(), PressureUnits.Gpsia);
-            this.AddInput("Inputs", "RP", "Design pressure", 0d, false, new UTPressure(), PressureUnits.Gpsia);
-            this.AddInput("Inputs", "G", "Specific gravity", 0d, false, new UTFactor(), FactorUnits.Factor);
-            this.AddInput("Inputs", "RG", "Design specific gravity", 0d, false, new UTFactor(), FactorUnits.Factor);
-            this.AddInput("Inputs", "X", "Steam compressibility", 0d, false, new UTFactor(), FactorUnits.Factor);
-            this.AddInput("Inputs", "RX", "Design steam compressibility", 0d, false, new UTFactor(), FactorUnits.Factor);
-            this.AddInput("Inputs", "Q", "Steam quality factor", 0d, false, new UTFactor(), FactorUnits.Factor);
-            this.AddInput("Inputs", "RQ", "Design steam quality factor", 0d, false, new UTFactor(), FactorUnits.Factor);
+            this.AddInput("Inputs", "RT", "Design temperature", 0d, false, new UTTemperature(), TemperatureUnits.Kelvin);
+            this.AddInput("Inputs", "P", "Pressure", 0d, false, new UTPressure(), PressureUnits.psig);
+            this.AddInput("Inputs", "RP", "Design pressure", 0d, false, new UTPressure(), PressureUnits.psig);
+            this.AddInput("Inputs", "G", "Specific gravity", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("Inputs", "RG", "Design specific gravity", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("Inputs", "X", "Steam compressibility", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("Inputs", "RX", "Design steam compressibility", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("Inputs", "Q", "Steam quality factor", 0d, false, new UTFactor(), FactorUnits.Decimal);
+            this.AddInput("Inputs", "RQ", "Design steam quality factor", 0d, false, new UTFactor(), FactorUnits.Decimal);
         }
 
         protected override void InitConstants()
@@ -117,18 +117,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             this.AddIntermediate("Compensation term", "COMPTERM", () => CompTermIntermediate(), true, new UTScalar(), ScalarUnits.Scalar);
             // All three "uncompensated" intermediates read element 1 of the same result, the flow
             // before compensation. Only the one matching the selected PV is activated.
-            this.AddIntermediate("Uncompensated flow input", "UncompMass", "F", () => CompensatedOutput()[1], false, new UTMassPerTime(), MassPerTimeUnits.KgPerSec);
-            this.AddIntermediate("Uncompensated flow input", "UncompVol", "F", () => CompensatedOutput()[1], false, new UTVolumePerTime(), VolumePerTimeUnits.M3PerSec);
-            this.AddIntermediate("Uncompensated flow input", "UncompEnergy", "F", () => CompensatedOutput()[1], false, new UTEnergyPerTime(), EnergyPerTimeUnits.Watt);
+            this.AddIntermediate("Uncompensated flow input", "UncompMass", "F", () => CompensatedOutput()[1], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            this.AddIntermediate("Uncompensated flow input", "UncompVol", "F", () => CompensatedOutput()[1], false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            this.AddIntermediate("Uncompensated flow input", "UncompEnergy", "F", () => CompensatedOutput()[1], false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
         }
 
         protected override void InitOutputs()
         {
             // Element 0 is the compensated flow. Each call to CompensatedOutput recomputes both
             // elements, so every output and intermediate triggers a full evaluation.
-            this.AddOutput("Compensated flow rate", "CompMass", "PVCALC", () => CompensatedOutput()[0], false, new UTMassPerTime(), MassPerTimeUnits.KgPerSec);
-            this.AddOutput("Compensated flow rate", "CompVol", "PVCALC", () => CompensatedOutput()[0], false, new UTVolumePerTime(), VolumePerTimeUnits.M3PerSec);
-            this.AddOutput("Compensated flow rate", "CompEnergy", "PVCALC", () => CompensatedOutput()[0], false, new UTEnergyPerTime(), EnergyPerTimeUnits.Watt);
+            this.AddOutput("Compensated flow rate", "CompMass", "PVCALC", () => CompensatedOutput()[0], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            this.AddOutput("Compensated flow rate", "CompVol", "PVCALC", () => CompensatedOutput()[0], false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            this.AddOutput("Compensated flow rate", "CompEnergy", "PVCALC", () => CompensatedOutput()[0], false, new UTEnergyPerTime(), EnergyPerTimeUnits.Jpers);
         }
 
         protected override void InitActivations()

@@ -48,7 +48,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Inputs are limited to 0–300 °F and 0–100 API by ValidRange. Calc_T5 itself does not
             // check ranges.
-            this.AddInput("Inputs", "Temp", "Temperature", 0d, true, new UTTemperature(), TemperatureUnits.F).ValidRange = new Range(TemperatureUnits.F, 0d, 300d);
+            this.AddInput("Inputs", "Temp", "Temperature", 0d, true, new UTTemperature(), TemperatureUnits.Fahrenheit).ValidRange = new Range(TemperatureUnits.Fahrenheit, 0d, 300d);
             this.AddInput("Inputs", "API", "API gravity at observed temperature", 0d, true, new UTScalar(), ScalarUnits.Scalar).ValidRange = new Range(ScalarUnits.Scalar, 0d, 100d);
         }
 

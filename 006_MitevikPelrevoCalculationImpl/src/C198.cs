@@ -69,8 +69,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitInputs()
         {
-            this.AddInput("Inputs", "Inputs", "Temp", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.TempFehrenheit, TempWarning);
-            this.AddInput("Inputs", "Inputs", "API60", "API gravity at 60°F", 0, true, new UTScalar(), ScalarUnits.Dimensionless, Api60Warning);
+            this.AddInput("Inputs", "Inputs", "Temp", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Fahrenheit, TempWarning);
+            this.AddInput("Inputs", "Inputs", "API60", "API gravity at 60°F", 0, true, new UTScalar(), ScalarUnits.Scalar, Api60Warning);
         }
         /// <summary>
         /// The temperature limits are in kelvin: 255.3722 K is 0°F, and the upper limits are 300,
@@ -154,8 +154,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitIntermediates()
         {
-            AddIntermediate("Intermediates", "p60", "Density at 60°F", CalculateRho60, true, new UTDensity(), DensityUnits.KilogramPerMetreCubed);
-            AddIntermediate("Intermediates", "p", "Density", CalculateRho, true, new UTDensity(), DensityUnits.KilogramPerMetreCubed);
+            AddIntermediate("Intermediates", "p60", "Density at 60°F", CalculateRho60, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "p", "Density", CalculateRho, true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         /// <summary>
@@ -163,8 +163,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOutputs()
         {
-            base.AddOutput("Outputs", "Ctl", CalculateCtl, true, new UTScalar(), ScalarUnits.Dimensionless);
-            base.AddOutput("Outputs", "APIt", "API gravity at observed temperature", CalculateApi, true, new UTScalar(), ScalarUnits.Dimensionless);
+            base.AddOutput("Outputs", "Ctl", CalculateCtl, true, new UTScalar(), ScalarUnits.Scalar);
+            base.AddOutput("Outputs", "APIt", "API gravity at observed temperature", CalculateApi, true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitActivations()

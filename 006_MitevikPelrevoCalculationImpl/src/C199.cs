@@ -33,8 +33,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     protected override void InitInputs() {
       AddInput("Inputs", "Temp", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Fahrenheit)
         .ValidRange = new Range(TemperatureUnits.Fahrenheit, 0, 300);
-      AddInput("Inputs", "SGt", "Specific gravity at observed temperature", 0, true, new UTScalar(), ScalarUnits.Ratio)
-        .ValidRange = new Range(ScalarUnits.Ratio, 0.6, 1.1);
+      AddInput("Inputs", "SGt", "Specific gravity at observed temperature", 0, true, new UTScalar(), ScalarUnits.Scalar)
+        .ValidRange = new Range(ScalarUnits.Scalar, 0.6, 1.1);
     }
 
     protected override void InitConstants() {
@@ -44,7 +44,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     }
 
     protected override void InitOutputs() {
-      AddOutput("Outputs", "SG", "Specific gravity 60/60°F", CalculateSG, true, new UTScalar(), ScalarUnits.Ratio);
+      AddOutput("Outputs", "SG", "Specific gravity 60/60°F", CalculateSG, true, new UTScalar(), ScalarUnits.Scalar);
     }
 
     protected override void InitActivations() {

@@ -30,8 +30,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     protected override void InitInputs() {
       AddInput("Inputs", "Temp", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Fahrenheit)
         .ValidRange = new Range(TemperatureUnits.Fahrenheit, 0, 300);
-      AddInput("Inputs", "SG60", "Specific Gravity 60/60°F", 0, true, new UTScalar(), ScalarUnits.Ratio)
-        .ValidRange = new Range(ScalarUnits.Ratio, 0.6, 1.1);
+      AddInput("Inputs", "SG60", "Specific Gravity 60/60°F", 0, true, new UTScalar(), ScalarUnits.Scalar)
+        .ValidRange = new Range(ScalarUnits.Scalar, 0.6, 1.1);
     }
 
     protected override void InitConstants() {
@@ -41,8 +41,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     }
 
     protected override void InitOutputs() {
-      AddOutput("Outputs", "Ctl", CalculateCtl, true, new UTScalar(), ScalarUnits.Ratio);
-      AddOutput("Outputs", "SGt", "Specific gravity at observed temperature", CalculateSG, true, new UTScalar(), ScalarUnits.Ratio);
+      AddOutput("Outputs", "Ctl", CalculateCtl, true, new UTScalar(), ScalarUnits.Scalar);
+      AddOutput("Outputs", "SGt", "Specific gravity at observed temperature", CalculateSG, true, new UTScalar(), ScalarUnits.Scalar);
     }
 
     protected override void InitActivations() {

@@ -44,27 +44,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     }
 
     protected override void InitInputs() {
-      AddInput("Default", "Duration", 0, false, new UTTime(), TimeUnits.Seconds);
-      AddInput("Default", "Start", "Start time", 0, false, new UTDateTime(), DateTimeUnits.Days);
-      AddInput("Default", "End", "End Time", 0, false, new UTDateTime(), DateTimeUnits.Days);
+      AddInput("Default", "Duration", 0, false, new UTTime(), TimeUnits.s);
+      AddInput("Default", "Start", "Start time", 0, false, new UTDateTime(), DateTimeUnits.DateTime);
+      AddInput("Default", "End", "End Time", 0, false, new UTDateTime(), DateTimeUnits.DateTime);
 
-      AddInput("Flowrate", "Volume", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
-      AddInput("Flowrate", "Mass", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
-      AddInput("Flowrate", "StdVolume", "Standard volume", 0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour);
-      AddInput("Flowrate", "NormVolume", "Normal volume", 0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NormalCubicMeterPerHour);
-      AddInput("Flowrate", "Energy", "Energy", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.MegajoulePerHour);
+      AddInput("Flowrate", "Volume", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+      AddInput("Flowrate", "Mass", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+      AddInput("Flowrate", "StdVolume", "Standard volume", 0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+      AddInput("Flowrate", "NormVolume", "Normal volume", 0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
+      AddInput("Flowrate", "Energy", "Energy", 0, false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr);
 
-      AddInput("Start total", "StartVolume", "Volume", 0, false, new UTVolume(), VolumeUnits.CubicMeter);
-      AddInput("Start total", "StartMass", "Mass", 0, false, new UTMass(), MassUnits.Kilogram);
-      AddInput("Start total", "StartStdVolume", "Standard volume", 0, false, new UTStandardVolume(), StandardVolumeUnits.StandardCubicMeter);
-      AddInput("Start total", "StartNormVolume", "Normal volume", 0, false, new UTNormalVolume(), NormalVolumeUnits.NormalCubicMeter);
-      AddInput("Start total", "StartEnergy", "Energy", 0, false, new UTEnergy(), EnergyUnits.Megajoule);
+      AddInput("Start total", "StartVolume", "Volume", 0, false, new UTVolume(), VolumeUnits.m3);
+      AddInput("Start total", "StartMass", "Mass", 0, false, new UTMass(), MassUnits.Kg);
+      AddInput("Start total", "StartStdVolume", "Standard volume", 0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
+      AddInput("Start total", "StartNormVolume", "Normal volume", 0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
+      AddInput("Start total", "StartEnergy", "Energy", 0, false, new UTEnergy(), EnergyUnits.MJ);
 
-      AddInput("End total", "EndVolume", "Volume", 0, false, new UTVolume(), VolumeUnits.CubicMeter);
-      AddInput("End total", "EndMass", "Mass", 0, false, new UTMass(), MassUnits.Kilogram);
-      AddInput("End total", "EndStdVolume", "Standard volume", 0, false, new UTStandardVolume(), StandardVolumeUnits.StandardCubicMeter);
-      AddInput("End total", "EndNormVolume", "Normal volume", 0, false, new UTNormalVolume(), NormalVolumeUnits.NormalCubicMeter);
-      AddInput("End total", "EndEnergy", "Energy", 0, false, new UTEnergy(), EnergyUnits.Megajoule);
+      AddInput("End total", "EndVolume", "Volume", 0, false, new UTVolume(), VolumeUnits.m3);
+      AddInput("End total", "EndMass", "Mass", 0, false, new UTMass(), MassUnits.Kg);
+      AddInput("End total", "EndStdVolume", "Standard volume", 0, false, new UTStandardVolume(), StandardVolumeUnits.m3);
+      AddInput("End total", "EndNormVolume", "Normal volume", 0, false, new UTNormalVolume(), NormalVolumeUnits.m3);
+      AddInput("End total", "EndEnergy", "Energy", 0, false, new UTEnergy(), EnergyUnits.MJ);
     }
 
     protected override void InitConstants() {
@@ -74,25 +74,25 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     }
 
     protected override void InitOutputs() {
-      AddOutput("Default", "Duration", DurationOutput, false, new UTTime(), TimeUnits.Seconds);
+      AddOutput("Default", "Duration", DurationOutput, false, new UTTime(), TimeUnits.s);
 
-      AddOutput("Flowrate", "FlowVolume", "Volume", () => {return (double)GetInput("Volume").InputUnit;},false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
-      AddOutput("Flowrate", "FlowMass", "Mass", () => {return (double)GetInput("Mass").InputUnit;},false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
-      AddOutput("Flowrate", "FlowStdVolume", "Standard volume", () => {return (double)GetInput("StdVolume").InputUnit;},false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMeterPerHour);
-      AddOutput("Flowrate", "FlowNormVolume", "Normal volume", () => {return (double)GetInput("NormVolume").InputUnit;},false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NormalCubicMeterPerHour);
-      AddOutput("Flowrate", "FlowEnergy", "Energy", () => {return (double)GetInput("Energy").InputUnit;},false, new UTEnergyPerTime(), EnergyPerTimeUnits.MegajoulePerHour);
+      AddOutput("Flowrate", "FlowVolume", "Volume", () => {return (double)GetInput("Volume").InputUnit;},false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+      AddOutput("Flowrate", "FlowMass", "Mass", () => {return (double)GetInput("Mass").InputUnit;},false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+      AddOutput("Flowrate", "FlowStdVolume", "Standard volume", () => {return (double)GetInput("StdVolume").InputUnit;},false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+      AddOutput("Flowrate", "FlowNormVolume", "Normal volume", () => {return (double)GetInput("NormVolume").InputUnit;},false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
+      AddOutput("Flowrate", "FlowEnergy", "Energy", () => {return (double)GetInput("Energy").InputUnit;},false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr);
 
-      AddOutput("Totals", "TotalVolume", "Volume", () => { return TotalsOutput("Volume"); }, false, new UTVolume(), VolumeUnits.CubicMeter);
-      AddOutput("Totals", "TotalMass", "Mass", () => { return TotalsOutput("Mass"); }, false, new UTMass(), MassUnits.Kilogram);
-      AddOutput("Totals", "TotalStdVolume", "Standard volume", () => { return TotalsOutput("StdVolume"); }, false, new UTStandardVolume(), StandardVolumeUnits.StandardCubicMeter);
-      AddOutput("Totals", "TotalNormVolume", "Normal volume", () => { return TotalsOutput("NormVolume"); }, false, new UTNormalVolume(), NormalVolumeUnits.NormalCubicMeter);
-      AddOutput("Totals", "TotalEnergy", "Energy", () => { return TotalsOutput("Energy"); }, false, new UTEnergy(), EnergyUnits.Megajoule);
+      AddOutput("Totals", "TotalVolume", "Volume", () => { return TotalsOutput("Volume"); }, false, new UTVolume(), VolumeUnits.m3);
+      AddOutput("Totals", "TotalMass", "Mass", () => { return TotalsOutput("Mass"); }, false, new UTMass(), MassUnits.Kg);
+      AddOutput("Totals", "TotalStdVolume", "Standard volume", () => { return TotalsOutput("StdVolume"); }, false, new UTStandardVolume(), StandardVolumeUnits.m3);
+      AddOutput("Totals", "TotalNormVolume", "Normal volume", () => { return TotalsOutput("NormVolume"); }, false, new UTNormalVolume(), NormalVolumeUnits.m3);
+      AddOutput("Totals", "TotalEnergy", "Energy", () => { return TotalsOutput("Energy"); }, false, new UTEnergy(), EnergyUnits.MJ);
 
-      AddOutput("Displayed Totals", "DisplayedVolume", "Volume", () => {return DisplayedTotal("Volume");}, false, new UTVolume(), VolumeUnits.CubicMeter);
-      AddOutput("Displayed Totals", "DisplayedMass", "Mass", () => {return DisplayedTotal("Mass");}, false, new UTMass(), MassUnits.Kilogram);
-      AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", () => {return DisplayedTotal("StdVolume");}, false, new UTStandardVolume(), StandardVolumeUnits.StandardCubicMeter);
-      AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", () => {return DisplayedTotal("NormVolume");}, false, new UTNormalVolume(), NormalVolumeUnits.NormalCubicMeter);
-      AddOutput("Displayed Totals", "DisplayedEnergy", "Energy", () => {return DisplayedTotal("Energy");}, false, new UTEnergy(), EnergyUnits.Megajoule);
+      AddOutput("Displayed Totals", "DisplayedVolume", "Volume", () => {return DisplayedTotal("Volume");}, false, new UTVolume(), VolumeUnits.m3);
+      AddOutput("Displayed Totals", "DisplayedMass", "Mass", () => {return DisplayedTotal("Mass");}, false, new UTMass(), MassUnits.Kg);
+      AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", () => {return DisplayedTotal("StdVolume");}, false, new UTStandardVolume(), StandardVolumeUnits.m3);
+      AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", () => {return DisplayedTotal("NormVolume");}, false, new UTNormalVolume(), NormalVolumeUnits.m3);
+      AddOutput("Displayed Totals", "DisplayedEnergy", "Energy", () => {return DisplayedTotal("Energy");}, false, new UTEnergy(), EnergyUnits.MJ);
     }
 
     /// <summary>

@@ -141,8 +141,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The limits checked by StandardDensityWarning depend on the calculation method, so
             // the same value can warn under one method and not under the other.
-            AddInput("", "", SharedConstants.Rho15, "Standard Density", 0.0, true, new UTStandardDensity(), StandardDensityUnits.Kilograms_per_cubic_metre, StandardDensityWarning);
-            AddInput("", "", SharedConstants.T, "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Degrees_Celsius, TemperatureWarning);
+            AddInput("", "", SharedConstants.Rho15, "Standard Density", 0.0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3, StandardDensityWarning);
+            AddInput("", "", SharedConstants.T, "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius, TemperatureWarning);
         }
 
         private string StandardDensityWarning()
@@ -178,7 +178,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double rho15 = (double)GetInput(SharedConstants.Rho15).InputUnit;
             // The temperature is read in degrees Celsius here. The calculation methods take the
             // base input value and subtract 273.15 themselves.
-            double temp = GetInput(SharedConstants.T).InputUnit[TemperatureUnits.Degrees_Celsius];
+            double temp = GetInput(SharedConstants.T).InputUnit[TemperatureUnits.Celcius];
 
             bool algrthmOptn = GetOptionGroup(SharedConstants.CalcOptnGp).GetOption(SharedConstants.AlgrthmOptn).BoolValue;
 

@@ -114,17 +114,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            Input inTemperature = AddInput("Temperature", 0d, true, new UTTemperature(), TemperatureUnits.Celsius);
+            Input inTemperature = AddInput("Temperature", 0d, true, new UTTemperature(), TemperatureUnits.Celcius);
             // The valid temperature range is 243.15 K to 363.15 K, which is -30 °C to 90 °C.
             inTemperature.ValidRange = new Range(TemperatureUnits.Kelvin, 243.15, 363.15);
 
-            Input inDensity = AddInput("Standard Density", 0d, true, new UTStandardDensity(), StandardDensityUnits.KgSM3);
+            Input inDensity = AddInput("Standard Density", 0d, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             // The input accepts 350 to 1074 kg/m³, while the calculations test their bands against
             // an upper limit of 1174.
-            inDensity.ValidRange = new Range(DensityUnits.KgM3, 350, 1074);
+            inDensity.ValidRange = new Range(DensityUnits.Kgperm3, 350, 1074);
 
-            AddInput("Pressure", 0d, true, new UTPressure(), PressureUnits.MPA);
-            AddInput("Equilibrium Pressure", 1.01325d, false, new UTPressure(), PressureUnits.MPA);
+            AddInput("Pressure", 0d, true, new UTPressure(), PressureUnits.MPa);
+            AddInput("Equilibrium Pressure", 1.01325d, false, new UTPressure(), PressureUnits.MPa);
         }
 
         #endregion
@@ -133,17 +133,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitConstants()
         {
-            ConstantA = AddConstant("A", () => { return A; }, false, new UTScalar(), ScalarUnits.none);
-            ConstantB = AddConstant("B", () => { return B; }, false, new UTScalar(), ScalarUnits.none);
-            ConstantC = AddConstant("C", () => { return C; }, false, new UTScalar(), ScalarUnits.none);
-            ConstantD = AddConstant("D", () => { return D; }, false, new UTScalar(), ScalarUnits.none);
+            ConstantA = AddConstant("A", () => { return A; }, false, new UTScalar(), ScalarUnits.Scalar);
+            ConstantB = AddConstant("B", () => { return B; }, false, new UTScalar(), ScalarUnits.Scalar);
+            ConstantC = AddConstant("C", () => { return C; }, false, new UTScalar(), ScalarUnits.Scalar);
+            ConstantD = AddConstant("D", () => { return D; }, false, new UTScalar(), ScalarUnits.Scalar);
 
             // These US constants reuse the names A to D, so they are told apart by their field
             // references rather than by their display names.
-            US_ConstantA = AddConstant("A", () => { return US_A; }, false, new UTScalar(), ScalarUnits.none);
-            US_ConstantB = AddConstant("B", () => { return US_B; }, false, new UTScalar(), ScalarUnits.none);
-            US_ConstantC = AddConstant("C", () => { return US_C; }, false, new UTScalar(), ScalarUnits.none);
-            US_ConstantD = AddConstant("D", () => { return US_D; }, false, new UTScalar(), ScalarUnits.none);
+            US_ConstantA = AddConstant("A", () => { return US_A; }, false, new UTScalar(), ScalarUnits.Scalar);
+            US_ConstantB = AddConstant("B", () => { return US_B; }, false, new UTScalar(), ScalarUnits.Scalar);
+            US_ConstantC = AddConstant("C", () => { return US_C; }, false, new UTScalar(), ScalarUnits.Scalar);
+            US_ConstantD = AddConstant("D", () => { return US_D; }, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         #endregion
@@ -152,12 +152,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitIntermediates()
         {
-            IntermediateA = AddIntermediate("A", CalculateAIntermediate, false, new UTPressure(), PressureUnits.KPA);
-            IntermediateB = AddIntermediate("B", CalculateBIntermediate, false, new UTScalar(), ScalarUnits.none);
+            IntermediateA = AddIntermediate("A", CalculateAIntermediate, false, new UTPressure(), PressureUnits.kPa);
+            IntermediateB = AddIntermediate("B", CalculateBIntermediate, false, new UTScalar(), ScalarUnits.Scalar);
 
             // This limit is shown to the user, and the metric light-product branch compares the
             // temperature against it.
-            AddIntermediate("Critcal Limit", CriticalLimitIntermediate, true, new UTScalar(), ScalarUnits.none);
+            AddIntermediate("Critcal Limit", CriticalLimitIntermediate, true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         #endregion
@@ -166,8 +166,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOutputs()
         {
-            Output outF = AddOutput("Default", "F", "Compressibility Factor", CalculateCompressibilityOutput, true, new UTPerPressure(), PerPressureUnits.PerMPA);
-            AddOutput("Cpl", CalculateCplOutput, true, new UTFactor(), FactorUnits.none);
+            Output outF = AddOutput("Default", "F", "Compressibility Factor", CalculateCompressibilityOutput, true, new UTPerPressure(), PerPressureUnits.MPascal);
+            AddOutput("Cpl", CalculateCplOutput, true, new UTFactor(), FactorUnits.Decimal);
         }
 
 

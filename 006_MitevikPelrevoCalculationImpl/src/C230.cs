@@ -49,42 +49,42 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The inputs are given no unit conversion here. The formulae use InputUnit values
             // directly, so the result depends on whatever those values are held in.
-            AddInput("", "Inputs", "Ps", "Base pressure", 1.01325, true, new UTPressure(), PressureUnits.barA);
-            AddInput("", "Inputs", "Ts", "Base temperature", 15, true, new UTTemperature(), TemperatureUnits.C);
-            AddInput("", "Inputs", "P", "Sample gas pressure", 8, true, new UTPressure(), PressureUnits.barA);
-            AddInput("", "Inputs", "T", "Sample gas temperature", 20, true, new UTTemperature(), TemperatureUnits.C);
-            AddInput("", "Inputs", "Rhoa", "Density of air", 1.22541, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddInput("", "Inputs", "GasConstantR", "Gas constant R", 8.31451, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulesPerMolePerK);
+            AddInput("", "Inputs", "Ps", "Base pressure", 1.01325, true, new UTPressure(), PressureUnits.bara);
+            AddInput("", "Inputs", "Ts", "Base temperature", 15, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("", "Inputs", "P", "Sample gas pressure", 8, true, new UTPressure(), PressureUnits.bara);
+            AddInput("", "Inputs", "T", "Sample gas temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("", "Inputs", "Rhoa", "Density of air", 1.22541, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("", "Inputs", "GasConstantR", "Gas constant R", 8.31451, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
             AddInput("x", "Calibration gas x (Methane)", "Mx", "Molecular weight", 16.043, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole);
-            AddInput("x", "Calibration gas x (Methane)", "Gammax", "Ratio of specific heats", 1.324517, true, new UTScalar(), ScalarUnits.None);
-            AddInput("x", "Calibration gas x (Methane)", "Zsx", "Compressibility factor at base conditions", 0.998024, true, new UTScalar(), ScalarUnits.None);
-            AddInput("x", "Calibration gas x (Methane)", "Zx", "Compressibility factor at sample conditions", 0.985377, true, new UTScalar(), ScalarUnits.None);
+            AddInput("x", "Calibration gas x (Methane)", "Gammax", "Ratio of specific heats", 1.324517, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("x", "Calibration gas x (Methane)", "Zsx", "Compressibility factor at base conditions", 0.998024, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("x", "Calibration gas x (Methane)", "Zx", "Compressibility factor at sample conditions", 0.985377, true, new UTScalar(), ScalarUnits.Scalar);
             AddInput("y", "Calibration gas y (Nitrogen)", "My", "Molecular weight", 28.014, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole);
-            AddInput("y", "Calibration gas y (Nitrogen)", "Gammay", "Ratio of specific heats", 1.4141527, true, new UTScalar(), ScalarUnits.None);
-            AddInput("y", "Calibration gas y (Nitrogen)", "Zsy", "Compressibility factor at base conditions", 0.999706, true, new UTScalar(), ScalarUnits.None);
-            AddInput("y", "Calibration gas y (Nitrogen)", "Zy", "Compressibility factor at sample conditions", 0.998195, true, new UTScalar(), ScalarUnits.None);
+            AddInput("y", "Calibration gas y (Nitrogen)", "Gammay", "Ratio of specific heats", 1.4141527, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("y", "Calibration gas y (Nitrogen)", "Zsy", "Compressibility factor at base conditions", 0.999706, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("y", "Calibration gas y (Nitrogen)", "Zy", "Compressibility factor at sample conditions", 0.998195, true, new UTScalar(), ScalarUnits.Scalar);
             // The sample inputs default to 0. Until they are entered, Calc_rho gives 0/0 for the
             // sample, which is NaN in double arithmetic, not an exception. Every sample result
             // then shows NaN.
             AddInput("C", "Sample", "M", "Molecular weight", 0, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole);
-            AddInput("C", "Sample", "Gamma", "Ratio of specific heats", 0, true, new UTScalar(), ScalarUnits.None);
-            AddInput("C", "Sample", "Zs", "Compressibility factor at base conditions", 0, true, new UTScalar(), ScalarUnits.None);
-            AddInput("C", "Sample", "Z", "Compressibility factor at sample conditions", 0, true, new UTScalar(), ScalarUnits.None);
+            AddInput("C", "Sample", "Gamma", "Ratio of specific heats", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("C", "Sample", "Zs", "Compressibility factor at base conditions", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("C", "Sample", "Z", "Compressibility factor at sample conditions", 0, true, new UTScalar(), ScalarUnits.Scalar);
             // These four inputs feed only the extended correction. With K3 left at 0, Calc_VF
             // returns exactly 1 whatever the periodic times are.
-            AddInput("VOS", "Velocity of Sound Correction", "K3", "Velocity of Sound Coefficient K3",0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("VOS", "Velocity of Sound Correction", "Taux", "Sensor periodic time for methane", 0, false, new UTTime(), TimeUnits.seconds);
-            AddInput("VOS", "Velocity of Sound Correction", "Tauy", "Sensor periodic time for nitrogen", 0, false, new UTTime(), TimeUnits.seconds);
-            AddInput("VOS", "Velocity of Sound Correction", "Tau", "Sensor periodic time for sample", 0, false, new UTTime(), TimeUnits.seconds);
+            AddInput("VOS", "Velocity of Sound Correction", "K3", "Velocity of Sound Coefficient K3",0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("VOS", "Velocity of Sound Correction", "Taux", "Sensor periodic time for methane", 0, false, new UTTime(), TimeUnits.s);
+            AddInput("VOS", "Velocity of Sound Correction", "Tauy", "Sensor periodic time for nitrogen", 0, false, new UTTime(), TimeUnits.s);
+            AddInput("VOS", "Velocity of Sound Correction", "Tau", "Sensor periodic time for sample", 0, false, new UTTime(), TimeUnits.s);
         }
 
         protected override void InitConstants()
         {
             // The group and id strings are the keys used by GetConstant, InitActivations and
             // GasConstant(). Renaming them means changing every one of those lookups.
-            AddConstant("GCSolartron", "Gas constant R", "GCSolartron", "Value of gas constant provided by Solarton", () => 8.31434, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulesPerMolePerK);
-            AddConstant("GCSolartron", "Gas constant R", "GCCODATA", "Value of gas constant provided by CODATA", () => 8.3144621, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulesPerMolePerK);
-            AddConstant("GCSolartron", "Gas constant R", "GCAGA8", "Value of gas constant provided by AGA 8", () => 8.31451, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulesPerMolePerK);
+            AddConstant("GCSolartron", "Gas constant R", "GCSolartron", "Value of gas constant provided by Solarton", () => 8.31434, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
+            AddConstant("GCSolartron", "Gas constant R", "GCCODATA", "Value of gas constant provided by CODATA", () => 8.3144621, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
+            AddConstant("GCSolartron", "Gas constant R", "GCAGA8", "Value of gas constant provided by AGA 8", () => 8.31451, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
         }
 
         /// <summary>
@@ -93,67 +93,67 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitIntermediates()
         {
-            AddIntermediate("Rhosx", "Base density of gas", "Rhosx", "Methane", () => { return Calc_BaseDensityOfGas()[0]; }, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddIntermediate("Rhosx", "Base density of gas", "Rhosy", "Nitrogen", () => { return Calc_BaseDensityOfGas()[1]; }, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddIntermediate("Rhosx", "Base density of gas", "Rhos", "Sample", () => { return Calc_BaseDensityOfGas()[2]; }, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddIntermediate("VFx", "Velocity of sound correction factor", "VFx", "Methane", () => { return Calc_VelocityOfSoundCorrectnFactor()[0]; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("VFx", "Velocity of sound correction factor", "VFy", "Nitrogen", () => { return Calc_VelocityOfSoundCorrectnFactor()[1]; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("VFx", "Velocity of sound correction factor", "VF", "Sample", () => { return Calc_VelocityOfSoundCorrectnFactor()[2]; }, true, new UTFactor(), FactorUnits.One);
+            AddIntermediate("Rhosx", "Base density of gas", "Rhosx", "Methane", () => { return Calc_BaseDensityOfGas()[0]; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Rhosx", "Base density of gas", "Rhosy", "Nitrogen", () => { return Calc_BaseDensityOfGas()[1]; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Rhosx", "Base density of gas", "Rhos", "Sample", () => { return Calc_BaseDensityOfGas()[2]; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("VFx", "Velocity of sound correction factor", "VFx", "Methane", () => { return Calc_VelocityOfSoundCorrectnFactor()[0]; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("VFx", "Velocity of sound correction factor", "VFy", "Nitrogen", () => { return Calc_VelocityOfSoundCorrectnFactor()[1]; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("VFx", "Velocity of sound correction factor", "VF", "Sample", () => { return Calc_VelocityOfSoundCorrectnFactor()[2]; }, true, new UTFactor(), FactorUnits.Decimal);
             // Each compressibility factor is Z at sample conditions divided by Z at base
             // conditions. A zero base Z gives infinity or NaN.
-            AddIntermediate("ZFx", "Compressibility correction factor", "ZFx", "Methane", () => { return (double)GetInput("Zx").InputUnit / (double)GetInput("Zsx").InputUnit; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("ZFx", "Compressibility correction factor", "ZFy", "Nitrogen", () => { return (double)GetInput("Zy").InputUnit / (double)GetInput("Zsy").InputUnit; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("ZFx", "Compressibility correction factor", "ZF", "Sample", () => { return (double)GetInput("Z").InputUnit / (double)GetInput("Zs").InputUnit; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("EFx", "Total factor", "EFx", "Methane", () => { return (double)GetIntermediate("VFx").OutputUnit * (double)GetIntermediate("ZFx").OutputUnit; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("EFx", "Total factor", "EFy", "Nitrogen", () => { return (double)GetIntermediate("VFy").OutputUnit * (double)GetIntermediate("ZFy").OutputUnit; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("EFx", "Total factor", "EF", "Sample", () => { return (double)GetIntermediate("VF").OutputUnit * (double)GetIntermediate("ZF").OutputUnit; }, true, new UTFactor(), FactorUnits.One);
+            AddIntermediate("ZFx", "Compressibility correction factor", "ZFx", "Methane", () => { return (double)GetInput("Zx").InputUnit / (double)GetInput("Zsx").InputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("ZFx", "Compressibility correction factor", "ZFy", "Nitrogen", () => { return (double)GetInput("Zy").InputUnit / (double)GetInput("Zsy").InputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("ZFx", "Compressibility correction factor", "ZF", "Sample", () => { return (double)GetInput("Z").InputUnit / (double)GetInput("Zs").InputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("EFx", "Total factor", "EFx", "Methane", () => { return (double)GetIntermediate("VFx").OutputUnit * (double)GetIntermediate("ZFx").OutputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("EFx", "Total factor", "EFy", "Nitrogen", () => { return (double)GetIntermediate("VFy").OutputUnit * (double)GetIntermediate("ZFy").OutputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("EFx", "Total factor", "EF", "Sample", () => { return (double)GetIntermediate("VF").OutputUnit * (double)GetIntermediate("ZF").OutputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
             // This is shown in ppm. For example, EF = 0.999 gives 1 − 0.999 = 0.001, displayed as
             // 1000 ppm.
-            AddIntermediate("DeltaFx", "Total factor Δ", "DeltaFx", "Methane", () => { return 1 - (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
-            AddIntermediate("DeltaFx", "Total factor Δ", "DeltaFy", "Nitrogen", () => { return 1 - (double)GetIntermediate("EFy").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
-            AddIntermediate("DeltaFx", "Total factor Δ", "DeltaF", "Sample", () => { return 1 - (double)GetIntermediate("EF").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
+            AddIntermediate("DeltaFx", "Total factor Δ", "DeltaFx", "Methane", () => { return 1 - (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
+            AddIntermediate("DeltaFx", "Total factor Δ", "DeltaFy", "Nitrogen", () => { return 1 - (double)GetIntermediate("EFy").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
+            AddIntermediate("DeltaFx", "Total factor Δ", "DeltaF", "Sample", () => { return 1 - (double)GetIntermediate("EF").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
             // Each calibration gas is its own reference. So E1x equals EFx and E1y equals EFy, and
             // Delta1x and Delta1y always come out as 0.
-            AddIntermediate("E1x", "Total Factor using calibration gases as reference", "E1x", "Methane", () => { return (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("E1x", "Total Factor using calibration gases as reference", "E1y", "Nitrogen", () => { return (double)GetIntermediate("EFy").OutputUnit; }, true, new UTFactor(), FactorUnits.One);
+            AddIntermediate("E1x", "Total Factor using calibration gases as reference", "E1x", "Methane", () => { return (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("E1x", "Total Factor using calibration gases as reference", "E1y", "Nitrogen", () => { return (double)GetIntermediate("EFy").OutputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
             // E1 for the sample is interpolated from the two calibration gases, so it needs Rhosx,
             // E1x, Rhosy and E1y to be resolvable first.
             AddIntermediate("E1x", "Total Factor using calibration gases as reference", "E1", "Sample", () => { return Calc_Eq_A10((double)GetIntermediate("Rhosx").OutputUnit, (double)GetIntermediate("E1x").OutputUnit,
                                                                                                                      (double)GetIntermediate("Rhosy").OutputUnit, (double)GetIntermediate("E1y").OutputUnit,
-                                                                                                                     (double)GetIntermediate("Rhos").OutputUnit); }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("Delta1x", "Anticipated Error (Referencing calibration gas)", "Delta1x", "Methane", () => { return (double)GetIntermediate("E1x").OutputUnit - (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
-            AddIntermediate("Delta1x", "Anticipated Error (Referencing calibration gas)", "Delta1y", "Nitrogen", () => { return (double)GetIntermediate("E1y").OutputUnit - (double)GetIntermediate("EFy").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
-            AddIntermediate("Delta1x", "Anticipated Error (Referencing calibration gas)", "Delta1", "Sample", () => { return (double)GetIntermediate("E1").OutputUnit - (double)GetIntermediate("EF").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
+                                                                                                                     (double)GetIntermediate("Rhos").OutputUnit); }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("Delta1x", "Anticipated Error (Referencing calibration gas)", "Delta1x", "Methane", () => { return (double)GetIntermediate("E1x").OutputUnit - (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
+            AddIntermediate("Delta1x", "Anticipated Error (Referencing calibration gas)", "Delta1y", "Nitrogen", () => { return (double)GetIntermediate("E1y").OutputUnit - (double)GetIntermediate("EFy").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
+            AddIntermediate("Delta1x", "Anticipated Error (Referencing calibration gas)", "Delta1", "Sample", () => { return (double)GetIntermediate("E1").OutputUnit - (double)GetIntermediate("EF").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
             // Methane and the sample are the references here, so E2x and E2 equal their own total
             // factors. That makes Delta2x and Delta2 always 0, and only nitrogen gets an
             // interpolated value.
-            AddIntermediate("E2x", "Total Factor using methane and sample gas as reference", "E2x", "Methane", () => { return (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.One);
+            AddIntermediate("E2x", "Total Factor using methane and sample gas as reference", "E2x", "Methane", () => { return (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
             AddIntermediate("E2x", "Total Factor using methane and sample gas as reference", "E2y", "Nitrogen", () => { return Calc_Eq_A11((double)GetIntermediate("Rhosx").OutputUnit, (double)GetIntermediate("E2x").OutputUnit,
                                                                                                                                  (double)GetIntermediate("Rhos").OutputUnit, (double)GetIntermediate("EF").OutputUnit,
-                                                                                                                                 (double)GetIntermediate("Rhosy").OutputUnit); }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("E2x", "Total Factor using methane and sample gas as reference", "E2", "Sample", () => { return (double)GetIntermediate("EF").OutputUnit; }, true, new UTFactor(), FactorUnits.One);
-            AddIntermediate("Delta2x", "Anticipated Error (Referencing methane and sample gas)", "Delta2x", "Methane", () => { return (double)GetIntermediate("E2x").OutputUnit - (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
-            AddIntermediate("Delta2x", "Anticipated Error (Referencing methane and sample gas)", "Delta2y", "Nitrogen", () => { return (double)GetIntermediate("E2y").OutputUnit - (double)GetIntermediate("EFy").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
-            AddIntermediate("Delta2x", "Anticipated Error (Referencing methane and sample gas)", "Delta2", "Sample", () => { return (double)GetIntermediate("E2").OutputUnit - (double)GetIntermediate("EF").OutputUnit; }, true, new UTFactor(), FactorUnits.ppmFactor);
+                                                                                                                                 (double)GetIntermediate("Rhosy").OutputUnit); }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("E2x", "Total Factor using methane and sample gas as reference", "E2", "Sample", () => { return (double)GetIntermediate("EF").OutputUnit; }, true, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("Delta2x", "Anticipated Error (Referencing methane and sample gas)", "Delta2x", "Methane", () => { return (double)GetIntermediate("E2x").OutputUnit - (double)GetIntermediate("EFx").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
+            AddIntermediate("Delta2x", "Anticipated Error (Referencing methane and sample gas)", "Delta2y", "Nitrogen", () => { return (double)GetIntermediate("E2y").OutputUnit - (double)GetIntermediate("EFy").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
+            AddIntermediate("Delta2x", "Anticipated Error (Referencing methane and sample gas)", "Delta2", "Sample", () => { return (double)GetIntermediate("E2").OutputUnit - (double)GetIntermediate("EF").OutputUnit; }, true, new UTFactor(), FactorUnits.PPM);
             // These densities at sample conditions are only used by the extended correction, so
             // they are activated by "Extended" alone.
-            AddIntermediate("Rhox", "Density of gas", "Rhox", "Methane", () => { return Calc_DensityOfGas()[0]; }, false, new UTDensity(), DensityUnits.kg_per_m3);
-            AddIntermediate("Rhox", "Density of gas", "Rhoy", "Nitrogen", () => { return Calc_DensityOfGas()[1]; }, false, new UTDensity(), DensityUnits.kg_per_m3);
-            AddIntermediate("Rhox", "Density of gas", "Rho", "Sample", () => { return Calc_DensityOfGas()[2]; }, false, new UTDensity(), DensityUnits.kg_per_m3);
+            AddIntermediate("Rhox", "Density of gas", "Rhox", "Methane", () => { return Calc_DensityOfGas()[0]; }, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Rhox", "Density of gas", "Rhoy", "Nitrogen", () => { return Calc_DensityOfGas()[1]; }, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Rhox", "Density of gas", "Rho", "Sample", () => { return Calc_DensityOfGas()[2]; }, false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitOutputs()
         {
             // Because Delta2x and Delta2 are always 0, Rhosix equals Rhosx and Rhosi equals Rhos.
             // Only the nitrogen output moves off its base density.
-            AddOutput("Rhosix", "Anticipated density", "Rhosix", "Methane", () => { return (1 + (double)GetIntermediate("Delta2x").OutputUnit) * (double)GetIntermediate("Rhosx").OutputUnit; }, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddOutput("Rhosix", "Anticipated density", "Rhosiy", "Nitrogen", () => { return (1 + (double)GetIntermediate("Delta2y").OutputUnit) * (double)GetIntermediate("Rhosy").OutputUnit; }, true, new UTDensity(), DensityUnits.kg_per_m3);
-            AddOutput("Rhosix", "Anticipated density", "Rhosi", "Sample", () => { return (1 + (double)GetIntermediate("Delta2").OutputUnit) * (double)GetIntermediate("Rhos").OutputUnit; }, true, new UTDensity(), DensityUnits.kg_per_m3);
+            AddOutput("Rhosix", "Anticipated density", "Rhosix", "Methane", () => { return (1 + (double)GetIntermediate("Delta2x").OutputUnit) * (double)GetIntermediate("Rhosx").OutputUnit; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Rhosix", "Anticipated density", "Rhosiy", "Nitrogen", () => { return (1 + (double)GetIntermediate("Delta2y").OutputUnit) * (double)GetIntermediate("Rhosy").OutputUnit; }, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Rhosix", "Anticipated density", "Rhosi", "Sample", () => { return (1 + (double)GetIntermediate("Delta2").OutputUnit) * (double)GetIntermediate("Rhos").OutputUnit; }, true, new UTDensity(), DensityUnits.Kgperm3);
             // The relative density divides by the entered air density, so an air density of 0
             // gives infinity or NaN.
-            AddOutput("RDx", "Relative density", "RDx", "Methane", () => { return (double)GetOutput("Rhosix").OutputUnit /(double)GetInput("Rhoa").InputUnit; }, true, new UTScalar(), ScalarUnits.None);
-            AddOutput("RDx", "Relative density", "RDy", "Nitrogen", () => { return (double)GetOutput("Rhosiy").OutputUnit /(double)GetInput("Rhoa").InputUnit; }, true, new UTScalar(), ScalarUnits.None);
-            AddOutput("RDx", "Relative density", "RD", "Sample", () => { return (double)GetOutput("Rhosi").OutputUnit /(double)GetInput("Rhoa").InputUnit; }, true, new UTScalar(), ScalarUnits.None);
+            AddOutput("RDx", "Relative density", "RDx", "Methane", () => { return (double)GetOutput("Rhosix").OutputUnit /(double)GetInput("Rhoa").InputUnit; }, true, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("RDx", "Relative density", "RDy", "Nitrogen", () => { return (double)GetOutput("Rhosiy").OutputUnit /(double)GetInput("Rhoa").InputUnit; }, true, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("RDx", "Relative density", "RD", "Sample", () => { return (double)GetOutput("Rhosi").OutputUnit /(double)GetInput("Rhoa").InputUnit; }, true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitActivations()

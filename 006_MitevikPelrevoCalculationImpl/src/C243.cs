@@ -75,12 +75,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The valid range here matches the fixed temperature limits in Calc_Tlimit. Relative
             // densities below 0.425 are held to a lower upper limit there.
             AddInput("", "Inputs", "T", "Temperature",
-                        (double)0, true, new UTTemperature(), TemperatureUnits.degF).ValidRange =
-                            new Range(TemperatureUnits.degF, -50, 140);
+                        (double)0, true, new UTTemperature(), TemperatureUnits.Fahrenheit).ValidRange =
+                            new Range(TemperatureUnits.Fahrenheit, -50, 140);
 
             AddInput("", "Inputs", "RD", "Relative density @ 60°F",
-                        (double)0, true, new UTFactor(), FactorUnits.none).ValidRange =
-                            new Range(FactorUnits.none, 0.35, 0.676);
+                        (double)0, true, new UTFactor(), FactorUnits.Decimal).ValidRange =
+                            new Range(FactorUnits.Decimal, 0.35, 0.676);
 
 
             AddInput("", "Inputs", "Pe100", "Vapour pressure at 100°F",
@@ -94,10 +94,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Supplied in kelvin. The calculations turn this into °F with 1.8 * c - 459.67.
             AddConstant("C", "Constants", "C", "C", () => { return 501.48333333333335; },
-                        true, new UTTemperature(), TemperatureUnits.degF);
+                        true, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
             AddConstant("C", "Constants", "D", "D", () => { return 557.0388888888889; },
-                        true, new UTTemperature(), TemperatureUnits.degF);
+                        true, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
         }
 
@@ -112,36 +112,36 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // original correlation, while B0–B2 serve both.
                 return Parameters[Param_select((double)GetInput("RD").InputUnit), 0];
 
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("B0", "Correlation values", "A1", "A1", () =>
             {
                 return Parameters[Param_select((double)GetInput("RD").InputUnit), 1];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("B0", "Correlation values", "A2", "A2", () =>
             {
                 return Parameters[Param_select((double)GetInput("RD").InputUnit), 2];
 
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("B0", "Correlation values", "B0", "B0", () =>
             {
                 return Parameters[Param_select((double)GetInput("RD").InputUnit), 3];
 
-            }, true, new UTScalar(), ScalarUnits.none);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("B0", "Correlation values", "B1", "B1", () =>
             {
                 return Parameters[Param_select((double)GetInput("RD").InputUnit), 4];
 
-            }, true, new UTScalar(), ScalarUnits.none);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("B0", "Correlation values", "B2", "B2", () =>
             {
                 return Parameters[Param_select((double)GetInput("RD").InputUnit), 5];
 
-            }, true, new UTScalar(), ScalarUnits.none);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
 
             // GetPOutput runs the whole calculation again on each call, so this intermediate and

@@ -55,7 +55,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       CalUnits.AddNamedOption("Volume", "Volume flow rate", false);
       CalUnits.AddNamedOption("Mass", "Mass flow rate", false);
       CalUnits.AddNamedOption("Frequency", "Frequency", false);
-      mainUnit = PressureUnits.Psi;
+      mainUnit = PressureUnits.psia;
       CalUnits.PropertyChanged += UnitsOption_PropertyChanged;
 
       OptionGroup OutputType = AddOptionGroup(OptionGroupType.Radio, "OutputType", "Output type", true);
@@ -113,10 +113,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       AddInput("Primary Variable", "x", "Pressure", 1, true, CurrentMainUnitType(), mainUnit);
 
       // Its value selects the falling calibration set when it is 0.
-      AddInput("Rising", 1, false, new UTBoolean(), BooleanUnits.True).RisingFallingInput = true;
+      AddInput("Rising", 1, false, new UTBoolean(), BooleanUnits.TrueFalse).RisingFallingInput = true;
 
-      AddInput("Inputs", "MaxVolFlowRate", "Maximum flow rate", 10, false, new UTVolumePerTime(), VolumePerTimeUnits.LPerS);
-      AddInput("Inputs", "MaxMassFlowRate", "Maximum flow rate", 4, false, new UTMassPerTime(), MassPerTimeUnits.KgPerS);
+      AddInput("Inputs", "MaxVolFlowRate", "Maximum flow rate", 10, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+      AddInput("Inputs", "MaxMassFlowRate", "Maximum flow rate", 4, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
       // Five point sets are built here, to match the DataPoints default. The count handler later
       // adds or removes sets relative to this.
@@ -126,8 +126,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         AddInput(CalibrationValuesId, "CalValue" + temp, temp.ToString(), 1, false, CurrentMainUnitType(true), mainUnit);
         AddInput(FallingCalibrationValuesId, "CalValueFall" + temp.ToString(), temp.ToString(), 1, false, CurrentMainUnitType(true), mainUnit);
 
-        AddInput(CorrectionFactorsId, "CorrFactor" + temp, temp.ToString(), 1, false, new UTScalar(), ScalarUnits.MPerM);
-        AddInput(FallingCorrectionFactorsId, "CorrFactorFall" + temp, temp.ToString(), 1, false, new UTScalar(), ScalarUnits.MPerM);
+        AddInput(CorrectionFactorsId, "CorrFactor" + temp, temp.ToString(), 1, false, new UTScalar(), ScalarUnits.Scalar);
+        AddInput(FallingCorrectionFactorsId, "CorrFactorFall" + temp, temp.ToString(), 1, false, new UTScalar(), ScalarUnits.Scalar);
 
         AddInput(CorrectedValuesId, "CorrValue" + temp, temp.ToString(), 1, false, CurrentMainUnitType(), mainUnit);
         AddInput(FallingCorrectedValuesId, "CorrValueFall" + temp, temp.ToString(), 1, false, CurrentMainUnitType(), mainUnit);
@@ -160,7 +160,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
           xMainInputValue = (double)GetInput("x").InputUnit;
         }
         return (double)GetOutput("y").OutputUnit / xMainInputValue;
-      }, false, new UTScalar(), ScalarUnits.MPerM);
+      }, false, new UTScalar(), ScalarUnits.Scalar);
     }
 
     protected override void InitOutputs() {
@@ -272,17 +272,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             if (GetOptionGroup("UnitType").GetOption("PulsesMass").BoolValue)
             {
               GetInput(input.Id).InputUnit = new UTPulsesPerMass();
-              GetInput(input.Id).Units = PulsesPerMassUnits.PulsesPerLb;
+              GetInput(input.Id).Units = PulsesPerMassUnits.lb;
             }
             else if (GetOptionGroup("UnitType").GetOption("PulsesVol").BoolValue)
             {
               GetInput(input.Id).InputUnit = new UTPulsesPerVolume();
-              GetInput(input.Id).Units = PulsesPerVolumeUnits.PulsesPerGal;
+              GetInput(input.Id).Units = PulsesPerVolumeUnits.litre;
             }
             else if (GetOptionGroup("UnitType").GetOption("MassPulses").BoolValue)
             {
               GetInput(input.Id).InputUnit = new UTMassPerPulse();
-              GetInput(input.Id).Units = MassPerPulseUnits.LbPerPulses;
+              GetInput(input.Id).Units = MassPerPulseUnits.lb;
             }
             else
             {
@@ -309,23 +309,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       string mainInputId;
 
       if (CalUnits.GetOption("Volume").BoolValue) {
-        mainUnit = VolumePerTimeUnits.LPerS;
+        mainUnit = VolumePerTimeUnits.m3pers;
         mainInputId = "Volume flow rate";
       }
       else if (CalUnits.GetOption("Mass").BoolValue) {
-        mainUnit = MassPerTimeUnits.KgPerS;
+        mainUnit = MassPerTimeUnits.KgPers;
         mainInputId = "Mass flow rate";
       }
       else if (CalUnits.GetOption("Pressure").BoolValue) {
-        mainUnit = PressureUnits.Psi;
+        mainUnit = PressureUnits.psia;
         mainInputId = "Pressure";
       }
       else if (CalUnits.GetOption("Temperature").BoolValue) {
-        mainUnit = TemperatureUnits.Celsius;
+        mainUnit = TemperatureUnits.Celcius;
         mainInputId = "Temperature";
       }
       else {
-        mainUnit = PerTimeUnits.HertzOrPerS;
+        mainUnit = PerTimeUnits.Sec;
         mainInputId = "Frequency";
       }
 
@@ -356,17 +356,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
           if (GetOptionGroup("UnitType").GetOption("PulsesMass").BoolValue)
           {
             GetInput(input.Id).InputUnit = new UTPulsesPerMass();
-            GetInput(input.Id).Units = PulsesPerMassUnits.PulsesPerLb;
+            GetInput(input.Id).Units = PulsesPerMassUnits.lb;
           }
           else if (GetOptionGroup("UnitType").GetOption("PulsesVol").BoolValue)
           {
             GetInput(input.Id).InputUnit = new UTPulsesPerVolume();
-            GetInput(input.Id).Units = PulsesPerVolumeUnits.PulsesPerGal;
+            GetInput(input.Id).Units = PulsesPerVolumeUnits.litre;
           }
           else if (GetOptionGroup("UnitType").GetOption("MassPulses").BoolValue)
           {
             GetInput(input.Id).InputUnit = new UTMassPerPulse();
-            GetInput(input.Id).Units = MassPerPulseUnits.LbPerPulses;
+            GetInput(input.Id).Units = MassPerPulseUnits.lb;
           }
           else
           {
@@ -409,17 +409,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             if (GetOptionGroup("UnitType").GetOption("PulsesMass").BoolValue)
             {
               GetInput(input.Id).InputUnit = new UTPulsesPerMass();
-              GetInput(input.Id).Units = PulsesPerMassUnits.PulsesPerLb;
+              GetInput(input.Id).Units = PulsesPerMassUnits.lb;
             }
             else if (GetOptionGroup("UnitType").GetOption("PulsesVol").BoolValue)
             {
               GetInput(input.Id).InputUnit = new UTPulsesPerVolume();
-              GetInput(input.Id).Units = PulsesPerVolumeUnits.PulsesPerGal;
+              GetInput(input.Id).Units = PulsesPerVolumeUnits.litre;
             }
             else if (GetOptionGroup("UnitType").GetOption("MassPulses").BoolValue)
             {
               GetInput(input.Id).InputUnit = new UTMassPerPulse();
-              GetInput(input.Id).Units = MassPerPulseUnits.LbPerPulses;
+              GetInput(input.Id).Units = MassPerPulseUnits.lb;
             }
             else
             {
@@ -475,7 +475,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             customIfOption.Activates(input);
           }
 
-          input = AddInput(CorrectionFactorsId, "CorrFactor" + temp, temp.ToString(), 1, false, new UTScalar(), ScalarUnits.MPerM);
+          input = AddInput(CorrectionFactorsId, "CorrFactor" + temp, temp.ToString(), 1, false, new UTScalar(), ScalarUnits.Scalar);
           foreach (var customIfOption in customIfOptions)
           {
             GetOptionGroup("CorrType").GetOption("CorrFactor").Activates(input, new List<Option> { customIfOption, GetOptionGroup("OutputType").GetOption("Digital") });
@@ -514,7 +514,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             customIfOption.Activates(input, GetOptionGroup("CalPoints").GetOption("RFFlag"));
           }
 
-          input = AddInput(FallingCorrectionFactorsId, "CorrFactorFall" + temp, temp.ToString(), 1, false, new UTScalar(), ScalarUnits.MPerM);
+          input = AddInput(FallingCorrectionFactorsId, "CorrFactorFall" + temp, temp.ToString(), 1, false, new UTScalar(), ScalarUnits.Scalar);
           foreach (var customIfOption in customIfOptions)
           {
             GetOptionGroup("CorrType").GetOption("CorrFactor").Activates(input, new List<Option> { customIfOption, GetOptionGroup("OutputType").GetOption("Digital"), GetOptionGroup("CalPoints").GetOption("RFFlag") });
@@ -655,38 +655,38 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       if (GetOptionGroup("OutputType").GetOption("Analogue").BoolValue) {
         if (GetOptionGroup("OutVar").GetOption("Voltage").BoolValue) {
           unitType = new UTVoltage();
-          outputUnit = VoltageUnits.Volt;
+          outputUnit = VoltageUnits.V;
         }
         else {
           unitType = new UTCurrent();
-          outputUnit = CurrentUnits.mA;
+          outputUnit = CurrentUnits.MilliAmps;
         }
       }
       else {
         if (CalUnits.GetOption("Volume").BoolValue)
         {
           unitType = new UTVolumePerTime();
-          outputUnit = VolumePerTimeUnits.LPerS;
+          outputUnit = VolumePerTimeUnits.m3pers;
         }
         else if (CalUnits.GetOption("Mass").BoolValue)
         {
           unitType = new UTMassPerTime();
-          outputUnit = MassPerTimeUnits.KgPerS;
+          outputUnit = MassPerTimeUnits.KgPers;
         }
         else if (CalUnits.GetOption("Pressure").BoolValue)
         {
           unitType = new UTPressure();
-          outputUnit = PressureUnits.Psi;
+          outputUnit = PressureUnits.psia;
         }
         else if (CalUnits.GetOption("Temperature").BoolValue)
         {
           unitType = new UTTemperature();
-          outputUnit = TemperatureUnits.Celsius;
+          outputUnit = TemperatureUnits.Celcius;
         }
         else
         {
           unitType = new UTPerTime();
-          outputUnit = PerTimeUnits.HertzOrPerS;
+          outputUnit = PerTimeUnits.Sec;
 
           // Pulse units apply only to frequency with digital output and corrected values. Every
           // other frequency case stays in Hz.
@@ -695,28 +695,28 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             if (GetOptionGroup("UnitType").GetOption("Frequency").BoolValue)
             {
               unitType = new UTPerTime();
-              outputUnit = PerTimeUnits.HertzOrPerS;
+              outputUnit = PerTimeUnits.Sec;
             }
             else if (GetOptionGroup("UnitType").GetOption("PulsesMass").BoolValue)
             {
               unitType = new UTPulsesPerMass();
-              outputUnit = PulsesPerMassUnits.PulsesPerLb;
+              outputUnit = PulsesPerMassUnits.lb;
             }
             else if (GetOptionGroup("UnitType").GetOption("MassPulses").BoolValue)
             {
               unitType = new UTMassPerPulse();
-              outputUnit = MassPerPulseUnits.LbPerPulses;
+              outputUnit = MassPerPulseUnits.lb;
             }
             else
             {
               unitType = new UTPulsesPerVolume();
-              outputUnit = PulsesPerVolumeUnits.PulsesPerGal;
+              outputUnit = PulsesPerVolumeUnits.litre;
             }
           }
           else
           {
             unitType = new UTPerTime();
-            outputUnit = PerTimeUnits.HertzOrPerS;
+            outputUnit = PerTimeUnits.Sec;
           }
         }
       }

@@ -152,22 +152,22 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitInputs()
         {
-            AddInput("Inputs", "Temp", "Temperature", 0d, false, new UTTemperature(), TemperatureUnits.degC);
+            AddInput("Inputs", "Temp", "Temperature", 0d, false, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Inputs", "Pressure", 0d, false, new UTPressure(), PressureUnits.kPa);
             AddInput("Inputs", "EqPress", "Equilibrium pressure", 0d, false, new UTPressure(), PressureUnits.kPa);
-            AddInput("Inputs", "Den", "Density", 0d, false, new UTDensity(), DensityUnits.kgPerCubicMeter);
-            AddInput("Inputs", "StdDen", "Standard density", 0d, false, new UTStandardDensity(), StandardDensityUnits.kgPerCubicMeter);
-            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0d, false, new UTPerTemperature(), PerTemperatureUnits.perdegC);
-            AddInput("Inputs", "RelDen", "Specific gravity", 0d, false, new UTScalar(), ScalarUnits.value);
-            AddInput("Inputs", "K0", 0d, false, new UTScalar(), ScalarUnits.value);
-            AddInput("Inputs", "K1", 0d, false, new UTScalar(), ScalarUnits.value);
-            AddInput("Inputs", "K2", 0d, false, new UTScalar(), ScalarUnits.value);
-            AddInput("Corrections", "VCF", "Volume correction factor", 0d, false, new UTScalar(), ScalarUnits.value);
-            AddInput("Corrections", "CTL", "Temperature correction factor", 0d, false, new UTScalar(), ScalarUnits.value);
-            AddInput("Corrections", "CPL", "Pressure correction factor", 0d, false, new UTScalar(), ScalarUnits.value);
-            AddInput("Alternative", "ATemp", "Temperature", 0d, false, new UTTemperature(), TemperatureUnits.degC);
+            AddInput("Inputs", "Den", "Density", 0d, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "StdDen", "Standard density", 0d, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0d, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Inputs", "RelDen", "Specific gravity", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K0", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "VCF", "Volume correction factor", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "CTL", "Temperature correction factor", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "CPL", "Pressure correction factor", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Alternative", "ATemp", "Temperature", 0d, false, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Alternative", "APressure", "Pressure", 0d, false, new UTPressure(), PressureUnits.kPa);
-            AddInput("Alternative", "ADen", "Density", 0d, false, new UTDensity(), DensityUnits.kgPerCubicMeter);
+            AddInput("Alternative", "ADen", "Density", 0d, false, new UTDensity(), DensityUnits.Kgperm3);
 
             // The sub-calculations are switched to SI input units here so that they accept the
             // InputUnit values copied in later without any further conversion.
@@ -183,9 +183,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Water reference densities for the specific gravity method. The one used is chosen by
             // StdTemp2.
-            AddConstant("Constants", "DenWater60F", "Density of water at 60°F", () => 999.016, false, new UTDensity(), DensityUnits.kgPerCubicMeter);
-            AddConstant("Constants", "DenWater15C", "Density of water at 15°C", () => 999.102, false, new UTDensity(), DensityUnits.kgPerCubicMeter);
-            AddConstant("Constants", "DenWater20C", "Density of water at 20°C", () => 998.206, false, new UTDensity(), DensityUnits.kgPerCubicMeter);
+            AddConstant("Constants", "DenWater60F", "Density of water at 60°F", () => 999.016, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddConstant("Constants", "DenWater15C", "Density of water at 15°C", () => 999.102, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddConstant("Constants", "DenWater20C", "Density of water at 20°C", () => 998.206, false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitIntermediates()
@@ -193,26 +193,26 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Each intermediate and output getter calls CalculationResults again. That means every
             // read reconfigures and re-evaluates the selected sub-calculation, and a getter uses
             // only its own index of the returned array.
-            AddIntermediate("Intermediates", "K0", () => CalculationResults()[0], false, new UTScalar(), ScalarUnits.value);
-            AddIntermediate("Intermediates", "K1", () => CalculationResults()[1], false, new UTScalar(), ScalarUnits.value);
-            AddIntermediate("Intermediates", "K2", () => CalculationResults()[2], false, new UTScalar(), ScalarUnits.value);
+            AddIntermediate("Intermediates", "K0", () => CalculationResults()[0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "K1", () => CalculationResults()[1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "K2", () => CalculationResults()[2], false, new UTScalar(), ScalarUnits.Scalar);
             // Indices follow the array returned by CalculationResults: 0 K0, 1 K1, 2 K2, 3 Cpl, 4
             // Ctl, 5 density, 6 standard density, 7 VCF.
-            AddIntermediate("Intermediates", "Cpl", () => CalculationResults()[3], false, new UTScalar(), ScalarUnits.value);
-            AddIntermediate("Intermediates", "Ctl", () => CalculationResults()[4], false, new UTScalar(), ScalarUnits.value);  
+            AddIntermediate("Intermediates", "Cpl", () => CalculationResults()[3], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Ctl", () => CalculationResults()[4], false, new UTScalar(), ScalarUnits.Scalar);  
             // This intermediate and the StdDensity output read the same index 6. The activations
             // below show the intermediate only in alternative-density mode, where standard density
             // is a step on the way rather than the answer.
-            AddIntermediate("Intermediates", "StdDensity", "Standard density", () => CalculationResults()[6], false, new UTStandardDensity(), StandardDensityUnits.kgPerCubicMeter);
+            AddIntermediate("Intermediates", "StdDensity", "Standard density", () => CalculationResults()[6], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             // Index 7 holds a value only on the Ctl/Cpl path, which is the only method that
             // activates this intermediate.
-            AddIntermediate("Intermediates", "VCF", () => CalculationResults()[7], false, new UTScalar(), ScalarUnits.value);
+            AddIntermediate("Intermediates", "VCF", () => CalculationResults()[7], false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "Density", () => CalculationResults()[5], false, new UTDensity(), DensityUnits.kgPerCubicMeter);
-            AddOutput("Outputs", "StdDensity", "Standard density", () => CalculationResults()[6], false, new UTStandardDensity(), StandardDensityUnits.kgPerCubicMeter);
+            AddOutput("Outputs", "Density", () => CalculationResults()[5], false, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "StdDensity", "Standard density", () => CalculationResults()[6], false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         /// <summary>
@@ -1036,7 +1036,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     // earlier commodity option reads as true.
                     calc.GetOptionGroup("ComGroup").GetOption("User").Value = true;
                     // The unit is assigned on the C251 input before the value is written to it.
-                    calc.GetInput("Thermal").Units = PerTemperatureUnits.perdegF;
+                    calc.GetInput("Thermal").Units = PerTemperatureUnits.Fahrenheit;
                     calc.GetInput("Thermal").Value = (double) GetInput("Thermal").InputUnit;
                 }
             }

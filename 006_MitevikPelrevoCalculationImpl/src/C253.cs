@@ -72,46 +72,46 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Inputs:
             // GrInput.x1, XCO2Input.x2, HVInput.x3, XN2Input.x4, TInput.x5, PInput.p, TgrInput.x7, PgrInput.x8 
-            AddInput("Gas", "Gas composition", "GrInput", "Relative density", 0, true, new UTScalar(), ScalarUnits.Relative_density);
-            AddInput("Gas", "Gas composition", "XCO2Input", "Carbon dioxide", 0, true, new UTFactor(), FactorUnits.Percent);
-            AddInput("Gas", "Gas composition", "HVInput", "Volumetric gross heating value", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.Megajoule_per_cubic_metre);
-            AddInput("Gas", "Gas composition", "XN2Input", "Nitrogen", 0, false, new UTFactor(), FactorUnits.Percent);
-            AddInput("Line", "Line conditions", "TInput", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Line", "Line conditions", "PInput", "Pressure", 0, true, new UTPressure(), PressureUnits.Bara);
-            AddInput("Base", "Base conditions", "TgrInput", "Temperature", 15, true, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Base", "Base conditions", "PgrInput", "Pressure", 1.01325, true, new UTPressure(), PressureUnits.Bara);
+            AddInput("Gas", "Gas composition", "GrInput", "Relative density", 0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Gas", "Gas composition", "XCO2Input", "Carbon dioxide", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Gas", "Gas composition", "HVInput", "Volumetric gross heating value", 0, false, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
+            AddInput("Gas", "Gas composition", "XN2Input", "Nitrogen", 0, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Line", "Line conditions", "TInput", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Line", "Line conditions", "PInput", "Pressure", 0, true, new UTPressure(), PressureUnits.bara);
+            AddInput("Base", "Base conditions", "TgrInput", "Temperature", 15, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Base", "Base conditions", "PgrInput", "Pressure", 1.01325, true, new UTPressure(), PressureUnits.bara);
         }
 
         protected override void InitConstants()
         {
             //constant values
             // R (Gas constant), MAIR (molar mass of air), MN2 (molar mass of nitrogen), MCO2 (molar mass of carbon dioxide)
-            AddConstant("ConstantsR", "Gas constants", "R", "R", () => 8.31451, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.Joule_per_mole_per_kelvin);
-            AddConstant("Constants", "Molar mass", "Mair", "Air", () => 0.02896256, true, new UTMassPerMole(), MassPerMoleUnits.Gram_per_mole);
-            AddConstant("Constants", "Molar mass", "Mn2", "Nitrogen", () => 0.0280135, true, new UTMassPerMole(), MassPerMoleUnits.Gram_per_mole);
-            AddConstant("Constants", "Molar mass", "Mco2", "Carbon dioxide", () => 0.04401, true, new UTMassPerMole(), MassPerMoleUnits.Gram_per_mole);
+            AddConstant("ConstantsR", "Gas constants", "R", "R", () => 8.31451, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
+            AddConstant("Constants", "Molar mass", "Mair", "Air", () => 0.02896256, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole);
+            AddConstant("Constants", "Molar mass", "Mn2", "Nitrogen", () => 0.0280135, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole);
+            AddConstant("Constants", "Molar mass", "Mco2", "Carbon dioxide", () => 0.04401, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole);
         }
 
         protected override void InitIntermediates()
         {
-            AddIntermediate("Intermediates", "Gas characteristics", "XCH", "Hydrocarbon equivalent", () => Method1and2Output()[1, 0], true, new UTFactor(), FactorUnits.Percent);
-            AddIntermediate("Intermediates", "Gas characteristics", "XN2", "Nitrogen", () => Method1and2Output()[2, 0], false, new UTFactor(), FactorUnits.Percent);
-            AddIntermediate("Intermediates", "Gas characteristics", "HCH", "Ideal gross heating value of hydrocarbon equivalent", () => Method1and2Output()[0, 0] * 1000, true, new UTEnergyPerMole(), EnergyPerMoleUnits.Joule_per_mole);
-            AddIntermediate("Intermediates", "Intermediates", "Bmix", "Bmix", () => BmixOutput(), false, new UTVolumePerMole(), VolumePerMoleUnits.Cubic_metre_per_kilo_mole);
-            AddIntermediate("Intermediates", "Intermediates", "Cmix", "Cmix", () => CmixOutput(), false, new UTScalar(), ScalarUnits.Relative_density);
+            AddIntermediate("Intermediates", "Gas characteristics", "XCH", "Hydrocarbon equivalent", () => Method1and2Output()[1, 0], true, new UTFactor(), FactorUnits.PerCent);
+            AddIntermediate("Intermediates", "Gas characteristics", "XN2", "Nitrogen", () => Method1and2Output()[2, 0], false, new UTFactor(), FactorUnits.PerCent);
+            AddIntermediate("Intermediates", "Gas characteristics", "HCH", "Ideal gross heating value of hydrocarbon equivalent", () => Method1and2Output()[0, 0] * 1000, true, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
+            AddIntermediate("Intermediates", "Intermediates", "Bmix", "Bmix", () => BmixOutput(), false, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
+            AddIntermediate("Intermediates", "Intermediates", "Cmix", "Cmix", () => CmixOutput(), false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
         {
             // ouputs
             // 0 - compressbility, 1 - Supercompressibility factor, 2 - d, 3 - Density
-            AddOutput("Outputs", "Outputs", "M", "Molar Mass", () => Method1and2Output()[1, 1] / 1000, true, new UTMassPerMole(), MassPerMoleUnits.Gram_per_mole);
-            AddOutput("Outputs", "Outputs", "Fp", "Supercompressibility ", () => GetOutput()[1], true, new UTScalar(), ScalarUnits.Relative_density);
-            AddOutput("Outputs", "Outputs", "d", "d", () => GetOutput()[2], false, new UTVolumePerMole(), VolumePerMoleUnits.Cubic_metre_per_mole);
-            AddOutput("BaseOutput", "Base", "Z0", "Compressibility", () => Method1and2Output()[0, 1], true, new UTFactor(), FactorUnits.Unit);
-            AddOutput("BaseOutput", "Base", "Rho0", "Density", () => Method1and2Output()[2, 1], true, new UTDensity(), DensityUnits.Kilogram_per_cubic_metre);
-            AddOutput("Line", "Line", "Z", "Compressibility", () => GetOutput()[0], true, new UTScalar(), ScalarUnits.Relative_density);
-            AddOutput("Line", "Line", "Rho", "Density", () => GetOutput()[3], true, new UTDensity(), DensityUnits.Kilogram_per_cubic_metre);
+            AddOutput("Outputs", "Outputs", "M", "Molar Mass", () => Method1and2Output()[1, 1] / 1000, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole);
+            AddOutput("Outputs", "Outputs", "Fp", "Supercompressibility ", () => GetOutput()[1], true, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "Outputs", "d", "d", () => GetOutput()[2], false, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
+            AddOutput("BaseOutput", "Base", "Z0", "Compressibility", () => Method1and2Output()[0, 1], true, new UTFactor(), FactorUnits.Decimal);
+            AddOutput("BaseOutput", "Base", "Rho0", "Density", () => Method1and2Output()[2, 1], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Line", "Line", "Z", "Compressibility", () => GetOutput()[0], true, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Line", "Line", "Rho", "Density", () => GetOutput()[3], true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitActivations()

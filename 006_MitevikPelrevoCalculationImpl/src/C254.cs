@@ -65,9 +65,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		{
 			// Valid range is given in kelvin, 227.15 to 366.15 K, which is -46°C to 93°C for an
 			// input entered in Celsius.
-			AddInput("Default", "Temp", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celsius).ValidRange = new Range(TemperatureUnits.Kelvin, 227.15, 366.15);
-			AddInput("Default", "RelDen", "Relative density at 60°F", 0.0, false, new UTScalar(), ScalarUnits.Real).ValidRange = new Range(ScalarUnits.Real, 0.34995, 0.68805);
-			AddInput("Default", "StdDen", "Density at standard conditions", 0.0, false, new UTDensity(), DensityUnits.Kg_m3).ValidRange = new Range(DensityUnits.Kg_m3, 331.65, 687.85);
+			AddInput("Default", "Temp", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius).ValidRange = new Range(TemperatureUnits.Kelvin, 227.15, 366.15);
+			AddInput("Default", "RelDen", "Relative density at 60°F", 0.0, false, new UTScalar(), ScalarUnits.Scalar).ValidRange = new Range(ScalarUnits.Scalar, 0.34995, 0.68805);
+			AddInput("Default", "StdDen", "Density at standard conditions", 0.0, false, new UTDensity(), DensityUnits.Kgperm3).ValidRange = new Range(DensityUnits.Kgperm3, 331.65, 687.85);
 		}
 
 		protected override void InitConstants()
@@ -82,7 +82,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 		protected override void InitOutputs()
 		{
-			AddOutput("Default", "Ctl", CtlOutput, true, new UTScalar(), ScalarUnits.Real);
+			AddOutput("Default", "Ctl", CtlOutput, true, new UTScalar(), ScalarUnits.Scalar);
 		}
 
 		protected override void InitActivations()

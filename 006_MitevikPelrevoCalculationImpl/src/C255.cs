@@ -39,8 +39,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		protected override void InitInputs()
 		{
 			// Valid range in kelvin is -18°C to 125°C.
-			AddInput("Inputs", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celsius).ValidRange = new Range(TemperatureUnits.Kelvin, 255.15, 398.15);
-			AddInput("Inputs", "Density", "Observed density", 0.0, true, new UTDensity(), DensityUnits.Kg_m3).ValidRange = new Range(DensityUnits.Kg_m3, 600.0, 1075.0);
+			AddInput("Inputs", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius).ValidRange = new Range(TemperatureUnits.Kelvin, 255.15, 398.15);
+			AddInput("Inputs", "Density", "Observed density", 0.0, true, new UTDensity(), DensityUnits.Kgperm3).ValidRange = new Range(DensityUnits.Kgperm3, 600.0, 1075.0);
 		}
 
 		protected override void InitConstants()
@@ -50,17 +50,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 		protected override void InitIntermediates()
 		{
-			AddIntermediate("Intermediates", "Hygro", "Hygrometer correction", HygroCorrectionIntermediate, false, new UTScalar(), ScalarUnits.Real);
-			AddIntermediate("Intermediates", "Interval", () => { return DensityOutput()[0]; }, true, new UTScalar(), ScalarUnits.Real);
-			AddIntermediate("Intermediates", "P1", () => { return DensityOutput()[1]; }, true, new UTScalar(), ScalarUnits.Real);
-			AddIntermediate("Intermediates", "P2", () => { return DensityOutput()[2]; }, true, new UTScalar(), ScalarUnits.Real);
-			AddIntermediate("Intermediates", "P3", () => { return DensityOutput()[3]; }, true, new UTScalar(), ScalarUnits.Real);
-			AddIntermediate("Intermediates", "P4", () => { return DensityOutput()[4]; }, true, new UTScalar(), ScalarUnits.Real);
+			AddIntermediate("Intermediates", "Hygro", "Hygrometer correction", HygroCorrectionIntermediate, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "Interval", () => { return DensityOutput()[0]; }, true, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "P1", () => { return DensityOutput()[1]; }, true, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "P2", () => { return DensityOutput()[2]; }, true, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "P3", () => { return DensityOutput()[3]; }, true, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "P4", () => { return DensityOutput()[4]; }, true, new UTScalar(), ScalarUnits.Scalar);
 		}
 
 		protected override void InitOutputs()
 		{
-			AddOutput("Outputs", "Density", "Density at 15℃", () => { return DensityOutput()[5]; }, true, new UTDensity(), DensityUnits.Kg_m3);
+			AddOutput("Outputs", "Density", "Density at 15℃", () => { return DensityOutput()[5]; }, true, new UTDensity(), DensityUnits.Kgperm3);
 		}
 
 		protected override void InitActivations()

@@ -64,22 +64,22 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     {
       const string InputGp = "Inputs";
 
-      AddInput(InputGp, "TInput", "Temperature", 0F, false, new UTTemperature(), TemperatureUnits.Celsius);
-      AddInput(InputGp, "PInput", "Pressure", 0F, false, new UTPressure(), PressureUnits.Pascal);
-      AddInput(InputGp, "ZInput", "Compressibility", 0F, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddInput(InputGp, "TInput", "Temperature", 0F, false, new UTTemperature(), TemperatureUnits.Celcius);
+      AddInput(InputGp, "PInput", "Pressure", 0F, false, new UTPressure(), PressureUnits.Pa);
+      AddInput(InputGp, "ZInput", "Compressibility", 0F, false, new UTScalar(), ScalarUnits.Scalar);
       
-      AddInput(InputGp, "MrInput", "Molecular weight", 0F, false, new UTMassPerMole(), MassPerMoleUnits.KgPerKMol);
-      AddInput(InputGp, "TbInput", "Base temperature", 0F, false, new UTTemperature(), TemperatureUnits.Celsius);
-      AddInput(InputGp, "PbInput", "Base pressure", 0F, false, new UTPressure(), PressureUnits.Pascal);
+      AddInput(InputGp, "MrInput", "Molecular weight", 0F, false, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+      AddInput(InputGp, "TbInput", "Base temperature", 0F, false, new UTTemperature(), TemperatureUnits.Celcius);
+      AddInput(InputGp, "PbInput", "Base pressure", 0F, false, new UTPressure(), PressureUnits.Pa);
 
-      AddInput(InputGp, "ZbInput", "Base compressibilty", 0F, false, new UTScalar(), ScalarUnits.Dimensionless);
-      AddInput(InputGp, "RDInput", "Relative density", 0F, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddInput(InputGp, "ZbInput", "Base compressibilty", 0F, false, new UTScalar(), ScalarUnits.Scalar);
+      AddInput(InputGp, "RDInput", "Relative density", 0F, false, new UTScalar(), ScalarUnits.Scalar);
       // Defaults to 1.225 kg/m³ so relative density works without user entry; every other input
       // defaults to 0.
-      AddInput(InputGp, "rho_aInput", "Density of air", 1.225, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+      AddInput(InputGp, "rho_aInput", "Density of air", 1.225, false, new UTDensity(), DensityUnits.Kgperm3);
 
-      AddInput(InputGp, "rho_sInput", "Standard density", 0F, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-      AddInput(InputGp, "rhoInput", "Line density", 0F, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+      AddInput(InputGp, "rho_sInput", "Standard density", 0F, false, new UTDensity(), DensityUnits.Kgperm3);
+      AddInput(InputGp, "rhoInput", "Line density", 0F, false, new UTDensity(), DensityUnits.Kgperm3);
     }
 
     protected override void InitConstants()
@@ -89,16 +89,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     protected override void InitIntermediates()
     {
       const string IntermediateGp = "Intermediate";
-      AddIntermediate(IntermediateGp, "VCF", Calc_VCFOutput, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddIntermediate(IntermediateGp, "VCF", Calc_VCFOutput, false, new UTScalar(), ScalarUnits.Scalar);
     }
 
     protected override void InitOutputs()
     {
       const string OutputGp = "Outputs";
 
-      AddOutput(OutputGp, "rho_sOutput", "ρs", Calc_rho_sOutput, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-      AddOutput(OutputGp, "rhoOutput", "ρ", Calc_rhoOutput, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-      AddOutput(OutputGp, "RDOutput", "RD", Calc_RDOutput, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddOutput(OutputGp, "rho_sOutput", "ρs", Calc_rho_sOutput, false, new UTDensity(), DensityUnits.Kgperm3);
+      AddOutput(OutputGp, "rhoOutput", "ρ", Calc_rhoOutput, false, new UTDensity(), DensityUnits.Kgperm3);
+      AddOutput(OutputGp, "RDOutput", "RD", Calc_RDOutput, false, new UTScalar(), ScalarUnits.Scalar);
     }
 
     protected override void InitActivations()

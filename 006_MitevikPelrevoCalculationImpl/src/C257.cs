@@ -74,7 +74,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             const string InputGp = "Inputs";
 
             var temp =AddInput(InputGp, "Temp", "Temperature", 0, true,
-                              new UTTemperature(), TemperatureUnits.Celsius);
+                              new UTTemperature(), TemperatureUnits.Celcius);
 
             // Temperature is limited to 227.15–333.15 K, which is -46 °C to 60 °C.
             temp.ValidRange = new Range(TemperatureUnits.Kelvin, 227.15, 333.15);
@@ -85,10 +85,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             var inputEqPressure = c220.GetInput("Equilibrium Pressure");
             base.AddInput(inputEqPressure, InputGp);
 
-            AddInput(InputGp, "Density", 0, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-            var stdDen = AddInput(InputGp, "StdDen", "Density at standard conditions", 0, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+            AddInput(InputGp, "Density", 0, false, new UTDensity(), DensityUnits.Kgperm3);
+            var stdDen = AddInput(InputGp, "StdDen", "Density at standard conditions", 0, false, new UTDensity(), DensityUnits.Kgperm3);
 
-            stdDen.ValidRange = new Range(DensityUnits.KilogramPerCubicMetre, 350, 637);
+            stdDen.ValidRange = new Range(DensityUnits.Kgperm3, 350, 637);
 
             // Helper inputs are switched to SI so the raw values written in the loops below are
             // read in the units assumed there.
@@ -104,14 +104,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string Intermediates = "Intermediates";
 
-            AddIntermediate(Intermediates, "Cpl", CplIntermediate, true, new UTScalar(), ScalarUnits.Dimensionless);
-            AddIntermediate(Intermediates, "Ctl", CtlIntermediate, true, new UTScalar(), ScalarUnits.Dimensionless);
+            AddIntermediate(Intermediates, "Cpl", CplIntermediate, true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(Intermediates, "Ctl", CtlIntermediate, true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "Density", DensityOutput, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-            AddOutput("Outputs", "Standard Density", StandardDensityOutput, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMetre);
+            AddOutput("Outputs", "Density", DensityOutput, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "Standard Density", StandardDensityOutput, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         protected override void InitActivations()

@@ -58,15 +58,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
     protected override void InitInputs()
     {
-      AddInput(RelativeDenInputGp, "RDxInput", "Calibration gas X", 0F, false, new UTScalar(), ScalarUnits.Dimensionless);
-      AddInput(RelativeDenInputGp, "RDyInput", "Calibration gas Y", 0F, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddInput(RelativeDenInputGp, "RDxInput", "Calibration gas X", 0F, false, new UTScalar(), ScalarUnits.Scalar);
+      AddInput(RelativeDenInputGp, "RDyInput", "Calibration gas Y", 0F, false, new UTScalar(), ScalarUnits.Scalar);
 
-      AddInput(PTimeInputGp, "TxInput", "Calibration gas X", 0F, false, new UTTime(), TimeUnits.Seconds);
-      AddInput(PTimeInputGp, "TyInput", "Calibration gas Y", 0F, false, new UTTime(), TimeUnits.Seconds);
-      AddInput(PTimeInputGp, "TInput", "Measured gas", 0F, false, new UTTime(), TimeUnits.Seconds);
+      AddInput(PTimeInputGp, "TxInput", "Calibration gas X", 0F, false, new UTTime(), TimeUnits.s);
+      AddInput(PTimeInputGp, "TyInput", "Calibration gas Y", 0F, false, new UTTime(), TimeUnits.s);
+      AddInput(PTimeInputGp, "TInput", "Measured gas", 0F, false, new UTTime(), TimeUnits.s);
 
-      AddInput(TransConstInputGp, "K0Input", "K0", 0F, false, new UTScalar(), ScalarUnits.Dimensionless);
-      AddInput(TransConstInputGp, "K2Input", "K2", 0F, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddInput(TransConstInputGp, "K0Input", "K0", 0F, false, new UTScalar(), ScalarUnits.Scalar);
+      AddInput(TransConstInputGp, "K2Input", "K2", 0F, false, new UTScalar(), ScalarUnits.Scalar);
     }
 
     protected override void InitConstants()
@@ -75,19 +75,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
     protected override void InitIntermediates()
     {
-      AddIntermediate("Intermediates", "Transducer Constants", "K2Intermediate", "K2", Calc_K2Output, false, new UTScalar(), ScalarUnits.Dimensionless);
-      AddIntermediate("Intermediates", "Transducer Constants", "K0Intermediate", "K0", Calc_K0Output, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddIntermediate("Intermediates", "Transducer Constants", "K2Intermediate", "K2", Calc_K2Output, false, new UTScalar(), ScalarUnits.Scalar);
+      AddIntermediate("Intermediates", "Transducer Constants", "K0Intermediate", "K0", Calc_K0Output, false, new UTScalar(), ScalarUnits.Scalar);
       // Calibration relative densities are echoed as intermediates so they appear beside the
       // deduced constants.
-      AddIntermediate("RelativeDensity", "Relative Density", "gasXIntermediate", "Calibration gas X", ()=>(double)GetInput("RDxInput").InputUnit, false, new UTScalar(), ScalarUnits.Dimensionless);
-      AddIntermediate("RelativeDensity", "Relative Density", "gasYIntermediate", "Calibration gas Y", () => (double)GetInput("RDyInput").InputUnit, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddIntermediate("RelativeDensity", "Relative Density", "gasXIntermediate", "Calibration gas X", ()=>(double)GetInput("RDxInput").InputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+      AddIntermediate("RelativeDensity", "Relative Density", "gasYIntermediate", "Calibration gas Y", () => (double)GetInput("RDyInput").InputUnit, false, new UTScalar(), ScalarUnits.Scalar);
     }
 
     protected override void InitOutputs()
     {
-      AddOutput("Outputs", "K2Output", "K2", Calc_K2Output, false, new UTScalar(), ScalarUnits.Dimensionless);
-      AddOutput("Outputs", "K0Output", "K0", Calc_K0Output, false, new UTScalar(), ScalarUnits.Dimensionless);
-      AddOutput("Outputs", "RDOutput", "RD", Cal_RDOutput, false, new UTScalar(), ScalarUnits.Dimensionless);
+      AddOutput("Outputs", "K2Output", "K2", Calc_K2Output, false, new UTScalar(), ScalarUnits.Scalar);
+      AddOutput("Outputs", "K0Output", "K0", Calc_K0Output, false, new UTScalar(), ScalarUnits.Scalar);
+      AddOutput("Outputs", "RDOutput", "RD", Cal_RDOutput, false, new UTScalar(), ScalarUnits.Scalar);
     }
 
     protected override void InitActivations()

@@ -64,28 +64,28 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 		protected override void InitInputs()
 		{
-			AddInput("Flow rate", "QmInput", "Mass flow rate", 0, true, new UTMassPerTime(), MassPerTimeUnits.kg_per_s);
-			AddInput("Density", "pInput", "Density (ρ)", 0, false, new UTDensity(), DensityUnits.kg_per_m3);
-			AddInput("Density", "psInput", "Standard density (ρs)", 0, false, new UTStandardDensity(), StandardDensityUnits.kg_per_Sm3);
-			AddInput("Density", "pnInput", "Normal density (ρn)", 0, false, new UTNormalDensity(), NormalDensityUnits.kg_per_Nm3);
+			AddInput("Flow rate", "QmInput", "Mass flow rate", 0, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			AddInput("Density", "pInput", "Density (ρ)", 0, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddInput("Density", "psInput", "Standard density (ρs)", 0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddInput("Density", "pnInput", "Normal density (ρn)", 0, false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
 			// This default air density feeds the relative-density path. Changing it shifts every
 			// standard density derived from RD.
-			AddInput("Density", "pAirInput", "Density of air", 1.225410, false, new UTDensity(), DensityUnits.kg_per_m3);
-			AddInput("Density", "RD", "Relative density", 0, false, new UTScalar(), ScalarUnits.dimensionless);
-			AddInput("Volume correction factor", "VCFslInput", "Volume correction factor from standard to line density (VCFsl)", 0, false, new UTScalar(), ScalarUnits.dimensionless);
-			AddInput("Volume correction factor", "VCFnlInput", "Volume correction factor from normal to line density (VCFnl)", 0, false, new UTScalar(), ScalarUnits.dimensionless);
-			AddInput("Volume correction factor", "VCFsnInput", "Volume Correction Factor from standard to normal density (VCFsn)", 0, false, new UTScalar(), ScalarUnits.dimensionless);
-			AddInput("PTZ", "TInput", "Line temperature", 0, false, new UTTemperature(), TemperatureUnits.C);
+			AddInput("Density", "pAirInput", "Density of air", 1.225410, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddInput("Density", "RD", "Relative density", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Volume correction factor", "VCFslInput", "Volume correction factor from standard to line density (VCFsl)", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Volume correction factor", "VCFnlInput", "Volume correction factor from normal to line density (VCFnl)", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Volume correction factor", "VCFsnInput", "Volume Correction Factor from standard to normal density (VCFsn)", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("PTZ", "TInput", "Line temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("PTZ", "PInput", "Line pressure", 0, false, new UTPressure(), PressureUnits.barg);
-			AddInput("PTZ", "ZInput", "Line compressibility", 0, false, new UTScalar(), ScalarUnits.dimensionless);
-			AddInput("PTZ", "TbInput", "Base temperature", 0, false, new UTTemperature(), TemperatureUnits.C);
+			AddInput("PTZ", "ZInput", "Line compressibility", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("PTZ", "TbInput", "Base temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("PTZ", "PbInput", "Base pressure", 0, false, new UTPressure(), PressureUnits.barg);
-			AddInput("PTZ", "ZbInput", "Base compressibilty", 0, false, new UTScalar(), ScalarUnits.dimensionless);
-			AddInput("PTZ", "TnInput", "Normal temperature", 0, false, new UTTemperature(), TemperatureUnits.C);
+			AddInput("PTZ", "ZbInput", "Base compressibilty", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("PTZ", "TnInput", "Normal temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("PTZ", "PnInput", "Normal pressure", 0, false, new UTPressure(), PressureUnits.barg);
-			AddInput("PTZ", "ZnInput", "Normal compressibilty", 0, false, new UTScalar(), ScalarUnits.dimensionless);
-			AddInput("Calorific value", "CVvolInput", "Real calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJ_per_Sm3);
-			AddInput("Calorific value", "CVmassInput", "Calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJ_per_kg);
+			AddInput("PTZ", "ZnInput", "Normal compressibilty", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Calorific value", "CVvolInput", "Real calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+			AddInput("Calorific value", "CVmassInput", "Calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
 
 		}
 
@@ -97,12 +97,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		{
 			// The three intermediates share GetVCFOutput and differ only by slot index. The index
 			// must stay in step with the sl, nl and sn order used there.
-			AddIntermediate("Intermediates", "slVCFOutput", "VCFsl", () => GetVCFOutput(0), false, new UTScalar(), ScalarUnits.dimensionless);
-			AddIntermediate("Intermediates", "nlVCFOutput", "VCFnl", () => GetVCFOutput(1), false, new UTScalar(), ScalarUnits.dimensionless);
-			AddIntermediate("Intermediates", "snVCFOutput", "VCFsn", () => GetVCFOutput(2), false, new UTScalar(), ScalarUnits.dimensionless);
-			AddIntermediate("Intermediates", "pOutput", "ρ", () => Calc_pOutput(), false, new UTDensity(), DensityUnits.kg_per_m3);
-			AddIntermediate("Intermediates", "psOutput", "ρs", () => Calc_psOutput(), false, new UTStandardDensity(), StandardDensityUnits.kg_per_Sm3);
-			AddIntermediate("Intermediates", "pnOutput", "ρn", () => Calc_pnOutput(), false, new UTNormalDensity(), NormalDensityUnits.kg_per_Nm3);
+			AddIntermediate("Intermediates", "slVCFOutput", "VCFsl", () => GetVCFOutput(0), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "nlVCFOutput", "VCFnl", () => GetVCFOutput(1), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "snVCFOutput", "VCFsn", () => GetVCFOutput(2), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "pOutput", "ρ", () => Calc_pOutput(), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "psOutput", "ρs", () => Calc_psOutput(), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "pnOutput", "ρn", () => Calc_pnOutput(), false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
 		}
 
 		protected override void InitOutputs()
@@ -110,10 +110,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			// Each flow output divides mass flow by the density in the matching state. A zero
 			// density gives infinity or NaN instead of an error.
-			AddOutput("Flowrates", "QvOutput", "Mass to Observed Volume (Qv)", () => ((double) GetInput("QmInput").InputUnit) / Calc_pOutput(), false, new UTVolumePerTime(), VolumePerTimeUnits.m3_per_s);
-			AddOutput("Flowrates", "QsOutput", "Mass to Standard Volume (Qs)", () => ((double) GetInput("QmInput").InputUnit) / Calc_psOutput(), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.Sm3_per_s);
-			AddOutput("Flowrates", "QnOutput", "Mass to Normal Volume (Qn)", () => ((double) GetInput("QmInput").InputUnit) / Calc_pnOutput(), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.Nm3_per_s);
-			AddOutput("Flowrates", "QeOutput", "Mass to Energy (Qe)", () => Calc_QeOutput(), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJ_per_s);
+			AddOutput("Flowrates", "QvOutput", "Mass to Observed Volume (Qv)", () => ((double) GetInput("QmInput").InputUnit) / Calc_pOutput(), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+			AddOutput("Flowrates", "QsOutput", "Mass to Standard Volume (Qs)", () => ((double) GetInput("QmInput").InputUnit) / Calc_psOutput(), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+			AddOutput("Flowrates", "QnOutput", "Mass to Normal Volume (Qn)", () => ((double) GetInput("QmInput").InputUnit) / Calc_pnOutput(), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+			AddOutput("Flowrates", "QeOutput", "Mass to Energy (Qe)", () => Calc_QeOutput(), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers);
 		}
 		/// <summary>
 		/// Activation rules decide which groups, inputs and intermediates are shown for each

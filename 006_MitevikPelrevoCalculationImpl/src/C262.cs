@@ -190,30 +190,30 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Flow rate and density inputs default to zero. A density left at zero makes any
             // division by it return infinity or NaN rather than throw.
-            AddInput("Flow rate", "Mass", "Mass flow rate", 0.00, false, new UTMassPerTime(), MassPerTimeUnits.Kilogram_per_second);
-            AddInput("Flow rate", "Observed", "Observed volume flow rate", 0.00, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
-            AddInput("Flow rate", "Standard", "Standard volume flow rate", 0.00, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMetrePerSecond);
-            AddInput("Flow rate", "Normal", "Normal volume flow rate", 0.00, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NormalCubicMetrePerSecond);
-            AddInput("Density", "LineDen", "Line Density", 0.00, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-            AddInput("Density", "StandardDen", "Standard Density", 0.00, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMetre);
-            AddInput("Density", "NormDen", "Normal Density", 0.00, false, new UTNormalDensity(), NormalDensityUnits.KilogramPerNormalCubicMetre);
+            AddInput("Flow rate", "Mass", "Mass flow rate", 0.00, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddInput("Flow rate", "Observed", "Observed volume flow rate", 0.00, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddInput("Flow rate", "Standard", "Standard volume flow rate", 0.00, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddInput("Flow rate", "Normal", "Normal volume flow rate", 0.00, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+            AddInput("Density", "LineDen", "Line Density", 0.00, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Density", "StandardDen", "Standard Density", 0.00, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Density", "NormDen", "Normal Density", 0.00, false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
             // The temperature defaults to 20 °C. The other density calculation inputs default to
             // zero.
-            AddInput("Inputs", "C262Temp", "Temperature", 20.00, false, new UTTemperature(), TemperatureUnits.DegreeCelsius);
-            AddInput("Inputs", "C262Pressure", "Pressure", 0.00, false, new UTPressure(), PressureUnits.KiloPascal);
-            AddInput("Inputs", "C262EqPress", "Vapour pressure", 0.00, false, new UTPressure(), PressureUnits.KiloPascal);
-            AddInput("Inputs", "C262Thermal", "Thermal expansion coefficient", 0.00, false, new UTPerTemperature(), PerTemperatureUnits.Per_DegreeCelsius);
-            AddInput("Inputs", "C262RelDen", "Relative density", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Inputs", "C262K0", "K0", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Inputs", "C262K1", "K1", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Inputs", "C262K2", "K2", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Corrections", "C262VCF", "Volume correction factor", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Corrections", "C262CTL", "Temperature correction factor", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Corrections", "C262CPL", "Pressure correction factor", 0.00, false, new UTScalar(), ScalarUnits.Number);
+            AddInput("Inputs", "C262Temp", "Temperature", 20.00, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Inputs", "C262Pressure", "Pressure", 0.00, false, new UTPressure(), PressureUnits.kPa);
+            AddInput("Inputs", "C262EqPress", "Vapour pressure", 0.00, false, new UTPressure(), PressureUnits.kPa);
+            AddInput("Inputs", "C262Thermal", "Thermal expansion coefficient", 0.00, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Inputs", "C262RelDen", "Relative density", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "C262K0", "K0", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "C262K1", "K1", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "C262K2", "K2", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "C262VCF", "Volume correction factor", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "C262CTL", "Temperature correction factor", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "C262CPL", "Pressure correction factor", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
             // Real calorific value is per standard volume. It is used only when the volume based
             // calorific value option is selected.
-            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.00, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerStandardCubicMetre);
-            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.00, false, new UTEnergyPerMass(), EnergyPerMassUnits.KiloJoulePerKilogram);
+            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.00, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.00, false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
             
             // Switches the companion calculator to SI units once, at set-up time. Values later
             // copied into it with InputUnit assume this unit base.
@@ -235,8 +235,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The intermediates are computed on demand by the companion calculator. They are
             // visible only when the matching density option is set to Calculated.
-            AddIntermediate("Intermediates", "C262Density", "Line density", DensityIntermediate, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-            AddIntermediate("Intermediates", "C262StdDensity", "Standard density", StandardDensityIntermediate, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMetre);
+            AddIntermediate("Intermediates", "C262Density", "Line density", DensityIntermediate, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "C262StdDensity", "Standard density", StandardDensityIntermediate, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         /// <summary>
@@ -246,15 +246,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Each output echoes its own input when it is the From choice. Otherwise it converts
             // from the selected source.
-            AddOutput("Outputs", "Mass", "Mass flow rate", CalculateMass, false, new UTMassPerTime(), MassPerTimeUnits.Kilogram_per_second);
-            AddOutput("Outputs", "Observed", "Observed volume flow rate", CalculateObservedVolume, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
-            AddOutput("Outputs", "Standard", "Standard volume flow rate", CalculateStandardVolume, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMetrePerSecond);
-            AddOutput("Outputs", "Normal", "Normal volume flow rate", CalculateNormalVolume, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NormalCubicMetrePerSecond);
-            AddOutput("Outputs", "Energy", "Energy flow rate", CalculateEnergy, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KiloJoulePerSecond);
+            AddOutput("Outputs", "Mass", "Mass flow rate", CalculateMass, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "Observed", "Observed volume flow rate", CalculateObservedVolume, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "Standard", "Standard volume flow rate", CalculateStandardVolume, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "Normal", "Normal volume flow rate", CalculateNormalVolume, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "Energy", "Energy flow rate", CalculateEnergy, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
             
             // A lambda is used here because Qm_air is private and takes no arguments, like the
             // other delegates.
-            AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.Kilogram_per_second);
+            AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         /// <summary>

@@ -298,7 +298,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 {
                     GetOptionGroup("CalUnits").GetOption("Volume").Value = true;
                     GetOutput("y").Name = "Corrected volume flow rate";
-                    GetInput("x").Units = VolumePerTimeUnits.CubicMeterPerHour;
+                    GetInput("x").Units = VolumePerTimeUnits.m3perhr;
                 }
             }
             else //Mass option has been selected.
@@ -331,7 +331,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 {
                     GetOptionGroup("CalUnits").GetOption("Mass").Value = true;
                     GetOutput("y").Name = "Corrected mass flow rate";
-                    GetInput("x").Units = MassPerTimeUnits.KilogramPerHour;
+                    GetInput("x").Units = MassPerTimeUnits.KgPerhr;
                 }
             }
         }
@@ -357,7 +357,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     GetInput("KFactorMassPerPulse").IsActive = false;
                     GetOptionGroup("CalUnits").GetOption("Volume").Value = true;
                     GetOutput("y").Name = "Corrected volume flow rate";
-                    GetInput("x").Units = VolumePerTimeUnits.CubicMeterPerHour;
+                    GetInput("x").Units = VolumePerTimeUnits.m3perhr;
 
                 }
                 else
@@ -365,7 +365,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     GetInput("KFactorVol").IsActive = false; 
                     GetOptionGroup("CalUnits").GetOption("Mass").Value = true;
                     GetOutput("y").Name = "Corrected mass flow rate";
-                    GetInput("x").Units = MassPerTimeUnits.KilogramPerHour;
+                    GetInput("x").Units = MassPerTimeUnits.KgPerhr;
 
                     //Check if the mass option selected was Pulses / Mass.
                     if (GetOptionGroup("MassUnit").GetOption("PulsesMassC264").BoolValue)
@@ -432,29 +432,29 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Frequency is the only input active from the start. The others are activated by
             // options.
             AddInput("Inputs", "Freq", "Injected frequency", 0.0d, true, new UTPerTime(), PerTimeUnits.Hertz);
-            AddInput("Inputs", "KFactorVol", "K-factor", 0.0d, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.PulsesPerCubicMeter);
-            AddInput("Inputs", "KFactorMass", "K-factor", 0.0d, false, new UTPulsesPerMass(), PulsesPerMassUnits.PulsesPerKilogram);
-            AddInput("Inputs", "KFactorMassPerPulse", "K-factor", 0.0d, false, new UTMassPerPulse(), MassPerPulseUnits.KilogramPerPulse);
-            AddInput("Inputs", "BaseKFactorVol", "Base K-factor", 0.0d, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.PulsesPerCubicMeter);
-            AddInput("Inputs", "BaseKFactorMass", "Base K-factor", 0.0d, false, new UTPulsesPerMass(), PulsesPerMassUnits.PulsesPerKilogram);
-            AddInput("Inputs", "BaseKFactorMassPerPulse", "Base K-factor", 0.0d, false, new UTMassPerPulse(), MassPerPulseUnits.KilogramPerPulse);
-            AddInput("Inputs", "Meter", "Meter factor", 0.0d, false, new UTScalar(), ScalarUnits.DecimalFraction);
-            AddInput("Inputs", "IntFact", "Interpolation factor", 0.0d, false, new UTScalar(), ScalarUnits.DecimalFraction);
+            AddInput("Inputs", "KFactorVol", "K-factor", 0.0d, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre);
+            AddInput("Inputs", "KFactorMass", "K-factor", 0.0d, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
+            AddInput("Inputs", "KFactorMassPerPulse", "K-factor", 0.0d, false, new UTMassPerPulse(), MassPerPulseUnits.Kg);
+            AddInput("Inputs", "BaseKFactorVol", "Base K-factor", 0.0d, false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre);
+            AddInput("Inputs", "BaseKFactorMass", "Base K-factor", 0.0d, false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
+            AddInput("Inputs", "BaseKFactorMassPerPulse", "Base K-factor", 0.0d, false, new UTMassPerPulse(), MassPerPulseUnits.Kg);
+            AddInput("Inputs", "Meter", "Meter factor", 0.0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "IntFact", "Interpolation factor", 0.0d, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Temperature Correction", "Ctsm", 0.0d, false, new UTScalar(), ScalarUnits.DecimalFraction);
-            AddInput("Temperature Correction", "SpoolTemp", "Spool temperature", 0.0d, false, new UTTemperature(), TemperatureUnits.DegreeCelsius);
-            AddInput("Temperature Correction", "SpoolTempCo", "Spool temperature coefficient", 0.0d, false, new UTPerTemperature(), PerTemperatureUnits.PerDegreeCelsius);
-            AddInput("Temperature Correction", "SpoolRefTemp", "Spool reference temperature", 0.0d, false, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+            AddInput("Temperature Correction", "Ctsm", 0.0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Temperature Correction", "SpoolTemp", "Spool temperature", 0.0d, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Temperature Correction", "SpoolTempCo", "Spool temperature coefficient", 0.0d, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Temperature Correction", "SpoolRefTemp", "Spool reference temperature", 0.0d, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-            AddInput("Pressure Correction", "Cpsm", 0.0d, false, new UTScalar(), ScalarUnits.DecimalFraction);
-            AddInput("Pressure Correction", "SpoolPress", "Spool pressure", 0.0d, false, new UTPressure(), PressureUnits.MetresHead_Water_4DegreeCelsius);
-            AddInput("Pressure Correction", "SpoolPressCo", "Spool pressure coefficient", 0.0d, false, new UTPerPressure(), PerPressureUnits.PerDecaPascal);
-            AddInput("Pressure Correction", "SpoolRefPress", "Spool reference pressure", 0.0d, false, new UTPressure(), PressureUnits.MetresHead_Water_4DegreeCelsius);
+            AddInput("Pressure Correction", "Cpsm", 0.0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Pressure Correction", "SpoolPress", "Spool pressure", 0.0d, false, new UTPressure(), PressureUnits.mmH2O);
+            AddInput("Pressure Correction", "SpoolPressCo", "Spool pressure coefficient", 0.0d, false, new UTPerPressure(), PerPressureUnits.Pascal);
+            AddInput("Pressure Correction", "SpoolRefPress", "Spool reference pressure", 0.0d, false, new UTPressure(), PressureUnits.mmH2O);
 
             // TPF defaults to 1.0 so that an untouched entry leaves flow unchanged.
-            AddInput("Pressure Correction", "TPF", "Total process pressure factor", 1.0d, false, new UTScalar(), ScalarUnits.DecimalFraction);
-            AddInput("Pressure Correction", "Ktpfl", "Process pressure effect", 0.0d, false, new UTPerPressure(), PerPressureUnits.PerDecaPascal);
-            AddInput("Pressure Correction", "Pcal", "Calibration pressure", 0.0d, false, new UTPressure(), PressureUnits.MetresHead_Water_4DegreeCelsius);
+            AddInput("Pressure Correction", "TPF", "Total process pressure factor", 1.0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Pressure Correction", "Ktpfl", "Process pressure effect", 0.0d, false, new UTPerPressure(), PerPressureUnits.Pascal);
+            AddInput("Pressure Correction", "Pcal", "Calibration pressure", 0.0d, false, new UTPressure(), PressureUnits.mmH2O);
 
             base.InitInputs();
         }
@@ -484,16 +484,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // The correction factors are added after the base intermediates and reuse the same
             // functions as the flow calculation, so the displayed factors match the ones applied.
-            AddIntermediate("Temperature correction", "Ctsm", new Func<double>(GetCtsmValue), false, new UTScalar(), ScalarUnits.DecimalFraction);
-            AddIntermediate("Pressure correction", "Cpsm", new Func<double>(GetCpsmValue), false, new UTScalar(), ScalarUnits.DecimalFraction);
-            AddIntermediate("Pressure correction", "PCF", new Func<double>(GetPCFValue), false, new UTScalar(), ScalarUnits.DecimalFraction);
+            AddIntermediate("Temperature correction", "Ctsm", new Func<double>(GetCtsmValue), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Pressure correction", "Cpsm", new Func<double>(GetCpsmValue), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Pressure correction", "PCF", new Func<double>(GetPCFValue), false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("Intermediates", "C244CorrFactor", "Linear correction factor", new Func<double>(() => 
                 { 
                     // Exposes the base CorrFactor under a separate name, because the base one has
                     // activation excluded.
                     return (double)GetIntermediate("CorrFactor").OutputUnit; 
-                }), false, new UTScalar(), ScalarUnits.DecimalFraction);
+                }), false, new UTScalar(), ScalarUnits.Scalar);
 
             AddIntermediate("K-Factor", "KFactorVol", "K-factor", 
                 new Func<double>(() => 
@@ -501,19 +501,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     // Mode 1 makes these hidden intermediates show the back-calculated K-factor.
                     // The activations choose which unit variant is visible.
                     return FlowRateOutput(1);
-                }), false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.PulsesPerCubicMeter);
+                }), false, new UTPulsesPerVolume(), PulsesPerVolumeUnits.CubicMetre);
 
             AddIntermediate("K-Factor", "KFactorPulsesPerMass", "K-factor", 
                 new Func<double>(() => 
                 { 
                     return FlowRateOutput(1);
-                }), false, new UTPulsesPerMass(), PulsesPerMassUnits.PulsesPerKilogram);
+                }), false, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
 
             AddIntermediate("K-Factor", "KFactorMassPerPulse", "K-factor", 
                 new Func<double>(() => 
                 { 
                     return FlowRateOutput(1);
-                }), false, new UTMassPerPulse(), MassPerPulseUnits.KilogramPerPulse);
+                }), false, new UTMassPerPulse(), MassPerPulseUnits.Kg);
         }
 
         #region FlowRateOutput & Intermediates Functions 
@@ -829,7 +829,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             else if (GetOptionGroup("PCF").GetOption("UserEntered").BoolValue)
             {
                 // TPF is read explicitly in decimal fraction, whatever unit the user chose for it.
-                returnOutput = GetInput("TPF").InputUnit[ScalarUnits.DecimalFraction];
+                returnOutput = GetInput("TPF").InputUnit[ScalarUnits.Scalar];
             }
 
             return returnOutput;
@@ -853,18 +853,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     // Both flow outputs use mode 2, which is the full corrected value. Activation
                     // shows only the one that matches the meter type.
                     return FlowRateOutput(2);
-                }, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
+                }, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Flow rates", "MassFlowRate", "Mass flow rate", () => 
                 { 
                     return FlowRateOutput(2);
-                }, false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
+                }, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 
             AddOutput("Flow rates", "UncVolFlowRate", "Uncorrected volume flow rate", 
                 new Func<double>(() => 
                 { 
                     return UncorrectedVolumeFlowRateOutput();
-                }), false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
+                }), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             AddOutput("Flow rates", "UncMassFlowRate", "Uncorrected mass flow rate", 
                 new Func<double>(() => 
@@ -872,7 +872,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     // The mass output calls the same function. That function already branches on
                     // meter type.
                     return UncorrectedVolumeFlowRateOutput();
-                }), false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerHour);
+                }), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
         }
 
         #endregion InitOutputs

@@ -430,56 +430,56 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             base.InitIntermediates();
             this.AddIntermediate("BaseDensity", "Base Conditions", "rhoair",
                 "Density of Air", CalcRhoAir,
-                true, new UTMassPerVolume(), MassPerVolumeUnits.kg_m3);
+                true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
             this.AddIntermediate("Ideal Gas", "cpid",
                 "Specific Heat Capacity (constant pressure)", () => { return Cp_id * 1000.0; },
-                true, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.J_kgK);
+                true, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.JperKgK);
             this.AddIntermediate("Ideal Gas", "Enthalpy", () => { return Hid() * 1000.0; },
-                true, new UTEnergyPerMass(), EnergyPerMassUnits.J_kg);
+                true, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
             this.AddIntermediate("Ideal Gas", "Relative Density", CalculateIdealGasRelativeDensity,
-                true, new UTFactor(), FactorUnits.fratio);
+                true, new UTFactor(), FactorUnits.Decimal);
             this.AddIntermediate("Real Gas", "cp",
                 "Specific Heat Capacity (constant pressure)", () => { return Cp * 1000.0; },
-                true, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.J_kgK);
+                true, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.JperKgK);
             this.AddIntermediate("Real Gas", "cv",
                 "Specific Heat Capacity (constant volume)", () => { return Cv * 1000.0; },
-                true, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.J_kgK);
+                true, new UTEnergyPerMassTemperature(), EnergyPerMassTemperatureUnits.JperKgK);
             this.AddIntermediate("Real Gas", "gamma", "Ratio of Specific Heats", Gamma,
-                true, new UTFactor(), FactorUnits.fratio);
+                true, new UTFactor(), FactorUnits.Decimal);
             this.AddIntermediate("Real Gas", "Enthalpy", () => { return H() * 1000.0; },
-                true, new UTEnergyPerMass(), EnergyPerMassUnits.J_kg);
+                true, new UTEnergyPerMass(), EnergyPerMassUnits.JperKg);
             this.AddIntermediate("Real Gas", "Relative Density", CalculateRelativeDensity,
-                true, new UTFactor(), FactorUnits.fratio);
+                true, new UTFactor(), FactorUnits.Decimal);
             this.AddIntermediate("OutLinePressure", "Line Conditions", "CompMW",
                 "Composition molecular weight", () => { return Mr; },
-                true, new UTMassPerMole(), MassPerMoleUnits.kg_kmol);
+                true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
             // Each of these lambdas runs the AGA calculation first so the cached field it returns
             // matches the current inputs.
             this.AddIntermediate("OutLinePressure", "Line Conditions", "SuperComp",
                 "Supercompressibility", () =>
                 { this.PerformAgaCalculation(); return supercompressibility; },
-                true, new UTFactor(), FactorUnits.fratio);
+                true, new UTFactor(), FactorUnits.Decimal);
             this.AddIntermediate("BaseDensity", "Base Conditions", "BaseDensity",
                 "Base density", () => { this.PerformAgaCalculation(); return baseDensity; },
-                true, new UTDensity(), DensityUnits.kg_m3);
+                true, new UTDensity(), DensityUnits.Kgperm3);
             this.AddIntermediate("BaseDensity", "Base Conditions", "CompFactor",
                 "Compressibility", () => { this.PerformAgaCalculation(); return baseCompressionFactor; },
-                true, new UTFactor(), FactorUnits.fratio);
+                true, new UTFactor(), FactorUnits.Decimal);
             this.AddIntermediate("OutLinePressure", "Line Conditions", "molardensity",
                 "Molar Density", () => { return d * 1000.0; },
-                true, new UTMolePerVolume(), MolePerVolumeUnits.kmol_m3);
+                true, new UTMolePerVolume(), MolePerVolumeUnits.kmolperm3);
             this.AddIntermediate("OutLinePressure", "Line Conditions", "OutLinePressure",
                 "Pressure", () => { return (double)this.GetInput("LinePressure").InputUnit; },
-                true, new UTPressure(), PressureUnits.kPaa);
+                true, new UTPressure(), PressureUnits.kPa);
             this.AddIntermediate("OutLinePressure", "Line Conditions", "OutLineTemp",
                 "Temperature", () => { return (double)this.GetInput("LineTemp").InputUnit; },
-                true, new UTTemperature(), TemperatureUnits.K);
+                true, new UTTemperature(), TemperatureUnits.Kelvin);
             this.AddIntermediate("OutLinePressure", "Line Conditions", "LineDensity",
                 "Density", () => { this.PerformAgaCalculation(); return lineDensity; },
-                true, new UTDensity(), DensityUnits.kg_m3);
+                true, new UTDensity(), DensityUnits.Kgperm3);
             this.AddIntermediate("OutLinePressure", "Line Conditions", "LineCompFactor",
                 "Compressibility", () => { this.PerformAgaCalculation(); return lineCompressionFactor; },
-                true, new UTFactor(), FactorUnits.fratio);
+                true, new UTFactor(), FactorUnits.Decimal);
         }
         /// <summary>
         /// Add main outputs produced by this calculation in addition to base class behaviour
@@ -487,8 +487,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOutputs()
         {
             base.InitOutputs();
-            this.AddOutput("", "W", "Velocity of Sound", W, true, new UTVelocity(), VelocityUnits.m_s);
-            this.AddOutput("", "kappa", "Isentropic Exponent", Kappa, true, new UTFactor(), FactorUnits.fratio);
+            this.AddOutput("", "W", "Velocity of Sound", W, true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            this.AddOutput("", "kappa", "Isentropic Exponent", Kappa, true, new UTFactor(), FactorUnits.Decimal);
 
             // Following intermediates are not required
             ((Parameter<double, Output>)this.GetOutput("CompMW")).IsActive = false;
@@ -506,17 +506,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitConstants()
         {
             this.AddConstant("", "", "gasconstant", "Gas Constant", () => { return 8.31451; },
-                true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.J_molK);
+                true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
             this.AddConstant("", "", "mair", "Molar Mass of Air", () => { return 0.0289625; },
-                true, new UTMassPerMole(), MassPerMoleUnits.kg_mol);
+                true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
         }
         #endregion
 
         #region Intermediate Calculation Methods
         private double CalcRhoAir()
         {
-            double T = this.GetInput("BaseTemp").InputUnit[TemperatureUnits.degC];
-            double P = this.GetInput("BasePressure").InputUnit[PressureUnits.MPag];
+            double T = this.GetInput("BaseTemp").InputUnit[TemperatureUnits.Celcius];
+            double P = this.GetInput("BasePressure").InputUnit[PressureUnits.MPa];
             return C253.Calc_RhoAir(T, P);
         }
 
@@ -560,7 +560,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         #region Validation
         private string AGA10LinePressureWarning()
         {
-            double p = this.GetInput("LinePressure").InputUnit[PressureUnits.MPag];
+            double p = this.GetInput("LinePressure").InputUnit[PressureUnits.MPa];
             // The range check is done in gauge MPa; a value below 0 or above 138 only produces a
             // warning and does not stop the calculation.
             if (p < 0 || p > 138.0)

@@ -179,51 +179,51 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitInputs()
         {
-            AddInput("Pipe", "Dr", "Pipe bore", 0.0, true, new UTLength(), LengthUnits.milimetre);
-            AddInput("Pipe", "Td", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.degreeCelcius);
-            AddInput("Pipe", "Omega2", "Pipe expansion coefficient", 0.00001116, true, new UTPerTemperature(), PerTemperatureUnits.degreesCelcius);
+            AddInput("Pipe", "Dr", "Pipe bore", 0.0, true, new UTLength(), LengthUnits.mm);
+            AddInput("Pipe", "Td", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Pipe", "Omega2", "Pipe expansion coefficient", 0.00001116, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
-            AddInput("Orifice", "dr", "Meter orifice bore", 0.0,false, new UTLength(), LengthUnits.milimetre);
-            AddInput("Orifice", "td", "Meter orifice calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.degreeCelcius);
-            AddInput("Orifice", "Omega1", "Meter orifice expansion coefficient", 0.00001665, true, new UTPerTemperature(), PerTemperatureUnits.degreesCelcius);
+            AddInput("Orifice", "dr", "Meter orifice bore", 0.0,false, new UTLength(), LengthUnits.mm);
+            AddInput("Orifice", "td", "Meter orifice calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Orifice", "Omega1", "Meter orifice expansion coefficient", 0.00001665, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
-            AddInput("Line", "Pfl", "Upstream static pressure", 0.0, false, new UTPressure(), PressureUnits.kilopascalGauge);
-            AddInput("Line", "Pf2", "Downstream static pressure", 0.0, false, new UTPressure(), PressureUnits.kilopascalGauge);
-            AddInput("Line", "Ptlp", "Density at line conditions", 0.0, false, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddInput("Line", "Tf", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.degreeCelcius);
+            AddInput("Line", "Pfl", "Upstream static pressure", 0.0, false, new UTPressure(), PressureUnits.kPaGauge);
+            AddInput("Line", "Pf2", "Downstream static pressure", 0.0, false, new UTPressure(), PressureUnits.kPaGauge);
+            AddInput("Line", "Ptlp", "Density at line conditions", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Line", "Tf", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius);
 
-            AddInput("General", "u", "Dynamic viscosity", 0.0, true, new UTViscosity(), ViscosityUnits.pascalSecond);
-            AddInput("General", "k", "Isentropic exponent", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("General", "deltaP", "Differential pressure", 0.0, false, new UTPressure(), PressureUnits.kilopascalDifferential);
-            AddInput("General", "Gr", "Real gas relative density", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("General", "Zfl", "Compressibility at flowing conditions", 0.0, false, new UTScalar(), ScalarUnits.none);
+            AddInput("General", "u", "Dynamic viscosity", 0.0, true, new UTViscosity(), ViscosityUnits.Pas);
+            AddInput("General", "k", "Isentropic exponent", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("General", "deltaP", "Differential pressure", 0.0, false, new UTPressure(), PressureUnits.kPa);
+            AddInput("General", "Gr", "Real gas relative density", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("General", "Zfl", "Compressibility at flowing conditions", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Base", "Tb", "Base temperature", 0.0, false, new UTTemperature(), TemperatureUnits.degreeCelcius);
-            AddInput("Base", "Pb", "Base pressure", 0.0, false, new UTPressure(), PressureUnits.kilopascalGauge);
-            AddInput("Base", "Zb", "Base compressibilty", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Base", "Zbair", "Compressibility of air at base conditions", 0.0, false, new UTScalar(), ScalarUnits.none);
+            AddInput("Base", "Tb", "Base temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Base", "Pb", "Base pressure", 0.0, false, new UTPressure(), PressureUnits.kPaGauge);
+            AddInput("Base", "Zb", "Base compressibilty", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Base", "Zbair", "Compressibility of air at base conditions", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddInput("Density", "Rhob", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.kilogramPerCubicMetre);
-            AddInput("Density", "Pn", "Normal density", 0.0, false, new UTNormalDensity(), NormalDensityUnits.kilogramsPerCubicMetreatReferenceConditions);
+            AddInput("Density", "Rhob", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Density", "Pn", "Normal density", 0.0, false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
 
-            AddInput("Flow rates", "Qv", "Observed volumetric flow rate", 0.0, false, new UTVolumePerTime(), VolumePerTimeUnits.cubicMetrePerHour);
-            AddInput("Flow rates", "Qm", "Mass flow rate", 0.0, false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddInput("Flow rates", "Qb", "Standard volumetric flow rate", 0.0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.standardCubicMetrePerHour);
-            AddInput("Flow rates", "Qn", "Normal volumetric flow rate", 0.0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.normalCubicMetrePerHour);
+            AddInput("Flow rates", "Qv", "Observed volumetric flow rate", 0.0, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddInput("Flow rates", "Qm", "Mass flow rate", 0.0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddInput("Flow rates", "Qb", "Standard volumetric flow rate", 0.0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddInput("Flow rates", "Qn", "Normal volumetric flow rate", 0.0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
 
-            AddInput("Density", "pAirInput", "Density of air", 1.22541, false, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddInput("Density", "RD", "Relative density", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.perDegreesCelcius);
-            AddInput("Inputs", "VCF", "Volume correction factor", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Inputs", "CTL", "Temperature correction factor", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Inputs", "CPL", "Pressure correction factor", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Inputs", "K0", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Inputs", "EqPress", "Vapour pressure", 0.0, false, new UTPressure(), PressureUnits.atmosphere);
-            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.megajoulePerStandardCubicMetre);
-            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass(), EnergyPerMassUnits.megajoulePerKilogram);
+            AddInput("Density", "pAirInput", "Density of air", 1.22541, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Density", "RD", "Relative density", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Inputs", "VCF", "Volume correction factor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "CTL", "Temperature correction factor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "CPL", "Pressure correction factor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K0", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "EqPress", "Vapour pressure", 0.0, false, new UTPressure(), PressureUnits.atm);
+            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
 
             // Both companion calculators are switched to SI input units before they are
             // configured, because the values copied into them later are InputUnit values of this
@@ -238,8 +238,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitConstants()
         {
-            AddConstant("Constants", "Constants", "Mair", "Molar mass of air", new Func<double>(() => 0.0289625), true, new UTMassPerMole(), MassPerMoleUnits.kilogramPerMole);
-            AddConstant("Constants", "Constants", "R", "Gas constant", new Func<double>(() => 8.31451), true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.joulePerMolePerKelvin);
+            AddConstant("Constants", "Constants", "Mair", "Molar mass of air", new Func<double>(() => 0.0289625), true, new UTMassPerMole(), MassPerMoleUnits.KgPerMole);
+            AddConstant("Constants", "Constants", "R", "Gas constant", new Func<double>(() => 8.31451), true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
         }
 
         /* INTERMEDIATE INPUTS =========================================================================================================================================*/
@@ -248,24 +248,24 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitIntermediates()
         {
-            AddIntermediate("Intermediates", "C261psOutput", "Standard density", new Func<double>(() => GetC261Output("psOutput", true)), false, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
-            AddIntermediate("Intermediates", "C262StdDensity", "Standard density", new Func<double>(() => GetC262Output("C262StdDensity", true)), false, new UTStandardDensity(), StandardDensityUnits.kilogramPerCubicMetre);
+            AddIntermediate("Intermediates", "C261psOutput", "Standard density", new Func<double>(() => GetC261Output("psOutput", true)), false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "C262StdDensity", "Standard density", new Func<double>(() => GetC262Output("C262StdDensity", true)), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             // Each intermediate and output lambda calls CalculateOutputs again, and iterative
             // methods may run, so the whole solution is recomputed for every displayed value.
-            AddIntermediate("Intermediates", "D", "Pipe bore at flowing conditions", new Func<double>(() => CalculateOutputs()[0]), true, new UTLength(), LengthUnits.milimetre);
-            AddIntermediate("Intermediates", "d", "Orifice bore at flowing conditions", new Func<double>(() => CalculateOutputs()[1]), true, new UTLength(), LengthUnits.milimetre);
-            AddIntermediate("Intermediates", "B", "Beta ratio at flowing conditions", new Func<double>(() => CalculateOutputs()[2]), true, new UTScalar(), ScalarUnits.none);
-            AddIntermediate("Intermediates", "Ev", "Velocity of approach factor", new Func<double>(() => CalculateOutputs()[3]), true, new UTScalar(), ScalarUnits.none);
-            AddIntermediate("Intermediates", "Y1", "Fluid expansion factor", new Func<double>(() => CalculateOutputs()[4]), true, new UTScalar(), ScalarUnits.none);
-            AddIntermediate("Intermediates", "Pfl", "Upstream pressure", new Func<double>(() => CalculateOutputs()[14]), false, new UTPressure(), PressureUnits.kilopascalGauge);
+            AddIntermediate("Intermediates", "D", "Pipe bore at flowing conditions", new Func<double>(() => CalculateOutputs()[0]), true, new UTLength(), LengthUnits.mm);
+            AddIntermediate("Intermediates", "d", "Orifice bore at flowing conditions", new Func<double>(() => CalculateOutputs()[1]), true, new UTLength(), LengthUnits.mm);
+            AddIntermediate("Intermediates", "B", "Beta ratio at flowing conditions", new Func<double>(() => CalculateOutputs()[2]), true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Ev", "Velocity of approach factor", new Func<double>(() => CalculateOutputs()[3]), true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Y1", "Fluid expansion factor", new Func<double>(() => CalculateOutputs()[4]), true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Pfl", "Upstream pressure", new Func<double>(() => CalculateOutputs()[14]), false, new UTPressure(), PressureUnits.kPaGauge);
 
-            AddIntermediate("Intermediates", "Cd", "Coefficient of discharge", new Func<double>(() => CalculateOutputs()[5]), false, new UTScalar(), ScalarUnits.none);
-            AddIntermediate("Intermediates", "ReD", "Reynold's number", new Func<double>(() => CalculateOutputs()[6]), false, new UTScalar(), ScalarUnits.none);
+            AddIntermediate("Intermediates", "Cd", "Coefficient of discharge", new Func<double>(() => CalculateOutputs()[5]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "ReD", "Reynold's number", new Func<double>(() => CalculateOutputs()[6]), false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddIntermediate("Intermediates", "Gi", "Ideal gas relative density", new Func<double>(() => CalculateOutputs()[9]), false, new UTScalar(), ScalarUnits.none);
-            AddIntermediate("Intermediates", "Pb", "Standard density", new Func<double>(() => CalculateOutputs()[10]), false, new UTStandardDensity(), StandardDensityUnits.kilogramPerCubicMetre);
-            AddIntermediate("Intermediates", "Ptpl", "Line density", new Func<double>(() => CalculateOutputs()[11]), false, new UTDensity(), DensityUnits.kilogramPerCubicMetre);
+            AddIntermediate("Intermediates", "Gi", "Ideal gas relative density", new Func<double>(() => CalculateOutputs()[9]), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Pb", "Standard density", new Func<double>(() => CalculateOutputs()[10]), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "Ptpl", "Line density", new Func<double>(() => CalculateOutputs()[11]), false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         /* CALCULATION OUTPUTS =========================================================================================================================================*/
@@ -274,21 +274,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOutputs()
         {
-            AddOutput("Outputs", "dr", "Orifice size", new Func<double>(() => CalculateOutputs()[12]), false, new UTLength(), LengthUnits.milimetre); 
-            AddOutput("Outputs", "deltaP", "Differential pressure", new Func<double>(() => CalculateOutputs()[13]), false, new UTPressure(), PressureUnits.atmosphere);
-            AddOutput("Flow rate", "Qm", "Mass", new Func<double>(() => CalculateOutputs()[7]), false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddOutput("Flow rate", "Qb", "Standard volume", new Func<double>(() => CalculateOutputs()[8]), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.standardCubicMetrePerHour);
-            AddOutput("Flow rate", "C261QvOutput", "Observed volume", new Func<double>(() => GetC261Output("QvOutput", false)), false, new UTVolumePerTime(), VolumePerTimeUnits.cubicMetrePerHour);
-            AddOutput("Flow rate", "C261QsOutput", "Standard volume", new Func<double>(() => GetC261Output("QsOutput", false)), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.standardCubicMetrePerHour);
-            AddOutput("Flow rate", "C261QnOutput", "Normal volume", new Func<double>(() => GetC261Output("QnOutput", false)), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.normalCubicMetrePerHour);
-            AddOutput("Flow rate", "C261QeOutput", "Energy", new Func<double>(() => GetC261Output("QeOutput", false)), false, new UTEnergyPerTime(), EnergyPerTimeUnits.megajoulePerDay);
+            AddOutput("Outputs", "dr", "Orifice size", new Func<double>(() => CalculateOutputs()[12]), false, new UTLength(), LengthUnits.mm); 
+            AddOutput("Outputs", "deltaP", "Differential pressure", new Func<double>(() => CalculateOutputs()[13]), false, new UTPressure(), PressureUnits.atm);
+            AddOutput("Flow rate", "Qm", "Mass", new Func<double>(() => CalculateOutputs()[7]), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Flow rate", "Qb", "Standard volume", new Func<double>(() => CalculateOutputs()[8]), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C261QvOutput", "Observed volume", new Func<double>(() => GetC261Output("QvOutput", false)), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C261QsOutput", "Standard volume", new Func<double>(() => GetC261Output("QsOutput", false)), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C261QnOutput", "Normal volume", new Func<double>(() => GetC261Output("QnOutput", false)), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C261QeOutput", "Energy", new Func<double>(() => GetC261Output("QeOutput", false)), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperd);
 
-            AddOutput("Flow rate", "C262Mass", "Mass", new Func<double>(() => GetC262Output("Mass", false)), false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
-            AddOutput("Flow rate", "C262Observed", "Observed volume", new Func<double>(() => GetC262Output("Observed", false)), false, new UTVolumePerTime(), VolumePerTimeUnits.cubicMetrePerHour);
-            AddOutput("Flow rate", "C262Standard", "Standard volume", new Func<double>(() => GetC262Output("Standard", false)), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.standardCubicMetrePerHour);
-            AddOutput("Flow rate", "C262Normal", "Normal volume", new Func<double>(() => GetC262Output("Normal", false)), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.normalCubicMetrePerHour);
-            AddOutput("Flow rate", "C262Energy", "Energy", new Func<double>(() => GetC262Output("Energy", false)), false, new UTEnergyPerTime(), EnergyPerTimeUnits.megajoulePerDay);
-            AddOutput("Flow rate", "Qm_air", "Mass in air flow rate", new Func<double>(() => Qm_air()), false, new UTMassPerTime(), MassPerTimeUnits.kilogramPerSecond);
+            AddOutput("Flow rate", "C262Mass", "Mass", new Func<double>(() => GetC262Output("Mass", false)), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Flow rate", "C262Observed", "Observed volume", new Func<double>(() => GetC262Output("Observed", false)), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C262Standard", "Standard volume", new Func<double>(() => GetC262Output("Standard", false)), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C262Normal", "Normal volume", new Func<double>(() => GetC262Output("Normal", false)), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C262Energy", "Energy", new Func<double>(() => GetC262Output("Energy", false)), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperd);
+            AddOutput("Flow rate", "Qm_air", "Mass in air flow rate", new Func<double>(() => Qm_air()), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         /* LOGIC FOR VISIBILITY ========================================================================================================================================*/

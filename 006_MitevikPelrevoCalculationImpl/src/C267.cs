@@ -112,16 +112,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			// Add C203 outputs into C267
 			this.AddOutput("Duration", "Duration", () => this.Get203Output("Duration"), false,  new UTTime(), TimeUnits.s);
-			this.AddOutput("Totals", "TotalMass", "Mass", () => this.Get203Output("TotalMass"), false, new UTMass(), MassUnits.kg);
-			this.AddOutput("Totals", "TotalMassInAir", "Mass in air", this.Qm_airTotal, false, new UTMass(), MassUnits.kg);
+			this.AddOutput("Totals", "TotalMass", "Mass", () => this.Get203Output("TotalMass"), false, new UTMass(), MassUnits.Kg);
+			this.AddOutput("Totals", "TotalMassInAir", "Mass in air", this.Qm_airTotal, false, new UTMass(), MassUnits.Kg);
 			this.AddOutput("Totals", "TotalVolume", "Observed volume", () => this.Get203Output("TotalVolume"), false, new UTVolume(), VolumeUnits.m3);
-			this.AddOutput("Totals", "TotalStdVolume", "Standard volume", () => this.Get203Output("TotalStdVolume"), false, new UTStandardVolume(), StandardVolumeUnits.sm3);
-			this.AddOutput("Totals", "TotalNormVolume", "Normal volume", () => this.Get203Output("TotalNormVolume"), false, new UTNormalVolume(), NormalVolumeUnits.nm3);
+			this.AddOutput("Totals", "TotalStdVolume", "Standard volume", () => this.Get203Output("TotalStdVolume"), false, new UTStandardVolume(), StandardVolumeUnits.m3);
+			this.AddOutput("Totals", "TotalNormVolume", "Normal volume", () => this.Get203Output("TotalNormVolume"), false, new UTNormalVolume(), NormalVolumeUnits.m3);
 			this.AddOutput("Totals", "TotalEnergy", "Energy", () => this.Get203Output("TotalEnergy"), false, new UTEnergy(), EnergyUnits.MJ);
-			this.AddOutput("Displayed Totals", "DisplayedMass", "Mass", () => this.Get203Output("DisplayedMass"), false, new UTMass(), MassUnits.kg);
+			this.AddOutput("Displayed Totals", "DisplayedMass", "Mass", () => this.Get203Output("DisplayedMass"), false, new UTMass(), MassUnits.Kg);
 			this.AddOutput("Displayed Totals", "DisplayedVolume", "Observed volume", () => this.Get203Output("DisplayedVolume"), false, new UTVolume(), VolumeUnits.m3);
-			this.AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", () => this.Get203Output("DisplayedStdVolume"), false, new UTStandardVolume(), StandardVolumeUnits.sm3);
-			this.AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", () => this.Get203Output("DisplayedNormVolume"), false, new UTNormalVolume(), NormalVolumeUnits.nm3);
+			this.AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", () => this.Get203Output("DisplayedStdVolume"), false, new UTStandardVolume(), StandardVolumeUnits.m3);
+			this.AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", () => this.Get203Output("DisplayedNormVolume"), false, new UTNormalVolume(), NormalVolumeUnits.m3);
 			this.AddOutput("Displayed Totals", "DisplayedEnergy", "Energy", () => this.Get203Output("DisplayedEnergy"), false, new UTEnergy(), EnergyUnits.MJ);
 		}
 

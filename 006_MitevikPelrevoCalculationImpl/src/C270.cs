@@ -98,35 +98,35 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             // Pipe Data Inputs
-            AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0d, true, new UTLength(), LengthUnits.Millimetre);
-            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0d, true, new UTPerTemperature(), PerTemperatureUnits.PerDegreeCelsius);
-            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20d, true, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+            AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0d, true, new UTLength(), LengthUnits.mm);
+            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0d, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20d, true, new UTTemperature(), TemperatureUnits.Celcius);
 
             // Flow Element Data Inputs
-            AddInput("Flow element data", "duInput", "Orifice diameter (d)", 0d, true, new UTLength(), LengthUnits.Millimetre);
-            AddInput("Flow element data", "alphadInput", "Orifice temperature coefficient (αd)", 0d, true, new UTPerTemperature(), PerTemperatureUnits.PerDegreeCelsius);
-            AddInput("Flow element data", "TdcInput", "Orifice calibration temperature (Tdc)", 20d, true, new UTTemperature(), TemperatureUnits.DegreeCelsius);
-            AddInput("Flow element data", "drInput", "Drain hole diameter (dr)", 0d, false, new UTLength(), LengthUnits.Millimetre);
+            AddInput("Flow element data", "duInput", "Orifice diameter (d)", 0d, true, new UTLength(), LengthUnits.mm);
+            AddInput("Flow element data", "alphadInput", "Orifice temperature coefficient (αd)", 0d, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Flow element data", "TdcInput", "Orifice calibration temperature (Tdc)", 20d, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Flow element data", "drInput", "Drain hole diameter (dr)", 0d, false, new UTLength(), LengthUnits.mm);
 
             // Process Data Inputs
-            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0d, true, new UTPressure(), PressureUnits.MillibarGauge);
-            AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0d, true, new UTViscosity(), ViscosityUnits.Centipoise);
-            AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20d, false, new UTTemperature(), TemperatureUnits.DegreeCelsius);
-            AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20d, false, new UTTemperature(), TemperatureUnits.DegreeCelsius);
-            AddInput("Process data", "uJTInput", "Joule Thomson coefficient (µJT)", 0d, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.DegreeCelsiusPerMillimetreMercuryColumn);
-            AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0d, false, new UTPressure(), PressureUnits.PascalAbsolute);
-            AddInput("Process data", "rhoInput", "Line density (p)", 0d, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-            AddInput("Process data", "rhoDInput", "Downstream density (pd)", 0d, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-            AddInput("Process data", "EInput", "Expansibility factor (ε)", 0d, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "kInput", "Isentropic exponent (k)", 0d, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "Z1Input", "Upstream compressibility (Z1)", 0d, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "Z3Input", "Downstream Compressibility (Z3)", 0d, false, new UTScalar(), ScalarUnits.None);
+            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0d, true, new UTPressure(), PressureUnits.mbar);
+            AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0d, true, new UTViscosity(), ViscosityUnits.cP);
+            AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Process data", "uJTInput", "Joule Thomson coefficient (µJT)", 0d, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.CpermBar);
+            AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0d, false, new UTPressure(), PressureUnits.Pa);
+            AddInput("Process data", "rhoInput", "Line density (p)", 0d, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "rhoDInput", "Downstream density (pd)", 0d, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "EInput", "Expansibility factor (ε)", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "kInput", "Isentropic exponent (k)", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "Z1Input", "Upstream compressibility (Z1)", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "Z3Input", "Downstream Compressibility (Z3)", 0d, false, new UTScalar(), ScalarUnits.Scalar);
 
             // If has Intermediate
-            AddInput("Flow Element Data", "BL302Cd", "cd", 0d, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Flow Element Data", "BL302E1", "e1", 0d, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Flow Element Data", "BL302d", "d", 0d, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Flow Element Data", "BL302D", "D", 0d, false, new UTScalar(), ScalarUnits.None);
+            AddInput("Flow Element Data", "BL302Cd", "cd", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Flow Element Data", "BL302E1", "e1", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Flow Element Data", "BL302d", "d", 0d, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Flow Element Data", "BL302D", "D", 0d, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitConstants()
@@ -137,20 +137,20 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitIntermediates()
         {
             AddIntermediate("Intermediates", "T1", "Upstream Temperature (T₁)", () => orderQmOutputs(0), true, new UTTemperature(), TemperatureUnits.Kelvin);
-            AddIntermediate("Intermediates", "d", "Corrected orifice diameter (d)", () => orderQmOutputs(1), true, new UTLength(), LengthUnits.Millimetre);
-            AddIntermediate("Intermediates", "D", "Corrected pipe diameter (D)", () => orderQmOutputs(2), true, new UTLength(), LengthUnits.Millimetre);
-            AddIntermediate("Intermediates", "Beta", "Beta ratio (β)", () => orderQmOutputs(3), true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Intermediates", "deltaW", "Pressure loss (Δw)", () => orderQmOutputs(4), true, new UTPressure(), PressureUnits.MillibarGauge);
-            AddIntermediate("Intermediates", "e1", "Expansibility factor (ε₁)", () => orderQmOutputs(5), true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => orderQmOutputs(6), true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Intermediates", "Re", "Reynolds number (Re)", () => orderQmOutputs(7), true, new UTScalar(), ScalarUnits.None);
-            AddIntermediate("Intermediates", "uJT", "Joule-Thomson coefficient (µJT)", () => orderQmOutputs(8), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.DegreeCelsiusPerMillimetreMercuryColumn);
-            AddIntermediate("Intermediates", "rho", "Density (ρ₁)", () => orderQmOutputs(10), false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+            AddIntermediate("Intermediates", "d", "Corrected orifice diameter (d)", () => orderQmOutputs(1), true, new UTLength(), LengthUnits.mm);
+            AddIntermediate("Intermediates", "D", "Corrected pipe diameter (D)", () => orderQmOutputs(2), true, new UTLength(), LengthUnits.mm);
+            AddIntermediate("Intermediates", "Beta", "Beta ratio (β)", () => orderQmOutputs(3), true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "deltaW", "Pressure loss (Δw)", () => orderQmOutputs(4), true, new UTPressure(), PressureUnits.mbar);
+            AddIntermediate("Intermediates", "e1", "Expansibility factor (ε₁)", () => orderQmOutputs(5), true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => orderQmOutputs(6), true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Re", "Reynolds number (Re)", () => orderQmOutputs(7), true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "uJT", "Joule-Thomson coefficient (µJT)", () => orderQmOutputs(8), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.CpermBar);
+            AddIntermediate("Intermediates", "rho", "Density (ρ₁)", () => orderQmOutputs(10), false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitOutputs()
         {
-            AddOutput("Output", "qm", "Mass flowrate (qm)", () => orderQmOutputs(9), true, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+            AddOutput("Output", "qm", "Mass flowrate (qm)", () => orderQmOutputs(9), true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         protected override void InitActivations()

@@ -84,71 +84,71 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
                        
            AddInput("Pipe data",
-                    "DuInput","Pipe diameter (D)",0,true,new UTLength(), LengthUnits.Meter); 
+                    "DuInput","Pipe diameter (D)",0,true,new UTLength(), LengthUnits.m); 
             
             AddInput("Pipe data",
-                    "alphaDInput","Pipe temperature coefficient (αD)",0,true,new UTPerTemperature(), PerTemperatureUnits.PerDegreeC); 
+                    "alphaDInput","Pipe temperature coefficient (αD)",0,true,new UTPerTemperature(), PerTemperatureUnits.Celcius); 
              
             AddInput("Pipe data",
-                    "TDcInput","Pipe calibration temperature (TDc)",20,true,new UTTemperature(), TemperatureUnits.DegreeCelsius);
+                    "TDcInput","Pipe calibration temperature (TDc)",20,true,new UTTemperature(), TemperatureUnits.Celcius);
                               
             AddInput("Flow element data",
-                    "duInput","Cone diameter (d)",0,true,new UTLength(), LengthUnits.Meter);
+                    "duInput","Cone diameter (d)",0,true,new UTLength(), LengthUnits.m);
             
             AddInput("Flow element data",
-                    "alphadInput","Cone temperature coefficient (αd)",0,true,new UTPerTemperature(), PerTemperatureUnits.PerDegreeC);
+                    "alphadInput","Cone temperature coefficient (αd)",0,true,new UTPerTemperature(), PerTemperatureUnits.Celcius);
             
             AddInput("Flow element data",
-                    "TdcInput","Cone calibration temperature (Tdc)",20,true,new UTTemperature(),TemperatureUnits.DegreeCelsius);
+                    "TdcInput","Cone calibration temperature (Tdc)",20,true,new UTTemperature(),TemperatureUnits.Celcius);
             
             AddInput("Process data",
-                    "deltaPInput", "Differential pressure (Δp)",0,true,new UTPressure(),PressureUnits.KilopascalDifferential);
+                    "deltaPInput", "Differential pressure (Δp)",0,true,new UTPressure(),PressureUnits.kPa);
            
             AddInput("Process data",
-                    "u1Input","Dynamic viscosity (µ₁)",0,false, new UTViscosity(), ViscosityUnits.MicropascalSecond);
+                    "u1Input","Dynamic viscosity (µ₁)",0,false, new UTViscosity(), ViscosityUnits.Pas);
                       
             AddInput("Process data",
-                    "T1Input","Upstream temperature (T₁)",20,false,new UTTemperature(), TemperatureUnits.DegreeCelsius);
+                    "T1Input","Upstream temperature (T₁)",20,false,new UTTemperature(), TemperatureUnits.Celcius);
                       
             AddInput("Process data",
-                             "T3Input","Downstream temperature (T3)",20,false, new UTTemperature(), TemperatureUnits.DegreeCelsius);
+                             "T3Input","Downstream temperature (T3)",20,false, new UTTemperature(), TemperatureUnits.Celcius);
                       
             AddInput("Process data",
-                     "uJTInput","Joule Thomson coefficient (µJT)",0,false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.DegreeCelsiusPerPascal);
+                     "uJTInput","Joule Thomson coefficient (µJT)",0,false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.CperPa);
                         
             AddInput("Process data",
-                   "P1Input","Upstream pressure (P₁)",0,false, new UTPressure(), PressureUnits.KilopascalAbsolute);
+                   "P1Input","Upstream pressure (P₁)",0,false, new UTPressure(), PressureUnits.kPa);
                        
             AddInput("Process data",
-                    "kInput","Isentropic exponent (k)",0,false,new UTScalar(), ScalarUnits.Factor);
+                    "kInput","Isentropic exponent (k)",0,false,new UTScalar(), ScalarUnits.Scalar);
                        
             AddInput("Process data",
-                     "rhoInput","Line density (p₁)",0,false, new UTDensity(), DensityUnits.KilogramPerMeterCubed);
+                     "rhoInput","Line density (p₁)",0,false, new UTDensity(), DensityUnits.Kgperm3);
                       
             AddInput("Process data",
-                     "rhoDInput","Downstream density (pd)",0,false,new UTDensity(), DensityUnits.KilogramPerMeterCubed);
+                     "rhoDInput","Downstream density (pd)",0,false,new UTDensity(), DensityUnits.Kgperm3);
              
             AddInput("Process data",
-                    "E1Input","Expansibility factor (ε₁)",0,false, new UTScalar(), ScalarUnits.Factor);
+                    "E1Input","Expansibility factor (ε₁)",0,false, new UTScalar(), ScalarUnits.Scalar);
              
             AddInput("Process data",
-                     "Z1Input","Upstream compressibility (Z1)",0,false, new UTScalar(), ScalarUnits.Factor);
+                     "Z1Input","Upstream compressibility (Z1)",0,false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Process data",
-                    "Z3Input","Downstream compressibility (Z3)", 0, false, new UTScalar(), ScalarUnits.Factor);
+                    "Z3Input","Downstream compressibility (Z3)", 0, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Discharge coeffficient",
-                     "CdInput", "Cd ",0,false, new UTScalar(), ScalarUnits.Factor);
+                     "CdInput", "Cd ",0,false, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Certified Reynold's number",
-                    "RInput","R", 0,false, new UTFactor(), FactorUnits.Factor);
+                    "RInput","R", 0,false, new UTFactor(), FactorUnits.Decimal);
 
             // Shows each row of the table by its index, so the R and C entries line up by row
             // number.
             GetInput("RInput").UseIndexForMultipleName = true;
 
             AddInput("Certified discharge coefficient",
-                    "CInput", "C",0,false, new UTFactor(),FactorUnits.Factor);
+                    "CInput", "C",0,false, new UTFactor(),FactorUnits.Decimal);
 
             GetInput("CInput").UseIndexForMultipleName = true;
 
@@ -182,7 +182,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 ()=>orderOutput(1),
                 false,
                 new UTLength(),
-                LengthUnits.Meter
+                LengthUnits.m
                 );
                         
             // Reads index 1, the same value as "d"; the activations show only one of the two
@@ -194,7 +194,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                  ()=>orderOutput(1), 
                  false, 
                  new UTLength(),
-                 LengthUnits.Meter
+                 LengthUnits.m
                  );
             
             // Index 3 is the corrected pipe diameter, which O_C_Cd passes on as D.
@@ -205,7 +205,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 ()=>orderOutput(3), 
                 true,
                 new UTLength(),
-                LengthUnits.Meter
+                LengthUnits.m
                 );
                        
             //must be shown
@@ -216,7 +216,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 ()=>orderOutput(5),
                 true,
                 new UTScalar(),
-                ScalarUnits.Factor
+                ScalarUnits.Scalar
                 );
                         
             AddIntermediate(
@@ -226,7 +226,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 ()=> orderOutput(2), 
                 true, 
                 new UTPressure(),
-                PressureUnits.Pascal
+                PressureUnits.Pa
                 );
             
             // Index 4 is NaN in the upstream layout, so this only has a meaningful value when the
@@ -238,7 +238,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                   ()=>orderOutput(4),
                  false, 
                 new UTTemperaturePerPressure(),
-                TemperaturePerPressureUnits.DegreeCelsiusPerPascal
+                TemperaturePerPressureUnits.CperPa
                 );
 
             AddIntermediate(
@@ -248,7 +248,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 GetRhoInput, 
                 true,
                 new UTDensity(),
-                DensityUnits.KilogramPerMeterCubed);
+                DensityUnits.Kgperm3);
             
             AddIntermediate(
                 "Intermediates",
@@ -257,7 +257,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 E1Output,
                 true,
                 new UTScalar(),
-                ScalarUnits.Factor
+                ScalarUnits.Scalar
                 );
             
             AddIntermediate(
@@ -267,7 +267,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 ()=>o_c_CdOutput(0), 
                 true,
                 new UTScalar(),
-                ScalarUnits.Factor
+                ScalarUnits.Scalar
                 );
                         
             AddIntermediate(
@@ -277,7 +277,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 ()=>o_c_CdOutput(2),
                 false,
                 new UTScalar(),
-                ScalarUnits.Factor
+                ScalarUnits.Scalar
                 );
         }
 
@@ -291,7 +291,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 ()=>o_c_CdOutput(1),
                 true,
                 new UTMassPerTime(), 
-                MassPerTimeUnits.KilogramPerSecond
+                MassPerTimeUnits.KgPers
                 );
          }
 

@@ -87,35 +87,35 @@ namespace Mitevik.Pelrevo.Calculation.Impl
           protected override void InitInputs()
           {
               AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0d, true, new UTLength(), LengthUnits.m);
-              AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0d, true, new UTPerTemperature(), PerTemperatureUnits.perdgC);
-              AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20d, true, new UTTemperature(), TemperatureUnits.gC);
+              AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0d, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+              AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20d, true, new UTTemperature(), TemperatureUnits.Celcius);
 
               AddInput("Flow element data", "duInputO", "Orifice diameter (d)", 0d, false, new UTLength(), LengthUnits.m);
-              AddInput("Flow element data", "alphadInputO", "Orifice temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.perdgC);
-              AddInput("Flow element data", "TdcInputO", "Orifice calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.gC);
+              AddInput("Flow element data", "alphadInputO", "Orifice temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+              AddInput("Flow element data", "TdcInputO", "Orifice calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
               AddInput("Flow element data", "drInput", "Drain hole diameter (dr)", 0d, false, new UTLength(), LengthUnits.m);
 
 
               AddInput("Flow element data", "duInputV", "Throat diameter (d)", 0d, false, new UTLength(), LengthUnits.m);
-              AddInput("Flow element data", "alphadInputV", "Throat temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.perdgC);
-              AddInput("Flow element data", "TdcInputV", "Venturi calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.gC);
+              AddInput("Flow element data", "alphadInputV", "Throat temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+              AddInput("Flow element data", "TdcInputV", "Venturi calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
 
               AddInput("Flow element data", "duInputC", "Cone diameter (d)", 0d, false, new UTLength(), LengthUnits.m);
-              AddInput("Flow element data", "alphadInputC", "Cone temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.perdgC);
-              AddInput("Flow element data", "TdcInputC", "Cone calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.gC);
+              AddInput("Flow element data", "alphadInputC", "Cone temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+              AddInput("Flow element data", "TdcInputC", "Cone calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-              AddInput("Process data", "qmInput", "Mass Flowrate (qm)", 0d, true, new UTMassPerTime(), MassPerTimeUnits.kgps);
-              AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20d, true, new UTTemperature(), TemperatureUnits.gC);
-              AddInput("Process data", "rhoInput", "Line density (p)", 0d, true, new UTDensity(), DensityUnits.kgpm3);
+              AddInput("Process data", "qmInput", "Mass Flowrate (qm)", 0d, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+              AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20d, true, new UTTemperature(), TemperatureUnits.Celcius);
+              AddInput("Process data", "rhoInput", "Line density (p)", 0d, true, new UTDensity(), DensityUnits.Kgperm3);
               AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0d, true, new UTViscosity(), ViscosityUnits.cP);
-              AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0d, false, new UTPressure(), PressureUnits.bar);
+              AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0d, false, new UTPressure(), PressureUnits.bara);
               AddInput("Process data", "kInput", "Isentropic exponent (k)", 0d, false, new UTScalar(), ScalarUnits.Scalar);
               AddInput("Process data", "EInput", "Expansibility factor (ε₁)", 0d, false, new UTScalar(), ScalarUnits.Scalar);
 
               AddInput("Discharge coeffficient", "CdInput", "Cd ", 0d, false, new UTScalar(), ScalarUnits.Scalar);
-              AddInput("Certified Reynold's number", "RInput", "R", 0d, false, new UTFactor(), FactorUnits.Factor);
+              AddInput("Certified Reynold's number", "RInput", "R", 0d, false, new UTFactor(), FactorUnits.Decimal);
               GetInput("RInput").UseIndexForMultipleName = true;
-              AddInput("Certified Discharge coefficient", "CInput", "C", 0d, false, new UTFactor(), FactorUnits.Factor);
+              AddInput("Certified Discharge coefficient", "CInput", "C", 0d, false, new UTFactor(), FactorUnits.Decimal);
               GetInput("CInput").UseIndexForMultipleName = true;
           }
           

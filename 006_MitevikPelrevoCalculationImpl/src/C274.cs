@@ -126,30 +126,30 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		protected override void InitInputs()
 		{
 			base.AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0, true, new UTLength(), LengthUnits.m);
-			base.AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0, true, new UTPerTemperature(), PerTemperatureUnits.perDegC);
-			base.AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20, true, new UTTemperature(), TemperatureUnits.DegC);
-			base.AddInput("Flow element data", "alphadInputO", "Orifice temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.perDegC);
-			base.AddInput("Flow element data", "TdcInputO", "Orifice calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.DegC);
+			base.AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			base.AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+			base.AddInput("Flow element data", "alphadInputO", "Orifice temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			base.AddInput("Flow element data", "TdcInputO", "Orifice calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
 
 			base.AddInput("Flow element data", "drInput", "Drain hole diameter (dr)", 0, false, new UTLength(), LengthUnits.m);
-			base.AddInput("Flow element data", "alphadInputV", "Throat temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.perDegC);
-			base.AddInput("Flow element data", "TdcInputV", "Venturi calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.DegC);
+			base.AddInput("Flow element data", "alphadInputV", "Throat temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			base.AddInput("Flow element data", "TdcInputV", "Venturi calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-			base.AddInput("Flow element data", "alphadInputC", "Cone temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.perDegC);
-			base.AddInput("Flow element data", "TdcInputC", "Cone calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.DegC);
+			base.AddInput("Flow element data", "alphadInputC", "Cone temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			base.AddInput("Flow element data", "TdcInputC", "Cone calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
 
 			base.AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0, true, new UTPressure(), PressureUnits.Pa);
-			base.AddInput("Process data", "qmInput", "Mass flowrate (qm)", 0, true, new UTMassPerTime(), MassPerTimeUnits.kgPers);
-			base.AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0, true, new UTPressure(), PressureUnits.Pag);
-			base.AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20, true, new UTTemperature(), TemperatureUnits.DegC);
-			base.AddInput("Process data", "rhoInput", "Line density (p₁)", 0, true, new UTDensity(), DensityUnits.kgPerm3);
-			base.AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.mPas);
-			base.AddInput("Process data", "kInput", "Isentropic exponent (k)", 0, false, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddInput("Discharge coeffficient", "CdInput", "Cd ", 0, false, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddInput("Certified Reynold's number", "RInput", "R", 0, false, new UTFactor(), FactorUnits.PERUNIT);
+			base.AddInput("Process data", "qmInput", "Mass flowrate (qm)", 0, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			base.AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0, true, new UTPressure(), PressureUnits.PaGauge);
+			base.AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+			base.AddInput("Process data", "rhoInput", "Line density (p₁)", 0, true, new UTDensity(), DensityUnits.Kgperm3);
+			base.AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.cP);
+			base.AddInput("Process data", "kInput", "Isentropic exponent (k)", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			base.AddInput("Discharge coeffficient", "CdInput", "Cd ", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			base.AddInput("Certified Reynold's number", "RInput", "R", 0, false, new UTFactor(), FactorUnits.Decimal);
 			// The R and C entries repeat once per data point and are named by their index.
 			GetInput("RInput").UseIndexForMultipleName = true;
-			base.AddInput("Certified Discharge coefficient", "CInput", "C", 0, false, new UTFactor(), FactorUnits.PERUNIT);
+			base.AddInput("Certified Discharge coefficient", "CInput", "C", 0, false, new UTFactor(), FactorUnits.Decimal);
 			GetInput("CInput").UseIndexForMultipleName = true;
 		}
 		//------------------------- end init inputs routine ---------------------------------
@@ -173,10 +173,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			base.AddIntermediate("Intermediates", "d", "Orifice bore at operating temperature (d)", () => orderDuOutputs(1), false, new UTLength(), LengthUnits.m);
 			base.AddIntermediate("Intermediates", "d-venturi", "Venturi throat at operating temperature (d)", () => orderDuOutputs(1), false, new UTLength(), LengthUnits.m);
 			base.AddIntermediate("Intermediates", "d-cone", "Cone diameter at operating temperature (d)", () => orderDuOutputs(1), false, new UTLength(), LengthUnits.m);
-			base.AddIntermediate("Intermediates", "beta", "Beta ratio (β)", () => orderDuOutputs(2), true, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => orderDuOutputs(3), true, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddIntermediate("Intermediates", "E1", "Expansibility factor (E1)", () => orderDuOutputs(4), true, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddIntermediate("Intermediates", "Re", "Reynold's number (Re)", () => orderDuOutputs(5), true, new UTScalar(), ScalarUnits.PERUNIT);
+			base.AddIntermediate("Intermediates", "beta", "Beta ratio (β)", () => orderDuOutputs(2), true, new UTScalar(), ScalarUnits.Scalar);
+			base.AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => orderDuOutputs(3), true, new UTScalar(), ScalarUnits.Scalar);
+			base.AddIntermediate("Intermediates", "E1", "Expansibility factor (E1)", () => orderDuOutputs(4), true, new UTScalar(), ScalarUnits.Scalar);
+			base.AddIntermediate("Intermediates", "Re", "Reynold's number (Re)", () => orderDuOutputs(5), true, new UTScalar(), ScalarUnits.Scalar);
 			// The pressure loss is computed from the beta and Cd intermediates, so it depends on
 			// the sizing pass having produced them.
 			base.AddIntermediate("Intermediates", "deltaW", "Permanent pressure loss (Δw)", DeltaWOutput, true, new UTPressure(), PressureUnits.Pa);

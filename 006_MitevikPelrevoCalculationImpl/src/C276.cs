@@ -104,18 +104,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0, true, new UTLength());
             AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0, true, new UTPerTemperature());
-            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
+            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Flow element data", "duInput", "Cone diameter (d)", 0, true, new UTLength());
             AddInput("Flow element data", "alphadInput", "Cone temperature coefficient (αd)", 0, true, new UTPerTemperature());
-            AddInput("Flow element data", "TdcInput", "Cone calibration temperature (Tdc)", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0, true, new UTPressure(), PressureUnits.InchOfWater101625DegreeFahrenheit);
-            AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.PascalSecond);
+            AddInput("Flow element data", "TdcInput", "Cone calibration temperature (Tdc)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0, true, new UTPressure(), PressureUnits.inH2O_60);
+            AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.Pas);
 
 
-            AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20, false, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20, false, new UTTemperature(), TemperatureUnits.Celsius);
+            AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Process data", "uJTInput", "Joule Thomson coefficient (µJT)", 0, false, new UTTemperaturePerPressure());
-            AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0, false, new UTPressure(), PressureUnits.KiloPascal);
+            AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0, false, new UTPressure(), PressureUnits.kPa);
             AddInput("Process data", "kInput", "Isentropic exponent (k)", 0, false, new UTScalar());
             AddInput("Process data", "rhoInput", "Line density (p₁)", 0, false, new UTDensity());
             AddInput("Process data", "rhoDInput", "Downstream density (pd)", 0, false, new UTDensity());

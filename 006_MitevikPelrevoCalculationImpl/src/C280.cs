@@ -257,53 +257,53 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		{
 			// Pipe diameter is limited to 0.05–1 m. The orifice diameter below has only a 0.0125 m
 			// bound.
-			AddInput("Pipe data", "DuInput", "Pipe diameter", 0, true, new UTLength(), LengthUnits.Metre).ValidRange = new Range(LengthUnits.Metre, 0.05, 1);
-			AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
-			AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
-			AddInput("Flow element data", "duInput", "Orifice diameter", 0, false, new UTLength(), LengthUnits.Metre).ValidRange = new Range(LengthUnits.Metre, 0.0125);
-			AddInput("Flow element data", "alphadInput", "Orifice temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
-			AddInput("Flow element data", "TdcInput", "Orifice calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
-			AddInput("Flow element data", "drInput", "Drain hole diameter", 0, false, new UTLength(), LengthUnits.Metre);
-			AddInput("Process data", "u1Input", "Dynamic viscosity", 0, true, new UTViscosity(), ViscosityUnits.Centipoise);
+			AddInput("Pipe data", "DuInput", "Pipe diameter", 0, true, new UTLength(), LengthUnits.m).ValidRange = new Range(LengthUnits.m, 0.05, 1);
+			AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+			AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("Flow element data", "duInput", "Orifice diameter", 0, false, new UTLength(), LengthUnits.m).ValidRange = new Range(LengthUnits.m, 0.0125);
+			AddInput("Flow element data", "alphadInput", "Orifice temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+			AddInput("Flow element data", "TdcInput", "Orifice calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("Flow element data", "drInput", "Drain hole diameter", 0, false, new UTLength(), LengthUnits.m);
+			AddInput("Process data", "u1Input", "Dynamic viscosity", 0, true, new UTViscosity(), ViscosityUnits.cP);
 			AddInput("Process data", "deltaPInput", "Differential pressure", 0, false, new UTPressure(), PressureUnits.Pa);
-			AddInput("Process data", "T1Input", "Upstream temperature", 20, false, new UTTemperature(), TemperatureUnits.Celsius);
+			AddInput("Process data", "T1Input", "Upstream temperature", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
 			// The overload with a repeated group name takes a warning callback. That callback is
 			// checked against this input's value.
-			AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20, false, new UTTemperature(), TemperatureUnits.Celsius, DownstreamTempWarning);
-			AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KelvinPerBar);
-			AddInput("Process data", "EqPress", "Vapour pressure", 0, false, new UTPressure(), PressureUnits.Bar);
-			AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0, false, new UTPressure(), PressureUnits.BarG, LinePressureWarning);
-			AddInput("Process data", "rhoInput", "Upstream density", 0, false, new UTDensity(), DensityUnits.KgPerMetreCubed);
-			AddInput("Process data", "StandardDen", "Standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.KgPerMetreCubed);
-			AddInput("Process data", "NormDen", "Normal density", 0, false, new UTNormalDensity(), NormalDensityUnits.KgPerMetreCubed);
-			AddInput("Process data", "rhoDInput", "Downstream density", 0, false, new UTDensity(), DensityUnits.KgPerMetreCubed);
+			AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20, false, new UTTemperature(), TemperatureUnits.Celcius, DownstreamTempWarning);
+			AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
+			AddInput("Process data", "EqPress", "Vapour pressure", 0, false, new UTPressure(), PressureUnits.bara);
+			AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0, false, new UTPressure(), PressureUnits.barg, LinePressureWarning);
+			AddInput("Process data", "rhoInput", "Upstream density", 0, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddInput("Process data", "StandardDen", "Standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddInput("Process data", "NormDen", "Normal density", 0, false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
+			AddInput("Process data", "rhoDInput", "Downstream density", 0, false, new UTDensity(), DensityUnits.Kgperm3);
 			// The default air density is 1.22541 kg/m³. It is used when standard density is
 			// entered as a relative density.
-			AddInput("Process data", "pAirInput","Density of air", 1.22541, false, new UTDensity(), DensityUnits.KgPerMetreCubed);
+			AddInput("Process data", "pAirInput","Density of air", 1.22541, false, new UTDensity(), DensityUnits.Kgperm3);
 			AddInput("Process data", "RD","Relative density", 0, false, new UTScalar());
 			AddInput("Process data", "E1Input", "Expansibility factor", 0, false, new UTScalar());
 			AddInput("Process data", "kInput", "Isentropic exponent", 0, false, new UTScalar());
 			AddInput("Process data", "Z1Input", "Upstream compressibility", 0, false, new UTScalar());
 			AddInput("Process data", "Z3Input", "Downstream compressibility", 0, false, new UTScalar());
-			AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.PerDegreeCelsius);
-			AddInput("Process data", "Mass", "Mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-			AddInput("Process data", "Observed", "Observed volume flow rate", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.MetreCubedPerSecond);
-			AddInput("Process data", "Standard", "Standard volume flow rate", 0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
-			AddInput("Process data", "Normal", "Normal volume flow rate", 0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.MetreCubedPerSecond);
+			AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			AddInput("Process data", "Mass", "Mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			AddInput("Process data", "Observed", "Observed volume flow rate", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+			AddInput("Process data", "Standard", "Standard volume flow rate", 0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+			AddInput("Process data", "Normal", "Normal volume flow rate", 0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
 			AddInput("Corrections", "VCF", "Volume correction factor", 0, false, new UTScalar());
 			AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0, false, new UTScalar());
 			AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0, false, new UTScalar());
 			AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0, false, new UTScalar());
 			AddInput("Corrections", "CTL", "Temperature correction factor", 0, false, new UTScalar());
 			AddInput("Corrections", "CPL", "Pressure correction factor", 0, false, new UTScalar());
-			AddInput("PTZ", "TbInput", "Base temperature", 0, false, new UTTemperature(), TemperatureUnits.Celsius);
-			AddInput("PTZ", "PbInput", "Base pressure", 0, false, new UTPressure(), PressureUnits.BarG);
+			AddInput("PTZ", "TbInput", "Base temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("PTZ", "PbInput", "Base pressure", 0, false, new UTPressure(), PressureUnits.barg);
 			AddInput("PTZ", "ZbInput", "Base compressibilty", 0, false, new UTScalar());
-			AddInput("PTZ", "TnInput", "Normal temperature", 0, false, new UTTemperature(), TemperatureUnits.Celsius);
-			AddInput("PTZ", "PnInput", "Normal pressure", 0, false, new UTPressure(), PressureUnits.BarG);
+			AddInput("PTZ", "TnInput", "Normal temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("PTZ", "PnInput", "Normal pressure", 0, false, new UTPressure(), PressureUnits.barg);
 			AddInput("PTZ", "ZnInput", "Normal compressibilty", 0, false, new UTScalar());
-			AddInput("Calorific value", "CVvolInput", "Real calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerMetreCubed);
-			AddInput("Calorific value", "CVmassInput", "Calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.Kilojoule);
+			AddInput("Calorific value", "CVvolInput", "Real calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+			AddInput("Calorific value", "CVmassInput", "Calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
 			AddInput("Inputs", "K0", 0,false, new UTScalar());
 			AddInput("Inputs", "K1", 0, false, new UTScalar());
 			AddInput("Inputs", "K2", 0, false, new UTScalar());
@@ -327,8 +327,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// Each intermediate and output is a lambda that reconfigures its sub-calculation on
 			// every read. Reading many of them repeats the full configuration each time.
 			AddIntermediate("Intermediates", "C270T1", "Upstream Temperature", () => GetC270Intermediate("T1"), false, new UTTemperature(), TemperatureUnits.Kelvin);
-			AddIntermediate("Intermediates", "C270d", "Corrected orifice diameter", () => GetC270Intermediate("d"), false, new UTLength(), LengthUnits.Metre);
-			AddIntermediate("Intermediates", "C270D", "Corrected pipe diameter", () => GetC270Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
+			AddIntermediate("Intermediates", "C270d", "Corrected orifice diameter", () => GetC270Intermediate("d"), false, new UTLength(), LengthUnits.m);
+			AddIntermediate("Intermediates", "C270D", "Corrected pipe diameter", () => GetC270Intermediate("D"), false, new UTLength(), LengthUnits.m);
 			// Beta, expansibility and Reynolds intermediates carry warning callbacks. Those
 			// callbacks pick which sub-calculation to read from the SolveFor option.
 			AddIntermediate("Intermediates", "Intermediates", "C270Beta", "Beta ratio", () => GetC270Intermediate("Beta"), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
@@ -336,28 +336,28 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddIntermediate("Intermediates", "Intermediates", "C270E1", "Expansibility factor", () => GetC270Intermediate("e1"), false, new UTScalar(), ScalarUnits.Scalar, ExpansibilityWarning);
 			AddIntermediate("Intermediates", "C270Cd", "Discharge coefficient", () => GetC270Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "Intermediates", "C270Re", "Reynolds number", () => GetC270Intermediate("Re"), false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
-			AddIntermediate("Intermediates", "C270uJT", "Joule-Thomson coefficient", () => GetC270Intermediate("uJT"), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KelvinPerBar);
-			AddIntermediate("Intermediates", "C270rho", "Density", () => GetC270Intermediate("rho"), false, new UTDensity(), DensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C273d", "Corrected orifice diameter", () => GetC273Intermediate("d"), false, new UTLength(), LengthUnits.Metre);
-			AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", () => GetC273Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
+			AddIntermediate("Intermediates", "C270uJT", "Joule-Thomson coefficient", () => GetC270Intermediate("uJT"), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
+			AddIntermediate("Intermediates", "C270rho", "Density", () => GetC270Intermediate("rho"), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C273d", "Corrected orifice diameter", () => GetC273Intermediate("d"), false, new UTLength(), LengthUnits.m);
+			AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", () => GetC273Intermediate("D"), false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", () => GetC273Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "Intermediates", "C273Re", "Reynold's number", () => GetC273Intermediate("Re"), false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
 			AddIntermediate("Intermediates", "Intermediates", "C273B", "Beta ratio", () => GetC273Intermediate("B"), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
-			AddIntermediate("Intermediates", "C274D", "Pipe diameter at operating temperature", () => GetC274Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
-			AddIntermediate("Intermediates", "C274d", "Orifice bore at operating temperature", () => GetC274Intermediate("d"), false, new UTLength(), LengthUnits.Metre);
+			AddIntermediate("Intermediates", "C274D", "Pipe diameter at operating temperature", () => GetC274Intermediate("D"), false, new UTLength(), LengthUnits.m);
+			AddIntermediate("Intermediates", "C274d", "Orifice bore at operating temperature", () => GetC274Intermediate("d"), false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", () => GetC274Intermediate("beta"), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
 			AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", () => GetC274Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", () => GetC274Intermediate("E1"), false, new UTScalar(), ScalarUnits.Scalar, ExpansibilityWarning);
 			AddIntermediate("Intermediates", "Intermediates", "C274Re", "Reynold's number", () => GetC274Intermediate("Re"), false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
-			AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", () => GetC274Intermediate("deltaW"), false, new UTPressure(), PressureUnits.Bar);
+			AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", () => GetC274Intermediate("deltaW"), false, new UTPressure(), PressureUnits.bara);
 			AddIntermediate("Intermediates", "C261slVCFOutput", "VCFsl", () => GetC261Intermediate("slVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "C261nlVCFOutput", "VCFnl", () => GetC261Intermediate("nlVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "C261snVCFOutput", "VCFsn", () => GetC261Intermediate("snVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
-			AddIntermediate("Intermediates", "C261pOutput", "Density", () => GetC261Intermediate("pOutput"), false, new UTDensity(), DensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C261psOutput", "Standard density", () => GetC261Intermediate("psOutput"), false, new UTStandardDensity(), StandardDensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C261pnOutput", "Normal density", () => GetC261Intermediate("pnOutput"), false, new UTNormalDensity(), NormalDensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C262Density", "Line density", () => GetC262Intermediate("C262Density"), false, new UTDensity(), DensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C262StdDensity", "Standard density", () => GetC262Intermediate("C262StdDensity"), false, new UTStandardDensity(), StandardDensityUnits.KgPerMetreCubed);
+			AddIntermediate("Intermediates", "C261pOutput", "Density", () => GetC261Intermediate("pOutput"), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C261psOutput", "Standard density", () => GetC261Intermediate("psOutput"), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C261pnOutput", "Normal density", () => GetC261Intermediate("pnOutput"), false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C262Density", "Line density", () => GetC262Intermediate("C262Density"), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C262StdDensity", "Standard density", () => GetC262Intermediate("C262StdDensity"), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 		}
 
 		protected override void InitOutputs()
@@ -365,20 +365,20 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			// Only one of C270qm, C273deltap and C274duO is active per solve mode. C261 outputs
 			// are used for gas and C262 outputs for liquid.
-			AddOutput("Flow rates", "C270qm", "Mass", () => GetC270Output("qm"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-			AddOutput("Output", "C273deltap", "Differential pressure", () => GetC273Output("deltap"), false, new UTPressure(), PressureUnits.Bar);
-			AddOutput("Output", "C274duO", "Orifice diameter", () => GetC274Output("duO"), false, new UTLength(), LengthUnits.Metre);
-			AddOutput("Flow rates", "C261QvOutput", "Observed volume", () => GetC261Output("QvOutput"), false, new UTVolumePerTime(), VolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C261QsOutput", "Standard volume", () => GetC261Output("QsOutput"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C261QnOutput", "Normal volume", () => GetC261Output("QnOutput"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C261QeOutput", "Energy", () => GetC261Output("QeOutput"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Kilowatt);
-			AddOutput("Flow rates", "C262Mass", "Mass", () => GetC262Output("Mass"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-			AddOutput("Flow rates", "C262Observed", "Observed volume", () => GetC262Output("Observed"), false, new UTVolumePerTime(), VolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Kilowatt);
+			AddOutput("Flow rates", "C270qm", "Mass", () => GetC270Output("qm"), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			AddOutput("Output", "C273deltap", "Differential pressure", () => GetC273Output("deltap"), false, new UTPressure(), PressureUnits.bara);
+			AddOutput("Output", "C274duO", "Orifice diameter", () => GetC274Output("duO"), false, new UTLength(), LengthUnits.m);
+			AddOutput("Flow rates", "C261QvOutput", "Observed volume", () => GetC261Output("QvOutput"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C261QsOutput", "Standard volume", () => GetC261Output("QsOutput"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C261QnOutput", "Normal volume", () => GetC261Output("QnOutput"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C261QeOutput", "Energy", () => GetC261Output("QeOutput"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+			AddOutput("Flow rates", "C262Mass", "Mass", () => GetC262Output("Mass"), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			AddOutput("Flow rates", "C262Observed", "Observed volume", () => GetC262Output("Observed"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
 			// Qm_air divides by the StandardDen input, so it needs a non-zero standard density.
-			AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
+			AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
 		}
 

@@ -231,73 +231,73 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		{
 			//Inputs on INPUTS sheet section Pipe Data
 			AddInput("Pipe data", "Pipe data", "DuInput", "Pipe diameter", 0.0, true, new UTLength(), LengthUnits.m, this.PipeDiameterWarning);
-			AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0.0, true, new UTPerTemperature(), PerTemperatureUnits.PerK);
-			AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.C);
+			AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0.0, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+			AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
 
 			//Inputs on INPUTS sheet section Flow Element Data
 			AddInput("Flow element data", "Flow element data", "duInput", "Venturi throat diameter", 0.0, false, new UTLength(), LengthUnits.m, ThroatDiameterWarning);
-			AddInput("Flow element data", "alphadInput", "Venturi temperature coefficient", 0.0, true, new UTPerTemperature(), PerTemperatureUnits.PerK);
-			AddInput("Flow element data", "TdcInput", "Venturi calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.C);
+			AddInput("Flow element data", "alphadInput", "Venturi temperature coefficient", 0.0, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+			AddInput("Flow element data", "TdcInput", "Venturi calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
 
 			//Inputs on INPUTS sheet section Process Data
 			AddInput("Process data", "u1Input", "Dynamic viscosity", 0.0, false, new UTViscosity(), ViscosityUnits.Pas);
-			AddInput("Process data", "deltaPInput", "Differential pressure", 0.0, false, new UTPressure(), PressureUnits.KPa);
-			AddInput("Process data", "T1Input", "Upstream temperature", 20.0, false, new UTTemperature(), TemperatureUnits.C);
-			AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20.0, false, new UTTemperature(), TemperatureUnits.C, DownstreamTempWarning);
-			AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0.0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KPerMPa);
+			AddInput("Process data", "deltaPInput", "Differential pressure", 0.0, false, new UTPressure(), PressureUnits.kPa);
+			AddInput("Process data", "T1Input", "Upstream temperature", 20.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20.0, false, new UTTemperature(), TemperatureUnits.Celcius, DownstreamTempWarning);
+			AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0.0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
 			AddInput("Process data", "EqPress", "Vapour pressure", 0.0, false, new UTPressure(), PressureUnits.Pa);
-			AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0.0, false, new UTPressure(), PressureUnits.KPag, LinePressureWarning);
-			AddInput("Process data", "rhoInput", "Upstream density", 0.0, false, new UTDensity(), DensityUnits.kgm3);
-			AddInput("Process data", "StandardDen", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.kgs3);
-			AddInput("Process data", "NormDen", "Normal density", 0.0, false, new UTNormalDensity(), NormalDensityUnits.kgP3n);
-			AddInput("Process data", "rhoDInput", "Downstream density", 0.0, false, new UTDensity(), DensityUnits.kgm3);
+			AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0.0, false, new UTPressure(), PressureUnits.kPaGauge, LinePressureWarning);
+			AddInput("Process data", "rhoInput", "Upstream density", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddInput("Process data", "StandardDen", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddInput("Process data", "NormDen", "Normal density", 0.0, false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
+			AddInput("Process data", "rhoDInput", "Downstream density", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
 			// The default air density of 1.22541 is used by C261 when standard density is entered
 			// as relative density.
-			AddInput("Process data", "pAirInput", "Density of air", 1.22541, false, new UTDensity(), DensityUnits.kgm3);
-			AddInput("Process data", "RD", "Relative density", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Process data", "E1Input", "Expansibility factor", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Process data", "kInput", "Isentropic exponent", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Process data", "Z1Input", "Upstream compressibility", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Process data", "Z3Input", "Downstream compressibility", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.PerC);
+			AddInput("Process data", "pAirInput", "Density of air", 1.22541, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddInput("Process data", "RD", "Relative density", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Process data", "E1Input", "Expansibility factor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Process data", "kInput", "Isentropic exponent", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Process data", "Z1Input", "Upstream compressibility", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Process data", "Z3Input", "Downstream compressibility", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
 
 			//Inputs on INPUTS sheet section Flow Rate
-			AddInput("Process data", "Mass","Mass flow rate",0.0, false, new UTMassPerTime(), MassPerTimeUnits.kgh);
-			AddInput("Process data", "Observed","Observed volume flow rate",0.0, false, new UTVolumePerTime(), VolumePerTimeUnits.m3h);
-			AddInput("Process data", "Standard","Standard volume flow rate",0.0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.s3h);
-			AddInput("Process data", "Normal","Normal volume flow rate",0.0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.P3nh);
+			AddInput("Process data", "Mass","Mass flow rate",0.0, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+			AddInput("Process data", "Observed","Observed volume flow rate",0.0, false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+			AddInput("Process data", "Standard","Standard volume flow rate",0.0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+			AddInput("Process data", "Normal","Normal volume flow rate",0.0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
 
 			//Inputs on INPUTS sheet section Corrections
-			AddInput("Corrections", "VCF", "Volume correction factor", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Corrections", "CTL", "Temperature correction factor", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Corrections", "CPL", "Pressure correction factor", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
+			AddInput("Corrections", "VCF", "Volume correction factor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Corrections", "CTL", "Temperature correction factor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Corrections", "CPL", "Pressure correction factor", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
 			//Inputs on INPUTS sheet section PTZ states
-			AddInput("PTZ", "TbInput", "Base temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
-			AddInput("PTZ", "PbInput", "Base pressure", 0.0, false, new UTPressure(), PressureUnits.KPag);
-			AddInput("PTZ", "ZbInput", "Base compressibilty", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("PTZ", "TnInput", "Normal temperature", 0.0, false, new UTTemperature(), TemperatureUnits.C);
-			AddInput("PTZ", "PnInput", "Normal pressure", 0.0, false, new UTPressure(), PressureUnits.KPag);
-			AddInput("PTZ", "ZnInput", "Normal compressibilty", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
+			AddInput("PTZ", "TbInput", "Base temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("PTZ", "PbInput", "Base pressure", 0.0, false, new UTPressure(), PressureUnits.kPaGauge);
+			AddInput("PTZ", "ZbInput", "Base compressibilty", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("PTZ", "TnInput", "Normal temperature", 0.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("PTZ", "PnInput", "Normal pressure", 0.0, false, new UTPressure(), PressureUnits.kPaGauge);
+			AddInput("PTZ", "ZnInput", "Normal compressibilty", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
 			//Inputs on INPUTS sheet section Calorific value
-			AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJs3);
-			AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJkg);
+			AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+			AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
 
 			//Inputs on INPUTS sheet section Inputs
-			AddInput("Inputs", "K0", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
+			AddInput("Inputs", "K0", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Inputs", "K1", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Inputs", "K2", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 
 			//Discharge coefficient and calibration inputs
-			AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar(), ScalarUnits.OneSU);
-			AddInput("Certified Reynold's number", "RInput", "Certified reynold's number", 0.0, false, new UTFactor(), FactorUnits.OneU);
+			AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+			AddInput("Certified Reynold's number", "RInput", "Certified reynold's number", 0.0, false, new UTFactor(), FactorUnits.Decimal);
 			((Input)GetInput("RInput")).UseIndexForMultipleName = true;
-			AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0.0, false, new UTFactor(), FactorUnits.OneU);
+			AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0.0, false, new UTFactor(), FactorUnits.Decimal);
 			((Input)GetInput("CInput")).UseIndexForMultipleName = true;
 
 			//AllInputsToIS
@@ -317,63 +317,63 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		{
 			//*******Intermediates needed for main calculation*******
 
-			AddIntermediate("Intermediates", "C271T1", "Upstream temperature",() => this.GetC271Intermediate("T1"), false, new UTTemperature(), TemperatureUnits.K);
+			AddIntermediate("Intermediates", "C271T1", "Upstream temperature",() => this.GetC271Intermediate("T1"), false, new UTTemperature(), TemperatureUnits.Kelvin);
 			AddIntermediate("Intermediates", "C271d", "Corrected throat diameter", () => {return GetC271Intermediate("d");}, false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "C271D", "Corrected pipe diameter", () => {return GetC271Intermediate("D");}, false, new UTLength(), LengthUnits.m);
-			AddIntermediate("Intermediates", "Intermediates", "C271Beta", "Beta ratio", () => {return GetC271Intermediate("Beta"); }, false, new UTScalar(), ScalarUnits.OneSU, this.BetaRatioWaring);
+			AddIntermediate("Intermediates", "Intermediates", "C271Beta", "Beta ratio", () => {return GetC271Intermediate("Beta"); }, false, new UTScalar(), ScalarUnits.Scalar, this.BetaRatioWaring);
 			AddIntermediate("Intermediates", "C271deltaW", "Pressure loss", () => {return GetC271Intermediate("deltaW"); }, false, new UTPressure(), PressureUnits.Pa);
-			AddIntermediate("Intermediates", "C271uJT", "Joule-Thomson coefficient", () => {return GetC271Intermediate("uJT"); }, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KPerMPa);
+			AddIntermediate("Intermediates", "C271uJT", "Joule-Thomson coefficient", () => {return GetC271Intermediate("uJT"); }, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
 			AddIntermediate("Intermediates", "C271d-Upstream", "Corrected throat diameter", () => {return GetC271Intermediate("d-Upstream"); }, false, new UTLength(), LengthUnits.m);
-			AddIntermediate("Intermediates", "Intermediates", "C271E1", "Expansibility factor", () => { return GetC271Intermediate("E1");}, false, new UTScalar(), ScalarUnits.OneSU, ExpansibilityWarning);
-			AddIntermediate("Intermediates", "C271rho", "Density", () => {return GetC271Intermediate("rho"); }, false, new UTDensity(), DensityUnits.kgm3);
-			AddIntermediate("Intermediates", "C271Cd", "Discharge coefficient", () => { return GetC271Intermediate("Cd"); }, false, new UTScalar(), ScalarUnits.OneSU);
-			AddIntermediate("Intermediates", "Intermediates", "C271ReD", "Reynold's number", () => {return GetC271Intermediate("ReD"); }, false, new UTScalar(), ScalarUnits.OneSU, ReynoldsNumberWarning);
+			AddIntermediate("Intermediates", "Intermediates", "C271E1", "Expansibility factor", () => { return GetC271Intermediate("E1");}, false, new UTScalar(), ScalarUnits.Scalar, ExpansibilityWarning);
+			AddIntermediate("Intermediates", "C271rho", "Density", () => {return GetC271Intermediate("rho"); }, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C271Cd", "Discharge coefficient", () => { return GetC271Intermediate("Cd"); }, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "Intermediates", "C271ReD", "Reynold's number", () => {return GetC271Intermediate("ReD"); }, false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
 			AddIntermediate("Intermediates", "C273d-throat", "Corrected throat diameter", () => { return GetC273Intermediate("d-throat");}, false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", () => {return GetC273Intermediate("D"); }, false, new UTLength(), LengthUnits.m);
-			AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", () => { return GetC273Intermediate("Cd"); }, false, new UTScalar(), ScalarUnits.OneSU);
-			AddIntermediate("Intermediates", "Intermediates", "C273Re", "Reynold's number", () => {return GetC273Intermediate("Re"); }, false, new UTScalar(), ScalarUnits.OneSU, ReynoldsNumberWarning);
-			AddIntermediate("Intermediates", "Intermediates", "C273B", "Beta ratio", () => { return GetC273Intermediate("B"); }, false, new UTScalar(), ScalarUnits.OneSU, BetaRatioWaring);
+			AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", () => { return GetC273Intermediate("Cd"); }, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "Intermediates", "C273Re", "Reynold's number", () => {return GetC273Intermediate("Re"); }, false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
+			AddIntermediate("Intermediates", "Intermediates", "C273B", "Beta ratio", () => { return GetC273Intermediate("B"); }, false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWaring);
 			AddIntermediate("Intermediates", "C274D", "Pipe diameter at operating temperature", () => {return GetC274Intermediate("D"); }, false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "C274d-venturi", "Venturi throat at operating temperature", () => {return GetC274Intermediate("d-venturi");}, false, new UTLength(), LengthUnits.m);
-			AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", () => { return GetC274Intermediate("beta"); }, false, new UTScalar(), ScalarUnits.OneSU, BetaRatioWaring);
-			AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", () => { return GetC274Intermediate("Cd"); }, false, new UTScalar(), ScalarUnits.OneSU);
-			AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", () => {return GetC274Intermediate("E1"); }, false, new UTScalar(), ScalarUnits.OneSU, ExpansibilityWarning);
-			AddIntermediate("Intermediates", "Intermediates", "C274Re", "Reynold's number", () => {return GetC274Intermediate("Re"); }, false, new UTScalar(), ScalarUnits.OneSU, ReynoldsNumberWarning);
+			AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", () => { return GetC274Intermediate("beta"); }, false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWaring);
+			AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", () => { return GetC274Intermediate("Cd"); }, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", () => {return GetC274Intermediate("E1"); }, false, new UTScalar(), ScalarUnits.Scalar, ExpansibilityWarning);
+			AddIntermediate("Intermediates", "Intermediates", "C274Re", "Reynold's number", () => {return GetC274Intermediate("Re"); }, false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
 			AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", () => { return GetC274Intermediate("deltaW"); }, false, new UTPressure(), PressureUnits.Pa);
 
 			//*******Intermediates needed for pressure loss calculation*******
 
-			AddIntermediate("Intermediates", "C261slVCFOutput", "Volume correction factor from standard to line density",() => GetC261Intermediate("slVCFOutput"), false, new UTScalar(), ScalarUnits.OneSU);
-			AddIntermediate("Intermediates", "C261nlVCFOutput", "Volume correction factor from normal to line density",() => GetC261Intermediate("nlVCFOutput"), false, new UTScalar(), ScalarUnits.OneSU);
-			AddIntermediate("Intermediates", "C261snVCFOutput", "Volume correction factor from standard to normal density", () => GetC261Intermediate("snVCFOutput"), false, new UTScalar(), ScalarUnits.OneSU);
-			AddIntermediate("Intermediates", "C261pOutput", "Density", () => GetC261Intermediate("pOutput"), false, new UTDensity(), DensityUnits.kgm3);
-			AddIntermediate("Intermediates", "C261psOutput", "Standard density", ()=> GetC261Intermediate("psOutput"), false, new UTStandardDensity(), StandardDensityUnits.kgs3);
-			AddIntermediate("Intermediates", "C261pnOutput", "Normal density", () => GetC261Intermediate("pnOutput"), false, new UTNormalDensity(), NormalDensityUnits.kgP3n);
-			AddIntermediate("Intermediates", "C262Density", "Line density", () => GetC262Intermediate("C262Density"), false, new UTDensity(), DensityUnits.kgm3);
-			AddIntermediate("Intermediates", "C262StdDensity", "Standard density", ()=> GetC262Intermediate("C262StdDensity"), false, new UTStandardDensity(), StandardDensityUnits.kgs3);
+			AddIntermediate("Intermediates", "C261slVCFOutput", "Volume correction factor from standard to line density",() => GetC261Intermediate("slVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "C261nlVCFOutput", "Volume correction factor from normal to line density",() => GetC261Intermediate("nlVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "C261snVCFOutput", "Volume correction factor from standard to normal density", () => GetC261Intermediate("snVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Intermediates", "C261pOutput", "Density", () => GetC261Intermediate("pOutput"), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C261psOutput", "Standard density", ()=> GetC261Intermediate("psOutput"), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C261pnOutput", "Normal density", () => GetC261Intermediate("pnOutput"), false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C262Density", "Line density", () => GetC262Intermediate("C262Density"), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C262StdDensity", "Standard density", ()=> GetC262Intermediate("C262StdDensity"), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 		}
 
 		protected override void InitOutputs()
 		{
 			// Only the output that matches SolveFor is activated: C271qm for flow, C274duV for
 			// throat and C273deltap for differential pressure.
-			AddOutput("Flow rate", "C271qm", "Mass", () => GetC271Output("qm"), false, new UTMassPerTime(), MassPerTimeUnits.kgh);
+			AddOutput("Flow rate", "C271qm", "Mass", () => GetC271Output("qm"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 			AddOutput("Outputs", "C273deltap", "Differential pressure", () => GetC273Output("deltap"), false, new UTPressure(), PressureUnits.Pa);
 			AddOutput("Outputs", "C274duV", "Throat diameter", () => GetC274Output("duV"), false, new UTLength(), LengthUnits.m);
 			
-			AddOutput("Flow rate", "C261QvOutput", "Observed volume", () => GetC261Output("QvOutput"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3h);
-			AddOutput("Flow rate", "C261QsOutput", "Standard volume", () => GetC261Output("QsOutput"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.s3h);
-			AddOutput("Flow rate", "C261QnOutput", "Normal volume", () => GetC261Output("QnOutput"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.P3nh);
-			AddOutput("Flow rate", "C261QeOutput", "Energy", () => GetC261Output("QeOutput"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
+			AddOutput("Flow rate", "C261QvOutput", "Observed volume", () => GetC261Output("QvOutput"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+			AddOutput("Flow rate", "C261QsOutput", "Standard volume", () => GetC261Output("QsOutput"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+			AddOutput("Flow rate", "C261QnOutput", "Normal volume", () => GetC261Output("QnOutput"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
+			AddOutput("Flow rate", "C261QeOutput", "Energy", () => GetC261Output("QeOutput"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
 
 			// C262Mass is shown when throat or differential pressure is solved from a volume.
 			// C262Observed/Standard/Normal/Energy are shown only for liquids in flow mode.
-			AddOutput("Flow rate", "C262Mass", "Mass", () => GetC262Output("Mass"), false, new UTMassPerTime(), MassPerTimeUnits.kgh);
-			AddOutput("Flow rate", "C262Observed", "Observed volume", ()=> GetC262Output("Observed"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3h);
-			AddOutput("Flow rate", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.s3h);
-			AddOutput("Flow rate", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.P3nh);
-			AddOutput("Flow rate", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-			AddOutput("Flow rate", "Qm_air", "Mass in air flow rate", () => this.Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.kgh);
+			AddOutput("Flow rate", "C262Mass", "Mass", () => GetC262Output("Mass"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+			AddOutput("Flow rate", "C262Observed", "Observed volume", ()=> GetC262Output("Observed"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+			AddOutput("Flow rate", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+			AddOutput("Flow rate", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
+			AddOutput("Flow rate", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+			AddOutput("Flow rate", "Qm_air", "Mass in air flow rate", () => this.Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 		}
 
 		/// <summary>

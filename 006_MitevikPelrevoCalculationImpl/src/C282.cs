@@ -258,79 +258,79 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             //pipe data
-            AddInput("Pipe data", "DuInput", "Pipe diameter", 0.0, true, new UTLength() as Mitevik.UnitConverter.UnitTypeBase, LengthUnits.METRE, null);
-            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0.0, true, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.METRES_PER_METRE, null);
+            AddInput("Pipe data", "DuInput", "Pipe diameter", 0.0, true, new UTLength() as Mitevik.UnitConverter.UnitTypeBase, LengthUnits.m, null);
+            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0.0, true, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.Celcius, null);
             // Calibration temperatures default to 20 °C, the reference used when correcting pipe
             // and cone diameters.
-            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20, true, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
+            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20, true, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
 
             //flow element data
-            AddInput("Flow element data", "duInput", "Cone diameter", 0.0, false, new UTLength() as Mitevik.UnitConverter.UnitTypeBase, LengthUnits.METRE, null);
-            AddInput("Flow element data", "alphadInput", "Cone temperature coefficient", 0.0, true, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.METRES_PER_METRE, null);
-            AddInput("Flow element data", "TdcInput", "Cone calibration temperature", 20, true, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
+            AddInput("Flow element data", "duInput", "Cone diameter", 0.0, false, new UTLength() as Mitevik.UnitConverter.UnitTypeBase, LengthUnits.m, null);
+            AddInput("Flow element data", "alphadInput", "Cone temperature coefficient", 0.0, true, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.Celcius, null);
+            AddInput("Flow element data", "TdcInput", "Cone calibration temperature", 20, true, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
 
             //process data
-            AddInput("Process data", "u1Input", "Dynamic viscosity", 0.0, false, new UTViscosity() as Mitevik.UnitConverter.UnitTypeBase, ViscosityUnits.PA_S, null);
-            AddInput("Process data", "deltaPInput", "Differential pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.KPA, null);
-            AddInput("Process data", "T1Input", "Upstream temperature", 20, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
-            AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, DownstreamTempWarning);
+            AddInput("Process data", "u1Input", "Dynamic viscosity", 0.0, false, new UTViscosity() as Mitevik.UnitConverter.UnitTypeBase, ViscosityUnits.Pas, null);
+            AddInput("Process data", "deltaPInput", "Differential pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.kPa, null);
+            AddInput("Process data", "T1Input", "Upstream temperature", 20, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
+            AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, DownstreamTempWarning);
 
-            AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0.0, false, new UTTemperaturePerPressure() as Mitevik.UnitConverter.UnitTypeBase, TemperaturePerPressureUnits.KELVIN_PER_PASCAL, null);
-            AddInput("Process data", "EqPress", "Vapour pressure", 0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.PA, null);
-            AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.PSI_G, LinePressureWarning);
-            AddInput("Process data", "rhoInput", "Line density", 0.0, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.KG_PER_CUBIC_METRE, null);
-            AddInput("Process data", "StandardDen", "Standard density", 0.0, false, new UTStandardDensity() as Mitevik.UnitConverter.UnitTypeBase, StandardDensityUnits.KG_PER_CUBIC_METRE, null);
-            AddInput("Process data", "NormDen", "Normal density", 0.0, false, new UTNormalDensity() as Mitevik.UnitConverter.UnitTypeBase, NormalDensityUnits.KG_PER_CUBIC_METRE, null);
-            AddInput("Process data", "rhoDInput", "Downstream density", 0.0, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.KG_PER_CUBIC_METRE, null);
+            AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0.0, false, new UTTemperaturePerPressure() as Mitevik.UnitConverter.UnitTypeBase, TemperaturePerPressureUnits.KperPa, null);
+            AddInput("Process data", "EqPress", "Vapour pressure", 0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.Pa, null);
+            AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.psig, LinePressureWarning);
+            AddInput("Process data", "rhoInput", "Line density", 0.0, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.Kgperm3, null);
+            AddInput("Process data", "StandardDen", "Standard density", 0.0, false, new UTStandardDensity() as Mitevik.UnitConverter.UnitTypeBase, StandardDensityUnits.Kgperm3, null);
+            AddInput("Process data", "NormDen", "Normal density", 0.0, false, new UTNormalDensity() as Mitevik.UnitConverter.UnitTypeBase, NormalDensityUnits.Kgperm3, null);
+            AddInput("Process data", "rhoDInput", "Downstream density", 0.0, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.Kgperm3, null);
             // Default density of air, used for mass in air and for standard density given as a
             // relative density.
-            AddInput("Process data", "pAirInput", "Density of air", 1.22541, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.KG_PER_CUBIC_METRE, null);
-            AddInput("Process data", "RD", "Relative density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Process data", "E1Input", "Expansibility factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS);
-            AddInput("Process data", "kInput", "Isentropic exponent", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Process data", "Z1Input", "Upstream compressibility", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Process data", "Z3Input", "Downstream compressibility", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.KELVIN_PER_KELVIN, null);
-            AddInput("Process data", "Mass", "Mass flow rate", 0, false, new UTMassPerTime() as Mitevik.UnitConverter.UnitTypeBase, MassPerTimeUnits.KG_S, null);
-            AddInput("Process data", "Observed", "Observed volume flow rate", 0.0, false, new UTVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, VolumePerTimeUnits.METRES_CUBED_PER_HOUR, null);
-            AddInput("Process data", "Standard", "Standard volume flow rate", 0.0, false, new UTStandardVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, StandardVolumePerTimeUnits.STANDARD_METRES_CUBED_PER_HOUR, null);
-            AddInput("Process data", "Normal", "Normal volume flow rate", 0.0, false, new UTNormalVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, NormalVolumePerTimeUnits.NORMAL_METRES_CUBED_PER_HOUR, null);
+            AddInput("Process data", "pAirInput", "Density of air", 1.22541, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.Kgperm3, null);
+            AddInput("Process data", "RD", "Relative density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Process data", "E1Input", "Expansibility factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar);
+            AddInput("Process data", "kInput", "Isentropic exponent", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Process data", "Z1Input", "Upstream compressibility", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Process data", "Z3Input", "Downstream compressibility", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.Kelvin, null);
+            AddInput("Process data", "Mass", "Mass flow rate", 0, false, new UTMassPerTime() as Mitevik.UnitConverter.UnitTypeBase, MassPerTimeUnits.KgPers, null);
+            AddInput("Process data", "Observed", "Observed volume flow rate", 0.0, false, new UTVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, VolumePerTimeUnits.m3perhr, null);
+            AddInput("Process data", "Standard", "Standard volume flow rate", 0.0, false, new UTStandardVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, StandardVolumePerTimeUnits.m3perhr, null);
+            AddInput("Process data", "Normal", "Normal volume flow rate", 0.0, false, new UTNormalVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, NormalVolumePerTimeUnits.m3perhr, null);
 
             //corrections
-            AddInput("Corrections", "VCF", "Volume correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "CTL", "Temperature correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "CPL", "Pressure correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
+            AddInput("Corrections", "VCF", "Volume correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "CTL", "Temperature correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "CPL", "Pressure correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
             //ptz
-            AddInput("PTZ", "TbInput", "Base temperature", 0.0, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
-            AddInput("PTZ", "PbInput", "Base pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.PSI_G, null);
-            AddInput("PTZ", "ZbInput", "Base compressibilty", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("PTZ", "TnInput", "Normal temperature", 0.0, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
-            AddInput("PTZ", "PnInput", "Normal pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.PSI_G, null);
-            AddInput("PTZ", "ZnInput", "Normal compressibilty", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
+            AddInput("PTZ", "TbInput", "Base temperature", 0.0, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
+            AddInput("PTZ", "PbInput", "Base pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.psig, null);
+            AddInput("PTZ", "ZbInput", "Base compressibilty", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("PTZ", "TnInput", "Normal temperature", 0.0, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
+            AddInput("PTZ", "PnInput", "Normal pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.psig, null);
+            AddInput("PTZ", "ZnInput", "Normal compressibilty", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
             //calorific value
-            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.0, false, new UTEnergyPerStandardVolume() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerStandardVolumeUnits.MEGAJOULE_PER_STANDARD_METRE_CUBED, null);
-            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerMassUnits.MEGAJOULE_PER_KILOGRAM, null);
+            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.0, false, new UTEnergyPerStandardVolume() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerStandardVolumeUnits.MJperm3, null);
+            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerMassUnits.MJperKg, null);
 
             //K0-K2 and SG for std density calc
-            AddInput("Inputs", "K0", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Inputs", "K1", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Inputs", "K2", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
+            AddInput("Inputs", "K0", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Inputs", "K1", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Inputs", "K2", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
             //discharge coefficient
-            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
+            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
-            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", 0, false, new UTFactor() as Mitevik.UnitConverter.UnitTypeBase, FactorUnits.TEN_TO_POWER_6, null);
+            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", 0, false, new UTFactor() as Mitevik.UnitConverter.UnitTypeBase, FactorUnits.Decimal, null);
             // Certified Reynolds numbers and discharge coefficients are multi-valued inputs.
             // Entries are labelled by index and paired by position.
             GetInput("RInput").UseIndexForMultipleName = true;
 
-            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0, false, new UTFactor() as Mitevik.UnitConverter.UnitTypeBase, FactorUnits.TEN_TO_POWER_6, null);
+            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0, false, new UTFactor() as Mitevik.UnitConverter.UnitTypeBase, FactorUnits.Decimal, null);
             GetInput("CInput").UseIndexForMultipleName = true;
 
             // Switches the sub-calculations to SI so that InputUnit values copied from this class
@@ -355,90 +355,90 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             //Sub Calcs
 
-            var c272T1 = AddIntermediate("Intermediates", "C272T1", "Upstream temperature", new Func<double>(() => { return GetC272Intermediate("T1"); }), false, new UTTemperature(), TemperatureUnits.KELVIN, null);
+            var c272T1 = AddIntermediate("Intermediates", "C272T1", "Upstream temperature", new Func<double>(() => { return GetC272Intermediate("T1"); }), false, new UTTemperature(), TemperatureUnits.Kelvin, null);
 
-            var C272d = AddIntermediate("Intermediates", "C272d", "Corrected cone diameter", new Func<double>(() => { return GetC272Intermediate("d"); }), true, new UTLength(), LengthUnits.METRE);
-            var C272D = AddIntermediate("Intermediates", "C272D", "Corrected pipe diameter", new Func<double>(() => { return GetC272Intermediate("D"); }), false, new UTLength(), LengthUnits.METRE);
-
-
-            var C272beta = AddIntermediate("Intermediates", "Intermediates", "C272beta", "Beta ratio", new Func<double>(() => { return GetC272Intermediate("beta"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, BetaRatioWarning);
-
-            var C272deltaW = AddIntermediate("Intermediates", "C272deltaW", "Pressure loss", new Func<double>(() => { return GetC272Intermediate("deltaW"); }), false, new UTPressure(), PressureUnits.PA, null);
-            var C272uJT = AddIntermediate("Intermediates", "C272uJT", "Joule-Thomson coefficient", new Func<double>(() => { return GetC272Intermediate("uJT"); }), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KELVIN_PER_PASCAL, null);
+            var C272d = AddIntermediate("Intermediates", "C272d", "Corrected cone diameter", new Func<double>(() => { return GetC272Intermediate("d"); }), true, new UTLength(), LengthUnits.m);
+            var C272D = AddIntermediate("Intermediates", "C272D", "Corrected pipe diameter", new Func<double>(() => { return GetC272Intermediate("D"); }), false, new UTLength(), LengthUnits.m);
 
 
+            var C272beta = AddIntermediate("Intermediates", "Intermediates", "C272beta", "Beta ratio", new Func<double>(() => { return GetC272Intermediate("beta"); }), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
 
-            var C272rho = AddIntermediate("Intermediates", "C272rho", "Density", new Func<double>(() => { return GetC272Intermediate("rho"); }), false, new UTDensity(), DensityUnits.KG_PER_CUBIC_METRE, null);
-
-            var C272E1 = AddIntermediate("Intermediates", "C272E1", "Expansibility factor", new Func<double>(() => { return GetC272Intermediate("E1"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C272Cd = AddIntermediate("Intermediates", "C272Cd", "Discharge coefficient", new Func<double>(() => { return GetC272Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C272ReD = AddIntermediate("Intermediates", "C272ReD", "Reynold's number", new Func<double>(() => { return GetC272Intermediate("ReD"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C273d_throat = AddIntermediate("Intermediates", "C273d-throat", "Corrected cone diameter", new Func<double>(() => { return GetC273Intermediate("d-throat"); }), false, new UTLength(), LengthUnits.METRE);
-            var C273D = AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", new Func<double>(() => { return GetC273Intermediate("D"); }), false, new UTLength(), LengthUnits.METRE);
-
-            var C273Cd = AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", new Func<double>(() => { return GetC273Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C273Re = AddIntermediate("Intermediates", "C273Re", "Reynold's number", new Func<double>(() => { return GetC273Intermediate("Re"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C273B = AddIntermediate("Intermediates", "C273B", "Beta ratio", new Func<double>(() => { return GetC273Intermediate("B"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
+            var C272deltaW = AddIntermediate("Intermediates", "C272deltaW", "Pressure loss", new Func<double>(() => { return GetC272Intermediate("deltaW"); }), false, new UTPressure(), PressureUnits.Pa, null);
+            var C272uJT = AddIntermediate("Intermediates", "C272uJT", "Joule-Thomson coefficient", new Func<double>(() => { return GetC272Intermediate("uJT"); }), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperPa, null);
 
 
 
-            var C274d_cone = AddIntermediate("Intermediates", "C274d-cone", "Corrected cone diameter", new Func<double>(() => { return GetC274Intermediate("d-cone"); }), false, new UTLength(), LengthUnits.METRE);
-            var C274D = AddIntermediate("Intermediates", "C274D", "Corrected pipe diameter", new Func<double>(() => { return GetC274Intermediate("D"); }), false, new UTLength(), LengthUnits.METRE);
+            var C272rho = AddIntermediate("Intermediates", "C272rho", "Density", new Func<double>(() => { return GetC272Intermediate("rho"); }), false, new UTDensity(), DensityUnits.Kgperm3, null);
+
+            var C272E1 = AddIntermediate("Intermediates", "C272E1", "Expansibility factor", new Func<double>(() => { return GetC272Intermediate("E1"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C272Cd = AddIntermediate("Intermediates", "C272Cd", "Discharge coefficient", new Func<double>(() => { return GetC272Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C272ReD = AddIntermediate("Intermediates", "C272ReD", "Reynold's number", new Func<double>(() => { return GetC272Intermediate("ReD"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C273d_throat = AddIntermediate("Intermediates", "C273d-throat", "Corrected cone diameter", new Func<double>(() => { return GetC273Intermediate("d-throat"); }), false, new UTLength(), LengthUnits.m);
+            var C273D = AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", new Func<double>(() => { return GetC273Intermediate("D"); }), false, new UTLength(), LengthUnits.m);
+
+            var C273Cd = AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", new Func<double>(() => { return GetC273Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C273Re = AddIntermediate("Intermediates", "C273Re", "Reynold's number", new Func<double>(() => { return GetC273Intermediate("Re"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C273B = AddIntermediate("Intermediates", "C273B", "Beta ratio", new Func<double>(() => { return GetC273Intermediate("B"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+
+
+            var C274d_cone = AddIntermediate("Intermediates", "C274d-cone", "Corrected cone diameter", new Func<double>(() => { return GetC274Intermediate("d-cone"); }), false, new UTLength(), LengthUnits.m);
+            var C274D = AddIntermediate("Intermediates", "C274D", "Corrected pipe diameter", new Func<double>(() => { return GetC274Intermediate("D"); }), false, new UTLength(), LengthUnits.m);
 
 
 
 
-            var C274beta = AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", new Func<double>(() => { return GetC274Intermediate("beta"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, BetaRatioWarning);
-            var C274Cd = AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", new Func<double>(() => { return GetC274Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-            var C274E1 = AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", new Func<double>(() => { return GetC274Intermediate("E1"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
+            var C274beta = AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", new Func<double>(() => { return GetC274Intermediate("beta"); }), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
+            var C274Cd = AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", new Func<double>(() => { return GetC274Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+            var C274E1 = AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", new Func<double>(() => { return GetC274Intermediate("E1"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
 
 
-            var C274Re = AddIntermediate("Intermediates", "C274Re", "Reynold's number", new Func<double>(() => { return GetC274Intermediate("Re"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-            var C274deltaW = AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", new Func<double>(() => { return GetC274Intermediate("deltaW"); }), false, new UTPressure(), PressureUnits.PA, null);
+            var C274Re = AddIntermediate("Intermediates", "C274Re", "Reynold's number", new Func<double>(() => { return GetC274Intermediate("Re"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+            var C274deltaW = AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", new Func<double>(() => { return GetC274Intermediate("deltaW"); }), false, new UTPressure(), PressureUnits.Pa, null);
 
 
 
-            var C261slVCF = AddIntermediate("Intermediates", "C261slVCFOutput", "Volume correction factor from standard to line density", new Func<double>(() => { return GetC261Intermediate("slVCFOutput"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-            var C261nlVCF = AddIntermediate("Intermediates", "C261nlVCFOutput", "Volume correction factor from normal to line density", new Func<double>(() => { return GetC261Intermediate("nlVCFOutput"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-            var C261snVCF = AddIntermediate("Intermediates", "C261snVCFOutput", "Volume correction factor from standard to normal density", new Func<double>(() => { return GetC261Intermediate("snVCFOutput"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
+            var C261slVCF = AddIntermediate("Intermediates", "C261slVCFOutput", "Volume correction factor from standard to line density", new Func<double>(() => { return GetC261Intermediate("slVCFOutput"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+            var C261nlVCF = AddIntermediate("Intermediates", "C261nlVCFOutput", "Volume correction factor from normal to line density", new Func<double>(() => { return GetC261Intermediate("nlVCFOutput"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+            var C261snVCF = AddIntermediate("Intermediates", "C261snVCFOutput", "Volume correction factor from standard to normal density", new Func<double>(() => { return GetC261Intermediate("snVCFOutput"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
 
-            var C261p = AddIntermediate("Intermediates", "C261pOutput", "Density", new Func<double>(() => { return GetC261Intermediate("pOutput"); }), false, new UTDensity(), DensityUnits.KG_PER_CUBIC_METRE, null);
-            var C261ps = AddIntermediate("Intermediates", "C261psOutput", "Standard density", new Func<double>(() => { return GetC261Intermediate("psOutput"); }), false, new UTStandardDensity(), StandardDensityUnits.KG_PER_CUBIC_METRE, null);
-            var C261pn = AddIntermediate("Intermediates", "C261pnOutput", "Normal density", new Func<double>(() => { return GetC261Intermediate("pnOutput"); }), false, new UTNormalDensity(), NormalDensityUnits.KG_PER_CUBIC_METRE, null);
+            var C261p = AddIntermediate("Intermediates", "C261pOutput", "Density", new Func<double>(() => { return GetC261Intermediate("pOutput"); }), false, new UTDensity(), DensityUnits.Kgperm3, null);
+            var C261ps = AddIntermediate("Intermediates", "C261psOutput", "Standard density", new Func<double>(() => { return GetC261Intermediate("psOutput"); }), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3, null);
+            var C261pn = AddIntermediate("Intermediates", "C261pnOutput", "Normal density", new Func<double>(() => { return GetC261Intermediate("pnOutput"); }), false, new UTNormalDensity(), NormalDensityUnits.Kgperm3, null);
 
 
-            var C262Density = AddIntermediate("Intermediates", "C262Density", "Line density", new Func<double>(() => { return GetC262Intermediate("C262Density"); }), false, new UTDensity(), DensityUnits.KG_PER_CUBIC_METRE, null);
-            var C262StdDensity = AddIntermediate("Intermediates", "C262StdDensity", "Standard density", new Func<double>(() => { return GetC262Intermediate("C262StdDensity"); }), false, new UTStandardDensity(), StandardDensityUnits.KG_PER_CUBIC_METRE, null);
+            var C262Density = AddIntermediate("Intermediates", "C262Density", "Line density", new Func<double>(() => { return GetC262Intermediate("C262Density"); }), false, new UTDensity(), DensityUnits.Kgperm3, null);
+            var C262StdDensity = AddIntermediate("Intermediates", "C262StdDensity", "Standard density", new Func<double>(() => { return GetC262Intermediate("C262StdDensity"); }), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3, null);
         }
 
         protected override void InitOutputs()
         {
             // Mass flow from C272 is the primary result in flow mode, and C261 and C262 take it as
             // their mass input.
-            var qm = AddOutput("Flow rate", "C272qm", "Mass", new Func<double>(() => { return GetC272Output("qm"); }), false, new UTMassPerTime(), MassPerTimeUnits.KG_S, null);
-            var deltapC = AddOutput("Output", "C273deltap", "Differential pressure", new Func<double>(() => { return GetC273Output("deltap"); }), false, new UTPressure(), PressureUnits.PA, null);
-            var duC = AddOutput("Output", "C274duC", "Cone diameter", new Func<double>(() => { return GetC274Output("duC"); }), false, new UTLength(), LengthUnits.METRE, null);
+            var qm = AddOutput("Flow rate", "C272qm", "Mass", new Func<double>(() => { return GetC272Output("qm"); }), false, new UTMassPerTime(), MassPerTimeUnits.KgPers, null);
+            var deltapC = AddOutput("Output", "C273deltap", "Differential pressure", new Func<double>(() => { return GetC273Output("deltap"); }), false, new UTPressure(), PressureUnits.Pa, null);
+            var duC = AddOutput("Output", "C274duC", "Cone diameter", new Func<double>(() => { return GetC274Output("duC"); }), false, new UTLength(), LengthUnits.m, null);
 
             var flowRateOutputGroup = "Flow rate";
-            var QvOutput = AddOutput(flowRateOutputGroup, "C261QvOutput", "Observed volume", new Func<double>(() => { return GetC261Output("QvOutput"); }), false, new UTVolumePerTime(), VolumePerTimeUnits.METRES_CUBED_PER_HOUR, null);
-            var QsOutput = AddOutput(flowRateOutputGroup, "C261QsOutput", "Standard volume", new Func<double>(() => { return GetC261Output("QsOutput"); }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.STANDARD_METRES_CUBED_PER_HOUR, null);
-            var QnOutput = AddOutput(flowRateOutputGroup, "C261QnOutput", "Normal volume", new Func<double>(() => { return GetC261Output("QnOutput"); }), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NORMAL_METRES_CUBED_PER_HOUR, null);
-            var QeOutput = AddOutput(flowRateOutputGroup, "C261QeOutput", "Energy", new Func<double>(() => { return GetC261Output("QeOutput"); }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MEGAJOULES_PER_HOUR, null);
+            var QvOutput = AddOutput(flowRateOutputGroup, "C261QvOutput", "Observed volume", new Func<double>(() => { return GetC261Output("QvOutput"); }), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr, null);
+            var QsOutput = AddOutput(flowRateOutputGroup, "C261QsOutput", "Standard volume", new Func<double>(() => { return GetC261Output("QsOutput"); }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr, null);
+            var QnOutput = AddOutput(flowRateOutputGroup, "C261QnOutput", "Normal volume", new Func<double>(() => { return GetC261Output("QnOutput"); }), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr, null);
+            var QeOutput = AddOutput(flowRateOutputGroup, "C261QeOutput", "Energy", new Func<double>(() => { return GetC261Output("QeOutput"); }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr, null);
 
             // In cone and differential-pressure modes this shows the mass converted from the
             // chosen volume, which is what those sub-calculations receive.
-            var Mass = AddOutput(flowRateOutputGroup, "C262Mass", "Mass", new Func<double>(() => { return GetC262Output("Mass"); }), false, new UTMassPerTime(), MassPerTimeUnits.KG_S, null);
-            var Observed = AddOutput(flowRateOutputGroup, "C262Observed", "Observed volume", new Func<double>(() => { return GetC262Output("Observed"); }), false, new UTVolumePerTime(), VolumePerTimeUnits.METRES_CUBED_PER_HOUR, null);
-            var Standard = AddOutput(flowRateOutputGroup, "C262Standard", "Standard volume", new Func<double>(() => { return GetC262Output("Standard"); }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.STANDARD_METRES_CUBED_PER_HOUR, null);
-            var Normal = AddOutput(flowRateOutputGroup, "C262Normal", "Normal volume", new Func<double>(() => { return GetC262Output("Normal"); }), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NORMAL_METRES_CUBED_PER_HOUR, null);
-            var Energy = AddOutput(flowRateOutputGroup, "C262Energy", "Energy", new Func<double>(() => { return GetC262Output("Energy"); }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MEGAJOULES_PER_HOUR, null);
+            var Mass = AddOutput(flowRateOutputGroup, "C262Mass", "Mass", new Func<double>(() => { return GetC262Output("Mass"); }), false, new UTMassPerTime(), MassPerTimeUnits.KgPers, null);
+            var Observed = AddOutput(flowRateOutputGroup, "C262Observed", "Observed volume", new Func<double>(() => { return GetC262Output("Observed"); }), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr, null);
+            var Standard = AddOutput(flowRateOutputGroup, "C262Standard", "Standard volume", new Func<double>(() => { return GetC262Output("Standard"); }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr, null);
+            var Normal = AddOutput(flowRateOutputGroup, "C262Normal", "Normal volume", new Func<double>(() => { return GetC262Output("Normal"); }), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr, null);
+            var Energy = AddOutput(flowRateOutputGroup, "C262Energy", "Energy", new Func<double>(() => { return GetC262Output("Energy"); }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr, null);
             // Read through the shared c262, so it depends on the latest ConfigureC262 options.
-            var Qm_air = AddOutput(flowRateOutputGroup, "Qm_air", "Mass in air flow rate", new Func<double>(() => { return GetC262Output("Qm_air"); }), false, new UTMassPerTime(), MassPerTimeUnits.KG_S, null);
+            var Qm_air = AddOutput(flowRateOutputGroup, "Qm_air", "Mass in air flow rate", new Func<double>(() => { return GetC262Output("Qm_air"); }), false, new UTMassPerTime(), MassPerTimeUnits.KgPers, null);
 
 
         }

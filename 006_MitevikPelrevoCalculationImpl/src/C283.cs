@@ -91,13 +91,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Standard gravity is the default. It enters the Froude term as sqrt(g * D), so it
             // must stay positive.
             AddInput("Process data", "Gravity", 9.80665, true, new UTAcceleration(), AccelerationUnits.MetersPerSecondSquared);
-            AddInput("Process data", "qmTot", "Total mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond );
-            AddInput("Process data", "qmI", "Liquid mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
-            AddInput("Process data", "x", "Gas mass fraction", 0, false, new UTScalar(), ScalarUnits.One);
+            AddInput("Process data", "qmTot", "Total mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers );
+            AddInput("Process data", "qmI", "Liquid mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddInput("Process data", "x", "Gas mass fraction", 0, false, new UTScalar(), ScalarUnits.Scalar);
             // The liquid density pi must differ from the gas density pg. Every correction divides
             // by (pi - pg), and pi equal to pg gives an infinite or NaN result.
-            AddInput("Density", "pi", "Liquid density", 0, true, new UTDensity(), DensityUnits.KilogramsPerMeterCubic);
-            AddInput("Density", "pg", "Gas density", 0, true, new UTDensity(), DensityUnits.KilogramsPerMeterCubic);
+            AddInput("Density", "pi", "Liquid density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Density", "pg", "Gas density", 0, true, new UTDensity(), DensityUnits.Kgperm3);
 
         }
 
@@ -107,37 +107,37 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             
             // Each lambda recomputes the whole flow calculation whenever it is read. Values stay
             // consistent only because the inputs do not change between reads.
-            AddIntermediate("Intermediates", "ReyNum", "Reynold's number", () => UncorrectedMassFlowRate()[1], true, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates", "DischargeCo", "Discharge coefficient", () => UncorrectedMassFlowRate()[2], false, new UTScalar(), ScalarUnits.One);
+            AddIntermediate("Intermediates", "ReyNum", "Reynold's number", () => UncorrectedMassFlowRate()[1], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "DischargeCo", "Discharge coefficient", () => UncorrectedMassFlowRate()[2], false, new UTScalar(), ScalarUnits.Scalar);
             // The indexes follow the layout returned by the WG_corr_* methods: [1,0] is phi, [2,0]
             // is beta_star, [0,1] is klish, [1,1] is Fr, and column 2 holds a, b and c. The loop
             // residual at [2,1] is not shown.
-            AddIntermediate("Intermediates", "Steven", "Steven correction", () => CalculateWetGasOutputs()[1, 0], true, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates", "Lock", "Lockhart-Martinelli", () => CalculateWetGasOutputs()[2, 0], true, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates", "Froude", "Froude number", () => CalculateWetGasOutputs()[0, 1], true, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates", "Superficial", "Superficial gas velocity", () => CalculateWetGasOutputs()[1, 1], true, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates", "A", () => CalculateWetGasOutputs()[0, 2], true, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates", "B", () => CalculateWetGasOutputs()[1, 2], true, new UTScalar(), ScalarUnits.One);
-            AddIntermediate("Intermediates", "C", () => CalculateWetGasOutputs()[2, 2], true, new UTScalar(), ScalarUnits.One);
+            AddIntermediate("Intermediates", "Steven", "Steven correction", () => CalculateWetGasOutputs()[1, 0], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Lock", "Lockhart-Martinelli", () => CalculateWetGasOutputs()[2, 0], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Froude", "Froude number", () => CalculateWetGasOutputs()[0, 1], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Superficial", "Superficial gas velocity", () => CalculateWetGasOutputs()[1, 1], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "A", () => CalculateWetGasOutputs()[0, 2], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "B", () => CalculateWetGasOutputs()[1, 2], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "C", () => CalculateWetGasOutputs()[2, 2], true, new UTScalar(), ScalarUnits.Scalar);
         }
         
         protected override void InitOutputs()
         {
             base.InitOutputs();
 
-            AddOutput("Uncorrected flow rate", "UncorrectMass", "Mass", () => UncorrectedMassFlowRate()[0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
+            AddOutput("Uncorrected flow rate", "UncorrectMass", "Mass", () => UncorrectedMassFlowRate()[0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
             // Derived outputs read UncorrectMass in its base unit and divide by a density to get a
             // volume rate. For example, 1 kg/s at pg = 50 kg/m3 gives 0.02 m3/s.
-            AddOutput("Uncorrected flow rate", "UncorrectVolume", "Volume", () => (double)GetOutput("UncorrectMass").OutputUnit/(double)GetInput("pg").InputUnit, false, new UTVolumePerTime(), VolumePerTimeUnits.MetersCubedPerSecond);
-            AddOutput("Uncorrected flow rate", "UncorrectStandard", "Standard volume", () => (double)GetOutput("UncorrectMass").OutputUnit / (double)GetInput("StandardDen").InputUnit, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.NormalMetersCubedPerSecond);
-            AddOutput("Uncorrected flow rate", "UncorrectNormal", "Normal volume", () => (double)GetOutput("UncorrectMass").OutputUnit/(double)GetInput("NormDen").InputUnit, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NormalMetersCubedPerSecond);
-            AddOutput("Uncorrected flow rate", "UncorrectEnergy", "Energy", () => CalculateEnergy((double)GetOutput("UncorrectMass").OutputUnit), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Megawatts);
+            AddOutput("Uncorrected flow rate", "UncorrectVolume", "Volume", () => (double)GetOutput("UncorrectMass").OutputUnit/(double)GetInput("pg").InputUnit, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Uncorrected flow rate", "UncorrectStandard", "Standard volume", () => (double)GetOutput("UncorrectMass").OutputUnit / (double)GetInput("StandardDen").InputUnit, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Uncorrected flow rate", "UncorrectNormal", "Normal volume", () => (double)GetOutput("UncorrectMass").OutputUnit/(double)GetInput("NormDen").InputUnit, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+            AddOutput("Uncorrected flow rate", "UncorrectEnergy", "Energy", () => CalculateEnergy((double)GetOutput("UncorrectMass").OutputUnit), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers);
 
-            AddOutput("Wet gas corrected flow rate", "WetGasMass", "Mass", () => CalculateWetGasOutputs()[0,0], true, new UTMassPerTime(), MassPerTimeUnits.KilogramsPerSecond);
-            AddOutput("Wet gas corrected flow rate", "WetGasVolume", "Volume", () => (double)GetOutput("WetGasMass").OutputUnit/(double)GetInput("pg").InputUnit, false, new UTVolumePerTime(), VolumePerTimeUnits.MetersCubedPerSecond);
-            AddOutput("Wet gas corrected flow rate", "WetGasStandard", "Standard volume", () =>  (double)GetOutput("WetGasMass").OutputUnit/(double)GetInput("StandardDen").InputUnit, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.NormalMetersCubedPerSecond);
-            AddOutput("Wet gas corrected flow rate", "WetGasNormal", "Normal volume", () =>  (double)GetOutput("WetGasMass").OutputUnit/(double)GetInput("NormDen").InputUnit, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NormalMetersCubedPerSecond);
-            AddOutput("Wet gas corrected flow rate", "WetGasEnergy", "Energy", () => CalculateEnergy((double)GetOutput("WetGasMass").OutputUnit), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Megawatts);
+            AddOutput("Wet gas corrected flow rate", "WetGasMass", "Mass", () => CalculateWetGasOutputs()[0,0], true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Wet gas corrected flow rate", "WetGasVolume", "Volume", () => (double)GetOutput("WetGasMass").OutputUnit/(double)GetInput("pg").InputUnit, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Wet gas corrected flow rate", "WetGasStandard", "Standard volume", () =>  (double)GetOutput("WetGasMass").OutputUnit/(double)GetInput("StandardDen").InputUnit, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Wet gas corrected flow rate", "WetGasNormal", "Normal volume", () =>  (double)GetOutput("WetGasMass").OutputUnit/(double)GetInput("NormDen").InputUnit, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+            AddOutput("Wet gas corrected flow rate", "WetGasEnergy", "Energy", () => CalculateEnergy((double)GetOutput("WetGasMass").OutputUnit), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJpers);
         }
 
         protected override void InitActivations()

@@ -226,73 +226,73 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
 
         protected override void InitInputs() {
             // The warning delegate is evaluated on the stored SI value, which is in metres.
-            AddInput("Pipe data", "Pipe data", "DuInput", "Pipe diameter", value: 0, validateValue: true, type: new UTLength(), defaultUnit: LengthUnits.Metre, warning: PipeDiameterWarning);
-            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", value: 0, validateValue: true, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.NoPrefix);
-            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", value: 20, true, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Pipe data", "Pipe data", "DuInput", "Pipe diameter", value: 0, validateValue: true, type: new UTLength(), defaultUnit: LengthUnits.m, warning: PipeDiameterWarning);
+            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", value: 0, validateValue: true, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.Celcius);
+            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", value: 20, true, new UTTemperature(), TemperatureUnits.Celcius);
 
 
-            AddInput("Flow element data", "duInput", "Cone diameter", value: 0, validateValue: false, type: new UTLength(), defaultUnit: LengthUnits.Metre);
-            AddInput("Flow element data", "alphadInput", "Cone temperature coefficient", value: 0, validateValue: true, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.NoPrefix);
-            AddInput("Flow element data", "TdcInput", "Cone calibration temperature", value: 20, validateValue: true, type: new UTTemperature(), defaultUnit: TemperatureUnits.C);
+            AddInput("Flow element data", "duInput", "Cone diameter", value: 0, validateValue: false, type: new UTLength(), defaultUnit: LengthUnits.m);
+            AddInput("Flow element data", "alphadInput", "Cone temperature coefficient", value: 0, validateValue: true, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.Celcius);
+            AddInput("Flow element data", "TdcInput", "Cone calibration temperature", value: 20, validateValue: true, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius);
 
 
-            AddInput("Process data", "u1Input", "Dynamic viscosity", value: 0, validateValue: true, type: new UTViscosity(), defaultUnit: ViscosityUnits.mPa_s);
+            AddInput("Process data", "u1Input", "Dynamic viscosity", value: 0, validateValue: true, type: new UTViscosity(), defaultUnit: ViscosityUnits.cP);
             // This input carries the gas pressure-ratio warning, because that ratio depends on the
             // differential pressure as well as the line pressure.
             AddInput("Process data", "Process data", "deltaPInput", "Differential pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.kPa, warning: IntermediateWarning);
-            AddInput("Process data", "T1Input", "Upstream temperature", value: 20, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.C);
-            AddInput("Process data", "Process data", "T3Input", "Downstream temperature", value: 20, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.C, warning: TemperatureWarning);
-            AddInput("Process data", "uJTInput", "Joule thomson coefficient", value: 0, validateValue: false, type: new UTTemperaturePerPressure(), defaultUnit: TemperaturePerPressureUnits.NoPrefix);
-            AddInput("Process data", "EqPress", "Vapour pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.NoPrefix);
-            AddInput("Process data", "Process data", "P1Input", "Upstream pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.barAbs, warning: PressureWarning);
-            AddInput("Process data", "rhoInput", "Line density", value: 0, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.kg_m3);
-            AddInput("Process data", "StandardDen", "Standard density", value: 0, validateValue: false, type: new UTStandardDensity(), defaultUnit: StandardDensityUnits.kg_m3);
-            AddInput("Process data", "NormDen", "Normal density", value: 0, validateValue: false, type: new UTNormalDensity(), defaultUnit: NormalDensityUnits.kg_m3);
-            AddInput("Process data", "rhoDInput", "Downstream density", value: 0, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.kg_m3);
+            AddInput("Process data", "T1Input", "Upstream temperature", value: 20, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius);
+            AddInput("Process data", "Process data", "T3Input", "Downstream temperature", value: 20, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius, warning: TemperatureWarning);
+            AddInput("Process data", "uJTInput", "Joule thomson coefficient", value: 0, validateValue: false, type: new UTTemperaturePerPressure(), defaultUnit: TemperaturePerPressureUnits.KperBar);
+            AddInput("Process data", "EqPress", "Vapour pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.bara);
+            AddInput("Process data", "Process data", "P1Input", "Upstream pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.bara, warning: PressureWarning);
+            AddInput("Process data", "rhoInput", "Line density", value: 0, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.Kgperm3);
+            AddInput("Process data", "StandardDen", "Standard density", value: 0, validateValue: false, type: new UTStandardDensity(), defaultUnit: StandardDensityUnits.Kgperm3);
+            AddInput("Process data", "NormDen", "Normal density", value: 0, validateValue: false, type: new UTNormalDensity(), defaultUnit: NormalDensityUnits.Kgperm3);
+            AddInput("Process data", "rhoDInput", "Downstream density", value: 0, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.Kgperm3);
             // The default air density is used only to convert a relative density into a standard
             // density through C261.
-            AddInput("Process data", "pAirInput", "Density of air", value: 1.22541, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.kg_m3);
-            AddInput("Process data", "RD", "Relative density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Process data", "E1Input", "Expansibility factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Process data", "kInput", "Isentropic exponent", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Process data", "Z1Input", "Upstream compressibility", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Process data", "Z3Input", "Downstream compressibility", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Process data", "Thermal", "Thermal expansion coefficient", value: 0, validateValue: false, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.C);
-            AddInput("Process data", "Mass", "Mass flow rate", value: 0, validateValue: false, type: new UTMassPerTime(), defaultUnit: MassPerTimeUnits.kg_h);
-            AddInput("Process data", "Observed", "Observed volume flow rate", value: 0, validateValue: false, type: new UTVolumePerTime(), defaultUnit: VolumePerTimeUnits.m3_h);
-            AddInput("Process data", "Standard", "Standard volume flow rate", value: 0, validateValue: false, type: new UTStandardVolumePerTime(), defaultUnit: StandardVolumePerTimeUnits.sm3_h);
-            AddInput("Process data", "Normal", "Normal volume flow rate", value: 0, validateValue: false, type: new UTNormalVolumePerTime(), defaultUnit: NormalVolumePerTimeUnits.nm3_h);
+            AddInput("Process data", "pAirInput", "Density of air", value: 1.22541, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.Kgperm3);
+            AddInput("Process data", "RD", "Relative density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Process data", "E1Input", "Expansibility factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Process data", "kInput", "Isentropic exponent", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Process data", "Z1Input", "Upstream compressibility", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Process data", "Z3Input", "Downstream compressibility", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Process data", "Thermal", "Thermal expansion coefficient", value: 0, validateValue: false, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.Celcius);
+            AddInput("Process data", "Mass", "Mass flow rate", value: 0, validateValue: false, type: new UTMassPerTime(), defaultUnit: MassPerTimeUnits.KgPerhr);
+            AddInput("Process data", "Observed", "Observed volume flow rate", value: 0, validateValue: false, type: new UTVolumePerTime(), defaultUnit: VolumePerTimeUnits.m3perhr);
+            AddInput("Process data", "Standard", "Standard volume flow rate", value: 0, validateValue: false, type: new UTStandardVolumePerTime(), defaultUnit: StandardVolumePerTimeUnits.m3perhr);
+            AddInput("Process data", "Normal", "Normal volume flow rate", value: 0, validateValue: false, type: new UTNormalVolumePerTime(), defaultUnit: NormalVolumePerTimeUnits.m3perhr);
 
-            AddInput("Corrections", "VCF", "Volume correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Corrections", "CTL", "Temperature correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Corrections", "CPL", "Pressure correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
+            AddInput("Corrections", "VCF", "Volume correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Corrections", "CTL", "Temperature correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Corrections", "CPL", "Pressure correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
 
-            AddInput("PTZ", "TbInput", "Base temperature", value: 0, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.C);
-            AddInput("PTZ", "PbInput", "Base pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.barAbs);
-            AddInput("PTZ", "ZbInput", "Base compressibilty", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("PTZ", "TnInput", "Normal temperature", value: 0, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.C);
-            AddInput("PTZ", "PnInput", "Normal pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.barAbs);
-            AddInput("PTZ", "ZnInput", "Normal compressibilty", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
+            AddInput("PTZ", "TbInput", "Base temperature", value: 0, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius);
+            AddInput("PTZ", "PbInput", "Base pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.bara);
+            AddInput("PTZ", "ZbInput", "Base compressibilty", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("PTZ", "TnInput", "Normal temperature", value: 0, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius);
+            AddInput("PTZ", "PnInput", "Normal pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.bara);
+            AddInput("PTZ", "ZnInput", "Normal compressibilty", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
 
-            AddInput("Calorific value", "CVvolInput", "Real calorific value", value: 0, validateValue: false, type: new UTEnergyPerStandardVolume(), defaultUnit: EnergyPerStandardVolumeUnits.MJ_sm3);
-            AddInput("Calorific value", "CVmassInput", "Calorific value", value: 0, validateValue: false, type: new UTEnergyPerMass(), defaultUnit: EnergyPerMassUnits.kJ_kg);
+            AddInput("Calorific value", "CVvolInput", "Real calorific value", value: 0, validateValue: false, type: new UTEnergyPerStandardVolume(), defaultUnit: EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Calorific value", "CVmassInput", "Calorific value", value: 0, validateValue: false, type: new UTEnergyPerMass(), defaultUnit: EnergyPerMassUnits.KJperKg);
 
-            AddInput("Inputs", "K0", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Inputs", "K1", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Inputs", "K2", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
-            AddInput("Inputs", "SG", "Specific gravity", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
+            AddInput("Inputs", "K0", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Inputs", "SG", "Specific gravity", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
 
 
-            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Unitless);
+            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
             // Certified Reynolds numbers and discharge coefficients are multi-valued inputs, one
             // value per calibration point. With UseIndexForMultipleName set, each entry is
             // labelled by its index.
-            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", value: 0, validateValue: false, type: new UTFactor(), defaultUnit: FactorUnits.NoPrefix);
+            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", value: 0, validateValue: false, type: new UTFactor(), defaultUnit: FactorUnits.Decimal);
             GetInput("RInput").UseIndexForMultipleName = true;
-            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", value: 0, validateValue: false, type: new UTFactor(), defaultUnit: FactorUnits.NoPrefix);
+            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", value: 0, validateValue: false, type: new UTFactor(), defaultUnit: FactorUnits.Decimal);
             GetInput("CInput").UseIndexForMultipleName = true;
 
             // The sub-calculations are switched to SI units because this class always passes them
@@ -347,43 +347,43 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         /// them reconfigures the matching sub-calculation and reruns it.
         /// </summary>
         protected override void InitIntermediates() {
-            AddIntermediate("Intermediates", "C276T1", "Upstream temperature", () => GetC276Intermediate("T1"), false, new UTTemperature(), TemperatureUnits.K);
-            AddIntermediate("Intermediates", "C276d", "Corrected cone diameter", () => GetC276Intermediate("d"), true, new UTLength(), LengthUnits.Metre);
-            AddIntermediate("Intermediates", "C276D", "Corrected pipe diameter", () => GetC276Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
+            AddIntermediate("Intermediates", "C276T1", "Upstream temperature", () => GetC276Intermediate("T1"), false, new UTTemperature(), TemperatureUnits.Kelvin);
+            AddIntermediate("Intermediates", "C276d", "Corrected cone diameter", () => GetC276Intermediate("d"), true, new UTLength(), LengthUnits.m);
+            AddIntermediate("Intermediates", "C276D", "Corrected pipe diameter", () => GetC276Intermediate("D"), false, new UTLength(), LengthUnits.m);
             // All beta intermediates share BetaWarning. That method checks all three
             // sub-calculations, so the warning text can come from a solver other than the one
             // shown.
-            AddIntermediate("Intermediates", "Intermediates", "C276beta", "Beta ratio", () => GetC276Intermediate("beta"), false, new UTScalar(), ScalarUnits.Unitless, BetaWarning);
-            AddIntermediate("Intermediates", "C276deltaW", "Pressure loss", () => GetC276Intermediate("deltaW"), false, new UTPressure(), PressureUnits.NoPrefix);
-            AddIntermediate("Intermediates", "C276uJT", "Joule-Thomson coefficient", () => GetC276Intermediate("uJT"), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.NoPrefix);
-            AddIntermediate("Intermediates", "C276rho", "Density", () => GetC276Intermediate("rho"), false, new UTDensity(), DensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "C276E1", "Expansibility factor", () => GetC276Intermediate("E1"), false, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Intermediates", "C276Cd", "Discharge coefficient", () => GetC276Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Intermediates", "Intermediates", "C276ReD", "Reynold's number", () => GetC276Intermediate("ReD"), false, new UTScalar(), ScalarUnits.Unitless, ReDWarning);
-            AddIntermediate("Intermediates", "C273d-throat", "Corrected cone diameter", () => GetC273Intermediate("d-throat"), false, new UTLength(), LengthUnits.Metre);
-            AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", () => GetC273Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
-            AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", () => GetC273Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Intermediates", "Intermediates", "C273Re", "Reynold's number", () => GetC273Intermediate("Re"), false, new UTScalar(), ScalarUnits.Unitless, ReDWarning);
-            AddIntermediate("Intermediates", "Intermediates", "C273B", "Beta ratio", () => GetC273Intermediate("B"), false, new UTScalar(), ScalarUnits.Unitless, BetaWarning);
-            AddIntermediate("Intermediates", "C274d-cone", "Corrected cone diameter", () => GetC274Intermediate("d-cone"), false, new UTLength(), LengthUnits.Metre);
-            AddIntermediate("Intermediates", "C274D", "Corrected pipe diameter", () => GetC274Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
-            AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", () => GetC274Intermediate("beta"), false, new UTScalar(), ScalarUnits.Unitless, BetaWarning);
-            AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", () => GetC274Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", () => GetC274Intermediate("E1"), false, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Intermediates", "Intermediates", "C274Re", "Reynold's number", () => GetC274Intermediate("Re"), false, new UTScalar(), ScalarUnits.Unitless, ReDWarning);
-            AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", () => GetC274Intermediate("deltaW"), false, new UTPressure(), PressureUnits.NoPrefix);
+            AddIntermediate("Intermediates", "Intermediates", "C276beta", "Beta ratio", () => GetC276Intermediate("beta"), false, new UTScalar(), ScalarUnits.Scalar, BetaWarning);
+            AddIntermediate("Intermediates", "C276deltaW", "Pressure loss", () => GetC276Intermediate("deltaW"), false, new UTPressure(), PressureUnits.bara);
+            AddIntermediate("Intermediates", "C276uJT", "Joule-Thomson coefficient", () => GetC276Intermediate("uJT"), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
+            AddIntermediate("Intermediates", "C276rho", "Density", () => GetC276Intermediate("rho"), false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "C276E1", "Expansibility factor", () => GetC276Intermediate("E1"), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "C276Cd", "Discharge coefficient", () => GetC276Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Intermediates", "C276ReD", "Reynold's number", () => GetC276Intermediate("ReD"), false, new UTScalar(), ScalarUnits.Scalar, ReDWarning);
+            AddIntermediate("Intermediates", "C273d-throat", "Corrected cone diameter", () => GetC273Intermediate("d-throat"), false, new UTLength(), LengthUnits.m);
+            AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", () => GetC273Intermediate("D"), false, new UTLength(), LengthUnits.m);
+            AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", () => GetC273Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Intermediates", "C273Re", "Reynold's number", () => GetC273Intermediate("Re"), false, new UTScalar(), ScalarUnits.Scalar, ReDWarning);
+            AddIntermediate("Intermediates", "Intermediates", "C273B", "Beta ratio", () => GetC273Intermediate("B"), false, new UTScalar(), ScalarUnits.Scalar, BetaWarning);
+            AddIntermediate("Intermediates", "C274d-cone", "Corrected cone diameter", () => GetC274Intermediate("d-cone"), false, new UTLength(), LengthUnits.m);
+            AddIntermediate("Intermediates", "C274D", "Corrected pipe diameter", () => GetC274Intermediate("D"), false, new UTLength(), LengthUnits.m);
+            AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", () => GetC274Intermediate("beta"), false, new UTScalar(), ScalarUnits.Scalar, BetaWarning);
+            AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", () => GetC274Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", () => GetC274Intermediate("E1"), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "Intermediates", "C274Re", "Reynold's number", () => GetC274Intermediate("Re"), false, new UTScalar(), ScalarUnits.Scalar, ReDWarning);
+            AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", () => GetC274Intermediate("deltaW"), false, new UTPressure(), PressureUnits.bara);
             // These C261 values feed the gas volume and energy conversions. They are shown only
             // for the option combinations listed in InitActivations.
-            AddIntermediate("Intermediates", "C261slVCFOutput", "Volume correction factor from standard to line density", () => GetC261Intermediate("slVCFOutput"), false, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Intermediates", "C261nlVCFOutput", "Volume correction factor from normal to line density", () => GetC261Intermediate("nlVCFOutput"), false, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Intermediates", "C261snVCFOutput", "Volume correction factor from standard to normal density", () => GetC261Intermediate("snVCFOutput"), false, new UTScalar(), ScalarUnits.Unitless);
-            AddIntermediate("Intermediates", "C261pOutput", "Density", () => GetC261Intermediate("pOutput"), false, new UTDensity(), DensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "C261psOutput", "Standard density", () => GetC261Intermediate("psOutput"), false, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "C261pnOutput", "Normal density", () => GetC261Intermediate("pnOutput"), false, new UTNormalDensity(), NormalDensityUnits.kg_m3);
+            AddIntermediate("Intermediates", "C261slVCFOutput", "Volume correction factor from standard to line density", () => GetC261Intermediate("slVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "C261nlVCFOutput", "Volume correction factor from normal to line density", () => GetC261Intermediate("nlVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "C261snVCFOutput", "Volume correction factor from standard to normal density", () => GetC261Intermediate("snVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "C261pOutput", "Density", () => GetC261Intermediate("pOutput"), false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "C261psOutput", "Standard density", () => GetC261Intermediate("psOutput"), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "C261pnOutput", "Normal density", () => GetC261Intermediate("pnOutput"), false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
             // The liquid line density is taken from C262. This is the same value that is given to
             // the main solver when line density is set to "Calculated".
-            AddIntermediate("Intermediates", "C262Density", "Line density", () => GetC262Intermediate("C262Density"), false, new UTDensity(), DensityUnits.kg_m3);
-            AddIntermediate("Intermediates", "C262StdDensity", "Standard density", () => GetC262Intermediate("C262StdDensity"), false, new UTStandardDensity(), StandardDensityUnits.kg_m3);
+            AddIntermediate("Intermediates", "C262Density", "Line density", () => GetC262Intermediate("C262Density"), false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "C262StdDensity", "Standard density", () => GetC262Intermediate("C262StdDensity"), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         /// <summary>
@@ -443,19 +443,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         /// rules elsewhere refer to these exact ids.
         /// </summary>
         protected override void InitOutputs() {
-            AddOutput("Flow rate", "C276qm", "Mass", () => GetC276Output("qm"), false, new UTMassPerTime(), MassPerTimeUnits.kg_h);
-            AddOutput("Output", "C273deltap", "Differential pressure", () => GetC273Output("deltap"), false, new UTPressure(), PressureUnits.NoPrefix);
-            AddOutput("Output", "C274duC", "Cone diameter", () => GetC274Output("duC"), false, new UTLength(), LengthUnits.Metre);
-            AddOutput("Flow rate", "C261QvOutput", "Observed volume", () => GetC261Output("QvOutput"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3_h);
-            AddOutput("Flow rate", "C261QsOutput", "Standard volume", () => GetC261Output("QsOutput"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.sm3_h);
-            AddOutput("Flow rate", "C261QnOutput", "Normal volume", () => GetC261Output("QnOutput"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.nm3_h);
-            AddOutput("Flow rate", "C261QeOutput", "Energy", () => GetC261Output("QeOutput"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-            AddOutput("Flow rate", "C262Mass", "Mass", () => GetC262Output("Mass"), false, new UTMassPerTime(), MassPerTimeUnits.kg_h);
-            AddOutput("Flow rate", "C262Observed", "Observed volume", () => GetC262Output("Observed"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3_h);
-            AddOutput("Flow rate", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.sm3_h);
-            AddOutput("Flow rate", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.nm3_h);
-            AddOutput("Flow rate", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.kW);
-            AddOutput("Flow rate", "Qm_air", "Mass in air flow rate", () => GetC262Output("Qm_air"), false, new UTMassPerTime(), MassPerTimeUnits.kg_h);
+            AddOutput("Flow rate", "C276qm", "Mass", () => GetC276Output("qm"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Output", "C273deltap", "Differential pressure", () => GetC273Output("deltap"), false, new UTPressure(), PressureUnits.bara);
+            AddOutput("Output", "C274duC", "Cone diameter", () => GetC274Output("duC"), false, new UTLength(), LengthUnits.m);
+            AddOutput("Flow rate", "C261QvOutput", "Observed volume", () => GetC261Output("QvOutput"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C261QsOutput", "Standard volume", () => GetC261Output("QsOutput"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C261QnOutput", "Normal volume", () => GetC261Output("QnOutput"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C261QeOutput", "Energy", () => GetC261Output("QeOutput"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+            AddOutput("Flow rate", "C262Mass", "Mass", () => GetC262Output("Mass"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
+            AddOutput("Flow rate", "C262Observed", "Observed volume", () => GetC262Output("Observed"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr);
+            AddOutput("Flow rate", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+            AddOutput("Flow rate", "Qm_air", "Mass in air flow rate", () => GetC262Output("Qm_air"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
         }
 
         /// <summary>

@@ -151,32 +151,32 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Func<double> dEnergy = () => Get203Output("DisplayedEnergy");
 
 
-            AddOutput("Duration", "Duration", duration, false, new UTTime(), TimeUnits.second);
+            AddOutput("Duration", "Duration", duration, false, new UTTime(), TimeUnits.s);
 
-            AddOutput("Totals", "TotalMass", "Mass", tMass, false, new UTMass(), MassUnits.kg);
+            AddOutput("Totals", "TotalMass", "Mass", tMass, false, new UTMass(), MassUnits.Kg);
 
             // Mass in air is not produced by C203; it is derived from the mass total in
             // Qm_airTotal.
-            AddOutput("Totals", "TotalMassInAir", "Mass in air", tMassAir, false, new UTMass(), MassUnits.kg);
+            AddOutput("Totals", "TotalMassInAir", "Mass in air", tMassAir, false, new UTMass(), MassUnits.Kg);
 
-            AddOutput("Totals", "TotalVolume", "Observed volume", tVol, false, new UTVolume(), VolumeUnits.cub_m);
+            AddOutput("Totals", "TotalVolume", "Observed volume", tVol, false, new UTVolume(), VolumeUnits.m3);
 
-            AddOutput("Totals", "TotalStdVolume", "Standard volume", tStdVol, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+            AddOutput("Totals", "TotalStdVolume", "Standard volume", tStdVol, false, new UTStandardVolume(), StandardVolumeUnits.m3);
 
-            AddOutput("Totals", "TotalNormVolume", "Normal volume", tNormVol, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+            AddOutput("Totals", "TotalNormVolume", "Normal volume", tNormVol, false, new UTNormalVolume(), NormalVolumeUnits.m3);
 
-            AddOutput("Totals", "TotalEnergy", "Energy", tEnergy, false, new UTEnergy(), EnergyUnits.kWh);
+            AddOutput("Totals", "TotalEnergy", "Energy", tEnergy, false, new UTEnergy(), EnergyUnits.KWHr);
 
 
-            AddOutput("Displayed Totals", "DisplayedMass", "Mass", dMass, false, new UTMass(), MassUnits.kg);
+            AddOutput("Displayed Totals", "DisplayedMass", "Mass", dMass, false, new UTMass(), MassUnits.Kg);
 
-            AddOutput("Displayed Totals", "DisplayedVolume", "Observed volume", dVol, false, new UTVolume(), VolumeUnits.cub_m);
+            AddOutput("Displayed Totals", "DisplayedVolume", "Observed volume", dVol, false, new UTVolume(), VolumeUnits.m3);
 
-            AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", dStdVol, false, new UTStandardVolume(), StandardVolumeUnits.Sm3);
+            AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume", dStdVol, false, new UTStandardVolume(), StandardVolumeUnits.m3);
 
-            AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", dNormVol, false, new UTNormalVolume(), NormalVolumeUnits.Nm3);
+            AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume", dNormVol, false, new UTNormalVolume(), NormalVolumeUnits.m3);
 
-            AddOutput("Displayed Totals", "DisplayedEnergy", "Energy", dEnergy, false, new UTEnergy(), EnergyUnits.kWh);
+            AddOutput("Displayed Totals", "DisplayedEnergy", "Energy", dEnergy, false, new UTEnergy(), EnergyUnits.KWHr);
         }
 
         /// <summary>

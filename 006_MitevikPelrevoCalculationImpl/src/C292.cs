@@ -110,28 +110,28 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddOutput("Duration",
                       "Duration", delegate { return Get203Output("Duration"); },
                       false, new UTTime(),
-                      TimeUnits.h );
+                      TimeUnits.hour );
 
             AddOutput("Totals", "TotalMass", "Mass",
                       delegate { return Get203Output("TotalMass"); },
                       false, new UTMass(),
-                      MassUnits.kg );
+                      MassUnits.Kg );
             AddOutput("Totals", "TotalMassInAir", "Mass in air",
                       delegate { return Qm_airTotal(); },
                       false, new UTMass(),
-                      MassUnits.kg );
+                      MassUnits.Kg );
             AddOutput("Totals", "TotalVolume", "Observed volume",
                       delegate { return Get203Output("TotalVolume"); },
                       false, new UTVolume(),
-                      VolumeUnits.m_3 );
+                      VolumeUnits.m3 );
             AddOutput("Totals", "TotalStdVolume", "Standard volume",
                       delegate { return Get203Output("TotalStdVolume"); },
                       false, new UTStandardVolume(),
-                      StandardVolumeUnits.Sm_3 );
+                      StandardVolumeUnits.m3 );
             AddOutput("Totals", "TotalNormVolume", "Normal volume",
                       delegate { return Get203Output("TotalNormVolume"); },
                       false, new UTNormalVolume(),
-                      NormalVolumeUnits.Nm_3 );
+                      NormalVolumeUnits.m3 );
             AddOutput("Totals", "TotalEnergy", "Energy",
                       delegate { return Get203Output("TotalEnergy"); },
                       false, new UTEnergy(),
@@ -140,19 +140,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddOutput("Displayed Totals", "DisplayedMass", "Mass",
                       delegate { return Get203Output("DisplayedMass"); },
                       false, new UTMass(),
-                      MassUnits.kg );
+                      MassUnits.Kg );
             AddOutput("Displayed Totals", "DisplayedVolume", "Observed volume",
                       delegate { return Get203Output("DisplayedVolume"); },
                       false, new UTVolume(),
-                      VolumeUnits.m_3 );
+                      VolumeUnits.m3 );
             AddOutput("Displayed Totals", "DisplayedStdVolume", "Standard volume",
                       delegate { return Get203Output("DisplayedStdVolume"); },
                       false, new UTStandardVolume(),
-                      StandardVolumeUnits.Sm_3 );
+                      StandardVolumeUnits.m3 );
             AddOutput("Displayed Totals", "DisplayedNormVolume", "Normal volume",
                       delegate { return Get203Output("DisplayedNormVolume"); },
                       false, new UTNormalVolume(),
-                      NormalVolumeUnits.Nm_3 );
+                      NormalVolumeUnits.m3 );
             AddOutput("Displayed Totals", "DisplayedEnergy", "Energy",
                       delegate { return Get203Output("DisplayedEnergy"); },
                       false, new UTEnergy(),

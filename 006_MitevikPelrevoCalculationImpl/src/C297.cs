@@ -38,23 +38,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             // Process conditions
-            base.AddInput("Process conditions", "tInput", "Temperature", 15.0, true, new UTTemperature(), TemperatureUnits.DegK);
-            base.AddInput("Process conditions", "pInput", "Pressure", 1.01325, true, new UTPressure(), PressureUnits.BarA);
+            base.AddInput("Process conditions", "tInput", "Temperature", 15.0, true, new UTTemperature(), TemperatureUnits.Kelvin);
+            base.AddInput("Process conditions", "pInput", "Pressure", 1.01325, true, new UTPressure(), PressureUnits.bara);
 
             // Composition
-            base.AddInput("Composition", "methaneInput", "Methane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "ethaneInput", "Ethane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "propaneInput", "Propane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "n-butaneInput", "n-Butane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "i-butaneInput", "i-Butane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "n-pentaneInput", "n-Pentane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "i-pentaneInput", "i-Pentane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "neo-pentaneInput", "neo-Pentane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "n-hexaneInput", "n-Hexane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "n-heptaneInput", "n-Heptane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "n-octaneInput", "n-octane", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "carbondioxideInput", "Carbon dioxide", 0.0, true, new UTFactor(), FactorUnits.Percent);
-            base.AddInput("Composition", "nitrogenInput", "Nitrogen", 0.0, true, new UTFactor(), FactorUnits.Percent);
+            base.AddInput("Composition", "methaneInput", "Methane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "ethaneInput", "Ethane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "propaneInput", "Propane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "n-butaneInput", "n-Butane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "i-butaneInput", "i-Butane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "n-pentaneInput", "n-Pentane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "i-pentaneInput", "i-Pentane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "neo-pentaneInput", "neo-Pentane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "n-hexaneInput", "n-Hexane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "n-heptaneInput", "n-Heptane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "n-octaneInput", "n-octane", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "carbondioxideInput", "Carbon dioxide", 0.0, true, new UTFactor(), FactorUnits.PerCent);
+            base.AddInput("Composition", "nitrogenInput", "Nitrogen", 0.0, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         // constants for the calculation 
@@ -63,7 +63,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             base.AddConstant("Constant", "Constant", "g", "g", () =>
             {
                 return 0.001;
-            }, false, new UTMass(), MassUnits.kg);
+            }, false, new UTMass(), MassUnits.Kg);
 
             base.AddConstant("Constant", "Constant", "cP", "cP", () =>
             {
@@ -83,22 +83,22 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             base.AddConstant("Constant", "Constant", "Rg", "Gas constant", () =>
             {
                 return 8.314;
-            }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.Jkmol);
+            }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.JperKmol);
 
             base.AddConstant("Constant", "Constant", "wh", "Acentric factor for heavy reference fluid", () =>
             {
                 return 0.3978;
-            }, false, new UTScalar(), ScalarUnits.Factor);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddConstant("Constant", "Constant", "Zch", "Critical compressibility for heavy reference fluid", () =>
             {
                 return 0.260472299;
-            }, false, new UTScalar(), ScalarUnits.Factor);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddConstant("Constant", "Constant", "Zcs", "Critical compressibility for heavy reference fluid", () =>
             {
                 return 0.291824342;
-            }, false, new UTScalar(), ScalarUnits.Factor);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         // intermediate variables for the calculation
@@ -108,178 +108,178 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             base.AddIntermediate("Composition", "Composition", "Comp_Total", "Composition total", () =>
             {
                 return CompositionTotal();
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("Composition", "Composition", "Norm_Comp_Total", "Normalised composition total", () =>
             {
                 return NormalizedCompositionTotal();
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "methane", "Methane", () =>
             {
                 return NormalizedComposition()[0];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "ethane", "Ethane", () =>
             {
                 return NormalizedComposition()[1];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "propane", "Propane", () =>
             {
                 return NormalizedComposition()[2];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "n-butane", "n-Butane", () =>
             {
                 return NormalizedComposition()[3];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "i-butane", "i-Butane", () =>
             {
                 return NormalizedComposition()[4];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "n-pentane", "n-Pentane", () =>
             {
                 return NormalizedComposition()[5];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "i-pentane", "i-Pentane", () =>
             {
                 return NormalizedComposition()[6];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "neo-pentane", "neo-Pentane", () =>
             {
                 return NormalizedComposition()[7];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "n-hexane", "n-Hexane", () =>
             {
                 return NormalizedComposition()[8];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "n-heptane", "n-Heptane", () =>
             {
                 return NormalizedComposition()[9];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "n-octane", "n-octane", () =>
             {
                 return NormalizedComposition()[10];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "carbondioxide", "Carbon dioxide", () =>
             {
                 return NormalizedComposition()[11];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
 
             base.AddIntermediate("NormalisedComposition", "Normalised composition", "nitrogen", "Nitrogen", () =>
             {
                 return NormalizedComposition()[12];
-            }, true, new UTFactor(), FactorUnits.Percent);
+            }, true, new UTFactor(), FactorUnits.PerCent);
             #endregion
 
             #region Simple Reference Fluid
             base.AddIntermediate("SimpleReferenceFluid", "Simple reference fluid", "VR_simwf", "Reduced volume", () =>
             {
                 return Fluid()[0][0, 0];
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddIntermediate("SimpleReferenceFluid", "Simple reference fluid", "Zsim", "Compressibility factor", () =>
             {
                 return Fluid()[0][1, 0];
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
             #endregion
 
             #region Heavy Reference Fluid 
             base.AddIntermediate("HeavyReferenceFluid", "Heavy reference fluid", "VR_HRF", "Reduced volume", () =>
             {
                 return Fluid()[1][0, 0];
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddIntermediate("HeavyReferenceFluid", "Heavy reference fluid", "ZHRF", "Compressibility factor", () =>
             {
                 return Fluid()[1][1, 0];
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
             #endregion
 
             #region Gas Properties
             base.AddIntermediate("GasProperties", "Gas properties", "MW", "Molecular weight", () =>
             {
-                return new UTMassPerMole().Convert(GenericFactor(2), MassPerMoleUnits.gmol, MassPerMoleUnits.kgkmol);
-            }, true, new UTMassPerMole(), MassPerMoleUnits.gmol);
+                return new UTMassPerMole().Convert(GenericFactor(2), MassPerMoleUnits.gPerMole, MassPerMoleUnits.KgPerKMole);
+            }, true, new UTMassPerMole(), MassPerMoleUnits.gPerMole);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Tcrit_ps", "Pseudocritical temperature", () =>
             {
                 return GenericFactor(0);
-            }, true, new UTTemperature(), TemperatureUnits.DegK);
+            }, true, new UTTemperature(), TemperatureUnits.Kelvin);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Pcrit_ps", "Pseudocritical pressure", () =>
             {
                 return GenericFactor(1);
-            }, true, new UTPressure(), PressureUnits.kPaA);
+            }, true, new UTPressure(), PressureUnits.kPa);
 
             base.AddIntermediate("GasProperties", "Gas properties", "wf", "Accentric factor", () =>
             {
                 return GenericFactor(3);
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Vcorr", "Correspondence volume", () =>
             {
                 return ForCalcOfViscosity()[0];
-            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3kmol);
+            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Tcorr", "Correspondence temperature", () =>
             {
                 return ForCalcOfViscosity()[1];
-            }, true, new UTTemperature(), TemperatureUnits.DegK);
+            }, true, new UTTemperature(), TemperatureUnits.Kelvin);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Pcorr", "Correspondence pressure", () =>
             {
                 return ForCalcOfViscosity()[2];
-            }, true, new UTPressure(), PressureUnits.kPaA);
+            }, true, new UTPressure(), PressureUnits.kPa);
 
             base.AddIntermediate("GasProperties", "Gas properties", "TR", "Reduced temperature", () =>
             {
                 return (double)GetInput("tInput").InputUnit / (double)GetIntermediate("Tcorr").OutputUnit;
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddIntermediate("GasProperties", "Gas properties", "PR", "Reduced pressure", () =>
             {
                 return (double)GetInput("pInput").InputUnit / (double)GetIntermediate("Pcorr").OutputUnit;
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Z", "Compressibility factor", () =>
             {
                 return Z_CompressibilityFactor();
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Zcrit", "Critical compressibility factor", () =>
             {
                 return ZCrit();
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddIntermediate("GasProperties", "Gas properties", "V", "Volume", () =>
             {
                 return V_Volume();
-            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3kmol);
+            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Vcrit", "Critical volume", () =>
             {
                 return VCrit();
-            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3kmol);
+            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
 
             base.AddIntermediate("GasProperties", "Gas properties", "rhoR", "Reduced density", () =>
             {
                 return rhoR();
-            }, true, new UTScalar(), ScalarUnits.Factor);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
 
             base.AddIntermediate("GasProperties", "Gas properties", "muLP", "Low pressure viscosity", () =>
             {
                 return MULP()[0, 1] * Math.Pow(10, -6);
-            }, true, new UTViscosity(), ViscosityUnits.muPas);
+            }, true, new UTViscosity(), ViscosityUnits.Pas);
             #endregion
         }
 
@@ -289,7 +289,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             base.AddOutput("HeavyReferenceFluid", "Output", "mu", "Viscosity", () =>
             {
                 return MULP()[0, 0] * Math.Pow(10, -6);
-            }, true, new UTViscosity(), ViscosityUnits.muPas);
+            }, true, new UTViscosity(), ViscosityUnits.Pas);
         }
 
         // not used
@@ -445,7 +445,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // Vcorr is converted from m3/kmol to m3/mol before use. The 4000 then combines the
             // mixing rule's divisor of 4 with the factor of 1000 between these two units.
-            var m3kmol = new UTVolumePerMole().Convert(vCorr, VolumePerMoleUnits.m3kmol, VolumePerMoleUnits.m3mol);
+            var m3kmol = new UTVolumePerMole().Convert(vCorr, VolumePerMoleUnits.m3PerMole, VolumePerMoleUnits.m3PerMole);
             var t7 = (1 / (4000.0 * m3kmol)) * (c + 3 * a * b);
             return t7;
         }
@@ -504,7 +504,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // pC comes in as kPa. Converting from Pa to kPaA with those arguments in that order
             // scales it again, and the /1000 at line 506 then assumes whatever scale results.
-            var pC2 = new UTPressure().Convert(pC, PressureUnits.Pa, PressureUnits.kPaA);
+            var pC2 = new UTPressure().Convert(pC, PressureUnits.Pa, PressureUnits.kPa);
 
             var i = 0;
             var Oi = CalcOmegaI(t, n, x, prop, lJ, gConst)[1];

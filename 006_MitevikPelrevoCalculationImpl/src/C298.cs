@@ -76,10 +76,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string pGroup = "Inputs";
 
-            AddInput(pGroup, "p", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.kg_m3);
-            AddInput(pGroup, "SG", "Specific gravity", 0.0, false, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(pGroup, "API", "API gravity", 0.0, false, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(pGroup, "T", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.F);
+            AddInput(pGroup, "p", "Standard density", 0.0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput(pGroup, "SG", "Specific gravity", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(pGroup, "API", "API gravity", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(pGroup, "T", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
             AddInput(pGroup, "P", "Pressure", 0.0, true, new UTPressure(), PressureUnits.psig);
             // The default is 14.696 psia, which is one standard atmosphere.
             AddInput(pGroup, "Pe", "Equilibrium pressure", 14.696, true, new UTPressure(), PressureUnits.psia);
@@ -95,27 +95,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // This water density is used only as the reference for converting standard density to
             // specific gravity.
-            AddConstant(constants, constants, "pwat", "Density of water", () => 999.012, true, new UTDensity(), DensityUnits.kg_m3);
-            AddConstant(currentConstants, "C1", () => 0.0210222, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C2", () => 0.0000609156, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C3", () => 0.0000000518064, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C4", () => 0.00000000425526, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C5", () => 0.000442976, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C6", () => 0.00000430509, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C7", () => -0.0000000269122, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C8", () => -0.0000000000877856, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C9", () => -0.00000518890, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C10", () => -0.0000000537873, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C11", () => -0.0000000000643473, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C12", () => 0.0000000000194889, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C13", () => 0.000000180682, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C14", () => 0.00000000169756, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C15", () => -0.0000000000183219, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C16", () => -0.000000000000221778, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C17", () => -0.000000000757157, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C18", () => -0.00000000000726725, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C19", () => 0.000000000000156277, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddConstant(currentConstants, "C20", () => 0.0000000000000009045200, true, new UTScalar(), ScalarUnits.SCALAR);
+            AddConstant(constants, constants, "pwat", "Density of water", () => 999.012, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddConstant(currentConstants, "C1", () => 0.0210222, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C2", () => 0.0000609156, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C3", () => 0.0000000518064, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C4", () => 0.00000000425526, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C5", () => 0.000442976, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C6", () => 0.00000430509, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C7", () => -0.0000000269122, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C8", () => -0.0000000000877856, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C9", () => -0.00000518890, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C10", () => -0.0000000537873, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C11", () => -0.0000000000643473, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C12", () => 0.0000000000194889, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C13", () => 0.000000180682, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C14", () => 0.00000000169756, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C15", () => -0.0000000000183219, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C16", () => -0.000000000000221778, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C17", () => -0.000000000757157, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C18", () => -0.00000000000726725, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C19", () => 0.000000000000156277, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant(currentConstants, "C20", () => 0.0000000000000009045200, true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitIntermediates()
         {
-            AddIntermediate("Intermediates", "API", "API gravity", ApiGravityIntermediate, false, new UTScalar(), ScalarUnits.SCALAR);
+            AddIntermediate("Intermediates", "API", "API gravity", ApiGravityIntermediate, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         /// <summary>
@@ -133,8 +133,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Each output calls CalculateOutputs separately, so the whole polynomial is evaluated
             // once per output read.
-            AddOutput("Outputs", "CompFactor", "Compressibility Factor", () => CalculateOutputs()[0], true, new UTScalar(), ScalarUnits.SCALAR);
-            AddOutput("Outputs", "Cpl", () => CalculateOutputs()[1], true, new UTScalar(), ScalarUnits.SCALAR);
+            AddOutput("Outputs", "CompFactor", "Compressibility Factor", () => CalculateOutputs()[0], true, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "Cpl", () => CalculateOutputs()[1], true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         /// <summary>

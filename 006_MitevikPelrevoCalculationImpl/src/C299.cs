@@ -73,7 +73,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string pGroup = "Inputs";
 
-            AddInput(pGroup, "t", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.C);
+            AddInput(pGroup, "t", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius);
         }
 
         /// <summary>
@@ -83,8 +83,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string pGroup = "Constants";
 
-            AddConstant(pGroup, pGroup, "rhoO", "ρ0", () => 999.973580, true, new UTDensity(), DensityUnits.kg_m3);
-            AddConstant(pGroup, pGroup, "tO", "t0", () => 277.13180, true, new UTTemperature(), TemperatureUnits.K);
+            AddConstant(pGroup, pGroup, "rhoO", "ρ0", () => 999.973580, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddConstant(pGroup, pGroup, "tO", "t0", () => 277.13180, true, new UTTemperature(), TemperatureUnits.Kelvin);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string output = "Output";
 
-            AddOutput(output, "rhoWat", "Density of water", () => RhoWat(), true, new UTDensity(), DensityUnits.kg_m3);
+            AddOutput(output, "rhoWat", "Density of water", () => RhoWat(), true, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         /// <summary>

@@ -86,18 +86,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             const string pInputName = "PInput";
             const string tInputName = "TInput";
 
-            AddInput(bukacek, a1InputName, "A1", 5.0235111, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(bukacek, a2InputName, "A2", 0.0737433, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(bukacek, a3InputName, "A3", 0.00030674, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(bukacek, b1InputName, "B1", 0.0449739, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(bukacek, b2InputName, "B2", 0.05357033, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(bukacek, b3InputName, "B3", 0.00019866, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(bukacek, k1InputName, "K1", 0.12442, true, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(bukacek, k2InputName, "K2", 0.005, false, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(bukacek, k3InputName, "K3", 0.125, false, new UTScalar(), ScalarUnits.SCALAR);
-            AddInput(methanol, xmInputName, "Methanol content", 0.0, false, new UTFactor(), FactorUnits.PERCENT);
+            AddInput(bukacek, a1InputName, "A1", 5.0235111, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(bukacek, a2InputName, "A2", 0.0737433, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(bukacek, a3InputName, "A3", 0.00030674, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(bukacek, b1InputName, "B1", 0.0449739, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(bukacek, b2InputName, "B2", 0.05357033, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(bukacek, b3InputName, "B3", 0.00019866, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(bukacek, k1InputName, "K1", 0.12442, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(bukacek, k2InputName, "K2", 0.005, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(bukacek, k3InputName, "K3", 0.125, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput(methanol, xmInputName, "Methanol content", 0.0, false, new UTFactor(), FactorUnits.PerCent);
             AddInput(process, pInputName, "Pressure", 0.0, true, new UTPressure(), PressureUnits.barg);
-            AddInput(process, tInputName, "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.C);
+            AddInput(process, tInputName, "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius);
 
         }
 
@@ -119,8 +119,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // Each intermediate calls Calc_AandBOutput, so both A and B are evaluated whenever
             // either one is read.
-            AddIntermediate(intermediates, intermediates, intermediatesAName, intermediatesAName, () => Calc_AandBOutput()[0], true, new UTScalar(), ScalarUnits.SCALAR);
-            AddIntermediate(intermediates, intermediates, intermediatesBName, intermediatesBName, () => Calc_AandBOutput()[1], true, new UTScalar(), ScalarUnits.SCALAR);
+            AddIntermediate(intermediates, intermediates, intermediatesAName, intermediatesAName, () => Calc_AandBOutput()[0], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate(intermediates, intermediates, intermediatesBName, intermediatesBName, () => Calc_AandBOutput()[1], true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         /// <summary>
@@ -132,8 +132,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             const string h2ObName = "H2OB";
             const string h2OCName = "H2OC";
 
-            AddOutput(outputs, outputs, h2ObName, "Water content", () => Calc_H2OBOutput(), true, new UTFactor(), FactorUnits.PERCENT);
-            AddOutput(outputs, outputs, h2OCName, "Water content corrected for precence of Methanol", () => Calc_H2OCOutput(), false, new UTFactor(), FactorUnits.PERCENT);
+            AddOutput(outputs, outputs, h2ObName, "Water content", () => Calc_H2OBOutput(), true, new UTFactor(), FactorUnits.PerCent);
+            AddOutput(outputs, outputs, h2OCName, "Water content corrected for precence of Methanol", () => Calc_H2OCOutput(), false, new UTFactor(), FactorUnits.PerCent);
 
         }
 

@@ -125,10 +125,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       protected override void InitInputs()
       {
          AddInput("Inputs", "T", "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Kelvin);
-         AddInput("Inputs", "V", "Volume", 0.0, true, new UTVolume(), VolumeUnits.CubicMetres);
-         AddInput("Inputs", "Pvac15", "Density at 15°C in vacuo", 0.0, false, new UTDensity(), DensityUnits.KilogramsPerMetreCubed);
-         AddInput("Inputs", "Pvac20", "Density at 20°C in vacuo", 0.0, false, new UTDensity(), DensityUnits.KilogramsPerMetreCubed);
-         AddInput("Inputs", "Pvac60", "Density at 60°F in vacuo", 0.0, false, new UTDensity(), DensityUnits.PoundsPerGallon);
+         AddInput("Inputs", "V", "Volume", 0.0, true, new UTVolume(), VolumeUnits.m3);
+         AddInput("Inputs", "Pvac15", "Density at 15°C in vacuo", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
+         AddInput("Inputs", "Pvac20", "Density at 20°C in vacuo", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
+         AddInput("Inputs", "Pvac60", "Density at 60°F in vacuo", 0.0, false, new UTDensity(), DensityUnits.lbperUSgallon);
       }
 
       /// <summary>
@@ -152,23 +152,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       {
          // The three pvac outputs share one delegate, and stdTemp decides what it returns. Only
          // the output activated for the chosen temperature is shown.
-         AddOutput("Outputs", "pvac60", "Density at 60°F in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.PoundsPerGallon);
+         AddOutput("Outputs", "pvac60", "Density at 60°F in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.lbperUSgallon);
          // Index map of the CalculateOutputs array: [0,1] air density, [0,2] standard volume,
          // [1,0] weight in vacuo, [1,1] weight in air, [1,2] VCF. [0,0] is not used by any output.
-         AddOutput("Outputs", "VCF60", "VCF", () => this.CalculateOutputs()[1, 2], isIntermediate: false, UnitType: new UTScalar(), Unit: ScalarUnits.Generic);
-         AddOutput("Outputs", "pair60", "Density at 60°F in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.PoundsPerGallon);
-         AddOutput("Outputs", "vs60", "Volume at 60°F", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.UsGallons);
-         AddOutput("Outputs", "wvac60", "Weight in vacuo", () => this.CalculateOutputs()[1, 0], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.PoundsMass);
-         AddOutput("Outputs", "wair60", "Weight in air", () => this.CalculateOutputs()[1, 1], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.PoundsMass);
-         AddOutput("Outputs", "pvac15", "Density at 15°C in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.KilogramsPerMetreCubed);
-         AddOutput("Outputs", "pvac20", "Density at 20°C in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.KilogramsPerMetreCubed);
-         AddOutput("Outputs", "VCF", "VCF", () => this.CalculateOutputs()[1, 2], isIntermediate: false, UnitType: new UTScalar(), Unit: ScalarUnits.Generic);
-         AddOutput("Outputs", "pair15", "Density at 15°C in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.KilogramsPerMetreCubed);
-         AddOutput("Outputs", "pair20", "Density at 20°C in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.KilogramsPerMetreCubed);
-         AddOutput("Outputs", "vs15", "Volume at 15°C", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.CubicMetres);
-         AddOutput("Outputs", "vs20", "Volume at 20°C", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.CubicMetres);
-         AddOutput("Outputs", "wvac", "Weight in vacuo", () => this.CalculateOutputs()[1, 0], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.Kilograms);
-         AddOutput("Outputs", "wair", "Weight in air", () => this.CalculateOutputs()[1, 1], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.Kilograms);
+         AddOutput("Outputs", "VCF60", "VCF", () => this.CalculateOutputs()[1, 2], isIntermediate: false, UnitType: new UTScalar(), Unit: ScalarUnits.Scalar);
+         AddOutput("Outputs", "pair60", "Density at 60°F in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.lbperUSgallon);
+         AddOutput("Outputs", "vs60", "Volume at 60°F", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.galUS);
+         AddOutput("Outputs", "wvac60", "Weight in vacuo", () => this.CalculateOutputs()[1, 0], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.lb);
+         AddOutput("Outputs", "wair60", "Weight in air", () => this.CalculateOutputs()[1, 1], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.lb);
+         AddOutput("Outputs", "pvac15", "Density at 15°C in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.Kgperm3);
+         AddOutput("Outputs", "pvac20", "Density at 20°C in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.Kgperm3);
+         AddOutput("Outputs", "VCF", "VCF", () => this.CalculateOutputs()[1, 2], isIntermediate: false, UnitType: new UTScalar(), Unit: ScalarUnits.Scalar);
+         AddOutput("Outputs", "pair15", "Density at 15°C in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.Kgperm3);
+         AddOutput("Outputs", "pair20", "Density at 20°C in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.Kgperm3);
+         AddOutput("Outputs", "vs15", "Volume at 15°C", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.m3);
+         AddOutput("Outputs", "vs20", "Volume at 20°C", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.m3);
+         AddOutput("Outputs", "wvac", "Weight in vacuo", () => this.CalculateOutputs()[1, 0], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.Kg);
+         AddOutput("Outputs", "wair", "Weight in air", () => this.CalculateOutputs()[1, 1], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.Kg);
       }
 
       /// <summary>
@@ -317,7 +317,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
          // unit and treats it as m3.
          if (stdTemp == 2)
          {
-            volumeInput = GetInput("V").InputUnit[VolumeUnits.UsGallons];
+            volumeInput = GetInput("V").InputUnit[VolumeUnits.galUS];
          }
          else
          {
@@ -657,10 +657,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
          }
          // The conversions run after rounding, so rounding applies to the US customary values and
          // not to the converted ones.
-         airDensity = new UTDensity().Convert(airDensity, DensityUnits.PoundsPerGallon, DensityUnits.KilogramsPerMetreCubed);
-         standardVolume = new UTVolume().Convert(standardVolume, VolumeUnits.UsGallons, VolumeUnits.Litres);
-         weightVacuo = new UTMass().Convert(weightVacuo, MassUnits.PoundsMass, MassUnits.Kilograms);
-         weightAir = new UTMass().Convert(weightAir, MassUnits.PoundsMass, MassUnits.Kilograms);
+         airDensity = new UTDensity().Convert(airDensity, DensityUnits.lbperUSgallon, DensityUnits.Kgperm3);
+         standardVolume = new UTVolume().Convert(standardVolume, VolumeUnits.galUS, VolumeUnits.l);
+         weightVacuo = new UTMass().Convert(weightVacuo, MassUnits.lb, MassUnits.Kg);
+         weightAir = new UTMass().Convert(weightAir, MassUnits.lb, MassUnits.Kg);
          double[,] result = new double[,]
          {
             {

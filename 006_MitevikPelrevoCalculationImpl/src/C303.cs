@@ -67,22 +67,22 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             AddInput("Inputs", "Temp", "Temperature", 86, true,
-                new UTTemperature(), TemperatureUnits.F);
+                new UTTemperature(), TemperatureUnits.Fahrenheit);
 
             AddInput("Inputs", "Pressure", 450, true,
                 new UTPressure(), PressureUnits.psia);
 
             AddInput("Inputs", "LineDen", "Line density", 800, false,
-                new UTDensity(), DensityUnits.kgm3);
+                new UTDensity(), DensityUnits.Kgperm3);
 
             AddInput("Inputs", "SGt_60", "Specific gravity (t/60°F)", 0.874, false,
-                new UTScalar(), ScalarUnits.n);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Inputs", "StdDen", "Standard density", 800, false,
-                new UTStandardDensity(), StandardDensityUnits.kgm3);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 
             AddInput("Inputs", "SG60_60", "Specific gravity (60/60°F)", 0.882, false,
-                new UTScalar(), ScalarUnits.n);
+                new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Inputs", "EqPress", "Equilibrium Pressure", 14.696, false,
                 new UTPressure(), PressureUnits.psia);
@@ -90,7 +90,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // This input is the fallback used when the vapour pressure option is off. It has no
             // activation, so it is never shown as an entry.
             AddInput("Inputs", "DummyEqPress", "Equilibrium Pressure", 1.01325, false,
-               new UTPressure(), PressureUnits.barA);
+               new UTPressure(), PressureUnits.bara);
         }
 
         protected override void InitConstants()
@@ -104,27 +104,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // Each intermediate and output repeats the full calculation and picks one cell of
                 // the result array. The index meaning depends on which Solve option is active.
                 return CalculateOutputs()[1, 2];
-            }, true, new UTPerPressure(), PerPressureUnits.psiPer);
+            }, true, new UTPerPressure(), PerPressureUnits.psia);
             AddIntermediate("Intermediates", "Ctl", () =>
             {
                 return CalculateOutputs()[0, 1];
-            }, true, new UTScalar(), ScalarUnits.n);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "Cpl", () =>
             {
                 return CalculateOutputs()[1, 1];
-            }, true, new UTScalar(), ScalarUnits.n);
+            }, true, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "SGt_60", "Specific gravity (t/60°F)", () =>
             {
                 // On the Density path, cell [0,2] is line density divided by water density. On the
                 // standard-density path, it would be the iteration count.
                 return CalculateOutputs()[0, 2];
-            }, false, new UTScalar(), ScalarUnits.n);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "SG60_60", "Specific gravity (60/60°F)", () =>
             {
                 // On the standard-density path, cell [0,0] is the standard specific gravity. This
                 // intermediate is activated only for that solve option.
                 return CalculateOutputs()[0, 0];
-            }, false, new UTScalar(), ScalarUnits.n);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         //THE OUTPUT VALUES OF THE CALCULATION.
@@ -133,11 +133,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddOutput("Outputs", "Density", () =>
             {
                 return CalculateOutputs()[0, 0];
-            }, false, new UTDensity(), DensityUnits.kgm3);
+            }, false, new UTDensity(), DensityUnits.Kgperm3);
             AddOutput("Outputs", "StdDensity", "Standard density", () =>
             {
                 return CalculateOutputs()[1, 0];
-            }, false, new UTStandardDensity(), StandardDensityUnits.kgm3);
+            }, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         //THE INPUTS AND RESULTS THAT WILL BE DISABLED/ENABLED, BASED ON THE SELECTED OPTIONS.
@@ -204,7 +204,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
                 // F is computed per psi, because every pressure given to Cal_den is in psia, and
                 // is converted to per bar only after Cpl has been formed.
-                Result[1, 2] = (new UTPerPressure()).Convert(Result[1, 2], PerPressureUnits.psiPer, PerPressureUnits.barPer);
+                Result[1, 2] = (new UTPerPressure()).Convert(Result[1, 2], PerPressureUnits.psia, PerPressureUnits.Bar);
 
                 return Result;
 
@@ -222,7 +222,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
                 // F is converted to per bar only after the iteration, because all pressures inside
                 // Cal_st_den are in psia.
-                Result[1, 2] = (new UTPerPressure()).Convert(Result[1, 2], PerPressureUnits.psiPer, PerPressureUnits.barPer);
+                Result[1, 2] = (new UTPerPressure()).Convert(Result[1, 2], PerPressureUnits.psia, PerPressureUnits.Bar);
 
                 return Result;
             }

@@ -68,70 +68,70 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            AddInput("Inputs", "Wmeas", "Measured quantity of water",768, false,new UTDensity(),DensityUnits.milligramsPerStandardCubicMetre);
-            AddInput("StandardComponents", "Standard Components", "Methane", "Methane", 0.0000, false,new UTFactor(),FactorUnits.Number);
-            AddInput("StandardComponents", "Ethane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "Propane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "i-Butane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "n-Butane", 0.0000, false,new UTFactor(),FactorUnits.Number);
-            AddInput("StandardComponents", "i-Pentane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "n-Pentane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "C6+", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "n-Hexane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "C7+", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "n-Heptane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "n-Octane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "C9+", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "n-Nonane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "n-Decane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "Nitrogen", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("StandardComponents", "Carbon dioxide", 0.0000, false, new UTFactor(), FactorUnits.Number);
+            AddInput("Inputs", "Wmeas", "Measured quantity of water",768, false,new UTDensity(),DensityUnits.mgperm3);
+            AddInput("StandardComponents", "Standard Components", "Methane", "Methane", 0.0000, false,new UTFactor(),FactorUnits.Decimal);
+            AddInput("StandardComponents", "Ethane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "Propane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "i-Butane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "n-Butane", 0.0000, false,new UTFactor(),FactorUnits.Decimal);
+            AddInput("StandardComponents", "i-Pentane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "n-Pentane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "C6+", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "n-Hexane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "C7+", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "n-Heptane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "n-Octane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "C9+", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "n-Nonane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "n-Decane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "Nitrogen", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("StandardComponents", "Carbon dioxide", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
 
-            AddInput("ExtendedComponents", "Extended Components", "Hydrogen", "Hydrogen", 0.0000, false,new UTFactor(),FactorUnits.Number);
-            AddInput("ExtendedComponents", "Helium", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Carbon monoxide", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Oxygen", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Hydrogen sulfide", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Argon", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Neo-Pentane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "2-Methylpentane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "3-Methylpentane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "2,2-Dimethylbutane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "2,3-Dimethylbutane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Cyclopropane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Cyclobutane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Cyclopentane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Cyclohexane", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Ethyne", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Ethene", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Propene", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Benzene", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Air", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("ExtendedComponents", "Water", 0.0000, false, new UTFactor(), FactorUnits.Number);
+            AddInput("ExtendedComponents", "Extended Components", "Hydrogen", "Hydrogen", 0.0000, false,new UTFactor(),FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Helium", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Carbon monoxide", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Oxygen", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Hydrogen sulfide", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Argon", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Neo-Pentane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "2-Methylpentane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "3-Methylpentane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "2,2-Dimethylbutane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "2,3-Dimethylbutane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Cyclopropane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Cyclobutane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Cyclopentane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Cyclohexane", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Ethyne", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Ethene", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Propene", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Benzene", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Air", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("ExtendedComponents", "Water", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
 
-            AddInput("Splits", "Splits", "C6", "c6", 0.0000, false,new UTFactor(),FactorUnits.Number);
-            AddInput("Splits", "C7", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("Splits", "C8", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("Splits", "C9", 0.0000, false, new UTFactor(), FactorUnits.Number);
-            AddInput("Splits", "C10", 0.0000, false, new UTFactor(), FactorUnits.Number);
+            AddInput("Splits", "Splits", "C6", "c6", 0.0000, false,new UTFactor(),FactorUnits.Decimal);
+            AddInput("Splits", "C7", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("Splits", "C8", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("Splits", "C9", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
+            AddInput("Splits", "C10", 0.0000, false, new UTFactor(), FactorUnits.Decimal);
 
-            AddInput("Compressibility", "Compressibility", "CompAir", "Compressibiliy of Air", 0.99959, false, new UTScalar(), ScalarUnits.Factor);
+            AddInput("Compressibility", "Compressibility", "CompAir", "Compressibiliy of Air", 0.99959, false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitConstants()
         {
             AddConstant("Constants", "Constants", "R", "Gas constant", () => 8.314472,
-                readOnly: true, units: EnergyPerMolePerTemperatureUnits.JouleKelvinPerMole);
+                readOnly: true, units: EnergyPerMolePerTemperatureUnits.JpermolperK);
             // The vapour pressure of water is created with a per-pressure conversion but labelled
             // in psia. The Saturated path divides it by Pb.
             AddConstant("Constants", "Constants", "Pwsat", "Vapour pressure of water",
-                () => new UTPerPressure().Convert(0.2564, PerPressureUnits.PerMillibar, PerPressureUnits.PerPoundSquareInch),
-                readOnly: true, units: PressureUnits.Pound_per_SquareInch_Absolute);
+                () => new UTPerPressure().Convert(0.2564, PerPressureUnits.millibar, PerPressureUnits.psia),
+                readOnly: true, units: PressureUnits.psia);
             // Stored as the molar mass of air. F_Dry divides the AGA molar mass by this value to
             // get the ideal relative density.
             AddConstant("Constants", "Constants", "Mair", "Molar mass of air ",
-                () => new UTMassPerMole().Convert(28.9625, MassPerMoleUnits.PoundPerPoundMole, MassPerMoleUnits.GramPerMole),
-                readOnly: true, units: MassPerMoleUnits.PoundPerPoundMole);
+                () => new UTMassPerMole().Convert(28.9625, MassPerMoleUnits.KgPerKMole, MassPerMoleUnits.gPerMole),
+                readOnly: true, units: MassPerMoleUnits.KgPerKMole);
             // Converted to Rankine because F_Wet uses it as an absolute temperature in R·Tb/Pb.
             AddConstant("Constants", "Constants", "Tb", "Standard temperature",
                 () => new UTTemperature().Convert(60.0, TemperatureUnits.Fahrenheit, TemperatureUnits.Rankine),
@@ -301,55 +301,55 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Each output calls Calculate() again, so the whole composition is recomputed once for
             // every displayed value.
             AddOutput("CompositionTotal", "Composition Total", "Dry_CompositionTotal", "Composition total", () => Calculate()[2, 2].Value,
-               units: FactorUnits.Number);
+               units: FactorUnits.Decimal);
             AddOutput("RelativeDensity", "Relative Density", "Dry_IdealGasRelativeDensity", "Ideal gas relative density", () => Calculate()[1, 1].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Dry_RealGasRelativeDensity", "Real gas relative density", () => Calculate()[1,0].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Compressibility", "Dry_CompressibilityOfAir", "Compressibility of air", () => Calculate()[2, 1].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Dry_CompressibilityOfGas", "Compressibility of gas", () => Calculate()[2, 0].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             // The heating-value column is read from the tables and converted. Its label and unit
             // arguments follow the conversion as written.
-            AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre, EnergyPerStandardVolumeUnits.BritishThermalUnitInternationalTablePerStandardCubicFoot),
-                units: EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre);
-            AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre, EnergyPerStandardVolumeUnits.BritishThermalUnitInternationalTablePerStandardCubicFoot),
-                units: EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre);
+            AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+                units: EnergyPerStandardVolumeUnits.KJperm3);
+            AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+                units: EnergyPerStandardVolumeUnits.KJperm3);
             AddOutput("TheoreticaliquidContent", "Theoretical Liquid Content", "Dry_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[1, 2].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
 
             AddOutput("Composition", "Composition", "Wet_CompositionTotal", "Composition total", () => Calculate()[3, 3].Value,
-                units: FactorUnits.Number);
+                units: FactorUnits.Decimal);
             // The water content is the water mole fraction multiplied by 100, giving a percentage.
             AddOutput("Composition", "Wet_WaterContent", "Water content", () => Calculate()[3, 2].Value *100,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("TheoreticalLiquidContent", "Theoretical Liquid Content", "Wet_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[3, 4].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Relative Density", "Wet_IdealGasRelativeDensity_Saturated", "Ideal gas relative density (saturated)", () => Calculate()[1, 1].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Wet_RealGasRelativeDensity_Saturated", "Real gas relative density (saturated)", () => Calculate()[1, 0].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Wet_IdealGasRelativeDensity_Dry", "Ideal gas relative density (dry)", () => Calculate()[1, 3].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Wet_RealGasRelativeDensity_Dry", "Real gas relative density (dry)", () => Calculate()[1, 2].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Compressibility", "Wet_CompressibilityOfGas_Dry", "Compressibility of gas (dry)", () => Calculate()[2, 2].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Wet_CompressibilityOfGas_Saturated", "Compressibility of gas (saturated)", () => Calculate()[2, 0].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Wet_CompressibilityOfAir_Dry", "Compressibility of air (dry)", () => Calculate()[2, 1].Value,
-                units: ScalarUnits.Factor);
+                units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Wet_CompressibilityOfAir_Saturated", "Compressibility of air (saturated)", () => Calculate()[2, 3].Value,
-                units: ScalarUnits.Factor);
-            AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre, EnergyPerStandardVolumeUnits.BritishThermalUnitInternationalTablePerStandardCubicFoot),
-                units: EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre);
-            AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 3].Value, EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre, EnergyPerStandardVolumeUnits.BritishThermalUnitInternationalTablePerStandardCubicFoot),
-                units: EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre);
-            AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 2].Value, EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre, EnergyPerStandardVolumeUnits.BritishThermalUnitInternationalTablePerStandardCubicFoot),
-                units: EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre);
-            AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre, EnergyPerStandardVolumeUnits.BritishThermalUnitInternationalTablePerStandardCubicFoot),
-                units: EnergyPerStandardVolumeUnits.KilojoulePerStandardCubicMetre);
+                units: ScalarUnits.Scalar);
+            AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+                units: EnergyPerStandardVolumeUnits.KJperm3);
+            AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 3].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+                units: EnergyPerStandardVolumeUnits.KJperm3);
+            AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 2].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+                units: EnergyPerStandardVolumeUnits.KJperm3);
+            AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+                units: EnergyPerStandardVolumeUnits.KJperm3);
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             if (baseP.GetOption("14696").BoolValue) { AGA.GetInput("BasePressure").Value = 14.696; }
             if (baseP.GetOption("1473").BoolValue) { AGA.GetInput("BasePressure").Value = 14.73; }
             if (baseP.GetOption("15025").BoolValue) { AGA.GetInput("BasePressure").Value = 15.025; }
-            AGA.GetInput("BasePressure").Units = PressureUnits.Pound_per_SquareInch_Absolute;
+            AGA.GetInput("BasePressure").Units = PressureUnits.psia;
 
             AGA.GetInput("CH4").Value = GetInput("Methane").Value;
             AGA.GetInput("CH4").Units = GetInput("Methane").Units;

@@ -92,69 +92,69 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 	protected override void InitInputs()
     {
       #region Input Group - Inputs and Wmeas
-			AddInput("Inputs", "Wmeas", "Measured quantity of water", 768.0, false, new UTDensity(), DensityUnits.lb_MMscf);
+			AddInput("Inputs", "Wmeas", "Measured quantity of water", 768.0, false, new UTDensity(), DensityUnits.lbperMMft3);
       #endregion
       #region Input Group - StandardComponents and Standard Components
-			AddInput("StandardComponents", "Standard Components", "Methane", "Methane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "Ethane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "Propane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "i-Butane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "n-Butane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "i-Pentane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "n-Pentane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "C6+", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "n-Hexane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "C7+", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "n-Heptane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "n-Octane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "C9+", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "n-Nonane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "n-Decane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "Nitrogen", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("StandardComponents", "Carbon dioxide", 0.0, false, new UTFactor(), FactorUnits.Fraction);
+			AddInput("StandardComponents", "Standard Components", "Methane", "Methane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "Ethane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "Propane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "i-Butane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "n-Butane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "i-Pentane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "n-Pentane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "C6+", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "n-Hexane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "C7+", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "n-Heptane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "n-Octane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "C9+", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "n-Nonane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "n-Decane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "Nitrogen", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("StandardComponents", "Carbon dioxide", 0.0, false, new UTFactor(), FactorUnits.Decimal);
       #endregion
       #region Input Group - ExtendedComponents and Extended Components
-			AddInput("ExtendedComponents", "Extended Components", "Hydrogen", "Hydrogen", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Helium", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Carbon monoxide", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Oxygen", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Hydrogen sulfide", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Argon", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Neo-Pentane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "2-Methylpentane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "3-Methylpentane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "2,2-Dimethylbutane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "2,3-Dimethylbutane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Cyclopropane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Cyclobutane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Cyclopentane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Cyclohexane", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Ethyne", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Ethene", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Propene", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Benzene", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Air", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("ExtendedComponents", "Water", 0.0, false, new UTFactor(), FactorUnits.Fraction);
+			AddInput("ExtendedComponents", "Extended Components", "Hydrogen", "Hydrogen", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Helium", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Carbon monoxide", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Oxygen", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Hydrogen sulfide", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Argon", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Neo-Pentane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "2-Methylpentane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "3-Methylpentane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "2,2-Dimethylbutane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "2,3-Dimethylbutane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Cyclopropane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Cyclobutane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Cyclopentane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Cyclohexane", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Ethyne", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Ethene", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Propene", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Benzene", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Air", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("ExtendedComponents", "Water", 0.0, false, new UTFactor(), FactorUnits.Decimal);
       #endregion
       #region Input Group - Splits and Splits
-			AddInput("Splits", "Splits", "C6", "c6", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("Splits", "C7", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("Splits", "C8", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("Splits", "C9", 0.0, false, new UTFactor(), FactorUnits.Fraction);
-			AddInput("Splits", "C10", 0.0, false, new UTFactor(), FactorUnits.Fraction);
+			AddInput("Splits", "Splits", "C6", "c6", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("Splits", "C7", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("Splits", "C8", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("Splits", "C9", 0.0, false, new UTFactor(), FactorUnits.Decimal);
+			AddInput("Splits", "C10", 0.0, false, new UTFactor(), FactorUnits.Decimal);
       #endregion
 		}
 	
 	protected override void InitConstants()
     {
       #region Constant Group - Constants and Constants
-			AddConstant("Constants", "Constants", "R", "Gas constant", () => 8.314472, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.J_Kmol);
+			AddConstant("Constants", "Constants", "R", "Gas constant", () => 8.314472, true, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JperKmolperK);
 			// The vapour pressure is stored through a per-pressure conversion and exposed in kPa.
 			// Both the dry and wet paths receive it, but only Saturated mode uses it in Wcalc.
-			AddConstant("Constants", "Constants", "Pwsat", "Vapour pressure of water", () => new UTPerPressure().Convert(0.2564d, 0, PerPressureUnits.Per98kPa), true, new UTPressure(), PressureUnits.kPa);
-			AddConstant("Constants", "Constants", "Mair", "Molar mass of air ", () => new UTMassPerMole().Convert(28.9625, MassPerMoleUnits.Kg_Kmol, MassPerMoleUnits.Kg_kgmol), true, new UTMassPerMole(), MassPerMoleUnits.Kg_Kmol);
+			AddConstant("Constants", "Constants", "Pwsat", "Vapour pressure of water", () => new UTPerPressure().Convert(0.2564d, 0, PerPressureUnits.psia), true, new UTPressure(), PressureUnits.kPa);
+			AddConstant("Constants", "Constants", "Mair", "Molar mass of air ", () => new UTMassPerMole().Convert(28.9625, MassPerMoleUnits.KgPerKMole, MassPerMoleUnits.KgPerKMole), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
 			// 60 F is converted to Celsius before use as Tb in the measured-water formula.
-			AddConstant("Constants", "Constants", "Tb", "Standard temperature", () => new UTTemperature().Convert(60, TemperatureUnits.F, TemperatureUnits.C), false, new UTTemperature(), TemperatureUnits.F);
+			AddConstant("Constants", "Constants", "Tb", "Standard temperature", () => new UTTemperature().Convert(60, TemperatureUnits.Fahrenheit, TemperatureUnits.Celcius), false, new UTTemperature(), TemperatureUnits.Fahrenheit);
       #endregion
 		}
 	
@@ -468,51 +468,51 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 	protected override void InitOutputs()
     {
 			#region Output Group - CompositionTotal
-			AddOutput("CompositionTotal", "Composition Total", "Dry_CompositionTotal", "Composition total", () => Calculate()[2,2].Value, false, new UTFactor(), FactorUnits.Fraction);
+			AddOutput("CompositionTotal", "Composition Total", "Dry_CompositionTotal", "Composition total", () => Calculate()[2,2].Value, false, new UTFactor(), FactorUnits.Decimal);
 			#endregion
 			#region Output Group - RelativeDensity
-			AddOutput("RelativeDensity", "Relative Density", "Dry_IdealGasRelativeDensity", "Ideal gas relative density", () => Calculate()[1,1].Value, false, new UTScalar(), ScalarUnits.Real);
-			AddOutput("RelativeDensity", "Dry_RealGasRelativeDensity", "Real gas relative density", () => Calculate()[1,0].Value, false, new UTScalar(), ScalarUnits.Real);
+			AddOutput("RelativeDensity", "Relative Density", "Dry_IdealGasRelativeDensity", "Ideal gas relative density", () => Calculate()[1,1].Value, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("RelativeDensity", "Dry_RealGasRelativeDensity", "Real gas relative density", () => Calculate()[1,0].Value, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - Compressibility
-			AddOutput("Compressibility", "Compressibility", "Dry_CompressibilityOfAir", "Compressibility of air", () => Calculate()[2,1].Value, false, new UTScalar(), ScalarUnits.Real);
-			AddOutput("Compressibility", "Dry_CompressibilityOfGas", "Compressibility of gas", () => Calculate()[2,0].Value, false, new UTScalar(), ScalarUnits.Real);
+			AddOutput("Compressibility", "Compressibility", "Dry_CompressibilityOfAir", "Compressibility of air", () => Calculate()[2,1].Value, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Compressibility", "Dry_CompressibilityOfGas", "Compressibility of gas", () => Calculate()[2,0].Value, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - HeatingValue
 			// Convert is called with BTU/ft3 then kJ/m3 as the unit arguments, while the declared
 			// output unit is BTU/ft3. Both heating-value outputs follow this same pattern.
-			AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,1].Value, EnergyPerStandardVolumeUnits.BTU_ft3_UK, EnergyPerStandardVolumeUnits.kJ_m3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.BTU_ft3_UK);
-			AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,0].Value, EnergyPerStandardVolumeUnits.BTU_ft3_UK, EnergyPerStandardVolumeUnits.kJ_m3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.BTU_ft3_UK);
+			AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,1].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,0].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
 			#endregion
 			#region Output Group - TheoreticaliquidContent
-			AddOutput("TheoreticaliquidContent", "Theoretical Liquid Content", "Dry_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[1,2].Value, false, new UTScalar(), ScalarUnits.Real);
+			AddOutput("TheoreticaliquidContent", "Theoretical Liquid Content", "Dry_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[1,2].Value, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - Composition
-			AddOutput("Composition", "Composition", "Wet_CompositionTotal", "Composition total", () => Calculate()[3,3].Value, false, new UTFactor(), FactorUnits.Fraction);
+			AddOutput("Composition", "Composition", "Wet_CompositionTotal", "Composition total", () => Calculate()[3,3].Value, false, new UTFactor(), FactorUnits.Decimal);
 			// The water mole fraction is shown as a percentage. For example, Wcalc 0.01745
 			// displays as 1.745.
-			AddOutput("Composition", "Wet_WaterContent", "Water content", () => Calculate()[3,2].Value * 100.0, false, new UTScalar(), ScalarUnits.Real);
+			AddOutput("Composition", "Wet_WaterContent", "Water content", () => Calculate()[3,2].Value * 100.0, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - TheoreticalLiquidContent
-			AddOutput("TheoreticalLiquidContent", "Theoretical Liquid Content", "Wet_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[3,4].Value, false, new UTScalar(), ScalarUnits.Real);
+			AddOutput("TheoreticalLiquidContent", "Theoretical Liquid Content", "Wet_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[3,4].Value, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - RelativeDensity
-			AddOutput("RelativeDensity", "Relative Density", "Wet_IdealGasRelativeDensity_Saturated", "Ideal gas relative density (saturated)", () => Calculate()[1,1].Value, false, new UTScalar(), ScalarUnits.Real);
-			AddOutput("RelativeDensity", "Wet_RealGasRelativeDensity_Saturated", "Real gas relative density (saturated)", () => Calculate()[1,0].Value, false, new UTScalar(), ScalarUnits.Real);
-			AddOutput("RelativeDensity", "Wet_IdealGasRelativeDensity_Dry", "Ideal gas relative density (dry)", () => Calculate()[1,3].Value, false, new UTScalar(), ScalarUnits.Real);
-			AddOutput("RelativeDensity", "Wet_RealGasRelativeDensity_Dry", "Real gas relative density (dry)", () => Calculate()[1,2].Value, false, new UTScalar(), ScalarUnits.Real);
+			AddOutput("RelativeDensity", "Relative Density", "Wet_IdealGasRelativeDensity_Saturated", "Ideal gas relative density (saturated)", () => Calculate()[1,1].Value, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("RelativeDensity", "Wet_RealGasRelativeDensity_Saturated", "Real gas relative density (saturated)", () => Calculate()[1,0].Value, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("RelativeDensity", "Wet_IdealGasRelativeDensity_Dry", "Ideal gas relative density (dry)", () => Calculate()[1,3].Value, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("RelativeDensity", "Wet_RealGasRelativeDensity_Dry", "Real gas relative density (dry)", () => Calculate()[1,2].Value, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - Compressibility
-			AddOutput("Compressibility", "Compressibility", "Wet_CompressibilityOfGas_Dry", "Compressibility of gas (dry)", () => Calculate()[2,2].Value, false, new UTScalar(), ScalarUnits.Real);
-			AddOutput("Compressibility", "Wet_CompressibilityOfGas_Saturated", "Compressibility of gas (saturated)", () => Calculate()[2,0].Value, false, new UTScalar(), ScalarUnits.Real);
-			AddOutput("Compressibility", "Wet_CompressibilityOfAir_Dry", "Compressibility of air (dry)", () => Calculate()[2,1].Value, false, new UTScalar(), ScalarUnits.Real);
-			AddOutput("Compressibility", "Wet_CompressibilityOfAir_Saturated", "Compressibility of air (saturated)", () => Calculate()[2,3].Value, false, new UTScalar(), ScalarUnits.Real);
+			AddOutput("Compressibility", "Compressibility", "Wet_CompressibilityOfGas_Dry", "Compressibility of gas (dry)", () => Calculate()[2,2].Value, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Compressibility", "Wet_CompressibilityOfGas_Saturated", "Compressibility of gas (saturated)", () => Calculate()[2,0].Value, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Compressibility", "Wet_CompressibilityOfAir_Dry", "Compressibility of air (dry)", () => Calculate()[2,1].Value, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Compressibility", "Wet_CompressibilityOfAir_Saturated", "Compressibility of air (saturated)", () => Calculate()[2,3].Value, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - HeatingValue
-			AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,1].Value, EnergyPerStandardVolumeUnits.BTU_ft3_UK, EnergyPerStandardVolumeUnits.kJ_m3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.BTU_ft3_UK);
-			AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,3].Value, EnergyPerStandardVolumeUnits.BTU_ft3_UK, EnergyPerStandardVolumeUnits.kJ_m3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.BTU_ft3_UK);
-			AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,2].Value, EnergyPerStandardVolumeUnits.BTU_ft3_UK, EnergyPerStandardVolumeUnits.kJ_m3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.BTU_ft3_UK);
-			AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,0].Value, EnergyPerStandardVolumeUnits.BTU_ft3_UK, EnergyPerStandardVolumeUnits.kJ_m3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.BTU_ft3_UK);
+			AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,1].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,3].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,2].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,0].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
 			#endregion
 		}
 	#endregion

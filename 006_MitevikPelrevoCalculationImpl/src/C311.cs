@@ -73,7 +73,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             ((IOParameter<Input>)GetInput("DuInput")).ValidRange = new Mitevik.UnitConverter.Range(LengthUnits.m, 0.0493, 0.1023);
             ((IOParameter<Input>)GetInput("duInput")).ValidRange = new Mitevik.UnitConverter.Range(LengthUnits.m, 0.0125, null);
-            ((IOParameter<Input>)GetInput("P1Input")).ValidRange = new Mitevik.UnitConverter.Range(PressureUnits.barAbsolute, 1.0, 78.9);
+            ((IOParameter<Input>)GetInput("P1Input")).ValidRange = new Mitevik.UnitConverter.Range(PressureUnits.bara, 1.0, 78.9);
 
             // Renamed because "qm" here is the base meter flow before the wet gas correction. The
             // corrected value is "qmg_corr" or "qmg_corrChis1".
@@ -127,7 +127,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("Process data", "PhclInput", "Hydrocarbon liquid density", 0, false, new UTDensity(), (DensityUnits)Flow.DefaultDensity);
             // The default n = 0.25 is used only when the Chisholm exponent is user entered
             // (OutputsWhenOChis0).
-            AddInput("Process data", "nInput", "Chisholm exponent (n)", 0.25, false, new UTScalar(), ScalarUnits.none);
+            AddInput("Process data", "nInput", "Chisholm exponent (n)", 0.25, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Process data", "gInput", "Gravity", 9.80665, false, new UTAcceleration(), (AccelerationUnits)Flow.DefaultAcceleration);
             // WLMR is a mass fraction, so WLMRWarning flags values outside 0–1. It is only active
             // for a water-hydrocarbon mixture.
@@ -136,16 +136,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("Process data", "StandardDen", "Standard density", 0, false, new UTStandardDensity(), (StandardDensityUnits)Flow.DefaultStandardDensity);
             AddInput("Process data", "NormDen", "Normal density", 0, false, new UTNormalDensity(), (NormalDensityUnits)Flow.DefaultNormalDensity);
             AddInput("Process data", "pAirInput", "Density of air", 1.225410, false, new UTDensity(), (DensityUnits)Flow.DefaultDensity);
-            AddInput("Process data", "RD", "Relative density", 0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0, false, new UTScalar(), ScalarUnits.none);
-            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0, false, new UTScalar(), ScalarUnits.none);
+            AddInput("Process data", "RD", "Relative density", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("PTZ", "TbInput", "Base temperature", 0, false, new UTTemperature(), (TemperatureUnits)Flow.DefaultTemperature);
             AddInput("PTZ", "PbInput", "Base pressure", 0, false, new UTPressure(), (PressureUnits)Flow.DefaultPressure);
-            AddInput("PTZ", "ZbInput", "Base compressibilty", 0, false, new UTScalar(), ScalarUnits.none);
+            AddInput("PTZ", "ZbInput", "Base compressibilty", 0, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("PTZ", "TnInput", "Normal temperature", 0, false, new UTTemperature(), (TemperatureUnits)Flow.DefaultTemperature);
             AddInput("PTZ", "PnInput", "Normal pressure", 0, false, new UTPressure(), (PressureUnits)Flow.DefaultPressure);
-            AddInput("PTZ", "ZnInput", "Normal compressibilty", 0, false, new UTScalar(), ScalarUnits.none);
+            AddInput("PTZ", "ZnInput", "Normal compressibilty", 0, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Calorific value", "CVvolInput", "Real calorific value", 0, false, new UTEnergyPerStandardVolume(), (EnergyPerStandardVolumeUnits)Flow.DefaultEnergyPerStandardVolume);
             AddInput("Calorific value", "CVmassInput", "Calorific value", 0, false, new UTEnergyPerMass(), (EnergyPerMassUnits)Flow.DefaultEnergyPerMass);
 
@@ -189,7 +189,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddIntermediate("Intermediates", "Intermediates", "DR", "Density ratio", () =>
             {
                 return (double)GetIntermediate("rho").OutputUnit / (double)GetIntermediate("LiquidDen").OutputUnit;
-            }, true, new UTScalar(), ScalarUnits.none, DRWarning);
+            }, true, new UTScalar(), ScalarUnits.Scalar, DRWarning);
             // The o_ChisOutputs indices mean different things depending on the Chisholm option.
             // With "Calculated", the layout is whatever ISO5167Functions.Fun_WGC returns. With
             // "User entered", only row 0 is filled: [0,0] xLM, [0,1] CCh, [0,2] over-reading,
@@ -197,59 +197,59 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddIntermediate("Intermediates", "Intermediates", "Frg", "Gas Froude number", () =>
             {
                 return o_ChisOutputs()[0, 1];
-            }, false, new UTScalar(), ScalarUnits.none, FrgWarning);
+            }, false, new UTScalar(), ScalarUnits.Scalar, FrgWarning);
             AddIntermediate("Intermediates", "A", "A", () =>
             {
                 return o_ChisOutputs()[0, 2];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "v", "Superficial gas velocity", () =>
             {
                 return o_ChisOutputs()[1, 2];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "Intermediates", "xLM", "Lockhart-Martinelli parameter", () =>
             {
                 return o_ChisOutputs()[2, 2];
-            }, false, new UTScalar(), ScalarUnits.none, XLMWarning);
+            }, false, new UTScalar(), ScalarUnits.Scalar, XLMWarning);
             AddIntermediate("Intermediates", "n", "Chisholm exponent (n)", () =>
             {
                 return o_ChisOutputs()[2, 1];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "cCh", "Chisholm coefficient (CCh)", () =>
             {
                 return o_ChisOutputs()[2, 0];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "OR", "Over reading", () =>
             {
                 return o_ChisOutputs()[1, 0];
-            }, false, new UTFactor(), FactorUnits.factor);
+            }, false, new UTFactor(), FactorUnits.Decimal);
             // These "Chis1" intermediates are activated only by the user-entered Chisholm option,
             // and they read the row 0 layout from OutputsWhenOChis0.
             AddIntermediate("Intermediates", "Intermediates", "xLMChis1", "Lockhart-Martinelli paramater", () =>
             {
                 return o_ChisOutputs()[0, 0];
-            }, false, new UTScalar(), ScalarUnits.none, XLMWarning);
+            }, false, new UTScalar(), ScalarUnits.Scalar, XLMWarning);
             AddIntermediate("Intermediates", "cChChis1", "Chisholm coefficient (CCh)", () =>
             {
                 return o_ChisOutputs()[0, 1];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "ORChis1", "Over reading", () =>
             {
                 return o_ChisOutputs()[0, 2];
-            }, false, new UTFactor(), FactorUnits.factor);
+            }, false, new UTFactor(), FactorUnits.Decimal);
             // The C261 intermediates and outputs below each trigger a full ConfigureC261 before
             // they are read.
             AddIntermediate("Intermediates", "C261slVCFOutput", "VCFsl", () =>
             {
                 return GetC261Intermediate("slVCFOutput");
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "C261nlVCFOutput", "VCFnl", () =>
             {
                 return GetC261Intermediate("nlVCFOutput");
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "C261snVCFOutput", "VCFsn", () =>
             {
                 return GetC261Intermediate("snVCFOutput");
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "C261pOutput", "Density", () =>
             {
                 return GetC261Intermediate("pOutput");

@@ -55,12 +55,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		protected override void InitInputs()
 		{
 			this.AddInput("Inputs", "D", "Internal pipe diameter", 100.0, true, new UT.UTLength(), UT.LengthUnits.mm);
-			this.AddInput("Inputs", "rho", "Line density", 25.0, false, new UT.UTDensity(), UT.DensityUnits.kgPerm3);
-			this.AddInput("Inputs", "mu", "Dynamic viscosity", 0.01, false, new UT.UTViscosity(), UT.ViscosityUnits.PaDashs);
-			this.AddInput("Inputs", "nu", "Kinematic viscosity", 0.4, false, new UT.UTKinematicViscosity(), UT.KinematicViscosityUnits.cps);
-			this.AddInput("Inputs", "qm", "Mass flow rate", 4500.0, false, new UT.UTMassPerTime(), UT.MassPerTimeUnits.kgPers);
-			this.AddInput("Inputs", "qv", "Volume flow rate", 180.0, false, new UT.UTVolumePerTime(), UT.VolumePerTimeUnits.m3Pers);
-			this.AddInput("Inputs", "v", "Velocity of flow", 6.366198, false, new UT.UTVelocity(), UT.VelocityUnits.mPers);
+			this.AddInput("Inputs", "rho", "Line density", 25.0, false, new UT.UTDensity(), UT.DensityUnits.Kgperm3);
+			this.AddInput("Inputs", "mu", "Dynamic viscosity", 0.01, false, new UT.UTViscosity(), UT.ViscosityUnits.Pas);
+			this.AddInput("Inputs", "nu", "Kinematic viscosity", 0.4, false, new UT.UTKinematicViscosity(), UT.KinematicViscosityUnits.cSt);
+			this.AddInput("Inputs", "qm", "Mass flow rate", 4500.0, false, new UT.UTMassPerTime(), UT.MassPerTimeUnits.KgPers);
+			this.AddInput("Inputs", "qv", "Volume flow rate", 180.0, false, new UT.UTVolumePerTime(), UT.VolumePerTimeUnits.m3pers);
+			this.AddInput("Inputs", "v", "Velocity of flow", 6.366198, false, new UT.UTVelocity(), UT.VelocityUnits.MetresPerSec);
 		}
 		
 		protected override void InitIntermediates()
@@ -80,7 +80,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 	
 		protected override void InitOutputs()
 		{
-			this.AddOutput("Output", "Re", "Reynolds number", () => calcReynoldsNumber(), true, new UT.UTScalar(), UT.ScalarUnits.Pure);
+			this.AddOutput("Output", "Re", "Reynolds number", () => calcReynoldsNumber(), true, new UT.UTScalar(), UT.ScalarUnits.Scalar);
 		}
 		
 		/// <summary>

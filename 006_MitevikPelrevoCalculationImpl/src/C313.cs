@@ -98,60 +98,60 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             //Pipe
             AddInput("PipeData", "Pipe data", "Du", "Pipe diameter (D)", (double)0.1, true, new UTLength(), LengthUnits.m).ValidRange = new Range(LengthUnits.m, (double)0.05);
-            AddInput("PipeData", "alphaD", "Pipe temperature coefficient", (double)11.1e-6, true, new UTPerTemperature(), PerTemperatureUnits.degC);
-            AddInput("PipeData", "TDC", "Pipe calibration temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.degC);
+            AddInput("PipeData", "alphaD", "Pipe temperature coefficient", (double)11.1e-6, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("PipeData", "TDC", "Pipe calibration temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             //Flow element
             AddInput("FlowElementData", "Flow element data", "du", "Throat diameter (d)", (double)60.0e-3, true, new UTLength(), LengthUnits.m);
-            AddInput("FlowElementData", "alphad", "Throat temperature coefficient", (double)16.1e-6, true, new UTPerTemperature(), PerTemperatureUnits.degC);
-            AddInput("FlowElementData", "Tdc", "Venturi calibration temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.degC);
+            AddInput("FlowElementData", "alphad", "Throat temperature coefficient", (double)16.1e-6, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("FlowElementData", "Tdc", "Venturi calibration temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             //Process data
-            AddInput("ProcessData", "Process Data", "p1", "Upstrem Pressure", (double)60.0, true, new UTPressureU(), PressureUUnits.bara);
+            AddInput("ProcessData", "Process Data", "p1", "Upstrem Pressure", (double)60.0, true, new UTPressureU(), PressureUUnits.bar);
             AddInput("ProcessData", "deltap", "Differential Pressure", 500.0, true, new UTPressure(), PressureUnits.mbar);
             AddInput("ProcessData", "deltaOmega", "Permanent Pressure Loss", 125.0, false, new UTPressure(), PressureUnits.mbar);
-            AddInput("ProcessData", "Mu", "Dynamic Viscosity", 13.0e-2, true, new UTViscosity(), ViscosityUnits.g_cms);//Default is g/cm/s, same as Poise (13.0e-2 poise = 13 cP)
-            AddInput("ProcessData", "t1", "Upstream Temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.degC);
+            AddInput("ProcessData", "Mu", "Dynamic Viscosity", 13.0e-2, true, new UTViscosity(), ViscosityUnits.poise);//Default is g/cm/s, same as Poise (13.0e-2 poise = 13 cP)
+            AddInput("ProcessData", "t1", "Upstream Temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("ProcessData", "g", "Gravity", 9.81, true, new UTAcceleration(), AccelerationUnits.ms2);// - default is m/s/s
-            AddInput("ProcessData", "kappa", "Isentropic Exponent", (double)1.3, false, new UTScalar(), ScalarUnits._);
-            AddInput("ProcessData", "epsilon", "Expansibility factor", 0.96, false, new UTScalar(), ScalarUnits._);
-            AddInput("ProcessData", "rhol", "Liquid Density", (double)1000.0, true, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("ProcessData", "rhog", "Gas Density", (double)50.0, true, new UTDensity(), DensityUnits.kg_m3);
-            AddInput("ProcessData", "chi", "Gas Mass Fraction", 0.66666667, false, new UTScalar(), ScalarUnits._);
-            AddInput("ProcessData", "qm_l", "Liquid Mass Flow Rate", 0.68, false, new UTMassPerTime(), MassPerTimeUnits.kgps);
-            AddInput("ProcessData", "qm_tot", "Total Mass Flow Rate", (double)7.0, false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+            AddInput("ProcessData", "kappa", "Isentropic Exponent", (double)1.3, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("ProcessData", "epsilon", "Expansibility factor", 0.96, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("ProcessData", "rhol", "Liquid Density", (double)1000.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("ProcessData", "rhog", "Gas Density", (double)50.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("ProcessData", "chi", "Gas Mass Fraction", 0.66666667, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("ProcessData", "qm_l", "Liquid Mass Flow Rate", 0.68, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddInput("ProcessData", "qm_tot", "Total Mass Flow Rate", (double)7.0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         protected override void InitIntermediates()
         {
-            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Y", "Pressure loss increase due to wetness", () => PressureLossIncreaseDueToWetness(), false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Frg", "Gas Froude number", () => Calc_CRHG_Yin()[2, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Frg_th", "Gas Froude number at venturi throat", () => Calc_CRHG_Yin()[2, 2], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromPressureRatio_CCh", "Chisholm coefficient", () => Calc_CRHG_Yin()[1, 0], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromPressureRatio_n", "n", () => Calc_CRHG_Yin()[1, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromPressureRatio_X", "X", () => Calc_CRHG_Yin()[0, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Ymax", "Ymax", () => Calc_CRHG_Yin()[0, 2], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Cd", "Discharge coefficient", () => Calc_CRHG_Yin()[2, 0], false, new UTScalar(), ScalarUnits._);
+            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Y", "Pressure loss increase due to wetness", () => PressureLossIncreaseDueToWetness(), false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Frg", "Gas Froude number", () => Calc_CRHG_Yin()[2, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Frg_th", "Gas Froude number at venturi throat", () => Calc_CRHG_Yin()[2, 2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromPressureRatio_CCh", "Chisholm coefficient", () => Calc_CRHG_Yin()[1, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromPressureRatio_n", "n", () => Calc_CRHG_Yin()[1, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromPressureRatio_X", "X", () => Calc_CRHG_Yin()[0, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Ymax", "Ymax", () => Calc_CRHG_Yin()[0, 2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromPressureRatio_Cd", "Discharge coefficient", () => Calc_CRHG_Yin()[2, 0], false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_Cd", "Discharge coefficient", () => Calc_CRHG_X()[2, 0], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_Frg", "Gas Froude number", () => Calc_CRHG_X()[2, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_Frg_th", "Gas Froude number at venturi throat", () => Calc_CRHG_X()[2, 2], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_CCh", "Chisholm coefficient", () => Calc_CRHG_X()[1, 0], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_n", "n", () => Calc_CRHG_X()[1, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_X", "X", () => Calc_CRHG_X()[0, 1], false, new UTScalar(), ScalarUnits._);
+            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_Cd", "Discharge coefficient", () => Calc_CRHG_X()[2, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_Frg", "Gas Froude number", () => Calc_CRHG_X()[2, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_Frg_th", "Gas Froude number at venturi throat", () => Calc_CRHG_X()[2, 2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_CCh", "Chisholm coefficient", () => Calc_CRHG_X()[1, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_n", "n", () => Calc_CRHG_X()[1, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromGasMassRatio_X", "X", () => Calc_CRHG_X()[0, 1], false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_Cd", "Discharge coefficient", () => Calc_CRHG_qm_l()[2, 0], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_Frg", "Gas Froude number", () => Calc_CRHG_qm_l()[2, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_Frg_th", "Gas Froude number at venturi throat", () => Calc_CRHG_qm_l()[2, 2], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_CCh", "Chisholm coefficient", () => Calc_CRHG_qm_l()[1, 0], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_n", "n", () => Calc_CRHG_qm_l()[1, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_X", "X", () => Calc_CRHG_qm_l()[0, 1], false, new UTScalar(), ScalarUnits._);
+            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_Cd", "Discharge coefficient", () => Calc_CRHG_qm_l()[2, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_Frg", "Gas Froude number", () => Calc_CRHG_qm_l()[2, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_Frg_th", "Gas Froude number at venturi throat", () => Calc_CRHG_qm_l()[2, 2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_CCh", "Chisholm coefficient", () => Calc_CRHG_qm_l()[1, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_n", "n", () => Calc_CRHG_qm_l()[1, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromLiquidMassFlowRateRatio_X", "X", () => Calc_CRHG_qm_l()[0, 1], false, new UTScalar(), ScalarUnits.Scalar);
 
-            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_Cd", "Discharge coefficient", () => Calc_CRHG_qm_tot()[2, 0], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_Frg", "Gas Froude number", () => Calc_CRHG_qm_tot()[2, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_Frg_th", "Gas Froude number at venturi throat", () => Calc_CRHG_qm_tot()[2, 2], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_CCh", "Chisholm coefficient", () => Calc_CRHG_qm_tot()[1, 0], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_n", "n", () => Calc_CRHG_qm_tot()[1, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_X", "X", () => Calc_CRHG_qm_tot()[0, 1], false, new UTScalar(), ScalarUnits._);
-            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_qml", "Liquid mass flow rate", () => Calc_CRHG_qm_tot()[1, 2], false, new UTMassPerTime(), MassPerTimeUnits.kgph);
+            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_Cd", "Discharge coefficient", () => Calc_CRHG_qm_tot()[2, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_Frg", "Gas Froude number", () => Calc_CRHG_qm_tot()[2, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_Frg_th", "Gas Froude number at venturi throat", () => Calc_CRHG_qm_tot()[2, 2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_CCh", "Chisholm coefficient", () => Calc_CRHG_qm_tot()[1, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_n", "n", () => Calc_CRHG_qm_tot()[1, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_X", "X", () => Calc_CRHG_qm_tot()[0, 1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("Intermediates", "CalculateFromTotalMassFlowRateRatio_qml", "Liquid mass flow rate", () => Calc_CRHG_qm_tot()[1, 2], false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
         }
 
         protected override void InitOptionGroups()
@@ -177,17 +177,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOutputs()
         {
-            AddOutput("Output", "CalculateFromPressureRatio_Phi", "Wet gas correction factor", () => Calc_CRHG_Yin()[0, 0], false, new UTScalar(), ScalarUnits._);
-            AddOutput("Output", "CalculateFromPressureRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_Yin()[1, 2], false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+            AddOutput("Output", "CalculateFromPressureRatio_Phi", "Wet gas correction factor", () => Calc_CRHG_Yin()[0, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Output", "CalculateFromPressureRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_Yin()[1, 2], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
-            AddOutput("Output", "CalculateFromGasMassRatio_Phi", "Wet gas correction factor", () => Calc_CRHG_X()[0, 0], false, new UTScalar(), ScalarUnits._);
-            AddOutput("Output", "CalculateFromGasMassRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_X()[0, 2], false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+            AddOutput("Output", "CalculateFromGasMassRatio_Phi", "Wet gas correction factor", () => Calc_CRHG_X()[0, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Output", "CalculateFromGasMassRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_X()[0, 2], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
-            AddOutput("Output", "CalculateFromLiquidMassFlowRateRatio_Phi", "Wet gas correction factor", () => Calc_CRHG_qm_l()[0, 0], false, new UTScalar(), ScalarUnits._);
-            AddOutput("Output", "CalculateFromLiquidMassFlowRateRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_qm_l()[0, 2], false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+            AddOutput("Output", "CalculateFromLiquidMassFlowRateRatio_Phi", "Wet gas correction factor", () => Calc_CRHG_qm_l()[0, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Output", "CalculateFromLiquidMassFlowRateRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_qm_l()[0, 2], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
-            AddOutput("Output", "CalculateFromTotalMassFlowRateRatio_Phi", "Wet gas correction factor", () => Calc_CRHG_qm_tot()[0, 0], false, new UTScalar(), ScalarUnits._);
-            AddOutput("Output", "CalculateFromTotalMassFlowRateRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_qm_tot()[0, 2], false, new UTMassPerTime(), MassPerTimeUnits.kgps);
+            AddOutput("Output", "CalculateFromTotalMassFlowRateRatio_Phi", "Wet gas correction factor", () => Calc_CRHG_qm_tot()[0, 0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Output", "CalculateFromTotalMassFlowRateRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_qm_tot()[0, 2], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         private double CorrectedDiameter(double du, double alphad, double t1, double tdc)

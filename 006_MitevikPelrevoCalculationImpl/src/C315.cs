@@ -129,22 +129,22 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         #region Inputs
         protected override void InitInputs()
         {
-            AddInput("Inputs", "Inputs", "tbi", "Standard Temperature", 15, true, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-            AddInput("Inputs", "pei", "Equilibrium Vapour Pressure", 0, true, new UTPressure(), PressureUnits.PsiGauge);
-            AddInput("CoeficientsAlpha60", "Coeficients in correlation for α60", "K0", "K0", 341.0957, false, new UTScalar(), ScalarUnits.NoUnits);
-            AddInput("CoeficientsAlpha60", "K1", "K1", 0, false, new UTScalar(), ScalarUnits.NoUnits);
-            AddInput("CoeficientsAlpha60", "K2", "K2", 0, false, new UTScalar(), ScalarUnits.NoUnits);
-            AddInput("Inputs", "pdi", "Densitometer Pressure", 0, true, new UTPressure(), PressureUnits.PsiGauge);
-            AddInput("Inputs", "tdi", "Densitometer Temperature", 30, true, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-            AddInput("Inputs", "rhod", "Densitometer Density", 681.0305, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-            AddInput("Inputs", "pmi", "Meter Pressure", 0, false, new UTPressure(), PressureUnits.PsiGauge);
-            AddInput("Inputs", "tmi", "Meter Temperature", 25, false, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-            AddInput("Inputs", "rhobasein", "Standard density", 750, false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-            AddInput("Inputs", "tanalyser", "Temperature at WIO Analyser", 15, true, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-            AddInput("Inputs", "panalyser", "Pressure at WIO Analyser", 0, true, new UTPressure(), PressureUnits.PsiGauge);
-            AddInput("Inputs", "pref_water", "Reference density for water", 999.016, true, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-            AddInput("Inputs", "ww", "Water in oil volume ratio at WIO Analyser", 0.2, true, new UTScalar(), ScalarUnits.NoUnits);
-            AddInput("Inputs", "gUVol", "Gross Uncorrected Liquid Volume", 3600, true, new UTVolume(), VolumeUnits.CubicMetres);
+            AddInput("Inputs", "Inputs", "tbi", "Standard Temperature", 15, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Inputs", "pei", "Equilibrium Vapour Pressure", 0, true, new UTPressure(), PressureUnits.psig);
+            AddInput("CoeficientsAlpha60", "Coeficients in correlation for α60", "K0", "K0", 341.0957, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("CoeficientsAlpha60", "K1", "K1", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("CoeficientsAlpha60", "K2", "K2", 0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "pdi", "Densitometer Pressure", 0, true, new UTPressure(), PressureUnits.psig);
+            AddInput("Inputs", "tdi", "Densitometer Temperature", 30, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Inputs", "rhod", "Densitometer Density", 681.0305, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "pmi", "Meter Pressure", 0, false, new UTPressure(), PressureUnits.psig);
+            AddInput("Inputs", "tmi", "Meter Temperature", 25, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Inputs", "rhobasein", "Standard density", 750, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "tanalyser", "Temperature at WIO Analyser", 15, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Inputs", "panalyser", "Pressure at WIO Analyser", 0, true, new UTPressure(), PressureUnits.psig);
+            AddInput("Inputs", "pref_water", "Reference density for water", 999.016, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Inputs", "ww", "Water in oil volume ratio at WIO Analyser", 0.2, true, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "gUVol", "Gross Uncorrected Liquid Volume", 3600, true, new UTVolume(), VolumeUnits.m3);
         }
         #endregion
 
@@ -156,45 +156,45 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitIntermediates()
         {
-            AddIntermediate("Volume and Mass Calculations", "CtowsMS", "Correction factor on oil correcting ρ60 to WIO Analyser Temperature", () => fc()[2, 1], false, new UTFactor(), FactorUnits.NoUnits);
-            AddIntermediate("Volume and Mass Calculations", "CpowMS", "Correction factor for the effect of pressure on oil at WIO Analyser", () => fc()[3, 2], false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtowMS", "Correction factor for the effect of temperature on oil at WIO Analyser", () => (double)GetIntermediate("CtowsMS").OutputUnit / (double)GetIntermediate("Cto60").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtpowMS", "Correction factor for the effect of P&T on oil at WIO Analyser", () => fc()[4, 1], false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "FodMS", "Compressibility of oil at Densitometer", () => fc()[3, 1], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CpodMs", "Correction factor for the effect of pressure on oil at Densitometer", () => fc()[4, 0], false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtodsMs", "Correction factor on oil correcting ρ60 to Densitometer Temperature", () => fc()[2, 2], false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "Cto60", "Correction factor for the effect of temperature on oil at 15 deg C", () => Cto60(), false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtodMS", "Correction factor for the effect of temperature on oil at Densitometer", () => (double)GetIntermediate("CtodsMs").OutputUnit / (double)GetIntermediate("Cto60").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtpdoMS", "Correction factor for the effect of P&T on oil at Densitometer", () => fc()[4, 2], false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "WrefMS", "Water fraction at reference", () => fc()[5, 0], false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "WdMS", "Water fraction at Densitometer", () => fc()[5, 1], false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "rhoref_o_pure", "Pure oil reference density at 60 deg F", () => fc()[5, 2], false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "rhoref_o_pure15", "Pure oil reference density at 15 deg C", () => (double)GetIntermediate("rhoref_o_pure").OutputUnit * (double)GetIntermediate("Cto60").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "FomSL", "Compressibility of oil at Meter", () => CtpowSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CpolSL", "Correction factor for the effect of pressure on oil at Meter", () => CpolSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtolsSL", "Correction factor on oil correcting ρ60 to Meter Temperature", () => CtolsSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtolSL", "Correction factor for the effect of temperature on oil at meter", () => (double)GetIntermediate("CtolsSL").OutputUnit / (double)GetOutput("Cto_60SL").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtpolSL", "Correction factor for the effect of P&T on oil at Meter", () => (double)GetIntermediate("CtolSL").OutputUnit * (double)GetIntermediate("CpolSL").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "WrefSL", "Water fraction at reference", () => (double)GetIntermediate("WrefMS").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "WLSL", "Water fraction at meter", () => WLSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "rhoref_o_pure15_2", "Pure oil reference density at 15 deg C", () => (double)GetIntermediate("rhoref_o_pure15").OutputUnit, false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddIntermediate("Volume and Mass Calculations", "rhomix_lineSL", "Mixed density at line conditions", () => rhomix_line(), false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddIntermediate("Volume and Mass Calculations", "CpowMSL", "Correction factor for the effect of pressure on oil at WIO Analyser", () => (double)GetIntermediate("CpowMS").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtowMSL", "Correction factor for the effect of temperature on oil at WIO Analyser", () => (double)GetIntermediate("CtowMS").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtpowMSL", "Correction factor for the effect of P&T on oil at WIO Analyser", () => (double)GetIntermediate("CtpowMS").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "FodMSL", "Compressibility of oil at Densitometer", () => (double)GetIntermediate("FodMS").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtodsMSL", "Ctl correcting ρ60 to Densitometer Temperature", () => fc()[2, 2], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CpodMSL", "Correction factor for the effect of pressure on oil at Densitometer", () => (double)GetIntermediate("CpodMs").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtodMSL", "Correction factor for the effect of temperature on oil at Densitometer", () => (double)GetIntermediate("CtodMS").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtpodMSL", "Correction factor for the effect of P&T on oil at Densitometer", () => fc()[4, 2], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "WrefMSL", "Water fraction at reference", () => (double)GetIntermediate("WrefMS").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "WdMSL", "Water fraction at Densitometer", () => (double)GetIntermediate("WdMS").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "FomMSL", "Compressibility of oil at Meter", () => CtpowSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CpolMSL", "Correction factor for the effect of pressure on oil at Meter", () => CpolMSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtolsMSL", "Ctl correcting ρ60 to Densitometer Temperature", () => CtolsSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtolMSL", "Correction factor for the effect of temperature on oil at Meter", () => (double)GetIntermediate("CtolsMSL").OutputUnit / Cto60(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "CtpolMSL", "Correction factor for the effect of P&T on oil at Densitometer", () => (double)GetIntermediate("CtolMSL").OutputUnit * (double)GetIntermediate("CpolMSL").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddIntermediate("Volume and Mass Calculations", "WLMSL", "Water fraction at meter", () => WLMSL(), false, new UTScalar(), ScalarUnits.NoUnits);
+            AddIntermediate("Volume and Mass Calculations", "CtowsMS", "Correction factor on oil correcting ρ60 to WIO Analyser Temperature", () => fc()[2, 1], false, new UTFactor(), FactorUnits.Decimal);
+            AddIntermediate("Volume and Mass Calculations", "CpowMS", "Correction factor for the effect of pressure on oil at WIO Analyser", () => fc()[3, 2], false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "CtowMS", "Correction factor for the effect of temperature on oil at WIO Analyser", () => (double)GetIntermediate("CtowsMS").OutputUnit / (double)GetIntermediate("Cto60").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "CtpowMS", "Correction factor for the effect of P&T on oil at WIO Analyser", () => fc()[4, 1], false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "FodMS", "Compressibility of oil at Densitometer", () => fc()[3, 1], false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CpodMs", "Correction factor for the effect of pressure on oil at Densitometer", () => fc()[4, 0], false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "CtodsMs", "Correction factor on oil correcting ρ60 to Densitometer Temperature", () => fc()[2, 2], false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "Cto60", "Correction factor for the effect of temperature on oil at 15 deg C", () => Cto60(), false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "CtodMS", "Correction factor for the effect of temperature on oil at Densitometer", () => (double)GetIntermediate("CtodsMs").OutputUnit / (double)GetIntermediate("Cto60").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "CtpdoMS", "Correction factor for the effect of P&T on oil at Densitometer", () => fc()[4, 2], false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "WrefMS", "Water fraction at reference", () => fc()[5, 0], false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "WdMS", "Water fraction at Densitometer", () => fc()[5, 1], false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "rhoref_o_pure", "Pure oil reference density at 60 deg F", () => fc()[5, 2], false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "rhoref_o_pure15", "Pure oil reference density at 15 deg C", () => (double)GetIntermediate("rhoref_o_pure").OutputUnit * (double)GetIntermediate("Cto60").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "FomSL", "Compressibility of oil at Meter", () => CtpowSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CpolSL", "Correction factor for the effect of pressure on oil at Meter", () => CpolSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CtolsSL", "Correction factor on oil correcting ρ60 to Meter Temperature", () => CtolsSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CtolSL", "Correction factor for the effect of temperature on oil at meter", () => (double)GetIntermediate("CtolsSL").OutputUnit / (double)GetOutput("Cto_60SL").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CtpolSL", "Correction factor for the effect of P&T on oil at Meter", () => (double)GetIntermediate("CtolSL").OutputUnit * (double)GetIntermediate("CpolSL").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "WrefSL", "Water fraction at reference", () => (double)GetIntermediate("WrefMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "WLSL", "Water fraction at meter", () => WLSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "rhoref_o_pure15_2", "Pure oil reference density at 15 deg C", () => (double)GetIntermediate("rhoref_o_pure15").OutputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Volume and Mass Calculations", "rhomix_lineSL", "Mixed density at line conditions", () => rhomix_line(), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Volume and Mass Calculations", "CpowMSL", "Correction factor for the effect of pressure on oil at WIO Analyser", () => (double)GetIntermediate("CpowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "CtowMSL", "Correction factor for the effect of temperature on oil at WIO Analyser", () => (double)GetIntermediate("CtowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "CtpowMSL", "Correction factor for the effect of P&T on oil at WIO Analyser", () => (double)GetIntermediate("CtpowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "FodMSL", "Compressibility of oil at Densitometer", () => (double)GetIntermediate("FodMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CtodsMSL", "Ctl correcting ρ60 to Densitometer Temperature", () => fc()[2, 2], false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CpodMSL", "Correction factor for the effect of pressure on oil at Densitometer", () => (double)GetIntermediate("CpodMs").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddIntermediate("Volume and Mass Calculations", "CtodMSL", "Correction factor for the effect of temperature on oil at Densitometer", () => (double)GetIntermediate("CtodMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CtpodMSL", "Correction factor for the effect of P&T on oil at Densitometer", () => fc()[4, 2], false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "WrefMSL", "Water fraction at reference", () => (double)GetIntermediate("WrefMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "WdMSL", "Water fraction at Densitometer", () => (double)GetIntermediate("WdMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "FomMSL", "Compressibility of oil at Meter", () => CtpowSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CpolMSL", "Correction factor for the effect of pressure on oil at Meter", () => CpolMSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CtolsMSL", "Ctl correcting ρ60 to Densitometer Temperature", () => CtolsSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CtolMSL", "Correction factor for the effect of temperature on oil at Meter", () => (double)GetIntermediate("CtolsMSL").OutputUnit / Cto60(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "CtpolMSL", "Correction factor for the effect of P&T on oil at Densitometer", () => (double)GetIntermediate("CtolMSL").OutputUnit * (double)GetIntermediate("CpolMSL").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddIntermediate("Volume and Mass Calculations", "WLMSL", "Water fraction at meter", () => WLMSL(), false, new UTScalar(), ScalarUnits.Scalar);
 		}
         #endregion
 
@@ -226,126 +226,126 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOutputs()
         {
-            AddOutput("Pressure conversion to psig", "pe", "Pe", () => new UTPressure().Convert(GetInput("pei").InputUnit[PressureUnits.PsiGauge], PressureUnits.PsiGauge, PressureUnits.Bar), false, new UTPressure(), PressureUnits.bara);
-		    AddOutput("Pressure conversion to psig", "pd", "Pd", () =>  new UTPressure().Convert(GetInput("pdi").InputUnit[PressureUnits.PsiGauge], PressureUnits.PsiGauge, PressureUnits.Bar), false, new UTPressure(), PressureUnits.bara);
-            AddOutput("Pressure conversion to psig", "pm", "Pm", () => new UTPressure().Convert(GetInput("pmi").InputUnit[PressureUnits.PsiGauge], PressureUnits.PsiGauge, PressureUnits.Bar), false, new UTPressure(), PressureUnits.bara);
-			AddOutput("Pressure conversion to psig", "pwio", "Pwio", () => new UTPressure().Convert(pwioi(), PressureUnits.PsiGauge, PressureUnits.Bar), false, new UTPressure(), PressureUnits.bara);
+            AddOutput("Pressure conversion to psig", "pe", "Pe", () => new UTPressure().Convert(GetInput("pei").InputUnit[PressureUnits.psig], PressureUnits.psig, PressureUnits.bara), false, new UTPressure(), PressureUnits.bara);
+		    AddOutput("Pressure conversion to psig", "pd", "Pd", () =>  new UTPressure().Convert(GetInput("pdi").InputUnit[PressureUnits.psig], PressureUnits.psig, PressureUnits.bara), false, new UTPressure(), PressureUnits.bara);
+            AddOutput("Pressure conversion to psig", "pm", "Pm", () => new UTPressure().Convert(GetInput("pmi").InputUnit[PressureUnits.psig], PressureUnits.psig, PressureUnits.bara), false, new UTPressure(), PressureUnits.bara);
+			AddOutput("Pressure conversion to psig", "pwio", "Pwio", () => new UTPressure().Convert(pwioi(), PressureUnits.psig, PressureUnits.bara), false, new UTPressure(), PressureUnits.bara);
 
-			AddOutput("Temperature conversion to deg F", "tb", "tb", () => new UTTemperature().Convert(GetInput("tbi").InputUnit[TemperatureUnits.DegreesCelsius], TemperatureUnits.DegreesCelsius, TemperatureUnits.DegreesFahrenheit), false, new UTTemperature(), TemperatureUnits.Kelvin);
-			AddOutput("Temperature conversion to deg F", "td", "td", () => new UTTemperature().Convert(GetInput("tdi").InputUnit[TemperatureUnits.DegreesCelsius], TemperatureUnits.DegreesCelsius, TemperatureUnits.DegreesFahrenheit), false, new UTTemperature(), TemperatureUnits.Kelvin);
-			AddOutput("Temperature conversion to deg F", "tm", "tm", () => new UTTemperature().Convert(GetInput("tmi").InputUnit[TemperatureUnits.DegreesCelsius], TemperatureUnits.DegreesCelsius, TemperatureUnits.DegreesFahrenheit), false, new UTTemperature(), TemperatureUnits.Kelvin);
-			AddOutput("Temperature conversion to deg F", "twio", "twio", () => new UTTemperature().Convert(twioi(), TemperatureUnits.DegreesCelsius, TemperatureUnits.DegreesFahrenheit), false, new UTTemperature(), TemperatureUnits.Kelvin);
+			AddOutput("Temperature conversion to deg F", "tb", "tb", () => new UTTemperature().Convert(GetInput("tbi").InputUnit[TemperatureUnits.Celcius], TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit), false, new UTTemperature(), TemperatureUnits.Kelvin);
+			AddOutput("Temperature conversion to deg F", "td", "td", () => new UTTemperature().Convert(GetInput("tdi").InputUnit[TemperatureUnits.Celcius], TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit), false, new UTTemperature(), TemperatureUnits.Kelvin);
+			AddOutput("Temperature conversion to deg F", "tm", "tm", () => new UTTemperature().Convert(GetInput("tmi").InputUnit[TemperatureUnits.Celcius], TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit), false, new UTTemperature(), TemperatureUnits.Kelvin);
+			AddOutput("Temperature conversion to deg F", "twio", "twio", () => new UTTemperature().Convert(twioi(), TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit), false, new UTTemperature(), TemperatureUnits.Kelvin);
 
-			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "tdc90", "td_c90", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.DegreesCelsius])[0], false, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "taud", "τd", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.DegreesCelsius])[1], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "deltatd", "Δtd", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.DegreesCelsius])[2], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "tdc68", "td_C68", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.DegreesCelsius])[3], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "tdf68", "td_F68", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.DegreesCelsius])[4], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "deltatd2", "Δt.d", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.DegreesCelsius])[5], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "tdc90", "td_c90", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.Celcius])[0], false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "taud", "τd", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.Celcius])[1], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "deltatd", "Δtd", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.Celcius])[2], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "tdc68", "td_C68", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.Celcius])[3], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "tdf68", "td_F68", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.Celcius])[4], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Densitometer Temperature", "deltatd2", "Δt.d", () => IPTS68TemperatureCorrection(GetInput("tdi").InputUnit[TemperatureUnits.Celcius])[5], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
-			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "tbc90", "tb_c90", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.DegreesCelsius])[0], false, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "taub", "τb", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.DegreesCelsius])[1], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "deltatb", "Δtb", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.DegreesCelsius])[2], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "tbc68", "tb_C68", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.DegreesCelsius])[3], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "tbf68", "tb_F68", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.DegreesCelsius])[4], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "deltatb2", "Δt.b", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.DegreesCelsius])[5], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "tbc90", "tb_c90", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.Celcius])[0], false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "taub", "τb", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.Celcius])[1], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "deltatb", "Δtb", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.Celcius])[2], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "tbc68", "tb_C68", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.Celcius])[3], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "tbf68", "tb_F68", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.Celcius])[4], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Standard Temperature", "deltatb2", "Δt.b", () => IPTS68TemperatureCorrection(GetInput("tbi").InputUnit[TemperatureUnits.Celcius])[5], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
-			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "tmc90", "tm_c90", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.DegreesCelsius])[0], false, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "taum", "τm", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.DegreesCelsius])[1], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "deltatm", "Δtm", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.DegreesCelsius])[2], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "tmc68", "tm_C68", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.DegreesCelsius])[3], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "tmf68", "tm_F68", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.DegreesCelsius])[4], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "deltatm2", "Δt.m", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.DegreesCelsius])[5], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "tmc90", "tm_c90", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.Celcius])[0], false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "taum", "τm", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.Celcius])[1], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "deltatm", "Δtm", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.Celcius])[2], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "tmc68", "tm_C68", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.Celcius])[3], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "tmf68", "tm_F68", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.Celcius])[4], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Meter Temperature", "deltatm2", "Δt.m", () => IPTS68TemperatureCorrection(GetInput("tmi").InputUnit[TemperatureUnits.Celcius])[5], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
-			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "twioc90", "twio_c90", () => IPTS68TemperatureCorrection(twioi())[0], false, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "tauwio", "τwio", () => IPTS68TemperatureCorrection(twioi())[1], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "deltatwio", "Δtwio", () => IPTS68TemperatureCorrection(twioi())[2], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "twioc68", "twio_C68", () => IPTS68TemperatureCorrection(twioi())[3], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "twiof68", "twio_F68", () => IPTS68TemperatureCorrection(twioi())[4], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
-			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "deltatwio2", "Δt.wio", () => IPTS68TemperatureCorrection(twioi())[5], false, new UTTemperature(), TemperatureUnits.DegreesFahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "twioc90", "twio_c90", () => IPTS68TemperatureCorrection(twioi())[0], false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "tauwio", "τwio", () => IPTS68TemperatureCorrection(twioi())[1], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "deltatwio", "Δtwio", () => IPTS68TemperatureCorrection(twioi())[2], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "twioc68", "twio_C68", () => IPTS68TemperatureCorrection(twioi())[3], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "twiof68", "twio_F68", () => IPTS68TemperatureCorrection(twioi())[4], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			AddOutput("IPTS-68 Temperature Correction Water in Oil Analyser Temperature", "deltatwio2", "Δt.wio", () => IPTS68TemperatureCorrection(twioi())[5], false, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
 			// Entered water density is used only when strictly between 998 and 1001; anything
 			// else, such as 1005, is replaced by 999.016.
-			AddOutput("Water in Oil Calculations", "rhoref_wat", "Reference density for water", () => (double)GetInput("pref_water").InputUnit < 1001 && (double)GetInput("pref_water").InputUnit > 998 ? (double)GetInput("pref_water").InputUnit : 999.016, false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Water in Oil Calculations", "Fwm", "Compressibility of water at Meter", () => Fw(GetOutput("tmc90").OutputUnit[TemperatureUnits.DegreesCelsius]), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "Fwd", "Compressibility of water at Densitometer", () => Fw(GetOutput("tdc90").OutputUnit[TemperatureUnits.DegreesCelsius]), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "Fww", "Compressibility of water at WIO Analyser", () => Fw(GetOutput("twioc90").OutputUnit[TemperatureUnits.DegreesCelsius]), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "Cpwl", "Correction factor for the effect of pressure on water at Meter", () => Cpw((double)GetOutput("Fwm").OutputUnit,GetInput("pmi").InputUnit[PressureUnits.PsiGauge]), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "Cpww", "Correction factor for the effect of pressure on water at WIO Analyser", () => Cpw((double)GetOutput("Fww").OutputUnit, pwioi()), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "Cpwd", "Correction factor for the effect of pressure on water at Densitometer", () => Cpw((double)GetOutput("Fwd").OutputUnit, GetInput("pdi").InputUnit[PressureUnits.PsiGauge]), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "B", "% Salinity by Weight", () => B(), false, new UTFactor(), FactorUnits.Percent);
-			AddOutput("Water in Oil Calculations", "Ctwl", "Correction factor for the effect of temperature on water at meter", () => Ctwl(GetOutput("tmc90").OutputUnit[TemperatureUnits.DegreesCelsius]), false, new UTFactor(), FactorUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "Ctww", "Correction factor for the effect of temperature on water at WIO Analyser", () => Ctwl(GetOutput("twioc90").OutputUnit[TemperatureUnits.DegreesCelsius]), false, new UTFactor(), FactorUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "Ctwd", "Correction factor for the effect of temperature on the water at densitometer", () => Ctwl(GetOutput("tdc90").OutputUnit[TemperatureUnits.DegreesCelsius]), false, new UTFactor(), FactorUnits.NoUnits);
-			AddOutput("Water in Oil Calculations", "rhowatl", "Water density at meter", () => rhowat((double)GetOutput("Cpwl").OutputUnit,(double)GetOutput("Ctwl").OutputUnit), false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Water in Oil Calculations", "rhowatd", "Water density at densitometer", () => rhowat((double)GetOutput("Cpwd").OutputUnit, (double)GetOutput("Ctwd").OutputUnit), false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
+			AddOutput("Water in Oil Calculations", "rhoref_wat", "Reference density for water", () => (double)GetInput("pref_water").InputUnit < 1001 && (double)GetInput("pref_water").InputUnit > 998 ? (double)GetInput("pref_water").InputUnit : 999.016, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Water in Oil Calculations", "Fwm", "Compressibility of water at Meter", () => Fw(GetOutput("tmc90").OutputUnit[TemperatureUnits.Celcius]), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Water in Oil Calculations", "Fwd", "Compressibility of water at Densitometer", () => Fw(GetOutput("tdc90").OutputUnit[TemperatureUnits.Celcius]), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Water in Oil Calculations", "Fww", "Compressibility of water at WIO Analyser", () => Fw(GetOutput("twioc90").OutputUnit[TemperatureUnits.Celcius]), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Water in Oil Calculations", "Cpwl", "Correction factor for the effect of pressure on water at Meter", () => Cpw((double)GetOutput("Fwm").OutputUnit,GetInput("pmi").InputUnit[PressureUnits.psig]), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Water in Oil Calculations", "Cpww", "Correction factor for the effect of pressure on water at WIO Analyser", () => Cpw((double)GetOutput("Fww").OutputUnit, pwioi()), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Water in Oil Calculations", "Cpwd", "Correction factor for the effect of pressure on water at Densitometer", () => Cpw((double)GetOutput("Fwd").OutputUnit, GetInput("pdi").InputUnit[PressureUnits.psig]), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Water in Oil Calculations", "B", "% Salinity by Weight", () => B(), false, new UTFactor(), FactorUnits.PerCent);
+			AddOutput("Water in Oil Calculations", "Ctwl", "Correction factor for the effect of temperature on water at meter", () => Ctwl(GetOutput("tmc90").OutputUnit[TemperatureUnits.Celcius]), false, new UTFactor(), FactorUnits.Decimal);
+			AddOutput("Water in Oil Calculations", "Ctww", "Correction factor for the effect of temperature on water at WIO Analyser", () => Ctwl(GetOutput("twioc90").OutputUnit[TemperatureUnits.Celcius]), false, new UTFactor(), FactorUnits.Decimal);
+			AddOutput("Water in Oil Calculations", "Ctwd", "Correction factor for the effect of temperature on the water at densitometer", () => Ctwl(GetOutput("tdc90").OutputUnit[TemperatureUnits.Celcius]), false, new UTFactor(), FactorUnits.Decimal);
+			AddOutput("Water in Oil Calculations", "rhowatl", "Water density at meter", () => rhowat((double)GetOutput("Cpwl").OutputUnit,(double)GetOutput("Ctwl").OutputUnit), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Water in Oil Calculations", "rhowatd", "Water density at densitometer", () => rhowat((double)GetOutput("Cpwd").OutputUnit, (double)GetOutput("Ctwd").OutputUnit), false, new UTDensity(), DensityUnits.Kgperm3);
 
-			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "alpha60", "Alpha 60", () => functionRho60()[2, 0], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "ctl", "Ctl", () => functionRho60()[2, 1], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "F", "F", () => new UTPerPressure().Convert(functionRho60()[2, 2], PerPressureUnits.PerBar, PerPressureUnits.PerPsi), false, new UTPerPressure(), PerPressureUnits.PerBar);
-			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "cpl", "Cpl", () => functionRho60()[3, 0], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "ctpl", "Ctpl", () => functionRho60()[3, 1], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "rho60", "Standard Density at 60°", () => functionRho60()[5, 2], false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "rhos", "IPTS-68 Base Density°", () => functionRho60()[0, 2], false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
+			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "alpha60", "Alpha 60", () => functionRho60()[2, 0], false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "ctl", "Ctl", () => functionRho60()[2, 1], false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "F", "F", () => new UTPerPressure().Convert(functionRho60()[2, 2], PerPressureUnits.Bar, PerPressureUnits.psia), false, new UTPerPressure(), PerPressureUnits.Bar);
+			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "cpl", "Cpl", () => functionRho60()[3, 0], false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "ctpl", "Ctpl", () => functionRho60()[3, 1], false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "rho60", "Standard Density at 60°", () => functionRho60()[5, 2], false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Standard Liquid Density Calculation using API 11.1.7 2004", "rhos", "IPTS-68 Base Density°", () => functionRho60()[0, 2], false, new UTDensity(), DensityUnits.Kgperm3);
 
-			AddOutput("Correction Factors between 60 deg F and 15 deg C", "ctl_60", "Ctl at 15 deg C°", () => new UTTemperature().Convert(ctlAt15C(), TemperatureUnits.DegreesCelsius, TemperatureUnits.DegreesFahrenheit), false, new UTTemperature(), TemperatureUnits.DegreesCelsius);
-			AddOutput("Correction Factors between 60 deg F and 15 deg C", "Fbase", "Compressibility at 15 deg C°", () => fBase(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Correction Factors between 60 deg F and 15 deg C", "cpl_0", "Cpl at 15 deg C", () => cplAt15C(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Correction Factors between 60 deg F and 15 deg C", "ctpl_0", "Ctpl at 15 deg C", () => ctplAt15C(), false, new UTScalar(), ScalarUnits.NoUnits);
+			AddOutput("Correction Factors between 60 deg F and 15 deg C", "ctl_60", "Ctl at 15 deg C°", () => new UTTemperature().Convert(ctlAt15C(), TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit), false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddOutput("Correction Factors between 60 deg F and 15 deg C", "Fbase", "Compressibility at 15 deg C°", () => fBase(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Correction Factors between 60 deg F and 15 deg C", "cpl_0", "Cpl at 15 deg C", () => cplAt15C(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Correction Factors between 60 deg F and 15 deg C", "ctpl_0", "Ctpl at 15 deg C", () => ctplAt15C(), false, new UTScalar(), ScalarUnits.Scalar);
 
-			AddOutput("Volume and Mass Calculations", "Ctl60dsMS", "Ctl correcting ρ60 to Densitometer Temperature", () => (double)GetOutput("ctl").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtldMS", "Ctl at Densitometer", () => (double)GetOutput("Ctl60dsMS").OutputUnit / GetOutput("ctl_60").OutputUnit[TemperatureUnits.DegreesCelsius], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "FdMS", "Compressibility at Densitometer", () => (double)GetOutput("F").OutputUnit, false, new UTPressure(), PressureUnits.PsiGauge);
-			AddOutput("Volume and Mass Calculations", "CpldMS", "Cpl at Densitometer", () => (double)GetOutput("cpl").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtpldMS", "Ctpl at Densitometer", () => (double)GetOutput("CtldMS").OutputUnit * (double)GetOutput("CpldMS").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "ρbase_C", "Standard Density at 15 deg C", () => (double)GetOutput("rho60").OutputUnit * (double)GetOutput("ctpl_0").OutputUnit, false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Volume and Mass Calculations", "GSVolMS", "Volume at 15 deg C", () => (double)GetInput("gUVol").InputUnit * Math.Round((double)GetOutput("CtpldMS").OutputUnit, 5), false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "mo_netMS", "Net Oil Mass at Densitometer", () => mo_netMS(), false, new UTMass(), MassUnits.Kilograms);
-			AddOutput("Volume and Mass Calculations", "Vref_netMS", "Net Oil Standard Volume", () => (double)GetOutput("mo_netMS").OutputUnit / (double)GetIntermediate("rhoref_o_pure15").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "mwatDMS", "Water Mass at Densitometer", () => (double)GetInput("gUVol").InputUnit * (double)GetInput("rhod").InputUnit - (double)GetOutput("mo_netMS").OutputUnit, false, new UTMass(), MassUnits.Kilograms);
-			AddOutput("Volume and Mass Calculations", "Vref_watMS", "Water Standard Volume", () => (double)GetOutput("mwatDMS").OutputUnit / (double)GetInput("pref_water").InputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "Ctl60msSL", "Ctl correcting ρ60 to Meter Temperature", () => Ctl60msSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtlmSL", "Ctl at Meter", () => (double)GetOutput("Ctl60msSL").OutputUnit / GetOutput("ctl_60").OutputUnit[TemperatureUnits.DegreesCelsius], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "FmSL", "Compressibility at Meter", () => FmSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CplmSL", "Cpl at Meter", () => CplmSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtplmSL", "Ctpl at Meter", () => (double)GetOutput("CtlmSL").OutputUnit * (double)GetOutput("CplmSL").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "ρmSL", "Line density", () => pmSL(), false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Volume and Mass Calculations", "GSVolSL", "Volume at 15 deg C", () => GSVolSL(), false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "CpowSL", "Correction factor for the effect of pressure on oil at WIO Analyser", () => (double)GetOutput("CpowMS").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtowSL", "Correction factor for the effect of temperature on oil at WIO Analyser", () => (double)GetOutput("CtowMS").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtpowSL", "Correction factor for the effect of P&T on oil at WIO Analyser", () => (double)GetOutput("CtpowMS").OutputUnit, false, new UTFactor(), FactorUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "Cto_60SL", "Correction factor for the effect of temperature on oil at 15 deg C", () => (double)GetIntermediate("Cto60").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "rhoref_o_pure_2", "Pure oil reference density at 60 deg F", () => (double)GetOutput("rhoref_o_pure").OutputUnit, false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Volume and Mass Calculations", "mo_netSL", "Net Oil Mass at Meter", () => mo_netSL(), false, new UTMass(), MassUnits.Kilograms);
-			AddOutput("Volume and Mass Calculations", "Vref_netSL", "Net Oil Standard Volume", () => (double)GetOutput("mo_netSL").OutputUnit / (double)GetIntermediate("rhoref_o_pure15_2").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "mwatLSL", "Water Mass at Meter", () => (double)GetInput("gUVol").InputUnit * (double)GetIntermediate("rhomix_lineSL").OutputUnit - (double)GetOutput("mo_netSL").OutputUnit, false, new UTMass(), MassUnits.Kilograms);
-			AddOutput("Volume and Mass Calculations", "Vref_watSL", "Water Standard Volume", () => (double)GetOutput("mwatLSL").OutputUnit / (double)GetOutput("rhoref_wat").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "VwatL", "Water Volume at Meter", () => (double)GetOutput("mwatLSL").OutputUnit / (double)GetOutput("rhowatl").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "mo_netL", "Net Oil Volume at Meter", () => (double)GetInput("gUVol").InputUnit - (double)GetOutput("VwatL").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "Ctl60dsMSL", "Ctl correcting ρ60 to Densitometer Temperature", () => (double)GetOutput("ctl").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtldMSL", "Ctl at Densitometer", () => (double)GetOutput("Ctl60dsMSL").OutputUnit / GetOutput("ctl_60").OutputUnit[TemperatureUnits.DegreesCelsius], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "FdMSL", "Compressibility at Densitometer", () => (double)GetOutput("F").OutputUnit, false, new UTPressure(), PressureUnits.PsiGauge);
-			AddOutput("Volume and Mass Calculations", "CpldMSL", "Cpl at Densitometer", () => (double)GetOutput("cpl").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtpldMSL", "Ctpl at Densitometer", () => (double)GetOutput("CtldMSL").OutputUnit * (double)GetOutput("CpldMSL").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "Ctl60msMSL", "Ctl correcting ρ60 to Meter Temperature", () => Ctl60msSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtlmMSL", "Ctl at Meter", () => (double)GetOutput("Ctl60msMSL").OutputUnit / GetOutput("ctl_60").OutputUnit[TemperatureUnits.DegreesCelsius], false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "FmMSL", "Compressibility at Meter", () => CtpowSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CplmMSL", "Cpl at Meter", () => CplmSL(), false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "CtplmMSL", "Ctpl at Meter", () => (double)GetOutput("CtlmMSL").OutputUnit * (double)GetOutput("CplmMSL").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "Ctpl60mMSL", "Ctpl correcting ρ60 to Meter Temperature", () => (double)GetOutput("Ctl60msMSL").OutputUnit * (double)GetOutput("CplmMSL").OutputUnit, false, new UTScalar(), ScalarUnits.NoUnits);
-			AddOutput("Volume and Mass Calculations", "ρbase_C2", "Standard Density at 15 deg C", () => 694.37426277082, false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Volume and Mass Calculations", "ρmMSL", "Line density", () => (double)GetOutput("rho60").OutputUnit * Math.Round((double)GetOutput("Ctpl60mMSL").OutputUnit, 5), false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Volume and Mass Calculations", "GSVolMSL", "Volume at 15 deg C", () => (double)GetOutput("GSVolMS").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "GLVolMSL", "Volume at Line Conditions", () => (double)GetOutput("GSVolMSL").OutputUnit / (double)GetOutput("CtplmMSL").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "ρrefopure3", "Pure oil reference density at 60 deg F", () => (double)GetIntermediate("rhoref_o_pure").OutputUnit, false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Volume and Mass Calculations", "rhoref_o_pure15_3", "Pure oil reference density at 15 deg C", () => (double)GetIntermediate("rhoref_o_pure15").OutputUnit, false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Volume and Mass Calculations", "ρmixLMSL", "Mixed density al line conditions", () => ρmixLMSL(), false, new UTDensity(), DensityUnits.KilogramsPerCubicMetre);
-			AddOutput("Volume and Mass Calculations", "mod_netMSL", "Net Oil Mass at Densitometer", () => mod_netMSL(), false, new UTMass(), MassUnits.Kilograms);
-			AddOutput("Volume and Mass Calculations", "VrefnetMSL", "Net Oil Standard Volume", () => (double)GetOutput("mod_netMSL").OutputUnit / (double)GetOutput("rhoref_o_pure15_3").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "mwatDMSL", "Water Mass at Densitometer", () => (double)GetInput("gUVol").InputUnit * (double)GetInput("rhod").InputUnit - mo_netMS(), false, new UTMass(), MassUnits.Kilograms);
-			AddOutput("Volume and Mass Calculations", "VrefwatMSL", "Water Standard Volume", () => (double)GetOutput("mwatDMSL").OutputUnit / (double)GetOutput("rhoref_wat").OutputUnit, false, new UTVolume(), VolumeUnits.CubicMetres);
-			AddOutput("Volume and Mass Calculations", "momnetMSL", "Net Oil Mass at Meter", () => momnetMSL(), false, new UTMass(), MassUnits.Kilograms);
-			AddOutput("Volume and Mass Calculations", "mwatLMSL", "Water Mass at Meter", () => (double)GetInput("gUVol").InputUnit * (double)GetOutput("ρmixLMSL").OutputUnit - (double)GetOutput("momnetMSL").OutputUnit, false, new UTMass(), MassUnits.Kilograms);
+			AddOutput("Volume and Mass Calculations", "Ctl60dsMS", "Ctl correcting ρ60 to Densitometer Temperature", () => (double)GetOutput("ctl").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtldMS", "Ctl at Densitometer", () => (double)GetOutput("Ctl60dsMS").OutputUnit / GetOutput("ctl_60").OutputUnit[TemperatureUnits.Celcius], false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "FdMS", "Compressibility at Densitometer", () => (double)GetOutput("F").OutputUnit, false, new UTPressure(), PressureUnits.psig);
+			AddOutput("Volume and Mass Calculations", "CpldMS", "Cpl at Densitometer", () => (double)GetOutput("cpl").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtpldMS", "Ctpl at Densitometer", () => (double)GetOutput("CtldMS").OutputUnit * (double)GetOutput("CpldMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "ρbase_C", "Standard Density at 15 deg C", () => (double)GetOutput("rho60").OutputUnit * (double)GetOutput("ctpl_0").OutputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "GSVolMS", "Volume at 15 deg C", () => (double)GetInput("gUVol").InputUnit * Math.Round((double)GetOutput("CtpldMS").OutputUnit, 5), false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "mo_netMS", "Net Oil Mass at Densitometer", () => mo_netMS(), false, new UTMass(), MassUnits.Kg);
+			AddOutput("Volume and Mass Calculations", "Vref_netMS", "Net Oil Standard Volume", () => (double)GetOutput("mo_netMS").OutputUnit / (double)GetIntermediate("rhoref_o_pure15").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "mwatDMS", "Water Mass at Densitometer", () => (double)GetInput("gUVol").InputUnit * (double)GetInput("rhod").InputUnit - (double)GetOutput("mo_netMS").OutputUnit, false, new UTMass(), MassUnits.Kg);
+			AddOutput("Volume and Mass Calculations", "Vref_watMS", "Water Standard Volume", () => (double)GetOutput("mwatDMS").OutputUnit / (double)GetInput("pref_water").InputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "Ctl60msSL", "Ctl correcting ρ60 to Meter Temperature", () => Ctl60msSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtlmSL", "Ctl at Meter", () => (double)GetOutput("Ctl60msSL").OutputUnit / GetOutput("ctl_60").OutputUnit[TemperatureUnits.Celcius], false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "FmSL", "Compressibility at Meter", () => FmSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CplmSL", "Cpl at Meter", () => CplmSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtplmSL", "Ctpl at Meter", () => (double)GetOutput("CtlmSL").OutputUnit * (double)GetOutput("CplmSL").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "ρmSL", "Line density", () => pmSL(), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "GSVolSL", "Volume at 15 deg C", () => GSVolSL(), false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "CpowSL", "Correction factor for the effect of pressure on oil at WIO Analyser", () => (double)GetOutput("CpowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddOutput("Volume and Mass Calculations", "CtowSL", "Correction factor for the effect of temperature on oil at WIO Analyser", () => (double)GetOutput("CtowMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtpowSL", "Correction factor for the effect of P&T on oil at WIO Analyser", () => (double)GetOutput("CtpowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddOutput("Volume and Mass Calculations", "Cto_60SL", "Correction factor for the effect of temperature on oil at 15 deg C", () => (double)GetIntermediate("Cto60").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "rhoref_o_pure_2", "Pure oil reference density at 60 deg F", () => (double)GetOutput("rhoref_o_pure").OutputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "mo_netSL", "Net Oil Mass at Meter", () => mo_netSL(), false, new UTMass(), MassUnits.Kg);
+			AddOutput("Volume and Mass Calculations", "Vref_netSL", "Net Oil Standard Volume", () => (double)GetOutput("mo_netSL").OutputUnit / (double)GetIntermediate("rhoref_o_pure15_2").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "mwatLSL", "Water Mass at Meter", () => (double)GetInput("gUVol").InputUnit * (double)GetIntermediate("rhomix_lineSL").OutputUnit - (double)GetOutput("mo_netSL").OutputUnit, false, new UTMass(), MassUnits.Kg);
+			AddOutput("Volume and Mass Calculations", "Vref_watSL", "Water Standard Volume", () => (double)GetOutput("mwatLSL").OutputUnit / (double)GetOutput("rhoref_wat").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "VwatL", "Water Volume at Meter", () => (double)GetOutput("mwatLSL").OutputUnit / (double)GetOutput("rhowatl").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "mo_netL", "Net Oil Volume at Meter", () => (double)GetInput("gUVol").InputUnit - (double)GetOutput("VwatL").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "Ctl60dsMSL", "Ctl correcting ρ60 to Densitometer Temperature", () => (double)GetOutput("ctl").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtldMSL", "Ctl at Densitometer", () => (double)GetOutput("Ctl60dsMSL").OutputUnit / GetOutput("ctl_60").OutputUnit[TemperatureUnits.Celcius], false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "FdMSL", "Compressibility at Densitometer", () => (double)GetOutput("F").OutputUnit, false, new UTPressure(), PressureUnits.psig);
+			AddOutput("Volume and Mass Calculations", "CpldMSL", "Cpl at Densitometer", () => (double)GetOutput("cpl").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtpldMSL", "Ctpl at Densitometer", () => (double)GetOutput("CtldMSL").OutputUnit * (double)GetOutput("CpldMSL").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "Ctl60msMSL", "Ctl correcting ρ60 to Meter Temperature", () => Ctl60msSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtlmMSL", "Ctl at Meter", () => (double)GetOutput("Ctl60msMSL").OutputUnit / GetOutput("ctl_60").OutputUnit[TemperatureUnits.Celcius], false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "FmMSL", "Compressibility at Meter", () => CtpowSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CplmMSL", "Cpl at Meter", () => CplmSL(), false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtplmMSL", "Ctpl at Meter", () => (double)GetOutput("CtlmMSL").OutputUnit * (double)GetOutput("CplmMSL").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "Ctpl60mMSL", "Ctpl correcting ρ60 to Meter Temperature", () => (double)GetOutput("Ctl60msMSL").OutputUnit * (double)GetOutput("CplmMSL").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "ρbase_C2", "Standard Density at 15 deg C", () => 694.37426277082, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "ρmMSL", "Line density", () => (double)GetOutput("rho60").OutputUnit * Math.Round((double)GetOutput("Ctpl60mMSL").OutputUnit, 5), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "GSVolMSL", "Volume at 15 deg C", () => (double)GetOutput("GSVolMS").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "GLVolMSL", "Volume at Line Conditions", () => (double)GetOutput("GSVolMSL").OutputUnit / (double)GetOutput("CtplmMSL").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "ρrefopure3", "Pure oil reference density at 60 deg F", () => (double)GetIntermediate("rhoref_o_pure").OutputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "rhoref_o_pure15_3", "Pure oil reference density at 15 deg C", () => (double)GetIntermediate("rhoref_o_pure15").OutputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "ρmixLMSL", "Mixed density al line conditions", () => ρmixLMSL(), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "mod_netMSL", "Net Oil Mass at Densitometer", () => mod_netMSL(), false, new UTMass(), MassUnits.Kg);
+			AddOutput("Volume and Mass Calculations", "VrefnetMSL", "Net Oil Standard Volume", () => (double)GetOutput("mod_netMSL").OutputUnit / (double)GetOutput("rhoref_o_pure15_3").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "mwatDMSL", "Water Mass at Densitometer", () => (double)GetInput("gUVol").InputUnit * (double)GetInput("rhod").InputUnit - mo_netMS(), false, new UTMass(), MassUnits.Kg);
+			AddOutput("Volume and Mass Calculations", "VrefwatMSL", "Water Standard Volume", () => (double)GetOutput("mwatDMSL").OutputUnit / (double)GetOutput("rhoref_wat").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
+			AddOutput("Volume and Mass Calculations", "momnetMSL", "Net Oil Mass at Meter", () => momnetMSL(), false, new UTMass(), MassUnits.Kg);
+			AddOutput("Volume and Mass Calculations", "mwatLMSL", "Water Mass at Meter", () => (double)GetInput("gUVol").InputUnit * (double)GetOutput("ρmixLMSL").OutputUnit - (double)GetOutput("momnetMSL").OutputUnit, false, new UTMass(), MassUnits.Kg);
 		}
 
         /// <summary>
@@ -707,7 +707,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 				// compressibility from the previous line.
 				Cpw = 1.0 / (1.0 - Math.Pow(10.0, -5.0) * Ctpw * (pwioi() - GetOutput("pe").OutputUnit[PressureUnits.bara]));
 				// Pressure correction at the densitometer.
-				Cww = 1.0 / (1.0 - Math.Pow(10.0, -5.0) * Ctpl * ((double)GetInput("pdi").InputUnit[PressureUnits.PsiGauge] - GetOutput("pe").OutputUnit[PressureUnits.bara]));
+				Cww = 1.0 / (1.0 - Math.Pow(10.0, -5.0) * Ctpl * ((double)GetInput("pdi").InputUnit[PressureUnits.psig] - GetOutput("pe").OutputUnit[PressureUnits.bara]));
 				rhomix15_w = Cl * Cpw;
 				rhomix15_d = Cpl * Cww;
                 double ww = (double)GetInput("ww").InputUnit;
@@ -750,7 +750,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         private double ctplAt15C()
         {
-            double cl = GetOutput("ctl_60").OutputUnit[TemperatureUnits.DegreesCelsius];
+            double cl = GetOutput("ctl_60").OutputUnit[TemperatureUnits.Celcius];
             double cpl = (double)GetOutput("cpl_0").OutputUnit;
             
             return cl * cpl;
@@ -960,7 +960,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		/// </summary>
 		private double Ctwl(double tc90In)
 		{
-            double B = GetOutput("B").OutputUnit[FactorUnits.NoUnits];
+            double B = GetOutput("B").OutputUnit[FactorUnits.Decimal];
 			return 1.0 - (1.8562*Math.Pow(10.0, -4.0) + 1.2882*Math.Pow(10.0, -5) * B) * (tc90In - 15) - (4.1151 * Math.Pow(10.0, -6) - 1.4464 * Math.Pow(10.0, -7) * B) * Math.Pow(tc90In - 15,2) + (7.1926 * Math.Pow(10.0, -9) - 1.3085 * Math.Pow(10.0, -10) * B) * Math.Pow(tc90In - 15, 3);
 
 		}
@@ -1003,14 +1003,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         private double[] IPTS68TemperatureCorrection(double c90In)
         {
-            double taov = new UTTemperature().Convert(c90In, TemperatureUnits.DegreesCelsius, TemperatureUnits.DegreesFahrenheit);
+            double taov = new UTTemperature().Convert(c90In, TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit);
             // Converting back to Celsius gives the input again, so D is the Celsius value over
             // 630; for 15 deg C, D is about 0.0238.
-            double D = new UTTemperature().Convert(taov, TemperatureUnits.DegreesFahrenheit, TemperatureUnits.DegreesCelsius) / 630.0;
+            double D = new UTTemperature().Convert(taov, TemperatureUnits.Fahrenheit, TemperatureUnits.Celcius) / 630.0;
             // Polynomial in D written in nested form, which keeps the evaluation to one multiply
             // and add per term.
             double dtov68 = (-0.148759 + (-0.267408 + (1.08076 + (1.269056 + (-4.089591 + (-1.871251 + (7.438081 - 3.536296 * D) * D) * D) * D) * D) * D) * D) * D;
-            double td = new UTTemperature().Convert(taov, TemperatureUnits.DegreesFahrenheit, TemperatureUnits.DegreesCelsius) - dtov68;
+            double td = new UTTemperature().Convert(taov, TemperatureUnits.Fahrenheit, TemperatureUnits.Celcius) - dtov68;
             double tfahr = 1.8 * td + 32;
             // This offset drives the temperature correction factors; a reading at 60 deg F gives a
             // value close to zero.
@@ -1020,12 +1020,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private double twioi()
         {
-            return GetInput("tanalyser").InputUnit[TemperatureUnits.DegreesCelsius];
+            return GetInput("tanalyser").InputUnit[TemperatureUnits.Celcius];
 
         }
 		private double pwioi()
 		{
-            return GetInput("panalyser").InputUnit[PressureUnits.PsiGauge];
+            return GetInput("panalyser").InputUnit[PressureUnits.psig];
 		}
 
         #endregion

@@ -138,53 +138,53 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     protected override void InitInputs()
     {
       // BASE CONDITIONS
-      AddInput("BaseConditions", "Base conditions", "BaseTemp", " Temperature", 15, true, new UTTemperature(), TemperatureUnits.DegreesC);
-      AddInput("BaseConditions", "Base conditions", "BasePressure", "Pressure", 1.01325, true, new UTPressure(), PressureUnits.Bar);
+      AddInput("BaseConditions", "Base conditions", "BaseTemp", " Temperature", 15, true, new UTTemperature(), TemperatureUnits.Celcius);
+      AddInput("BaseConditions", "Base conditions", "BasePressure", "Pressure", 1.01325, true, new UTPressure(), PressureUnits.bara);
 
       // LINE CONDITIONS
-      AddInput("LineConditions", "Line conditions", "LineTemp", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.DegreesC, LineTempWarning);
-      AddInput("LineConditions", "Line conditions", "LinePressure", "Pressure", 0, true, new UTPressure(), PressureUnits.Bar, LinePressureWarning);
+      AddInput("LineConditions", "Line conditions", "LineTemp", "Temperature", 0, true, new UTTemperature(), TemperatureUnits.Celcius, LineTempWarning);
+      AddInput("LineConditions", "Line conditions", "LinePressure", "Pressure", 0, true, new UTPressure(), PressureUnits.bara, LinePressureWarning);
 
       // COMPONENTS
-      AddInput("Components", "Components", "CH4", "Methane", 0,true, new UTFactor(), FactorUnits.MolePercent, MethaneWarning);
-      AddInput("Components", "Components", "C2H6", "Ethane", 0, true, new UTFactor(), FactorUnits.MolePercent, EthaneWarning);
-      AddInput("Components", "Components", "C3H8", "Propane", 0, true, new UTFactor(), FactorUnits.MolePercent, PropaneWarning);
+      AddInput("Components", "Components", "CH4", "Methane", 0,true, new UTFactor(), FactorUnits.PerCent, MethaneWarning);
+      AddInput("Components", "Components", "C2H6", "Ethane", 0, true, new UTFactor(), FactorUnits.PerCent, EthaneWarning);
+      AddInput("Components", "Components", "C3H8", "Propane", 0, true, new UTFactor(), FactorUnits.PerCent, PropaneWarning);
 
-      AddInput("Components", "Components", "C4H10_n", "n-Butane", 0, true, new UTFactor(), FactorUnits.MolePercent, ButaneWarning);
+      AddInput("Components", "Components", "C4H10_n", "n-Butane", 0, true, new UTFactor(), FactorUnits.PerCent, ButaneWarning);
       // This overload takes no group title and no warning. Iso-butane is checked only through the
       // total in ButaneWarning.
-      AddInput("Components", "C4H10_iso", "Iso-Butane", 0, true, new UTFactor(), FactorUnits.MolePercent);
+      AddInput("Components", "C4H10_iso", "Iso-Butane", 0, true, new UTFactor(), FactorUnits.PerCent);
 
-      AddInput("Components", "Components", "C5H12_n", "n-Pentane", 0, true, new UTFactor(), FactorUnits.MolePercent, PentaneWarning);
+      AddInput("Components", "Components", "C5H12_n", "n-Pentane", 0, true, new UTFactor(), FactorUnits.PerCent, PentaneWarning);
       // Iso-pentane has no warning of its own and is checked within PentaneWarning.
-      AddInput("Components", "C5H12_iso", "Iso-Pentane", 0, true, new UTFactor(), FactorUnits.MolePercent);
+      AddInput("Components", "C5H12_iso", "Iso-Pentane", 0, true, new UTFactor(), FactorUnits.PerCent);
 
-      AddInput("Components", "Components", "C6H14_n", "n-Hexane", 0, true, new UTFactor(), FactorUnits.MolePercent, HexaneWarning);
+      AddInput("Components", "Components", "C6H14_n", "n-Hexane", 0, true, new UTFactor(), FactorUnits.PerCent, HexaneWarning);
       // Neo-pentane here is not primary. The reassignable neo-pentane input in the fluids group is
       // the one that is cascaded.
-      AddInput("Components", "C5H12_neo", "Neo-Pentane", 0, false, new UTFactor(), FactorUnits.MolePercent);
+      AddInput("Components", "C5H12_neo", "Neo-Pentane", 0, false, new UTFactor(), FactorUnits.PerCent);
 
-      AddInput("Components", "C7H16_n", "n-Heptane", 0, true, new UTFactor(), FactorUnits.MolePercent);
-      AddInput("Components", "C8H18_n", "n-Octane", 0, true, new UTFactor(), FactorUnits.MolePercent);
-      AddInput("Components", "C9H20_n", "n-Nonane", 0, true, new UTFactor(), FactorUnits.MolePercent);
-      AddInput("Components", "C10H22_n", "n-Decane", 0, true, new UTFactor(), FactorUnits.MolePercent);
+      AddInput("Components", "C7H16_n", "n-Heptane", 0, true, new UTFactor(), FactorUnits.PerCent);
+      AddInput("Components", "C8H18_n", "n-Octane", 0, true, new UTFactor(), FactorUnits.PerCent);
+      AddInput("Components", "C9H20_n", "n-Nonane", 0, true, new UTFactor(), FactorUnits.PerCent);
+      AddInput("Components", "C10H22_n", "n-Decane", 0, true, new UTFactor(), FactorUnits.PerCent);
 
-      AddInput("Components", "Components", "N2", "Nitrogen", 0, true, new UTFactor(), FactorUnits.MolePercent, NitrogenWarning);
-      AddInput("Components", "Components", "CO2", "Carbon Dioxide", 0, true, new UTFactor(), FactorUnits.MolePercent, CarbonDioxideWarning);
-      AddInput("Components", "Components", "H2", "Hydrogen", 0, true, new UTFactor(), FactorUnits.MolePercent, HydrogenWarning);
-      AddInput("Components", "Components", "H2O", "Water", 0, true, new UTFactor(), FactorUnits.MolePercent, WaterWarning);
-      AddInput("Components", "Components", "H2S", "Hydrogen Sulphide", 0, true, new UTFactor(), FactorUnits.MolePercent, HydrogenSulphideWarning);
-      AddInput("Components", "Components", "He", "Helium", 0, true, new UTFactor(), FactorUnits.MolePercent, HeliumWarning);
-      AddInput("Components", "Components", "Ar", "Argon", 0, true, new UTFactor(), FactorUnits.MolePercent, ArgonWarning);
-      AddInput("Components", "Components", "CO", "Carbon Monoxide", 0, true, new UTFactor(), FactorUnits.MolePercent, CarbonMonoxideWarning);
-      AddInput("Components", "Components", "O2", "Oxygen", 0, true, new UTFactor(), FactorUnits.MolePercent, OxygenWarning);
+      AddInput("Components", "Components", "N2", "Nitrogen", 0, true, new UTFactor(), FactorUnits.PerCent, NitrogenWarning);
+      AddInput("Components", "Components", "CO2", "Carbon Dioxide", 0, true, new UTFactor(), FactorUnits.PerCent, CarbonDioxideWarning);
+      AddInput("Components", "Components", "H2", "Hydrogen", 0, true, new UTFactor(), FactorUnits.PerCent, HydrogenWarning);
+      AddInput("Components", "Components", "H2O", "Water", 0, true, new UTFactor(), FactorUnits.PerCent, WaterWarning);
+      AddInput("Components", "Components", "H2S", "Hydrogen Sulphide", 0, true, new UTFactor(), FactorUnits.PerCent, HydrogenSulphideWarning);
+      AddInput("Components", "Components", "He", "Helium", 0, true, new UTFactor(), FactorUnits.PerCent, HeliumWarning);
+      AddInput("Components", "Components", "Ar", "Argon", 0, true, new UTFactor(), FactorUnits.PerCent, ArgonWarning);
+      AddInput("Components", "Components", "CO", "Carbon Monoxide", 0, true, new UTFactor(), FactorUnits.PerCent, CarbonMonoxideWarning);
+      AddInput("Components", "Components", "O2", "Oxygen", 0, true, new UTFactor(), FactorUnits.PerCent, OxygenWarning);
 
       foreach (var fluid in reAllocationTable)
       {
           var primary = fluid.Item1.Trim().Contains("Neopentane");
           // Only the neo-pentane row is primary, matching its use in the regular, non-extended
           // analysis.
-          AddInput("Fluids", "Components to be reassigned", fluid.Item1.Trim(), fluid.Item1.Trim() + " " + fluid.Item2.Trim(), 0, primary, new UTFactor(), FactorUnits.MolePercent);
+          AddInput("Fluids", "Components to be reassigned", fluid.Item1.Trim(), fluid.Item1.Trim() + " " + fluid.Item2.Trim(), 0, primary, new UTFactor(), FactorUnits.PerCent);
         }
     }
     protected override void InitConstants()
@@ -195,38 +195,38 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     {
       // This total sums every input in the component and fluid groups without checking IsActive.
       // Every normalised value is divided by it.
-      AddIntermediate("CompTotal", "Components", "CompTotal", "Composition (%)", () => CompositionMolePercent(), true, new UTFactor(), FactorUnits.MolePercent);
+      AddIntermediate("CompTotal", "Components", "CompTotal", "Composition (%)", () => CompositionMolePercent(), true, new UTFactor(), FactorUnits.PerCent);
 
-      AddIntermediate("CompTotalNorm", "Normalised components total", "CompTotalNorm", "Normalised Composition (%)", () => NormalisedCompositionMolePercent(), true, new UTFactor(), FactorUnits.MolePercent);
+      AddIntermediate("CompTotalNorm", "Normalised components total", "CompTotalNorm", "Normalised Composition (%)", () => NormalisedCompositionMolePercent(), true, new UTFactor(), FactorUnits.PerCent);
 
       // All normalised intermediates share the group id "CH4N". NormalisedCompositionMolePercent
       // finds them by that id.
-      AddIntermediate("CH4N", "Normalised composition", "CH4N", "Methane", () => Reassignment("CH4"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "C2H6N", "Ethane", () => Reassignment("C2H6"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "C3H8N", "Propane", () => Reassignment("C3H8"), true, new UTFactor(), FactorUnits.MolePercent);
+      AddIntermediate("CH4N", "Normalised composition", "CH4N", "Methane", () => Reassignment("CH4"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "C2H6N", "Ethane", () => Reassignment("C2H6"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "C3H8N", "Propane", () => Reassignment("C3H8"), true, new UTFactor(), FactorUnits.PerCent);
 
-      AddIntermediate("CH4N", "Normalised composition", "C4H10_nN", "n-Butane", () => Reassignment("C4H10_n"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "C4H10_isoN", "Iso-Butane", () => Reassignment("C4H10_iso"), true, new UTFactor(), FactorUnits.MolePercent);
+      AddIntermediate("CH4N", "Normalised composition", "C4H10_nN", "n-Butane", () => Reassignment("C4H10_n"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "C4H10_isoN", "Iso-Butane", () => Reassignment("C4H10_iso"), true, new UTFactor(), FactorUnits.PerCent);
 
-      AddIntermediate("CH4N", "Normalised composition", "C5H12_nN", "n-Pentane", () => Reassignment("C5H12_n"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "C5H12_isoN", "Iso-Pentane", () => Reassignment("C5H12_iso"), true, new UTFactor(), FactorUnits.MolePercent);
+      AddIntermediate("CH4N", "Normalised composition", "C5H12_nN", "n-Pentane", () => Reassignment("C5H12_n"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "C5H12_isoN", "Iso-Pentane", () => Reassignment("C5H12_iso"), true, new UTFactor(), FactorUnits.PerCent);
 
-      AddIntermediate("CH4N", "Normalised composition", "C6H14_nN", "n-Hexane", () => Reassignment("C6H14_n"), true, new UTFactor(), FactorUnits.MolePercent);
+      AddIntermediate("CH4N", "Normalised composition", "C6H14_nN", "n-Hexane", () => Reassignment("C6H14_n"), true, new UTFactor(), FactorUnits.PerCent);
 
-      AddIntermediate("CH4N", "Normalised composition", "C7H16_nN", "n-Heptane", () => Reassignment("C7H16_n"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "C8H18_nN", "n-Octane", () => Reassignment("C8H18_n"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "C9H20_nN", "n-Nonane", () => Reassignment("C9H20_n"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "C10H22_nN", "n-Decane", () => Reassignment("C10H22_n"), true, new UTFactor(), FactorUnits.MolePercent);
+      AddIntermediate("CH4N", "Normalised composition", "C7H16_nN", "n-Heptane", () => Reassignment("C7H16_n"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "C8H18_nN", "n-Octane", () => Reassignment("C8H18_n"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "C9H20_nN", "n-Nonane", () => Reassignment("C9H20_n"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "C10H22_nN", "n-Decane", () => Reassignment("C10H22_n"), true, new UTFactor(), FactorUnits.PerCent);
 
-      AddIntermediate("CH4N", "Normalised composition", "N2N", "Nitrogen", () => Reassignment("N2"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "CO2N", "Carbon Dioxide", () => Reassignment("CO2"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "H2N", "Hydrogen", () => Reassignment("H2"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "H2ON", "Water", () => Reassignment("H2O"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "H2SN", "Hydrogen Sulphide", () => Reassignment("H2S"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "HeN", "Helium", () => Reassignment("He"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "ArN", "Argon", () => Reassignment("Ar"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "CON", "Carbon Monoxide", () => Reassignment("CO"), true, new UTFactor(), FactorUnits.MolePercent);
-      AddIntermediate("CH4N", "Normalised composition", "O2N", "Oxygen", () => Reassignment("O2"), true, new UTFactor(), FactorUnits.MolePercent);
+      AddIntermediate("CH4N", "Normalised composition", "N2N", "Nitrogen", () => Reassignment("N2"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "CO2N", "Carbon Dioxide", () => Reassignment("CO2"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "H2N", "Hydrogen", () => Reassignment("H2"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "H2ON", "Water", () => Reassignment("H2O"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "H2SN", "Hydrogen Sulphide", () => Reassignment("H2S"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "HeN", "Helium", () => Reassignment("He"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "ArN", "Argon", () => Reassignment("Ar"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "CON", "Carbon Monoxide", () => Reassignment("CO"), true, new UTFactor(), FactorUnits.PerCent);
+      AddIntermediate("CH4N", "Normalised composition", "O2N", "Oxygen", () => Reassignment("O2"), true, new UTFactor(), FactorUnits.PerCent);
     }
         protected double Reassignment(string i)
         {
@@ -287,28 +287,28 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     {
       // The molecular weight is divided by 1000 before being tagged kg/kmol. The Joule-Thomson
       // output below is scaled the same way before being tagged K/kPa.
-      AddOutput("CompMW", "Outputs", "CompMW", "Composition molecular weight", () => { PerformAgaCalculation(); return molecularWeight / 1000d; }, true, new UTMassPerMole(), MassPerMoleUnits.KilogramPerKilomole);
-      AddOutput("CompMW", "Outputs", "SuperComp", "Supercompressibility", () =>{ PerformAgaCalculation();return supercompressibility;}, true, new UTFactor(), FactorUnits.Ratio);
-      AddOutput("CompMW", "Outputs", "UInternalenergy", "Internal energy", () => { PerformAgaCalculation(); return UInternalenergy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KiloJoulesPerMole);
-      AddOutput("CompMW", "Outputs", "HEnthalpy", "Enthalpy", () => { PerformAgaCalculation(); return HEnthalpy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KiloJoulesPerMole);
-      AddOutput("CompMW", "Outputs", "SEntropy", "Entropy", () => { PerformAgaCalculation(); return SEntropy; }, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulesPerMolePerKelvin);
-      AddOutput("CompMW", "Outputs", "CvIsochoricheatcapacity", "Isochoric heat capacity", () => { PerformAgaCalculation(); return CvIsochoricheatcapacity; }, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulesPerMolePerKelvin);
-      AddOutput("CompMW", "Outputs", "CpIsobaricheatcapacity", "Isobaric heat capacity", () => { PerformAgaCalculation(); return CpIsobaricheatcapacity; }, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JoulesPerMolePerKelvin);
-      AddOutput("CompMW", "Outputs", "WSpeedofsound", "Speed of sound", () => { PerformAgaCalculation(); return WSpeedofsound; }, false, new UTVelocity(), VelocityUnits.MetersPerSecond);
-      AddOutput("CompMW", "Outputs", "GGibbsenergy", "Gibbs energy", () => { PerformAgaCalculation(); return GGibbsenergy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KiloJoulesPerMole);
-      AddOutput("CompMW", "Outputs", "JTJouleThomsoncoefficient", "Joule Thomson coefficient", () => { PerformAgaCalculation(); return JTJouleThomsoncoefficient / 1000d; }, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KelvinPerKiloPascal);
-      AddOutput("CompMW", "Outputs", "KappaIsentropicExponent", "Isentropic Exponent", () => { PerformAgaCalculation(); return KappaIsentropicExponent; }, false, new UTFactor(), FactorUnits.Ratio);
-      AddOutput("CompMW", "Outputs", "AHelmholtzenergy", "Helmholtz energy", () => { PerformAgaCalculation(); return AHelmholtzenergy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KiloJoulesPerMole);
+      AddOutput("CompMW", "Outputs", "CompMW", "Composition molecular weight", () => { PerformAgaCalculation(); return molecularWeight / 1000d; }, true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
+      AddOutput("CompMW", "Outputs", "SuperComp", "Supercompressibility", () =>{ PerformAgaCalculation();return supercompressibility;}, true, new UTFactor(), FactorUnits.Decimal);
+      AddOutput("CompMW", "Outputs", "UInternalenergy", "Internal energy", () => { PerformAgaCalculation(); return UInternalenergy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KJpermol);
+      AddOutput("CompMW", "Outputs", "HEnthalpy", "Enthalpy", () => { PerformAgaCalculation(); return HEnthalpy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KJpermol);
+      AddOutput("CompMW", "Outputs", "SEntropy", "Entropy", () => { PerformAgaCalculation(); return SEntropy; }, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
+      AddOutput("CompMW", "Outputs", "CvIsochoricheatcapacity", "Isochoric heat capacity", () => { PerformAgaCalculation(); return CvIsochoricheatcapacity; }, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
+      AddOutput("CompMW", "Outputs", "CpIsobaricheatcapacity", "Isobaric heat capacity", () => { PerformAgaCalculation(); return CpIsobaricheatcapacity; }, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
+      AddOutput("CompMW", "Outputs", "WSpeedofsound", "Speed of sound", () => { PerformAgaCalculation(); return WSpeedofsound; }, false, new UTVelocity(), VelocityUnits.MetresPerSec);
+      AddOutput("CompMW", "Outputs", "GGibbsenergy", "Gibbs energy", () => { PerformAgaCalculation(); return GGibbsenergy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KJpermol);
+      AddOutput("CompMW", "Outputs", "JTJouleThomsoncoefficient", "Joule Thomson coefficient", () => { PerformAgaCalculation(); return JTJouleThomsoncoefficient / 1000d; }, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperPa);
+      AddOutput("CompMW", "Outputs", "KappaIsentropicExponent", "Isentropic Exponent", () => { PerformAgaCalculation(); return KappaIsentropicExponent; }, false, new UTFactor(), FactorUnits.Decimal);
+      AddOutput("CompMW", "Outputs", "AHelmholtzenergy", "Helmholtz energy", () => { PerformAgaCalculation(); return AHelmholtzenergy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KJpermol);
 
       // BASE CONDITIONS
-      BaseDensityOutput = AddOutput("BaseDensity", "Base conditions", "BaseDensity", "Base density", () => { PerformAgaCalculation(); return baseDensity; }, true, new UTDensity(), DensityUnits.KilogramsPerCubicMeter, BaseDensityOutputWarning);
-      AddOutput("BaseDensity", "Base conditions", "CompFactor", "Compressibility", () => { PerformAgaCalculation(); return baseCompressionFactor; }, true, new UTFactor(), FactorUnits.Ratio);
+      BaseDensityOutput = AddOutput("BaseDensity", "Base conditions", "BaseDensity", "Base density", () => { PerformAgaCalculation(); return baseDensity; }, true, new UTDensity(), DensityUnits.Kgperm3, BaseDensityOutputWarning);
+      AddOutput("BaseDensity", "Base conditions", "CompFactor", "Compressibility", () => { PerformAgaCalculation(); return baseCompressionFactor; }, true, new UTFactor(), FactorUnits.Decimal);
 
       // LINE CONDITIONS
-      AddOutput("OutLinePressure", "Line conditions", "OutLinePressure", "Pressure", () => {return GetInput("LinePressure").InputUnit;}, false, new UTPressure(), PressureUnits.Bar);
-      AddOutput("OutLinePressure", "Line conditions", "OutLineTemp", "Temperature", () => {return GetInput("LineTemp").InputUnit;}, false, new UTTemperature(), TemperatureUnits.DegreesC);
-      LineDensityOutput = AddOutput("OutLinePressure", "Line conditions", "LineDensity", "Density", () => {PerformAgaCalculation(); return lineDensity;}, true, new UTDensity(), DensityUnits.KilogramsPerCubicMeter, LineDensityOutputWarning);
-      AddOutput("OutLinePressure", "Line conditions", "LineCompFactor", "Compressibility", () =>{ PerformAgaCalculation(); return lineCompressionFactor; }, true, new UTFactor(), FactorUnits.Ratio);
+      AddOutput("OutLinePressure", "Line conditions", "OutLinePressure", "Pressure", () => {return GetInput("LinePressure").InputUnit;}, false, new UTPressure(), PressureUnits.bara);
+      AddOutput("OutLinePressure", "Line conditions", "OutLineTemp", "Temperature", () => {return GetInput("LineTemp").InputUnit;}, false, new UTTemperature(), TemperatureUnits.Celcius);
+      LineDensityOutput = AddOutput("OutLinePressure", "Line conditions", "LineDensity", "Density", () => {PerformAgaCalculation(); return lineDensity;}, true, new UTDensity(), DensityUnits.Kgperm3, LineDensityOutputWarning);
+      AddOutput("OutLinePressure", "Line conditions", "LineCompFactor", "Compressibility", () =>{ PerformAgaCalculation(); return lineCompressionFactor; }, true, new UTFactor(), FactorUnits.Decimal);
     }
     protected override void InitActivations()
     {
@@ -384,7 +384,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         // Instantiate calculation object
         var gergcalculation = new C318GERG();
         // Call calculation
-        gergcalculation.GergCalculation(GetInput("LineTemp").InputUnit[TemperatureUnits.Kelvin], GetInput("LinePressure").InputUnit[PressureUnits.Pascal], comparray, method);
+        gergcalculation.GergCalculation(GetInput("LineTemp").InputUnit[TemperatureUnits.Kelvin], GetInput("LinePressure").InputUnit[PressureUnits.Pa], comparray, method);
       molecularWeight = gergcalculation.MolecularMass;
       lineDensity = gergcalculation.LineDensityMassSI;
       lineCompressionFactor = gergcalculation.LineCompressibilityMassSI;
@@ -401,7 +401,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       linedensitywarning = gergcalculation.CalculationErrorMessage;
 
       // Call calculation again for base pressure and temperature
-      gergcalculation.GergCalculation(GetInput("BaseTemp").InputUnit[TemperatureUnits.Kelvin], GetInput("BasePressure").InputUnit[PressureUnits.Pascal], comparray, method);
+      gergcalculation.GergCalculation(GetInput("BaseTemp").InputUnit[TemperatureUnits.Kelvin], GetInput("BasePressure").InputUnit[PressureUnits.Pa], comparray, method);
       // The composition is unchanged, so this overwrites molecularWeight with the value already
       // taken from the line run.
       molecularWeight = gergcalculation.MolecularMass;
@@ -424,7 +424,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         // pentane by Reassignment, so it is skipped.
         if (x.Item3 == 0)
           continue;
-        dict.Add(x.Item3, GetIntermediate(x.Item2).OutputUnit[FactorUnits.MolePercent]);
+        dict.Add(x.Item3, GetIntermediate(x.Item2).OutputUnit[FactorUnits.PerCent]);
       }
       return dict;
     }
@@ -521,7 +521,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     private string LineTempWarning()
     {
       //standard range = -130 to + 200
-      var check = GetInput("LineTemp").InputUnit[TemperatureUnits.DegreesC];
+      var check = GetInput("LineTemp").InputUnit[TemperatureUnits.Celcius];
 
       // Outside -130 to 200 °C the warning reports the expanded range.
       if (check < -130 || check > 200)
@@ -533,7 +533,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     private string LinePressureWarning()
     {
       //standard range 0 to 140
-      var check = GetInput("LinePressure").InputUnit[PressureUnits.Bara];
+      var check = GetInput("LinePressure").InputUnit[PressureUnits.bara];
 
       // Pressure is checked in bar absolute against 0 to 140.
       if (check < 0 || check > 140)

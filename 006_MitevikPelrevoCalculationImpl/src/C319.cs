@@ -40,8 +40,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            AddInput("Measured Speed of Sound", 0,  true, new UTVelocity(), VelocityUnits.ms);
-            AddInput("Theoretical Speed of Sound", 0, true, new UTVelocity(),VelocityUnits.ms);
+            AddInput("Measured Speed of Sound", 0,  true, new UTVelocity(), VelocityUnits.MetresPerSec);
+            AddInput("Theoretical Speed of Sound", 0, true, new UTVelocity(),VelocityUnits.MetresPerSec);
         }
 
         protected override void InitIntermediates()
@@ -56,13 +56,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOutputs()
         {
-            AddOutput("Bias", () => CalculateBias(), true, new UTFactor(), FactorUnits.Percentage);
+            AddOutput("Bias", () => CalculateBias(), true, new UTFactor(), FactorUnits.PerCent);
         }
         private double CalculateBias()
         {
 
-            double measured = GetInput("Measured Speed of Sound").InputUnit[VelocityUnits.ms];
-            double theoretical = GetInput("Theoretical Speed of Sound").InputUnit[VelocityUnits.ms];
+            double measured = GetInput("Measured Speed of Sound").InputUnit[VelocityUnits.MetresPerSec];
+            double theoretical = GetInput("Theoretical Speed of Sound").InputUnit[VelocityUnits.MetresPerSec];
 
             // Both values are read in m/s, so the units cancel. For example, 402 measured against
             // 400 theoretical gives (402 - 400) / 400 = 0.005, shown as 0.5 %. A theoretical value

@@ -40,13 +40,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            AddInput("Inputs", "T_pulses", "Total Pulses Injected", 0, true, new UTNone(), NoneUnits.ct);
-            AddInput("Inputs", "B_pulses", "Bad Pulses Injected", 0, true, new UTNone(), NoneUnits.ct);
-            AddInput("Inputs", "Start_pulses", "Start Pulse Error Count", 0, true, new UTNone(), NoneUnits.ct);
-            AddInput("Inputs", "End_pulses", "End Pulse Error Count", 0, true, new UTNone(), NoneUnits.ct);
+            AddInput("Inputs", "T_pulses", "Total Pulses Injected", 0, true, new UTNone(), NoneUnits.None);
+            AddInput("Inputs", "B_pulses", "Bad Pulses Injected", 0, true, new UTNone(), NoneUnits.None);
+            AddInput("Inputs", "Start_pulses", "Start Pulse Error Count", 0, true, new UTNone(), NoneUnits.None);
+            AddInput("Inputs", "End_pulses", "End Pulse Error Count", 0, true, new UTNone(), NoneUnits.None);
             // The default of 5 sets the divisor of the first output. A value of zero gives
             // infinity or NaN rather than an exception.
-            AddInput("Inputs", "BP_per_error", "Bad Pulses Per Error", 5, true, new UTNone(), NoneUnits.ct);
+            AddInput("Inputs", "BP_per_error", "Bad Pulses Per Error", 5, true, new UTNone(), NoneUnits.None);
         }
 
         protected override void InitIntermediates()
@@ -63,10 +63,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // This is the expected number of errors. For example, 100 bad pulses at 5 per error
             // give 20. The result is not rounded, so 12 pulses at 5 per error give 2.4.
-            AddOutput("Outputs", "B_pulses", "Bad Pulses Injected", () => (GetInput("B_pulses").Value/GetInput("BP_per_error").Value), true, new UTPulsesPerMass(), PulsesPerMassUnits.PerKg);
+            AddOutput("Outputs", "B_pulses", "Bad Pulses Injected", () => (GetInput("B_pulses").Value/GetInput("BP_per_error").Value), true, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
             // This is the observed count, the end counter minus the start counter. For example, 57
             // - 37 = 20. It goes negative if the end count is below the start count.
-            AddOutput("Outputs", "E_count", "Bad Pulse Count", () => (GetInput("End_pulses").Value-GetInput("Start_pulses").Value), true, new UTPulsesPerMass(), PulsesPerMassUnits.PerKg);
+            AddOutput("Outputs", "E_count", "Bad Pulse Count", () => (GetInput("End_pulses").Value-GetInput("Start_pulses").Value), true, new UTPulsesPerMass(), PulsesPerMassUnits.Kg);
         }
 
        

@@ -71,23 +71,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            AddInput("Calibration Gas", "meth", "Methane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "eth", "Ethane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "prop", "Propane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "ibut", "iso-Butane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "nbut", "n-Butane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "neopen", "neo-Pentane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "ipen", "iso-Pentane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "npen", "n-Pentane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "nhex", "n-Hexane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "nhep", "n-Heptane", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "co2", "Carbon Dioxide", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "n", "Nitrogen", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "h2s", "Hydrogen Sulfide", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "c6", "C6+", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "c7", "C7+", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "c8", "C8+", 0, true, new UTFactor(), FactorUnits.Percentage);
-            AddInput("Calibration Gas", "c9", "C9+", 0, true, new UTFactor(), FactorUnits.Percentage);
+            AddInput("Calibration Gas", "meth", "Methane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "eth", "Ethane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "prop", "Propane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "ibut", "iso-Butane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "nbut", "n-Butane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "neopen", "neo-Pentane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "ipen", "iso-Pentane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "npen", "n-Pentane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "nhex", "n-Hexane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "nhep", "n-Heptane", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "co2", "Carbon Dioxide", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "n", "Nitrogen", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "h2s", "Hydrogen Sulfide", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "c6", "C6+", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "c7", "C7+", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "c8", "C8+", 0, true, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Calibration Gas", "c9", "C9+", 0, true, new UTFactor(), FactorUnits.PerCent);
 
             for (var i = 1; i <= 10; i++)
             {
@@ -97,7 +97,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     // Run inputs reuse the component id with the run number appended, such as
                     // "meth3" or "co210". The grouping in Calculation strips this suffix again, so
                     // ids must keep this form.
-                    AddInput($"Run {i}", $"{input.Id}{i}", input.Name, 0, false, new UTFactor(), FactorUnits.Percentage);
+                    AddInput($"Run {i}", $"{input.Id}{i}", input.Name, 0, false, new UTFactor(), FactorUnits.PerCent);
                 }
             }
         }
@@ -107,8 +107,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             var calGaseInputGroup = GetInputGroup("Calibration Gas");
             if (calGaseInputGroup != null)
             {
-                AddIntermediate("CompTotal", "Components", calGaseInputGroup.Id, $"Calibration Gas (%)", () => CompositionMolePercent(calGaseInputGroup.Id), true, new UTFactor(), FactorUnits.Percentage);
-                AddIntermediate("CompTotalNorm", "Normalised components total", "CompTotalNorm", $"Normalised Calibration Gas (%)", () => NormalisedCompositionMolePercent(calGaseInputGroup.Id), true, new UTFactor(), FactorUnits.Percentage);
+                AddIntermediate("CompTotal", "Components", calGaseInputGroup.Id, $"Calibration Gas (%)", () => CompositionMolePercent(calGaseInputGroup.Id), true, new UTFactor(), FactorUnits.PerCent);
+                AddIntermediate("CompTotalNorm", "Normalised components total", "CompTotalNorm", $"Normalised Calibration Gas (%)", () => NormalisedCompositionMolePercent(calGaseInputGroup.Id), true, new UTFactor(), FactorUnits.PerCent);
 
                 foreach (var calGas in calGaseInputGroup.Inputs)
                 {
@@ -116,7 +116,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     // Each component is divided by the group intermediate whose id equals the
                     // group id. That is the "CompTotal" intermediate added above with the group id
                     // as its key, so this normalises the component by the raw total.
-                    AddIntermediate(calGaseInputGroup.Id, input.Id, input.Name, () => Reassignment(input.Id, calGaseInputGroup), true, new UTFactor(), FactorUnits.Percentage);
+                    AddIntermediate(calGaseInputGroup.Id, input.Id, input.Name, () => Reassignment(input.Id, calGaseInputGroup), true, new UTFactor(), FactorUnits.PerCent);
                 }
             }
 
@@ -128,12 +128,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     foreach (var runGroup in runGroups.Inputs)
                     {
                         var input = (Input)runGroup;
-                        AddIntermediate(runGroups.Id, input.Id, input.Name, () => Reassignment(input.Id, runGroups), false, new UTFactor(), FactorUnits.Percentage);
+                        AddIntermediate(runGroups.Id, input.Id, input.Name, () => Reassignment(input.Id, runGroups), false, new UTFactor(), FactorUnits.PerCent);
                     }
-                    AddIntermediate("CompTotal", "Components", runGroups.Id, $"Run {i} Gas (%)", ()=> CompositionMolePercent(runGroups.Id), false, new UTFactor(), FactorUnits.Percentage);
+                    AddIntermediate("CompTotal", "Components", runGroups.Id, $"Run {i} Gas (%)", ()=> CompositionMolePercent(runGroups.Id), false, new UTFactor(), FactorUnits.PerCent);
                     // This id is "Run{i}TotalNorm" with no space, so it differs from the run group
                     // id. InitActivations activates it under that exact id.
-                    AddIntermediate("CompTotalNorm", "Normalised components total", $"Run{i}TotalNorm", $"Normalised Run {i} Gas (%)", ()=> NormalisedCompositionMolePercent(runGroups.Id), false, new UTFactor(), FactorUnits.Percentage);
+                    AddIntermediate("CompTotalNorm", "Normalised components total", $"Run{i}TotalNorm", $"Normalised Run {i} Gas (%)", ()=> NormalisedCompositionMolePercent(runGroups.Id), false, new UTFactor(), FactorUnits.PerCent);
                 }
             }
         }
@@ -159,10 +159,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // Every output lambda recomputes the whole Calculation() and then indexes row and
                 // component. Rows are 0 for spread, 1 for deviation, 2 and 3 for tolerances, and
                 // the component index must match the group order.
-                AddOutput("Repeatability", "Repeatability", i + "_Repeat", $"{pair.value.Name} : Repeatability", () => { return Calculation()[0][pair.i]; }, true, new UTScalar(), ScalarUnits.None);
-                AddOutput("Reproducibility", "Reproducibility", i + "_Reproduce", $"{pair.value.Name} : Reproducibility", () => { return Calculation()[1][pair.i]; }, true, new UTScalar(), ScalarUnits.None);
-                AddOutput("RepeatabilityTolerance", "Repeatability Tolerance", i + "_RepeatTol", $"{pair.value.Name}", () => { return Calculation()[2][pair.i]; }, false, new UTScalar(), ScalarUnits.None);
-                AddOutput("ReproducibilityTolerance", "Reproducibility Tolerance", i + "_ReproduceTol", $"{pair.value.Name}", () => { return Calculation()[3][pair.i];}, false, new UTScalar(), ScalarUnits.None);
+                AddOutput("Repeatability", "Repeatability", i + "_Repeat", $"{pair.value.Name} : Repeatability", () => { return Calculation()[0][pair.i]; }, true, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("Reproducibility", "Reproducibility", i + "_Reproduce", $"{pair.value.Name} : Reproducibility", () => { return Calculation()[1][pair.i]; }, true, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("RepeatabilityTolerance", "Repeatability Tolerance", i + "_RepeatTol", $"{pair.value.Name}", () => { return Calculation()[2][pair.i]; }, false, new UTScalar(), ScalarUnits.Scalar);
+                AddOutput("ReproducibilityTolerance", "Reproducibility Tolerance", i + "_ReproduceTol", $"{pair.value.Name}", () => { return Calculation()[3][pair.i];}, false, new UTScalar(), ScalarUnits.Scalar);
             }
         }
         private double[][] Calculation()

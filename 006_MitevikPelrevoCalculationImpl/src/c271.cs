@@ -123,36 +123,36 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             // Pipe data
-            AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0.0, true, new UTLength(), LengthUnits.Millimetre);
-            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0.0, true, new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
-            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20.0, true, new UTTemperature(), TemperatureUnits.Celsius);
+            AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0.0, true, new UTLength(), LengthUnits.mm);
+            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0.0, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             // Flow element data
-            AddInput("Flow element data", "duInput", "Throat diameter (d)", 0.0, true, new UTLength(), LengthUnits.Millimetre);
-            AddInput("Flow element data", "alphadInput", "Throat temperature coefficient (αd)", 0.0, true, new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
-            AddInput("Flow element data", "TdcInput", "Venturi calibration temperature (Tdc)", 20.0, true, new UTTemperature(), TemperatureUnits.Celsius);
+            AddInput("Flow element data", "duInput", "Throat diameter (d)", 0.0, true, new UTLength(), LengthUnits.mm);
+            AddInput("Flow element data", "alphadInput", "Throat temperature coefficient (αd)", 0.0, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+            AddInput("Flow element data", "TdcInput", "Venturi calibration temperature (Tdc)", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             // Process data
-            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0.0, true, new UTPressure(), PressureUnits.Kilopascal);
-            AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0.0, false, new UTViscosity(), ViscosityUnits.MilliPascalSecond);
-            AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20.0, false, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20.0, false, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Process data", "uJTInput", "Joule Thomson coefficient (µJT)", 0.0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KelvinPerBar);
-            AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0.0, false, new UTPressure(), PressureUnits.Barg);
-            AddInput("Process data", "rhoInput", "Line density (p₁)", 0.0, false, new UTDensity(), DensityUnits.KgPerCubicMetre);
-            AddInput("Process data", "rhoDInput", "Downstream density (pd)", 0.0, false, new UTDensity(), DensityUnits.KgPerCubicMetre);
-            AddInput("Process data", "E1Input", "Expansibility factor (ε₁)", 0.0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "kInput", "Isentropic exponent (k)", 0.0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "EdInput", "Density exponent (Ed)", 0.0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "Z1Input", "Upstream compressibility (Z1)", 0.0, false, new UTScalar(), ScalarUnits.None);
-            AddInput("Process data", "Z3Input", "Downstream compressibility (Z3)", 0.0, false, new UTScalar(), ScalarUnits.None);
+            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0.0, true, new UTPressure(), PressureUnits.kPa);
+            AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0.0, false, new UTViscosity(), ViscosityUnits.cP);
+            AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20.0, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Process data", "uJTInput", "Joule Thomson coefficient (µJT)", 0.0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
+            AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0.0, false, new UTPressure(), PressureUnits.barg);
+            AddInput("Process data", "rhoInput", "Line density (p₁)", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "rhoDInput", "Downstream density (pd)", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Process data", "E1Input", "Expansibility factor (ε₁)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "kInput", "Isentropic exponent (k)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "EdInput", "Density exponent (Ed)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "Z1Input", "Upstream compressibility (Z1)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Process data", "Z3Input", "Downstream compressibility (Z3)", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
             // Discharge coefficient
-            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar(), ScalarUnits.None);
+            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
             // Certified Reynold's number
-            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", 0.0, false, new UTFactor(), FactorUnits.Mitevik);
+            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", 0.0, false, new UTFactor(), FactorUnits.Decimal);
             // Each calibration point is named by its index. RInput and CInput entries at the same
             // index form one pair.
             GetInput("RInput").UseIndexForMultipleName = true;
             // Certified discharge coefficient
-            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0.0, false, new UTFactor(), FactorUnits.Mitevik);
+            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0.0, false, new UTFactor(), FactorUnits.Decimal);
             GetInput("CInput").UseIndexForMultipleName = true;
         }
 
@@ -173,19 +173,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Row 0 of MassFlowrateOutputs holds T1, Δw and µJT. Row 1 holds d, D and β.
             this.AddIntermediate("Intermediates", "T1", "Upstream temperature (T₁)", () => this.orderOutput(0, 0), false, new UTTemperature(), TemperatureUnits.Kelvin);
 
-            this.AddIntermediate("Intermediates", "d", "Corrected cone diameter (d)", () => this.orderOutput(1, 0), false, new UTLength(), LengthUnits.Millimetre);
-            this.AddIntermediate("Intermediates", "D", "Corrected pipe diameter (D)", () => this.orderOutput(1, 1), true, new UTLength(), LengthUnits.Millimetre);
-            this.AddIntermediate("Intermediates", "Beta", "Beta ratio (β)", () => this.orderOutput(1, 2), true, new UTScalar(), ScalarUnits.None);
+            this.AddIntermediate("Intermediates", "d", "Corrected cone diameter (d)", () => this.orderOutput(1, 0), false, new UTLength(), LengthUnits.mm);
+            this.AddIntermediate("Intermediates", "D", "Corrected pipe diameter (D)", () => this.orderOutput(1, 1), true, new UTLength(), LengthUnits.mm);
+            this.AddIntermediate("Intermediates", "Beta", "Beta ratio (β)", () => this.orderOutput(1, 2), true, new UTScalar(), ScalarUnits.Scalar);
 
-            this.AddIntermediate("Intermediates", "deltaW", "Pressure loss (Δw)", () => this.orderOutput(0, 1), true, new UTPressure(), PressureUnits.Pascal);
-            this.AddIntermediate("Intermediates", "uJT", "Joule-Thomson coefficient (µJT)", () => this.orderOutput(0, 2), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KelvinPerBar);
+            this.AddIntermediate("Intermediates", "deltaW", "Pressure loss (Δw)", () => this.orderOutput(0, 1), true, new UTPressure(), PressureUnits.Pa);
+            this.AddIntermediate("Intermediates", "uJT", "Joule-Thomson coefficient (µJT)", () => this.orderOutput(0, 2), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
             // This reads the same cell (1,0) as "d". The two differ only in label and in which
             // option activates them.
-            this.AddIntermediate("Intermediates", "d-Upstream", "Corrected throat diameter (d)", () => this.orderOutput(1, 0), false, new UTLength(), LengthUnits.Millimetre);
-            this.AddIntermediate("Intermediates", "E1", "Expansibility factor (ε₁)", this.E1Output, true, new UTScalar(), ScalarUnits.None);
-            this.AddIntermediate("Intermediates", "rho", "Density (p1)", this.GetRhoInput, true, new UTDensity(), DensityUnits.KgPerCubicMetre);
-            this.AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => this.GetOVCdOutput(0), true, new UTScalar(), ScalarUnits.None);
-            this.AddIntermediate("Intermediates", "ReD", "Reynold's number (ReD)", () => this.GetOVCdOutput(2), false, new UTScalar(), ScalarUnits.None);
+            this.AddIntermediate("Intermediates", "d-Upstream", "Corrected throat diameter (d)", () => this.orderOutput(1, 0), false, new UTLength(), LengthUnits.mm);
+            this.AddIntermediate("Intermediates", "E1", "Expansibility factor (ε₁)", this.E1Output, true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddIntermediate("Intermediates", "rho", "Density (p1)", this.GetRhoInput, true, new UTDensity(), DensityUnits.Kgperm3);
+            this.AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => this.GetOVCdOutput(0), true, new UTScalar(), ScalarUnits.Scalar);
+            this.AddIntermediate("Intermediates", "ReD", "Reynold's number (ReD)", () => this.GetOVCdOutput(2), false, new UTScalar(), ScalarUnits.Scalar);
         }
 
         #endregion
@@ -194,7 +194,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOutputs()
         {
-            AddOutput("Output", "qm", "Mass flowrate (qm)", () => this.GetOVCdOutput(1), true, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
+            AddOutput("Output", "qm", "Mass flowrate (qm)", () => this.GetOVCdOutput(1), true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         #endregion

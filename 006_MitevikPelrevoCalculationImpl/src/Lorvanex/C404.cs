@@ -62,31 +62,31 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
             AddInput(VOL_FLOW, VOL_FLOW_FLARE_VENT_GAS, "Qvg", 0,
                 isActive: true,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_FLARE_SUPPLEMENTAL_GAS, "QNG2", 0,
                 isActive: IsFeedForward,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_FLARE_SUPPLEMENTAL_GAS_PREV, "QNG1", 0,
                 isActive: IsFeedForward,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_TOTAL_STEAM, "Qs", 0,
                 isActive: true,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_PREMIX_ASSIST_AIR, "Qapremix", 0,
                 isActive: true,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(NET_HEATING_VALUE, NET_HEATING_VALUE_FLARE_VENT_GAS, "NHVvg", 0,
                 isActive: true,
                 type: new UTEnergyPerStandardVolume(),
-                unit: EnergyPerStandardVolumeUnits.BTUPerSCF);
+                unit: EnergyPerStandardVolumeUnits.Btuperft3);
             AddInput(NET_HEATING_VALUE, NET_HEATING_VALUE_FLARE_SUPPLEMENTAL_GAS, "NHVNG", 0,
                 isActive: IsFeedForward,
                 type: new UTEnergyPerStandardVolume(),
-                unit: EnergyPerStandardVolumeUnits.BTUPerSCF);
+                unit: EnergyPerStandardVolumeUnits.Btuperft3);
         }
 
         protected override void InitActivations() { }
@@ -102,8 +102,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                 "NHVcz",
                 () =>
                 {
-                    double getValueInMSCF(string id) => GetInput(id).InputUnit[StandardVolumeUnits.MSCF];
-                    double getValueInBTUPerSCF(string id) => GetInput(id).InputUnit[EnergyPerStandardVolumeUnits.BTUPerSCF];
+                    double getValueInMSCF(string id) => GetInput(id).InputUnit[StandardVolumeUnits.Kft3];
+                    double getValueInBTUPerSCF(string id) => GetInput(id).InputUnit[EnergyPerStandardVolumeUnits.Btuperft3];
 
                     // Supplemental gas is not added to the denominator, because it is treated as
                     // part of the vent gas flow.
@@ -129,13 +129,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 
                     return energyPerVol.Convert(
                         result,
-                        EnergyPerStandardVolumeUnits.BTUPerSCF);
+                        EnergyPerStandardVolumeUnits.Btuperft3);
 
                 },
                 isActive: true,
 
                 type: energyPerVol,
-                unit: EnergyPerStandardVolumeUnits.BTUPerSCF);
+                unit: EnergyPerStandardVolumeUnits.Btuperft3);
         }
 
         /// <summary>

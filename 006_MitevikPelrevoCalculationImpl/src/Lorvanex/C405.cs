@@ -65,39 +65,39 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
             AddInput(VOL_FLOW, VOL_FLOW_FLARE_VENT_GAS, "Qvg", 0,
                 isActive: true,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_FLARE_SUPPLEMENTAL_GAS, "QNG2", 0,
                 isActive: IsFeedForward,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_FLARE_SUPPLEMENTAL_GAS_PREV, "QNG1", 0,
                 isActive: IsFeedForward,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_TOTAL_STEAM, "Qs", 0,
                 isActive: true,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_PREMIX_ASSIST_AIR, "Qapremix", 0,
                 isActive: true,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(VOL_FLOW, VOL_FLOW_PERIMETER_ASSIST_AIR, "Qaperimeter", 0,
                 isActive: true,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput(NET_HEATING_VALUE, NET_HEATING_VALUE_FLARE_VENT_GAS, "NHVvg", 0,
                 isActive: true,
                 type: new UTEnergyPerStandardVolume(),
-                unit: EnergyPerStandardVolumeUnits.BTUPerSCF);
+                unit: EnergyPerStandardVolumeUnits.Btuperft3);
             AddInput(NET_HEATING_VALUE, NET_HEATING_VALUE_FLARE_SUPPLEMENTAL_GAS, "NHVNG", 0,
                 isActive: IsFeedForward,
                 type: new UTEnergyPerStandardVolume(),
-                unit: EnergyPerStandardVolumeUnits.BTUPerSCF);
+                unit: EnergyPerStandardVolumeUnits.Btuperft3);
             AddInput(AREA, AREA, AREA, 0,
                 isActive: true,
                 type: new UTArea(),
-                unit: AreaUnits.Square_Feet);
+                unit: AreaUnits.sqFeet);
         }
 
         protected override void InitActivations() { }
@@ -113,8 +113,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                 "NHVdil",
                 () =>
                 {
-                    double getValueInMSCF(string id) => GetInput(id).InputUnit[StandardVolumeUnits.MSCF];
-                    double getValueInBTUPerSCF(string id) => GetInput(id).InputUnit[EnergyPerStandardVolumeUnits.BTUPerSCF];
+                    double getValueInMSCF(string id) => GetInput(id).InputUnit[StandardVolumeUnits.Kft3];
+                    double getValueInBTUPerSCF(string id) => GetInput(id).InputUnit[EnergyPerStandardVolumeUnits.Btuperft3];
 
                     // Perimeter assist air is added here, unlike in C404. Supplemental gas is left
                     // out because it counts as part of the vent gas.
@@ -133,7 +133,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                     // In feed-forward mode, the supplemental share is the current block's
                     // cumulative supplemental flow minus the previous block's. Otherwise it is 0.
                     double supplPortionOfFlareVentGas = IsFeedForward ? getValueInMSCF(VOL_FLOW_FLARE_SUPPLEMENTAL_GAS) - getValueInMSCF(VOL_FLOW_FLARE_SUPPLEMENTAL_GAS_PREV) : 0;
-                    double area = GetInput(AREA).InputUnit[AreaUnits.Square_Feet];
+                    double area = GetInput(AREA).InputUnit[AreaUnits.sqFeet];
                     // This is the diameter of a circle with the given area, d = 2·√(A/π). Example:
                     // an area of 3.1416 ft² gives a diameter of 2 ft.
                     double flareTipInnerDiameter = 2 * Math.Sqrt(area / Math.PI);
@@ -145,13 +145,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 
                     return energyPerArea.Convert(
                         result,
-                        EnergyPerAreaUnits.BTUPerSCF);
+                        EnergyPerAreaUnits.Btuperft2);
 
                 },
                 isActive: true,
 
                 type: energyPerArea,
-                unit: EnergyPerAreaUnits.BTUPerSCF);
+                unit: EnergyPerAreaUnits.Btuperft2);
         }
         /// <summary>
         /// First() throws if no option is selected, so this relies on the exclusive group always

@@ -60,11 +60,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
             AddInput("Default", MOLECULAR_WEIGHT, MOLECULAR_WEIGHT, 0,
                 isActive: true,
                 type: new UTMassPerMole(),
-                unit: MassPerMoleUnits.Pound_PerPounMole);
+                unit: MassPerMoleUnits.KgPerKMole);
             AddInput("Default", MASS_FLOW_RATE, "Qmass", 0,
                 isActive: true,
                 type: new UTVolumePerTime(),
-                unit: VolumePerTimeUnits.StandardBarrella_PerDay);
+                unit: VolumePerTimeUnits.barrelperd);
         }
 
         protected override void InitActivations() { }
@@ -81,14 +81,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                     double molWeight;
                     if (!IsUsingGas)
                     {
-                        molWeight = GetInput(MOLECULAR_WEIGHT).InputUnit[MassPerMoleUnits.Pound_PerPounMole];
+                        molWeight = GetInput(MOLECULAR_WEIGHT).InputUnit[MassPerMoleUnits.KgPerKMole];
                     }
                     else
                     {
                         string gasName = (GetOptionGroup(GAS).SelectedOption as Option).Id;
                         // The enum value is matched by description or by name. First() throws if
                         // the selected option Id matches neither.
-                        molWeight = GasHelper.MolecularWeight(((FlareGas[])Enum.GetValues(typeof(FlareGas))).First(g => EnumHelper.GetDescription(g) == gasName || g.ToString() == gasName), MassPerMoleUnits.Pound_PerPounMole);
+                        molWeight = GasHelper.MolecularWeight(((FlareGas[])Enum.GetValues(typeof(FlareGas))).First(g => EnumHelper.GetDescription(g) == gasName || g.ToString() == gasName), MassPerMoleUnits.KgPerKMole);
                     }
 
                     double carbonWeight = molWeight / 453.59237;
@@ -102,13 +102,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                     // The mass flow rate is multiplied by the 385.3 constant and divided by
                     // carbonWeight.
                     double result =
-                        GetInput(MASS_FLOW_RATE).InputUnit[VolumePerTimeUnits.StandardBarrella_PerDay] * GetConstant(CONVERSION_FACTOR).OutputUnit[ScalarUnits.Scalar] / carbonWeight;
+                        GetInput(MASS_FLOW_RATE).InputUnit[VolumePerTimeUnits.barrelperd] * GetConstant(CONVERSION_FACTOR).OutputUnit[ScalarUnits.Scalar] / carbonWeight;
 
-                    return volPerTime.Convert(result, VolumePerTimeUnits.StandardBarrella_PerDay);
+                    return volPerTime.Convert(result, VolumePerTimeUnits.barrelperd);
                 },
                 isActive: true,
                 type: volPerTime,
-                unit: VolumePerTimeUnits.OilBarrella_PerDay);
+                unit: VolumePerTimeUnits.barrelperd);
         }
 
         /// <summary>

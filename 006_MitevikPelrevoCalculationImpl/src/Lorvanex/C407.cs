@@ -35,7 +35,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                 () => CONVERSION_FACTOR_VALUE,
                 isActive: true,
                 type: new UTTime(),
-                displayUnits: TimeUnits.Second);
+                displayUnits: TimeUnits.s);
         }
 
         protected override void InitIntermediates() { }
@@ -45,11 +45,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
             AddInput("Default", CUMULATIVE_VOLUMETRIC_FLOW, "Qcum", 0,
                 isActive: true,
                 type: new UTStandardVolume(),
-                unit: StandardVolumeUnits.MSCF);
+                unit: StandardVolumeUnits.Kft3);
             AddInput("Default", AREA, "Area", 0,
                 isActive: true,
                 type: new UTArea(),
-                unit: AreaUnits.Square_Feet);
+                unit: AreaUnits.sqFeet);
         }
 
         protected override void InitActivations() { }
@@ -63,7 +63,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                 "Vtip",
                 () =>
                 {
-                    double area = GetInput(AREA).InputUnit[AreaUnits.Square_Feet];
+                    double area = GetInput(AREA).InputUnit[AreaUnits.sqFeet];
 
                     // A zero or negative area returns 0, so the division never runs with a zero or
                     // negative divisor.
@@ -74,12 +74,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 
                     // Example: Qcum 9 MSCF over an area of 1 ft² gives 9 / (1 × 900) = 0.01. The
                     // value is taken in MSCF without being scaled to scf.
-                    double result = GetInput(CUMULATIVE_VOLUMETRIC_FLOW).InputUnit[StandardVolumeUnits.MSCF] / (area * CONVERSION_FACTOR_VALUE);
-                    return velocity.Convert(result, VelocityUnits.Feet_PerSecond);
+                    double result = GetInput(CUMULATIVE_VOLUMETRIC_FLOW).InputUnit[StandardVolumeUnits.Kft3] / (area * CONVERSION_FACTOR_VALUE);
+                    return velocity.Convert(result, VelocityUnits.FeetPerSec);
                 },
                 isActive: true,
                 type: velocity,
-                unit: VelocityUnits.Feet_PerSecond);
+                unit: VelocityUnits.FeetPerSec);
         }
     }
 }

@@ -147,7 +147,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                         0,
                         IsComponents,
                         new UTScalar(),
-                        ScalarUnits.Fraction);
+                        ScalarUnits.Scalar);
 
                     AddInput(
                         inputGroupId,
@@ -157,7 +157,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                         0,
                         IsComponents,
                         new UTEnergyPerNormalVolume(),
-                        EnergyPerNormalVolumeUnits.MJPerNormalCubicMetre);
+                        EnergyPerNormalVolumeUnits.MJperm3);
                 }
             }
         }
@@ -204,7 +204,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                         0,
                         IsSystem,
                         new UTScalar(),
-                        ScalarUnits.Fraction);
+                        ScalarUnits.Scalar);
             }
 
             string netHeatingValueId = IdOf(COMPONENT_NET_HEATING_VALUE);
@@ -217,7 +217,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                         0,
                         IsSystem,
                         new UTEnergyPerNormalVolume(),
-                        EnergyPerNormalVolumeUnits.MJPerNormalCubicMetre);
+                        EnergyPerNormalVolumeUnits.MJperm3);
             }
         }
 
@@ -235,10 +235,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                     @"Default",
                     NET_CORRECTION,
                     NET_CORRECTION,
-                    () => energyPerVol.Convert(NET_CORRECTION_VALUE, EnergyPerVolumeUnits.MJPerNormalCubicMetre),
+                    () => energyPerVol.Convert(NET_CORRECTION_VALUE, EnergyPerVolumeUnits.MJperm3),
                     IsSystem,
                     energyPerVol,
-                    EnergyPerVolumeUnits.MJPerNormalCubicMetre);
+                    EnergyPerVolumeUnits.MJperm3);
         }
 
         protected override void InitIntermediates()
@@ -298,27 +298,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                                                        var concentration = ig.Inputs.First(i => i.Id == ig.Id + COMPONENT_CONCENTRATION) as Input;
                                                        var netHeatingValue = ig.Inputs.First(i => i.Id == ig.Id + COMPONENT_NET_HEATING_VALUE) as Input;
 
-                                                       return concentration.InputUnit[ScalarUnits.Fraction]
-                                                                * netHeatingValue.InputUnit[EnergyPerNormalVolumeUnits.MJPerNormalCubicMetre];
+                                                       return concentration.InputUnit[ScalarUnits.Scalar]
+                                                                * netHeatingValue.InputUnit[EnergyPerNormalVolumeUnits.MJperm3];
                                                    });
                                }
                                else if (IsSystem)
                                {
                                    double netHeatingValue = GetInput(IdOf(COMPONENT_NET_HEATING_VALUE))
-                                                               .InputUnit[EnergyPerNormalVolumeUnits.MJPerNormalCubicMetre];
+                                                               .InputUnit[EnergyPerNormalVolumeUnits.MJperm3];
                                    double concentration = GetInput(IdOf(COMPONENT_CONCENTRATION))
-                                                               .InputUnit[ScalarUnits.Fraction];
+                                                               .InputUnit[ScalarUnits.Scalar];
 
                                    result = netHeatingValue + NET_CORRECTION_VALUE * concentration;
                                }
 
                                // The internal result is in MJ per normal cubic metre and is
                                // converted to the output unit here.
-                               return energyPerVol.Convert(result, EnergyPerVolumeUnits.MJPerNormalCubicMetre);
+                               return energyPerVol.Convert(result, EnergyPerVolumeUnits.MJperm3);
                            },
                            true,
                            energyPerVol,
-                           EnergyPerVolumeUnits.MJPerNormalCubicMetre);
+                           EnergyPerVolumeUnits.MJperm3);
         }
     }
 }

@@ -62,14 +62,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
         /// Throws for unknown names and for gases without a MolecularWeight attribute. Values are
         /// stored in g/mol and converted to the requested unit.
         /// </summary>
-        public static double MolecularWeight(this Enum gas, MassPerMoleUnits unit = MassPerMoleUnits.GramPerMole) =>
+        public static double MolecularWeight(this Enum gas, MassPerMoleUnits unit = MassPerMoleUnits.gPerMole) =>
             gas.Cast<MolecularWeightAttribute, double>(
                 (g, attrib) =>
                 {
                     if (attrib == null)
                         throw new NotSupportedException($"Gas missing molecular weight: {g}");
 
-                    return massPerMole.Convert(attrib.Value, MassPerMoleUnits.GramPerMole, unit);
+                    return massPerMole.Convert(attrib.Value, MassPerMoleUnits.gPerMole, unit);
                 });
     }
 }
