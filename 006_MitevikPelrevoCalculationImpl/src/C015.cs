@@ -51,13 +51,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         #region Option/Input/Constant/Output/Intermediate Initialisation Methods
         protected override void InitOptionGroups()
         {
-            var calculate = AddOptionGroup(OptionGroupType.One, "Calculate", "Calculate", true);
+            var calculate = AddOptionGroup(OptionGroupType.Radio, "Calculate", "Calculate", true);
             calculate.AddNamedOption("dPy", "Maximum DP before yield", false);
             calculate.AddNamedOption("Eqm", "Fractional error on mass flow", false);
             calculate.AddNamedOption("Eqms", "Static error on mass flow", false);
             calculate.AddNamedOption("Eft", "Total error on flatness", false);
 
-            var beta = AddOptionGroup(OptionGroupType.RadioButton, "Beta", "Beta ratio", false);
+            var beta = AddOptionGroup(OptionGroupType.Radio, "Beta", "Beta ratio", false);
             beta.AddNamedOption("User", "User entered", true);
             beta.AddNamedOption("Calculated", "Calculated", false);
         }

@@ -43,7 +43,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         #region Option/Input/Constant/Output/Intermediate Initialisation Methods
         protected override void InitOptionGroups()
         {
-            var solveFor = AddOptionGroup(OptionGroupType.RadioButton, "Solve For", true);
+            var solveFor = AddOptionGroup(OptionGroupType.Radio, "Solve For", true);
             solveFor.AddNamedOption("StdDen", "Standard Density", true);
             solveFor.AddNamedOption("Den", "Density", false);
 

@@ -169,7 +169,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             optionGroup1.AddOption(OptionDewPointTemperatureId, false, mandatory: true, displayName: OptionDewPointTemperatureName);
             optionGroup1.AddOption(OptionVapourMolFractionId, false, mandatory: true, displayName: OptionVapourMolFractionName);
 
-            var optionGroup2 = AddOptionGroup(OptionGroupType.Check, OptionGroupCorrections, mandatory: true);
+            var optionGroup2 = AddOptionGroup(OptionGroupType.MultipleOption, OptionGroupCorrections, mandatory: true);
             optionGroup2.AddOption(OptionCO2Correction, true);
         }
 

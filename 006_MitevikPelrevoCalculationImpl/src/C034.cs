@@ -157,8 +157,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOptionGroups()
         {
-            OptionGroup composition = AddOptionGroup(OptionGroupType.Gradient, "Composition", true);
-            OptionGroup equation = AddOptionGroup(OptionGroupType.Gradient, "EOS Method", true);
+            OptionGroup composition = AddOptionGroup(OptionGroupType.Radio, "Composition", true);
+            OptionGroup equation = AddOptionGroup(OptionGroupType.Radio, "EOS Method", true);
 
             composition.AddOption("Simple", true);
             composition.AddOption("Extended", false);

@@ -70,7 +70,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // The ids of these option groups and options must match C262's own ids exactly.
             // ConfigureC262 looks up C262's options by the same group names and copied ids.
-            var c262CalcOg = AddOptionGroup(OptionGroupType.CheckBox, "Calculate", true);
+            var c262CalcOg = AddOptionGroup(OptionGroupType.MultipleOption, "Calculate", true);
             c262CalcOg.AddOption("Mass", false, true);
             c262CalcOg.AddOption("Observed", true, true, "Observed volume");
             c262CalcOg.AddOption("Standard", false, true, "Standard volume");
@@ -78,19 +78,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c262CalcOg.AddOption("Energy", false, true);
             c262CalcOg.AddOption("Mass in air", false, false);
 
-            var c262LineDensityOg = AddOptionGroup(OptionGroupType.RadioButton, "LineDen", "Line density");
+            var c262LineDensityOg = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line density");
             c262LineDensityOg.AddOption("User", true, true, "User entered");
             c262LineDensityOg.AddOption("Calculated", false, true);
 
-            var c262StandardDensityOg = AddOptionGroup(OptionGroupType.RadioButton, "StdDen", "Standard density");
+            var c262StandardDensityOg = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard density");
             c262StandardDensityOg.AddOption("User", true, true, "User entered");
             c262StandardDensityOg.AddOption("Calculated", false, true);
 
-            var c262CalorificValueOg = AddOptionGroup(OptionGroupType.RadioButton, "CalVal", "Calorific value");
+            var c262CalorificValueOg = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value");
             c262CalorificValueOg.AddNamedOption("Vol", "Volume based", false);
             c262CalorificValueOg.AddNamedOption("Mass", "Mass based", true);
 
-            var c262DensityCalcOg = AddOptionGroup(OptionGroupType.RadioButton, "DenCal", "Density calculation");
+            var c262DensityCalcOg = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density calculation");
             c262DensityCalcOg.AddOption("IP", true, true, "IP Paper II");
             c262DensityCalcOg.AddOption("IPTab54", false, true, "IP Paper II/Table 54");
             c262DensityCalcOg.AddOption("APITab54", false, true, "API 1984-86/Table 54");
@@ -101,23 +101,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c262DensityCalcOg.AddOption("UserCtlCpl", false, true, "User entered Ctl and Cpl");
             c262DensityCalcOg.AddOption("UserRD", false, true, "User entered specific gravity");
 
-            var c262Vp1Og = AddOptionGroup(OptionGroupType.RadioButton, "VapPress2", "Vapour pressure");
+            var c262Vp1Og = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure");
             c262Vp1Og.AddOption("Include", true, true, "User entered");
             c262Vp1Og.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            var c262PrecisionOg1 = AddOptionGroup(OptionGroupType.RadioButton, "Precision2", "Precision");
+            var c262PrecisionOg1 = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision");
             c262PrecisionOg1.AddOption("FullPrec", true, true, "Full precision");
             c262PrecisionOg1.AddOption("FullRound", false, true, "Full rounding");
             c262PrecisionOg1.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
-            var c262VpOg = AddOptionGroup(OptionGroupType.CheckBox, "VapPress", "Vapour pressure");
+            var c262VpOg = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour pressure");
             c262VpOg.AddOption("VapPress", false, true, "Include");
 
-            var c262PrecisionOg2 = AddOptionGroup(OptionGroupType.RadioButton, "Precision");
+            var c262PrecisionOg2 = AddOptionGroup(OptionGroupType.Radio, "Precision");
             c262PrecisionOg2.AddOption("Rounding", true, true);
             c262PrecisionOg2.AddOption("Full", false, true);
 
-            var c262CommodityGroupOg = AddOptionGroup(OptionGroupType.RadioButton, "ComGroup", "Commodity group");
+            var c262CommodityGroupOg = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity group");
             c262CommodityGroupOg.AddOption("Crude", true, true, "Crude Oil");
             c262CommodityGroupOg.AddOption("Fuel", false, true, "Fuel Oils");
             c262CommodityGroupOg.AddOption("Jet", false, true, "Jet Fuels");
@@ -126,7 +126,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c262CommodityGroupOg.AddOption("Lube", false, true, "Lubricating Oil");
             c262CommodityGroupOg.AddOption("User", false, true, "User entered");
 
-            var c262ProdGroupOg = AddOptionGroup(OptionGroupType.RadioButton, "ProdGroup", "Product group");
+            var c262ProdGroupOg = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product group");
             c262ProdGroupOg.AddOption("Crude", true, true, "Crude Oil");
             c262ProdGroupOg.AddOption("Gas", false, true, "Gasoline Napthenes");
             c262ProdGroupOg.AddOption("JetNap", false, true, "Jet Fuel Napthenes");
@@ -135,23 +135,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c262ProdGroupOg.AddOption("Lube", false, true, "Lubricating oil");
             c262ProdGroupOg.AddOption("Other", false, true);
 
-            var c262StdTemp1Og = AddOptionGroup(OptionGroupType.RadioButton, "StdTemp", "Standard temperature");
+            var c262StdTemp1Og = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard temperature");
             c262StdTemp1Og.AddOption("15C", true, true, "15°C");
             c262StdTemp1Og.AddOption("60F", false, true, "60°F");
 
-            var c262StdTemp2Og = AddOptionGroup(OptionGroupType.RadioButton, "StdTemp2", "Standard temperature");
+            var c262StdTemp2Og = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard temperature");
             c262StdTemp2Og.AddOption("15C", true, true, "15°C");
             c262StdTemp2Og.AddOption("20C", false, true, "20°C");
             c262StdTemp2Og.AddOption("60F", false, true, "60°F");
 
-            var c262DenRangeOg = AddOptionGroup(OptionGroupType.RadioButton, "DenRange", "Density range");
+            var c262DenRangeOg = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density range");
             c262DenRangeOg.AddOption("Auto", true, true);
             c262DenRangeOg.AddOption("350", false, true, "350 to 637 kg/m³");
             c262DenRangeOg.AddOption("637", false, true, "637 to 1074 kg/m³");
 
             // This group keeps the id "Units" and the label "API Compressibility". It is activated
             // only for the API Table 54 and the 1980-86 density referral methods.
-            var c262UnitsOg = AddOptionGroup(OptionGroupType.RadioButton, "Units", "API Compressibility");
+            var c262UnitsOg = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility");
             c262UnitsOg.AddOption("Metric", true);
             c262UnitsOg.AddOption("US Customary", false);
         }

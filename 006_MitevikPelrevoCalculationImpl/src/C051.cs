@@ -62,30 +62,30 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             base.InitOptionGroups();
 
-            var calculateFor = AddOptionGroup(OptionGroupType.DropList, "CalculateFor", "Calculate", false);
+            var calculateFor = AddOptionGroup(OptionGroupType.Radio, "CalculateFor", "Calculate", false);
             calculateFor.AddOption("Mass", false);
             calculateFor.AddNamedOption("ObVol", "Observed volume", true);
             calculateFor.AddNamedOption("StdVol", "Standard volume", false);
             calculateFor.AddNamedOption("NormVol", "Normal volume", false);
             calculateFor.AddOption("Energy", false);
 
-            var method = AddOptionGroup(OptionGroupType.Switch, "Method", false);
+            var method = AddOptionGroup(OptionGroupType.Radio, "Method", false);
             method.AddOption("Density", true);
             method.AddNamedOption("VolCorrFactor", "Volume correction factor", false);
 
-            var calMass = AddOptionGroup(OptionGroupType.Switch, "CalculateMass", "Calculate mass using", false);
+            var calMass = AddOptionGroup(OptionGroupType.Radio, "CalculateMass", "Calculate mass using", false);
             calMass.AddNamedOption("LineDensity", "Line density", true);
             calMass.AddNamedOption("StdDensity", "Standard density", false);
 
-            var volCorr = AddOptionGroup(OptionGroupType.Switch, "VolCorrFactor", "Volume correction factor", false);
+            var volCorr = AddOptionGroup(OptionGroupType.Radio, "VolCorrFactor", "Volume correction factor", false);
             volCorr.AddNamedOption("User", "User Entered", true);
             volCorr.AddOption("Calculated", false);
 
-            var calVal = AddOptionGroup(OptionGroupType.Switch, "CalValue", "Calorific value", false);
+            var calVal = AddOptionGroup(OptionGroupType.Radio, "CalValue", "Calorific value", false);
             calVal.AddNamedOption("VolBased", "Volume based", true);
             calVal.AddNamedOption("MassBased", "Mass based", false);
 
-            var stdDen = AddOptionGroup(OptionGroupType.Switch, "StdDensity", "Standard density", false);
+            var stdDen = AddOptionGroup(OptionGroupType.Radio, "StdDensity", "Standard density", false);
             // The two "User"/"RelDen" options use the four-argument AddOption overload with an
             // explicit label. This group and StdDenOptnGp below must keep these exact Ids, because
             // they are copied by Id.
@@ -95,31 +95,31 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // The default selection in the C261 groups differs from the C248 groups. Here no
             // calculate option is preselected, and the mass-based calorific value is the default.
-            var calcOptions = AddOptionGroup(OptionGroupType.DropList, "CalcOptnGp", "Calculate", false);
+            var calcOptions = AddOptionGroup(OptionGroupType.Radio, "CalcOptnGp", "Calculate", false);
             calcOptions.AddOption("Mass", false);
             calcOptions.AddNamedOption("C_QvOptn", "Observed volume", false);
             calcOptions.AddNamedOption("C_QsOptn", "Standard volume", false);
             calcOptions.AddNamedOption("C_QnOptn", "Normal volume", false);
             calcOptions.AddNamedOption("C_QeOptn", "Energy", false);
 
-            var calValOptions = AddOptionGroup(OptionGroupType.Switch, "CalValOptnGp", "Calorific value", false);
+            var calValOptions = AddOptionGroup(OptionGroupType.Radio, "CalValOptnGp", "Calorific value", false);
             calValOptions.AddNamedOption("VolBOptn", "Volume based", false);
             calValOptions.AddNamedOption("MassBOptn", "Mass based", true);
 
-            var methOptions = AddOptionGroup(OptionGroupType.Switch, "MethOptnGp", "Density calculation method", false);
+            var methOptions = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Density calculation method", false);
             methOptions.AddNamedOption("DensityOptn", "Density", true);
             methOptions.AddNamedOption("VolCorrFacOptn", "Volume correction factor", false);
 
-            var vcfOptions = AddOptionGroup(OptionGroupType.Switch, "VCFOptnGp", "Volume correction factor", false);
+            var vcfOptions = AddOptionGroup(OptionGroupType.Radio, "VCFOptnGp", "Volume correction factor", false);
             vcfOptions.AddNamedOption("UserEntOptn", "User entered", true);
             vcfOptions.AddNamedOption("CalcOptn", "Calculated", false);
 
-            var inputDenOptions = AddOptionGroup(OptionGroupType.Switch, "InputDenOptnGp", "Input density", false);
+            var inputDenOptions = AddOptionGroup(OptionGroupType.Radio, "InputDenOptnGp", "Input density", false);
             inputDenOptions.AddNamedOption("LineDenOptn", "Line density", true);
             inputDenOptions.AddNamedOption("StdDenOptn", "Standard density", false);
             inputDenOptions.AddNamedOption("NormDenOptn", "Normal density", false);
 
-            var stdDensityOptions = AddOptionGroup(OptionGroupType.Switch, "StdDenOptnGp", "Standard density", false);
+            var stdDensityOptions = AddOptionGroup(OptionGroupType.Radio, "StdDenOptnGp", "Standard density", false);
             stdDensityOptions.AddOption("User", true, true, "User entered");
             stdDensityOptions.AddOption("RelDen", false, true, "Input as relative density");
         }

@@ -79,7 +79,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             base.InitOptionGroups();
             // Make an additional group
-            OptionGroup og = this.AddOptionGroup(OptionGroupType.Exclusive, "TotMeth", "Method", true);
+            OptionGroup og = this.AddOptionGroup(OptionGroupType.Radio, "TotMeth", "Method", true);
             og.AddOption("InFreq", true, true, "Injected frequency");
             og.AddOption("InPulses", false, true, "Injected pulses");
             // The ElapsedTime group is shared with c203, so the choice of Duration or StartEnd

@@ -70,7 +70,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // An empty list adds no "Calculations" group at all, rather than an empty one.
             if (OptionsList.Count > 0)
             {
-                OptionGroup ogCalcs = AddOptionGroup(OptionGroupType.Select, "Calculations", "Calculations", true);
+                OptionGroup ogCalcs = AddOptionGroup(OptionGroupType.MultipleOption, "Calculations", "Calculations", true);
 
 
                 foreach (Tuple<string, string, bool> t in OptionsList)

@@ -36,84 +36,84 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOptionGroups()
         {
-            Mitevik.Pelrevo.Calculation.OptionGroup calc = AddOptionGroup(OptionGroupType.RADIO, "Calculate", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup calc = AddOptionGroup(OptionGroupType.Radio, "Calculate", true);
             calc.AddOption("Kfactor", true, true, "Meter K-factor");
             calc.AddOption("Meter", false, true, "Meter factor");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup proverType = AddOptionGroup(OptionGroupType.SINGLE, "ProverType", "Prover Type", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup proverType = AddOptionGroup(OptionGroupType.Radio, "ProverType", "Prover Type", true);
             proverType.AddOption("Pipe", true, true, "Pipe prover");
             proverType.AddOption("Master", false, true, "Master meter");
             proverType.AddOption("Compact", false, true, "Compact prover");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup meterType = AddOptionGroup(OptionGroupType.SINGLE, "MeterType", "Meter Type", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup meterType = AddOptionGroup(OptionGroupType.Radio, "MeterType", "Meter Type", true);
             meterType.AddOption("Mass", true, true);
             meterType.AddOption("Volume", false, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup masterKFact = AddOptionGroup(OptionGroupType.SINGLE, "MasterKFact", "Master Meter K-factor", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup masterKFact = AddOptionGroup(OptionGroupType.Radio, "MasterKFact", "Master Meter K-factor", false);
             masterKFact.AddOption("Fixed", true, true);
             masterKFact.AddOption("Rey", false, true, "Varies with Reynolds number");
             masterKFact.AddOption("Flow", false, true, "Varies with flow rate");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup ctsp = AddOptionGroup(OptionGroupType.SINGLE, "Ctsp", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup ctsp = AddOptionGroup(OptionGroupType.Radio, "Ctsp", true);
             ctsp.AddOption("None", true, true);
             ctsp.AddOption("User", false, true, "User entered");
             ctsp.AddOption("CalculatedLin", false, true, "Calculated - linear expansion coefficient");
             ctsp.AddOption("CalculatedCub", false, true, "Calculated - cubic expansion coefficient");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup cpsp = AddOptionGroup(OptionGroupType.SINGLE, "Cpsp", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup cpsp = AddOptionGroup(OptionGroupType.Radio, "Cpsp", true);
             cpsp.AddOption("None", true, true);
             cpsp.AddOption("User", false, true, "User entered");
             cpsp.AddOption("Calculated", false, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup ctlp = AddOptionGroup(OptionGroupType.SINGLE, "Ctlp", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup ctlp = AddOptionGroup(OptionGroupType.Radio, "Ctlp", false);
             ctlp.AddOption("None", true, true);
             ctlp.AddOption("User", false, true, "User entered");
             ctlp.AddOption("Calculated", false, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup ctlm = AddOptionGroup(OptionGroupType.SINGLE, "Ctlm", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup ctlm = AddOptionGroup(OptionGroupType.Radio, "Ctlm", false);
             ctlm.AddOption("None", true, true);
             ctlm.AddOption("User", false, true, "User entered");
             ctlm.AddOption("Calculated", false, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup cplp = AddOptionGroup(OptionGroupType.SINGLE, "Cplp", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup cplp = AddOptionGroup(OptionGroupType.Radio, "Cplp", false);
             cplp.AddOption("None", true, true);
             cplp.AddOption("User", false, true, "User entered");
             cplp.AddOption("Calculated", false, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup cplm = AddOptionGroup(OptionGroupType.SINGLE, "Cplm", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup cplm = AddOptionGroup(OptionGroupType.Radio, "Cplm", false);
             cplm.AddOption("None", true, true);
             cplm.AddOption("User", false, true, "User entered");
             cplm.AddOption("Calculated", false, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup o_Ctsp_barrel = AddOptionGroup(OptionGroupType.SINGLE, "o_Ctsp_barrel", "Ctsp Prover Barrel", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup o_Ctsp_barrel = AddOptionGroup(OptionGroupType.Radio, "o_Ctsp_barrel", "Ctsp Prover Barrel", false);
             o_Ctsp_barrel.AddOption("None", true, true);
             o_Ctsp_barrel.AddOption("User", false, true, "User entered");
             o_Ctsp_barrel.AddOption("CalculatedLin", false, true, "Calculated - linear expansion coefficient");
             o_Ctsp_barrel.AddOption("CalculatedArea", false, true, "Calculated - area expansion coefficient");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup o_Ctsp_rod = AddOptionGroup(OptionGroupType.SINGLE, "o_Ctsp_rod", "Ctsp Detector Rod", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup o_Ctsp_rod = AddOptionGroup(OptionGroupType.Radio, "o_Ctsp_rod", "Ctsp Detector Rod", false);
             o_Ctsp_rod.AddOption("None", true, true);
             o_Ctsp_rod.AddOption("User", false, true, "User entered");
             o_Ctsp_rod.AddOption("CalculatedLin", false, true, "Calculated - linear expansion coefficient");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup cpspMeth = AddOptionGroup(OptionGroupType.SINGLE, "CpspMeth", "Cpsp Calculated Method", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup cpspMeth = AddOptionGroup(OptionGroupType.Radio, "CpspMeth", "Cpsp Calculated Method", false);
             cpspMeth.AddOption("IP", true, true, "IP manual part X (D/Et)");
             cpspMeth.AddOption("User", false, true, "User entered coefficient");
             cpspMeth.AddOption("Alt", false, true, "Alternative calculation (2r/Et)");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup ctlMeth = AddOptionGroup(OptionGroupType.SINGLE, "CtlMeth", "Ctl Calculation Method", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup ctlMeth = AddOptionGroup(OptionGroupType.Radio, "CtlMeth", "Ctl Calculation Method", false);
             ctlMeth.AddOption("Astm", true, true, "ASTM-IP Table 54");
             ctlMeth.AddOption("Api1980", false, true, "API Ch11.1 (1980)");
             ctlMeth.AddOption("Api2004", false, true, "API Ch11.1 (2004)");
             ctlMeth.AddOption("Gpa", false, true, "GPA TP-27 (2007)");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup cplMeth = AddOptionGroup(OptionGroupType.SINGLE, "CplMeth", "Cpl Calculation Method", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup cplMeth = AddOptionGroup(OptionGroupType.Radio, "CplMeth", "Cpl Calculation Method", false);
             cplMeth.AddOption("IP", true, true, "IP Paper 2");
             cplMeth.AddOption("Api1984", false, true, "API Ch11.2.1 (1984)");
             cplMeth.AddOption("Api1986", false, true, "API Ch11.2.2 (1986)");
             cplMeth.AddOption("Api2004", false, true, "API Ch11.1 (2004)");
 
-            Mitevik.Pelrevo.Calculation.OptionGroup productGroup = AddOptionGroup(OptionGroupType.SINGLE, "ProductGroup", "Product Group", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup productGroup = AddOptionGroup(OptionGroupType.Radio, "ProductGroup", "Product Group", false);
             productGroup.AddNamedOption("CrudeOil", "Crude oil", true);
             productGroup.AddNamedOption("GasolinesAndNapthenes", "Gasolines and napthenes", false);
             productGroup.AddNamedOption("JetsAndNapthenes", "Jets and napthenes", false);
@@ -122,7 +122,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             productGroup.AddNamedOption("LubricatingOil", "Lubricating oil", false);
             productGroup.AddOption("Other", false);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup comGroup = AddOptionGroup(OptionGroupType.SINGLE, "ComGroup", "Commodity group", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup comGroup = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity group", false);
             comGroup.AddNamedOption("Crude", "Crude oil", true);
             comGroup.AddNamedOption("Fuel", "Fuel oils", false);
             comGroup.AddNamedOption("Jet", "Jet fuels", false);
@@ -133,16 +133,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // The certificate-points group starts at 5 entries. These drive the multiple Re,
             // KfMass, KfVol, QMass and QVol inputs.
-            Mitevik.Pelrevo.Calculation.OptionGroup calCorr = AddOptionGroup(OptionGroupType.INCREMENT, "CalCorr", "Calibration correction", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup calCorr = AddOptionGroup(OptionGroupType.Integer, "CalCorr", "Calibration correction", false);
             calCorr.AddOption("Points", 5, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup intFact = AddOptionGroup(OptionGroupType.RADIO, "IntFact", "Interpolation Factor", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup intFact = AddOptionGroup(OptionGroupType.Radio, "IntFact", "Interpolation Factor", true);
             intFact.AddOption("Apply", false, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup vapPress = AddOptionGroup(OptionGroupType.RADIO, "VapPress", "Vapour pressure", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup vapPress = AddOptionGroup(OptionGroupType.Radio, "VapPress", "Vapour pressure", false);
             vapPress.AddOption("Include", false, true);
 
-            Mitevik.Pelrevo.Calculation.OptionGroup units = AddOptionGroup(OptionGroupType.SINGLE, "Units", "API Compressibility", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup units = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility", false);
             units.AddOption("Metric", true);
             units.AddOption("US Customary", false);
         }

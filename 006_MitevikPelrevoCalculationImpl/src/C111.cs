@@ -404,19 +404,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         }
         protected override void InitOptionGroups()
         {
-            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup1 = this.AddOptionGroup(OptionGroupType.MutuallyExclusive, "Std", "Standard", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup1 = this.AddOptionGroup(OptionGroupType.Radio, "Std", "Standard", true);
             optionGroup1.AddNamedOption(Iso697683, "ISO 6976:1983", true);
             optionGroup1.AddNamedOption(Iso697689, "ISO 6976:1989 (Draft)", false);
             optionGroup1.AddNamedOption(Iso697695, "ISO 6976:1995", false);
             optionGroup1.AddNamedOption(Gpa214500, "ISO 6976:1995/GPA 2145-00", false);
             optionGroup1.AddNamedOption(Gpa214503, "ISO 6976:1995/GPA 2145-03", false);
             optionGroup1.AddNamedOption(Iso697616, "ISO 6976:2016", false);
-            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup2 = this.AddOptionGroup(OptionGroupType.MutuallyExclusive, "Tails", "Hydrocarbon Tail", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup2 = this.AddOptionGroup(OptionGroupType.Radio, "Tails", "Hydrocarbon Tail", true);
             optionGroup2.AddNamedOption("NoTail", "No Tail", false, true);
             optionGroup2.AddNamedOption("C6Tail", "C6 Tail", true, true);
             optionGroup2.AddNamedOption("C7Tail", "C7 Tail", false, true);
             optionGroup2.AddNamedOption("C9Tail", "C9 Tail", false, true);
-            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup3 = this.AddOptionGroup(OptionGroupType.MutuallyExclusive, "RefTemp", "Reference Temperature (Combustion/Metering)", true);
+            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup3 = this.AddOptionGroup(OptionGroupType.Radio, "RefTemp", "Reference Temperature (Combustion/Metering)", true);
             optionGroup3.AddNamedOption("25_0", "25/0", false, false);
             optionGroup3.AddNamedOption("15_0", "15/0", false, false);
             optionGroup3.AddNamedOption("0_0", "0/0", false, false);
@@ -426,16 +426,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             optionGroup3.AddNamedOption("25_15", "25/15", false, false);
             optionGroup3.AddNamedOption("60_60", "60/60", false, false);
             optionGroup3.AddNamedOption("User", "User entered reference conditions (ISO 13443)", false, false);
-            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup4 = this.AddOptionGroup(OptionGroupType.MutuallyExclusive, "MWCalc", "Molecular Weights", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup4 = this.AddOptionGroup(OptionGroupType.Radio, "MWCalc", "Molecular Weights", false);
             optionGroup4.AddOption("Rounded", true);
             optionGroup4.AddNamedOption("Full", "Full Precision", false);
-            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup5 = this.AddOptionGroup(OptionGroupType.MutuallyExclusive, "IdealCVmassMethod", "Ideal Gas Calorific Value (Mass) Method", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup5 = this.AddOptionGroup(OptionGroupType.Radio, "IdealCVmassMethod", "Ideal Gas Calorific Value (Mass) Method", false);
             optionGroup5.AddNamedOption("Definitive", "Definitive (Table 3)", true);
             optionGroup5.AddNamedOption("Alternative", "Alternative (Table 4)", false);
-            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup6 = this.AddOptionGroup(OptionGroupType.MutuallyExclusive, "IdealCVvolMethod", "Ideal Gas Calorific Value (Volumetric) Method", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup6 = this.AddOptionGroup(OptionGroupType.Radio, "IdealCVvolMethod", "Ideal Gas Calorific Value (Volumetric) Method", false);
             optionGroup6.AddNamedOption("Definitive", "Definitive (Table 3)", false, true);
             optionGroup6.AddNamedOption("Alternative", "Alternative (Table 5)", true, true);
-            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup7 = this.AddOptionGroup(OptionGroupType.AtLeastOne, "GasAnalysis", "Gas Analysis", false);
+            Mitevik.Pelrevo.Calculation.OptionGroup optionGroup7 = this.AddOptionGroup(OptionGroupType.MultipleOption, "GasAnalysis", "Gas Analysis", false);
             optionGroup7.AddNamedOption("ExtendedAnalysis", "Extended Analysis", true);
             optionGroup7.AddNamedOption("RefineryTraceGases", "Refinery/Trace Gases", true);
         }

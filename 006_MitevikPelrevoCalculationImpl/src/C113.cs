@@ -37,11 +37,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            this.AddOptionGroup(OptionGroupType.Include, "includeOptnGp", "Include", true)
+            this.AddOptionGroup(OptionGroupType.MultipleOption, "includeOptnGp", "Include", true)
                 .AddNamedOption("tempEffOptnGp", "Temperature effect", false);
 
             // A Mutex group, so exactly one model is selected. The 7835 model is the default.
-            OptionGroup modelOptnGp = this.AddOptionGroup(OptionGroupType.Mutex, "modelOptnGp", "Model");
+            OptionGroup modelOptnGp = this.AddOptionGroup(OptionGroupType.Radio, "modelOptnGp", "Model");
             modelOptnGp.AddNamedOption("7835Optn", "7835", true);
             modelOptnGp.AddNamedOption("7845Optn", "7845", false);
             modelOptnGp.AddNamedOption("7846Optn", "7846", false);

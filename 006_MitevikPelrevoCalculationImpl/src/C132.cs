@@ -45,7 +45,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Volume is the default option; the Volume flag in this group picks which formula
             // SamplerOutput uses.
-            var optionGroup = this.AddOptionGroup(OptionGroupType.CHECKBOX, "SamplerType", "Sampler Type", true);
+            var optionGroup = this.AddOptionGroup(OptionGroupType.MultipleOption, "SamplerType", "Sampler Type", true);
             optionGroup.AddNamedOption("Volume", "Volume based", true);
             optionGroup.AddNamedOption("Mass", "Mass based", false);
         }

@@ -43,11 +43,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            OptionGroup group = AddOptionGroup(OptionGroupType.OneMany, "Fluid");
+            OptionGroup group = AddOptionGroup(OptionGroupType.Radio, "Fluid");
             group.AddOption("Liquid", true);
             group.AddOption("Gas", false);
 
-            group = AddOptionGroup(OptionGroupType.Many, "Correct For");
+            group = AddOptionGroup(OptionGroupType.MultipleOption, "Correct For");
             group.AddOption("Temperature", false);
             // The third argument leaves Pressure disabled at start. InitActivations enables it
             // only when Liquid is selected.
@@ -55,50 +55,50 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             group.AddOption("VOS", false, false, "Velocity of sound");   // Disabled unless gas selected
             group.AddOption("Upstream", false, false, "Upstream conditions");   // Disabled unless gas selected
 
-            group = AddOptionGroup(OptionGroupType.Many, "AddConstants", "Revised pressure constants", false);
+            group = AddOptionGroup(OptionGroupType.MultipleOption, "AddConstants", "Revised pressure constants", false);
             group.AddOption("UseC", false, true, "Use K20C and K21C");
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "Units", "Calibration certificate units", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "Units", "Calibration certificate units", false);
             group.AddOption("Metric", true, true, "bar and °C");
             group.AddOption("US", false, true, "psi and °F");
             group.AddOption("KPA", false, true, "kPa and °C");
 
-            group = AddOptionGroup(OptionGroupType.Many, "TempCoupling", "Temperature-pressure coupling", false);
+            group = AddOptionGroup(OptionGroupType.MultipleOption, "TempCoupling", "Temperature-pressure coupling", false);
             group.AddOption("Apply", false);
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "VOS", false);  // Disabled unless gas selected
+            group = AddOptionGroup(OptionGroupType.Radio, "VOS", false);  // Disabled unless gas selected
             group.AddNamedOption("Pd", "P/D method", true);
             group.AddNamedOption("User", "User gas", false);
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "CalibrationGas", "Calibration Gas", false);  // Disabled unless gas selected
+            group = AddOptionGroup(OptionGroupType.Radio, "CalibrationGas", "Calibration Gas", false);  // Disabled unless gas selected
             group.AddNamedOption("Nitrogen", "Nitrogen", true);
             group.AddNamedOption("Argon", "Argon", false);
             group.AddNamedOption("Other", "Other", false);
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "MeasuredGasRatio", "Measured Gas Ratio", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "MeasuredGasRatio", "Measured Gas Ratio", false);
             group.AddNamedOption("User", "User Entered", true);
             group.AddNamedOption("Calculated", "Calculated", false);
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "CalibrationGasConstant", "Calibration Gas Constant", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "CalibrationGasConstant", "Calibration Gas Constant", false);
             group.AddOption("User Entered", true);
             group.AddNamedOption("G", "Calculated from ratio (G)", false);
             group.AddNamedOption("SG", "Calculated from specific gravity (SG)", false);
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "MeasuredGasVOS", "VOS of Measured Gas", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "MeasuredGasVOS", "VOS of Measured Gas", false);
             group.AddNamedOption("User", "User Entered", true);
             group.AddNamedOption("Calculated", "Calculated", false);
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "CalibrationGasVOS", "VOS of Calibration Gas", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "CalibrationGasVOS", "VOS of Calibration Gas", false);
             group.AddNamedOption("User", "User Entered", true);
             group.AddNamedOption("Calculated", "Calculated", false);
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "TransducerType", "Transducer Type", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "TransducerType", "Transducer Type", false);
             group.AddOption("7810", true);
             group.AddOption("7811", false);
             group.AddOption("7812", false);
             group.AddOption("Other", false);
 
-            group = AddOptionGroup(OptionGroupType.OneMany, "CalGas", "Calibration Gas", false); // Disabled unless gas selected
+            group = AddOptionGroup(OptionGroupType.Radio, "CalGas", "Calibration Gas", false); // Disabled unless gas selected
             group.AddNamedOption("Nitrogen", "Nitrogen (0-100 kg/m³)", true);
             group.AddNamedOption("Nitrogen2", "Nitrogen (0-400 kg/m³)", false);
             group.AddNamedOption("Methane", "Methane (0-250 kg/m³)", false);

@@ -80,7 +80,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // first true option and dereferences it, so none being true throws. Each option id
             // added here must also have a case in that switch, or result stays null and the unit
             // lookup throws.
-            OptionGroup units = this.AddOptionGroup(OptionGroupType.Standard, "Units", true);
+            OptionGroup units = this.AddOptionGroup(OptionGroupType.Radio, "Units", true);
             units.AddOption("Scalar", true);
             units.AddOption("Factor", false);
             units.AddOption("Boolean", false);
@@ -151,12 +151,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             units.PropertyChanged += new PropertyChangedEventHandler(this.UnitsOptionGroup_PropertyChanged);
             // The NoOf option holds the count of values; changing it adds or removes whole
             // Value/Lower/Upper sets in ValuesOptionGroup_PropertyChanged.
-            OptionGroup values = this.AddOptionGroup(OptionGroupType.Add, "Values", true);
+            OptionGroup values = this.AddOptionGroup(OptionGroupType.Integer, "Values", true);
             (values.AddNamedOption("NoOf", "Number of", C149.DefaultNumberOfValues)).PropertyChanged += new PropertyChangedEventHandler(this.ValuesOptionGroup_PropertyChanged);
             OptionGroup limits = this.AddOptionGroup(OptionGroupType.List, "Limits", true);
             limits.AddOption("Lower", false);
             limits.AddOption("Upper", false);
-            OptionGroup text = this.AddOptionGroup(OptionGroupType.Text, "Labels", true);
+            OptionGroup text = this.AddOptionGroup(OptionGroupType.List, "Labels", true);
             // The label options are named "Value 1", "Value 2" and so on, with a space.
             // LabelText_PropertyChanged strips "Value " to recover the number, so this format must
             // match there.

@@ -64,7 +64,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Isentropic is selected by default. It activates the Correction group and the Exp
             // input, while Isenthalpic activates the temperature and compressibility inputs.
-            OptionGroup methodOption = this.AddOptionGroup(OptionGroupType.Standard, "Process", "Method", true);
+            OptionGroup methodOption = this.AddOptionGroup(OptionGroupType.Radio, "Process", "Method", true);
             methodOption.AddNamedOption("Isentropic", "Density exponent", true);
             methodOption.AddOption("Isenthalpic", false);
 

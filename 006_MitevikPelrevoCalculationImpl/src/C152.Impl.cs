@@ -34,7 +34,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             //
             // Totals
             //
-            optionGroup = AddOptionGroup(OptionGroupType.CheckBox, "Totals");
+            optionGroup = AddOptionGroup(OptionGroupType.MultipleOption, "Totals");
             // Each Totals check box switches on both the station and stream inputs and outputs for
             // its quantity; see InitActivations.
             optionGroup.AddOption("Volume", true);
@@ -46,7 +46,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             //
             // Calculate Using
             //
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "CalculateUsing", "Calculate Using");
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CalculateUsing", "Calculate Using");
 
             // Calculate Using is a radio group, so exactly one of StartEnd and Increment is set.
             // The totals test only Increment and treat anything else as start and end.
@@ -57,7 +57,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             //
             // Number of Streams
             //
-            optionGroup = AddOptionGroup(OptionGroupType.Combo, "NoOfStreams", "Number of Streams");
+            optionGroup = AddOptionGroup(OptionGroupType.Integer, "NoOfStreams", "Number of Streams");
             // The stream count starts at 1 and matches the single stream whose inputs InitInputs
             // creates. Changing it adds or removes whole streams through NoOfStreamsOptionChanged.
             Option numStreamOption = optionGroup.AddOption("Number of Streams", (int)1);
@@ -66,7 +66,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             //
             // Stream Ids
             //
-            optionGroup = AddOptionGroup(OptionGroupType.NamedTextArray, "StreamIds");
+            optionGroup = AddOptionGroup(OptionGroupType.List, "StreamIds");
             // At setup the stream count is 1, so one name option is made. It lines up with the
             // stream 1 inputs added in InitInputs.
             for (int i = 0; i < (int)numStreamOption.Value; i++)

@@ -59,13 +59,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Exactly one edition is expected to be selected. Some warnings test the "85" option
             // and others the "94" option, so they agree only when one of the two is true.
-            var standardGroup = AddOptionGroup(OptionGroupType.None, "Std", "Standard", true);
+            var standardGroup = AddOptionGroup(OptionGroupType.Radio, "Std", "Standard", true);
             standard1985Option = standardGroup.AddOption("85", true, true, "1985");
             standard1994Option = standardGroup.AddOption("94", false, true, "1994");
 
             // Neo-pentane has no slot of its own in either edition's component table. It reaches
             // the calculation only by being added to whichever pentane these options select.
-            var addToGroup = AddOptionGroup(OptionGroupType.None, "addto", "Add neo-Pentane to", true);
+            var addToGroup = AddOptionGroup(OptionGroupType.Radio, "addto", "Add neo-Pentane to", true);
             addNeoToIPentanceOption = addToGroup.AddOption("iPentane", true);
             addNeoToNPentanceOption = addToGroup.AddOption("nPentane", false);
         }

@@ -37,35 +37,35 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The last argument marks this as the visible top-level group. The other groups appear
             // only when an option in InitActivations switches them on.
-            var calcGp = AddOptionGroup(OptionGroupType.Standard, "CalcOptnGp", "Calculation", true);
+            var calcGp = AddOptionGroup(OptionGroupType.Radio, "CalcOptnGp", "Calculation", true);
             calcGp.AddNamedOption("FullCalcOptn", "Full calculation", true);
             calcGp.AddNamedOption("BCCOptn", "Boundary condition calculation", false);
 
             // Regions 1, 2, 3 and 5 each use different coefficient tables and different result
             // arrays. Exactly one of them is meant to be selected.
-            var regGp = AddOptionGroup(OptionGroupType.Standard, "RegOptnGp", "Region", false);
+            var regGp = AddOptionGroup(OptionGroupType.Radio, "RegOptnGp", "Region", false);
             regGp.AddNamedOption("Region1Optn", "Region 1", true);
             regGp.AddNamedOption("Region2Optn", "Region 2", false);
             regGp.AddNamedOption("Region3Optn", "Region 3", false);
             regGp.AddNamedOption("Region5Optn", "Region 5", false);
             // Only Region 2 activates this group. It chooses between the Tab11 and Tab16 residual
             // coefficient sets in GetInputValues.
-            var selEqGp = AddOptionGroup(OptionGroupType.Standard, "SelEqOptnGp", "Region 2", false);
+            var selEqGp = AddOptionGroup(OptionGroupType.Radio, "SelEqOptnGp", "Region 2", false);
             selEqGp.AddNamedOption("BasicEqnOptn", "Basic equation", true);
             selEqGp.AddNamedOption("SupplementaryEqnOptn", "Supplementary equation for Metastable-Vapour region", false);
 
-            var bccalcGp = AddOptionGroup(OptionGroupType.Standard, "BCCalcnOptnGp", "Boundary condition calculation", false);
+            var bccalcGp = AddOptionGroup(OptionGroupType.Radio, "BCCalcnOptnGp", "Boundary condition calculation", false);
             bccalcGp.AddNamedOption("BCReg23Optn", "Region 2/3 boundary condition", true);
             bccalcGp.AddNamedOption("BCReg4Optn", "Region 4 saturation line", false);
 
 
             // Both this group and SatConOptnGp have options named PressOptn and TempOptn. Look
             // them up through their own group, never by name alone.
-            var bGp = AddOptionGroup(OptionGroupType.Standard, "BConOptnGp", "Solve for", false);
+            var bGp = AddOptionGroup(OptionGroupType.Radio, "BConOptnGp", "Solve for", false);
             bGp.AddNamedOption("PressOptn", "Pressure", true);
             bGp.AddNamedOption("TempOptn", "Temperature", false);
 
-            var satGp = AddOptionGroup(OptionGroupType.Standard, "SatConOptnGp", "Solve for", false);
+            var satGp = AddOptionGroup(OptionGroupType.Radio, "SatConOptnGp", "Solve for", false);
             satGp.AddNamedOption("PressOptn", "Pressure", true);
             satGp.AddNamedOption("TempOptn", "Temperature", false);
         }

@@ -27,30 +27,30 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            var facType = AddOptionGroup(OptionGroupType.Selection, "FacType", "Factor Type");
+            var facType = AddOptionGroup(OptionGroupType.Radio, "FacType", "Factor Type");
             facType.AddOption("KFact", true, true, "Meter K-factor");
             facType.AddOption("Meter", false, true, "Meter factor");
 
             // A group with no display name uses its key, which matches the name of the input and
             // intermediate it controls.
-            var ctsp = AddOptionGroup(OptionGroupType.Selection, "Ctsp");
+            var ctsp = AddOptionGroup(OptionGroupType.Radio, "Ctsp");
             ctsp.AddOption("None", true);
             ctsp.AddOption("User", false, true, "User entered");
             ctsp.AddOption("CalcLin", false, true, "Calculated - linear expansion coefficient");
             ctsp.AddOption("CalcCub", false, true, "Calculated - cubic expansion coefficient");
 
-            var cpsp = AddOptionGroup(OptionGroupType.Selection, "Cpsp");
+            var cpsp = AddOptionGroup(OptionGroupType.Radio, "Cpsp");
             cpsp.AddOption("None", true);
             cpsp.AddOption("User", false, true, "User entered");
             cpsp.AddOption("Calculated", false, true);
 
-            var ctsm = AddOptionGroup(OptionGroupType.Selection, "Ctsm");
+            var ctsm = AddOptionGroup(OptionGroupType.Radio, "Ctsm");
             ctsm.AddOption("None", true);
             ctsm.AddOption("User", false, true, "User entered");
             ctsm.AddOption("CalcLin", false, true, "Calculated - linear expansion coefficient");
             ctsm.AddOption("CalcCub", false, true, "Calculated - cubic expansion coefficient");
 
-            var cpsm = AddOptionGroup(OptionGroupType.Selection, "Cpsm");
+            var cpsm = AddOptionGroup(OptionGroupType.Radio, "Cpsm");
             cpsm.AddOption("None", true);
             cpsm.AddOption("User", false, true, "User entered");
             cpsm.AddOption("Calculated", false, true);

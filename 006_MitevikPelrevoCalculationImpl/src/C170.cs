@@ -51,25 +51,25 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOptionGroups()
         {
             #region OptionGroup "SpoolCorrFact"
-            OptionGroup optiongroup = AddOptionGroup(OptionGroupType.NotSpecified, "SpoolCorrFact", "Spool Correction Factor", true);
+            OptionGroup optiongroup = AddOptionGroup(OptionGroupType.Radio, "SpoolCorrFact", "Spool Correction Factor", true);
             optiongroup.AddOption("User Entered", false);
             optiongroup.AddOption("Calculated", true);
             #endregion OptionGroup "SpoolCorrFact"
 
             #region OptionGroup "Fluid"
-            OptionGroup optiongroup1 = AddOptionGroup(OptionGroupType.NotSpecified, "Fluid", true);
+            OptionGroup optiongroup1 = AddOptionGroup(OptionGroupType.Radio, "Fluid", true);
             optiongroup1.AddOption("Gas", true, true);
             optiongroup1.AddOption("Liquid", false, true);
             #endregion OptionGroup "Fluid"
 
             #region OptionGroup "Spool Piece"
-            OptionGroup optiongroup2 = AddOptionGroup(OptionGroupType.NotSpecified, "Spool Piece", true);
+            OptionGroup optiongroup2 = AddOptionGroup(OptionGroupType.Radio, "Spool Piece", true);
             optiongroup2.AddOption("Flanged", true);
             optiongroup2.AddOption("Welded", false);
             #endregion OptionGroup "Spool Piece"
 
             #region OptionGroup "SpoolCalCorr"
-            OptionGroup opgSpoolCalCorr = AddOptionGroup(OptionGroupType.NotSpecified, "SpoolCalCorr", C244.CalcTitle, true);
+            OptionGroup opgSpoolCalCorr = AddOptionGroup(OptionGroupType.Radio, "SpoolCalCorr", C244.CalcTitle, true);
             opgSpoolCalCorr.AddOption("None", true);
             opgSpoolCalCorr.AddNamedOption("BeforeSpool", "Before Spool Correction", false);
             opgSpoolCalCorr.AddNamedOption("AfterSpool", "After Spool Correction", false);

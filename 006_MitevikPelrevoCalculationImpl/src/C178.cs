@@ -29,13 +29,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            OptionGroup grp = AddOptionGroup(OptionGroupType.MultipleSelect, "Method", "Method", true);
+            OptionGroup grp = AddOptionGroup(OptionGroupType.Radio, "Method", "Method", true);
             grp.AddNamedOption("M1", "Method 1: The specific gravity method", true);
             grp.AddNamedOption("M2", "Method 2: The analysis method", false);
             grp.AddNamedOption("M3", "Method 3: The methane-gravity method", false);
             grp.AddNamedOption("M4", "Method 4: The heating value method", false);
 
-            OptionGroup grp1 = AddOptionGroup(OptionGroupType.MultipleSelect, "Calculate", "Calculate", true);
+            OptionGroup grp1 = AddOptionGroup(OptionGroupType.Radio, "Calculate", "Calculate", true);
             grp1.AddNamedOption("VCF", "Volume correction factor",true);
             grp1.AddNamedOption("LD", "Line density",false);
         }

@@ -64,12 +64,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            OptionGroup method = AddOptionGroup(OptionGroupType.Type2, "Calculation Method", true);
+            OptionGroup method = AddOptionGroup(OptionGroupType.Radio, "Calculation Method", true);
 
             method.AddOption("COSTALD", true);
             method.AddOption("Enhanced COSTALD", false);
 
-            OptionGroup pressureCorrection = AddOptionGroup(OptionGroupType.Type2, "Pressure Correction", true);
+            OptionGroup pressureCorrection = AddOptionGroup(OptionGroupType.Radio, "Pressure Correction", true);
             pressureCorrection.AddOption("None", true);
             pressureCorrection.AddOption("COSTALD-Tait", false);
         }

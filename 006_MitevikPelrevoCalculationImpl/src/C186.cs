@@ -80,21 +80,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOptionGroups()
         {
-            OptionGroup optionsGroup = AddOptionGroup(OptionGroupType.Single, "Pressure mode", true);
+            OptionGroup optionsGroup = AddOptionGroup(OptionGroupType.Radio, "Pressure mode", true);
             optionsGroup.AddOption("Gauge", true);
             optionsGroup.AddOption("Absolute", false);
 
-            optionsGroup = AddOptionGroup(OptionGroupType.Single, "RefStd", "Reference standard", true);
+            optionsGroup = AddOptionGroup(OptionGroupType.Radio, "RefStd", "Reference standard", true);
             optionsGroup.AddOption("DWT - 'Mass and effective area' method", false);
             optionsGroup.AddOption("DWT - 'Pressure' method", false);
             optionsGroup.AddOption("DWT - 'Kn' method", false);
             optionsGroup.AddOption("Digital pressure indicator or gauge", true);
 
-            optionsGroup = AddOptionGroup(OptionGroupType.Single, "Solve for", false);
+            optionsGroup = AddOptionGroup(OptionGroupType.Radio, "Solve for", false);
             optionsGroup.AddOption("Pressure", true, false);
             optionsGroup.AddOption("Mass", false, false);
 
-            optionsGroup = AddOptionGroup(OptionGroupType.Multiple, "Correct for", true);
+            optionsGroup = AddOptionGroup(OptionGroupType.MultipleOption, "Correct for", true);
             optionsGroup.AddOption("Temperature", false, false);
             optionsGroup.AddOption("Density of air", false, false);
             optionsGroup.AddOption("Density of mass", false, false);
@@ -103,11 +103,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             optionsGroup.AddOption("Head", false, false);
             optionsGroup.AddOption("Gravity", false, false);
 
-            optionsGroup = AddOptionGroup(OptionGroupType.Single, "head0", "Apply Head Correction at 0%", false);
+            optionsGroup = AddOptionGroup(OptionGroupType.Radio, "head0", "Apply Head Correction at 0%", false);
             optionsGroup.AddOption("Yes", true, true);
             optionsGroup.AddOption("No", false, true);
 
-            optionsGroup = AddOptionGroup(OptionGroupType.Multiple, "ApplyCalCorr", "Calibration correction", true);
+            optionsGroup = AddOptionGroup(OptionGroupType.MultipleOption, "ApplyCalCorr", "Calibration correction", true);
             optionsGroup.AddOption("Apply", false);
 
             // The base groups, including "OutputType", must exist before the handler is attached

@@ -86,7 +86,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             solveForOptionGroup.AddOption("Pressure", true, false);
             solveForOptionGroup.AddOption("Mass", false, false);
 
-            OptionGroup correctForOptionGroup = AddOptionGroup(OptionGroupType.Checkbox, "Correct for", true);
+            OptionGroup correctForOptionGroup = AddOptionGroup(OptionGroupType.MultipleOption, "Correct for", true);
             correctForOptionGroup.AddOption("Temperature", false, false);
             correctForOptionGroup.AddOption("Density of air", false, false);
             correctForOptionGroup.AddOption("Density of mass", false, false);
@@ -95,7 +95,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             correctForOptionGroup.AddOption("Head", false, false);
             correctForOptionGroup.AddOption("Gravity", false, false);
 
-            OptionGroup applyCalCorrOptionGroup = AddOptionGroup(OptionGroupType.Checkbox, "ApplyCalCorr", "Calibration correction", true);
+            OptionGroup applyCalCorrOptionGroup = AddOptionGroup(OptionGroupType.MultipleOption, "ApplyCalCorr", "Calibration correction", true);
             applyCalCorrOptionGroup.AddOption("Apply", false);
 
             base.InitOptionGroups();

@@ -54,16 +54,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             OptionGroup og;
 
-            og = AddOptionGroup(OptionGroupType.Generic, "Standard", true);
+            og = AddOptionGroup(OptionGroupType.Radio, "Standard", true);
             og.AddOption("BS EN 60751", true);
             og.AddOption("BS 1904", false);
             og.AddOption("User entered Callendar-Van Dusen constants", false);
 
-            og = AddOptionGroup(OptionGroupType.Generic, "Solve For", true);
+            og = AddOptionGroup(OptionGroupType.Radio, "Solve For", true);
             og.AddOption("Resistance", true);
             og.AddOption("Temperature", false);
 
-            og = AddOptionGroup(OptionGroupType.Generic, "Output Type", false);
+            og = AddOptionGroup(OptionGroupType.Radio, "Output Type", false);
             og.AddOption("Digital", true);
             og.AddOption("Analogue", false);
 

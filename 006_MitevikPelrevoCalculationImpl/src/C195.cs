@@ -36,7 +36,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            OptionGroup pvGroup = this.AddOptionGroup(OptionGroupType.Single, "PV", "Primary variable", true);
+            OptionGroup pvGroup = this.AddOptionGroup(OptionGroupType.Radio, "PV", "Primary variable", true);
             pvGroup.AddOption("Mass", true, true);
             pvGroup.AddOption("Volume", false, true);
             pvGroup.AddOption("Energy", false, true);
@@ -44,12 +44,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // calculation method that was selected, so the handler below re-selects one.
             pvGroup.PropertyChanged += Group_PropertyChanged;
 
-            OptionGroup inGroup = this.AddOptionGroup(OptionGroupType.Single, "Input", "Input method", true);
+            OptionGroup inGroup = this.AddOptionGroup(OptionGroupType.Radio, "Input", "Input method", true);
             inGroup.AddOption("Lin", true, true, "Linear value");
             inGroup.AddOption("PerLin", false, true, "% Linear");
             inGroup.AddOption("Square", false, true, "% Square root");
 
-            OptionGroup calcmGroup = this.AddOptionGroup(OptionGroupType.Single, "CalcMeth", "Calculation method", true);
+            OptionGroup calcmGroup = this.AddOptionGroup(OptionGroupType.Radio, "CalcMeth", "Calculation method", true);
             calcmGroup.AddOption("A", true, false, "A: Liquids");
             calcmGroup.AddOption("B", false, false, "B: Gasses and vapours");
             calcmGroup.AddOption("C", false, false, "C: Gasses and vapours with specific gravity");

@@ -35,11 +35,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            OptionGroup precisionG = this.AddOptionGroup(OptionGroupType.Single, "PrecisnOptnGp", "Precision", true);
+            OptionGroup precisionG = this.AddOptionGroup(OptionGroupType.Radio, "PrecisnOptnGp", "Precision", true);
             precisionG.AddNamedOption("FullOptn", "Full", true, true);
             precisionG.AddNamedOption("Rounding", "Rounded", false, true);
 
-            OptionGroup hydroMG = this.AddOptionGroup(OptionGroupType.Multiple, "Options", "Hydrometer correction", true);
+            OptionGroup hydroMG = this.AddOptionGroup(OptionGroupType.MultipleOption, "Options", "Hydrometer correction", true);
             hydroMG.AddOption("Hydro", false, true, "Apply");
         }
 

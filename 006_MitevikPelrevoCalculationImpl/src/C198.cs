@@ -54,12 +54,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOptionGroups()
         {
-            OptionGroup calcOptionsGroup = AddOptionGroup(OptionGroupType.Solution, "CalcOptnGp", "Calculation method", true);
+            OptionGroup calcOptionsGroup = AddOptionGroup(OptionGroupType.Radio, "CalcOptnGp", "Calculation method", true);
             calcOptionsGroup.AddNamedOption("procedureOptn", "From algorithm", true);
             calcOptionsGroup.AddNamedOption("tableOptn", "From lookup table", false);
 
             // Precision options control rounding to 4 decimals in both methods.
-            var option = this.AddOptionGroup(OptionGroupType.Solution, "Options", "Precision", true);
+            var option = this.AddOptionGroup(OptionGroupType.Radio, "Options", "Precision", true);
             option.AddNamedOption("Full", "Full", true, true);
             option.AddNamedOption("Rounding", "Rounded", false, true);
         }

@@ -22,11 +22,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     #region Metadata
 
     protected override void InitOptionGroups() {
-      OptionGroup precisnOptnGp = AddOptionGroup(OptionGroupType.And, "PrecisnOptnGp", "Precision");
+      OptionGroup precisnOptnGp = AddOptionGroup(OptionGroupType.Radio, "PrecisnOptnGp", "Precision");
       precisnOptnGp.AddNamedOption("FullOptn", "Full", true);
       precisnOptnGp.AddNamedOption("Rounding", "Rounded");
 
-      OptionGroup Options = AddOptionGroup(OptionGroupType.Or, "Options", "Hydrometer correction");
+      OptionGroup Options = AddOptionGroup(OptionGroupType.MultipleOption, "Options", "Hydrometer correction");
       Options.AddOption("Hydro", false, true, "Apply");
     }
 

@@ -22,7 +22,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     #region Metadata
 
     protected override void InitOptionGroups() {
-      OptionGroup le3dig = AddOptionGroup(OptionGroupType.And, "Options", "Precision");
+      OptionGroup le3dig = AddOptionGroup(OptionGroupType.Radio, "Options", "Precision");
       le3dig.AddNamedOption("Full", "Full", true);
       le3dig.AddNamedOption("Rounding", "Rounded");
     }

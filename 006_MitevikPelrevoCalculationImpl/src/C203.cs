@@ -26,20 +26,20 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
     /// InitActivations.
     /// </summary>
     protected override void InitOptionGroups() {
-      OptionGroup CalcOptn = AddOptionGroup(OptionGroupType.Or, "CalculateFor", "Flowrates");
+      OptionGroup CalcOptn = AddOptionGroup(OptionGroupType.MultipleOption, "CalculateFor", "Flowrates");
       CalcOptn.AddNamedOption("ObVol", "Volume", true);
       CalcOptn.AddOption("Mass", false);
       CalcOptn.AddNamedOption("StdVol", "Standard volume", false);
       CalcOptn.AddNamedOption("NormVol", "Normal volume", false);
       CalcOptn.AddOption("Energy", false);
 
-      OptionGroup ElapsedTime = AddOptionGroup(OptionGroupType.And, "ElapsedTime", "Enter elapsed time as");
+      OptionGroup ElapsedTime = AddOptionGroup(OptionGroupType.Radio, "ElapsedTime", "Enter elapsed time as");
       ElapsedTime.AddOption("Duration", true);
       ElapsedTime.AddNamedOption("StartEnd", "Start and end time");
 
       // When the StartEnd option in this group is set, the meter start and end totals are also
       // shown, as Displayed Totals. Totals are still computed from rate times time.
-      OptionGroup TotalsOpt = AddOptionGroup(OptionGroupType.Or, "Totals", true);
+      OptionGroup TotalsOpt = AddOptionGroup(OptionGroupType.MultipleOption, "Totals", true);
       TotalsOpt.AddNamedOption("StartEnd", "Use start and end totals");
     }
 

@@ -118,7 +118,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             #region CalcOptnGp
 
-            OptionGroup calcOptnGp = AddOptionGroup(OptionGroupType.Calculation, Mitevik.Pelrevo.Calculation.SharedConstants.CalcOptnGp, "Calculation method", true);
+            OptionGroup calcOptnGp = AddOptionGroup(OptionGroupType.Radio, Mitevik.Pelrevo.Calculation.SharedConstants.CalcOptnGp, "Calculation method", true);
             calcOptnGp.AddNamedOption(SharedConstants.AlgrthmOptn, "From algorithm", true);
             calcOptnGp.AddNamedOption(SharedConstants.tableOptn, "From lookup table", false);
 
@@ -126,7 +126,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             #region Precision
 
-            OptionGroup precisionOptionGroup = AddOptionGroup(OptionGroupType.Calculation, "Precision", true);
+            OptionGroup precisionOptionGroup = AddOptionGroup(OptionGroupType.Radio, "Precision", true);
             precisionOptionGroup.AddOption(SharedConstants.Full, true);
             precisionOptionGroup.AddNamedOption(SharedConstants.Rounding, "Rounded", false);
 

@@ -85,19 +85,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            OptionGroup opGrp1 = AddOptionGroup(OptionGroupType.dropDown, "Units", "API Compressibility", true);
+            OptionGroup opGrp1 = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility", true);
             opGrp1.AddOption("Metric", true);
             opGrp1.AddOption("US Customary", false);
 
-            OptionGroup opGrp2 = AddOptionGroup(OptionGroupType.dropDown, "Density Range", true);
+            OptionGroup opGrp2 = AddOptionGroup(OptionGroupType.Radio, "Density Range", true);
             opGrp2.AddOption("Auto", true);
             opGrp2.AddOption("350 to 637 kg/m³", false);
             opGrp2.AddOption("638 to 1074 kg/m³", false);
 
-            OptionGroup opGrp3 = AddOptionGroup(OptionGroupType.toggle, "Vapour Pressure", true);
+            OptionGroup opGrp3 = AddOptionGroup(OptionGroupType.MultipleOption, "Vapour Pressure", true);
             opGrp3.AddOption("Include", false);
 
-            OptionGroup opGrp4 = AddOptionGroup(OptionGroupType.dropDown, "Precision", true);
+            OptionGroup opGrp4 = AddOptionGroup(OptionGroupType.Radio, "Precision", true);
             opGrp4.AddOption("Rounding", false);
             opGrp4.AddOption("Full", true);
         }

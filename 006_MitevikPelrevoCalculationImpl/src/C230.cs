@@ -29,18 +29,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The four ids added here are the case labels in GasConstant(). Renaming one sends
             // that choice to the default branch, which uses the Solartron value.
-            OptionGroup gasConstantROptn = AddOptionGroup(OptionGroupType.RadioGroup, "GasConstantR", "Gas constant R", true);
+            OptionGroup gasConstantROptn = AddOptionGroup(OptionGroupType.Radio, "GasConstantR", "Gas constant R", true);
             gasConstantROptn.AddNamedOption("Solartron", "Solartron", true);
             gasConstantROptn.AddNamedOption("AGA8", "AGA 8", false);
             gasConstantROptn.AddNamedOption("CODATA", "CODATA", false);
             gasConstantROptn.AddNamedOption("User", "User entered", false);
 
-            OptionGroup velocityOptn = AddOptionGroup(OptionGroupType.RadioGroup, "VOSCorrection", "Velocity of sound correction", true);
+            OptionGroup velocityOptn = AddOptionGroup(OptionGroupType.Radio, "VOSCorrection", "Velocity of sound correction", true);
             velocityOptn.AddNamedOption("Simplified", "Simplified", true);
             velocityOptn.AddNamedOption("Extended", "Extended", false);
             // The transducer choice only matters for the simplified sound-velocity correction, so
             // InitActivations ties this group to "Simplified".
-            OptionGroup transOptn = AddOptionGroup(OptionGroupType.RadioGroup, "Transducer", "Transducer model", false);
+            OptionGroup transOptn = AddOptionGroup(OptionGroupType.Radio, "Transducer", "Transducer model", false);
             transOptn.AddNamedOption("TM3096", "3096", true);
             transOptn.AddNamedOption("TM3098", "3098", false);
         }

@@ -60,7 +60,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         protected override void InitOptionGroups()
         {
-            OptionGroup TP15Mode = AddOptionGroup(OptionGroupType.Exclusive, "TP15Mode", "Correlation Method", true);
+            OptionGroup TP15Mode = AddOptionGroup(OptionGroupType.Radio, "TP15Mode", "Correlation Method", true);
             TP15Mode.AddNamedOption("New", "New", true);
             TP15Mode.AddNamedOption("Modified", "Modified", false);
 

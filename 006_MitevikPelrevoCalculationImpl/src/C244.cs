@@ -63,7 +63,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       OutputType.AddOption("Analogue", false);
       OutputType.PropertyChanged += CheckOutputUnits_PropertyChanged;
 
-      OptionGroup CalCorr = AddOptionGroup(OptionGroupType.TextEntry, "CalCorr", "Calibration correction", false);
+      OptionGroup CalCorr = AddOptionGroup(OptionGroupType.Integer, "CalCorr", "Calibration correction", false);
       CalCorr.AddNamedOption("DataPoints", "No. of data points", DataPoints);
       CalCorr.PropertyChanged += NoOfDataPointsOption_PropertyChanged;
 
@@ -91,7 +91,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       UnitType.AddNamedOption("MassPulses", "Mass / Pulses", false);
       UnitType.PropertyChanged += UnitsOption_PropertyChanged;
 
-      OptionGroup CalPoints = AddOptionGroup(OptionGroupType.Option, "CalPoints", "Calibration Points", false);
+      OptionGroup CalPoints = AddOptionGroup(OptionGroupType.MultipleOption, "CalPoints", "Calibration Points", false);
       CalPoints.AddNamedOption("RFFlag", "Rising/Falling", false).PropertyChanged += RisingFallingOption_PropertyChanged;
       
       OptionGroup OutVar = AddOptionGroup(OptionGroupType.Radio, "OutVar", "Output Variable", false);
@@ -99,11 +99,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       OutVar.AddOption("Current", false);
       OutVar.PropertyChanged += CheckOutputUnits_PropertyChanged;
 
-      OptionGroup CalValues = AddOptionGroup(OptionGroupType.Option, "CalValues", CalibrationValuesId, false);
+      OptionGroup CalValues = AddOptionGroup(OptionGroupType.MultipleOption, "CalValues", CalibrationValuesId, false);
       CalValues.AddNamedOption("Qmax", "Enter calibration values as % of Maximum Flow rate", false);
       CalValues.PropertyChanged += UnitsOption_PropertyChanged;
 
-      OptionGroup CalLimits = AddOptionGroup(OptionGroupType.Option, "CalLimits", "Calibration Limits", true);
+      OptionGroup CalLimits = AddOptionGroup(OptionGroupType.MultipleOption, "CalLimits", "Calibration Limits", true);
       CalLimits.AddNamedOption("Limits", "No extrapolation", false);
     }
 
@@ -190,7 +190,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       if (customIfOptions.Count == 0)
       {
         // if no custom options exist, add one as a false option
-        OptionGroup CustomIf = AddOptionGroup(OptionGroupType.Option, "Testing", true);
+        OptionGroup CustomIf = AddOptionGroup(OptionGroupType.MultipleOption, "Testing", true);
         Option opt = CustomIf.AddOption("Apply", true);
         customIfOptions.Add(opt);
         ExcludeActivation(CustomIf); // make always false

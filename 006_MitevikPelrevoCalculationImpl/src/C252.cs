@@ -92,7 +92,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // A checkbox for the IP, Table 54 and 1980-86 methods. When it is unticked, the
             // sub-calculation is told to exclude vapour pressure and EqPress is not passed on.
-            var vapourGroup = AddOptionGroup(OptionGroupType.Check, "VapPress", "Vapour Pressure", false);
+            var vapourGroup = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour Pressure", false);
             vapourGroup.AddOption("VapPress", false, true, "Include");
 
             // This group has no caption. Only "Full" is tested, so any other state is sent to the

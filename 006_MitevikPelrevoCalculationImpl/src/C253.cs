@@ -54,11 +54,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Options:
             // Method 1, Method 2
             // Reference Condition 
-            OptionGroup methodOptions = this.AddOptionGroup(OptionGroupType.Single, "MethOptnGp", "Methods", true);
+            OptionGroup methodOptions = this.AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Methods", true);
             methodOptions.AddNamedOption("Meth1Optn", "Method 1", true);
             methodOptions.AddNamedOption("Meth2Optn", "Method 2", false);
 
-            OptionGroup testingElementOptions = this.AddOptionGroup(OptionGroupType.Single, "RefConsOptnGp", "Reference conditions", false);
+            OptionGroup testingElementOptions = this.AddOptionGroup(OptionGroupType.Radio, "RefConsOptnGp", "Reference conditions", false);
             testingElementOptions.AddNamedOption("0C0COptn", "0℃, 0℃, 1.01325 bar", true);
             testingElementOptions.AddNamedOption("15C15COptn", "15℃, 15℃, 1.01325 bar", false);
             testingElementOptions.AddNamedOption("25C0COptn", "25℃, 0℃, 1.01325 bar", false);

@@ -55,7 +55,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 		protected override void InitOptionGroups()
 		{
-			var stdTemp = AddOptionGroup(OptionGroupType.Exclusive, "StdTemp", "Standard Temperature", true);
+			var stdTemp = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", true);
 			stdTemp.AddNamedOption("15", "15°C", true);
 			stdTemp.AddNamedOption("20", "20°C");
 			stdTemp.AddNamedOption("60", "60°F");

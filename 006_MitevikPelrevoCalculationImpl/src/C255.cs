@@ -32,7 +32,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 		protected override void InitOptionGroups()
 		{
-			var hygro =	AddOptionGroup(OptionGroupType.NonExclusive, "Correction", true);
+			var hygro =	AddOptionGroup(OptionGroupType.MultipleOption, "Correction", true);
 			hygro.AddNamedOption("HygroCorr", "Hydrometer correction");
 		}
 

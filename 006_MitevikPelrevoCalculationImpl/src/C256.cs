@@ -42,21 +42,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       const string CalFrmOptnGp_C2 = "CalFrmOptnGp_C2";
       const string CalOptnGp = "CalOptnGp";
 
-      var group1 = AddOptionGroup(OptionGroupType.ECSOptions, SolvForOptnGp, "Solve For", true);
+      var group1 = AddOptionGroup(OptionGroupType.Radio, SolvForOptnGp, "Solve For", true);
       group1.AddNamedOption("LineDenOptn", "Line density", true);
       group1.AddNamedOption("StdDenOptn", "Standard density", false);
 
-      var group2 = AddOptionGroup(OptionGroupType.ECSOptions, CalFrmOptnGp_C1, "Calculate From", false);
+      var group2 = AddOptionGroup(OptionGroupType.Radio, CalFrmOptnGp_C1, "Calculate From", false);
       group2.AddNamedOption("StdDenOptnC1", "Standard density", true);
       group2.AddNamedOption("RDenOptnC1", "Relative density", false);
       group2.AddNamedOption("MoleWgtOptnC1", "Molecular weight", false);
 
-      var group3 = AddOptionGroup(OptionGroupType.ECSOptions, CalFrmOptnGp_C2, "Calculate From", false);
+      var group3 = AddOptionGroup(OptionGroupType.Radio, CalFrmOptnGp_C2, "Calculate From", false);
       group3.AddNamedOption("LineDenOptnC2", "Line density", true);
       group3.AddNamedOption("RDenOptnC2", "Relative density", false);
       group3.AddNamedOption("MoleWgtOptnC2", "Molecular weight", false);
 
-      var group4 = AddOptionGroup(OptionGroupType.NormalOptions, CalOptnGp, "Calculate", true);
+      var group4 = AddOptionGroup(OptionGroupType.MultipleOption, CalOptnGp, "Calculate", true);
       group4.AddNamedOption("CRDOptn", "Relative density", false);
     }
 

@@ -43,7 +43,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string SolveFor = "Solve For";
 
-            var group1 = AddOptionGroup(OptionGroupType.ECSOptions, SolveFor, true);
+            var group1 = AddOptionGroup(OptionGroupType.Radio, SolveFor, true);
             group1.AddNamedOption("StdDen", "Standard Density", true);
             group1.AddNamedOption("Den", "Density", false);
 

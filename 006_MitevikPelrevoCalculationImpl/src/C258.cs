@@ -47,11 +47,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       const string UserEnteredOptn = "UserEnteredOptn";
       const string CalcOptn = "CalcOptn";
 
-      var group1 = AddOptionGroup(OptionGroupType.ECSOptions, SolveForOptnGp, "Solve For", true);
+      var group1 = AddOptionGroup(OptionGroupType.Radio, SolveForOptnGp, "Solve For", true);
       group1.AddNamedOption(C_TransOptn, "Transducer constants", true);
       group1.AddNamedOption(C_RDOptn, "Relative density", false);
 
-      var group2 = AddOptionGroup(OptionGroupType.ECSOptions, TransCOptnGp, "Transducer Constants", false);
+      var group2 = AddOptionGroup(OptionGroupType.Radio, TransCOptnGp, "Transducer Constants", false);
       group2.AddNamedOption(UserEnteredOptn, "User Entered", true);
       group2.AddNamedOption(CalcOptn, "Calculated", false);
     }

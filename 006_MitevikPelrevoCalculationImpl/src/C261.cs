@@ -29,32 +29,32 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		protected override void InitOptionGroups()
 		{
 
-			OptionGroup calcOptionGroup = AddOptionGroup(OptionGroupType.Solver, "CalcOptnGp", "Calculate", true);
+			OptionGroup calcOptionGroup = AddOptionGroup(OptionGroupType.Radio, "CalcOptnGp", "Calculate", true);
 			calcOptionGroup.AddNamedOption("C_QvOptn", "Volume flow rate", false);
 			calcOptionGroup.AddNamedOption("C_QsOptn", "Standard volume flow rate", false);
 			calcOptionGroup.AddNamedOption("C_QnOptn", "Normal volume flow rate", false);
 			calcOptionGroup.AddNamedOption("C_QeOptn", "Energy flow rate", false);
 
 
-			OptionGroup calValOptnGp = AddOptionGroup(OptionGroupType.User, "CalValOptnGp", "Calorific value", false);
+			OptionGroup calValOptnGp = AddOptionGroup(OptionGroupType.Radio, "CalValOptnGp", "Calorific value", false);
 			calValOptnGp.AddNamedOption("VolBOptn", "Volume based", false);
 			calValOptnGp.AddNamedOption("MassBOptn", "Mass based", true);
 
-			OptionGroup methOptnGp = AddOptionGroup(OptionGroupType.User, "MethOptnGp", "Density calculation method", false);
+			OptionGroup methOptnGp = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Density calculation method", false);
 			methOptnGp.AddNamedOption("DensityOptn", "Density", true);
 			methOptnGp.AddNamedOption("VolCorrFacOptn", "Volume correction factor", false);
 
 
-			OptionGroup vCFOptnGp = AddOptionGroup(OptionGroupType.User, "VCFOptnGp", "Volume correction factor", false);
+			OptionGroup vCFOptnGp = AddOptionGroup(OptionGroupType.Radio, "VCFOptnGp", "Volume correction factor", false);
 			vCFOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
 			vCFOptnGp.AddNamedOption("CalcOptn", "Calculated", false);
 
-			OptionGroup inputDenOptnGp = AddOptionGroup(OptionGroupType.User, "InputDenOptnGp", "Input density", false);
+			OptionGroup inputDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "InputDenOptnGp", "Input density", false);
 			inputDenOptnGp.AddNamedOption("LineDenOptn", "Line density", true);
 			inputDenOptnGp.AddNamedOption("StdDenOptn", "Standard density", false);
 			inputDenOptnGp.AddNamedOption("NormDenOptn", "Normal density", false);
 
-			OptionGroup stdDenOptnGp = AddOptionGroup(OptionGroupType.User, "StdDenOptnGp", "Standard density", false);
+			OptionGroup stdDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "StdDenOptnGp", "Standard density", false);
 			// Uses AddOption rather than AddNamedOption. GetOption still looks these up by the
 			// "User" and "RelDen" names.
 			stdDenOptnGp.AddOption("User", true, true, "User entered");

@@ -77,14 +77,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // From is a single select. Exactly one source flow rate is entered, and it drives
             // every branch of the output methods.
-            OptionGroup mainGrpFrom = AddOptionGroup(OptionGroupType.OptionSelect, "From", true);
+            OptionGroup mainGrpFrom = AddOptionGroup(OptionGroupType.Radio, "From", true);
             mainGrpFrom.AddOption("Mass", true, true);
             mainGrpFrom.AddOption("Observed", false, true, "Observed volume");
             mainGrpFrom.AddOption("Standard", false, true, "Standard volume");
             mainGrpFrom.AddOption("Normal", false, true, "Normal volume");
 
             // Calculate is a check group, so any combination of outputs can be requested at once.
-            OptionGroup mainGrpCalc = AddOptionGroup(OptionGroupType.OptionCheck, "Calculate", true);
+            OptionGroup mainGrpCalc = AddOptionGroup(OptionGroupType.MultipleOption, "Calculate", true);
 
             mainGrpCalc.AddOption("Mass", false, true);
             mainGrpCalc.AddOption("Observed", false, true, "Observed volume");
@@ -95,21 +95,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // InitActivations.
             mainGrpCalc.AddOption("Mass in air", false, false);
 
-            OptionGroup mainGrpLineDen = AddOptionGroup(OptionGroupType.OptionSelect, "LineDen", "Line Density", false);
+            OptionGroup mainGrpLineDen = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line Density", false);
             mainGrpLineDen.AddOption("User", true, true, "User entered");
             mainGrpLineDen.AddOption("Calculated", false, true);
 
-            OptionGroup mainGrpStdDen = AddOptionGroup(OptionGroupType.OptionSelect, "StdDen", "Standard Density", false);
+            OptionGroup mainGrpStdDen = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard Density", false);
             mainGrpStdDen.AddOption("User", true, true, "User entered");
             mainGrpStdDen.AddOption("Calculated", false, true);
 
             // Calorific value is mass based by default. The volume based option additionally needs
             // a standard density.
-            OptionGroup mainGrpCalVal = AddOptionGroup(OptionGroupType.OptionSelect, "CalVal", "Calorific value", false);
+            OptionGroup mainGrpCalVal = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", false);
             mainGrpCalVal.AddNamedOption("Vol", "Volume based", false);
             mainGrpCalVal.AddNamedOption("Mass", "Mass based", true);
 
-            OptionGroup mainGrpDenCal = AddOptionGroup(OptionGroupType.OptionSelect, "DenCal", "Density Calculation", false);
+            OptionGroup mainGrpDenCal = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density Calculation", false);
             mainGrpDenCal.AddOption("IP", true, true, "IP Paper II");
             mainGrpDenCal.AddOption("IPTab54", false, true, "IP Paper II/Table 54");
             mainGrpDenCal.AddOption("APITab54", false, true, "API 1984-86/Table 54");
@@ -123,26 +123,26 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The vapour pressure group with a "2" suffix belongs to the GPA density method. The
             // VapPress check group is a separate group used by the other methods. The two groups
             // are passed through separately.
-            OptionGroup mainGrpViaPre = AddOptionGroup(OptionGroupType.OptionSelect, "VapPress2", "Vapour pressure", false);
+            OptionGroup mainGrpViaPre = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure", false);
             mainGrpViaPre.AddOption("Include", true, true, "User entered");
             mainGrpViaPre.AddOption("Calculated", false, true, "Calculated using TP-15");
 
             // The "Precision2" group applies to the GPA method. The "Precision" group applies to
             // the IP and API table methods.
-            OptionGroup mainGrpPre = AddOptionGroup(OptionGroupType.OptionSelect, "Precision2", "Precision", false);
+            OptionGroup mainGrpPre = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision", false);
             mainGrpPre.AddOption("FullPrec", true, true, "Full precision");
             mainGrpPre.AddOption("FullRound", false, true, "Full rounding");
             mainGrpPre.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
             // This group holds a single checkbox option, which is copied as a raw value rather
             // than by selected Id in ConfigureSubCalc.
-            AddOptionGroup(OptionGroupType.OptionCheck, "VapPress", "Vapour Pressure", false).AddOption("VapPress", false, true, "Include");
+            AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour Pressure", false).AddOption("VapPress", false, true, "Include");
             
-            OptionGroup mainGrpPreV = AddOptionGroup(OptionGroupType.OptionSelect, "Precision", false);
+            OptionGroup mainGrpPreV = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
             mainGrpPreV.AddOption("Rounding", true, true);
             mainGrpPreV.AddOption("Full", false, true);
 
-            OptionGroup mainGrpCom = AddOptionGroup(OptionGroupType.OptionSelect, "ComGroup", "Commodity Group", false);
+            OptionGroup mainGrpCom = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group", false);
             mainGrpCom.AddOption("Crude", true, true, "Crude Oil");
             mainGrpCom.AddOption("Fuel", false, true, "Fuel Oils");
             mainGrpCom.AddOption("Jet", false, true, "Jet Fuels");
@@ -151,7 +151,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             mainGrpCom.AddOption("Lube", false, true, "Lubricating Oil");
             mainGrpCom.AddOption("User", false, true, "User entered");
 
-            OptionGroup mainGrpPro = AddOptionGroup(OptionGroupType.OptionSelect, "ProdGroup", "Product Group", false);
+            OptionGroup mainGrpPro = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product Group", false);
             mainGrpPro.AddOption("Crude", true, true, "Crude Oil");
             mainGrpPro.AddOption("Gas", false, true, "Gasoline Napthenes");
             mainGrpPro.AddOption("JetNap", false, true, "Jet Fuel Napthenes");
@@ -162,23 +162,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // StdTemp offers only 15°C and 60°F, for the older methods. StdTemp2 adds 20°C, for
             // the 2004, GPA and specific gravity methods.
-            OptionGroup mainGrpStd = AddOptionGroup(OptionGroupType.OptionSelect, "StdTemp", "Standard Temperature", false);
+            OptionGroup mainGrpStd = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
             mainGrpStd.AddOption("15C", true, true, "15°C");
             mainGrpStd.AddOption("60F", false, true, "60°F");
 
-            OptionGroup mainGrpStd2 = AddOptionGroup(OptionGroupType.OptionSelect, "StdTemp2", "Standard Temperature", false);
+            OptionGroup mainGrpStd2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature", false);
             mainGrpStd2.AddOption("15C", true, true, "15°C");
             mainGrpStd2.AddOption("20C", false, true, "20°C");
             mainGrpStd2.AddOption("60F", false, true, "60°F");
             
-            OptionGroup mainGrpDenR = AddOptionGroup(OptionGroupType.OptionSelect, "DenRange", "Density Range", false);
+            OptionGroup mainGrpDenR = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density Range", false);
             mainGrpDenR.AddOption("Auto", true, true);
             mainGrpDenR.AddOption("350", false, true, "350 to 637 kg/m³");
             mainGrpDenR.AddOption("637", false, true, "637 to 1074 kg/m³");
 
             // The group Id "Units" is matched by name in ConfigureSubCalc, so renaming it requires
             // the same change on the companion side.
-            OptionGroup mainGrpUni = AddOptionGroup(OptionGroupType.OptionSelect, "Units", "API Compressibility", false);
+            OptionGroup mainGrpUni = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility", false);
             mainGrpUni.AddOption("Metric", true);
             mainGrpUni.AddOption("US Customary", false);
         }

@@ -96,62 +96,62 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOptionGroups()
         {
             // Factor Type
-            OptionGroup factorTypeGroup = AddOptionGroup(OptionGroupType.Multi, "FactorType", "Factor Type", true);
+            OptionGroup factorTypeGroup = AddOptionGroup(OptionGroupType.Radio, "FactorType", "Factor Type", true);
             factorTypeGroup.AddOption("Meter", true, true, "Meter factor");
             factorTypeGroup.AddOption("KFact", false, true, "K-factor");
 
             // Meter type
-            OptionGroup meterTypeGroup = AddOptionGroup(OptionGroupType.Multi, "MeterType", "Meter Type", true);
+            OptionGroup meterTypeGroup = AddOptionGroup(OptionGroupType.Radio, "MeterType", "Meter Type", true);
             meterTypeGroup.AddOption("Volume", true);
             meterTypeGroup.AddOption("Mass", false);
             meterTypeGroup.PropertyChanged += MeterTypeGroup_PropertyChanged;
 
             // Mass Unit
-            OptionGroup massUnitGroup = AddOptionGroup(OptionGroupType.Multi, "MassUnit", "Mass Unit", false);
+            OptionGroup massUnitGroup = AddOptionGroup(OptionGroupType.Radio, "MassUnit", "Mass Unit", false);
             massUnitGroup.AddNamedOption("PulsesMassC264", "Pulses / Mass", true);
             massUnitGroup.AddNamedOption("MassPulsesC264", "Mass / Pulses", false);
             massUnitGroup.PropertyChanged += MeterTypeGroup_PropertyChanged;
 
             // Fluid
-            OptionGroup fluidGroup = AddOptionGroup(OptionGroupType.Multi, "Fluid", true);
+            OptionGroup fluidGroup = AddOptionGroup(OptionGroupType.Radio, "Fluid", true);
             fluidGroup.AddOption("Gas", true);
             fluidGroup.AddOption("Liquid", false);
 
             // Ctsm
-            OptionGroup ctsmGroup = AddOptionGroup(OptionGroupType.Multi, "Ctsm", true);
+            OptionGroup ctsmGroup = AddOptionGroup(OptionGroupType.Radio, "Ctsm", true);
             ctsmGroup.AddOption("Not", true, true, "Not applied");
             ctsmGroup.AddOption("User", false, true, "User entered");
             ctsmGroup.AddOption("Calculated", false);
 
             // Cpsm
-            OptionGroup cpsmGroup = AddOptionGroup(OptionGroupType.Multi, "Cpsm", true);
+            OptionGroup cpsmGroup = AddOptionGroup(OptionGroupType.Radio, "Cpsm", true);
             cpsmGroup.AddOption("Not", true, true, "Not applied");
             cpsmGroup.AddOption("User", false, true, "User entered");
             cpsmGroup.AddOption("Calculated", false);
 
             // Process Pressure Correction (PCF) 
-            OptionGroup processPressCorGroup = AddOptionGroup(OptionGroupType.Multi, "PCF", "Process Pressure Correction", false);
+            OptionGroup processPressCorGroup = AddOptionGroup(OptionGroupType.Radio, "PCF", "Process Pressure Correction", false);
             processPressCorGroup.AddOption("NotApplied", true, true, "Not applied");
             processPressCorGroup.AddOption("UserEntered", false, true, "User entered");
             processPressCorGroup.AddOption("Calculated", false, true, "Calculated");
 
             // Interpolation Factor
-            OptionGroup interFactGroup = AddOptionGroup(OptionGroupType.Single, "InterFact", "Interpolation Factor", true);
+            OptionGroup interFactGroup = AddOptionGroup(OptionGroupType.MultipleOption, "InterFact", "Interpolation Factor", true);
             interFactGroup.AddOption("Apply", false);
 
             //Apply Calibration Correction.
-            OptionGroup applyCorrGroup = AddOptionGroup(OptionGroupType.Single, "ApplyCalCorr", C244.CalcTitle, true);
+            OptionGroup applyCorrGroup = AddOptionGroup(OptionGroupType.MultipleOption, "ApplyCalCorr", C244.CalcTitle, true);
             applyCorrGroup.AddOption("Apply", false);
             applyCorrGroup.PropertyChanged += ApplyCalibrationOption_PropertyChanged;
 
             //Calibration correction method.
-            OptionGroup calcCorrMethod = AddOptionGroup(OptionGroupType.Multi, "SpoolCalCorr", "Correction Method", false);
+            OptionGroup calcCorrMethod = AddOptionGroup(OptionGroupType.Radio, "SpoolCalCorr", "Correction Method", false);
             calcCorrMethod.AddNamedOption("BeforeSpool", "Before Spool Correction", false);
             calcCorrMethod.AddNamedOption("AfterSpool", "After Spool Correction", true);
             calcCorrMethod.PropertyChanged += ApplyCalibrationOption_PropertyChanged;
 
             // Spool Correction
-            OptionGroup spoolGroup = AddOptionGroup(OptionGroupType.Multi, "Spool", "Spool Temperature Coefficient", false);
+            OptionGroup spoolGroup = AddOptionGroup(OptionGroupType.Radio, "Spool", "Spool Temperature Coefficient", false);
             spoolGroup.AddOption("Cubic", true);
             spoolGroup.AddOption("LinearA", false, true, "Linear (Approximate)");
             spoolGroup.AddOption("LinearF", false, true, "Linear (Full)");
@@ -161,7 +161,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             //This must be added last for correct activations in output section
             //Correct To.
-            OptionGroup correctToGroup = AddOptionGroup(OptionGroupType.Multi, "CorrectTo", "Correct To", false);
+            OptionGroup correctToGroup = AddOptionGroup(OptionGroupType.Radio, "CorrectTo", "Correct To", false);
             correctToGroup.AddOption("FlowRate", true, true, "Flow Rate");
             correctToGroup.AddOption("Frequency", false, true, "Frequency");
             correctToGroup.PropertyChanged += CorrectTo_PropertyChanged;

@@ -75,7 +75,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             SolMeth.AddOption("Direct", true, true, "Direct substitution");
             SolMeth.AddOption("Newton", false, true, "Newton-Raphson");
 
-            OptionGroup CalcFor = AddOptionGroup(OptionGroupType.Checkbox, "CalcFor", "Calculate for", false);
+            OptionGroup CalcFor = AddOptionGroup(OptionGroupType.MultipleOption, "CalcFor", "Calculate for", false);
             CalcFor.AddOption("Mass", true, true);
             CalcFor.AddOption("Observed", false, true, "Observed volume");
             CalcFor.AddOption("Standard", false, true, "Standard volume");
@@ -129,7 +129,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Precision2.AddOption("FullRound", false, true, "Full rounding");
             Precision2.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
-            OptionGroup VapPress = AddOptionGroup(OptionGroupType.Checkbox, "VapPress", "Vapour Pressure", false);
+            OptionGroup VapPress = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour Pressure", false);
             VapPress.AddOption("VapPress", false, true, "Include");
 
             OptionGroup Precision = AddOptionGroup(OptionGroupType.Radio, "Precision", false);

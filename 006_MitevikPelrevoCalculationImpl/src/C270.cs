@@ -30,54 +30,54 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOptionGroups()
         {
             // Standard Version
-            OptionGroup StdOptnGp = AddOptionGroup(OptionGroupType.Sequence, "o_StdOptnGp", "Standard version", true);
+            OptionGroup StdOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", true);
             StdOptnGp.AddNamedOption("1991Optn", "1991", true);
             StdOptnGp.AddNamedOption("1998Optn", "1998", false);
             StdOptnGp.AddNamedOption("2003Optn", "2003", false);
 
             // Tapping Type 
-            OptionGroup sTappingOptnGp = AddOptionGroup(OptionGroupType.Sequence, "o_tappOptnGp", "Tapping type", true);
+            OptionGroup sTappingOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_tappOptnGp", "Tapping type", true);
             sTappingOptnGp.AddNamedOption("FlangeOptn", "Flange", true);
             sTappingOptnGp.AddNamedOption("D_D2Optn", "D / D2", false);
             sTappingOptnGp.AddNamedOption("CornerOptn", "Corner", false);
 
             // Drain Hole
-            OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.Sequence, "o_drainOptnGp", "Drain hole", true);
+            OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_drainOptnGp", "Drain hole", true);
             drainOptnGp.AddNamedOption("NoneOptn", "None", true);
             drainOptnGp.AddNamedOption("BS1042Optn", "BS 1042", false);
 
             // Fluid
-            OptionGroup flOptnGp = AddOptionGroup(OptionGroupType.Sequence, "o_flOptnGp", "Fluid", true);
+            OptionGroup flOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
             Option gasoptn = flOptnGp.AddNamedOption("GasOptn", "Gas", true);
             gasoptn.PropertyChanged += FluidOption_PropertyChanged;
             Option liquidoptn = flOptnGp.AddNamedOption("LiquidOptn", "Liquid", false);
             liquidoptn.PropertyChanged += FluidOption_PropertyChanged;
 
             // Expansibility factor
-            OptionGroup EOptnGp = AddOptionGroup(OptionGroupType.Sequence, "o_EOptnGp", "Expansibility factor", false);
+            OptionGroup EOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor", false);
             EOptnGp.AddNamedOption("UserEntOptn", "User entered", false);
             EOptnGp.AddNamedOption("CalcOptn", "Calculated", true);
 
             // Temperature
-            OptionGroup TempOptnGp = AddOptionGroup(OptionGroupType.Sequence, "o_TempOptnGp", "Temperature", false);
+            OptionGroup TempOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature", false);
             TempOptnGp.AddNamedOption("UpstrmOptn", "Upstream (P1)", true);
             TempOptnGp.AddNamedOption("DownstrmOptn", "Downstream (P3)", false);
 
-            OptionGroup Trefoptn = AddOptionGroup(OptionGroupType.Sequence, "o_T_ROptnGp", "Temperature referral", false);
+            OptionGroup Trefoptn = AddOptionGroup(OptionGroupType.Radio, "o_T_ROptnGp", "Temperature referral", false);
             Option TrefIooptn = Trefoptn.AddNamedOption("IsenOptn", "Isentropic", true);
             Option TrefIthoptn = Trefoptn.AddNamedOption("IsenthaOptn", "Isenthalpic", false);
 
             // Joule-Thomson Coefficient
-            OptionGroup JToptnGp = AddOptionGroup(OptionGroupType.Sequence, "o_JTOptnGp", "Joule-Thomson Coefficient", false);
+            OptionGroup JToptnGp = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule-Thomson Coefficient", false);
             JToptnGp.AddNamedOption("UserEntOptn", "User entered", true);
             JToptnGp.AddNamedOption("CalcOptn", "Calculated", false);
 
             // Density 
-            OptionGroup DenOptnGp = AddOptionGroup(OptionGroupType.Sequence, "o_DenOptnGp", "Density", false);
+            OptionGroup DenOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density", false);
             DenOptnGp.AddNamedOption("UpstrmOptn", "Upstream (P1)", true);
             DenOptnGp.AddNamedOption("DownstrmOptn", "Downstream (P2)", false);
 
-            OptionGroup DenRefOptn = AddOptionGroup(OptionGroupType.Sequence, "DenRefMethOptnGp", "Density referral", false);
+            OptionGroup DenRefOptn = AddOptionGroup(OptionGroupType.Radio, "DenRefMethOptnGp", "Density referral", false);
             Option DenRefIooptn = DenRefOptn.AddNamedOption("IsenOptn", "Isentropic", true);
             Option DenRefIthoptn = DenRefOptn.AddNamedOption("IsenthaOptn", "Isenthalpic", false);
         }

@@ -33,37 +33,37 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
 
             
-            OptionGroup grp_1 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "o_flOptnGp", "Fluid", true);
+            OptionGroup grp_1 = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
             grp_1.AddNamedOption("GasOptn", "Gas", true).PropertyChanged += FluidOption_PropertyChanged; ;
             grp_1.AddNamedOption("LiquidOptn", "Liquid").PropertyChanged += FluidOption_PropertyChanged; ;
-            OptionGroup grp_3 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "o_c_CdOptnGp", "Discharge coefficient", true);
+            OptionGroup grp_3 = AddOptionGroup(OptionGroupType.Radio, "o_c_CdOptnGp", "Discharge coefficient", true);
             grp_3.AddNamedOption("UserEntOptn", "User entered", true);
             grp_3.AddNamedOption("ReynoldOptn", "Variable with Reynold's number");
-            OptionGroup grp_4 = AddOptionGroup(OptionGroupType.EDITABLE_TABLE, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+            OptionGroup grp_4 = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
             grp_4.AddNamedOption("nOptn", "No. of data points", 5);
-            OptionGroup grp_5 = AddOptionGroup(OptionGroupType.EXCLUSIVE,"ConeTypeOptnGp","Cone Type",true);
+            OptionGroup grp_5 = AddOptionGroup(OptionGroupType.Radio,"ConeTypeOptnGp","Cone Type",true);
             grp_5.AddNamedOption("VconeOptn", "V-cone", true);
             grp_5.AddNamedOption("WaferConeOptn", "Wafer cone");
             
-            OptionGroup grp_6 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "o_Std1OptnGp", "Standard version");
+            OptionGroup grp_6 = AddOptionGroup(OptionGroupType.Radio, "o_Std1OptnGp", "Standard version");
             grp_6.AddNamedOption("2000Optn", "2000", true);
             grp_6.AddNamedOption("2005Optn", "2005");
-            OptionGroup grp_7 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "o_EOptnGp", "Expansibility factor");
+            OptionGroup grp_7 = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor");
             grp_7.AddNamedOption("UserEntOptn", "User entered");
             grp_7.AddNamedOption("CalcOptn", "Calculated", true);
-            OptionGroup grp_9 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "o_TempOptnGp", "Temperature");
+            OptionGroup grp_9 = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature");
             grp_9.AddNamedOption("UpstrmOptn", "Upstream", true);
             grp_9.AddNamedOption("DownstrmOptn", "Downstream");
-            OptionGroup grp_10 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "o_T_RefOptnGp", "Temperature referral");
+            OptionGroup grp_10 = AddOptionGroup(OptionGroupType.Radio, "o_T_RefOptnGp", "Temperature referral");
             grp_10.AddNamedOption("IsentropicOptn", "Isentropic", true);
             grp_10.AddNamedOption("IsenthaOptn", "Isenthalpic");
-            OptionGroup grp_11 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "o_JTOptnGp", "Joule Thomson coefficient");
+            OptionGroup grp_11 = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule Thomson coefficient");
             grp_11.AddNamedOption("UserEntOptn", "User entered", true);
             grp_11.AddNamedOption("CalcOptn", "Calculated");
-            OptionGroup grp_12 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "o_DenOptnGp", "Density referral");
+            OptionGroup grp_12 = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density referral");
             grp_12.AddNamedOption("UpstrmOptn", "Upstream", true);
             grp_12.AddNamedOption("DownstrmOptn", "Downstream");
-            OptionGroup grp_13 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "MethOptnGp", "Method");
+            OptionGroup grp_13 = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Method");
             grp_13.AddNamedOption("IsenOptn", "Isentropic", true);
             grp_13.AddNamedOption("IsenthaOptn", "Isenthalpic");
          }

@@ -29,7 +29,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
  	 	 	 
           protected override void InitOptionGroups()
           {
-               OptionGroup meterTypeOptnGp = AddOptionGroup(OptionGroupType.None, "o_MeterTypeOptnGp", "Meter type", true);
+               OptionGroup meterTypeOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_MeterTypeOptnGp", "Meter type", true);
                meterTypeOptnGp.AddNamedOption("OrificeOptn", "Orifice", true);
                meterTypeOptnGp.AddNamedOption("VenturiOptn", "Venturi", false);
                meterTypeOptnGp.AddNamedOption("VConeOptn", "V-Cone", false);
@@ -37,35 +37,35 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                meterTypeOptnGp.AddNamedOption("ConeISO51675Optn", "Cone (ISO5167-5)", false);
                meterTypeOptnGp.AddNamedOption("NozzleOptn", "Nozzle", false);
 
-               OptionGroup stdOptionGp = AddOptionGroup(OptionGroupType.None, "o_StdOptnGp", "Standard version", false);
+               OptionGroup stdOptionGp = AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", false);
                stdOptionGp.AddNamedOption("1991Optn", "1991", true);
                stdOptionGp.AddNamedOption("1998Optn", "1998", false);
                stdOptionGp.AddNamedOption("2003Optn", "2003", false);
 
                // This second edition group serves the V-Cone only. The orifice and venturi use
                // o_StdOptnGp.
-               OptionGroup std1OptionGp = AddOptionGroup(OptionGroupType.None, "o_Std1OptnGp", "Standard version", false);
+               OptionGroup std1OptionGp = AddOptionGroup(OptionGroupType.Radio, "o_Std1OptnGp", "Standard version", false);
                std1OptionGp.AddNamedOption("2000Optn", "2000", true);
                std1OptionGp.AddNamedOption("2005Optn", "2005", false);
 
-               OptionGroup flOptnGp = AddOptionGroup(OptionGroupType.None, "o_flOptnGp", "Fluid", true);
+               OptionGroup flOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
                flOptnGp.AddNamedOption("GasOptn", "Gas", true);
                flOptnGp.AddNamedOption("LiquidOptn", "Liquid", false);              
 
-               OptionGroup eOptnGp = AddOptionGroup(OptionGroupType.None, "o_EOptnGp", "Expansibility factor", false);
+               OptionGroup eOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor", false);
                eOptnGp.AddNamedOption("UserEntOptn", "User entered", false);
                eOptnGp.AddNamedOption("CalcOptn", "Calculated", true);
 
-               OptionGroup tappOptnGp = AddOptionGroup(OptionGroupType.None, "o_tappOptnGp", "Tapping type", false);
+               OptionGroup tappOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_tappOptnGp", "Tapping type", false);
                tappOptnGp.AddNamedOption("FlangeOptn", "Flange", true);
                tappOptnGp.AddNamedOption("D_D2Optn", "D / D2", false);
                tappOptnGp.AddNamedOption("CornerOptn", "Corner", false);
 
-               OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.None, "o_drainOptnGp", "Drain hole", false);
+               OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_drainOptnGp", "Drain hole", false);
                drainOptnGp.AddNamedOption("NoneOptn", "None", true);
                drainOptnGp.AddNamedOption("BS1042Optn", "BS 1042", false);
 
-               OptionGroup v_CdOptnGp = AddOptionGroup(OptionGroupType.None, "o_v_CdOptnGp", "Discharge coefficient", false);
+               OptionGroup v_CdOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", false);
                v_CdOptnGp.AddNamedOption("UserEntOptn", "User entered",true);
                v_CdOptnGp.AddNamedOption("ReynoldOptn", "Variable with Reynold's number", false);
                v_CdOptnGp.AddNamedOption("as_castOptn", "Clasical venturi with 'as cast' convergent section", false);
@@ -73,12 +73,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                v_CdOptnGp.AddNamedOption("machinedOptn", "Clasical venturi with a machined convergent section", false);
                v_CdOptnGp.AddNamedOption("nozzleOptn", "Venturi nozzle", false);
 
-               OptionGroup c_CdOptnGp = AddOptionGroup(OptionGroupType.None, "o_c_CdOptnGp", "Discharge coefficient", false);
+               OptionGroup c_CdOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_c_CdOptnGp", "Discharge coefficient", false);
                c_CdOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
                c_CdOptnGp.AddNamedOption("ReynoldOptn", "Variable with reynold's number", false);
                c_CdOptnGp.AddNamedOption("UncalibrateOptn", "Uncalibrated", false);
 
-               OptionGroup CdValOptnGp = AddOptionGroup(OptionGroupType.MultiGroup, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+               OptionGroup CdValOptnGp = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
                // The default of 5 sets how many R and C calibration pairs are offered.
                CdValOptnGp.AddNamedOption("nOptn", "No. of data points", 5);
 

@@ -63,7 +63,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		/// </summary>
 		protected override void InitOptionGroups()
 		{
-			OptionGroup meterTypeGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_MeterTypeOptnGp", "Meter type", true);
+			OptionGroup meterTypeGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_MeterTypeOptnGp", "Meter type", true);
 			meterTypeGroup.AddNamedOption("OrificeOptn", "Orifice", true);
 			meterTypeGroup.AddNamedOption("VenturiOptn", "Venturi", false);
 			meterTypeGroup.AddNamedOption("V-ConeOptn", "V-Cone", false);
@@ -71,31 +71,31 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			meterTypeGroup.AddNamedOption("ConeISO51675Optn", "Cone (ISO5167-5)", false);
 			meterTypeGroup.AddNamedOption("NozzleOptn", "Nozzle", false);
 
-			OptionGroup stdGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_StdOptnGp", "Standard version", false);
+			OptionGroup stdGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", false);
 			stdGroup.AddNamedOption("1991Optn", "1991", true);
 			stdGroup.AddNamedOption("1998Optn", "1998", false);
 			stdGroup.AddNamedOption("2003Optn", "2003", false);
 
 			// This second standard-version group applies to cones, and it is separate from the
 			// 1991/1998/2003 group used for orifices and venturis.
-			OptionGroup std1Group = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_Std1OptnGp", "Standard version", false);
+			OptionGroup std1Group = base.AddOptionGroup(OptionGroupType.Radio, "o_Std1OptnGp", "Standard version", false);
 			std1Group.AddNamedOption("2000Optn", "2000", true);
 			std1Group.AddNamedOption("2005Optn", "2005", false);
 
-			OptionGroup fluidGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_flOptnGp", "Fluid", true);
+			OptionGroup fluidGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
 			fluidGroup.AddNamedOption("GasOptn", "Gas", true);
 			fluidGroup.AddNamedOption("LiquidOptn", "Liquid", false);
 
-			OptionGroup tappingGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_tappOptnGp", "Tapping type", false);
+			OptionGroup tappingGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_tappOptnGp", "Tapping type", false);
 			tappingGroup.AddNamedOption("FlangeOptn", "Flange", true);
 			tappingGroup.AddNamedOption("D_D2Optn", "D / D2", false);
 			tappingGroup.AddNamedOption("CornerOptn", "Corner", false);
 
-			OptionGroup drainGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_drainOptnGp", "Drain hole", false);
+			OptionGroup drainGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_drainOptnGp", "Drain hole", false);
 			drainGroup.AddNamedOption("NoneOptn", "None", true);
 			drainGroup.AddNamedOption("BS1042Optn", "BS 1042", false);
 
-			OptionGroup venturiCdGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_v_CdOptnGp", "Discharge coefficient", false);
+			OptionGroup venturiCdGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", false);
 			venturiCdGroup.AddNamedOption("UserEntOptn", "User entered", true);
 			venturiCdGroup.AddNamedOption("ReynoldOptn", "Variable with Reynold's number", false);
 			venturiCdGroup.AddNamedOption("as_castOptn", "Clasical venturi with 'as cast' convergent section", false);
@@ -103,18 +103,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			venturiCdGroup.AddNamedOption("machinedOptn", "Clasical venturi with a machined convergent section", false);
 			venturiCdGroup.AddNamedOption("nozzleOptn", "Venturi nozzle", false);
 
-			OptionGroup exitConeGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "Ex_cnOptnGp", "Exit cone angle", false);
+			OptionGroup exitConeGroup = base.AddOptionGroup(OptionGroupType.Radio, "Ex_cnOptnGp", "Exit cone angle", false);
 			exitConeGroup.AddNamedOption("Optn_7", "7°", true);
 			exitConeGroup.AddNamedOption("Optn_15", "15°", false);
 
-			OptionGroup coneCdGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_c_CdOptnGp", "Discharge coefficient", false);
+			OptionGroup coneCdGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_c_CdOptnGp", "Discharge coefficient", false);
 			coneCdGroup.AddNamedOption("UserEntOptn", "User entered", true);
 			coneCdGroup.AddNamedOption("ReynoldOptn", "Variable with Reynold's number", false);
 			coneCdGroup.AddNamedOption("UncalibrateOptn", "Uncalibrated", false);
 
 			// The dataset group holds the number of calibration points, 5 by default, which sets
 			// how many R and C pairs are entered.
-			base.AddOptionGroup(Calculation.OptionGroupType.DATASET, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false
+			base.AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false
 				).AddNamedOption("nOptn", "No. of data points", 5);
 		}
 		//------------------------ end init option groups routine ---------------------------

@@ -40,40 +40,40 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            var fluidOption = AddOptionGroup(OptionGroupType.Regular, "o_flOptnGp", "Fluid", true);
+            var fluidOption = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
             fluidOption.AddNamedOption("GasOptn", "Gas", true).PropertyChanged += FluidOption_PropertyChanged;
             fluidOption.AddNamedOption("LiquidOptn", "Liquid").PropertyChanged += FluidOption_PropertyChanged;
 
-            var cdOptions = AddOptionGroup(OptionGroupType.Regular, "o_c_CdOptnGp", "Discharge coefficient", true);
+            var cdOptions = AddOptionGroup(OptionGroupType.Radio, "o_c_CdOptnGp", "Discharge coefficient", true);
             cdOptions.AddNamedOption("UserEntOptn", "User entered", true);
             cdOptions.AddNamedOption("ReynoldOptn", "Variable with Reynold's number");
             cdOptions.AddNamedOption("UncalibrateOptn", "Uncalibrated");
 
 
-            var disCoeffOption = AddOptionGroup(OptionGroupType.IndexedMultiple, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+            var disCoeffOption = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
             disCoeffOption.AddNamedOption("nOptn", "No. of data points", 5);
 
-            var eOptions = AddOptionGroup(OptionGroupType.Regular, "o_EOptnGp", "Expansibility factor", false);
+            var eOptions = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor", false);
             eOptions.AddNamedOption("UserEntOptn", "User entered");
             eOptions.AddNamedOption("CalcOptn", "Calculated", true);
 
-            var tempOptions = AddOptionGroup(OptionGroupType.Regular, "o_TempOptnGp", "Temperature", false);
+            var tempOptions = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature", false);
             tempOptions.AddNamedOption("UpstrmOptn", "Upstream", true);
             tempOptions.AddNamedOption("DownstrmOptn", "Downstream");
 
-            var t_RefOptions = AddOptionGroup(OptionGroupType.Regular, "o_T_RefOptnGp", "Temperature referral", false);
+            var t_RefOptions = AddOptionGroup(OptionGroupType.Radio, "o_T_RefOptnGp", "Temperature referral", false);
             t_RefOptions.AddNamedOption("IsentropicOptn", "Isentropic", true);
             t_RefOptions.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
-            var jtOptions = AddOptionGroup(OptionGroupType.Regular, "o_JTOptnGp", "Joule Thomson coefficient", false);
+            var jtOptions = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule Thomson coefficient", false);
             jtOptions.AddNamedOption("UserEntOptn", "User entered", true);
             jtOptions.AddNamedOption("CalcOptn", "Calculated");
 
-            var densityOptions = AddOptionGroup(OptionGroupType.Regular, "o_DenOptnGp", "Density referral", false);
+            var densityOptions = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density referral", false);
             densityOptions.AddNamedOption("UpstrmOptn", "Upstream", true);
             densityOptions.AddNamedOption("DownstrmOptn", "Downstream");
 
-            var methodOption = AddOptionGroup(OptionGroupType.Regular, "MethOptnGp", "Method", false);
+            var methodOption = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Method", false);
             methodOption.AddNamedOption("IsenOptn", "Isentropic", true);
             methodOption.AddNamedOption("IsenthaOptn", "Isenthalpic");
         }

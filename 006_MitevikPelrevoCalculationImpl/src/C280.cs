@@ -57,32 +57,32 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// Each TrueFalse group is read elsewhere as holding exactly one selected option, and
 			// the first option with BoolValue true is copied to the sub-calculation. A group with
 			// nothing selected would make that lookup null and the copy would throw.
-			OptionGroup solveForGroup = AddOptionGroup(OptionGroupType.TrueFalse, "SolveFor", "Solve for", true);
+			OptionGroup solveForGroup = AddOptionGroup(OptionGroupType.Radio, "SolveFor", "Solve for", true);
 			solveForGroup.AddNamedOption("Flow", "Flow rate", true);
 			solveForGroup.AddNamedOption("Orifice", "Orifice size", false);
 			solveForGroup.AddNamedOption("DiffPress", "Differential pressure", false);
 
-			OptionGroup fluidOptions = AddOptionGroup(OptionGroupType.TrueFalse, "o_flOptnGp", "Fluid", true);
+			OptionGroup fluidOptions = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
 			fluidOptions.AddNamedOption("GasOptn", "Gas", true).PropertyChanged += FluidOption_PropertyChanged;
 			fluidOptions.AddNamedOption("LiquidOptn", "Liquid", false).PropertyChanged += FluidOption_PropertyChanged;
 
-			OptionGroup standardGroup = AddOptionGroup(OptionGroupType.TrueFalse, "o_StdOptnGp", "Standard version", true);
+			OptionGroup standardGroup = AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", true);
 			standardGroup.AddNamedOption("1991Optn", "1991", true);
 			standardGroup.AddNamedOption("1998Optn", "1998", false);
 			standardGroup.AddNamedOption("2003Optn", "2003", false);
 
-			OptionGroup tappingGroup = AddOptionGroup(OptionGroupType.TrueFalse, "o_tappOptnGp", "Tapping type", true);
+			OptionGroup tappingGroup = AddOptionGroup(OptionGroupType.Radio, "o_tappOptnGp", "Tapping type", true);
 			tappingGroup.AddNamedOption("FlangeOptn", "Flange", true);
 			tappingGroup.AddNamedOption("D_D2Optn", "D / D2", false);
 			tappingGroup.AddNamedOption("CornerOptn", "Corner", false);
 
-			OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.TrueFalse, "o_drainOptnGp", "Drain hole", true);
+			OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_drainOptnGp", "Drain hole", true);
 			drainOptnGp.AddNamedOption("NoneOptn", "None", true);
 			drainOptnGp.AddNamedOption("BS1042Optn", "BS 1042", false);
 
 			// CalcFor is MultipleChoice, so several flow kinds can be produced in one run. "Mass
 			// in air" is the one option added as false in its last argument.
-			OptionGroup calcFor = AddOptionGroup(OptionGroupType.MultipleChoice, "CalcFor", "Calculate for");
+			OptionGroup calcFor = AddOptionGroup(OptionGroupType.MultipleOption, "CalcFor", "Calculate for");
 			calcFor.AddOption("Mass", true, true).PropertyChanged += MassOption_PropertyChanged;
 			calcFor.AddOption("Observed", false, true, "Observed volume");
 			calcFor.AddOption("Standard", false, true, "Standard volume");
@@ -94,63 +94,63 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// "IsenthaOptn" are reused across several groups. The ConfigureMainSubCalc and
 			// ConfigureC261 methods forward them by Id, so the matching groups in the
 			// sub-calculations must use the same Ids.
-			OptionGroup expansibilityGroup = AddOptionGroup(OptionGroupType.TrueFalse, "o_EOptnGp", "Expansibility factor");
+			OptionGroup expansibilityGroup = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor");
 			expansibilityGroup.AddNamedOption("UserEntOptn", "User entered");
 			expansibilityGroup.AddNamedOption("CalcOptn", "Calculated", true);
 
-			OptionGroup upOrDown = AddOptionGroup(OptionGroupType.TrueFalse, "o_TempOptnGp", "Temperature");
+			OptionGroup upOrDown = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature");
 			upOrDown.AddNamedOption("UpstrmOptn", "Upstream (T1)", true);
 			upOrDown.AddNamedOption("DownstrmOptn", "Downstream (T3)");
 
-			OptionGroup isenOrIsenthalpic = AddOptionGroup(OptionGroupType.TrueFalse, "o_T_ROptnGp", "Temperature referral");
+			OptionGroup isenOrIsenthalpic = AddOptionGroup(OptionGroupType.Radio, "o_T_ROptnGp", "Temperature referral");
 			isenOrIsenthalpic.AddNamedOption("IsenOptn", "Isentropic", true);
 			isenOrIsenthalpic.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
-			OptionGroup coefOptnGp = AddOptionGroup(OptionGroupType.TrueFalse, "o_JTOptnGp", "Joule-Thomson Coefficient");
+			OptionGroup coefOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule-Thomson Coefficient");
 			coefOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
 			coefOptnGp.AddNamedOption("CalcOptn", "Calculated");
 
-			OptionGroup isenOrIsentha = AddOptionGroup(OptionGroupType.TrueFalse, "o_DenOptnGp", "Density");
+			OptionGroup isenOrIsentha = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density");
 			isenOrIsentha.AddNamedOption("UpstrmOptn", "Upstream (P1)", true);
 			isenOrIsentha.AddNamedOption("DownstrmOptn", "Downstream (P2)");
 
 			// DenCorrMethOptnGp is forwarded to C270 under the group name "DenRefMethOptnGp", so
 			// the selection passes from one name to the other.
-			OptionGroup isenOrIsenthalpic2 = AddOptionGroup(OptionGroupType.TrueFalse, "DenCorrMethOptnGp", "Density referral");
+			OptionGroup isenOrIsenthalpic2 = AddOptionGroup(OptionGroupType.Radio, "DenCorrMethOptnGp", "Density referral");
 			isenOrIsenthalpic2.AddNamedOption("IsenOptn", "Isentropic", true);
 			isenOrIsenthalpic2.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
-			OptionGroup volOrMass = AddOptionGroup(OptionGroupType.TrueFalse, "CalValOptnGp", "Calorific value");
+			OptionGroup volOrMass = AddOptionGroup(OptionGroupType.Radio, "CalValOptnGp", "Calorific value");
 			volOrMass.AddNamedOption("VolBOptn", "Volume based", false);
 			volOrMass.AddNamedOption("MassBOptn", "Mass based", true);
 
-			OptionGroup densityOrVCF = AddOptionGroup(OptionGroupType.TrueFalse, "MethOptnGp", "Density calculation method");
+			OptionGroup densityOrVCF = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Density calculation method");
 			densityOrVCF.AddNamedOption("DensityOptn", "Density", true);
 			densityOrVCF.AddNamedOption("VolCorrFacOptn", "Volume correction factor", false);
 
-			OptionGroup calcOrUser = AddOptionGroup(OptionGroupType.TrueFalse, "VCFOptnGp", "Volume correction factor");
+			OptionGroup calcOrUser = AddOptionGroup(OptionGroupType.Radio, "VCFOptnGp", "Volume correction factor");
 			calcOrUser.AddNamedOption("UserEntOptn", "User entered", true);
 			calcOrUser.AddNamedOption("CalcOptn", "Calculated", false);
 
-			OptionGroup rdOrDen = AddOptionGroup(OptionGroupType.TrueFalse, "StdDenOptnGp", "Standard density");
+			OptionGroup rdOrDen = AddOptionGroup(OptionGroupType.Radio, "StdDenOptnGp", "Standard density");
 			rdOrDen.AddOption("User", true, true, "User entered");
 			rdOrDen.AddOption("RelDen", false, true, "Input as relative density");
 
-			OptionGroup userOrLineDen = AddOptionGroup(OptionGroupType.TrueFalse, "LineDen", "Line Density");
+			OptionGroup userOrLineDen = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line Density");
 			userOrLineDen.AddOption("User", true, true, "User entered");
 			userOrLineDen.AddOption("Calculated", false, true);
 
-			OptionGroup userOrStdDen = AddOptionGroup(OptionGroupType.TrueFalse, "StdDen", "Standard Density");
+			OptionGroup userOrStdDen = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard Density");
 			userOrStdDen.AddOption("User", true, true, "User entered");
 			userOrStdDen.AddOption("Calculated", false, true);
 
-			OptionGroup calcFrom = AddOptionGroup(OptionGroupType.TrueFalse, "From", "Calculate from");
+			OptionGroup calcFrom = AddOptionGroup(OptionGroupType.Radio, "From", "Calculate from");
 			calcFrom.AddOption("Mass", true, true);
 			calcFrom.AddOption("Observed", false, true, "Observed volume");
 			calcFrom.AddOption("Standard", false, true, "Standard volume");
 			calcFrom.AddOption("Normal", false, true, "Normal volume");
 
-			OptionGroup denCalc = AddOptionGroup(OptionGroupType.TrueFalse, "DenCal", "Density Calculation");
+			OptionGroup denCalc = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density Calculation");
 			denCalc.AddOption("IP", true, true, "IP Paper II");
 			denCalc.AddOption("IPTab54", false, true, "IP Paper II/Table 54");
 			denCalc.AddOption("APITab54", false, true, "API 1984-86/Table 54");
@@ -163,25 +163,25 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			// VapPress2 and Precision2 serve the APIGPA density method, while VapPress and
 			// Precision serve the IP and API table methods. Both pairs are forwarded to C262.
-			OptionGroup vapOptn = AddOptionGroup(OptionGroupType.TrueFalse, "VapPress2", "Vapour pressure");
+			OptionGroup vapOptn = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure");
 			vapOptn.AddOption("Include", true, true, "User entered");
 			vapOptn.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-			OptionGroup presc = AddOptionGroup(OptionGroupType.TrueFalse, "Precision2", "Precision");
+			OptionGroup presc = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision");
 			presc.AddOption("FullPrec", true, true, "Full precision");
 			presc.AddOption("FullRound", false, true, "Full rounding");
 			presc.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
 			// This group has a single option and is MultipleChoice, so the option works as an
 			// on/off switch rather than a choice.
-			OptionGroup VapOptnGp = AddOptionGroup(OptionGroupType.MultipleChoice, "VapPress", "Vapour Pressure");
+			OptionGroup VapOptnGp = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour Pressure");
 			VapOptnGp.AddOption("VapPress", false, true, "Include");
 
-			OptionGroup PrecOptnGp = AddOptionGroup(OptionGroupType.TrueFalse, "Precision");
+			OptionGroup PrecOptnGp = AddOptionGroup(OptionGroupType.Radio, "Precision");
 			PrecOptnGp.AddOption("Rounding", true, true);
 			PrecOptnGp.AddOption("Full", false, true);
 
-			OptionGroup comGroup = AddOptionGroup(OptionGroupType.TrueFalse, "ComGroup", "Commodity Group");
+			OptionGroup comGroup = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group");
 			comGroup.AddOption("Crude", true, true, "Crude Oil");
 			comGroup.AddOption("Fuel", false, true, "Fuel Oils");
 			comGroup.AddOption("Jet", false, true, "Jet Fuels");
@@ -190,7 +190,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			comGroup.AddOption("Lube", false, true, "Lubricating Oil");
 			comGroup.AddOption("User", false, true, "User entered");
 
-			OptionGroup prodGroup = AddOptionGroup(OptionGroupType.TrueFalse, "ProdGroup", "Product Group");
+			OptionGroup prodGroup = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product Group");
 			prodGroup.AddOption("Crude", true, true, "Crude Oil");
 			prodGroup.AddOption("Gas", false, true, "Gasoline Napthenes");
 			prodGroup.AddOption("JetNap", false, true, "Jet Fuel Napthenes");
@@ -199,21 +199,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			prodGroup.AddOption("Lube", false, true, "Lubricating oil");
 			prodGroup.AddOption("Other", false, true);
 
-			OptionGroup stdT = AddOptionGroup(OptionGroupType.TrueFalse, "StdTemp", "Standard Temperature");
+			OptionGroup stdT = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature");
 			stdT.AddOption("15C", true, true, "15°C");
 			stdT.AddOption("60F", false, true, "60°F");
 
-			OptionGroup stdT2 = AddOptionGroup(OptionGroupType.TrueFalse, "StdTemp2", "Standard Temperature");
+			OptionGroup stdT2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature");
 			stdT2.AddOption("15C", true, true, "15°C");
 			stdT2.AddOption("20C", false, true, "20°C");
 			stdT2.AddOption("60F", false, true, "60°F");
 
-			OptionGroup denRange = AddOptionGroup(OptionGroupType.TrueFalse, "DenRange", "Density Range");
+			OptionGroup denRange = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density Range");
 			denRange.AddOption("Auto", true, true);
 			denRange.AddOption("350", false, true, "350 to 637 kg/m³");
 			denRange.AddOption("637", false, true, "637 to 1074 kg/m³");
 
-			OptionGroup apiUnits = AddOptionGroup(OptionGroupType.TrueFalse, "Units", "API Compressibility");
+			OptionGroup apiUnits = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility");
 			apiUnits.AddOption("Metric", true);
 			apiUnits.AddOption("US Customary");
 

@@ -50,12 +50,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 		protected override void InitOptionGroups()
 		{
-			OptionGroup optgrpC281SolveFor = AddOptionGroup(OptionGroupType.Normal, "SolveFor", "Solve for", true);
+			OptionGroup optgrpC281SolveFor = AddOptionGroup(OptionGroupType.Radio, "SolveFor", "Solve for", true);
 			optgrpC281SolveFor.AddOption ("Flow", true, true, "Flow rate");
 			optgrpC281SolveFor.AddOption ("Throat", false, true, "Throat diameter");
 			optgrpC281SolveFor.AddOption ("Differ", false, true, "Differential pressure");
 
-			OptionGroup o_flOptnGp = AddOptionGroup(OptionGroupType.Normal, "o_flOptnGp", "Fluid", true);
+			OptionGroup o_flOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
 
 			Option o_flOptnGp_GasOption = o_flOptnGp.AddOption ("GasOptn", true, true, "Gas");
 			// Both fluid options share one handler, so switching either way updates the density
@@ -64,11 +64,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			Option o_flOptnGp_LiquidOption = o_flOptnGp.AddOption ("LiquidOptn", false, true, "Liquid");
 			o_flOptnGp_LiquidOption.PropertyChanged += this.FluidOption_PropertyChanged;
 
-			OptionGroup o_StdOptnGp = AddOptionGroup(OptionGroupType.Normal, "o_StdOptnGp", "Standard version", true);
+			OptionGroup o_StdOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", true);
 			o_StdOptnGp.AddNamedOption ("1991Optn", "1991", true);
 			o_StdOptnGp.AddNamedOption ("2003Optn", "2003", false);
 
-			OptionGroup o_v_CdOptnGp = AddOptionGroup(OptionGroupType.Normal, "o_v_CdOptnGp", "Discharge coefficient", true);
+			OptionGroup o_v_CdOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", true);
 			o_v_CdOptnGp.AddNamedOption ("UserEntOptn", "User entered", true);
 			o_v_CdOptnGp.AddNamedOption ("ReynoldOptn", "Variable with Reynold's number", false);
 			o_v_CdOptnGp.AddNamedOption ("as_castOptn", "Clasical venturi with 'as cast' convergent section", false);
@@ -78,16 +78,16 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			// A Number group: its single option holds the number of calibration data points
 			// (default 5), which drives how many RInput/CInput pairs are shown.
-			OptionGroup DisCoeffValOptnGp = AddOptionGroup(OptionGroupType.Number, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+			OptionGroup DisCoeffValOptnGp = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
 			DisCoeffValOptnGp.AddNamedOption ("nOptn", "No. of data points", 5);
 
-			OptionGroup Ex_cnOptnGp = AddOptionGroup(OptionGroupType.Normal, "Ex_cnOptnGp", "Exit cone angle", false);
+			OptionGroup Ex_cnOptnGp = AddOptionGroup(OptionGroupType.Radio, "Ex_cnOptnGp", "Exit cone angle", false);
 			Ex_cnOptnGp.AddNamedOption ("Optn_7", "7°", true);
 			Ex_cnOptnGp.AddNamedOption ("Optn_15", "15°", false);
 
 			// This is a Flags group, so several results can be requested together. "Mass in air"
 			// starts unavailable and is enabled by the Mass option for liquids in InitActivations.
-			OptionGroup CalcFor = AddOptionGroup(OptionGroupType.Flags, "CalcFor", "Calculate for", false);
+			OptionGroup CalcFor = AddOptionGroup(OptionGroupType.MultipleOption, "CalcFor", "Calculate for", false);
 			CalcFor.AddOption ("Mass", true, true);
 			CalcFor.AddOption ("Observed", false, true, "Observed volume");
 			CalcFor.AddOption ("Standard", false, true, "Standard volume");
@@ -95,54 +95,54 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			CalcFor.AddOption ("Energy", false, true);
 			CalcFor.AddOption ("Mass in air", false, false);
 
-			OptionGroup o_EOptnGp = AddOptionGroup(OptionGroupType.Normal, "o_EOptnGp", "Expansibility factor", false);
+			OptionGroup o_EOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor", false);
 			o_EOptnGp.AddNamedOption ("UserEntOptn", "User entered", false);
 			o_EOptnGp.AddNamedOption ("CalcOptn", "Calculated", true);
 
-			OptionGroup o_TempOptnGp = AddOptionGroup(OptionGroupType.Normal, "o_TempOptnGp", "Temperature", false);
+			OptionGroup o_TempOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature", false);
 			o_TempOptnGp.AddNamedOption ("UpstrmOptn", "Upstream (T1)", true);
 			o_TempOptnGp.AddNamedOption ("DownstrmOptn", "Downstream (T3)", false);
 
-			OptionGroup o_JTOptnGp = AddOptionGroup(OptionGroupType.Normal, "o_JTOptnGp", "Joule-Thomson coefficient", false);
+			OptionGroup o_JTOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule-Thomson coefficient", false);
 			o_JTOptnGp.AddNamedOption ("UserEntOptn", "User entered", true);
 			o_JTOptnGp.AddNamedOption ("CalcOptn", "Calculated", false);
 
-			OptionGroup o_DenOptnGp = AddOptionGroup(OptionGroupType.Normal, "o_DenOptnGp", "Density", false);
+			OptionGroup o_DenOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density", false);
 			o_DenOptnGp.AddNamedOption ("UpstrmOptn", "Upstream (P1)", true);
 			o_DenOptnGp.AddNamedOption ("DownstrmOptn", "Downstream (P2)", false);
 
-			OptionGroup CalValOptnGp = AddOptionGroup(OptionGroupType.Normal, "CalValOptnGp", "Calorific value", false);
+			OptionGroup CalValOptnGp = AddOptionGroup(OptionGroupType.Radio, "CalValOptnGp", "Calorific value", false);
 			CalValOptnGp.AddNamedOption ("VolBOptn", "Volume based", false);
 			CalValOptnGp.AddNamedOption ("MassBOptn", "Mass based", true);
 
-			OptionGroup MethOptnGp = AddOptionGroup(OptionGroupType.Normal, "MethOptnGp", "Method", false);
+			OptionGroup MethOptnGp = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Method", false);
 			MethOptnGp.AddNamedOption ("DensityOptn", "Density", true);
 			MethOptnGp.AddNamedOption ("VolCorrFacOptn", "Volume correction factor", false);
 
-			OptionGroup VCFOptnGp = AddOptionGroup(OptionGroupType.Normal, "VCFOptnGp", "Volume correction factor", false);
+			OptionGroup VCFOptnGp = AddOptionGroup(OptionGroupType.Radio, "VCFOptnGp", "Volume correction factor", false);
 			VCFOptnGp.AddNamedOption ("UserEntOptn", "User entered", true);
 			VCFOptnGp.AddNamedOption ("CalcOptn", "Calculated", false);
 
-			OptionGroup StdDenOptnGp = AddOptionGroup(OptionGroupType.Normal, "StdDenOptnGp", "Standard density", false);
+			OptionGroup StdDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "StdDenOptnGp", "Standard density", false);
 			StdDenOptnGp.AddOption ("User", true, true, "User entered");
 			StdDenOptnGp.AddOption ("RelDen", false, true, "Input as relative density");
 
-			OptionGroup From = AddOptionGroup(OptionGroupType.Normal, "From", "Calculate from", false);
+			OptionGroup From = AddOptionGroup(OptionGroupType.Radio, "From", "Calculate from", false);
 			From.AddOption ("Mass", true, true);
 			From.AddOption ("Observed", false, true, "Observed volume");
 			From.AddOption ("Standard", false, true, "Standard volume");
 			From.AddOption ("Normal", false, true, "Normal volume");
 
 			//Selection lists used by liquids and custom methods
-			OptionGroup LineDen = AddOptionGroup(OptionGroupType.Normal, "LineDen", "Line density", false);
+			OptionGroup LineDen = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line density", false);
 			LineDen.AddOption ("User", true, true, "User entered");
 			LineDen.AddOption ("Calculated", false, true);
 
-			OptionGroup StdDen = AddOptionGroup(OptionGroupType.Normal, "StdDen", "Standard density", false);
+			OptionGroup StdDen = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard density", false);
 			StdDen.AddOption ("User", true, true, "User entered");
 			StdDen.AddOption ("Calculated", false, true);
 
-			OptionGroup DenCal = AddOptionGroup(OptionGroupType.Normal, "DenCal", "Density calculation", false);
+			OptionGroup DenCal = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density calculation", false);
 			DenCal.AddOption ("IP", true, true, "IP Paper II");
 			DenCal.AddOption ("IPTab54", false, true, "IP Paper II/Table 54");
 			DenCal.AddOption ("APITab54", false, true, "API 1984-86/Table 54");
@@ -153,23 +153,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			DenCal.AddOption ("UserCtlCpl", false, true, "User entered Ctl and Cpl");
 			DenCal.AddOption ("UserRD", false, true, "User entered specific gravity");
 
-			OptionGroup VapPress2 = AddOptionGroup(OptionGroupType.Normal, "VapPress2", "Vapour pressure", false);
+			OptionGroup VapPress2 = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure", false);
 			VapPress2.AddOption ("Include", true, true, "User entered");
 			VapPress2.AddOption ("Calculated", false, true, "Calculated using TP-15");
 
-			OptionGroup Precision2 = AddOptionGroup(OptionGroupType.Normal, "Precision2", "Precision", false);
+			OptionGroup Precision2 = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision", false);
 			Precision2.AddOption ("FullPrec", true, true, "Full precision");
 			Precision2.AddOption ("FullRound", false, true, "Full rounding");
 			Precision2.AddOption ("InputsOnly", false, true, "Rounding of inputs");
 
-			OptionGroup VapPress = AddOptionGroup(OptionGroupType.Flags, "VapPress", "Vapour pressure", false);
+			OptionGroup VapPress = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour pressure", false);
 			VapPress.AddOption ("VapPress", false, true, "Include");
 
-			OptionGroup Precision = AddOptionGroup(OptionGroupType.Normal, "Precision", false);
+			OptionGroup Precision = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
 			Precision.AddOption ("Rounding", true, true);
 			Precision.AddOption ("Full", false, true);
 
-			OptionGroup ComGroup = AddOptionGroup(OptionGroupType.Normal, "ComGroup", "Commodity group", false);
+			OptionGroup ComGroup = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity group", false);
 			ComGroup.AddOption ("Crude", true, true, "Crude Oil");
 			ComGroup.AddOption ("Fuel", false, true, "Fuel Oils");
 			ComGroup.AddOption ("Jet", false, true, "Jet Fuels");
@@ -178,7 +178,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			ComGroup.AddOption ("Lube", false, true, "Lubricating Oil");
 			ComGroup.AddOption ("User", false, true, "User entered");
 
-			OptionGroup ProdGroup = AddOptionGroup(OptionGroupType.Normal, "ProdGroup", "Product group", false);
+			OptionGroup ProdGroup = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product group", false);
 			ProdGroup.AddOption ("Crude", true, true, "Crude Oil");
 			ProdGroup.AddOption ("Gas", false, true, "Gasoline Napthenes");
 			ProdGroup.AddOption ("JetNap", false, true, "Jet Fuel Napthenes");
@@ -187,21 +187,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			ProdGroup.AddOption ("Lube", false, true, "Lubricating oil");
 			ProdGroup.AddOption ("Other", false, true);
 
-			OptionGroup StdTemp = AddOptionGroup(OptionGroupType.Normal, "StdTemp", "Standard temperature", false);
+			OptionGroup StdTemp = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard temperature", false);
 			StdTemp.AddOption ("15C", true, true, "15°C");
 			StdTemp.AddOption ("60F", false, true, "60°F");
 
-			OptionGroup StdTemp2 = AddOptionGroup(OptionGroupType.Normal, "StdTemp2", "Standard temperature", false);
+			OptionGroup StdTemp2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard temperature", false);
 			StdTemp2.AddOption ("15C", true, true, "15°C");
 			StdTemp2.AddOption ("20C", false, true, "20°C");
 			StdTemp2.AddOption ("60F", false, true, "60°F");
 
-			OptionGroup DenRange = AddOptionGroup(OptionGroupType.Normal, "DenRange", "Density range", false);
+			OptionGroup DenRange = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density range", false);
 			DenRange.AddOption ("Auto", true, true);
 			DenRange.AddOption ("350", false, true, "350 to 637 kg/m³");
 			DenRange.AddOption ("637", false, true, "637 to 1074 kg/m³");
 
-			OptionGroup Units = AddOptionGroup(OptionGroupType.Normal, "Units", "API Compressibility", false);
+			OptionGroup Units = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility", false);
 			Units.AddOption("Metric", true);
 			Units.AddOption("US Customary", false);
 		}

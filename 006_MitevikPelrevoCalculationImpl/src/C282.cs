@@ -57,38 +57,38 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOptionGroups()
         {
             //solve for
-            var solveForOptnGp = AddOptionGroup(OptionGroupType.Choice, "SolveFor", "Solve for", true);
+            var solveForOptnGp = AddOptionGroup(OptionGroupType.Radio, "SolveFor", "Solve for", true);
             solveForOptnGp.AddOption("Flow", true, true, "Flow rate");
             solveForOptnGp.AddOption("Cone", false, true, "Cone diameter");
             solveForOptnGp.AddOption("Differ", false, true, "Differential pressure");
 
             //fluid
-            var oFlowOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_flOptnGp", "Fluid", true);
+            var oFlowOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
             oFlowOptnGp.AddOption("GasOptn", true, true, "Gas").PropertyChanged += FluidOption_PropertyChanged;
             oFlowOptnGp.AddOption("LiquidOptn", false, true, "Liquid").PropertyChanged += FluidOption_PropertyChanged;
 
             //discharge coefficient
-            var oDisChargeOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_v_CdOptnGp", "Discharge coefficient", true);
+            var oDisChargeOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", true);
             oDisChargeOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
             oDisChargeOptnGp.AddNamedOption("ReynoldOptn", "Variable with Reynold's number", false);
 
             // A value group: its single option holds the number of certified calibration points,
             // which is read through Options[0].
-            var oDisChargeCoeffValOptnGp = AddOptionGroup(OptionGroupType.Value, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+            var oDisChargeCoeffValOptnGp = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
             oDisChargeCoeffValOptnGp.AddNamedOption("nOptn", "No. of data points", 5);
 
             //cone type
-            var oCOptnGp = AddOptionGroup(OptionGroupType.Choice, "ConeTypeOptnGp", "Cone Type", true);
+            var oCOptnGp = AddOptionGroup(OptionGroupType.Radio, "ConeTypeOptnGp", "Cone Type", true);
             oCOptnGp.AddNamedOption("VconeOptn", "V-cone", true);
             oCOptnGp.AddNamedOption("WaferConeOptn", "Wafer cone");
 
             //standard version
-            var oStd1OptnGp = AddOptionGroup(OptionGroupType.Choice, "o_Std1OptnGp", "Standard version", false);
+            var oStd1OptnGp = AddOptionGroup(OptionGroupType.Radio, "o_Std1OptnGp", "Standard version", false);
             oStd1OptnGp.AddNamedOption("2000Optn", "2000", true);
             oStd1OptnGp.AddNamedOption("2005Optn", "2005");
 
             //calculate for
-            var calcForOptnGp= AddOptionGroup(OptionGroupType.Option, "CalcFor", "Calculate for", false);
+            var calcForOptnGp= AddOptionGroup(OptionGroupType.MultipleOption, "CalcFor", "Calculate for", false);
             calcForOptnGp.AddOption("Mass", true, true);
             calcForOptnGp.AddOption("Observed", false, true, "Observed volume");
             calcForOptnGp.AddOption("Standard", false, true, "Standard volume");
@@ -99,70 +99,70 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             calcForOptnGp.AddOption("Mass in air", false, false);
 
             //expansibility factor
-            var oEOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_EOptnGp", "Expansibility factor", false);
+            var oEOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor", false);
             oEOptnGp.AddNamedOption("UserEntOptn", "User entered");
             oEOptnGp.AddNamedOption("CalcOptn", "Calculated", true);
 
-            var oTempOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_TempOptnGp", "Temperature", false);
+            var oTempOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature", false);
             oTempOptnGp.AddNamedOption("UpstrmOptn", "Upstream (T1)", true);
             oTempOptnGp.AddNamedOption("DownstrmOptn", "Downstream (T3)");
 
             //temperature referral method
-            var oTRoptnGp = AddOptionGroup(OptionGroupType.Choice, "o_T_ROptnGp", "Temperature referral", false);
+            var oTRoptnGp = AddOptionGroup(OptionGroupType.Radio, "o_T_ROptnGp", "Temperature referral", false);
             oTRoptnGp.AddNamedOption("IsenOptn", "Isentropic", true);
             oTRoptnGp.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
             //joule-thomson coefficient
-            var oJToptnGp = AddOptionGroup(OptionGroupType.Choice, "o_JTOptnGp", "Joule-Thomson coefficient", false);
+            var oJToptnGp = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule-Thomson coefficient", false);
             oJToptnGp.AddNamedOption("UserEntOptn", "User entered", true);
             oJToptnGp.AddNamedOption("CalcOptn", "Calculated");
 
-            var oDenOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_DenOptnGp", "Density", false);
+            var oDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density", false);
             oDenOptnGp.AddNamedOption("UpstrmOptn", "Upstream (P1)", true);
             oDenOptnGp.AddNamedOption("DownstrmOptn", "Downstream (P2)");
 
             //denCorrMethOptnGp
-            var oDenCorrMethOptnGp = AddOptionGroup(OptionGroupType.Choice, "DenCorrMethOptnGp", "Density referral", false);
+            var oDenCorrMethOptnGp = AddOptionGroup(OptionGroupType.Radio, "DenCorrMethOptnGp", "Density referral", false);
             oDenCorrMethOptnGp.AddNamedOption("IsenOptn", "Isentropic", true);
             oDenCorrMethOptnGp.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
-            var oCalValOptnGp = AddOptionGroup(OptionGroupType.Choice, "CalValOptnGp", "Calorific value", false);
+            var oCalValOptnGp = AddOptionGroup(OptionGroupType.Radio, "CalValOptnGp", "Calorific value", false);
             oCalValOptnGp.AddNamedOption("VolBOptn", "Volume based");
             oCalValOptnGp.AddNamedOption("MassBOptn", "Mass based", true);
 
             //method
-            var oMethOptnGp = AddOptionGroup(OptionGroupType.Choice, "MethOptnGp", "Method", false);
+            var oMethOptnGp = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Method", false);
             oMethOptnGp.AddNamedOption("DensityOptn", "Density", true);
             oMethOptnGp.AddNamedOption("VolCorrFacOptn", "Volume correction factor");
 
             //volume correction factor
-            var oVCFOptnGp = AddOptionGroup(OptionGroupType.Choice, "VCFOptnGp", "Volume correction factor", false);
+            var oVCFOptnGp = AddOptionGroup(OptionGroupType.Radio, "VCFOptnGp", "Volume correction factor", false);
             oVCFOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
             oVCFOptnGp.AddNamedOption("CalcOptn", "Calculated");
 
             //standard density
-            var oStandardDenOptnGp = AddOptionGroup(OptionGroupType.Choice, "StdDenOptnGp", "Standard density", false);
+            var oStandardDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "StdDenOptnGp", "Standard density", false);
             oStandardDenOptnGp.AddOption("User", true, true, "User entered");
             oStandardDenOptnGp.AddOption("RelDen", false, true, "Input as relative density");
 
             //calculate from
-            var oCalculateFrom = AddOptionGroup(OptionGroupType.Choice, "From", "Calculate from", false);
+            var oCalculateFrom = AddOptionGroup(OptionGroupType.Radio, "From", "Calculate from", false);
             oCalculateFrom.AddOption("Mass", true, true);
             oCalculateFrom.AddOption("Observed", false, true, "Observed volume");
             oCalculateFrom.AddOption("Standard", false, true, "Standard volume");
             oCalculateFrom.AddOption("Normal", false, true, "Normal volume");
 
             //line density
-            var oLineDenOptnGp = AddOptionGroup(OptionGroupType.Choice, "LineDen", "Line density", false);
+            var oLineDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line density", false);
             oLineDenOptnGp.AddOption("User", true, true, "User entered");
             oLineDenOptnGp.AddOption("Calculated", false, true);
 
-            var oStdDenOptnGp = AddOptionGroup(OptionGroupType.Choice, "StdDen", "Standard density", false);
+            var oStdDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard density", false);
             oStdDenOptnGp.AddOption("User", true, true, "User entered");
             oStdDenOptnGp.AddOption("Calculated", false, true);
 
             //density calculation method
-            var oDenCal = AddOptionGroup(OptionGroupType.Choice, "DenCal", "Density calculation", false);
+            var oDenCal = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density calculation", false);
             oDenCal.AddOption("IP", true, true, "IP Paper II");
             oDenCal.AddOption("IPTab54", false, true, "IP Paper II/Table 54");
             oDenCal.AddOption("APITab54", false, true, "API 1984-86/Table 54");
@@ -175,25 +175,25 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // VapPress2 and Precision2 belong to the GPA TP-27 method. VapPress and Precision are
             // the groups used by the other API and IP methods.
-            var oVapPressOptnGp = AddOptionGroup(OptionGroupType.Choice, "VapPress2", "Vapour pressure", false);
+            var oVapPressOptnGp = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure", false);
             oVapPressOptnGp.AddOption("Include", true, true, "User entered");
             oVapPressOptnGp.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            var oPrecisionOptnGp = AddOptionGroup(OptionGroupType.Choice, "Precision2", "Precision", false);
+            var oPrecisionOptnGp = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision", false);
             oPrecisionOptnGp.AddOption("FullPrec", true, true, "Full precision");
             oPrecisionOptnGp.AddOption("FullRound", false, true, "Full rounding");
             oPrecisionOptnGp.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
             //include vap or not
-            var oVapPressOptnGp2 = AddOptionGroup(OptionGroupType.Option, "VapPress", "Vapour pressure", false);
+            var oVapPressOptnGp2 = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour pressure", false);
             oVapPressOptnGp2.AddOption("VapPress", false, true, "Include");
 
 
-            var oPrecisionOptnGp2 = AddOptionGroup(OptionGroupType.Choice, "Precision", false);
+            var oPrecisionOptnGp2 = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
             oPrecisionOptnGp2.AddOption("Rounding", true, true);
             oPrecisionOptnGp2.AddOption("Full", false, true);
 
-            var oComGrpOptnGp = AddOptionGroup(OptionGroupType.Choice, "ComGroup", "Commodity group", false);
+            var oComGrpOptnGp = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity group", false);
             oComGrpOptnGp.AddOption("Crude", true, true, "Crude Oil");
             oComGrpOptnGp.AddOption("Fuel", false, true, "Fuel Oils");
             oComGrpOptnGp.AddOption("Jet", false, true, "Jet Fuels");
@@ -202,7 +202,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             oComGrpOptnGp.AddOption("Lube", false, true, "Lubricating Oil");
             oComGrpOptnGp.AddOption("User", false, true, "User entered");
 
-            var oProdOptnGp = AddOptionGroup(OptionGroupType.Choice, "ProdGroup", "Product group", false);
+            var oProdOptnGp = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product group", false);
             oProdOptnGp.AddOption("Crude", true, true, "Crude Oil");
             oProdOptnGp.AddOption("Gas", false, true, "Gasoline Napthenes");
             oProdOptnGp.AddOption("JetNap", false, true, "Jet Fuel Napthenes");
@@ -211,21 +211,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             oProdOptnGp.AddOption("Lube", false, true, "Lubricating oil");
             oProdOptnGp.AddOption("Other", false, true);
 
-            var oStandardTempOptnGp = AddOptionGroup(OptionGroupType.Choice, "StdTemp", "Standard temperature", false);
+            var oStandardTempOptnGp = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard temperature", false);
             oStandardTempOptnGp.AddOption("15C", true, true, "15°C");
             oStandardTempOptnGp.AddOption("60F", false, true, "60°F");
 
-            var oStandardTempOptnGp2 = AddOptionGroup(OptionGroupType.Choice, "StdTemp2", "Standard temperature", false);
+            var oStandardTempOptnGp2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard temperature", false);
             oStandardTempOptnGp2.AddOption("15C", true, true, "15°C");
             oStandardTempOptnGp2.AddOption("20C", false, true, "20°C");
             oStandardTempOptnGp2.AddOption("60F", false, true, "60°F");
 
-            var oDenRangeOptnGp = AddOptionGroup(OptionGroupType.Choice, "DenRange", "Density range", false);
+            var oDenRangeOptnGp = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density range", false);
             oDenRangeOptnGp.AddOption("Auto", true, true);
             oDenRangeOptnGp.AddOption("350", false, true, "350 to 637 kg/m³");
             oDenRangeOptnGp.AddOption("637", false, true, "637 to 1074 kg/m³");
 
-            var oUnitOptnGp = AddOptionGroup(OptionGroupType.Choice, "Units", "API Compressibility", false);
+            var oUnitOptnGp = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility", false);
             oUnitOptnGp.AddOption("Metric", true);
             oUnitOptnGp.AddOption("US Customary");
         }

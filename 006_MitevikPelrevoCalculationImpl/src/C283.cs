@@ -71,13 +71,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The choice between only two beta ratios exists because CalculateWetGasOutputs maps
             // "0.55" to coefficient set 0 and any other choice to set 1. A third option would
             // silently fall into set 1.
-            var _optionGroup = AddOptionGroup(OptionGroupType.None, "BRatio", "Beta Ratio", true);
+            var _optionGroup = AddOptionGroup(OptionGroupType.Radio, "BRatio", "Beta Ratio", true);
 
             _optionGroup.AddOption("0.55", true, true);
             _optionGroup.AddOption("0.75", false, true);
             // Exactly one of these three options decides which input feeds the liquid loading
             // term. InitActivations shows only the matching input.
-            _optionGroup = AddOptionGroup(OptionGroupType.None, "LMX", "Determine Lockhart-Martinelli", true);
+            _optionGroup = AddOptionGroup(OptionGroupType.Radio, "LMX", "Determine Lockhart-Martinelli", true);
 
             _optionGroup.AddOption("TotalMass", true, true, "Enter total mass flow rate");
             _optionGroup.AddOption("LiquidMass", false, true, "Enter liquid mass flow rate");

@@ -68,12 +68,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             // This is a numeric group with one entry: the number of calibration points. The first
             // entry is read by index, not by id, so adding an option in front of it would change
             // which value is passed on.
-            OptionGroup dcvOption = AddOptionGroup(OptionGroupType.Numeric, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+            OptionGroup dcvOption = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
             dcvOption.AddNamedOption("nOptn", "No. of data points", 5);
 
             // This is a checklist, so several targets can be ticked together. Each tick is passed
             // separately to C261 and C262 when solving for flow.
-            OptionGroup calcForOption = AddOptionGroup(OptionGroupType.Checklist, "CalcFor", "Calculate for", false);
+            OptionGroup calcForOption = AddOptionGroup(OptionGroupType.MultipleOption, "CalcFor", "Calculate for", false);
             calcForOption.AddOption("Mass", true, true);
             calcForOption.AddOption("Observed", false, true, "Observed volume");
             calcForOption.AddOption("Standard", false, true, "Standard volume");
@@ -163,7 +163,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             precisionOption.AddOption("FullRound", false, true, "Full rounding");
             precisionOption.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
-            OptionGroup corOption = AddOptionGroup(OptionGroupType.Checklist, "VapPress", "Vapour pressure", false);
+            OptionGroup corOption = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour pressure", false);
             corOption.AddOption("VapPress", false, true, "Include");
 
             OptionGroup precOption = AddOptionGroup(OptionGroupType.Radio, "Precision", false);

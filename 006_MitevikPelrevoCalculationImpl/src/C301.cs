@@ -95,7 +95,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       /// </summary>
       protected override void InitOptionGroups()
       {
-         OptionGroup optionGroup = AddOptionGroup(OptionGroupType.EXCLUSIVE, "Com", "Product", true);
+         OptionGroup optionGroup = AddOptionGroup(OptionGroupType.Radio, "Com", "Product", true);
          optionGroup.AddOption("Benzene", true);
          optionGroup.AddOption("Cumene");
          optionGroup.AddOption("Cyclohexane");
@@ -108,14 +108,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
          optionGroup.AddOption("Mixed", displayText: "Mixed Xylenes");
          optionGroup.AddOption("300Aro", displayText: "300-350°F Aromatics");
          optionGroup.AddOption("350Aro", displayText: "350-400°F Aromatics");
-         OptionGroup optionGroup3 = AddOptionGroup(OptionGroupType.EXCLUSIVE, "StdTemp", "Standard Temperature", true);
+         OptionGroup optionGroup3 = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", true);
          optionGroup3.AddOption("15", true, displayText: "15°C");
          optionGroup3.AddOption("20", false, displayText: "20°C");
          optionGroup3.AddOption("60", false, displayText: "60°F");
          // Only the pure products activate this group. GetCommonParameters also ignores the flag
          // when com is 9 or more.
-         AddOptionGroup(OptionGroupType.INCLUSIVE, "Purity", false).AddOption("Imp", false, displayText: "Impure Products");
-         OptionGroup optionGroup2 = AddOptionGroup(OptionGroupType.INCLUSIVE, "Rnd", "Rounding", true);
+         AddOptionGroup(OptionGroupType.MultipleOption, "Purity", false).AddOption("Imp", false, displayText: "Impure Products");
+         OptionGroup optionGroup2 = AddOptionGroup(OptionGroupType.MultipleOption, "Rnd", "Rounding", true);
          optionGroup2.AddOption("Apply");
       }
 

@@ -43,21 +43,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOptionGroups()
         {
             //SOLVE FOR THE OPTIONS.
-            var optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "Solve", "Solve For");
+            var optionGroup = AddOptionGroup(OptionGroupType.Radio, "Solve", "Solve For");
             optionGroup.AddOption("Density", true);
             optionGroup.AddOption("StdDensity", false, true, "Standard density");
 
             //DENSITY INPUT OPTIONS.
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "DenIn", "Density Input");
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "DenIn", "Density Input");
             optionGroup.AddOption("Density", true);
             optionGroup.AddOption("SpecGravity", false, true, "Specific gravity");
 
             //VAPOUR PRESSURE OPTION GROUP.
-            optionGroup = AddOptionGroup(OptionGroupType.Inclusive, "VapPress", "Vapour Pressure");
+            optionGroup = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour Pressure");
             optionGroup.AddOption("Include", false, true);
 
             //ROUNDING OPTION GROUP.
-            optionGroup = AddOptionGroup(OptionGroupType.Exclusive, "Rnd", "Rounding");
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "Rnd", "Rounding");
             optionGroup.AddOption("Full", true, true, "Full precision");
             optionGroup.AddOption("Rounding", false);
         }

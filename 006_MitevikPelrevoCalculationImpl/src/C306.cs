@@ -30,38 +30,38 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            OptionGroup gopt_ana = AddOptionGroup(OptionGroupType.RadioButton, "Analysis", "Compositional Analysis", true);
+            OptionGroup gopt_ana = AddOptionGroup(OptionGroupType.Radio, "Analysis", "Compositional Analysis", true);
             gopt_ana.AddNamedOption("Dry", "Dry", true);
             gopt_ana.AddNamedOption("Saturated", "Saturated", false);
             gopt_ana.AddNamedOption("PartiallySaturated", "Partially Saturated", false);
 
-            OptionGroup gopt_ext = AddOptionGroup(OptionGroupType.CheckBox, "Ext", "Extended composition", true);
+            OptionGroup gopt_ext = AddOptionGroup(OptionGroupType.MultipleOption, "Ext", "Extended composition", true);
             gopt_ext.AddOption("Apply", false);
 
-            OptionGroup gopt_Tail = AddOptionGroup(OptionGroupType.RadioButton, "Tail", "Hydrocarbon Tail", true);
+            OptionGroup gopt_Tail = AddOptionGroup(OptionGroupType.Radio, "Tail", "Hydrocarbon Tail", true);
             gopt_Tail.AddNamedOption("NoTail", "No Tail", true);
             gopt_Tail.AddNamedOption("C6Tail", "C6 Tail", false);
             gopt_Tail.AddNamedOption("C7Tail", "C7 Tail", false);
             gopt_Tail.AddNamedOption("C9Tail", "C9 Tail", false);
 
-            OptionGroup gopt_BasePress = AddOptionGroup(OptionGroupType.RadioButton, "BasePress", "Base pressure", true);
+            OptionGroup gopt_BasePress = AddOptionGroup(OptionGroupType.Radio, "BasePress", "Base pressure", true);
             gopt_BasePress.AddNamedOption("1465", "14.65 psi", true);
             gopt_BasePress.AddNamedOption("14696", "14.696 psi", false);
             gopt_BasePress.AddNamedOption("1473", "14.73 psi", false);
             gopt_BasePress.AddNamedOption("15025", "15.025 psi", false);
 
-            OptionGroup gopt_Source = AddOptionGroup(OptionGroupType.RadioButton, "Tab_Source", "Data source", true);
+            OptionGroup gopt_Source = AddOptionGroup(OptionGroupType.Radio, "Tab_Source", "Data source", true);
             gopt_Source.AddNamedOption("89", "GPA 2145-89", true);
             gopt_Source.AddNamedOption("00", "GPA 2145-00", false);
             gopt_Source.AddNamedOption("03", "GPA 2145-03", false);
             gopt_Source.AddNamedOption("09", "GPA 2145-09", false);
             gopt_Source.AddNamedOption("16", "GPA 2145-16", false);
 
-            OptionGroup gopt_Comp = AddOptionGroup(OptionGroupType.RadioButton, "Compressibility", "Compressibility", false);
+            OptionGroup gopt_Comp = AddOptionGroup(OptionGroupType.Radio, "Compressibility", "Compressibility", false);
             gopt_Comp.AddNamedOption("GPA", "GPA: 2172 (Default)", true);
             gopt_Comp.AddNamedOption("AGA", "AGA 8: 1994", false);
 
-            OptionGroup gopt_Comp_Air = AddOptionGroup(OptionGroupType.RadioButton,"CompressibilityOfAir", "Compressibility of air",false);
+            OptionGroup gopt_Comp_Air = AddOptionGroup(OptionGroupType.Radio,"CompressibilityOfAir", "Compressibility of air",false);
             gopt_Comp_Air.AddNamedOption("User", "User Entered", false);
             gopt_Comp_Air.AddNamedOption("GPA", "GPA: 2172", true);
         }

@@ -35,7 +35,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     protected override void InitOptionGroups()
     {
       #region OptionGroup - Analysis
-			var opgAnalysis = AddOptionGroup(OptionGroupType.Standard, "Analysis", "Compositional Analysis", true);
+			var opgAnalysis = AddOptionGroup(OptionGroupType.Radio, "Analysis", "Compositional Analysis", true);
 
             opgAnalysis.AddNamedOption("Dry", "Dry", true);
 
@@ -45,13 +45,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       #endregion
 
       #region OptionGroup - Ext
-			var opgExt = AddOptionGroup(OptionGroupType.Boolean, "Ext", "Extended composition", true);
+			var opgExt = AddOptionGroup(OptionGroupType.MultipleOption, "Ext", "Extended composition", true);
 
             opgExt.AddOption("Apply", false);
       #endregion
 
       #region OptionGroup - Tail
-			var opgTail = AddOptionGroup(OptionGroupType.Standard, "Tail", "Hydrocarbon Tail", true);
+			var opgTail = AddOptionGroup(OptionGroupType.Radio, "Tail", "Hydrocarbon Tail", true);
 
             opgTail.AddNamedOption("NoTail", "No Tail", true);
 
@@ -63,7 +63,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       #endregion
 
       #region OptionGroup - BasePress
-			var opgBasePress = AddOptionGroup(OptionGroupType.Standard, "BasePress", "Base pressure", true);
+			var opgBasePress = AddOptionGroup(OptionGroupType.Radio, "BasePress", "Base pressure", true);
 
             opgBasePress.AddNamedOption("1465", "14.65 psi", true);
 
@@ -75,7 +75,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       #endregion
 
       #region OptionGroup - Tab_Source
-			var opgTab_Source = AddOptionGroup(OptionGroupType.Standard, "Tab_Source", "Data source", true);
+			var opgTab_Source = AddOptionGroup(OptionGroupType.Radio, "Tab_Source", "Data source", true);
 
             opgTab_Source.AddNamedOption("89", "GPA 2145-89", true);
 

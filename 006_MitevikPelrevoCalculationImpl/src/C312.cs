@@ -69,11 +69,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		
 		protected override void InitOptionGroups()
 		{
-			OptionGroup optgrp = this.AddOptionGroup(OptionGroupType.SingleSelect, "CalcFrom", "Calculate From", true);
+			OptionGroup optgrp = this.AddOptionGroup(OptionGroupType.Radio, "CalcFrom", "Calculate From", true);
 			optgrp.AddNamedOption("MassFlowRate", "Mass flow rate", true);
 			optgrp.AddNamedOption("VolumeFlowRate", "Volume flow rate", false);
 			optgrp.AddNamedOption("FlowVelocity", "Flow velocity", false);
-			optgrp = this.AddOptionGroup(OptionGroupType.SingleSelect, "Viscosity", "Viscosity", true);
+			optgrp = this.AddOptionGroup(OptionGroupType.Radio, "Viscosity", "Viscosity", true);
 			optgrp.AddNamedOption("Dynamic", "Dynamic", true);
 			optgrp.AddNamedOption("Kinematic", "Kinematic", false);
 		}

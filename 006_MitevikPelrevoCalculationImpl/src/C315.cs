@@ -201,18 +201,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         #region OptionGroups
         protected override void InitOptionGroups()
         {
-            OptionGroup og = AddOptionGroup(OptionGroupType.Single, "Dens_Calc", "Density Calculation", true);
+            OptionGroup og = AddOptionGroup(OptionGroupType.Radio, "Dens_Calc", "Density Calculation", true);
             og.AddNamedOption("StandardToLine", "Standard to Line (API 11.1.6.1 - 7.1)", false);
             og.AddNamedOption("MeasuredToStandard", "Measured to Standard (API 11.1.6.2 - 7.2)", false);
             og.AddNamedOption("MeasuredToStandardAndLine", "Measured to Standard and Line (API 11.1.6.3 - 7.3)", true);
 
-            OptionGroup og2 = AddOptionGroup(OptionGroupType.Single, "Commod_Gr", "Commodity Group", true);
+            OptionGroup og2 = AddOptionGroup(OptionGroupType.Radio, "Commod_Gr", "Commodity Group", true);
             og2.AddNamedOption("CrudeOil", "Crude Oil", true);
             og2.AddNamedOption("RefinedProducts", "Refined Products", false);
             og2.AddNamedOption("LubricatingOil", "Lubricating Oil", false);
             og2.AddNamedOption("UserDefined", "User defined", false);
 
-            OptionGroup og3 = AddOptionGroup(OptionGroupType.Single, "WIO", "Water in Oil Analyser", true);
+            OptionGroup og3 = AddOptionGroup(OptionGroupType.Radio, "WIO", "Water in Oil Analyser", true);
             og3.AddNamedOption("InLine", "In-line", false);
             og3.AddNamedOption("ByPass", "By-pass", true);
             og3.AddNamedOption("UserDefined", "User defined", false);

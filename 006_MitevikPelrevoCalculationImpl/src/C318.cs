@@ -118,20 +118,20 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     #region Parameter initialisation
     protected override void InitOptionGroups()
     {
-      var calculationmethod = AddOptionGroup(OptionGroupType.Single, "calcmethod", "Calculation Method", true);
+      var calculationmethod = AddOptionGroup(OptionGroupType.Radio, "calcmethod", "Calculation Method", true);
 
       CalcMethod0 = calculationmethod.AddOption("No Phase checks", false);
       CalcMethod1 = calculationmethod.AddOption("Two Phase check", true);
       CalcMethod2 = calculationmethod.AddOption("Liquid Phase check", false);
 
-      var addcomp = AddOptionGroup(OptionGroupType.Single, "addto", "Add neo-Pentane to", true);
+      var addcomp = AddOptionGroup(OptionGroupType.Radio, "addto", "Add neo-Pentane to", true);
 
       addNeoToIPentanceOption = addcomp.AddOption("iPentane", false);
       addNeoToNPentanceOption = addcomp.AddOption("nPentane", true);
 
 
       // GAS ANALYSIS
-      var gasAnalysis = AddOptionGroup(OptionGroupType.NamedOption, "Gas Analysis", "Gas Analysis", true);
+      var gasAnalysis = AddOptionGroup(OptionGroupType.MultipleOption, "Gas Analysis", "Gas Analysis", true);
           gasAnalysis.AddNamedOption("ExtendedAnalysis", "Extended Analysis", false);
 
     }

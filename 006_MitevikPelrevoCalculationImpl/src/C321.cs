@@ -140,7 +140,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            var runs = AddOptionGroup(OptionGroupType.Exclusive, "Runs", "Number of Runs", true);
+            var runs = AddOptionGroup(OptionGroupType.Radio, "Runs", "Number of Runs", true);
             for (var i = 1; i <= 10; i++)
             {
                 // Five runs is the default selection.

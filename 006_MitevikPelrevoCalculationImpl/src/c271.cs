@@ -57,17 +57,17 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            OptionGroup StdOptn = AddOptionGroup(OptionGroupType.Standard, "o_StdOptnGp", "Standard version", true);
+            OptionGroup StdOptn = AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", true);
             StdOptn.AddNamedOption("1991Optn", "1991", true);
             StdOptn.AddNamedOption("2003Optn", "2003");
 
-            OptionGroup FluidOptn = AddOptionGroup(OptionGroupType.Standard, "o_flOptnGp", "Fluid", true);
+            OptionGroup FluidOptn = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
             FluidOptn.AddNamedOption("GasOptn", "Gas", true).PropertyChanged +=
                 new System.ComponentModel.PropertyChangedEventHandler(FluidOption_PropertyChanged);
             FluidOptn.AddNamedOption("LiquidOptn", "Liquid").PropertyChanged +=
                 new System.ComponentModel.PropertyChangedEventHandler(FluidOption_PropertyChanged);
 
-            OptionGroup v_CdOptn = AddOptionGroup(OptionGroupType.Standard, "o_v_CdOptnGp", "Discharge coefficient", true);
+            OptionGroup v_CdOptn = AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", true);
             v_CdOptn.AddNamedOption("UserEntOptn", "User entered", true);
             v_CdOptn.AddNamedOption("ReynoldOptn", "Variable with Reynold's number");
             v_CdOptn.AddNamedOption("as_castOptn", "Clasical venturi with 'as cast' convergent section");
@@ -76,25 +76,25 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             v_CdOptn.AddNamedOption("nozzleOptn", "Venturi nozzle");
 
             // The count of calibration points sets how many RInput and CInput multiples are shown.
-            AddOptionGroup(OptionGroupType.Multiple, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false).AddNamedOption("nOptn", "No. of data points", 5);
+            AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false).AddNamedOption("nOptn", "No. of data points", 5);
 
-            OptionGroup ExCnOptn = AddOptionGroup(OptionGroupType.Standard, "Ex_cnOptnGp", "Exit cone angle", true);
+            OptionGroup ExCnOptn = AddOptionGroup(OptionGroupType.Radio, "Ex_cnOptnGp", "Exit cone angle", true);
             ExCnOptn.AddNamedOption("Optn_7", "7°", true);
             ExCnOptn.AddNamedOption("Optn_15", "15°");
 
-            OptionGroup EOptn = AddOptionGroup(OptionGroupType.Standard, "o_EOptnGp", "Expansibility factor");
+            OptionGroup EOptn = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor");
             EOptn.AddNamedOption("UserEntOptn", "User entered");
             EOptn.AddNamedOption("CalcOptn", "Calculated", true);
 
-            OptionGroup TempOptn = AddOptionGroup(OptionGroupType.Standard, "o_TempOptnGp", "Temperature");
+            OptionGroup TempOptn = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature");
             TempOptn.AddNamedOption("UpstrmOptn", "Upstream", true);
             TempOptn.AddNamedOption("DownstrmOptn", "Downstream");
 
-            OptionGroup JTOptn = AddOptionGroup(OptionGroupType.Standard, "o_JTOptnGp", "Joule-Thomson Coefficient");
+            OptionGroup JTOptn = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule-Thomson Coefficient");
             JTOptn.AddNamedOption("UserEntOptn", "User entered", true);
             JTOptn.AddNamedOption("CalcOptn", "Calculated");
 
-            OptionGroup DenOptn = AddOptionGroup(OptionGroupType.Standard, "o_DenOptnGp", "Density");
+            OptionGroup DenOptn = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density");
             DenOptn.AddNamedOption("UpstrmOptn", "Upstream", true);
             DenOptn.AddNamedOption("DownstrmOptn", "Downstream");
         }

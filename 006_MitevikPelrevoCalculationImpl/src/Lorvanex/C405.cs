@@ -34,7 +34,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 
         protected override void InitOptionGroups()
         {
-            OptionGroup opt = AddOptionGroup(OptionGroupType.Exclusive, MODES, "Mode", true);
+            OptionGroup opt = AddOptionGroup(OptionGroupType.Radio, MODES, "Mode", true);
             var modes = Enum.GetValues(typeof(NetHeatingValueMode)).Cast<NetHeatingValueMode>().ToList();
             foreach (var m in modes)
             {

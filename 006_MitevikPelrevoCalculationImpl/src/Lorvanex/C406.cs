@@ -27,7 +27,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 
         protected override void InitOptionGroups()
         {
-            OptionGroup optGroup = AddOptionGroup(OptionGroupType.Exclusive, GAS, true);
+            OptionGroup optGroup = AddOptionGroup(OptionGroupType.Radio, GAS, true);
             // "Undefined" is added first and starts selected, so the molecular weight input is
             // used until a gas is picked.
             optGroup.AddOption(UNDEFINED_GAS, true, true, UNDEFINED_GAS);

@@ -46,7 +46,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 
         protected override void InitOptionGroups()
         {
-            var source = AddOptionGroup(OptionGroupType.OnlyOne, SOURCE, "By", true);
+            var source = AddOptionGroup(OptionGroupType.Radio, SOURCE, "By", true);
 
             // The first enum value becomes the default source, so the order of
             // NetHeatingValueSourceType decides the default.
@@ -91,7 +91,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 
 
             var components = AddOptionGroup(
-                                OptionGroupType.AtLeastOne,
+                                OptionGroupType.MultipleOption,
                                 $@"{NetHeatingValueSourceType.Components}",
                                 $@"{NetHeatingValueSourceType.Components}",
                                 IsComponents);
