@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Mitevik.Pelrevo.HelperClasses;
 using Mitevik.UnitConverter;
 using Mitevik.Pelrevo.ICalculation;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mitevik.Pelrevo.Calculation.Impl.Interfaces;
 using Mitevik.UnitConverter;
 
 namespace Mitevik.Pelrevo.Calculation.Impl

@@ -1,4 +1,3 @@
-using Mitevik.Pelrevo.Calculation.Console;
 using Mitevik.UnitConverter;
 using System;
 using System.Collections.Generic;

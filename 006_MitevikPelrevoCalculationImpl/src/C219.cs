@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Mitevik.Pelrevo.ICalculation.Impl;
 using Mitevik.UnitConverter;
 
 namespace Mitevik.Pelrevo.Calculation.Impl
@@ -47,7 +46,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The en-GB culture makes this string parse as day/month/year, so the 15th of October
             // is read correctly whatever the machine's culture is.
             LastModified = DateTime.Parse(CalcLastModified, new System.Globalization.CultureInfo("en-GB", false));
-            fromParent = FromParent;
+            FromParent = fromParent;
         }
         #region Table-6 Calc
 

@@ -1,11 +1,5 @@
 using System;
 using System.Globalization;
-using Mitevik.Pelrevo.Aga3;
-using Mitevik.Pelrevo.Calculation.Library.Aga3;
-using Mitevik.Pelrevo.Calculation.Library.Common;
-using Mitevik.Pelrevo.Calculation.Library.Normal;
-using Mitevik.Pelrevo.Calculation.Library.Standard;
-using Mitevik.Pelrevo.Ice;
 using Mitevik.Pelrevo.ICalculation;
 using Mitevik.UnitConverter;
 

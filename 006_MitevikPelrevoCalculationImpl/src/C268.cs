@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Mitevik.Pelrevo.Calculation.Library.Aga7;
 
 namespace Mitevik.Pelrevo.Calculation.Impl
 {

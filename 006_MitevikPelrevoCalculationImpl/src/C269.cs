@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Mitevik.Pelrevo.Calculation.Library.Aga9;
 
 namespace Mitevik.Pelrevo.Calculation.Impl
 {

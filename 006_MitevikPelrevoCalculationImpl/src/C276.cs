@@ -11,8 +11,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         public const string CalcTitle = "ISO 5167-5 Cone Meter Mass Flow Calculation";
         public const string CalcCRef = "C276";
-        public const string CalcFRef = " ";
-        public const string CalcKRef = " ";
+        public const string CalcFRef = null;
+        public const string CalcKRef = null;
         public const int CalcRevision = 1;
         public const string CalcLastModified = "10/04/2017";
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mitevik.UnitConverter;
-using Mitevik.UnitConverter.MathsUtils;
 
 namespace Mitevik.Pelrevo.Calculation.Impl
 {

@@ -1,5 +1,4 @@
 using System;
-using Mitevik.Pelrevo.Units;
 using Mitevik.UnitConverter;
 using System.Globalization;
 

@@ -1,11 +1,8 @@
-using Mitevik.Pelrevo.Core;
 using Mitevik.UnitConverter;
 using System;
 using System.Globalization;
 using System.Text;
 using System.Runtime.Remoting.Messaging;
-using Mitevik.Pelrevo.Calculation.Impl.C100;
-using Mitevik.Pelrevo.ValueIdentifier;
 
 namespace Mitevik.Pelrevo.Calculation.Impl
 {

@@ -71,9 +71,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             deltaPInput.WarningMethod = P1Warning;
             deltaPInput.WarningSeverity = WarningSeverity.Error;
 
-            ((IOParameter<Input>)GetInput("DuInput")).ValidRange = new Mitevik.UnitConverter.Range(LengthUnits.m, 0.0493, 0.1023);
-            ((IOParameter<Input>)GetInput("duInput")).ValidRange = new Mitevik.UnitConverter.Range(LengthUnits.m, 0.0125, null);
-            ((IOParameter<Input>)GetInput("P1Input")).ValidRange = new Mitevik.UnitConverter.Range(PressureUnits.bara, 1.0, 78.9);
+            ((IOParameter<Input>)GetInput("DuInput")).ValidRange = new Range(LengthUnits.m, 0.0493, 0.1023);
+            ((IOParameter<Input>)GetInput("duInput")).ValidRange = new Range(LengthUnits.m, 0.0125, null);
+            ((IOParameter<Input>)GetInput("P1Input")).ValidRange = new Range(PressureUnits.bara, 1.0, 78.9);
 
             // Renamed because "qm" here is the base meter flow before the wet gas correction. The
             // corrected value is "qmg_corr" or "qmg_corrChis1".
