@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using Mitevik.Pelrevo.Calculation.Impl.Lorvanex;
+using Mitevik.Pelrevo.Calculation.Impl.Misc;
+
+namespace Mitevik.Pelrevo.Calculation.Impl
+{
+    /// <summary>
+    /// The calculations of this assembly that users pick, each under its own references and
+    /// title, grouped by the standard it follows. CompositeLibrary finds this class in
+    /// Mitevik.Pelrevo.Calculation.Impl.dll. Internal blocks (no F or K reference) are not listed.
+    /// </summary>
+    [System.ComponentModel.Composition.Export(typeof(ICalculationLibrary))]
+    public class CalculationLibrary : SingleLibrary
+    {
+        private readonly Dictionary<string, CalculationGroup> groups = new Dictionary<string, CalculationGroup>();
+        private readonly CalculationGroup allGroup = new CalculationGroup();
+
+        public CalculationLibrary()
+        {
+            allGroup.Name = "All";
+            this.CalculationGroups.Add(allGroup);
+            foreach (string name in new[] { "AGA", "API", "ASTM", "GPA", "IP", "ISO", "Flare", "Other" })
+            {
+                var group = new CalculationGroup();
+                group.Name = name;
+                groups.Add(name, group);
+                this.CalculationGroups.Add(group);
+            }
+
+            // Liquid density and volume correction
+            Add(new CalculationDetail(C197.CalcCRef, C197.CalcFRef, C197.CalcKRef, C197.CalcTitle, () => new C197()), "ASTM", "IP");
+            Add(new CalculationDetail(C198.CalcCRef, C198.CalcFRef, C198.CalcKRef, C198.CalcTitle, () => new C198()), "ASTM", "IP");
+            Add(new CalculationDetail(C199.CalcCRef, C199.CalcFRef, C199.CalcKRef, C199.CalcTitle, () => new C199()), "ASTM", "IP");
+            Add(new CalculationDetail(C200.CalcCRef, C200.CalcFRef, C200.CalcKRef, C200.CalcTitle, () => new C200()), "ASTM", "IP");
+            Add(new CalculationDetail(C255.CalcCRef, C255.CalcFRef, C255.CalcKRef, C255.CalcTitle, () => new C255()), "ASTM", "IP");
+            Add(new CalculationDetail(C219.CalcCRef, C219.CalcFRef, C219.CalcKRef, C219.CalcTitle, () => new C219()), "ASTM", "IP");
+            Add(new CalculationDetail(C303.CalcCRef, C303.CalcFRef, C303.CalcKRef, C303.CalcTitle, () => new C303()), "API");
+            Add(new CalculationDetail(C257.CalcCRef, C257.CalcFRef, C257.CalcKRef, C257.CalcTitle, () => new C257()), "API", "GPA");
+            Add(new CalculationDetail(C243.CalcCRef, C243.CalcFRef, C243.CalcKRef, C243.CalcTitle, () => new C243()), "GPA");
+            Add(new CalculationDetail(C298.CalcCRef, C298.CalcFRef, C298.CalcKRef, C298.CalcTitle, () => new C298()), "API");
+            Add(new CalculationDetail(C180.CalcCRef, C180.CalcFRef, C180.CalcKRef, C180.CalcTitle, () => new C180()), "Other");
+            Add(new CalculationDetail(C183.CalcCRef, C183.CalcFRef, C183.CalcKRef, C183.CalcTitle, () => new C183()), "ISO");
+            Add(new CalculationDetail(C299.CalcCRef, C299.CalcFRef, C299.CalcKRef, C299.CalcTitle, () => new C299()), "ISO");
+            Add(new CalculationDetail(C301.CalcCRef, C301.CalcFRef, C301.CalcKRef, C301.CalcTitle, () => new C301()), "ASTM");
+            Add(new CalculationDetail(C315.CalcCRef, C315.CalcFRef, C315.CalcKRef, C315.CalcTitle, () => new C315()), "Other");
+            Add(new CalculationDetail(C099.CalcCRef, C099.CalcFRef, C099.CalcKRef, C099.CalcTitle, () => new C099()), "ISO");
+
+            // Gas properties
+            Add(new CalculationDetail(C111.CalcCRef, C111.CalcFRef, C111.CalcKRef, C111.CalcTitle, () => new C111()), "ISO");
+            Add(new CalculationDetail(C308.CalcCRef, C308.CalcFRef, C308.CalcKRef, C308.CalcTitle, () => new C308()), "ISO");
+            Add(new CalculationDetail(C103.CalcCRef, C103.CalcFRef, C103.CalcKRef, C103.CalcTitle, () => new C103()), "GPA", "API");
+            Add(new CalculationDetail(C307.CalcCRef, C307.CalcFRef, C307.CalcKRef, C307.CalcTitle, () => new C307()), "GPA");
+            Add(new CalculationDetail(C321.CalcCRef, C321.CalcFRef, C321.CalcKRef, C321.CalcTitle, () => new C321()), "ASTM");
+            Add(new CalculationDetail(C253.CalcCRef, C253.CalcFRef, C253.CalcKRef, C253.CalcTitle, () => new C253()), "AGA");
+            Add(new CalculationDetail(C178.CalcCRef, C178.CalcFRef, C178.CalcKRef, C178.CalcTitle, () => new C178()), "AGA");
+            Add(new CalculationDetail(C256.CalcCRef, C256.CalcFRef, C256.CalcKRef, C256.CalcTitle, () => new C256()), "Other");
+            Add(new CalculationDetail(C258.CalcCRef, C258.CalcFRef, C258.CalcKRef, C258.CalcTitle, () => new C258()), "Other");
+            Add(new CalculationDetail(C297.CalcCRef, C297.CalcFRef, C297.CalcKRef, C297.CalcTitle, () => new C297()), "API");
+            Add(new CalculationDetail(C300.CalcCRef, C300.CalcFRef, C300.CalcKRef, C300.CalcTitle, () => new C300()), "Other");
+            Add(new CalculationDetail(C033.CalcCRef, C033.CalcFRef, C033.CalcKRef, C033.CalcTitle, () => new C033()), "Other");
+            Add(new CalculationDetail(C034.CalcCRef, C034.CalcFRef, C034.CalcKRef, C034.CalcTitle, () => new C034()), "Other");
+            Add(new CalculationDetail(C160.CalcCRef, C160.CalcFRef, C160.CalcKRef, C160.CalcTitle, () => new C160()), "Other");
+
+            // Differential-pressure flow
+            Add(new CalculationDetail(C311.CalcCRef, C311.CalcFRef, C311.CalcKRef, C311.CalcTitle, () => new C311()), "ISO");
+            Add(new CalculationDetail(C313.CalcCRef, C313.CalcFRef, C313.CalcKRef, C313.CalcTitle, () => new C313()), "ISO");
+            Add(new CalculationDetail(C312.CalcCRef, C312.CalcFRef, C312.CalcKRef, C312.CalcTitle, () => new C312()), "Other");
+            Add(new CalculationDetail(C015.CalcCRef, C015.CalcFRef, C015.CalcKRef, C015.CalcTitle, () => new C015()), "Other");
+            Add(new CalculationDetail(C029.CalcCRef, C029.CalcFRef, C029.CalcKRef, C029.CalcTitle, () => new C029()), "ISO");
+            Add(new CalculationDetail(C150.CalcCRef, C150.CalcFRef, C150.CalcKRef, C150.CalcTitle, () => new C150()), "ISO");
+            Add(new CalculationDetail(C104.CalcCRef, C104.CalcFRef, C104.CalcKRef, C104.CalcTitle, () => new C104()), "API");
+
+            // Meters, instruments, totals and checks
+            Add(new CalculationDetail(C166.CalcCRef, C166.CalcFRef, C166.CalcKRef, C166.CalcTitle, () => new C166()), "Other");
+            Add(new CalculationDetail(C195.CalcCRef, C195.CalcFRef, C195.CalcKRef, C195.CalcTitle, () => new C195()), "Other");
+            Add(new CalculationDetail(C152.CalcCRef, C152.CalcFRef, C152.CalcKRef, C152.CalcTitle, () => new C152()), "Other");
+            Add(new CalculationDetail(C319.CalcCRef, C319.CalcFRef, C319.CalcKRef, C319.CalcTitle, () => new C319()), "ISO");
+            Add(new CalculationDetail(C320.CalcCRef, C320.CalcFRef, C320.CalcKRef, C320.CalcTitle, () => new C320()), "Other");
+            Add(new CalculationDetail(C131.CalcCRef, C131.CalcFRef, C131.CalcKRef, C131.CalcTitle, () => new C131()), "Other");
+            Add(new CalculationDetail(C132.CalcCRef, C132.CalcFRef, C132.CalcKRef, C132.CalcTitle, () => new C132()), "Other");
+            Add(new CalculationDetail(C113.CalcCRef, C113.CalcFRef, C113.CalcKRef, C113.CalcTitle, () => new C113()), "Other");
+            Add(new CalculationDetail(C114.CalcCRef, C114.CalcFRef, C114.CalcKRef, C114.CalcTitle, () => new C114()), "Other");
+            Add(new CalculationDetail(C115.CalcCRef, C115.CalcFRef, C115.CalcKRef, C115.CalcTitle, () => new C115()), "Other");
+            Add(new CalculationDetail(C133.CalcCRef, C133.CalcFRef, C133.CalcKRef, C133.CalcTitle, () => new C133()), "Other");
+            Add(new CalculationDetail(C230.CalcCRef, C230.CalcFRef, C230.CalcKRef, C230.CalcTitle, () => new C230()), "Other");
+            Add(new CalculationDetail(C149.CalcCRef, C149.CalcFRef, C149.CalcKRef, C149.CalcTitle, () => new C149()), "Other");
+            Add(new CalculationDetail(C102.CalcCRef, C102.CalcFRef, C102.CalcKRef, C102.CalcTitle, () => new C102()), "Other");
+
+            // Flare (identity in [CalcDetail] attributes)
+            Add(FromAttributes<C404>(() => new C404()), "Flare");
+            Add(FromAttributes<C405>(() => new C405()), "Flare");
+            Add(FromAttributes<C406>(() => new C406()), "Flare");
+            Add(FromAttributes<C407>(() => new C407()), "Flare");
+            Add(FromAttributes<C408>(() => new C408()), "Flare");
+        }
+
+        /// <summary>
+        /// Registers a detail in AllCalculations, the "All" group and each named group.
+        /// </summary>
+        protected void Add(CalculationDetail detail, params string[] groupNames)
+        {
+            this.AllCalculations.Add(detail);
+            allGroup.CalculationDetails.Add(detail);
+            foreach (string name in groupNames)
+            {
+                groups[name].CalculationDetails.Add(detail);
+            }
+        }
+
+        private static CalculationDetail FromAttributes<T>(Func<ICalculation> create) where T : CalculationInDetails
+        {
+            Type type = typeof(T);
+            return new CalculationDetail(
+                (string)CalcDetailAttribute.Get(type, DetailType.CRef),
+                (string)CalcDetailAttribute.Get(type, DetailType.FRef),
+                (string)CalcDetailAttribute.Get(type, DetailType.KRef),
+                (string)CalcDetailAttribute.Get(type, DetailType.Title),
+                create);
+        }
+    }
+}
