@@ -135,7 +135,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // 101325 Pa.
             AddInput("Head data", "Height above instrument", 0.1, false, new UTLength(), LengthUnits.m);
             AddInput("Head data", "Fluid density", 850, false, new UTDensity(), DensityUnits.Kgperm3);
-            AddInput("Head data", "Local gravity", LocalGravityDefaultValue, false, new UTAcceleration(), AccelerationUnits.ms2);
+            AddInput("Head data", "Local gravity", LocalGravityDefaultValue, false, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);
 
             AddInput("Pressure", "Residual pressure", 1.01325, false, new UTPressure(), PressureUnits.bara);
             AddInput("Pressure", "Pressure ratio", 0.5, false, new UTPressurePerMass(), PressurePerMassUnits.BarPerKg);
@@ -144,7 +144,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("Force data", "Density of air", 1.25, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Force data", "Force due to surface tension", 0.042, false, new UTForce(), ForceUnits.N);
             AddInput("Force data", "Force due to piston buoyancy", 0.02, false, new UTForce(), ForceUnits.N);
-            AddInput("Force data", "Calibration gravity", LocalGravityDefaultValue, false, new UTAcceleration(), AccelerationUnits.ms2);
+            AddInput("Force data", "Calibration gravity", LocalGravityDefaultValue, false, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);
             AddInput("Force data", "Mass", 10, false, new UTMass(), MassUnits.Kg);
             AddInput("Piston/cylinder data", "Effective area", 19.61, false, new UTArea(), AreaUnits.sqcm);
             AddInput("Piston/cylinder data", "Pressure coefficient", 7e-006, false, new UTPerPressure(), PerPressureUnits.Bar);

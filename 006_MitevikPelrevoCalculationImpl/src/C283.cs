@@ -90,7 +90,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // Standard gravity is the default. It enters the Froude term as sqrt(g * D), so it
             // must stay positive.
-            AddInput("Process data", "Gravity", 9.80665, true, new UTAcceleration(), AccelerationUnits.MetersPerSecondSquared);
+            AddInput("Process data", "Gravity", 9.80665, true, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);
             AddInput("Process data", "qmTot", "Total mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers );
             AddInput("Process data", "qmI", "Liquid mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
             AddInput("Process data", "x", "Gas mass fraction", 0, false, new UTScalar(), ScalarUnits.Scalar);

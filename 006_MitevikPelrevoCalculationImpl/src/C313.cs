@@ -110,7 +110,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("ProcessData", "deltaOmega", "Permanent Pressure Loss", 125.0, false, new UTPressure(), PressureUnits.mbar);
             AddInput("ProcessData", "Mu", "Dynamic Viscosity", 13.0e-2, true, new UTViscosity(), ViscosityUnits.poise);//Default is g/cm/s, same as Poise (13.0e-2 poise = 13 cP)
             AddInput("ProcessData", "t1", "Upstream Temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
-            AddInput("ProcessData", "g", "Gravity", 9.81, true, new UTAcceleration(), AccelerationUnits.ms2);// - default is m/s/s
+            AddInput("ProcessData", "g", "Gravity", 9.81, true, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);// - default is m/s/s
             AddInput("ProcessData", "kappa", "Isentropic Exponent", (double)1.3, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("ProcessData", "epsilon", "Expansibility factor", 0.96, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("ProcessData", "rhol", "Liquid Density", (double)1000.0, true, new UTDensity(), DensityUnits.Kgperm3);

@@ -11,6 +11,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public const DensityUnits DefaultDensity = DensityUnits.Kgperm3;
         public const StandardDensityUnits DefaultStandardDensity = StandardDensityUnits.Kgperm3;
         public const NormalDensityUnits DefaultNormalDensity = NormalDensityUnits.Kgperm3;
+        public const AccelerationUnits DefaultAcceleration = AccelerationUnits.mPerSecPerSec;
         public const PressureUnits DefaultPressure = PressureUnits.bara;
         public const TemperatureUnits DefaultTemperature = TemperatureUnits.Celcius;
         public const MassPerTimeUnits DefaultMassPerTime = MassPerTimeUnits.KgPers;
