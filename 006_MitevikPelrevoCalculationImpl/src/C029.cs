@@ -111,11 +111,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			if (result == 1)
 			{
-				GetOutput("Orifice").WarningSeverity = WarningSeverity.Fail;
+				GetOutput("Orifice").WarningSeverity = WarningSeverity.Critical;
 			}
 			else
 			{
-				GetOutput("Orifice").WarningSeverity = WarningSeverity.Pass;
+				GetOutput("Orifice").WarningSeverity = WarningSeverity.None;
 			}
 
 			return string.Format("{0}, {1}", mess[result], messageString[result2, Standard()]);
@@ -136,11 +136,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			if (result == 1)
 			{
-				GetOutput("Beta").WarningSeverity = WarningSeverity.Fail;
+				GetOutput("Beta").WarningSeverity = WarningSeverity.Critical;
 			}
 			else
 			{
-				GetOutput("Beta").WarningSeverity = WarningSeverity.Pass;
+				GetOutput("Beta").WarningSeverity = WarningSeverity.None;
 			}
 
 			return string.Format("{0}, {1}", messageString[result, 0], messageString[result, Standard() + 1]);
@@ -158,11 +158,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			if (result == 1)
 			{
-				GetOutput("OrificeThick").WarningSeverity = WarningSeverity.Fail;
+				GetOutput("OrificeThick").WarningSeverity = WarningSeverity.Critical;
 			}
 			else
 			{
-				GetOutput("OrificeThick").WarningSeverity = WarningSeverity.Pass;
+				GetOutput("OrificeThick").WarningSeverity = WarningSeverity.None;
 			}
 
 			return string.Format("{0}, {1}", messageString[result, 0], messageString[result, Standard() + 1]);
@@ -185,11 +185,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// Codes 1 and 2 are the two failure messages. Codes 3 and 4 pass.
 			if ((result == 1) || (result == 2))
 			{
-				GetOutput("PlateThick").WarningSeverity = WarningSeverity.Fail;
+				GetOutput("PlateThick").WarningSeverity = WarningSeverity.Critical;
 			}
 			else
 			{
-				GetOutput("PlateThick").WarningSeverity = WarningSeverity.Pass;
+				GetOutput("PlateThick").WarningSeverity = WarningSeverity.None;
 			}
 
 			return string.Format("{0}, {1}", messageString[result, 0], messageString[result, Standard() + 1]);
@@ -207,11 +207,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			if (result == 1)
 			{
-				GetOutput("Bevel").WarningSeverity = WarningSeverity.Fail;
+				GetOutput("Bevel").WarningSeverity = WarningSeverity.Critical;
 			}
 			else
 			{
-				GetOutput("Bevel").WarningSeverity = WarningSeverity.Pass;
+				GetOutput("Bevel").WarningSeverity = WarningSeverity.None;
 			}
 
 			return string.Format("{0}, {1}", messageString[result, 0], messageString[result, Standard() + 1]);
@@ -229,13 +229,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			if (result == 1)
 			{
-				GetOutput("FlatnessLength").WarningSeverity = WarningSeverity.Fail;
-				GetOutput("FlatnessFactor").WarningSeverity = WarningSeverity.Fail;
+				GetOutput("FlatnessLength").WarningSeverity = WarningSeverity.Critical;
+				GetOutput("FlatnessFactor").WarningSeverity = WarningSeverity.Critical;
 			}
 			else
 			{
-				GetOutput("FlatnessLength").WarningSeverity = WarningSeverity.Pass;
-				GetOutput("FlatnessFactor").WarningSeverity = WarningSeverity.Pass;
+				GetOutput("FlatnessLength").WarningSeverity = WarningSeverity.None;
+				GetOutput("FlatnessFactor").WarningSeverity = WarningSeverity.None;
 			}
 
 			return string.Format("{0}, {1}", messageString[result, 0], messageString[result, Standard() + 1]);
@@ -254,11 +254,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			if (result == 1)
 			{
-				GetOutput("Rough").WarningSeverity = WarningSeverity.Fail;
+				GetOutput("Rough").WarningSeverity = WarningSeverity.Critical;
 			}
 			else
 			{
-				GetOutput("Rough").WarningSeverity = WarningSeverity.Pass;
+				GetOutput("Rough").WarningSeverity = WarningSeverity.None;
 			}
 
 			return string.Format("{0}, {1}", messageString[result, 0], messageString[result, Standard() + 1]);
@@ -269,12 +269,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// Passes only when Insp returns exactly 1.
 			if (PassFailOutput() == 1.0)
 			{
-				GetOutput("PassFail").WarningSeverity = WarningSeverity.Pass;
+				GetOutput("PassFail").WarningSeverity = WarningSeverity.None;
 				return "PASS - Orifice plate validated against ISO 5167 criteria";
 			}
 			else
 			{
-				GetOutput("PassFail").WarningSeverity = WarningSeverity.Fail;
+				GetOutput("PassFail").WarningSeverity = WarningSeverity.Critical;
 				return "FAIL - Orifice plate not validated against ISO 5167 criteria";
 			}
 		}

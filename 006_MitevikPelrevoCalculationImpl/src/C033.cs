@@ -164,12 +164,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         protected override void InitOptionGroups() {
             // This is a radio group, so exactly one source of humidity is selected.
             // GetVapourMolFraction relies on that when it tests the options in turn.
-            var optionGroup1 = AddOptionGroup(OptionGroupType.Radio, OptionGroupCalculateFromId, OptionGroupCalculateFromName, mandatory: true);
-            optionGroup1.AddOption(OptionRelativeHumidityId, true, mandatory: true, displayName: OptionRelativeHumidityName);
-            optionGroup1.AddOption(OptionDewPointTemperatureId, false, mandatory: true, displayName: OptionDewPointTemperatureName);
-            optionGroup1.AddOption(OptionVapourMolFractionId, false, mandatory: true, displayName: OptionVapourMolFractionName);
+            var optionGroup1 = AddOptionGroup(OptionGroupType.Radio, OptionGroupCalculateFromId, OptionGroupCalculateFromName, active: true);
+            optionGroup1.AddOption(OptionRelativeHumidityId, true, isActive: true, displayName: OptionRelativeHumidityName);
+            optionGroup1.AddOption(OptionDewPointTemperatureId, false, isActive: true, displayName: OptionDewPointTemperatureName);
+            optionGroup1.AddOption(OptionVapourMolFractionId, false, isActive: true, displayName: OptionVapourMolFractionName);
 
-            var optionGroup2 = AddOptionGroup(OptionGroupType.MultipleOption, OptionGroupCorrections, mandatory: true);
+            var optionGroup2 = AddOptionGroup(OptionGroupType.MultipleOption, OptionGroupCorrections, active: true);
             optionGroup2.AddOption(OptionCO2Correction, true);
         }
 

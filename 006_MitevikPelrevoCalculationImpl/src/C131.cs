@@ -75,8 +75,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // NaN) instead of throwing.
             if (sampleVolumeRequired == 0 || flowrate == 0)
             {
-                this.GetInput("Total Sample Volume Required").AddWarning(WarningType.E00);
-                this.GetInput("Displayed Flowrate").AddWarning(WarningType.E00);
+                this.GetInput("Total Sample Volume Required").AddWarning(WarningType.DivideByZero);
+                this.GetInput("Displayed Flowrate").AddWarning(WarningType.DivideByZero);
             }
 
             return C131.TimeIntervalBetweenSamples(exportVolume, sampleIncrement, sampleVolumeRequired, flowrate);

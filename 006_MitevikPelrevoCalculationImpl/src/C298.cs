@@ -63,7 +63,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string density = "Density";
 
-            var optionsGroup = AddOptionGroup(OptionGroupType.Radio, density, "Standard Density Input", mandatory: true);
+            var optionsGroup = AddOptionGroup(OptionGroupType.Radio, density, "Standard Density Input", active: true);
             optionsGroup.AddOption(density, true, true);
             optionsGroup.AddOption("Specific", false, true, "Specific gravity");
             optionsGroup.AddOption("API", false, true, "API gravity");

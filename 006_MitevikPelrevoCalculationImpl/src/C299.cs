@@ -61,7 +61,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string waterChoice = "WaterChoiceOptnGp";
 
-            var optionsGroup = AddOptionGroup(OptionGroupType.Radio, waterChoice, "Water choice", mandatory: true);
+            var optionsGroup = AddOptionGroup(OptionGroupType.Radio, waterChoice, "Water choice", active: true);
             optionsGroup.AddNamedOption("AirFreeOptn", "Air free water", true);
             optionsGroup.AddNamedOption("AirSaturatedOptn", "Air saturated water", false);
         }

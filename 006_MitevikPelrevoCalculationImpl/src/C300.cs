@@ -60,7 +60,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             const string corr_MeOH = "Corr_MeOHOptnGp";
 
-            var corrMeOH = AddOptionGroup(OptionGroupType.MultipleOption, corr_MeOH, "Correction for methanol", mandatory: true);
+            var corrMeOH = AddOptionGroup(OptionGroupType.MultipleOption, corr_MeOH, "Correction for methanol", active: true);
             corrMeOH.AddNamedOption("Corr_MTHOptn", "Apply", false);
         }
 

@@ -102,19 +102,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
          optionGroup.AddOption("Ethylbenzene");
          optionGroup.AddOption("Styrene");
          optionGroup.AddOption("Toluene");
-         optionGroup.AddOption("mXy", displayText: "m-Xylene");
-         optionGroup.AddOption("oXy", displayText: "o-Xylene");
-         optionGroup.AddOption("pXy", displayText: "p-Xylene");
-         optionGroup.AddOption("Mixed", displayText: "Mixed Xylenes");
-         optionGroup.AddOption("300Aro", displayText: "300-350°F Aromatics");
-         optionGroup.AddOption("350Aro", displayText: "350-400°F Aromatics");
+         optionGroup.AddNamedOption("mXy", "m-Xylene");
+         optionGroup.AddNamedOption("oXy", "o-Xylene");
+         optionGroup.AddNamedOption("pXy", "p-Xylene");
+         optionGroup.AddNamedOption("Mixed", "Mixed Xylenes");
+         optionGroup.AddNamedOption("300Aro", "300-350°F Aromatics");
+         optionGroup.AddNamedOption("350Aro", "350-400°F Aromatics");
          OptionGroup optionGroup3 = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", true);
-         optionGroup3.AddOption("15", true, displayText: "15°C");
-         optionGroup3.AddOption("20", false, displayText: "20°C");
-         optionGroup3.AddOption("60", false, displayText: "60°F");
+         optionGroup3.AddNamedOption("15", "15°C", true);
+         optionGroup3.AddNamedOption("20", "20°C", false);
+         optionGroup3.AddNamedOption("60", "60°F", false);
          // Only the pure products activate this group. GetCommonParameters also ignores the flag
          // when com is 9 or more.
-         AddOptionGroup(OptionGroupType.MultipleOption, "Purity", false).AddOption("Imp", false, displayText: "Impure Products");
+         AddOptionGroup(OptionGroupType.MultipleOption, "Purity", false).AddNamedOption("Imp", "Impure Products", false);
          OptionGroup optionGroup2 = AddOptionGroup(OptionGroupType.MultipleOption, "Rnd", "Rounding", true);
          optionGroup2.AddOption("Apply");
       }
@@ -152,23 +152,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       {
          // The three pvac outputs share one delegate, and stdTemp decides what it returns. Only
          // the output activated for the chosen temperature is shown.
-         AddOutput("Outputs", "pvac60", "Density at 60°F in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.lbperUSgallon);
+         AddOutput("Outputs", "pvac60", "Density at 60°F in vacuo", () => this.CalculateStandardDensity(), active: false, unit: new UTDensity(), units: DensityUnits.lbperUSgallon);
          // Index map of the CalculateOutputs array: [0,1] air density, [0,2] standard volume,
          // [1,0] weight in vacuo, [1,1] weight in air, [1,2] VCF. [0,0] is not used by any output.
-         AddOutput("Outputs", "VCF60", "VCF", () => this.CalculateOutputs()[1, 2], isIntermediate: false, UnitType: new UTScalar(), Unit: ScalarUnits.Scalar);
-         AddOutput("Outputs", "pair60", "Density at 60°F in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.lbperUSgallon);
-         AddOutput("Outputs", "vs60", "Volume at 60°F", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.galUS);
-         AddOutput("Outputs", "wvac60", "Weight in vacuo", () => this.CalculateOutputs()[1, 0], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.lb);
-         AddOutput("Outputs", "wair60", "Weight in air", () => this.CalculateOutputs()[1, 1], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.lb);
-         AddOutput("Outputs", "pvac15", "Density at 15°C in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.Kgperm3);
-         AddOutput("Outputs", "pvac20", "Density at 20°C in vacuo", () => this.CalculateStandardDensity(), isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.Kgperm3);
-         AddOutput("Outputs", "VCF", "VCF", () => this.CalculateOutputs()[1, 2], isIntermediate: false, UnitType: new UTScalar(), Unit: ScalarUnits.Scalar);
-         AddOutput("Outputs", "pair15", "Density at 15°C in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.Kgperm3);
-         AddOutput("Outputs", "pair20", "Density at 20°C in air", () => this.CalculateOutputs()[0, 1], isIntermediate: false, UnitType: new UTDensity(), Unit: DensityUnits.Kgperm3);
-         AddOutput("Outputs", "vs15", "Volume at 15°C", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.m3);
-         AddOutput("Outputs", "vs20", "Volume at 20°C", () => this.CalculateOutputs()[0, 2], isIntermediate: false, UnitType: new UTVolume(), Unit: VolumeUnits.m3);
-         AddOutput("Outputs", "wvac", "Weight in vacuo", () => this.CalculateOutputs()[1, 0], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.Kg);
-         AddOutput("Outputs", "wair", "Weight in air", () => this.CalculateOutputs()[1, 1], isIntermediate: false, UnitType: new UTMass(), Unit: MassUnits.Kg);
+         AddOutput("Outputs", "VCF60", "VCF", () => this.CalculateOutputs()[1, 2], active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+         AddOutput("Outputs", "pair60", "Density at 60°F in air", () => this.CalculateOutputs()[0, 1], active: false, unit: new UTDensity(), units: DensityUnits.lbperUSgallon);
+         AddOutput("Outputs", "vs60", "Volume at 60°F", () => this.CalculateOutputs()[0, 2], active: false, unit: new UTVolume(), units: VolumeUnits.galUS);
+         AddOutput("Outputs", "wvac60", "Weight in vacuo", () => this.CalculateOutputs()[1, 0], active: false, unit: new UTMass(), units: MassUnits.lb);
+         AddOutput("Outputs", "wair60", "Weight in air", () => this.CalculateOutputs()[1, 1], active: false, unit: new UTMass(), units: MassUnits.lb);
+         AddOutput("Outputs", "pvac15", "Density at 15°C in vacuo", () => this.CalculateStandardDensity(), active: false, unit: new UTDensity(), units: DensityUnits.Kgperm3);
+         AddOutput("Outputs", "pvac20", "Density at 20°C in vacuo", () => this.CalculateStandardDensity(), active: false, unit: new UTDensity(), units: DensityUnits.Kgperm3);
+         AddOutput("Outputs", "VCF", "VCF", () => this.CalculateOutputs()[1, 2], active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+         AddOutput("Outputs", "pair15", "Density at 15°C in air", () => this.CalculateOutputs()[0, 1], active: false, unit: new UTDensity(), units: DensityUnits.Kgperm3);
+         AddOutput("Outputs", "pair20", "Density at 20°C in air", () => this.CalculateOutputs()[0, 1], active: false, unit: new UTDensity(), units: DensityUnits.Kgperm3);
+         AddOutput("Outputs", "vs15", "Volume at 15°C", () => this.CalculateOutputs()[0, 2], active: false, unit: new UTVolume(), units: VolumeUnits.m3);
+         AddOutput("Outputs", "vs20", "Volume at 20°C", () => this.CalculateOutputs()[0, 2], active: false, unit: new UTVolume(), units: VolumeUnits.m3);
+         AddOutput("Outputs", "wvac", "Weight in vacuo", () => this.CalculateOutputs()[1, 0], active: false, unit: new UTMass(), units: MassUnits.Kg);
+         AddOutput("Outputs", "wair", "Weight in air", () => this.CalculateOutputs()[1, 1], active: false, unit: new UTMass(), units: MassUnits.Kg);
       }
 
       /// <summary>

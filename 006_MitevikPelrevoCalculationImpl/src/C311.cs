@@ -63,13 +63,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // check in BetaWarning.
             Output qmg_corr = GetIntermediate("Beta");
             qmg_corr.WarningMethod = BetaWarning;
-            qmg_corr.WarningSeverity = WarningSeverity.Error;
+            qmg_corr.WarningSeverity = WarningSeverity.Critical;
             Output Re = GetIntermediate("Re");
             Re.WarningMethod = ReWarning;
-            Re.WarningSeverity = WarningSeverity.Error;
+            Re.WarningSeverity = WarningSeverity.Critical;
             Input deltaPInput = GetInput("deltaPInput");
             deltaPInput.WarningMethod = P1Warning;
-            deltaPInput.WarningSeverity = WarningSeverity.Error;
+            deltaPInput.WarningSeverity = WarningSeverity.Critical;
 
             ((IOParameter<Input>)GetInput("DuInput")).ValidRange = new Range(LengthUnits.m, 0.0493, 0.1023);
             ((IOParameter<Input>)GetInput("duInput")).ValidRange = new Range(LengthUnits.m, 0.0125, null);
