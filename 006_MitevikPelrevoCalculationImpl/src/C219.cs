@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Mitevik.Pelrevo.ICalculation.Impl;
 using Mitevik.UnitConverter;
 
 namespace Mitevik.Pelrevo.Calculation.Impl
@@ -47,7 +46,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The en-GB culture makes this string parse as day/month/year, so the 15th of October
             // is read correctly whatever the machine's culture is.
             LastModified = DateTime.Parse(CalcLastModified, new System.Globalization.CultureInfo("en-GB", false));
-            fromParent = FromParent;
+            FromParent = fromParent;
         }
         #region Table-6 Calc
 
@@ -118,7 +117,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             #region CalcOptnGp
 
-            OptionGroup calcOptnGp = AddOptionGroup(OptionGroupType.Calculation, Mitevik.Pelrevo.Calculation.SharedConstants.CalcOptnGp, "Calculation method", true);
+            OptionGroup calcOptnGp = AddOptionGroup(OptionGroupType.Radio, Mitevik.Pelrevo.Calculation.SharedConstants.CalcOptnGp, "Calculation method", true);
             calcOptnGp.AddNamedOption(SharedConstants.AlgrthmOptn, "From algorithm", true);
             calcOptnGp.AddNamedOption(SharedConstants.tableOptn, "From lookup table", false);
 
@@ -126,7 +125,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             #region Precision
 
-            OptionGroup precisionOptionGroup = AddOptionGroup(OptionGroupType.Calculation, "Precision", true);
+            OptionGroup precisionOptionGroup = AddOptionGroup(OptionGroupType.Radio, "Precision", true);
             precisionOptionGroup.AddOption(SharedConstants.Full, true);
             precisionOptionGroup.AddNamedOption(SharedConstants.Rounding, "Rounded", false);
 
@@ -141,8 +140,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The limits checked by StandardDensityWarning depend on the calculation method, so
             // the same value can warn under one method and not under the other.
-            AddInput("", "", SharedConstants.Rho15, "Standard Density", 0.0, true, new UTStandardDensity(), StandardDensityUnits.Kilograms_per_cubic_metre, StandardDensityWarning);
-            AddInput("", "", SharedConstants.T, "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Degrees_Celsius, TemperatureWarning);
+            AddInput("", "", SharedConstants.Rho15, "Standard Density", 0.0, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3, StandardDensityWarning);
+            AddInput("", "", SharedConstants.T, "Temperature", 0.0, true, new UTTemperature(), TemperatureUnits.Celcius, TemperatureWarning);
         }
 
         private string StandardDensityWarning()
@@ -178,7 +177,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double rho15 = (double)GetInput(SharedConstants.Rho15).InputUnit;
             // The temperature is read in degrees Celsius here. The calculation methods take the
             // base input value and subtract 273.15 themselves.
-            double temp = GetInput(SharedConstants.T).InputUnit[TemperatureUnits.Degrees_Celsius];
+            double temp = GetInput(SharedConstants.T).InputUnit[TemperatureUnits.Celcius];
 
             bool algrthmOptn = GetOptionGroup(SharedConstants.CalcOptnGp).GetOption(SharedConstants.AlgrthmOptn).BoolValue;
 

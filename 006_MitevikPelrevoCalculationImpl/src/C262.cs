@@ -77,14 +77,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // From is a single select. Exactly one source flow rate is entered, and it drives
             // every branch of the output methods.
-            OptionGroup mainGrpFrom = AddOptionGroup(OptionGroupType.OptionSelect, "From", true);
+            OptionGroup mainGrpFrom = AddOptionGroup(OptionGroupType.Radio, "From", true);
             mainGrpFrom.AddOption("Mass", true, true);
             mainGrpFrom.AddOption("Observed", false, true, "Observed volume");
             mainGrpFrom.AddOption("Standard", false, true, "Standard volume");
             mainGrpFrom.AddOption("Normal", false, true, "Normal volume");
 
             // Calculate is a check group, so any combination of outputs can be requested at once.
-            OptionGroup mainGrpCalc = AddOptionGroup(OptionGroupType.OptionCheck, "Calculate", true);
+            OptionGroup mainGrpCalc = AddOptionGroup(OptionGroupType.MultipleOption, "Calculate", true);
 
             mainGrpCalc.AddOption("Mass", false, true);
             mainGrpCalc.AddOption("Observed", false, true, "Observed volume");
@@ -95,21 +95,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // InitActivations.
             mainGrpCalc.AddOption("Mass in air", false, false);
 
-            OptionGroup mainGrpLineDen = AddOptionGroup(OptionGroupType.OptionSelect, "LineDen", "Line Density", false);
+            OptionGroup mainGrpLineDen = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line Density", false);
             mainGrpLineDen.AddOption("User", true, true, "User entered");
             mainGrpLineDen.AddOption("Calculated", false, true);
 
-            OptionGroup mainGrpStdDen = AddOptionGroup(OptionGroupType.OptionSelect, "StdDen", "Standard Density", false);
+            OptionGroup mainGrpStdDen = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard Density", false);
             mainGrpStdDen.AddOption("User", true, true, "User entered");
             mainGrpStdDen.AddOption("Calculated", false, true);
 
             // Calorific value is mass based by default. The volume based option additionally needs
             // a standard density.
-            OptionGroup mainGrpCalVal = AddOptionGroup(OptionGroupType.OptionSelect, "CalVal", "Calorific value", false);
+            OptionGroup mainGrpCalVal = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", false);
             mainGrpCalVal.AddNamedOption("Vol", "Volume based", false);
             mainGrpCalVal.AddNamedOption("Mass", "Mass based", true);
 
-            OptionGroup mainGrpDenCal = AddOptionGroup(OptionGroupType.OptionSelect, "DenCal", "Density Calculation", false);
+            OptionGroup mainGrpDenCal = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density Calculation", false);
             mainGrpDenCal.AddOption("IP", true, true, "IP Paper II");
             mainGrpDenCal.AddOption("IPTab54", false, true, "IP Paper II/Table 54");
             mainGrpDenCal.AddOption("APITab54", false, true, "API 1984-86/Table 54");
@@ -123,26 +123,26 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The vapour pressure group with a "2" suffix belongs to the GPA density method. The
             // VapPress check group is a separate group used by the other methods. The two groups
             // are passed through separately.
-            OptionGroup mainGrpViaPre = AddOptionGroup(OptionGroupType.OptionSelect, "VapPress2", "Vapour pressure", false);
+            OptionGroup mainGrpViaPre = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure", false);
             mainGrpViaPre.AddOption("Include", true, true, "User entered");
             mainGrpViaPre.AddOption("Calculated", false, true, "Calculated using TP-15");
 
             // The "Precision2" group applies to the GPA method. The "Precision" group applies to
             // the IP and API table methods.
-            OptionGroup mainGrpPre = AddOptionGroup(OptionGroupType.OptionSelect, "Precision2", "Precision", false);
+            OptionGroup mainGrpPre = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision", false);
             mainGrpPre.AddOption("FullPrec", true, true, "Full precision");
             mainGrpPre.AddOption("FullRound", false, true, "Full rounding");
             mainGrpPre.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
             // This group holds a single checkbox option, which is copied as a raw value rather
             // than by selected Id in ConfigureSubCalc.
-            AddOptionGroup(OptionGroupType.OptionCheck, "VapPress", "Vapour Pressure", false).AddOption("VapPress", false, true, "Include");
+            AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour Pressure", false).AddOption("VapPress", false, true, "Include");
             
-            OptionGroup mainGrpPreV = AddOptionGroup(OptionGroupType.OptionSelect, "Precision", false);
+            OptionGroup mainGrpPreV = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
             mainGrpPreV.AddOption("Rounding", true, true);
             mainGrpPreV.AddOption("Full", false, true);
 
-            OptionGroup mainGrpCom = AddOptionGroup(OptionGroupType.OptionSelect, "ComGroup", "Commodity Group", false);
+            OptionGroup mainGrpCom = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group", false);
             mainGrpCom.AddOption("Crude", true, true, "Crude Oil");
             mainGrpCom.AddOption("Fuel", false, true, "Fuel Oils");
             mainGrpCom.AddOption("Jet", false, true, "Jet Fuels");
@@ -151,7 +151,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             mainGrpCom.AddOption("Lube", false, true, "Lubricating Oil");
             mainGrpCom.AddOption("User", false, true, "User entered");
 
-            OptionGroup mainGrpPro = AddOptionGroup(OptionGroupType.OptionSelect, "ProdGroup", "Product Group", false);
+            OptionGroup mainGrpPro = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product Group", false);
             mainGrpPro.AddOption("Crude", true, true, "Crude Oil");
             mainGrpPro.AddOption("Gas", false, true, "Gasoline Napthenes");
             mainGrpPro.AddOption("JetNap", false, true, "Jet Fuel Napthenes");
@@ -162,23 +162,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // StdTemp offers only 15°C and 60°F, for the older methods. StdTemp2 adds 20°C, for
             // the 2004, GPA and specific gravity methods.
-            OptionGroup mainGrpStd = AddOptionGroup(OptionGroupType.OptionSelect, "StdTemp", "Standard Temperature", false);
+            OptionGroup mainGrpStd = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
             mainGrpStd.AddOption("15C", true, true, "15°C");
             mainGrpStd.AddOption("60F", false, true, "60°F");
 
-            OptionGroup mainGrpStd2 = AddOptionGroup(OptionGroupType.OptionSelect, "StdTemp2", "Standard Temperature", false);
+            OptionGroup mainGrpStd2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature", false);
             mainGrpStd2.AddOption("15C", true, true, "15°C");
             mainGrpStd2.AddOption("20C", false, true, "20°C");
             mainGrpStd2.AddOption("60F", false, true, "60°F");
             
-            OptionGroup mainGrpDenR = AddOptionGroup(OptionGroupType.OptionSelect, "DenRange", "Density Range", false);
+            OptionGroup mainGrpDenR = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density Range", false);
             mainGrpDenR.AddOption("Auto", true, true);
             mainGrpDenR.AddOption("350", false, true, "350 to 637 kg/m³");
             mainGrpDenR.AddOption("637", false, true, "637 to 1074 kg/m³");
 
             // The group Id "Units" is matched by name in ConfigureSubCalc, so renaming it requires
             // the same change on the companion side.
-            OptionGroup mainGrpUni = AddOptionGroup(OptionGroupType.OptionSelect, "Units", "API Compressibility", false);
+            OptionGroup mainGrpUni = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility", false);
             mainGrpUni.AddOption("Metric", true);
             mainGrpUni.AddOption("US Customary", false);
         }
@@ -190,30 +190,30 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Flow rate and density inputs default to zero. A density left at zero makes any
             // division by it return infinity or NaN rather than throw.
-            AddInput("Flow rate", "Mass", "Mass flow rate", 0.00, false, new UTMassPerTime(), MassPerTimeUnits.Kilogram_per_second);
-            AddInput("Flow rate", "Observed", "Observed volume flow rate", 0.00, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
-            AddInput("Flow rate", "Standard", "Standard volume flow rate", 0.00, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMetrePerSecond);
-            AddInput("Flow rate", "Normal", "Normal volume flow rate", 0.00, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NormalCubicMetrePerSecond);
-            AddInput("Density", "LineDen", "Line Density", 0.00, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-            AddInput("Density", "StandardDen", "Standard Density", 0.00, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMetre);
-            AddInput("Density", "NormDen", "Normal Density", 0.00, false, new UTNormalDensity(), NormalDensityUnits.KilogramPerNormalCubicMetre);
+            AddInput("Flow rate", "Mass", "Mass flow rate", 0.00, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddInput("Flow rate", "Observed", "Observed volume flow rate", 0.00, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddInput("Flow rate", "Standard", "Standard volume flow rate", 0.00, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddInput("Flow rate", "Normal", "Normal volume flow rate", 0.00, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+            AddInput("Density", "LineDen", "Line Density", 0.00, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Density", "StandardDen", "Standard Density", 0.00, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            AddInput("Density", "NormDen", "Normal Density", 0.00, false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
             // The temperature defaults to 20 °C. The other density calculation inputs default to
             // zero.
-            AddInput("Inputs", "C262Temp", "Temperature", 20.00, false, new UTTemperature(), TemperatureUnits.DegreeCelsius);
-            AddInput("Inputs", "C262Pressure", "Pressure", 0.00, false, new UTPressure(), PressureUnits.KiloPascal);
-            AddInput("Inputs", "C262EqPress", "Vapour pressure", 0.00, false, new UTPressure(), PressureUnits.KiloPascal);
-            AddInput("Inputs", "C262Thermal", "Thermal expansion coefficient", 0.00, false, new UTPerTemperature(), PerTemperatureUnits.Per_DegreeCelsius);
-            AddInput("Inputs", "C262RelDen", "Relative density", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Inputs", "C262K0", "K0", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Inputs", "C262K1", "K1", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Inputs", "C262K2", "K2", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Corrections", "C262VCF", "Volume correction factor", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Corrections", "C262CTL", "Temperature correction factor", 0.00, false, new UTScalar(), ScalarUnits.Number);
-            AddInput("Corrections", "C262CPL", "Pressure correction factor", 0.00, false, new UTScalar(), ScalarUnits.Number);
+            AddInput("Inputs", "C262Temp", "Temperature", 20.00, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Inputs", "C262Pressure", "Pressure", 0.00, false, new UTPressure(), PressureUnits.kPa);
+            AddInput("Inputs", "C262EqPress", "Vapour pressure", 0.00, false, new UTPressure(), PressureUnits.kPa);
+            AddInput("Inputs", "C262Thermal", "Thermal expansion coefficient", 0.00, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("Inputs", "C262RelDen", "Relative density", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "C262K0", "K0", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "C262K1", "K1", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Inputs", "C262K2", "K2", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "C262VCF", "Volume correction factor", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "C262CTL", "Temperature correction factor", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("Corrections", "C262CPL", "Pressure correction factor", 0.00, false, new UTScalar(), ScalarUnits.Scalar);
             // Real calorific value is per standard volume. It is used only when the volume based
             // calorific value option is selected.
-            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.00, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerStandardCubicMetre);
-            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.00, false, new UTEnergyPerMass(), EnergyPerMassUnits.KiloJoulePerKilogram);
+            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.00, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.00, false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
             
             // Switches the companion calculator to SI units once, at set-up time. Values later
             // copied into it with InputUnit assume this unit base.
@@ -235,8 +235,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // The intermediates are computed on demand by the companion calculator. They are
             // visible only when the matching density option is set to Calculated.
-            AddIntermediate("Intermediates", "C262Density", "Line density", DensityIntermediate, false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
-            AddIntermediate("Intermediates", "C262StdDensity", "Standard density", StandardDensityIntermediate, false, new UTStandardDensity(), StandardDensityUnits.KilogramPerStandardCubicMetre);
+            AddIntermediate("Intermediates", "C262Density", "Line density", DensityIntermediate, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("Intermediates", "C262StdDensity", "Standard density", StandardDensityIntermediate, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         /// <summary>
@@ -246,15 +246,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Each output echoes its own input when it is the From choice. Otherwise it converts
             // from the selected source.
-            AddOutput("Outputs", "Mass", "Mass flow rate", CalculateMass, false, new UTMassPerTime(), MassPerTimeUnits.Kilogram_per_second);
-            AddOutput("Outputs", "Observed", "Observed volume flow rate", CalculateObservedVolume, false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
-            AddOutput("Outputs", "Standard", "Standard volume flow rate", CalculateStandardVolume, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.StandardCubicMetrePerSecond);
-            AddOutput("Outputs", "Normal", "Normal volume flow rate", CalculateNormalVolume, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NormalCubicMetrePerSecond);
-            AddOutput("Outputs", "Energy", "Energy flow rate", CalculateEnergy, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KiloJoulePerSecond);
+            AddOutput("Outputs", "Mass", "Mass flow rate", CalculateMass, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddOutput("Outputs", "Observed", "Observed volume flow rate", CalculateObservedVolume, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "Standard", "Standard volume flow rate", CalculateStandardVolume, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "Normal", "Normal volume flow rate", CalculateNormalVolume, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+            AddOutput("Outputs", "Energy", "Energy flow rate", CalculateEnergy, false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
             
             // A lambda is used here because Qm_air is private and takes no arguments, like the
             // other delegates.
-            AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.Kilogram_per_second);
+            AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         /// <summary>
