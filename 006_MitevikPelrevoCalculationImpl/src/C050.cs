@@ -70,7 +70,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // The ids of these option groups and options must match C262's own ids exactly.
             // ConfigureC262 looks up C262's options by the same group names and copied ids.
-            var c262CalcOg = AddOptionGroup(OptionGroupType.CheckBox, "Calculate", true);
+            var c262CalcOg = AddOptionGroup(OptionGroupType.MultipleOption, "Calculate", true);
             c262CalcOg.AddOption("Mass", false, true);
             c262CalcOg.AddOption("Observed", true, true, "Observed volume");
             c262CalcOg.AddOption("Standard", false, true, "Standard volume");
@@ -78,19 +78,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c262CalcOg.AddOption("Energy", false, true);
             c262CalcOg.AddOption("Mass in air", false, false);
 
-            var c262LineDensityOg = AddOptionGroup(OptionGroupType.RadioButton, "LineDen", "Line density");
+            var c262LineDensityOg = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line density");
             c262LineDensityOg.AddOption("User", true, true, "User entered");
             c262LineDensityOg.AddOption("Calculated", false, true);
 
-            var c262StandardDensityOg = AddOptionGroup(OptionGroupType.RadioButton, "StdDen", "Standard density");
+            var c262StandardDensityOg = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard density");
             c262StandardDensityOg.AddOption("User", true, true, "User entered");
             c262StandardDensityOg.AddOption("Calculated", false, true);
 
-            var c262CalorificValueOg = AddOptionGroup(OptionGroupType.RadioButton, "CalVal", "Calorific value");
+            var c262CalorificValueOg = AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value");
             c262CalorificValueOg.AddNamedOption("Vol", "Volume based", false);
             c262CalorificValueOg.AddNamedOption("Mass", "Mass based", true);
 
-            var c262DensityCalcOg = AddOptionGroup(OptionGroupType.RadioButton, "DenCal", "Density calculation");
+            var c262DensityCalcOg = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density calculation");
             c262DensityCalcOg.AddOption("IP", true, true, "IP Paper II");
             c262DensityCalcOg.AddOption("IPTab54", false, true, "IP Paper II/Table 54");
             c262DensityCalcOg.AddOption("APITab54", false, true, "API 1984-86/Table 54");
@@ -101,23 +101,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c262DensityCalcOg.AddOption("UserCtlCpl", false, true, "User entered Ctl and Cpl");
             c262DensityCalcOg.AddOption("UserRD", false, true, "User entered specific gravity");
 
-            var c262Vp1Og = AddOptionGroup(OptionGroupType.RadioButton, "VapPress2", "Vapour pressure");
+            var c262Vp1Og = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure");
             c262Vp1Og.AddOption("Include", true, true, "User entered");
             c262Vp1Og.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            var c262PrecisionOg1 = AddOptionGroup(OptionGroupType.RadioButton, "Precision2", "Precision");
+            var c262PrecisionOg1 = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision");
             c262PrecisionOg1.AddOption("FullPrec", true, true, "Full precision");
             c262PrecisionOg1.AddOption("FullRound", false, true, "Full rounding");
             c262PrecisionOg1.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
-            var c262VpOg = AddOptionGroup(OptionGroupType.CheckBox, "VapPress", "Vapour pressure");
+            var c262VpOg = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour pressure");
             c262VpOg.AddOption("VapPress", false, true, "Include");
 
-            var c262PrecisionOg2 = AddOptionGroup(OptionGroupType.RadioButton, "Precision");
+            var c262PrecisionOg2 = AddOptionGroup(OptionGroupType.Radio, "Precision");
             c262PrecisionOg2.AddOption("Rounding", true, true);
             c262PrecisionOg2.AddOption("Full", false, true);
 
-            var c262CommodityGroupOg = AddOptionGroup(OptionGroupType.RadioButton, "ComGroup", "Commodity group");
+            var c262CommodityGroupOg = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity group");
             c262CommodityGroupOg.AddOption("Crude", true, true, "Crude Oil");
             c262CommodityGroupOg.AddOption("Fuel", false, true, "Fuel Oils");
             c262CommodityGroupOg.AddOption("Jet", false, true, "Jet Fuels");
@@ -126,7 +126,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c262CommodityGroupOg.AddOption("Lube", false, true, "Lubricating Oil");
             c262CommodityGroupOg.AddOption("User", false, true, "User entered");
 
-            var c262ProdGroupOg = AddOptionGroup(OptionGroupType.RadioButton, "ProdGroup", "Product group");
+            var c262ProdGroupOg = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product group");
             c262ProdGroupOg.AddOption("Crude", true, true, "Crude Oil");
             c262ProdGroupOg.AddOption("Gas", false, true, "Gasoline Napthenes");
             c262ProdGroupOg.AddOption("JetNap", false, true, "Jet Fuel Napthenes");
@@ -135,23 +135,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             c262ProdGroupOg.AddOption("Lube", false, true, "Lubricating oil");
             c262ProdGroupOg.AddOption("Other", false, true);
 
-            var c262StdTemp1Og = AddOptionGroup(OptionGroupType.RadioButton, "StdTemp", "Standard temperature");
+            var c262StdTemp1Og = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard temperature");
             c262StdTemp1Og.AddOption("15C", true, true, "15°C");
             c262StdTemp1Og.AddOption("60F", false, true, "60°F");
 
-            var c262StdTemp2Og = AddOptionGroup(OptionGroupType.RadioButton, "StdTemp2", "Standard temperature");
+            var c262StdTemp2Og = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard temperature");
             c262StdTemp2Og.AddOption("15C", true, true, "15°C");
             c262StdTemp2Og.AddOption("20C", false, true, "20°C");
             c262StdTemp2Og.AddOption("60F", false, true, "60°F");
 
-            var c262DenRangeOg = AddOptionGroup(OptionGroupType.RadioButton, "DenRange", "Density range");
+            var c262DenRangeOg = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density range");
             c262DenRangeOg.AddOption("Auto", true, true);
             c262DenRangeOg.AddOption("350", false, true, "350 to 637 kg/m³");
             c262DenRangeOg.AddOption("637", false, true, "637 to 1074 kg/m³");
 
             // This group keeps the id "Units" and the label "API Compressibility". It is activated
             // only for the API Table 54 and the 1980-86 density referral methods.
-            var c262UnitsOg = AddOptionGroup(OptionGroupType.RadioButton, "Units", "API Compressibility");
+            var c262UnitsOg = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility");
             c262UnitsOg.AddOption("Metric", true);
             c262UnitsOg.AddOption("US Customary", false);
         }
@@ -170,29 +170,29 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // FLOW RATES TO USE LATER IN THE CALC
             AddInput(
                 "Flow rate", "C262Standard", "Standard volume flow rate", 0, false,
-                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetrePerSecond);
+                new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
             AddInput(
                 "Flow rate", "C262Normal", "Normal volume flow rate", 0, false,
-                new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.CubicMetrePerSecond);
+                new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
 
             // DENSITIES TO USE FOR MASS OUTPUT
             AddInput(
                 "Density", "C262LineDen", "Line density", 0, false,
-                new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                new UTDensity(), DensityUnits.Kgperm3);
             AddInput(
                 "Density", "C262StandardDen", "Standard density", 0, false,
-                new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMetre);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             AddInput(
                 "Density", "C262NormDen", "Normal density", 0, false,
-                new UTNormalDensity(), NormalDensityUnits.KilogramPerNormalCubicMetre);
+                new UTNormalDensity(), NormalDensityUnits.Kgperm3);
 
             // INPUTS USED FOR DENSITY CALCS
             AddInput(
                 "Inputs", "C262EqPress", "Vapour pressure", 0, false,
-                new UTPressure(), PressureUnits.KiloPascal);
+                new UTPressure(), PressureUnits.kPa);
             AddInput(
                 "Inputs", "C262Thermal", "Thermal expansion coefficient", 0, false,
-                new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
+                new UTPerTemperature(), PerTemperatureUnits.Kelvin);
             AddInput(
                 "Inputs", "C262RelDen", "Relative density", 0, false,
                 new UTScalar());
@@ -220,10 +220,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // CALORIFIC VALUES TO USE FOR MASS OUTPUT
             AddInput(
                 "Calorific value", "CVvolInput", "Ideal calorific value", 0, false,
-                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerStandardCubicMetre);
+                new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
             AddInput(
                 "Calorific value", "CVmassInput", "Calorific value", 0, false,
-                new UTEnergyPerMass(), EnergyPerMassUnits.KiloJoulePerKilogram);
+                new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
         }
 
         protected override void InitConstants()
@@ -237,39 +237,39 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             AddIntermediate(
                 "Uncorrected flow rate", "UncorrVolRate", "Volume", () => FlowRateOutput(0),
-                false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate(
                 "Uncorrected flow rate", "UncorrMassRate", "Mass", () => FlowRateOutput(0),
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddIntermediate(
                 "PTCorrected", "P&T corrected flow rate", "PTCorrVolRate",
                 "Volume", PTCorrectedFlowRate,
-                false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate(
                 "PTCorrected", "P&T corrected flow rate", "PTCorrMassRate",
                 "Mass", PTCorrectedFlowRate,
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddIntermediate(
                 "Corrected flow rate", "Calibration corrected flow rate", "CorrVolRate",
                 "Volume", CorrectedFlowRate,
-                false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddIntermediate(
                 "Corrected flow rate", "Calibration corrected flow rate", "CorrMassRate",
                 "Mass", CorrectedFlowRate,
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddIntermediate(
                 "Density", "C262Density", "Line density", () => GetC262Output("C262Density", true),
-                false, new UTDensity(), DensityUnits.KilogramPerCubicMetre);
+                false, new UTDensity(), DensityUnits.Kgperm3);
 
             AddIntermediate(
                 "Density", "C262StdDensity", "Standard density", () => GetC262Output("C262StdDensity", true),
-                false, new UTStandardDensity(), StandardDensityUnits.KilogramPerCubicMetre);
+                false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         protected override void InitOutputs()
@@ -278,27 +278,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             AddOutput(
                 "Flow rates", "C262Mass", "Mass", () => GetC262Output("Mass"),
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
             AddOutput(
                 "Flow rates", "C262Observed", "Observed volume", () => GetC262Output("Observed"),
-                false, new UTVolumePerTime(), VolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
 
             AddOutput(
                 "Flow rates", "C262Standard", "Standard volume", () => GetC262Output("Standard"),
-                false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
 
             AddOutput(
                 "Flow rates", "C262Normal", "Normal volume", () => GetC262Output("Normal"),
-                false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.CubicMetrePerSecond);
+                false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
 
             AddOutput(
                 "Flow rates", "C262Energy", "Energy", () => GetC262Output("Energy"),
-                false, new UTEnergyPerTime(), EnergyPerTimeUnits.KiloJoulePerSecond);
+                false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
 
             AddOutput(
                 "Flow rates", "Qm_air", "Mass in air flow rate", Qm_air,
-                false, new UTMassPerTime(), MassPerTimeUnits.KilogramPerSecond);
+                false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         protected override void InitActivations()

@@ -51,7 +51,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             // The tolerance is the only input; it defaults to zero and is entered in kPa.
-            base.AddInput("Inputs", "UncTol", "Uncertainty Tolerance", 0d, true, new UTFactor(), FactorUnits.kpa);
+            base.AddInput("Inputs", "UncTol", "Uncertainty Tolerance", 0d, true, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitIntermediates()
@@ -70,7 +70,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // An empty list adds no "Calculations" group at all, rather than an empty one.
             if (OptionsList.Count > 0)
             {
-                OptionGroup ogCalcs = AddOptionGroup(OptionGroupType.Select, "Calculations", "Calculations", true);
+                OptionGroup ogCalcs = AddOptionGroup(OptionGroupType.MultipleOption, "Calculations", "Calculations", true);
 
 
                 foreach (Tuple<string, string, bool> t in OptionsList)

@@ -63,7 +63,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		/// </summary>
 		protected override void InitOptionGroups()
 		{
-			OptionGroup meterTypeGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_MeterTypeOptnGp", "Meter type", true);
+			OptionGroup meterTypeGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_MeterTypeOptnGp", "Meter type", true);
 			meterTypeGroup.AddNamedOption("OrificeOptn", "Orifice", true);
 			meterTypeGroup.AddNamedOption("VenturiOptn", "Venturi", false);
 			meterTypeGroup.AddNamedOption("V-ConeOptn", "V-Cone", false);
@@ -71,31 +71,31 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			meterTypeGroup.AddNamedOption("ConeISO51675Optn", "Cone (ISO5167-5)", false);
 			meterTypeGroup.AddNamedOption("NozzleOptn", "Nozzle", false);
 
-			OptionGroup stdGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_StdOptnGp", "Standard version", false);
+			OptionGroup stdGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", false);
 			stdGroup.AddNamedOption("1991Optn", "1991", true);
 			stdGroup.AddNamedOption("1998Optn", "1998", false);
 			stdGroup.AddNamedOption("2003Optn", "2003", false);
 
 			// This second standard-version group applies to cones, and it is separate from the
 			// 1991/1998/2003 group used for orifices and venturis.
-			OptionGroup std1Group = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_Std1OptnGp", "Standard version", false);
+			OptionGroup std1Group = base.AddOptionGroup(OptionGroupType.Radio, "o_Std1OptnGp", "Standard version", false);
 			std1Group.AddNamedOption("2000Optn", "2000", true);
 			std1Group.AddNamedOption("2005Optn", "2005", false);
 
-			OptionGroup fluidGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_flOptnGp", "Fluid", true);
+			OptionGroup fluidGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
 			fluidGroup.AddNamedOption("GasOptn", "Gas", true);
 			fluidGroup.AddNamedOption("LiquidOptn", "Liquid", false);
 
-			OptionGroup tappingGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_tappOptnGp", "Tapping type", false);
+			OptionGroup tappingGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_tappOptnGp", "Tapping type", false);
 			tappingGroup.AddNamedOption("FlangeOptn", "Flange", true);
 			tappingGroup.AddNamedOption("D_D2Optn", "D / D2", false);
 			tappingGroup.AddNamedOption("CornerOptn", "Corner", false);
 
-			OptionGroup drainGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_drainOptnGp", "Drain hole", false);
+			OptionGroup drainGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_drainOptnGp", "Drain hole", false);
 			drainGroup.AddNamedOption("NoneOptn", "None", true);
 			drainGroup.AddNamedOption("BS1042Optn", "BS 1042", false);
 
-			OptionGroup venturiCdGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_v_CdOptnGp", "Discharge coefficient", false);
+			OptionGroup venturiCdGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", false);
 			venturiCdGroup.AddNamedOption("UserEntOptn", "User entered", true);
 			venturiCdGroup.AddNamedOption("ReynoldOptn", "Variable with Reynold's number", false);
 			venturiCdGroup.AddNamedOption("as_castOptn", "Clasical venturi with 'as cast' convergent section", false);
@@ -103,18 +103,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			venturiCdGroup.AddNamedOption("machinedOptn", "Clasical venturi with a machined convergent section", false);
 			venturiCdGroup.AddNamedOption("nozzleOptn", "Venturi nozzle", false);
 
-			OptionGroup exitConeGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "Ex_cnOptnGp", "Exit cone angle", false);
+			OptionGroup exitConeGroup = base.AddOptionGroup(OptionGroupType.Radio, "Ex_cnOptnGp", "Exit cone angle", false);
 			exitConeGroup.AddNamedOption("Optn_7", "7°", true);
 			exitConeGroup.AddNamedOption("Optn_15", "15°", false);
 
-			OptionGroup coneCdGroup = base.AddOptionGroup(Calculation.OptionGroupType.OPTION, "o_c_CdOptnGp", "Discharge coefficient", false);
+			OptionGroup coneCdGroup = base.AddOptionGroup(OptionGroupType.Radio, "o_c_CdOptnGp", "Discharge coefficient", false);
 			coneCdGroup.AddNamedOption("UserEntOptn", "User entered", true);
 			coneCdGroup.AddNamedOption("ReynoldOptn", "Variable with Reynold's number", false);
 			coneCdGroup.AddNamedOption("UncalibrateOptn", "Uncalibrated", false);
 
 			// The dataset group holds the number of calibration points, 5 by default, which sets
 			// how many R and C pairs are entered.
-			base.AddOptionGroup(Calculation.OptionGroupType.DATASET, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false
+			base.AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false
 				).AddNamedOption("nOptn", "No. of data points", 5);
 		}
 		//------------------------ end init option groups routine ---------------------------
@@ -126,30 +126,30 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		protected override void InitInputs()
 		{
 			base.AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0, true, new UTLength(), LengthUnits.m);
-			base.AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0, true, new UTPerTemperature(), PerTemperatureUnits.perDegC);
-			base.AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20, true, new UTTemperature(), TemperatureUnits.DegC);
-			base.AddInput("Flow element data", "alphadInputO", "Orifice temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.perDegC);
-			base.AddInput("Flow element data", "TdcInputO", "Orifice calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.DegC);
+			base.AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			base.AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+			base.AddInput("Flow element data", "alphadInputO", "Orifice temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			base.AddInput("Flow element data", "TdcInputO", "Orifice calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
 
 			base.AddInput("Flow element data", "drInput", "Drain hole diameter (dr)", 0, false, new UTLength(), LengthUnits.m);
-			base.AddInput("Flow element data", "alphadInputV", "Throat temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.perDegC);
-			base.AddInput("Flow element data", "TdcInputV", "Venturi calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.DegC);
+			base.AddInput("Flow element data", "alphadInputV", "Throat temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			base.AddInput("Flow element data", "TdcInputV", "Venturi calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-			base.AddInput("Flow element data", "alphadInputC", "Cone temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.perDegC);
-			base.AddInput("Flow element data", "TdcInputC", "Cone calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.DegC);
+			base.AddInput("Flow element data", "alphadInputC", "Cone temperature coefficient (αd)", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			base.AddInput("Flow element data", "TdcInputC", "Cone calibration temperature (Tdc)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
 
 			base.AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0, true, new UTPressure(), PressureUnits.Pa);
-			base.AddInput("Process data", "qmInput", "Mass flowrate (qm)", 0, true, new UTMassPerTime(), MassPerTimeUnits.kgPers);
-			base.AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0, true, new UTPressure(), PressureUnits.Pag);
-			base.AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20, true, new UTTemperature(), TemperatureUnits.DegC);
-			base.AddInput("Process data", "rhoInput", "Line density (p₁)", 0, true, new UTDensity(), DensityUnits.kgPerm3);
-			base.AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.mPas);
-			base.AddInput("Process data", "kInput", "Isentropic exponent (k)", 0, false, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddInput("Discharge coeffficient", "CdInput", "Cd ", 0, false, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddInput("Certified Reynold's number", "RInput", "R", 0, false, new UTFactor(), FactorUnits.PERUNIT);
+			base.AddInput("Process data", "qmInput", "Mass flowrate (qm)", 0, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			base.AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0, true, new UTPressure(), PressureUnits.PaGauge);
+			base.AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+			base.AddInput("Process data", "rhoInput", "Line density (p₁)", 0, true, new UTDensity(), DensityUnits.Kgperm3);
+			base.AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.cP);
+			base.AddInput("Process data", "kInput", "Isentropic exponent (k)", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			base.AddInput("Discharge coeffficient", "CdInput", "Cd ", 0, false, new UTScalar(), ScalarUnits.Scalar);
+			base.AddInput("Certified Reynold's number", "RInput", "R", 0, false, new UTFactor(), FactorUnits.Decimal);
 			// The R and C entries repeat once per data point and are named by their index.
 			GetInput("RInput").UseIndexForMultipleName = true;
-			base.AddInput("Certified Discharge coefficient", "CInput", "C", 0, false, new UTFactor(), FactorUnits.PERUNIT);
+			base.AddInput("Certified Discharge coefficient", "CInput", "C", 0, false, new UTFactor(), FactorUnits.Decimal);
 			GetInput("CInput").UseIndexForMultipleName = true;
 		}
 		//------------------------- end init inputs routine ---------------------------------
@@ -173,10 +173,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			base.AddIntermediate("Intermediates", "d", "Orifice bore at operating temperature (d)", () => orderDuOutputs(1), false, new UTLength(), LengthUnits.m);
 			base.AddIntermediate("Intermediates", "d-venturi", "Venturi throat at operating temperature (d)", () => orderDuOutputs(1), false, new UTLength(), LengthUnits.m);
 			base.AddIntermediate("Intermediates", "d-cone", "Cone diameter at operating temperature (d)", () => orderDuOutputs(1), false, new UTLength(), LengthUnits.m);
-			base.AddIntermediate("Intermediates", "beta", "Beta ratio (β)", () => orderDuOutputs(2), true, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => orderDuOutputs(3), true, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddIntermediate("Intermediates", "E1", "Expansibility factor (E1)", () => orderDuOutputs(4), true, new UTScalar(), ScalarUnits.PERUNIT);
-			base.AddIntermediate("Intermediates", "Re", "Reynold's number (Re)", () => orderDuOutputs(5), true, new UTScalar(), ScalarUnits.PERUNIT);
+			base.AddIntermediate("Intermediates", "beta", "Beta ratio (β)", () => orderDuOutputs(2), true, new UTScalar(), ScalarUnits.Scalar);
+			base.AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => orderDuOutputs(3), true, new UTScalar(), ScalarUnits.Scalar);
+			base.AddIntermediate("Intermediates", "E1", "Expansibility factor (E1)", () => orderDuOutputs(4), true, new UTScalar(), ScalarUnits.Scalar);
+			base.AddIntermediate("Intermediates", "Re", "Reynold's number (Re)", () => orderDuOutputs(5), true, new UTScalar(), ScalarUnits.Scalar);
 			// The pressure loss is computed from the beta and Cd intermediates, so it depends on
 			// the sizing pass having produced them.
 			base.AddIntermediate("Intermediates", "deltaW", "Permanent pressure loss (Δw)", DeltaWOutput, true, new UTPressure(), PressureUnits.Pa);

@@ -11,8 +11,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         public const string CalcTitle = "ISO 5167-5 Cone Meter Mass Flow Calculation";
         public const string CalcCRef = "C276";
-        public const string CalcFRef = " ";
-        public const string CalcKRef = " ";
+        public const string CalcFRef = null;
+        public const string CalcKRef = null;
         public const int CalcRevision = 1;
         public const string CalcLastModified = "10/04/2017";
 
@@ -40,40 +40,40 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitOptionGroups()
         {
-            var fluidOption = AddOptionGroup(OptionGroupType.Regular, "o_flOptnGp", "Fluid", true);
+            var fluidOption = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
             fluidOption.AddNamedOption("GasOptn", "Gas", true).PropertyChanged += FluidOption_PropertyChanged;
             fluidOption.AddNamedOption("LiquidOptn", "Liquid").PropertyChanged += FluidOption_PropertyChanged;
 
-            var cdOptions = AddOptionGroup(OptionGroupType.Regular, "o_c_CdOptnGp", "Discharge coefficient", true);
+            var cdOptions = AddOptionGroup(OptionGroupType.Radio, "o_c_CdOptnGp", "Discharge coefficient", true);
             cdOptions.AddNamedOption("UserEntOptn", "User entered", true);
             cdOptions.AddNamedOption("ReynoldOptn", "Variable with Reynold's number");
             cdOptions.AddNamedOption("UncalibrateOptn", "Uncalibrated");
 
 
-            var disCoeffOption = AddOptionGroup(OptionGroupType.IndexedMultiple, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+            var disCoeffOption = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
             disCoeffOption.AddNamedOption("nOptn", "No. of data points", 5);
 
-            var eOptions = AddOptionGroup(OptionGroupType.Regular, "o_EOptnGp", "Expansibility factor", false);
+            var eOptions = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor", false);
             eOptions.AddNamedOption("UserEntOptn", "User entered");
             eOptions.AddNamedOption("CalcOptn", "Calculated", true);
 
-            var tempOptions = AddOptionGroup(OptionGroupType.Regular, "o_TempOptnGp", "Temperature", false);
+            var tempOptions = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature", false);
             tempOptions.AddNamedOption("UpstrmOptn", "Upstream", true);
             tempOptions.AddNamedOption("DownstrmOptn", "Downstream");
 
-            var t_RefOptions = AddOptionGroup(OptionGroupType.Regular, "o_T_RefOptnGp", "Temperature referral", false);
+            var t_RefOptions = AddOptionGroup(OptionGroupType.Radio, "o_T_RefOptnGp", "Temperature referral", false);
             t_RefOptions.AddNamedOption("IsentropicOptn", "Isentropic", true);
             t_RefOptions.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
-            var jtOptions = AddOptionGroup(OptionGroupType.Regular, "o_JTOptnGp", "Joule Thomson coefficient", false);
+            var jtOptions = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule Thomson coefficient", false);
             jtOptions.AddNamedOption("UserEntOptn", "User entered", true);
             jtOptions.AddNamedOption("CalcOptn", "Calculated");
 
-            var densityOptions = AddOptionGroup(OptionGroupType.Regular, "o_DenOptnGp", "Density referral", false);
+            var densityOptions = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density referral", false);
             densityOptions.AddNamedOption("UpstrmOptn", "Upstream", true);
             densityOptions.AddNamedOption("DownstrmOptn", "Downstream");
 
-            var methodOption = AddOptionGroup(OptionGroupType.Regular, "MethOptnGp", "Method", false);
+            var methodOption = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Method", false);
             methodOption.AddNamedOption("IsenOptn", "Isentropic", true);
             methodOption.AddNamedOption("IsenthaOptn", "Isenthalpic");
         }
@@ -104,18 +104,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0, true, new UTLength());
             AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0, true, new UTPerTemperature());
-            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
+            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Flow element data", "duInput", "Cone diameter (d)", 0, true, new UTLength());
             AddInput("Flow element data", "alphadInput", "Cone temperature coefficient (αd)", 0, true, new UTPerTemperature());
-            AddInput("Flow element data", "TdcInput", "Cone calibration temperature (Tdc)", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0, true, new UTPressure(), PressureUnits.InchOfWater101625DegreeFahrenheit);
-            AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.PascalSecond);
+            AddInput("Flow element data", "TdcInput", "Cone calibration temperature (Tdc)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0, true, new UTPressure(), PressureUnits.inH2O_60);
+            AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.Pas);
 
 
-            AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20, false, new UTTemperature(), TemperatureUnits.Celsius);
-            AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20, false, new UTTemperature(), TemperatureUnits.Celsius);
+            AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Process data", "uJTInput", "Joule Thomson coefficient (µJT)", 0, false, new UTTemperaturePerPressure());
-            AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0, false, new UTPressure(), PressureUnits.KiloPascal);
+            AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0, false, new UTPressure(), PressureUnits.kPa);
             AddInput("Process data", "kInput", "Isentropic exponent (k)", 0, false, new UTScalar());
             AddInput("Process data", "rhoInput", "Line density (p₁)", 0, false, new UTDensity());
             AddInput("Process data", "rhoDInput", "Downstream density (pd)", 0, false, new UTDensity());

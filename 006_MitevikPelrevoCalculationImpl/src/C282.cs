@@ -57,38 +57,38 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitOptionGroups()
         {
             //solve for
-            var solveForOptnGp = AddOptionGroup(OptionGroupType.Choice, "SolveFor", "Solve for", true);
+            var solveForOptnGp = AddOptionGroup(OptionGroupType.Radio, "SolveFor", "Solve for", true);
             solveForOptnGp.AddOption("Flow", true, true, "Flow rate");
             solveForOptnGp.AddOption("Cone", false, true, "Cone diameter");
             solveForOptnGp.AddOption("Differ", false, true, "Differential pressure");
 
             //fluid
-            var oFlowOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_flOptnGp", "Fluid", true);
+            var oFlowOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
             oFlowOptnGp.AddOption("GasOptn", true, true, "Gas").PropertyChanged += FluidOption_PropertyChanged;
             oFlowOptnGp.AddOption("LiquidOptn", false, true, "Liquid").PropertyChanged += FluidOption_PropertyChanged;
 
             //discharge coefficient
-            var oDisChargeOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_v_CdOptnGp", "Discharge coefficient", true);
+            var oDisChargeOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", true);
             oDisChargeOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
             oDisChargeOptnGp.AddNamedOption("ReynoldOptn", "Variable with Reynold's number", false);
 
             // A value group: its single option holds the number of certified calibration points,
             // which is read through Options[0].
-            var oDisChargeCoeffValOptnGp = AddOptionGroup(OptionGroupType.Value, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+            var oDisChargeCoeffValOptnGp = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
             oDisChargeCoeffValOptnGp.AddNamedOption("nOptn", "No. of data points", 5);
 
             //cone type
-            var oCOptnGp = AddOptionGroup(OptionGroupType.Choice, "ConeTypeOptnGp", "Cone Type", true);
+            var oCOptnGp = AddOptionGroup(OptionGroupType.Radio, "ConeTypeOptnGp", "Cone Type", true);
             oCOptnGp.AddNamedOption("VconeOptn", "V-cone", true);
             oCOptnGp.AddNamedOption("WaferConeOptn", "Wafer cone");
 
             //standard version
-            var oStd1OptnGp = AddOptionGroup(OptionGroupType.Choice, "o_Std1OptnGp", "Standard version", false);
+            var oStd1OptnGp = AddOptionGroup(OptionGroupType.Radio, "o_Std1OptnGp", "Standard version", false);
             oStd1OptnGp.AddNamedOption("2000Optn", "2000", true);
             oStd1OptnGp.AddNamedOption("2005Optn", "2005");
 
             //calculate for
-            var calcForOptnGp= AddOptionGroup(OptionGroupType.Option, "CalcFor", "Calculate for", false);
+            var calcForOptnGp= AddOptionGroup(OptionGroupType.MultipleOption, "CalcFor", "Calculate for", false);
             calcForOptnGp.AddOption("Mass", true, true);
             calcForOptnGp.AddOption("Observed", false, true, "Observed volume");
             calcForOptnGp.AddOption("Standard", false, true, "Standard volume");
@@ -99,70 +99,70 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             calcForOptnGp.AddOption("Mass in air", false, false);
 
             //expansibility factor
-            var oEOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_EOptnGp", "Expansibility factor", false);
+            var oEOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor", false);
             oEOptnGp.AddNamedOption("UserEntOptn", "User entered");
             oEOptnGp.AddNamedOption("CalcOptn", "Calculated", true);
 
-            var oTempOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_TempOptnGp", "Temperature", false);
+            var oTempOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature", false);
             oTempOptnGp.AddNamedOption("UpstrmOptn", "Upstream (T1)", true);
             oTempOptnGp.AddNamedOption("DownstrmOptn", "Downstream (T3)");
 
             //temperature referral method
-            var oTRoptnGp = AddOptionGroup(OptionGroupType.Choice, "o_T_ROptnGp", "Temperature referral", false);
+            var oTRoptnGp = AddOptionGroup(OptionGroupType.Radio, "o_T_ROptnGp", "Temperature referral", false);
             oTRoptnGp.AddNamedOption("IsenOptn", "Isentropic", true);
             oTRoptnGp.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
             //joule-thomson coefficient
-            var oJToptnGp = AddOptionGroup(OptionGroupType.Choice, "o_JTOptnGp", "Joule-Thomson coefficient", false);
+            var oJToptnGp = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule-Thomson coefficient", false);
             oJToptnGp.AddNamedOption("UserEntOptn", "User entered", true);
             oJToptnGp.AddNamedOption("CalcOptn", "Calculated");
 
-            var oDenOptnGp = AddOptionGroup(OptionGroupType.Choice, "o_DenOptnGp", "Density", false);
+            var oDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density", false);
             oDenOptnGp.AddNamedOption("UpstrmOptn", "Upstream (P1)", true);
             oDenOptnGp.AddNamedOption("DownstrmOptn", "Downstream (P2)");
 
             //denCorrMethOptnGp
-            var oDenCorrMethOptnGp = AddOptionGroup(OptionGroupType.Choice, "DenCorrMethOptnGp", "Density referral", false);
+            var oDenCorrMethOptnGp = AddOptionGroup(OptionGroupType.Radio, "DenCorrMethOptnGp", "Density referral", false);
             oDenCorrMethOptnGp.AddNamedOption("IsenOptn", "Isentropic", true);
             oDenCorrMethOptnGp.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
-            var oCalValOptnGp = AddOptionGroup(OptionGroupType.Choice, "CalValOptnGp", "Calorific value", false);
+            var oCalValOptnGp = AddOptionGroup(OptionGroupType.Radio, "CalValOptnGp", "Calorific value", false);
             oCalValOptnGp.AddNamedOption("VolBOptn", "Volume based");
             oCalValOptnGp.AddNamedOption("MassBOptn", "Mass based", true);
 
             //method
-            var oMethOptnGp = AddOptionGroup(OptionGroupType.Choice, "MethOptnGp", "Method", false);
+            var oMethOptnGp = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Method", false);
             oMethOptnGp.AddNamedOption("DensityOptn", "Density", true);
             oMethOptnGp.AddNamedOption("VolCorrFacOptn", "Volume correction factor");
 
             //volume correction factor
-            var oVCFOptnGp = AddOptionGroup(OptionGroupType.Choice, "VCFOptnGp", "Volume correction factor", false);
+            var oVCFOptnGp = AddOptionGroup(OptionGroupType.Radio, "VCFOptnGp", "Volume correction factor", false);
             oVCFOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
             oVCFOptnGp.AddNamedOption("CalcOptn", "Calculated");
 
             //standard density
-            var oStandardDenOptnGp = AddOptionGroup(OptionGroupType.Choice, "StdDenOptnGp", "Standard density", false);
+            var oStandardDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "StdDenOptnGp", "Standard density", false);
             oStandardDenOptnGp.AddOption("User", true, true, "User entered");
             oStandardDenOptnGp.AddOption("RelDen", false, true, "Input as relative density");
 
             //calculate from
-            var oCalculateFrom = AddOptionGroup(OptionGroupType.Choice, "From", "Calculate from", false);
+            var oCalculateFrom = AddOptionGroup(OptionGroupType.Radio, "From", "Calculate from", false);
             oCalculateFrom.AddOption("Mass", true, true);
             oCalculateFrom.AddOption("Observed", false, true, "Observed volume");
             oCalculateFrom.AddOption("Standard", false, true, "Standard volume");
             oCalculateFrom.AddOption("Normal", false, true, "Normal volume");
 
             //line density
-            var oLineDenOptnGp = AddOptionGroup(OptionGroupType.Choice, "LineDen", "Line density", false);
+            var oLineDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line density", false);
             oLineDenOptnGp.AddOption("User", true, true, "User entered");
             oLineDenOptnGp.AddOption("Calculated", false, true);
 
-            var oStdDenOptnGp = AddOptionGroup(OptionGroupType.Choice, "StdDen", "Standard density", false);
+            var oStdDenOptnGp = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard density", false);
             oStdDenOptnGp.AddOption("User", true, true, "User entered");
             oStdDenOptnGp.AddOption("Calculated", false, true);
 
             //density calculation method
-            var oDenCal = AddOptionGroup(OptionGroupType.Choice, "DenCal", "Density calculation", false);
+            var oDenCal = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density calculation", false);
             oDenCal.AddOption("IP", true, true, "IP Paper II");
             oDenCal.AddOption("IPTab54", false, true, "IP Paper II/Table 54");
             oDenCal.AddOption("APITab54", false, true, "API 1984-86/Table 54");
@@ -175,25 +175,25 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // VapPress2 and Precision2 belong to the GPA TP-27 method. VapPress and Precision are
             // the groups used by the other API and IP methods.
-            var oVapPressOptnGp = AddOptionGroup(OptionGroupType.Choice, "VapPress2", "Vapour pressure", false);
+            var oVapPressOptnGp = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure", false);
             oVapPressOptnGp.AddOption("Include", true, true, "User entered");
             oVapPressOptnGp.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-            var oPrecisionOptnGp = AddOptionGroup(OptionGroupType.Choice, "Precision2", "Precision", false);
+            var oPrecisionOptnGp = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision", false);
             oPrecisionOptnGp.AddOption("FullPrec", true, true, "Full precision");
             oPrecisionOptnGp.AddOption("FullRound", false, true, "Full rounding");
             oPrecisionOptnGp.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
             //include vap or not
-            var oVapPressOptnGp2 = AddOptionGroup(OptionGroupType.Option, "VapPress", "Vapour pressure", false);
+            var oVapPressOptnGp2 = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour pressure", false);
             oVapPressOptnGp2.AddOption("VapPress", false, true, "Include");
 
 
-            var oPrecisionOptnGp2 = AddOptionGroup(OptionGroupType.Choice, "Precision", false);
+            var oPrecisionOptnGp2 = AddOptionGroup(OptionGroupType.Radio, "Precision", false);
             oPrecisionOptnGp2.AddOption("Rounding", true, true);
             oPrecisionOptnGp2.AddOption("Full", false, true);
 
-            var oComGrpOptnGp = AddOptionGroup(OptionGroupType.Choice, "ComGroup", "Commodity group", false);
+            var oComGrpOptnGp = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity group", false);
             oComGrpOptnGp.AddOption("Crude", true, true, "Crude Oil");
             oComGrpOptnGp.AddOption("Fuel", false, true, "Fuel Oils");
             oComGrpOptnGp.AddOption("Jet", false, true, "Jet Fuels");
@@ -202,7 +202,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             oComGrpOptnGp.AddOption("Lube", false, true, "Lubricating Oil");
             oComGrpOptnGp.AddOption("User", false, true, "User entered");
 
-            var oProdOptnGp = AddOptionGroup(OptionGroupType.Choice, "ProdGroup", "Product group", false);
+            var oProdOptnGp = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product group", false);
             oProdOptnGp.AddOption("Crude", true, true, "Crude Oil");
             oProdOptnGp.AddOption("Gas", false, true, "Gasoline Napthenes");
             oProdOptnGp.AddOption("JetNap", false, true, "Jet Fuel Napthenes");
@@ -211,21 +211,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             oProdOptnGp.AddOption("Lube", false, true, "Lubricating oil");
             oProdOptnGp.AddOption("Other", false, true);
 
-            var oStandardTempOptnGp = AddOptionGroup(OptionGroupType.Choice, "StdTemp", "Standard temperature", false);
+            var oStandardTempOptnGp = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard temperature", false);
             oStandardTempOptnGp.AddOption("15C", true, true, "15°C");
             oStandardTempOptnGp.AddOption("60F", false, true, "60°F");
 
-            var oStandardTempOptnGp2 = AddOptionGroup(OptionGroupType.Choice, "StdTemp2", "Standard temperature", false);
+            var oStandardTempOptnGp2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard temperature", false);
             oStandardTempOptnGp2.AddOption("15C", true, true, "15°C");
             oStandardTempOptnGp2.AddOption("20C", false, true, "20°C");
             oStandardTempOptnGp2.AddOption("60F", false, true, "60°F");
 
-            var oDenRangeOptnGp = AddOptionGroup(OptionGroupType.Choice, "DenRange", "Density range", false);
+            var oDenRangeOptnGp = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density range", false);
             oDenRangeOptnGp.AddOption("Auto", true, true);
             oDenRangeOptnGp.AddOption("350", false, true, "350 to 637 kg/m³");
             oDenRangeOptnGp.AddOption("637", false, true, "637 to 1074 kg/m³");
 
-            var oUnitOptnGp = AddOptionGroup(OptionGroupType.Choice, "Units", "API Compressibility", false);
+            var oUnitOptnGp = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility", false);
             oUnitOptnGp.AddOption("Metric", true);
             oUnitOptnGp.AddOption("US Customary");
         }
@@ -258,79 +258,79 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             //pipe data
-            AddInput("Pipe data", "DuInput", "Pipe diameter", 0.0, true, new UTLength() as Mitevik.UnitConverter.UnitTypeBase, LengthUnits.METRE, null);
-            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0.0, true, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.METRES_PER_METRE, null);
+            AddInput("Pipe data", "DuInput", "Pipe diameter", 0.0, true, new UTLength() as Mitevik.UnitConverter.UnitTypeBase, LengthUnits.m, null);
+            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0.0, true, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.Celcius, null);
             // Calibration temperatures default to 20 °C, the reference used when correcting pipe
             // and cone diameters.
-            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20, true, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
+            AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20, true, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
 
             //flow element data
-            AddInput("Flow element data", "duInput", "Cone diameter", 0.0, false, new UTLength() as Mitevik.UnitConverter.UnitTypeBase, LengthUnits.METRE, null);
-            AddInput("Flow element data", "alphadInput", "Cone temperature coefficient", 0.0, true, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.METRES_PER_METRE, null);
-            AddInput("Flow element data", "TdcInput", "Cone calibration temperature", 20, true, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
+            AddInput("Flow element data", "duInput", "Cone diameter", 0.0, false, new UTLength() as Mitevik.UnitConverter.UnitTypeBase, LengthUnits.m, null);
+            AddInput("Flow element data", "alphadInput", "Cone temperature coefficient", 0.0, true, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.Celcius, null);
+            AddInput("Flow element data", "TdcInput", "Cone calibration temperature", 20, true, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
 
             //process data
-            AddInput("Process data", "u1Input", "Dynamic viscosity", 0.0, false, new UTViscosity() as Mitevik.UnitConverter.UnitTypeBase, ViscosityUnits.PA_S, null);
-            AddInput("Process data", "deltaPInput", "Differential pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.KPA, null);
-            AddInput("Process data", "T1Input", "Upstream temperature", 20, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
-            AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, DownstreamTempWarning);
+            AddInput("Process data", "u1Input", "Dynamic viscosity", 0.0, false, new UTViscosity() as Mitevik.UnitConverter.UnitTypeBase, ViscosityUnits.Pas, null);
+            AddInput("Process data", "deltaPInput", "Differential pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.kPa, null);
+            AddInput("Process data", "T1Input", "Upstream temperature", 20, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
+            AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, DownstreamTempWarning);
 
-            AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0.0, false, new UTTemperaturePerPressure() as Mitevik.UnitConverter.UnitTypeBase, TemperaturePerPressureUnits.KELVIN_PER_PASCAL, null);
-            AddInput("Process data", "EqPress", "Vapour pressure", 0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.PA, null);
-            AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.PSI_G, LinePressureWarning);
-            AddInput("Process data", "rhoInput", "Line density", 0.0, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.KG_PER_CUBIC_METRE, null);
-            AddInput("Process data", "StandardDen", "Standard density", 0.0, false, new UTStandardDensity() as Mitevik.UnitConverter.UnitTypeBase, StandardDensityUnits.KG_PER_CUBIC_METRE, null);
-            AddInput("Process data", "NormDen", "Normal density", 0.0, false, new UTNormalDensity() as Mitevik.UnitConverter.UnitTypeBase, NormalDensityUnits.KG_PER_CUBIC_METRE, null);
-            AddInput("Process data", "rhoDInput", "Downstream density", 0.0, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.KG_PER_CUBIC_METRE, null);
+            AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0.0, false, new UTTemperaturePerPressure() as Mitevik.UnitConverter.UnitTypeBase, TemperaturePerPressureUnits.KperPa, null);
+            AddInput("Process data", "EqPress", "Vapour pressure", 0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.Pa, null);
+            AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.psig, LinePressureWarning);
+            AddInput("Process data", "rhoInput", "Line density", 0.0, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.Kgperm3, null);
+            AddInput("Process data", "StandardDen", "Standard density", 0.0, false, new UTStandardDensity() as Mitevik.UnitConverter.UnitTypeBase, StandardDensityUnits.Kgperm3, null);
+            AddInput("Process data", "NormDen", "Normal density", 0.0, false, new UTNormalDensity() as Mitevik.UnitConverter.UnitTypeBase, NormalDensityUnits.Kgperm3, null);
+            AddInput("Process data", "rhoDInput", "Downstream density", 0.0, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.Kgperm3, null);
             // Default density of air, used for mass in air and for standard density given as a
             // relative density.
-            AddInput("Process data", "pAirInput", "Density of air", 1.22541, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.KG_PER_CUBIC_METRE, null);
-            AddInput("Process data", "RD", "Relative density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Process data", "E1Input", "Expansibility factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS);
-            AddInput("Process data", "kInput", "Isentropic exponent", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Process data", "Z1Input", "Upstream compressibility", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Process data", "Z3Input", "Downstream compressibility", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.KELVIN_PER_KELVIN, null);
-            AddInput("Process data", "Mass", "Mass flow rate", 0, false, new UTMassPerTime() as Mitevik.UnitConverter.UnitTypeBase, MassPerTimeUnits.KG_S, null);
-            AddInput("Process data", "Observed", "Observed volume flow rate", 0.0, false, new UTVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, VolumePerTimeUnits.METRES_CUBED_PER_HOUR, null);
-            AddInput("Process data", "Standard", "Standard volume flow rate", 0.0, false, new UTStandardVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, StandardVolumePerTimeUnits.STANDARD_METRES_CUBED_PER_HOUR, null);
-            AddInput("Process data", "Normal", "Normal volume flow rate", 0.0, false, new UTNormalVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, NormalVolumePerTimeUnits.NORMAL_METRES_CUBED_PER_HOUR, null);
+            AddInput("Process data", "pAirInput", "Density of air", 1.22541, false, new UTDensity() as Mitevik.UnitConverter.UnitTypeBase, DensityUnits.Kgperm3, null);
+            AddInput("Process data", "RD", "Relative density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Process data", "E1Input", "Expansibility factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar);
+            AddInput("Process data", "kInput", "Isentropic exponent", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Process data", "Z1Input", "Upstream compressibility", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Process data", "Z3Input", "Downstream compressibility", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0.0, false, new UTPerTemperature() as Mitevik.UnitConverter.UnitTypeBase, PerTemperatureUnits.Kelvin, null);
+            AddInput("Process data", "Mass", "Mass flow rate", 0, false, new UTMassPerTime() as Mitevik.UnitConverter.UnitTypeBase, MassPerTimeUnits.KgPers, null);
+            AddInput("Process data", "Observed", "Observed volume flow rate", 0.0, false, new UTVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, VolumePerTimeUnits.m3perhr, null);
+            AddInput("Process data", "Standard", "Standard volume flow rate", 0.0, false, new UTStandardVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, StandardVolumePerTimeUnits.m3perhr, null);
+            AddInput("Process data", "Normal", "Normal volume flow rate", 0.0, false, new UTNormalVolumePerTime() as Mitevik.UnitConverter.UnitTypeBase, NormalVolumePerTimeUnits.m3perhr, null);
 
             //corrections
-            AddInput("Corrections", "VCF", "Volume correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "CTL", "Temperature correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Corrections", "CPL", "Pressure correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
+            AddInput("Corrections", "VCF", "Volume correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "CTL", "Temperature correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Corrections", "CPL", "Pressure correction factor", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
             //ptz
-            AddInput("PTZ", "TbInput", "Base temperature", 0.0, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
-            AddInput("PTZ", "PbInput", "Base pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.PSI_G, null);
-            AddInput("PTZ", "ZbInput", "Base compressibilty", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("PTZ", "TnInput", "Normal temperature", 0.0, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.CELSIUS, null);
-            AddInput("PTZ", "PnInput", "Normal pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.PSI_G, null);
-            AddInput("PTZ", "ZnInput", "Normal compressibilty", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
+            AddInput("PTZ", "TbInput", "Base temperature", 0.0, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
+            AddInput("PTZ", "PbInput", "Base pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.psig, null);
+            AddInput("PTZ", "ZbInput", "Base compressibilty", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("PTZ", "TnInput", "Normal temperature", 0.0, false, new UTTemperature() as Mitevik.UnitConverter.UnitTypeBase, TemperatureUnits.Celcius, null);
+            AddInput("PTZ", "PnInput", "Normal pressure", 0.0, false, new UTPressure() as Mitevik.UnitConverter.UnitTypeBase, PressureUnits.psig, null);
+            AddInput("PTZ", "ZnInput", "Normal compressibilty", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
             //calorific value
-            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.0, false, new UTEnergyPerStandardVolume() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerStandardVolumeUnits.MEGAJOULE_PER_STANDARD_METRE_CUBED, null);
-            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerMassUnits.MEGAJOULE_PER_KILOGRAM, null);
+            AddInput("Calorific value", "CVvolInput", "Real calorific value", 0.0, false, new UTEnergyPerStandardVolume() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerStandardVolumeUnits.MJperm3, null);
+            AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerMassUnits.MJperKg, null);
 
             //K0-K2 and SG for std density calc
-            AddInput("Inputs", "K0", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Inputs", "K1", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Inputs", "K2", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
-            AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
+            AddInput("Inputs", "K0", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Inputs", "K1", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Inputs", "K2", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
             //discharge coefficient
-            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.DIMENSIONLESS, null);
+            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
-            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", 0, false, new UTFactor() as Mitevik.UnitConverter.UnitTypeBase, FactorUnits.TEN_TO_POWER_6, null);
+            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", 0, false, new UTFactor() as Mitevik.UnitConverter.UnitTypeBase, FactorUnits.Decimal, null);
             // Certified Reynolds numbers and discharge coefficients are multi-valued inputs.
             // Entries are labelled by index and paired by position.
             GetInput("RInput").UseIndexForMultipleName = true;
 
-            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0, false, new UTFactor() as Mitevik.UnitConverter.UnitTypeBase, FactorUnits.TEN_TO_POWER_6, null);
+            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0, false, new UTFactor() as Mitevik.UnitConverter.UnitTypeBase, FactorUnits.Decimal, null);
             GetInput("CInput").UseIndexForMultipleName = true;
 
             // Switches the sub-calculations to SI so that InputUnit values copied from this class
@@ -355,90 +355,90 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             //Sub Calcs
 
-            var c272T1 = AddIntermediate("Intermediates", "C272T1", "Upstream temperature", new Func<double>(() => { return GetC272Intermediate("T1"); }), false, new UTTemperature(), TemperatureUnits.KELVIN, null);
+            var c272T1 = AddIntermediate("Intermediates", "C272T1", "Upstream temperature", new Func<double>(() => { return GetC272Intermediate("T1"); }), false, new UTTemperature(), TemperatureUnits.Kelvin, null);
 
-            var C272d = AddIntermediate("Intermediates", "C272d", "Corrected cone diameter", new Func<double>(() => { return GetC272Intermediate("d"); }), true, new UTLength(), LengthUnits.METRE);
-            var C272D = AddIntermediate("Intermediates", "C272D", "Corrected pipe diameter", new Func<double>(() => { return GetC272Intermediate("D"); }), false, new UTLength(), LengthUnits.METRE);
-
-
-            var C272beta = AddIntermediate("Intermediates", "Intermediates", "C272beta", "Beta ratio", new Func<double>(() => { return GetC272Intermediate("beta"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, BetaRatioWarning);
-
-            var C272deltaW = AddIntermediate("Intermediates", "C272deltaW", "Pressure loss", new Func<double>(() => { return GetC272Intermediate("deltaW"); }), false, new UTPressure(), PressureUnits.PA, null);
-            var C272uJT = AddIntermediate("Intermediates", "C272uJT", "Joule-Thomson coefficient", new Func<double>(() => { return GetC272Intermediate("uJT"); }), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KELVIN_PER_PASCAL, null);
+            var C272d = AddIntermediate("Intermediates", "C272d", "Corrected cone diameter", new Func<double>(() => { return GetC272Intermediate("d"); }), true, new UTLength(), LengthUnits.m);
+            var C272D = AddIntermediate("Intermediates", "C272D", "Corrected pipe diameter", new Func<double>(() => { return GetC272Intermediate("D"); }), false, new UTLength(), LengthUnits.m);
 
 
+            var C272beta = AddIntermediate("Intermediates", "Intermediates", "C272beta", "Beta ratio", new Func<double>(() => { return GetC272Intermediate("beta"); }), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
 
-            var C272rho = AddIntermediate("Intermediates", "C272rho", "Density", new Func<double>(() => { return GetC272Intermediate("rho"); }), false, new UTDensity(), DensityUnits.KG_PER_CUBIC_METRE, null);
-
-            var C272E1 = AddIntermediate("Intermediates", "C272E1", "Expansibility factor", new Func<double>(() => { return GetC272Intermediate("E1"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C272Cd = AddIntermediate("Intermediates", "C272Cd", "Discharge coefficient", new Func<double>(() => { return GetC272Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C272ReD = AddIntermediate("Intermediates", "C272ReD", "Reynold's number", new Func<double>(() => { return GetC272Intermediate("ReD"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C273d_throat = AddIntermediate("Intermediates", "C273d-throat", "Corrected cone diameter", new Func<double>(() => { return GetC273Intermediate("d-throat"); }), false, new UTLength(), LengthUnits.METRE);
-            var C273D = AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", new Func<double>(() => { return GetC273Intermediate("D"); }), false, new UTLength(), LengthUnits.METRE);
-
-            var C273Cd = AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", new Func<double>(() => { return GetC273Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C273Re = AddIntermediate("Intermediates", "C273Re", "Reynold's number", new Func<double>(() => { return GetC273Intermediate("Re"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-
-            var C273B = AddIntermediate("Intermediates", "C273B", "Beta ratio", new Func<double>(() => { return GetC273Intermediate("B"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
+            var C272deltaW = AddIntermediate("Intermediates", "C272deltaW", "Pressure loss", new Func<double>(() => { return GetC272Intermediate("deltaW"); }), false, new UTPressure(), PressureUnits.Pa, null);
+            var C272uJT = AddIntermediate("Intermediates", "C272uJT", "Joule-Thomson coefficient", new Func<double>(() => { return GetC272Intermediate("uJT"); }), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperPa, null);
 
 
 
-            var C274d_cone = AddIntermediate("Intermediates", "C274d-cone", "Corrected cone diameter", new Func<double>(() => { return GetC274Intermediate("d-cone"); }), false, new UTLength(), LengthUnits.METRE);
-            var C274D = AddIntermediate("Intermediates", "C274D", "Corrected pipe diameter", new Func<double>(() => { return GetC274Intermediate("D"); }), false, new UTLength(), LengthUnits.METRE);
+            var C272rho = AddIntermediate("Intermediates", "C272rho", "Density", new Func<double>(() => { return GetC272Intermediate("rho"); }), false, new UTDensity(), DensityUnits.Kgperm3, null);
+
+            var C272E1 = AddIntermediate("Intermediates", "C272E1", "Expansibility factor", new Func<double>(() => { return GetC272Intermediate("E1"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C272Cd = AddIntermediate("Intermediates", "C272Cd", "Discharge coefficient", new Func<double>(() => { return GetC272Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C272ReD = AddIntermediate("Intermediates", "C272ReD", "Reynold's number", new Func<double>(() => { return GetC272Intermediate("ReD"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C273d_throat = AddIntermediate("Intermediates", "C273d-throat", "Corrected cone diameter", new Func<double>(() => { return GetC273Intermediate("d-throat"); }), false, new UTLength(), LengthUnits.m);
+            var C273D = AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", new Func<double>(() => { return GetC273Intermediate("D"); }), false, new UTLength(), LengthUnits.m);
+
+            var C273Cd = AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", new Func<double>(() => { return GetC273Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C273Re = AddIntermediate("Intermediates", "C273Re", "Reynold's number", new Func<double>(() => { return GetC273Intermediate("Re"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+            var C273B = AddIntermediate("Intermediates", "C273B", "Beta ratio", new Func<double>(() => { return GetC273Intermediate("B"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+
+
+
+            var C274d_cone = AddIntermediate("Intermediates", "C274d-cone", "Corrected cone diameter", new Func<double>(() => { return GetC274Intermediate("d-cone"); }), false, new UTLength(), LengthUnits.m);
+            var C274D = AddIntermediate("Intermediates", "C274D", "Corrected pipe diameter", new Func<double>(() => { return GetC274Intermediate("D"); }), false, new UTLength(), LengthUnits.m);
 
 
 
 
-            var C274beta = AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", new Func<double>(() => { return GetC274Intermediate("beta"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, BetaRatioWarning);
-            var C274Cd = AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", new Func<double>(() => { return GetC274Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-            var C274E1 = AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", new Func<double>(() => { return GetC274Intermediate("E1"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
+            var C274beta = AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", new Func<double>(() => { return GetC274Intermediate("beta"); }), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
+            var C274Cd = AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", new Func<double>(() => { return GetC274Intermediate("Cd"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+            var C274E1 = AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", new Func<double>(() => { return GetC274Intermediate("E1"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
 
 
-            var C274Re = AddIntermediate("Intermediates", "C274Re", "Reynold's number", new Func<double>(() => { return GetC274Intermediate("Re"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-            var C274deltaW = AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", new Func<double>(() => { return GetC274Intermediate("deltaW"); }), false, new UTPressure(), PressureUnits.PA, null);
+            var C274Re = AddIntermediate("Intermediates", "C274Re", "Reynold's number", new Func<double>(() => { return GetC274Intermediate("Re"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+            var C274deltaW = AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", new Func<double>(() => { return GetC274Intermediate("deltaW"); }), false, new UTPressure(), PressureUnits.Pa, null);
 
 
 
-            var C261slVCF = AddIntermediate("Intermediates", "C261slVCFOutput", "Volume correction factor from standard to line density", new Func<double>(() => { return GetC261Intermediate("slVCFOutput"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-            var C261nlVCF = AddIntermediate("Intermediates", "C261nlVCFOutput", "Volume correction factor from normal to line density", new Func<double>(() => { return GetC261Intermediate("nlVCFOutput"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
-            var C261snVCF = AddIntermediate("Intermediates", "C261snVCFOutput", "Volume correction factor from standard to normal density", new Func<double>(() => { return GetC261Intermediate("snVCFOutput"); }), false, new UTScalar(), ScalarUnits.DIMENSIONLESS, null);
+            var C261slVCF = AddIntermediate("Intermediates", "C261slVCFOutput", "Volume correction factor from standard to line density", new Func<double>(() => { return GetC261Intermediate("slVCFOutput"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+            var C261nlVCF = AddIntermediate("Intermediates", "C261nlVCFOutput", "Volume correction factor from normal to line density", new Func<double>(() => { return GetC261Intermediate("nlVCFOutput"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
+            var C261snVCF = AddIntermediate("Intermediates", "C261snVCFOutput", "Volume correction factor from standard to normal density", new Func<double>(() => { return GetC261Intermediate("snVCFOutput"); }), false, new UTScalar(), ScalarUnits.Scalar, null);
 
-            var C261p = AddIntermediate("Intermediates", "C261pOutput", "Density", new Func<double>(() => { return GetC261Intermediate("pOutput"); }), false, new UTDensity(), DensityUnits.KG_PER_CUBIC_METRE, null);
-            var C261ps = AddIntermediate("Intermediates", "C261psOutput", "Standard density", new Func<double>(() => { return GetC261Intermediate("psOutput"); }), false, new UTStandardDensity(), StandardDensityUnits.KG_PER_CUBIC_METRE, null);
-            var C261pn = AddIntermediate("Intermediates", "C261pnOutput", "Normal density", new Func<double>(() => { return GetC261Intermediate("pnOutput"); }), false, new UTNormalDensity(), NormalDensityUnits.KG_PER_CUBIC_METRE, null);
+            var C261p = AddIntermediate("Intermediates", "C261pOutput", "Density", new Func<double>(() => { return GetC261Intermediate("pOutput"); }), false, new UTDensity(), DensityUnits.Kgperm3, null);
+            var C261ps = AddIntermediate("Intermediates", "C261psOutput", "Standard density", new Func<double>(() => { return GetC261Intermediate("psOutput"); }), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3, null);
+            var C261pn = AddIntermediate("Intermediates", "C261pnOutput", "Normal density", new Func<double>(() => { return GetC261Intermediate("pnOutput"); }), false, new UTNormalDensity(), NormalDensityUnits.Kgperm3, null);
 
 
-            var C262Density = AddIntermediate("Intermediates", "C262Density", "Line density", new Func<double>(() => { return GetC262Intermediate("C262Density"); }), false, new UTDensity(), DensityUnits.KG_PER_CUBIC_METRE, null);
-            var C262StdDensity = AddIntermediate("Intermediates", "C262StdDensity", "Standard density", new Func<double>(() => { return GetC262Intermediate("C262StdDensity"); }), false, new UTStandardDensity(), StandardDensityUnits.KG_PER_CUBIC_METRE, null);
+            var C262Density = AddIntermediate("Intermediates", "C262Density", "Line density", new Func<double>(() => { return GetC262Intermediate("C262Density"); }), false, new UTDensity(), DensityUnits.Kgperm3, null);
+            var C262StdDensity = AddIntermediate("Intermediates", "C262StdDensity", "Standard density", new Func<double>(() => { return GetC262Intermediate("C262StdDensity"); }), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3, null);
         }
 
         protected override void InitOutputs()
         {
             // Mass flow from C272 is the primary result in flow mode, and C261 and C262 take it as
             // their mass input.
-            var qm = AddOutput("Flow rate", "C272qm", "Mass", new Func<double>(() => { return GetC272Output("qm"); }), false, new UTMassPerTime(), MassPerTimeUnits.KG_S, null);
-            var deltapC = AddOutput("Output", "C273deltap", "Differential pressure", new Func<double>(() => { return GetC273Output("deltap"); }), false, new UTPressure(), PressureUnits.PA, null);
-            var duC = AddOutput("Output", "C274duC", "Cone diameter", new Func<double>(() => { return GetC274Output("duC"); }), false, new UTLength(), LengthUnits.METRE, null);
+            var qm = AddOutput("Flow rate", "C272qm", "Mass", new Func<double>(() => { return GetC272Output("qm"); }), false, new UTMassPerTime(), MassPerTimeUnits.KgPers, null);
+            var deltapC = AddOutput("Output", "C273deltap", "Differential pressure", new Func<double>(() => { return GetC273Output("deltap"); }), false, new UTPressure(), PressureUnits.Pa, null);
+            var duC = AddOutput("Output", "C274duC", "Cone diameter", new Func<double>(() => { return GetC274Output("duC"); }), false, new UTLength(), LengthUnits.m, null);
 
             var flowRateOutputGroup = "Flow rate";
-            var QvOutput = AddOutput(flowRateOutputGroup, "C261QvOutput", "Observed volume", new Func<double>(() => { return GetC261Output("QvOutput"); }), false, new UTVolumePerTime(), VolumePerTimeUnits.METRES_CUBED_PER_HOUR, null);
-            var QsOutput = AddOutput(flowRateOutputGroup, "C261QsOutput", "Standard volume", new Func<double>(() => { return GetC261Output("QsOutput"); }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.STANDARD_METRES_CUBED_PER_HOUR, null);
-            var QnOutput = AddOutput(flowRateOutputGroup, "C261QnOutput", "Normal volume", new Func<double>(() => { return GetC261Output("QnOutput"); }), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NORMAL_METRES_CUBED_PER_HOUR, null);
-            var QeOutput = AddOutput(flowRateOutputGroup, "C261QeOutput", "Energy", new Func<double>(() => { return GetC261Output("QeOutput"); }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MEGAJOULES_PER_HOUR, null);
+            var QvOutput = AddOutput(flowRateOutputGroup, "C261QvOutput", "Observed volume", new Func<double>(() => { return GetC261Output("QvOutput"); }), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr, null);
+            var QsOutput = AddOutput(flowRateOutputGroup, "C261QsOutput", "Standard volume", new Func<double>(() => { return GetC261Output("QsOutput"); }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr, null);
+            var QnOutput = AddOutput(flowRateOutputGroup, "C261QnOutput", "Normal volume", new Func<double>(() => { return GetC261Output("QnOutput"); }), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr, null);
+            var QeOutput = AddOutput(flowRateOutputGroup, "C261QeOutput", "Energy", new Func<double>(() => { return GetC261Output("QeOutput"); }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr, null);
 
             // In cone and differential-pressure modes this shows the mass converted from the
             // chosen volume, which is what those sub-calculations receive.
-            var Mass = AddOutput(flowRateOutputGroup, "C262Mass", "Mass", new Func<double>(() => { return GetC262Output("Mass"); }), false, new UTMassPerTime(), MassPerTimeUnits.KG_S, null);
-            var Observed = AddOutput(flowRateOutputGroup, "C262Observed", "Observed volume", new Func<double>(() => { return GetC262Output("Observed"); }), false, new UTVolumePerTime(), VolumePerTimeUnits.METRES_CUBED_PER_HOUR, null);
-            var Standard = AddOutput(flowRateOutputGroup, "C262Standard", "Standard volume", new Func<double>(() => { return GetC262Output("Standard"); }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.STANDARD_METRES_CUBED_PER_HOUR, null);
-            var Normal = AddOutput(flowRateOutputGroup, "C262Normal", "Normal volume", new Func<double>(() => { return GetC262Output("Normal"); }), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.NORMAL_METRES_CUBED_PER_HOUR, null);
-            var Energy = AddOutput(flowRateOutputGroup, "C262Energy", "Energy", new Func<double>(() => { return GetC262Output("Energy"); }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MEGAJOULES_PER_HOUR, null);
+            var Mass = AddOutput(flowRateOutputGroup, "C262Mass", "Mass", new Func<double>(() => { return GetC262Output("Mass"); }), false, new UTMassPerTime(), MassPerTimeUnits.KgPers, null);
+            var Observed = AddOutput(flowRateOutputGroup, "C262Observed", "Observed volume", new Func<double>(() => { return GetC262Output("Observed"); }), false, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr, null);
+            var Standard = AddOutput(flowRateOutputGroup, "C262Standard", "Standard volume", new Func<double>(() => { return GetC262Output("Standard"); }), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3perhr, null);
+            var Normal = AddOutput(flowRateOutputGroup, "C262Normal", "Normal volume", new Func<double>(() => { return GetC262Output("Normal"); }), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3perhr, null);
+            var Energy = AddOutput(flowRateOutputGroup, "C262Energy", "Energy", new Func<double>(() => { return GetC262Output("Energy"); }), false, new UTEnergyPerTime(), EnergyPerTimeUnits.MJperhr, null);
             // Read through the shared c262, so it depends on the latest ConfigureC262 options.
-            var Qm_air = AddOutput(flowRateOutputGroup, "Qm_air", "Mass in air flow rate", new Func<double>(() => { return GetC262Output("Qm_air"); }), false, new UTMassPerTime(), MassPerTimeUnits.KG_S, null);
+            var Qm_air = AddOutput(flowRateOutputGroup, "Qm_air", "Mass in air flow rate", new Func<double>(() => { return GetC262Output("Qm_air"); }), false, new UTMassPerTime(), MassPerTimeUnits.KgPers, null);
 
 
         }
