@@ -13,6 +13,21 @@ namespace Mitevik.UncertaintyPlus.Library
         public const int CalcRevision = 1;
         public const string CalcLastModified = "02/06/2021";
 
+        public BL001()
+        {
+            UncertaintyRef = "BL-001";
+            Title = CalcTitle;
+            Revision = CalcRevision;
+            LastModified = System.DateTime.Parse(CalcLastModified, new System.Globalization.CultureInfo("en-GB", false));
+
+            OptionsTitle = "Transmitter";
+            UpdateInputTablesMethod = UpdateInputTables;
+            UpdateOutputTableMetod = UpdateOutputTable;
+
+            UpdateInputTables();
+            UpdateOutputTable();
+        }
+
         /// <summary>
         /// This is the only public field here. The unit it holds applies to the pressure values
         /// entered in the inputs below.

@@ -40,7 +40,7 @@ public class UN309 : UN_300_Gas_UserEnteredDensity
         _bl021.GetInput("U_Temp").Value = b003.GetOutput("ExpAbsUnc").Value;
     }
 
-    protected override (double Value, Enum Units) Density
+    protected override (double, Enum) Density
     {
         get
         {
@@ -51,7 +51,7 @@ public class UN309 : UN_300_Gas_UserEnteredDensity
         }
     }
 
-    protected override (double Value, Enum Units) UDensity
+    protected override (double, Enum) UDensity
     {
         get
         {
@@ -61,7 +61,7 @@ public class UN309 : UN_300_Gas_UserEnteredDensity
         }
     }
 
-    protected override (double Value, Enum Units) StdDensity
+    protected override (double, Enum) StdDensity
     {
         get
         {
@@ -72,7 +72,7 @@ public class UN309 : UN_300_Gas_UserEnteredDensity
     }
 
 
-    protected override (double Value, Enum Units) UStdDensity
+    protected override (double, Enum) UStdDensity
     {
         get
         {
@@ -82,7 +82,7 @@ public class UN309 : UN_300_Gas_UserEnteredDensity
         }
     }
 
-    protected override (double Value, Enum Units) URelativeStdDensity
+    protected override (double, Enum) URelativeStdDensity
     {
         get
         {

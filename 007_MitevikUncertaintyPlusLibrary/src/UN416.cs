@@ -10,7 +10,7 @@ namespace Mitevik.UncertaintyPlus.Library
     /// Calculation driver(s): Volume Flowrate, Density
     /// </summary>
 
-    public class UN416 : Model.BaseModule
+    public class UN416 : BaseModule
     {
         public const string CalcTitle = "Liquid USM (Sample based water cut, no prover)";
         public const string UncertaintyCalcRef = "UN-416";
