@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Mitevik.Pelrevo.Calculation;
+using Mitevik.Pelrevo.Calculation.Impl;
+using Xunit;
+
+namespace StackTests
+{
+    /// <summary>
+    /// The 006 calculations as a user reaches them: picked from CompositeLibrary by reference,
+    /// options and inputs set, outputs read.
+    /// </summary>
+    [Collection("Licensing")]
+    public class CalculationsTests
+    {
+        private static Calculation Pick(string reference)
+        {
+            var calculation = (Calculation)new CompositeLibrary().CreateInstance(reference);
+            Assert.NotNull(calculation);
+            return calculation;
+        }
+
+        private static void Select(Calculation calculation, string group, string option)
+        {
+            calculation.GetOptionGroup(group).GetOption(option).Value = true;
+        }
+
+        [Fact]
+        public void LibraryListsCalculationsByStandardAndCreatesByEachReference()
+        {
+            var library = new CompositeLibrary();
+
+            Assert.Contains(library.CalculationGroups.Single(g => g.Name == "ISO").CalculationDetails, d => d.CRef == "C111");
+            Assert.Contains(library.CalculationGroups.Single(g => g.Name == "ASTM").CalculationDetails, d => d.CRef == "C219");
+            Assert.Contains(library.CalculationGroups.Single(g => g.Name == "IP").CalculationDetails, d => d.CRef == "C219");
+            Assert.Contains(library.CalculationGroups.Single(g => g.Name == "Flare").CalculationDetails, d => d.CRef == "C404" && d.FRef == "F404");
+            // Internal blocks (no F or K reference) are not offered.
+            Assert.DoesNotContain(library.AllCalculations, d => d.CRef == "C244");
+
+            foreach (var reference in new[] { "C219", "F073", "K227" })
+            {
+                Assert.Equal("C219", library.CreateInstance(reference).CRef);
+            }
+            // Identity read from the [CalcDetail] attributes.
+            var flare = (Calculation)library.CreateInstance("F407");
+            Assert.Equal("C407", flare.CRef);
+            Assert.Equal("Flare tip velocity", flare.Title);
+            Assert.Equal(new DateTime(2023, 6, 28), flare.LastModified);
+        }
+
+        /// <summary>
+        /// IAPWS-IF97 region 1 verification point of the release (Table 5): T = 300 K, p = 3 MPa.
+        /// </summary>
+        [Fact]
+        public void SteamTablesRegion1MatchTheReleaseVerificationValues()
+        {
+            var calculation = Pick("F057");
+            calculation.GetInput("TInput").Value = 300;
+            calculation.GetInput("PInput").Value = 3;
+
+            Assert.Equal(0.100215168e-2, calculation.GetOutput("v1").Value, 11);
+            Assert.Equal(0.112324818e3, calculation.GetOutput("u1").Value, 6);
+            Assert.Equal(0.115331273e3, calculation.GetOutput("h1").Value, 6);
+            Assert.Equal(0.392294792, calculation.GetOutput("sent1").Value, 8);
+            Assert.Equal(0.417301218e1, calculation.GetOutput("cp1").Value, 7);
+            Assert.Equal(0.150773921e4, calculation.GetOutput("w1").Value, 4);
+        }
+
+        /// <summary>
+        /// ISO 6976:1995 at 15/15 °C with full-precision molar masses (atomic weights × atoms):
+        /// 0.90 methane, 0.05 ethane, 0.05 nitrogen.
+        /// </summary>
+        [Fact]
+        public void Iso6976MolarMassRelativeDensityAndDensityFromComposition()
+        {
+            var calculation = Pick("C111");
+            Select(calculation, "Std", C111.Iso697695);
+            Select(calculation, "RefTemp", "15_15");
+            Select(calculation, "MWCalc", "Full");
+            Select(calculation, "Tails", "NoTail");
+            calculation.GetInput("CH4").Value = 0.90;
+            calculation.GetInput("C2H6").Value = 0.05;
+            calculation.GetInput("N2").Value = 0.05;
+
+            double c = 12.011, h = 1.00794, n = 14.00674;
+            double molarMass = 0.90 * (c + 4 * h) + 0.05 * (2 * c + 6 * h) + 0.05 * (2 * n);
+            Assert.Equal(17.34264, molarMass, 6);
+            Assert.Equal(molarMass, calculation.GetOutput("CompMW").OutputUnit[Mitevik.UnitConverter.MassPerMoleUnits.KgPerMole], 9);
+            Assert.Equal(molarMass / 28.9626, calculation.GetOutput("IdealRD").Value, 9);
+            Assert.Equal(molarMass * 101.325 / (8.31451 * 288.15), calculation.GetOutput("IdealDensSC").Value, 9);
+        }
+
+        /// <summary>
+        /// Table 54 (1952) algorithm: at the 15 °C base temperature the correction is exactly 1;
+        /// the lookup-table option has no table data shipped and gives NaN.
+        /// </summary>
+        [Fact]
+        public void Table54CtlIsOneAtBaseTemperatureAndLookupWithoutDataGivesNaN()
+        {
+            var calculation = Pick("F073");
+            calculation.GetInput("Rho15").Value = 850;
+            calculation.GetInput("T").Value = 15;
+            Assert.Equal(1.0, calculation.GetOutput("Ctl").Value, 12);
+
+            calculation.GetInput("T").Value = 40;
+            Assert.True(calculation.GetOutput("Ctl").Value < 1.0);
+
+            Select(calculation, SharedConstants.CalcOptnGp, SharedConstants.tableOptn);
+            Assert.True(double.IsNaN(calculation.GetOutput("Ctl").Value));
+        }
+
+        /// <summary>
+        /// The table interpolation of C219 must reproduce a table that is linear in temperature
+        /// and density, inside any cell and on its edges; values outside the table give
+        /// IndexOutOfRangeException (which C219 and C198 turn into NaN).
+        /// </summary>
+        [Theory]
+        [InlineData(15.0, 850.0)]
+        [InlineData(15.2, 852.5)]
+        [InlineData(15.5, 855.0)]
+        [InlineData(16.0, 860.0)]
+        public void TableLookupInterpolatesWithinTheBracketingCell(double temperatureC, double density)
+        {
+            Func<double, double, double> plane = (t, rho) => 1.0 - 0.001 * (t - 15.0) + 0.00002 * (rho - 850.0);
+            double[] temperatures = { 15.0, 15.5, 16.0 };
+            double[] densities = { 850.0, 855.0, 860.0 };
+            var table = new double[temperatures.Length + 1, densities.Length + 1];
+            for (int i = 0; i < temperatures.Length; i++)
+            {
+                table[i + 1, 0] = temperatures[i];
+            }
+            for (int j = 0; j < densities.Length; j++)
+            {
+                table[0, j + 1] = densities[j];
+                for (int i = 0; i < temperatures.Length; i++)
+                {
+                    table[i + 1, j + 1] = plane(temperatures[i], densities[j]);
+                }
+            }
+
+            Assert.Equal(plane(temperatureC, density), C219.Calc_IntCtl(temperatureC + 273.15, density, table, false), 12);
+            Assert.Throws<IndexOutOfRangeException>(() => C219.Calc_IntCtl(16.5 + 273.15, density, table, false));
+            Assert.Throws<IndexOutOfRangeException>(() => C219.Calc_IntCtl(temperatureC + 273.15, 845.0, table, false));
+        }
+
+        /// <summary>
+        /// Calibration correction by correction values (interpolating on the raw value): points
+        /// (0, 0) and (10, 20), given out of order. Beyond the last point the end segment is
+        /// extended, unless "No extrapolation" holds it at the end value.
+        /// </summary>
+        [Theory]
+        [InlineData(5.0, 0, 10.0)]
+        [InlineData(15.0, 0, 30.0)]
+        [InlineData(15.0, 1, 20.0)]
+        [InlineData(-5.0, 0, -10.0)]
+        [InlineData(-5.0, 1, 0.0)]
+        public void CalibrationCorrectionExtrapolatesUnlessLimited(double x, int limits, double expected)
+        {
+            var points = new List<double> { 10.0, 0.0 };
+            var corrected = new List<double> { 20.0, 0.0 };
+            Assert.Equal(expected, C244.CalculateCorrectionC244(x, points, corrected, 1, 0, false, 0.0, limits), 12);
+        }
+
+        /// <summary>
+        /// Flare tip velocity: 9 MSCF over 1 ft² in a 900 s block is 0.01 ft/s.
+        /// </summary>
+        [Fact]
+        public void FlareTipVelocityFromCumulativeFlowAndArea()
+        {
+            var calculation = Pick("F407");
+            calculation.GetInput("Cumulative volumetric flow over 15-minute block average period").Value = 9;
+            calculation.GetInput("Unobstructed area of the flare tip").Value = 1;
+            Assert.Equal(0.01, calculation.GetOutput("Flare tip velocity").Value, 12);
+        }
+    }
+}
