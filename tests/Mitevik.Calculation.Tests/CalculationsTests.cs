@@ -163,6 +163,58 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Reynolds number of one flow stated six ways: D = 200 mm, ρ = 800 kg/m³,
+        /// μ = 0.002 Pa·s (ν = 2.5 cSt), qm = 100 kg/s, qv = 0.125 m³/s, v = qv / (π D² / 4).
+        /// Re = 4 qm / (π μ D) = 318 309.886.
+        /// </summary>
+        [Theory]
+        [InlineData("MassFlowRate", "Dynamic")]
+        [InlineData("MassFlowRate", "Kinematic")]
+        [InlineData("VolumeFlowRate", "Dynamic")]
+        [InlineData("VolumeFlowRate", "Kinematic")]
+        [InlineData("FlowVelocity", "Dynamic")]
+        [InlineData("FlowVelocity", "Kinematic")]
+        public void ReynoldsNumberAgreesWhicheverQuantityItIsCalculatedFrom(string calculateFrom, string viscosity)
+        {
+            var calculation = Pick("F312");
+            Select(calculation, "CalcFrom", calculateFrom);
+            Select(calculation, "Viscosity", viscosity);
+            calculation.GetInput("D").Value = 200;
+            calculation.GetInput("rho").Value = 800;
+            calculation.GetInput("mu").Value = 0.002;
+            calculation.GetInput("nu").Value = 2.5;
+            calculation.GetInput("qm").Value = 100;
+            calculation.GetInput("qv").Value = 0.125;
+            calculation.GetInput("v").Value = 0.125 / (Math.PI * 0.2 * 0.2 / 4);
+
+            Assert.Equal(4 * 100 / (Math.PI * 0.002 * 0.2), calculation.GetOutput("Re").Value, 6);
+        }
+
+        /// <summary>
+        /// Sampler interval: 1000 m³ exported, 1 l increments, 10 l required, at 100 m³/h gives
+        /// 1000 × 0.001 / (0.01 × 100 / 3600) = 3600 s. A zero flowrate warns of the division by zero
+        /// on both divisor inputs.
+        /// </summary>
+        [Fact]
+        public void SamplerIntervalAndDivideByZeroWarning()
+        {
+            var calculation = Pick("K161");
+            calculation.GetInput("Total Export Volume For Period").Value = 1000;
+            calculation.GetInput("Volume Of Sample Increment").Value = 1;
+            calculation.GetInput("Total Sample Volume Required").Value = 10;
+            calculation.GetInput("Displayed Flowrate").Units = Mitevik.UnitConverter.VolumePerTimeUnits.m3perhr;
+            calculation.GetInput("Displayed Flowrate").Value = 100;
+            Output interval = calculation.GetOutput("Time Intervals Between Samples");
+            Assert.Equal(3600, interval.Value, 9);
+            Assert.Empty(calculation.GetInput("Displayed Flowrate").Warnings);
+
+            calculation.GetInput("Displayed Flowrate").Value = 0;
+            Assert.True(double.IsPositiveInfinity(interval.Value));
+            Assert.Contains(calculation.GetInput("Displayed Flowrate").Warnings, w => WarningType.DivideByZero.Equals(((Warning)w).WarningType));
+            Assert.Contains(calculation.GetInput("Total Sample Volume Required").Warnings, w => WarningType.DivideByZero.Equals(((Warning)w).WarningType));
+        }
+
+        /// <summary>
         /// Flare tip velocity: 9 MSCF over 1 ft² in a 900 s block is 0.01 ft/s.
         /// </summary>
         [Fact]
