@@ -225,5 +225,33 @@ namespace StackTests
             calculation.GetInput("Unobstructed area of the flare tip").Value = 1;
             Assert.Equal(0.01, calculation.GetOutput("Flare tip velocity").Value, 12);
         }
+
+        /// <summary>
+        /// Flare vent gas net heating value by composition (Σ xᵢ·NHVᵢ) with one input group per
+        /// component: lowering the count removes the groups above it; by system monitoring it is
+        /// NHVmeasured + 938·xH2.
+        /// </summary>
+        [Fact]
+        public void FlareNetHeatingValueFollowsComponentCountAndSource()
+        {
+            var calculation = Pick("F408");
+            calculation.GetOptionGroup("Components").GetOption("Number of components").Value = 2;
+            calculation.GetInput("Components 1 Concentration").Value = 0.6;
+            calculation.GetInput("Components 1 Net heating value").Value = 30;
+            calculation.GetInput("Components 2 Concentration").Value = 0.4;
+            calculation.GetInput("Components 2 Net heating value").Value = 40;
+            Output netHeatingValue = calculation.GetOutput("Net heating value of flare vent gas");
+            Assert.Equal(34, netHeatingValue.Value, 9);
+
+            calculation.GetOptionGroup("Components").GetOption("Number of components").Value = 1;
+            Assert.DoesNotContain(calculation.CalculationInputGroups, g => g.Id == "Components 2 ");
+            Assert.Equal(18, netHeatingValue.Value, 9);
+
+            Select(calculation, "Monitoring source", "System");
+            Assert.DoesNotContain(calculation.CalculationInputGroups, g => g.Id.StartsWith("Components"));
+            calculation.GetInput("System Concentration").Value = 0.1;
+            calculation.GetInput("System Net heating value").Value = 20;
+            Assert.Equal(20 + 938 * 0.1, netHeatingValue.Value, 9);
+        }
     }
 }

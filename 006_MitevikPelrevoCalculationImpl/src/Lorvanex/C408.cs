@@ -91,7 +91,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 
 
             var components = AddOptionGroup(
-                                OptionGroupType.MultipleOption,
+                                OptionGroupType.Integer,
                                 $@"{NetHeatingValueSourceType.Components}",
                                 $@"{NetHeatingValueSourceType.Components}",
                                 IsComponents);
