@@ -9,7 +9,7 @@ namespace Mitevik.Pelrevo.Calculation
     /// U is the derived type itself, so CreateMultiple and Multiples return the concrete parameter
     /// type.
     /// </summary>
-    public abstract class Parameter<T, U> : IActivate, IMultiply, INotifyPropertyChanged
+    public abstract class Parameter<T, U> : IParameter<T>, IActivate, IMultiply, INotifyPropertyChanged
         where U : Parameter<T, U>
     {
         #region Fields
