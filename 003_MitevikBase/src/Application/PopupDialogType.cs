@@ -9,6 +9,7 @@ namespace Mitevik.Base.Application
         Information,
         Question,
         Warning,
-        Error
+        Error,
+        YesNo
     }
 }

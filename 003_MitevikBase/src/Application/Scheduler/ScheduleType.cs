@@ -7,5 +7,6 @@ namespace Mitevik.Base.Application.Scheduler
     {
         Event,
         Job,
+        OPC,
     }
 }

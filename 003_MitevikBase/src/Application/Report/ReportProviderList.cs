@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Mitevik.Base.Application.Report
+{
+    public class ReportProviderList : List<ReportProvider>
+    {
+    }
+}
