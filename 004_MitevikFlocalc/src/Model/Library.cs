@@ -10,6 +10,7 @@ using Mitevik.Flocalc.Model.SessionObjects;
 using Mitevik.Licensing.Abstraction;
 using Mitevik.Base.Service;
 using Mitevik.Fm2p;
+using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
 
 namespace Mitevik.Flocalc.Model
 {

@@ -2,6 +2,7 @@ using Mitevik.Base.Application.Report;
 using Mitevik.Base.Application;
 using Mitevik.Flocalc.Reporting.ReportTemplate;
 using Mitevik.Pelrevo.Calculation;
+using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
 
 namespace Mitevik.Flocalc.Reporting
 {

@@ -187,6 +187,8 @@ namespace Mitevik.Flocalc.Scheduler
         {
             if (scheduledItem != null && scheduledItem.GetType().Equals(typeof(WorkbookScheduledItem)))
             {
+                scheduledWorkbooks.RemoveAll(w => w.Id.Equals(scheduledItem.Id));
+                File.Delete(workbookPath + scheduledItem.Id + ".sfwx");
                 return true;
             }
             return false;

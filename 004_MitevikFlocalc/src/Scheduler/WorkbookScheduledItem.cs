@@ -30,7 +30,7 @@ namespace Mitevik.Flocalc.Scheduler
             : base()
         {
             IsRecurring = true;
-            FrequencyUnit = ScheduleFrequencyUnit.Day;
+            FrequencyUnit = ScheduleFrequencyUnit.Days;
             Frequency = 30;
         }
 
@@ -172,10 +172,11 @@ namespace Mitevik.Flocalc.Scheduler
 
         public void FromPoco(ScheduledWorkbook poco)
         {
-            // The workbook is assigned through the setter, so a restored workbook without OPC
-            // enabled is dropped and the next line then fails on null.
-            this.Workbook = new Workbook() { CalculationLibrary = CalculationLibrary };
-            this.Workbook.FromPoco(poco.Workbook);
+            // The workbook is loaded before it is assigned, because the setter takes only a
+            // workbook with OPC enabled.
+            var workbook = new Workbook() { CalculationLibrary = CalculationLibrary };
+            workbook.FromPoco(poco.Workbook);
+            this.Workbook = workbook;
             this.Id = poco.Id;
             this.Name = poco.Name;
             this.Description = poco.Description;

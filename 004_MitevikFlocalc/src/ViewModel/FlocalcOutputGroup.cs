@@ -6,6 +6,7 @@ using Mitevik.Pelrevo.Calculation;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
+using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
 
 namespace Mitevik.Flocalc.ViewModel
 {

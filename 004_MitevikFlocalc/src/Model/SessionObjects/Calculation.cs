@@ -2,7 +2,6 @@ using Mitevik.Base.Application;
 using Mitevik.Base.Application.Command;
 using Mitevik.Base.Application.Report;
 using Mitevik.Base.Application.Security;
-using Mitevik.Base.Application.Services.Licensing;
 using Mitevik.Base.Control;
 using Mitevik.Flocalc.Reporting;
 using Mitevik.Flocalc.ViewModel;

@@ -218,7 +218,7 @@ namespace Mitevik.Flocalc.Model.SessionObjects
             {
                 Calculation cloneCalc = calculation.Clone();
                 cloneCalc.Workbook = workbook;
-                workbook.AddCalculation(calculation.Clone());
+                workbook.AddCalculation(cloneCalc);
             }
             return workbook;
         }

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Mitevik.Flocalc.Reporting.ReportTemplate
+{
+    /// <summary>
+    /// Preview of the Flocalc report; shows the calculation set as its DataContext.
+    /// </summary>
+    public partial class FlocalcReportTemplate : UserControl
+    {
+        public FlocalcReportTemplate()
+        {
+            InitializeComponent();
+        }
+    }
+}
