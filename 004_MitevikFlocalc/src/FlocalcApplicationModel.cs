@@ -22,7 +22,6 @@ namespace Mitevik.Flocalc
     public class FlocalcApplicationModel : BaseApplicationModel
     {
         private Library calculationLibrary;
-        private BaseViewModel activeViewModel;
 
         public FlocalcApplicationModel()
             : this(new CompositeLibrary(), Licensing.Abstraction.Licensing.CreateLicenseCheck())
@@ -35,40 +34,11 @@ namespace Mitevik.Flocalc
         public FlocalcApplicationModel(ICalculationLibrary pelrevoLibrary, ILicenseCheck licenseCheck)
         {
             calculationLibrary = new Library(pelrevoLibrary, GlobalOptions.IsFm2pClient, licenseCheck);
-            ViewModels = new BaseViewModelList(this);
         }
 
         public Library CalculationLibrary
         {
             get { return calculationLibrary; }
-        }
-
-        public BaseViewModelList ViewModels { get; private set; }
-
-        public BaseViewModel ActiveViewModel
-        {
-            get { return activeViewModel; }
-            set
-            {
-                activeViewModel = value;
-                OnPropertyChanged("ActiveViewModel");
-            }
-        }
-
-        public void OpenViewModel(BaseViewModel viewModel)
-        {
-            viewModel.ApplicationModel = this;
-            ViewModels.Add(viewModel);
-            ActiveViewModel = viewModel;
-        }
-
-        public void CloseViewModel(BaseViewModel viewModel)
-        {
-            ViewModels.Remove(viewModel);
-            if (ActiveViewModel == viewModel)
-            {
-                ActiveViewModel = ViewModels.Count > 0 ? ViewModels[ViewModels.Count - 1] : null;
-            }
         }
 
         /// <summary>
@@ -196,14 +166,14 @@ namespace Mitevik.Flocalc
             {
                 return new BaseCommand(parameter =>
                 {
-                    var viewModel = (parameter as BaseViewModel) ?? ActiveViewModel;
+                    var viewModel = (parameter as BaseViewModel) ?? CurrentViewModel;
                     SaveFileDialog sfd = new SaveFileDialog();
                     sfd.Filter = viewModel is Workbook ? "Flocalc Workbooks|*.fwx" : "Calculation Templates|*.ftx";
                     if (sfd.ShowDialog() == true)
                     {
                         SaveFlocalcObject(viewModel, sfd.FileName);
                     }
-                }, parameter => ((parameter as BaseViewModel) ?? ActiveViewModel) is BaseViewModel viewModel && viewModel.CanSave);
+                }, parameter => ((parameter as BaseViewModel) ?? CurrentViewModel) is BaseViewModel viewModel && viewModel.CanSave);
             }
         }
 
@@ -213,7 +183,7 @@ namespace Mitevik.Flocalc
             {
                 return new BaseCommand(parameter =>
                 {
-                    var viewModel = (parameter as BaseViewModel) ?? ActiveViewModel;
+                    var viewModel = (parameter as BaseViewModel) ?? CurrentViewModel;
                     if (viewModel != null)
                     {
                         CloseViewModel(viewModel);

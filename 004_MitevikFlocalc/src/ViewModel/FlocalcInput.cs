@@ -214,7 +214,7 @@ namespace Mitevik.Flocalc.ViewModel
                 return;
             }
 
-            object read = server.Read(item);
+            object read = server.ReadValue(item);
             if (read != null)
             {
                 double value = read is DateTime ? ((DateTime)read).ToOADate() : Convert.ToDouble(read, CultureInfo.InvariantCulture);

@@ -211,7 +211,7 @@ namespace Mitevik.Flocalc.ViewModel
                 IOpcServer server = GetServer(outputOpcItem);
                 if (server != null)
                 {
-                    server.Write(outputOpcItem, value);
+                    server.WriteValue(outputOpcItem, value);
                 }
             }
 
@@ -219,11 +219,11 @@ namespace Mitevik.Flocalc.ViewModel
             {
                 IOpcServer compareServer = GetServer(compareAgainstOpcItem);
                 IOpcServer resultServer = GetServer(comparisonResultOpcItem);
-                object read = compareServer != null ? compareServer.Read(compareAgainstOpcItem) : null;
+                object read = compareServer != null ? compareServer.ReadValue(compareAgainstOpcItem) : null;
                 if (read != null && resultServer != null)
                 {
                     double compareValue = Convert.ToDouble(read, CultureInfo.InvariantCulture);
-                    resultServer.Write(comparisonResultOpcItem, Math.Abs(value - compareValue) <= comparisonTolerance);
+                    resultServer.WriteValue(comparisonResultOpcItem, Math.Abs(value - compareValue) <= comparisonTolerance);
                 }
             }
 
@@ -232,7 +232,7 @@ namespace Mitevik.Flocalc.ViewModel
                 IOpcServer server = GetServer(qualityFlagOpcItem);
                 if (server != null)
                 {
-                    server.Write(qualityFlagOpcItem, !double.IsNaN(value) && !double.IsInfinity(value));
+                    server.WriteValue(qualityFlagOpcItem, !double.IsNaN(value) && !double.IsInfinity(value));
                 }
             }
         }
