@@ -7,6 +7,7 @@ using Mitevik.Pelrevo.Calculation;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
 
 namespace Mitevik.Flocalc.ViewModel
 {

@@ -2,6 +2,7 @@ using Mitevik.Base.Application;
 using Mitevik.Flocalc.Model.SessionObjects;
 using Mitevik.Pelrevo.Calculation;
 using System.Collections.Generic;
+using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
 
 namespace Mitevik.Flocalc.ViewModel
 {

@@ -5,6 +5,7 @@ using Mitevik.Opc;
 using Mitevik.Pelrevo.Calculation;
 using System;
 using System.Globalization;
+using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
 
 namespace Mitevik.Flocalc.ViewModel
 {
