@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Mitevik.Flocalc;
+using Mitevik.Flocalc.Model;
+using Mitevik.Flocalc.Model.SessionObjects;
+using Mitevik.Flocalc.ViewModel;
+using Mitevik.Licensing.Abstraction;
+using Mitevik.Pelrevo.Calculation;
+using Mitevik.UnitConverter;
+using Xunit;
+using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
+
+namespace AppTests
+{
+    /// <summary>
+    /// A small calculation for these tests only (no 006 calculation is in the build yet): Y is X
+    /// times two or three, chosen by a radio option group.
+    /// </summary>
+    public class FlocalcTestCalculation : Mitevik.Pelrevo.Calculation.Calculation
+    {
+        public FlocalcTestCalculation(string cRef, string fRef)
+        {
+            CRef = cRef;
+            FRef = fRef;
+        }
+
+        protected override void InitOptionGroups()
+        {
+            var mode = AddOptionGroup(OptionGroupType.Radio, "Mode", "Mode");
+            mode.AddOption("Double", true, true);
+            mode.AddOption("Triple", false, true);
+        }
+
+        protected override void InitInputs()
+        {
+            AddInput("In", "X", "X", 1, true, new UTScalar(), ScalarUnits.Scalar);
+        }
+
+        protected override void InitConstants() { }
+
+        protected override void InitIntermediates() { }
+
+        protected override void InitOutputs()
+        {
+            AddOutput("Results", "Y", "Y",
+                () => GetInput("X").Value * (GetOptionGroup("Mode").GetOption("Triple").BoolValue ? 3 : 2),
+                true, new UTScalar(), ScalarUnits.Scalar);
+        }
+
+        protected override void InitActivations() { }
+    }
+
+    [Collection("Licensing")]
+    public class FlocalcTests
+    {
+        /// <summary>
+        /// Refuses every product ending in "2" (here F902) and the developer list.
+        /// </summary>
+        private class RefusingCheck : ILicenseCheck
+        {
+            public bool ValidPlugin(string productDefinition) => productDefinition != null && !productDefinition.EndsWith("2") && productDefinition != "devlist";
+            public string GetLicenseInformation(string name) => "test";
+        }
+
+        private class RefusingFactory : ILicenseCheckFactory
+        {
+            public ILicenseCheck CreateLicenseCheck() => new RefusingCheck();
+        }
+
+        /// <summary>
+        /// Groups "Flow" (F901; F902, which the licence check refuses; F9013, whose reference is
+        /// too long for the short list), "Legacy" (F904) and "EPA" (F905). Each detail's licence
+        /// is checked as CompositeLibrary does.
+        /// </summary>
+        private static SingleLibrary CreateLibrary()
+        {
+            var original = Licensing.LicenseCheckFactory;
+            try
+            {
+                Licensing.LicenseCheckFactory = new RefusingFactory();
+                var library = new SingleLibrary();
+                Func<string, string, CalculationDetail> detail = (cRef, fRef) =>
+                    new CalculationDetail(cRef, fRef, null, "Test " + fRef, () => new FlocalcTestCalculation(cRef, fRef));
+                var flow = new[] { detail("C9101", "F901"), detail("C9102", "F902"), detail("C9103", "F9013") };
+                var legacy = new[] { detail("C9104", "F904") };
+                var epa = new[] { detail("C9105", "F905") };
+                foreach (var d in flow.Concat(legacy).Concat(epa))
+                {
+                    d.CheckLicence();
+                    library.AllCalculations.Add(d);
+                }
+                library.CalculationGroups.Add(new CalculationGroup("Flow", flow));
+                library.CalculationGroups.Add(new CalculationGroup("Legacy", legacy));
+                library.CalculationGroups.Add(new CalculationGroup("EPA", epa));
+                return library;
+            }
+            finally
+            {
+                Licensing.LicenseCheckFactory = original;
+            }
+        }
+
+        private static FlocalcApplicationModel CreateModel()
+        {
+            return new FlocalcApplicationModel(CreateLibrary(), new RefusingCheck());
+        }
+
+        private static Calculation NewCalculation(FlocalcApplicationModel model, string cRef)
+        {
+            var calculation = new Calculation(model.CalculationLibrary.PelrevoLibrary.CreateInstance(cRef));
+            calculation.RefNo = calculation.PelrevoCalculation.FRef;
+            return calculation;
+        }
+
+        /// <summary>
+        /// Two calculations of one workbook, the second taking its X from the first's Y.
+        /// </summary>
+        private static Workbook NewLinkedWorkbook(FlocalcApplicationModel model)
+        {
+            var workbook = new Workbook();
+            workbook.ApplicationModel = model;
+            workbook.AddCalculation(NewCalculation(model, "C9101"));
+            workbook.AddCalculation(NewCalculation(model, "C9101"));
+            workbook.Calculations[0].Inputs.Single().Value = 5;
+            workbook.Calculations[1].Inputs.Single().Source = workbook.Calculations[0].Outputs.Single();
+            return workbook;
+        }
+
+        [Fact]
+        public void LibraryHidesLegacyEpaLongAndLockedCalculationsAndReturnsTheChosenOne()
+        {
+            var library = CreateModel().CalculationLibrary;
+
+            Assert.Equal(new[] { "Flow" }, library.GroupList.Select(g => g.Name).ToArray());
+            library.SelectedGroup = library.GroupList.First();
+            library.ShowLegacyGroup = true;
+            Assert.Equal(new[] { "Flow", "Legacy" }, library.GroupList.Select(g => g.Name).ToArray());
+
+            Assert.Equal(new[] { "F901", "F902" }, library.CalculationListToDisplay.Select(c => c.FRef).ToArray());
+            library.ShowLockedCalcs = false;
+            Assert.Equal(new[] { "F901" }, library.CalculationListToDisplay.Select(c => c.FRef).ToArray());
+
+            library.SelectedCalculation = library.SelectedGroup.CalculationDetails.Single(c => c.FRef == "F902");
+            Assert.False(library.UseCalculation.CanExecute(null));
+
+            Calculation chosen = null;
+            bool closed = false;
+            library.ReturnCalculation = c => { chosen = c; return true; };
+            library.CloseLibrary = () => closed = true;
+            library.SelectedCalculation = library.CalculationListToDisplay.Single();
+            library.UseCalculation.Execute(null);
+
+            Assert.True(closed);
+            Assert.Equal("F901", chosen.RefNo);
+            Assert.Equal("C9101", chosen.PelrevoCalculation.CRef);
+        }
+
+        [Fact]
+        public void WorkbookOfTwoLinkedCalculationsComputesThroughPelrevoCalculate()
+        {
+            var workbook = NewLinkedWorkbook(CreateModel());
+
+            workbook.PelrevoCalculate();
+
+            Assert.Equal(10, workbook.Calculations[0].Outputs.Single().Value, 9);
+            Assert.Equal(20, workbook.Calculations[1].Outputs.Single().Value, 9);
+            Assert.True(workbook.Outputs.All(o => o.HasCalculated));
+            Assert.DoesNotContain(workbook.Inputs, i => i.Updated);
+        }
+
+        [Fact]
+        public void WorkbookSavedToFwxOpensAgainWithOptionsInputsAndLinks()
+        {
+            var model = CreateModel();
+            var workbook = NewLinkedWorkbook(model);
+            workbook.Title = "Run";
+            workbook.Calculations[0].PelrevoCalculation.OptionGroups.Single().Options.Single(o => o.Id == "Triple").Value = true;
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fwx");
+            try
+            {
+                model.SaveFlocalcObject(workbook, path);
+                var loaded = (Workbook)model.LoadFlocalcObject(path);
+
+                Assert.Equal("Run", loaded.Title);
+                Assert.Equal(2, loaded.Calculations.Count);
+                var first = loaded.Calculations[0];
+                Assert.Equal(workbook.Calculations[0].CalculationId, first.CalculationId);
+                Assert.Equal(5, first.Inputs.Single().Value);
+                Assert.True((bool)first.PelrevoCalculation.OptionGroups.Single().Options.Single(o => o.Id == "Triple").Value);
+                Assert.Same(first.Outputs.Single(), loaded.Calculations[1].Inputs.Single().Source);
+                Assert.Equal(10, loaded.Calculations[1].Inputs.Single().Value);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void SavedCalculationWhoseLicenceIsRefusedGivesNotLicencedException()
+        {
+            var model = CreateModel();
+            var poco = NewCalculation(model, "C9101").ToPoco();
+            poco.PelrevoCRef = "C9102";
+            var calculation = new Calculation();
+            calculation.ApplicationModel = model;
+
+            var e = Assert.Throws<NotLicencedException>(() => calculation.FromPoco(poco));
+            Assert.Contains("C9102", e.Message);
+        }
+
+        [Theory]
+        [InlineData("Full", "2.3456789")]
+        [InlineData("R3", "2.346")]
+        [InlineData("T3", "2.345")]
+        public void OutputPrecisionCommandSetsHowOutputsShow(string precision, string shown)
+        {
+            var calculation = NewCalculation(CreateModel(), "C9101");
+            calculation.Inputs.Single().Value = 2.3456789 / 2;
+
+            calculation.SetOutputPrecisionCommand.Execute(precision);
+
+            Assert.Equal(shown, calculation.Outputs.Single().DisplayValue.Replace(',', '.'));
+        }
+    }
+}
