@@ -4,13 +4,17 @@ using System.IO;
 using System.Linq;
 using Mitevik.Flocalc;
 using Mitevik.Flocalc.Model;
+using Mitevik.Flocalc.Model.Poco;
 using Mitevik.Flocalc.Model.SessionObjects;
+using Mitevik.Flocalc.Scheduler;
 using Mitevik.Flocalc.ViewModel;
 using Mitevik.Licensing.Abstraction;
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UnitConverter;
+using System.Xml.Serialization;
 using Xunit;
 using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
+using Workbook = Mitevik.Flocalc.Model.SessionObjects.Workbook;
 
 namespace AppTests
 {
@@ -196,6 +200,33 @@ namespace AppTests
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void ScheduledWorkbookSavedToSfwxLoadsAgain()
+        {
+            var model = CreateModel();
+            var workbook = NewLinkedWorkbook(model);
+            workbook.Opc = true;
+            var item = new WorkbookScheduledItem { CalculationLibrary = model.CalculationLibrary.PelrevoLibrary, Id = "42", Name = "Nightly" };
+            item.Workbook = workbook;
+            item.StartTime = new DateTime(2026, 1, 2, 3, 4, 5);
+            var serializer = new XmlSerializer(typeof(ScheduledWorkbook));
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, item.ToPoco());
+            stream.Position = 0;
+
+            var loaded = new WorkbookScheduledItem { CalculationLibrary = model.CalculationLibrary.PelrevoLibrary };
+            loaded.FromPoco((ScheduledWorkbook)serializer.Deserialize(stream));
+
+            Assert.Equal("Nightly", loaded.Name);
+            Assert.Equal(item.StartTime, loaded.StartTime);
+            Assert.Equal(Mitevik.Base.Application.Scheduler.ScheduleFrequencyUnit.Days, loaded.FrequencyUnit);
+            Assert.Equal(30, loaded.Frequency);
+            Assert.NotNull(loaded.Workbook);
+            Assert.True(loaded.Workbook.Opc);
+            Assert.Equal(2, loaded.Workbook.Calculations.Count);
+            Assert.Same(loaded.Workbook.Calculations[0].Outputs.Single(), loaded.Workbook.Calculations[1].Inputs.Single().Source);
         }
 
         [Fact]
