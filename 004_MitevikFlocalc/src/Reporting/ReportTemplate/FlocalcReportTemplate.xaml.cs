@@ -3,7 +3,8 @@ using System.Windows.Controls;
 namespace Mitevik.Flocalc.Reporting.ReportTemplate
 {
     /// <summary>
-    /// Preview of the Flocalc report; shows the calculation set as its DataContext.
+    /// Preview of the Flocalc report; shows the Content (the calculation) of the report view-model
+    /// set as its DataContext.
     /// </summary>
     public partial class FlocalcReportTemplate : UserControl
     {
