@@ -181,6 +181,8 @@ namespace AppTests
             var workbook = NewLinkedWorkbook(model);
             workbook.Title = "Run";
             workbook.Calculations[0].PelrevoCalculation.OptionGroups.Single().Options.Single(o => o.Id == "Triple").Value = true;
+            workbook.Calculations[0].Inputs.Single().Source = new Mitevik.Opc.OpcItem { Host = "plant-host", Server = "Sim", Path = "Plant", Name = "X" };
+            workbook.Calculations[1].Outputs.Single().OutputOpcItem = new Mitevik.Opc.OpcItem { Host = "plant-host", Server = "Sim", Path = "Plant", Name = "Y" };
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fwx");
             try
             {
@@ -195,6 +197,8 @@ namespace AppTests
                 Assert.True((bool)first.PelrevoCalculation.OptionGroups.Single().Options.Single(o => o.Id == "Triple").Value);
                 Assert.Same(first.Outputs.Single(), loaded.Calculations[1].Inputs.Single().Source);
                 Assert.Equal(10, loaded.Calculations[1].Inputs.Single().Value);
+                Assert.Equal("Plant.X", ((Mitevik.Opc.OpcItem)first.Inputs.Single().Source).ItemId);
+                Assert.Equal("Y", loaded.Calculations[1].Outputs.Single().OutputOpcItem.Name);
             }
             finally
             {
