@@ -77,7 +77,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 , TemperatureUnits.Celcius);
             AddInput("BaseConditions", "Base conditions", "BasePressure", "Pressure"
                 , 1.01325D, true, new UTPressure()
-                , PressureUnits.barg);
+                , PressureUnits.bara);
 
             AddInput("LineConditions", "Line conditions", "LineTemp", "Temperature"
                 , 0D, true, new UTTemperature()
@@ -85,7 +85,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 , () => LineTempWarning());
             AddInput("LineConditions", "Line conditions", "LinePressure", "Pressure"
                 , 0D, true, new UTPressure()
-                , PressureUnits.barg
+                , PressureUnits.bara
                 , () => LinePressureWarning());
 
             AddInput("Components", "Components", "CH4", "Methane"
@@ -302,7 +302,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Echoes the line pressure input without running the calculation.
             AddOutput("OutLinePressure", "Line conditions", "OutLinePressure", "Pressure"
                 , () => GetInput("LinePressure").InputUnit
-                , true, new UTPressure(), PressureUnits.barg);
+                , true, new UTPressure(), PressureUnits.bara);
             AddOutput("OutLinePressure", "Line conditions", "OutLineTemp", "Temperature"
                 , () => GetInput("LineTemp").InputUnit
                 , true, new UTTemperature(), TemperatureUnits.Celcius);
@@ -343,9 +343,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // Converted pressures and temperatures are handed to the 1994 calculation in the
                 // units shown, and the AGA_85 branch below uses psia and Rankine. The two branches
                 // must not share conversions.
-                AGA8_94.LinePressureInBarA = GetInput("LinePressure").InputUnit[PressureUnits.barg];
+                AGA8_94.LinePressureInBarA = GetInput("LinePressure").InputUnit[PressureUnits.bara];
                 AGA8_94.LineTempInCelius = GetInput("LineTemp").InputUnit[TemperatureUnits.Celcius];
-                AGA8_94.BasePressureInBarA = GetInput("BasePressure").InputUnit[PressureUnits.barg];
+                AGA8_94.BasePressureInBarA = GetInput("BasePressure").InputUnit[PressureUnits.bara];
                 AGA8_94.BaseTempInCelius = GetInput("BaseTemp").InputUnit[TemperatureUnits.Celcius];
 
                 AGA8_94.Calculate();
