@@ -274,20 +274,20 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             this.aggregateLimitBIntermediate = base.AddIntermediate("Aggregate Limit", "Sum Propane/Hexane", new Func<double>(this.SumC56), true, new UTFactor(), FactorUnits.PerCent);
             this.aggregateLimitAIntermediate.ValidRange = new Range(FactorUnits.PerCent, 0, 5);
             this.aggregateLimitBIntermediate.ValidRange = new Range(FactorUnits.PerCent, 0, 1);
-            this.moleFractionCH4XIntermediate = base.AddIntermediate("Mole Fraction", "Methane", new Func<double>(this.CH4X), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionC2H6XIntermediate = base.AddIntermediate("Mole Fraction", "Ethane", new Func<double>(this.C2H6X), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionC3H8XIntermediate = base.AddIntermediate("Mole Fraction", "Propane", new Func<double>(this.C3H8X), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionNc4H10XIntermediate = base.AddIntermediate("Mole Fraction", "n-Butane", new Func<double>(this.NC4H10x), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionIc4H10XIntermediate = base.AddIntermediate("Mole Fraction", "iso-Butane", new Func<double>(this.IC4H10x), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionNC5H12xIntermediate = base.AddIntermediate("Mole Fraction", "n-Pentane", new Func<double>(this.NC5H12x), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionIC5H12xIntermediate = base.AddIntermediate("Mole Fraction", "iso-Pentane", new Func<double>(this.IC5H12x), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionNC6H14xIntermediate = base.AddIntermediate("Mole Fraction", "Hexane", new Func<double>(this.Nc6H14X), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionN2XIntermediate = base.AddIntermediate("Mole Fraction", "Nitrogen", new Func<double>(this.N2X), true, new UTMole(), MoleUnits.KMole);
-            this.moleFractionO2XIntermediate = base.AddIntermediate("Mole Fraction", "Oxygen", new Func<double>(this.O2X), true, new UTMole(), MoleUnits.KMole);
+            this.moleFractionCH4XIntermediate = base.AddIntermediate("Mole Fraction", "Methane", new Func<double>(this.CH4X), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionC2H6XIntermediate = base.AddIntermediate("Mole Fraction", "Ethane", new Func<double>(this.C2H6X), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionC3H8XIntermediate = base.AddIntermediate("Mole Fraction", "Propane", new Func<double>(this.C3H8X), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionNc4H10XIntermediate = base.AddIntermediate("Mole Fraction", "n-Butane", new Func<double>(this.NC4H10x), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionIc4H10XIntermediate = base.AddIntermediate("Mole Fraction", "iso-Butane", new Func<double>(this.IC4H10x), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionNC5H12xIntermediate = base.AddIntermediate("Mole Fraction", "n-Pentane", new Func<double>(this.NC5H12x), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionIC5H12xIntermediate = base.AddIntermediate("Mole Fraction", "iso-Pentane", new Func<double>(this.IC5H12x), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionNC6H14xIntermediate = base.AddIntermediate("Mole Fraction", "Hexane", new Func<double>(this.Nc6H14X), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionN2XIntermediate = base.AddIntermediate("Mole Fraction", "Nitrogen", new Func<double>(this.N2X), true, new UTMole(), MoleUnits.Mole);
+            this.moleFractionO2XIntermediate = base.AddIntermediate("Mole Fraction", "Oxygen", new Func<double>(this.O2X), true, new UTMole(), MoleUnits.Mole);
             this.averagesMolWtIntermediate = base.AddIntermediate("Averages", "Average Molar Mass", new Func<double>(this.MolWt), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
             // An average molar mass above 20 kg/kmol falls outside this range.
             this.averagesMolWtIntermediate.ValidRange = new Range(MassPerMoleUnits.KgPerKMole, 0, 20);
-            this.averagesMolVolIntermediate = base.AddIntermediate("Averages", "Average Molar Volume", new Func<double>(this.MolVol), true, new UTMole(), MoleUnits.KMole);
+            this.averagesMolVolIntermediate = base.AddIntermediate("Averages", "Average Molar Volume", new Func<double>(this.MolVol), true, new UTMole(), MoleUnits.Mole);
         }
         
         protected override void InitOutputs()
