@@ -97,7 +97,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddIntermediate("Intermediates", "Gas characteristics", "XCH", "Hydrocarbon equivalent", () => Method1and2Output()[1, 0], true, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("Intermediates", "Gas characteristics", "XN2", "Nitrogen", () => Method1and2Output()[2, 0], false, new UTFactor(), FactorUnits.PerCent);
             AddIntermediate("Intermediates", "Gas characteristics", "HCH", "Ideal gross heating value of hydrocarbon equivalent", () => Method1and2Output()[0, 0] * 1000, true, new UTEnergyPerMole(), EnergyPerMoleUnits.Jpermol);
-            AddIntermediate("Intermediates", "Intermediates", "Bmix", "Bmix", () => BmixOutput(), false, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
+            AddIntermediate("Intermediates", "Intermediates", "Bmix", "Bmix", () => BmixOutput(), false, new UTVolumePerMole(), VolumePerMoleUnits.lPerMole);
             AddIntermediate("Intermediates", "Intermediates", "Cmix", "Cmix", () => CmixOutput(), false, new UTScalar(), ScalarUnits.Scalar);
         }
 

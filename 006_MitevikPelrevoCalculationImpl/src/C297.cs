@@ -229,7 +229,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             base.AddIntermediate("GasProperties", "Gas properties", "Vcorr", "Correspondence volume", () =>
             {
                 return ForCalcOfViscosity()[0];
-            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
+            }, true, new UTVolumePerMole(), VolumePerMoleUnits.lPerMole);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Tcorr", "Correspondence temperature", () =>
             {
@@ -264,12 +264,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             base.AddIntermediate("GasProperties", "Gas properties", "V", "Volume", () =>
             {
                 return V_Volume();
-            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
+            }, true, new UTVolumePerMole(), VolumePerMoleUnits.lPerMole);
 
             base.AddIntermediate("GasProperties", "Gas properties", "Vcrit", "Critical volume", () =>
             {
                 return VCrit();
-            }, true, new UTVolumePerMole(), VolumePerMoleUnits.m3PerMole);
+            }, true, new UTVolumePerMole(), VolumePerMoleUnits.lPerMole);
 
             base.AddIntermediate("GasProperties", "Gas properties", "rhoR", "Reduced density", () =>
             {
@@ -445,7 +445,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             // Vcorr is converted from m3/kmol to m3/mol before use. The 4000 then combines the
             // mixing rule's divisor of 4 with the factor of 1000 between these two units.
-            var m3kmol = new UTVolumePerMole().Convert(vCorr, VolumePerMoleUnits.m3PerMole, VolumePerMoleUnits.m3PerMole);
+            var m3kmol = new UTVolumePerMole().Convert(vCorr, VolumePerMoleUnits.lPerMole, VolumePerMoleUnits.m3PerMole);
             var t7 = (1 / (4000.0 * m3kmol)) * (c + 3 * a * b);
             return t7;
         }
