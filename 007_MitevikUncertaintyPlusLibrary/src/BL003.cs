@@ -355,13 +355,13 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             OptionGroup group;
 
-            group = AddOptionGroup(OptionGroupType.Checkbox, "Uncertainty", true);
+            group = AddOptionGroup(OptionGroupType.Radio, "Uncertainty", true);
 
             group.AddOption("Calculated", true, true, "Transmitter");
             group.AddOption("PRT", false, true, "PRT only");
             group.AddOption("User", false, true, "User entered");
 
-            group = AddOptionGroup(OptionGroupType.Checkbox, "Class", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "Class", false);
 
             ClassAAOption = group.AddOption("AA", true, true);
             ClassAOption = group.AddOption("A", false, true);
@@ -369,12 +369,12 @@ namespace Mitevik.UncertaintyPlus.Library
             ClassDin13Option = group.AddOption("1/3 DIN", false, true);
             ClassDin110Option = group.AddOption("1/10 DIN", false, true);
 
-            group = AddOptionGroup(OptionGroupType.Checkbox, "Signal", false);
+            group = AddOptionGroup(OptionGroupType.Radio, "Signal", false);
 
             digitalOption = group.AddOption("Digital", false, true);
             analogueOption = group.AddOption("Analogue", true, true);
 
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.Checkbox, "Manufacturer", false);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", false);
 
             ABBOption = ManufacturerOptions.AddOption("ABB", false, true);
             EndressHauserOption = ManufacturerOptions.AddOption("EH", false, true, "Endress + Hauser");
@@ -388,7 +388,7 @@ namespace Mitevik.UncertaintyPlus.Library
             YokogawaOption = ManufacturerOptions.AddOption("Yokogawa", true, true);
             UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false, true);
 
-            RosemountModels = AddOptionGroup(OptionGroupType.Checkbox, "RosemountModels", "Model", false);
+            RosemountModels = AddOptionGroup(OptionGroupType.Radio, "RosemountModels", "Model", false);
             Rosemount_3144P = RosemountModels.AddDataOption("3144P", true, true, E3144P);
             Rosemount_644 = RosemountModels.AddDataOption("644", false, true, E644);
             Rosemount_3095M = RosemountModels.AddDataOption("3095M", false, true, E3095M);
@@ -397,181 +397,181 @@ namespace Mitevik.UncertaintyPlus.Library
             Rosemount_248 = RosemountModels.AddDataOption("248", false, true, E248);
             Rosemount_648 = RosemountModels.AddDataOption("648", false, true, E648);
 
-            ThermoModels = AddOptionGroup(OptionGroupType.Checkbox, "ThermoModels", "Model", false);
+            ThermoModels = AddOptionGroup(OptionGroupType.Radio, "ThermoModels", "Model", false);
             Thermo_TR32 = ThermoModels.AddDataOption("TR32", true, true, ETR32);
-            PheonixModels = AddOptionGroup(OptionGroupType.Checkbox, "PheonixModels", "Model", false);
+            PheonixModels = AddOptionGroup(OptionGroupType.Radio, "PheonixModels", "Model", false);
             Pheonix_MCR = PheonixModels.AddDataOption("MCR", true, true, EMCR);
 
-            YokogawaModels = AddOptionGroup(OptionGroupType.Checkbox, "YokogawaModels", "Model", false);
+            YokogawaModels = AddOptionGroup(OptionGroupType.Radio, "YokogawaModels", "Model", false);
             Yokogawa_YTA110 = YokogawaModels.AddDataOption("YTA110", true, true, EYTA110);
             Yokogawa_YTA310Field = YokogawaModels.AddDataOption("YTA310320F", "YTA310/320 Fieldbus", false, true, EYTAField);
             Yokogawa_YTA310Hart = YokogawaModels.AddDataOption("YTA310320H", "YTA310/320 HART", false, true, EYTAHart);
             Yokogawa_YTA610 = YokogawaModels.AddDataOption("YTA610", "YTA610", false, true, E_YTA_610);
             Yokogawa_YTA710 = YokogawaModels.AddDataOption("YTA710", "YTA710", false, true, E_YTA_710);
 
-            ABBModels = AddOptionGroup(OptionGroupType.Checkbox, "ABBModels", "Model", false);
+            ABBModels = AddOptionGroup(OptionGroupType.Radio, "ABBModels", "Model", false);
             ABB_TTH300 = ABBModels.AddDataOption("TTH300", true, true, ETTH300);
             ABB_TR11 = ABBModels.AddDataOption("TR11", "TR11,TR01-EX", false, true, ETR11);
             ABB_TS11 = ABBModels.AddDataOption("TS11", false, true, ETS11);
             ABB_2010TC = ABBModels.AddDataOption("2010TC", false, true, E2010TC);
             
-            HoneywellModels = AddOptionGroup(OptionGroupType.Checkbox, "HoneywellModels", "Model", false);
+            HoneywellModels = AddOptionGroup(OptionGroupType.Radio, "HoneywellModels", "Model", false);
             Honeywell_STT250 = HoneywellModels.AddDataOption("STT250", true, true, ESST250);
-            SandeliusModels = AddOptionGroup(OptionGroupType.Checkbox, "SandModels", "Model", false);
+            SandeliusModels = AddOptionGroup(OptionGroupType.Radio, "SandModels", "Model", false);
             Sandelius_PR5333 = SandeliusModels.AddDataOption("PR5333", true, true, EPR5333);
             Sandelius_PR5333A = SandeliusModels.AddDataOption("PR5333A", false, true, EPR5333A);
-            FujiModels = AddOptionGroup(OptionGroupType.Checkbox, "FujiModels", "Model", false);
+            FujiModels = AddOptionGroup(OptionGroupType.Radio, "FujiModels", "Model", false);
             Fuji_FRC = FujiModels.AddDataOption("FRC", true, true, EFRC);
-            SolartronISAModels = AddOptionGroup(OptionGroupType.Checkbox, "SolISAModels", "Model", false);
+            SolartronISAModels = AddOptionGroup(OptionGroupType.Radio, "SolISAModels", "Model", false);
             SolartronISA_SST3010T = SolartronISAModels.AddDataOption("SST3010T", true, true, ESST3010T);
-            EndressHauserModels = AddOptionGroup(OptionGroupType.Checkbox, "EHModels", "Model", false);
+            EndressHauserModels = AddOptionGroup(OptionGroupType.Radio, "EHModels", "Model", false);
             EndressHauser_TMT162R = EndressHauserModels.AddDataOption("TMT162R", true, true, E_TMT162R);
 
-            Rosemount_3144PRanges = AddOptionGroup(OptionGroupType.Checkbox, "3144P_Ranges", "Element", false);
+            Rosemount_3144PRanges = AddOptionGroup(OptionGroupType.Radio, "3144P_Ranges", "Element", false);
             Rosemount_3144PRanges.AddOption("PT100", true, true);
             Rosemount_3144PRanges.AddOption("PT200", false, true);
             Rosemount_3144PRanges.AddOption("PT500", false, true);
             Rosemount_3144PRanges.AddOption("PT1000", false, true);
 
-            Rosemount_644Ranges = AddOptionGroup(OptionGroupType.Checkbox, "644_Ranges", "Element", false);
+            Rosemount_644Ranges = AddOptionGroup(OptionGroupType.Radio, "644_Ranges", "Element", false);
             Rosemount_644Ranges.AddOption("PT100", true, true);
             Rosemount_644Ranges.AddOption("PT200", false, true);
             Rosemount_644Ranges.AddOption("PT500", false, true);
             Rosemount_644Ranges.AddOption("PT1000", false, true);
 
-            Rosemount_3095MRanges = AddOptionGroup(OptionGroupType.Checkbox, "3095M_Ranges", "Element", false);
+            Rosemount_3095MRanges = AddOptionGroup(OptionGroupType.Radio, "3095M_Ranges", "Element", false);
             Rosemount_3095MRanges.AddOption("PT100", true, true);
 
-            Rosemount_244RRanges = AddOptionGroup(OptionGroupType.Checkbox, "244R_Ranges", "Element", false);
+            Rosemount_244RRanges = AddOptionGroup(OptionGroupType.Radio, "244R_Ranges", "Element", false);
             Rosemount_244RRanges.AddOption("PT100", true, true);
 
-            Rosemount_444Ranges = AddOptionGroup(OptionGroupType.Checkbox, "444_Ranges", "Element", false);
+            Rosemount_444Ranges = AddOptionGroup(OptionGroupType.Radio, "444_Ranges", "Element", false);
             Rosemount_444Ranges.AddOption("PT100", true, true);
 
-            Rosemount_248Ranges = AddOptionGroup(OptionGroupType.Checkbox, "248_Ranges", "Element", false);
+            Rosemount_248Ranges = AddOptionGroup(OptionGroupType.Radio, "248_Ranges", "Element", false);
             Rosemount_248Ranges.AddOption("PT100", true, true);
             Rosemount_248Ranges.AddOption("PT200", false, true);
             Rosemount_248Ranges.AddOption("PT500", false, true);
             Rosemount_248Ranges.AddOption("PT1000", false, true);
 
-            Rosemount_648Ranges = AddOptionGroup(OptionGroupType.Checkbox, "648_Ranges", "Element", false);
+            Rosemount_648Ranges = AddOptionGroup(OptionGroupType.Radio, "648_Ranges", "Element", false);
             Rosemount_648Ranges.AddOption("PT100", true, true);
             Rosemount_648Ranges.AddOption("PT200", false, true);
             Rosemount_648Ranges.AddOption("PT500", false, true);
             Rosemount_648Ranges.AddOption("PT1000", false, true);
 
-            Thermo_TR32Ranges = AddOptionGroup(OptionGroupType.Checkbox, "TR32_Ranges", "Element", false);
+            Thermo_TR32Ranges = AddOptionGroup(OptionGroupType.Radio, "TR32_Ranges", "Element", false);
             Thermo_TR32Ranges.AddOption("PT100", true, true);
 
-            Pheonix_MCRRanges = AddOptionGroup(OptionGroupType.Checkbox, "MCR_Ranges", "Element", false);
+            Pheonix_MCRRanges = AddOptionGroup(OptionGroupType.Radio, "MCR_Ranges", "Element", false);
             Pheonix_MCRRanges.AddOption("PT100", true, true);
 
-            Yokogawa_YTA110Ranges = AddOptionGroup(OptionGroupType.Checkbox, "YTA110_Ranges", "Element", false);
+            Yokogawa_YTA110Ranges = AddOptionGroup(OptionGroupType.Radio, "YTA110_Ranges", "Element", false);
             Yokogawa_YTA110Ranges.AddOption("PT100", true, true);
             Yokogawa_YTA110Ranges.AddOption("PT200", false, true);
             Yokogawa_YTA110Ranges.AddOption("PT500", false, true);
 
-            Yokogawa_YTA310FieldRanges = AddOptionGroup(OptionGroupType.Checkbox, "YTA310Field_Ranges", "Element", false);
+            Yokogawa_YTA310FieldRanges = AddOptionGroup(OptionGroupType.Radio, "YTA310Field_Ranges", "Element", false);
             Yokogawa_YTA310FieldRanges.AddOption("PT100", true, true);
             Yokogawa_YTA310FieldRanges.AddOption("PT200", false, true);
             Yokogawa_YTA310FieldRanges.AddOption("PT500", false, true);
 
-            Yokogawa_YTA310HartRanges = AddOptionGroup(OptionGroupType.Checkbox, "YTA310Hart_Ranges", "Element", false);
+            Yokogawa_YTA310HartRanges = AddOptionGroup(OptionGroupType.Radio, "YTA310Hart_Ranges", "Element", false);
             Yokogawa_YTA310HartRanges.AddOption("PT100", true, true);
             Yokogawa_YTA310HartRanges.AddOption("PT200", false, true);
             Yokogawa_YTA310HartRanges.AddOption("PT500", false, true);
 
-            Yokogawa_YTA610Ranges = AddOptionGroup(OptionGroupType.Checkbox, "YTA610_Ranges", "Element", false);
+            Yokogawa_YTA610Ranges = AddOptionGroup(OptionGroupType.Radio, "YTA610_Ranges", "Element", false);
             Yokogawa_YTA610Ranges.AddOption("PT100", true, true);
             Yokogawa_YTA610Ranges.AddOption("PT200", false, true);
             Yokogawa_YTA610Ranges.AddOption("PT500", false, true);
 
             // This group shares its name with the YTA610 group. Lookups by this name therefore
             // return the first one.
-            Yokogawa_YTA710Ranges = AddOptionGroup(OptionGroupType.Checkbox, "YTA610_Ranges", "Element", false);
+            Yokogawa_YTA710Ranges = AddOptionGroup(OptionGroupType.Radio, "YTA610_Ranges", "Element", false);
             Yokogawa_YTA710Ranges.AddOption("PT100", true, true);
             Yokogawa_YTA710Ranges.AddOption("PT200", false, true);
             Yokogawa_YTA710Ranges.AddOption("PT500", false, true);
 
-            ABB_TTH300Ranges = AddOptionGroup(OptionGroupType.Checkbox, "TTH300_Ranges", "Element", false);
+            ABB_TTH300Ranges = AddOptionGroup(OptionGroupType.Radio, "TTH300_Ranges", "Element", false);
             ABB_TTH300Ranges.AddOption("PT100", true, true);
             ABB_TTH300Ranges.AddOption("PT200", false, true);
             ABB_TTH300Ranges.AddOption("PT500", false, true);
             ABB_TTH300Ranges.AddOption("PT1000", false, true);
 
-            ABB_TR11Ranges = AddOptionGroup(OptionGroupType.Checkbox, "TR11_Ranges", "Element", false);
+            ABB_TR11Ranges = AddOptionGroup(OptionGroupType.Radio, "TR11_Ranges", "Element", false);
             ABB_TR11Ranges.AddOption("PT100", true, true);
 
-            ABB_TS11Ranges = AddOptionGroup(OptionGroupType.Checkbox, "TS11_Ranges", "Element", false);
+            ABB_TS11Ranges = AddOptionGroup(OptionGroupType.Radio, "TS11_Ranges", "Element", false);
             ABB_TS11Ranges.AddOption("PT100", true, true);
 
-            ABB_2010TCRanges = AddOptionGroup(OptionGroupType.Checkbox, "2010TC_Ranges", "Element", false);
+            ABB_2010TCRanges = AddOptionGroup(OptionGroupType.Radio, "2010TC_Ranges", "Element", false);
             ABB_2010TCRanges.AddOption("PT100", true, true);
 
-            Honeywell_STT250Ranges = AddOptionGroup(OptionGroupType.Checkbox, "STT250", "Element", false);
+            Honeywell_STT250Ranges = AddOptionGroup(OptionGroupType.Radio, "STT250", "Element", false);
             Honeywell_STT250Ranges.AddOption("PT100", true, true);
             Honeywell_STT250Ranges.AddOption("PT200", false, true);
 
-            Sandelius_PR5333Ranges = AddOptionGroup(OptionGroupType.Checkbox, "PR5333_Ranges", "Element", false);
+            Sandelius_PR5333Ranges = AddOptionGroup(OptionGroupType.Radio, "PR5333_Ranges", "Element", false);
             Sandelius_PR5333Ranges.AddOption("PT100", true, true);
 
-            Sandelius_PR5333ARanges = AddOptionGroup(OptionGroupType.Checkbox, "PR5333A_Ranges", "Element", false);
+            Sandelius_PR5333ARanges = AddOptionGroup(OptionGroupType.Radio, "PR5333A_Ranges", "Element", false);
             Sandelius_PR5333ARanges.AddOption("PT100", true, true);
 
-            Fuji_FRCRanges = AddOptionGroup(OptionGroupType.Checkbox, "FRC_Ranges", "Element", false);
+            Fuji_FRCRanges = AddOptionGroup(OptionGroupType.Radio, "FRC_Ranges", "Element", false);
             Fuji_FRCRanges.AddOption("PT100", true, true);
 
-            SolartronISA_SST3010TRanges = AddOptionGroup(OptionGroupType.Checkbox, "SST3010T_Ranges", "Element", false);
+            SolartronISA_SST3010TRanges = AddOptionGroup(OptionGroupType.Radio, "SST3010T_Ranges", "Element", false);
             SolartronISA_SST3010TRanges.AddOption("PT100", true, true);
 
-            EndressHauser_TMT162RRanges = AddOptionGroup(OptionGroupType.Checkbox, "TMT162R_Ranges", "Element", false);
+            EndressHauser_TMT162RRanges = AddOptionGroup(OptionGroupType.Radio, "TMT162R_Ranges", "Element", false);
             EndressHauser_TMT162RRanges.AddOption("PT100", true, true);
         }
 
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.none);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
 
-            temperatureInput = AddInput("Inputs", CalcTitle, 50, true, new UTTemperature(), TemperatureUnits.C);
+            temperatureInput = AddInput("Inputs", CalcTitle, 50, true, new UTTemperature(), TemperatureUnits.Celcius);
 
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
 
-            AddInput("Inputs", "Span", 100, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            AddInput("Inputs", "Span", 100, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
 
-            AddInput("Inputs", "LRV", "Lower range value", 0, false, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Inputs", "LRV", "Lower range value", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-            AddInput("Inputs", "Inst", "Installation effect", 0.1, false, new UTTemperature(), TemperatureUnits.C).Description = "Installation effects due to thermal gradients and immersion errors";
+            AddInput("Inputs", "Inst", "Installation effect", 0.1, false, new UTTemperature(), TemperatureUnits.Celcius).Description = "Installation effects due to thermal gradients and immersion errors";
 
-            Input ucalref = AddInput("Inputs", "Inputs", "Ucalref", "Calibration uncertainty", 0.1, false, new UTFactor(), FactorUnits.fraction, () => "(of span)");
+            Input ucalref = AddInput("Inputs", "Inputs", "Ucalref", "Calibration uncertainty", 0.1, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)");
             ucalref.Description = "The calibration uncertainty in the calibration of the temperature elemet";
             ucalref.WarningSeverity = WarningSeverity.Warning;
 
-            Input ucaltol = AddInput("Inputs", "Inputs", "Ucaltol", "Calibration tolerance", 0.25, false, new UTFactor(), FactorUnits.fraction, () => "(of span)");
+            Input ucaltol = AddInput("Inputs", "Inputs", "Ucaltol", "Calibration tolerance", 0.25, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)");
             ucaltol.Description = "The tolerance/acceptance limit for the temperature element calibration";
             ucaltol.WarningSeverity = WarningSeverity.Warning;
 
-            AddInput("Inputs", "CalInt", "Calibration interval", 12, false, new UTInterval(), IntervalUnits.months).Description = "The interval between temperature element calibrations";
+            AddInput("Inputs", "CalInt", "Calibration interval", 12, false, new UTInterval(), IntervalUnits.Month).Description = "The interval between temperature element calibrations";
             AddInput("Inputs", "VoltDiff", "Voltage difference", 5, false, new UTVoltage(), VoltageUnits.V).
                 Description = "The difference in supply voltage between transmitter calibration and operation";
-            AddInput("Inputs", "TempDiff", "ΔT ambient", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            AddInput("Inputs", "TempDiff", "ΔT ambient", 10, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
 
-            AddInput("Inputs", "PRTDrift", "Drift / year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.C);
+            AddInput("Inputs", "PRTDrift", "Drift / year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-            Input urestol = AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0.01, false, new UTFactor(), FactorUnits.fraction, () => "(of reading)");
+            Input urestol = AddInput("Inputs", "Inputs", "Urestol", "Detector resistor tolerance", 0.01, false, new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
             urestol.Description = "Detector resistance tolerance";
             urestol.WarningSeverity = WarningSeverity.Warning;
 
-            Input uadcres = AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0.05, false, new UTFactor(), FactorUnits.fraction, () => "(of span)");
+            Input uadcres = AddInput("Inputs", "Inputs", "Uadcres", "ADC resolution", 0.05, false, new UTFactor(), FactorUnits.PerCent, () => "(of span)");
             uadcres.Description = "The tolerance/resolution of the ADC";
             uadcres.WarningSeverity = WarningSeverity.Warning;
 
-            AddInput("Transmitter", "T_max", "Maximum Temperature", PRTTemperatureLimit, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Transmitter", "Dig_Acc", "Digital Accuracy (°C)", 0.1, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Transmitter", "Drift", "Drift / year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.C);
-            AddInput("Transmitter", "Volt_eff", "Voltage effect/V (% span)", 0.005, false, new UTFactor(), FactorUnits.fraction);
-            AddInput("Transmitter", "Amb_temp_DA_Acc", "Ambient Temperature Digital Accuracy per °C (% span)", 0.001, false, new UTFactor(), FactorUnits.fraction);
+            AddInput("Transmitter", "T_max", "Maximum Temperature", PRTTemperatureLimit, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Transmitter", "Dig_Acc", "Digital Accuracy (°C)", 0.1, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Transmitter", "Drift", "Drift / year (°C)", 0.25, false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Transmitter", "Volt_eff", "Voltage effect/V (% span)", 0.005, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "Amb_temp_DA_Acc", "Ambient Temperature Digital Accuracy per °C (% span)", 0.001, false, new UTFactor(), FactorUnits.PerCent);
 
-            AddInput("Inputs", "UTemp", "Expanded uncertainty in temperature (k = 2)", 1, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.K);
+            AddInput("Inputs", "UTemp", "Expanded uncertainty in temperature (k = 2)", 1, false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin);
         }
 
         protected override void InitConstants()
@@ -589,7 +589,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 }
 
                 return AlteredRow()[0] + 273.15;
-            }, false, new UTTemperature(), TemperatureUnits.C, TemperatureMessage);
+            }, false, new UTTemperature(), TemperatureUnits.Celcius, TemperatureMessage);
         }
 
         protected override void InitOutputs()
@@ -597,49 +597,49 @@ namespace Mitevik.UncertaintyPlus.Library
             AddOutput("Transmitter Data", "inuse[0]", "Max temp (°C)", () =>
             {
                 return AlteredRow()[0];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[1]", "Digital accuracy (°C)", () =>
             {
                 return AlteredRow()[1];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[2]", "D/A accuracy (% span)", () =>
             {
                 return AlteredRow()[2];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[3]", "Drift (60 months) (°C)", () =>
             {
                 return AlteredRow()[3];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[4]", "Voltage effect /V (% span)", () =>
             {
                 return AlteredRow()[4];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[5]", "Amb temp dig acc (°C/°C)", () =>
             {
                 return AlteredRow()[5];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             AddOutput("Transmitter Data", "inuse[6]", "Amb temp D/A acc (% span)", () =>
             {
                 return AlteredRow()[6];
-            }, false, new UTScalar(), ScalarUnits.none);
+            }, false, new UTScalar(), ScalarUnits.Scalar);
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", CalcTitle, () => { return temperatureInput.InputUnit; }, true, new UTTemperature(), TemperatureUnits.C),
+                Value = AddOutput("Outputs", CalcTitle, () => { return temperatureInput.InputUnit; }, true, new UTTemperature(), TemperatureUnits.Celcius),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty",
                 () =>
                 {
                     return CalculateOutputs()[2];
-                }, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K),
+                }, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin),
 
-                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsUnc", CalcTitle, () => { return CalculateOutputs()[0]; }, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.K)
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsUnc", CalcTitle, () => { return CalculateOutputs()[0]; }, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Kelvin)
             });
         }
 
@@ -735,8 +735,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // In PRT mode the fixed 850 °C limit applies, and otherwise the transmitter row's
             // maximum. Rounding to 8 places keeps an exact-limit reading from warning.
-            if ((GetOptionGroup("Uncertainty").GetOption("PRT").BoolValue && Math.Round(temperatureInput.InputUnit[TemperatureUnits.C], 8) > PRTTemperatureLimit) ||
-                (!GetOptionGroup("Uncertainty").GetOption("PRT").BoolValue && Math.Round(temperatureInput.InputUnit[TemperatureUnits.C], 8) > Math.Round(row[0], 8)))
+            if ((GetOptionGroup("Uncertainty").GetOption("PRT").BoolValue && Math.Round(temperatureInput.InputUnit[TemperatureUnits.Celcius], 8) > PRTTemperatureLimit) ||
+                (!GetOptionGroup("Uncertainty").GetOption("PRT").BoolValue && Math.Round(temperatureInput.InputUnit[TemperatureUnits.Celcius], 8) > Math.Round(row[0], 8)))
             {
                 return "Temperature is greater than URL of transmitter";
             }
@@ -985,7 +985,7 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 double TSpan = GetInput("Span").InputUnit;
                 double temp = GetInput(CalcTitle).InputUnit;
-                double Temp = GetInput(CalcTitle).InputUnit[TemperatureUnits.C];
+                double Temp = GetInput(CalcTitle).InputUnit[TemperatureUnits.Celcius];
 
                 if (RosemountOption.BoolValue)
                 {
@@ -1124,7 +1124,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // D/A accuracy, 60-month drift, voltage effect, ambient digital term and ambient
                 // D/A term. The D/A accuracy and the ambient digital term have no input and stay
                 // at zero.
-                return new double[] { GetInput("T_max").InputUnit[TemperatureUnits.C], GetInput("Dig_Acc").Value, 0, GetInput("Drift").Value * 5, GetInput("Volt_eff").InputUnit[FactorUnits.fraction], 0, GetInput("Amb_temp_DA_Acc").InputUnit[FactorUnits.fraction] };
+                return new double[] { GetInput("T_max").InputUnit[TemperatureUnits.Celcius], GetInput("Dig_Acc").Value, 0, GetInput("Drift").Value * 5, GetInput("Volt_eff").InputUnit[FactorUnits.PerCent], 0, GetInput("Amb_temp_DA_Acc").InputUnit[FactorUnits.PerCent] };
             }
 
             double[][] dataTable = GetDataTable();
@@ -1270,7 +1270,7 @@ namespace Mitevik.UncertaintyPlus.Library
                             CommonFunctions.TemperatureToTemperatureDifferenceUnits((TemperatureUnits)GetInput("Inst").Units), tempDiffUnit);
                         break;
                     default:
-                        outputs[i] = new UTTemperatureDifference().Convert(outputs[i], TemperatureDifferenceUnits.K, tempDiffUnit);
+                        outputs[i] = new UTTemperatureDifference().Convert(outputs[i], TemperatureDifferenceUnits.Kelvin, tempDiffUnit);
                         break;
                 }
                 
