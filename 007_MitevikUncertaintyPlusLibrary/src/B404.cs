@@ -11,6 +11,36 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class B404 : UncertaintyCalculation
     {
+        /// <summary>
+        /// Column positions of the input (budget) tables, as made by CreateInputTableAndColumns.
+        /// </summary>
+        private enum InputTableColumns
+        {
+            Symbol,
+            Quantity,
+            Value,
+            Distribution,
+            Divisor,
+            Uncertainty,
+            PartialDerivative,
+            Contribution
+        }
+
+        /// <summary>
+        /// Column positions of the output (results) table, as made by CreateOutputTableAndColumns.
+        /// </summary>
+        private enum OutputTableColumns
+        {
+            Symbol,
+            Quantity,
+            Output,
+            StndAbsUncertainty,
+            Distribution,
+            Divisor,
+            ExpAbsUncertainty,
+            ExpRelUncertainty
+        }
+
         public const string CalcTitle = "Net Oil Flow Rates";
         public const int CalcRevision = 1;
         public const string CalcLastModified = "05/02/2015";

@@ -13,6 +13,21 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class BL404 : UncertaintyCalculation
     {
+        /// <summary>
+        /// Option ids used here and in the density calculations.
+        /// </summary>
+        private enum BoolOptions
+        {
+            Auto,
+            Den,
+            Density,
+            Full,
+            Include,
+            Manual,
+            Rounding,
+            StdDen
+        }
+
         public const string CalcTitle = "Net Oil Flow Rates";
         public const int CalcRevision = 1;
         public const string CalcLastModified = "05/02/2015";

@@ -11,6 +11,23 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class BL501 : UncertaintyCalculation
     {
+        /// <summary>
+        /// Rows of the BlockCalculations result that UpdateInputTable reads: 0 the mass
+        /// uncertainties, 1 the standard volume ones, 3 the divisors and 6 the sensitivities.
+        /// CentralInputTableIndex, qRef, UnitRef and DegOfFreedom are not read.
+        /// </summary>
+        private enum InputUncertaintyBlockCalculationRef
+        {
+            UcInputTableIndex = 0,
+            StandardInputTableIndex = 1,
+            CentralInputTableIndex,
+            DivisorInputTableIndex = 3,
+            SensitivityInputTableIndex = 6,
+            qRef,
+            UnitRef,
+            DegOfFreedom
+        }
+
         public const int CalcRevision = 1;
         public const string CalcLastModified = "23/08/2019";
         C288 c288 = new C288();

@@ -14,6 +14,17 @@ namespace Mitevik.UncertaintyPlus.Library
         public const int CalcRevision = 1;
         public const string CalcLastModified = "03/12/2015";
 
+        // Ids of the inputs and outputs, for the modules that wire this block.
+        public const string Velocity = "Velocity";
+        public const string WaterDensity = "WaterDensity";
+        public const string U_WaterDensity = "U_WaterDensity";
+        public const string VolFlowRate = "VolFlowRate";
+        public const string VolExpAbsUnc = "VolExpAbsUnc";
+        public const string VolExpRelUnc = "VolExpRelUnc";
+        public const string MassFlowRate = "MassFlowRate";
+        public const string MassExpAbsUnc = "MassExpAbsUnc";
+        public const string MassExpRelUnc = "MassExpRelUnc";
+
         Input kfactor;
 
         public BL805()

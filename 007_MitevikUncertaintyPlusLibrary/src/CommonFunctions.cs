@@ -1,3 +1,4 @@
+using Mitevik.Pelrevo.Calculation;
 using Mitevik.UncertaintyPlus.Model;
 using System;
 using System.Collections.Generic;
@@ -7,7 +8,7 @@ using System.Text;
 
 namespace Mitevik.UncertaintyPlus.Library
 {
-    public static class CommonFunctions
+    public static partial class CommonFunctions
     {
         public static double[] Sens_qe(double qs, double CVvol)
         {

@@ -37,6 +37,9 @@ namespace Mitevik.UncertaintyPlus.Library {
     private Input diffPressureInput;
     protected Input temperatureInput;
     protected Input kFactorInput;
+    // The short names the modules over this one use for the temperature and coverage factor inputs.
+    protected Input aqc => temperatureInput;
+    protected Input aqd => kFactorInput;
 
 		private OptionGroup dpTransmitterOptionGroup;
 		protected OptionGroup stationUncOptionGroup;

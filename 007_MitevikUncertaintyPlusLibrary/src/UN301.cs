@@ -6,6 +6,15 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class UN301 : UN300_Gas
     {
+        /// <summary>
+        /// Option group ids of BL301 and BL008 used here.
+        /// </summary>
+        private enum AG_Text
+        {
+            Calc,
+            CalVal
+        }
+
         public const string CalcTitle = "Gas Orifice (Calc Dens, Calc Std Dens, Calc CV)";
         public const string UncertaintyCalcRef = "UN-301";
         /// <summary>
