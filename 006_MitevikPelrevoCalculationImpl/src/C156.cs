@@ -343,9 +343,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // Converted pressures and temperatures are handed to the 1994 calculation in the
                 // units shown, and the AGA_85 branch below uses psia and Rankine. The two branches
                 // must not share conversions.
-                AGA8_94.LinePressureInBarA = GetInput("LinePressure").InputUnit[PressureUnits.barg];
+                AGA8_94.LinePressureInBarA = GetInput("LinePressure").InputUnit[PressureUnits.bara];
                 AGA8_94.LineTempInCelius = GetInput("LineTemp").InputUnit[TemperatureUnits.Celcius];
-                AGA8_94.BasePressureInBarA = GetInput("BasePressure").InputUnit[PressureUnits.barg];
+                AGA8_94.BasePressureInBarA = GetInput("BasePressure").InputUnit[PressureUnits.bara];
                 AGA8_94.BaseTempInCelius = GetInput("BaseTemp").InputUnit[TemperatureUnits.Celcius];
 
                 AGA8_94.Calculate();
