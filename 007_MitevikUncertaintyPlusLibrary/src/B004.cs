@@ -88,7 +88,7 @@ namespace Mitevik.UncertaintyPlus.Library
             OptionGroup optionGroup;
             // The three choices decide where the per-component uncertainties come from. Only
             // Custom switches BlockCalculations to the user-entered values.
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "CompUnc", "Composition Uncertainty", true);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "CompUnc", "Composition Uncertainty", true);
             astmOption = optionGroup.AddOption("Default", true, true, "ASTM D1945");
             // The NORSOK choice still uses the same band table in BlockCalculations, because that
             // method only tests for Custom.
@@ -97,15 +97,15 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The later groups are not referenced anywhere else in this file. Their values do not
             // affect BlockCalculations.
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "NorsokOptions", "NORSOK Composition", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "NorsokOptions", "NORSOK Composition", false);
             optionGroup.AddOption("Overall", true, true);
             optionGroup.AddOption("Detailed", false, true);
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "NorsokCalGasOptions", "Calibration Gas Uncertainty", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "NorsokCalGasOptions", "Calibration Gas Uncertainty", false);
             optionGroup.AddOption("Norsok", true, true, "NORSOK I104");
             optionGroup.AddOption("User", false, true, "User entered");
 
-            optionGroup = AddOptionGroup(OptionGroupType.RadioButton, "NorsokRepUncOptions", "Reproducibility Uncertainty", false);
+            optionGroup = AddOptionGroup(OptionGroupType.Radio, "NorsokRepUncOptions", "Reproducibility Uncertainty", false);
             optionGroup.AddOption("Norsok", true, true, "NORSOK I104");
             optionGroup.AddOption("User", false, true, "User entered");
         }
@@ -114,54 +114,54 @@ namespace Mitevik.UncertaintyPlus.Library
         {
 
             // The default of 2 is passed straight through GetCoverageFactor to every component.
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.000, true, new UTScalar(), ScalarUnits.Undefined);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.000, true, new UTScalar(), ScalarUnits.Scalar);
             kfactor.Description = "The coverage factor to use in this block";
             //////////////////////composition input variables/////////////////////////
 
-            methaneInput = AddInput(CalcTitle, "Methane", 90.6724, false, new UTFactor(), FactorUnits.Percent);
-            ethaneInput = AddInput(CalcTitle, "Ethane", 4.5279, false, new UTFactor(), FactorUnits.Percent);
-            propaneInput = AddInput(CalcTitle, "Propane", 0.828, false, new UTFactor(), FactorUnits.Percent);
-            nButaneInput = AddInput(CalcTitle, "n-Butane", 0.1563, false, new UTFactor(), FactorUnits.Percent);
-            iButaneInput = AddInput(CalcTitle, "i-Butane", 0.1037, false, new UTFactor(), FactorUnits.Percent);
-            nPentaneInput = AddInput(CalcTitle, "n-Pentane", 0.0443, false, new UTFactor(), FactorUnits.Percent);
-            iPentaneInput = AddInput(CalcTitle, "i-Pentane", 0.0321, false, new UTFactor(), FactorUnits.Percent);
-            neoPentaneInput = AddInput(CalcTitle, "neo-Pentane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nHexaneInput = AddInput(CalcTitle, "n-Hexane", 0.0393, false, new UTFactor(), FactorUnits.Percent);
-            nHeptaneInput = AddInput(CalcTitle, "n-Heptane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nOctaneInput = AddInput(CalcTitle, "n-Octane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nNonaneInput = AddInput(CalcTitle, "n-Nonane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nDecaneInput = AddInput(CalcTitle, "n-Decane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nitrogenInput = AddInput(CalcTitle, "Nitrogen", 3.1284, false, new UTFactor(), FactorUnits.Percent);
-            carbonDioxideInput = AddInput(CalcTitle, "CarbonDioxide", "Carbon Dioxide", 0.4676, false, new UTFactor(), FactorUnits.Percent);
-            hydrogenInput = AddInput(CalcTitle, "Hydrogen", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            waterInput = AddInput(CalcTitle, "Water", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            hydrogenSulphideInput = AddInput(CalcTitle, "HydrogenSulphide", "Hydrogen sulphide", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            heliumInput = AddInput(CalcTitle, "Helium", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            argonInput = AddInput(CalcTitle, "Argon", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            carbonMonoxideInput = AddInput(CalcTitle, "CarbonMonoxide", "Carbon Monoxide", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            oxygenInput = AddInput(CalcTitle, "Oxygen", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            methaneMolInput = AddInput("Moler", "MethaneMol", "Methane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            ethaneMolInput = AddInput("Moler", "EthaneMol", "Ethane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            propaneMolInput = AddInput("Moler", "PropaneMol", "Propane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nButaneMolInput = AddInput("Moler", "n-ButaneMol", "n-Butane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            iButaneMolInput = AddInput("Moler", "i-ButaneMol", "i-Butane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nPentaneMolInput = AddInput("Moler", "n-PentaneMol", "n-Pentane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            iPentaneMolInput = AddInput("Moler", "i-PentaneMol", "i-Pentane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            neoPentaneMolInput = AddInput("Moler", "neo-PentaneMol", "neo-Pentane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nHexaneMolInput = AddInput("Moler", "n-HexaneMol", "n-Hexane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nHeptaneMolInput = AddInput("Moler", "n-HeptaneMol", "n-Heptane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nOctaneMolInput = AddInput("Moler", "n-OctaneMol", "n-Octane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nNonaneMolInput = AddInput("Moler", "n-NonaneMol", "n-Nonane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nDecaneMolInput = AddInput("Moler", "n-DecaneMol", "n-Decane", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            nitrogenMolInput = AddInput("Moler", "NitrogenMol", "Nitrogen", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            carbonDioxideMolInput = AddInput("Moler", "CarbonDioxideMol", "Carbon Dioxide", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            hydrogenMolInput = AddInput("Moler", "HydrogenMol", "Hydrogen", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            waterMolInput = AddInput("Moler", "WaterMol", "Water", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            hydrogenSulphideMolInput = AddInput("Moler", "HydrogenSulphideMol", "Hydrogen sulphide", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            heliumMolInput = AddInput("Moler", "HeliumMol", "Helium", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            argonMolInput = AddInput("Moler", "ArgonMol", "Argon", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            carbonMonoxideMolInput = AddInput("Moler", "CarbonMonoxideMol", "Carbon Monoxide", 0.0, false, new UTFactor(), FactorUnits.Percent);
-            oxygenMolInput = AddInput("Moler", "OxygenMol", "Oxygen", 0.0, false, new UTFactor(), FactorUnits.Percent);
+            methaneInput = AddInput(CalcTitle, "Methane", 90.6724, false, new UTFactor(), FactorUnits.PerCent);
+            ethaneInput = AddInput(CalcTitle, "Ethane", 4.5279, false, new UTFactor(), FactorUnits.PerCent);
+            propaneInput = AddInput(CalcTitle, "Propane", 0.828, false, new UTFactor(), FactorUnits.PerCent);
+            nButaneInput = AddInput(CalcTitle, "n-Butane", 0.1563, false, new UTFactor(), FactorUnits.PerCent);
+            iButaneInput = AddInput(CalcTitle, "i-Butane", 0.1037, false, new UTFactor(), FactorUnits.PerCent);
+            nPentaneInput = AddInput(CalcTitle, "n-Pentane", 0.0443, false, new UTFactor(), FactorUnits.PerCent);
+            iPentaneInput = AddInput(CalcTitle, "i-Pentane", 0.0321, false, new UTFactor(), FactorUnits.PerCent);
+            neoPentaneInput = AddInput(CalcTitle, "neo-Pentane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nHexaneInput = AddInput(CalcTitle, "n-Hexane", 0.0393, false, new UTFactor(), FactorUnits.PerCent);
+            nHeptaneInput = AddInput(CalcTitle, "n-Heptane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nOctaneInput = AddInput(CalcTitle, "n-Octane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nNonaneInput = AddInput(CalcTitle, "n-Nonane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nDecaneInput = AddInput(CalcTitle, "n-Decane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nitrogenInput = AddInput(CalcTitle, "Nitrogen", 3.1284, false, new UTFactor(), FactorUnits.PerCent);
+            carbonDioxideInput = AddInput(CalcTitle, "CarbonDioxide", "Carbon Dioxide", 0.4676, false, new UTFactor(), FactorUnits.PerCent);
+            hydrogenInput = AddInput(CalcTitle, "Hydrogen", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            waterInput = AddInput(CalcTitle, "Water", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            hydrogenSulphideInput = AddInput(CalcTitle, "HydrogenSulphide", "Hydrogen sulphide", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            heliumInput = AddInput(CalcTitle, "Helium", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            argonInput = AddInput(CalcTitle, "Argon", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            carbonMonoxideInput = AddInput(CalcTitle, "CarbonMonoxide", "Carbon Monoxide", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            oxygenInput = AddInput(CalcTitle, "Oxygen", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            methaneMolInput = AddInput("Moler", "MethaneMol", "Methane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            ethaneMolInput = AddInput("Moler", "EthaneMol", "Ethane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            propaneMolInput = AddInput("Moler", "PropaneMol", "Propane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nButaneMolInput = AddInput("Moler", "n-ButaneMol", "n-Butane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            iButaneMolInput = AddInput("Moler", "i-ButaneMol", "i-Butane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nPentaneMolInput = AddInput("Moler", "n-PentaneMol", "n-Pentane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            iPentaneMolInput = AddInput("Moler", "i-PentaneMol", "i-Pentane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            neoPentaneMolInput = AddInput("Moler", "neo-PentaneMol", "neo-Pentane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nHexaneMolInput = AddInput("Moler", "n-HexaneMol", "n-Hexane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nHeptaneMolInput = AddInput("Moler", "n-HeptaneMol", "n-Heptane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nOctaneMolInput = AddInput("Moler", "n-OctaneMol", "n-Octane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nNonaneMolInput = AddInput("Moler", "n-NonaneMol", "n-Nonane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nDecaneMolInput = AddInput("Moler", "n-DecaneMol", "n-Decane", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            nitrogenMolInput = AddInput("Moler", "NitrogenMol", "Nitrogen", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            carbonDioxideMolInput = AddInput("Moler", "CarbonDioxideMol", "Carbon Dioxide", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            hydrogenMolInput = AddInput("Moler", "HydrogenMol", "Hydrogen", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            waterMolInput = AddInput("Moler", "WaterMol", "Water", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            hydrogenSulphideMolInput = AddInput("Moler", "HydrogenSulphideMol", "Hydrogen sulphide", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            heliumMolInput = AddInput("Moler", "HeliumMol", "Helium", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            argonMolInput = AddInput("Moler", "ArgonMol", "Argon", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            carbonMonoxideMolInput = AddInput("Moler", "CarbonMonoxideMol", "Carbon Monoxide", 0.0, false, new UTFactor(), FactorUnits.PerCent);
+            oxygenMolInput = AddInput("Moler", "OxygenMol", "Oxygen", 0.0, false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitConstants()
@@ -180,78 +180,78 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Index 0 is the combined uncertainty, even though these outputs are named Mol. The
             // index after each call must match the component order in GetCompositionInputs.
-            AddOutput("Outputs", "MethaneMol", () => BlockCalculations(0)[0], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "EthaneMol", () => BlockCalculations(0)[1], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "PropaneMol", () => BlockCalculations(0)[2], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-ButaneMol", () => BlockCalculations(0)[3], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "i-ButaneMol", () => BlockCalculations(0)[4], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-PentaneMol", () => BlockCalculations(0)[5], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "i-PentaneMol", () => BlockCalculations(0)[6], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "neo-PentaneMol", () => BlockCalculations(0)[7], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-HexaneMol", () => BlockCalculations(0)[8], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-HeptaneMol", () => BlockCalculations(0)[9], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-OctaneMol", () => BlockCalculations(0)[10], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-NonaneMol", () => BlockCalculations(0)[11], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-DecaneMol", () => BlockCalculations(0)[12], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "NitrogenMol", () => BlockCalculations(0)[13], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "CarbonDioxideMol", () => BlockCalculations(0)[14], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HydrogenMol", () => BlockCalculations(0)[15], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "WaterMol", () => BlockCalculations(0)[16], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HydrogenSulphideMol", () => BlockCalculations(0)[17], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HeliumMol", () => BlockCalculations(0)[18], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "ArgonMol", () => BlockCalculations(0)[19], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "CarbonMonoxideMol", () => BlockCalculations(0)[20], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "OxygenMol", () => BlockCalculations(0)[21], false, new UTScalar(), ScalarUnits.Undefined);
+            AddOutput("Outputs", "MethaneMol", () => BlockCalculations(0)[0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "EthaneMol", () => BlockCalculations(0)[1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "PropaneMol", () => BlockCalculations(0)[2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-ButaneMol", () => BlockCalculations(0)[3], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "i-ButaneMol", () => BlockCalculations(0)[4], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-PentaneMol", () => BlockCalculations(0)[5], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "i-PentaneMol", () => BlockCalculations(0)[6], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "neo-PentaneMol", () => BlockCalculations(0)[7], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-HexaneMol", () => BlockCalculations(0)[8], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-HeptaneMol", () => BlockCalculations(0)[9], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-OctaneMol", () => BlockCalculations(0)[10], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-NonaneMol", () => BlockCalculations(0)[11], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-DecaneMol", () => BlockCalculations(0)[12], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "NitrogenMol", () => BlockCalculations(0)[13], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "CarbonDioxideMol", () => BlockCalculations(0)[14], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HydrogenMol", () => BlockCalculations(0)[15], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "WaterMol", () => BlockCalculations(0)[16], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HydrogenSulphideMol", () => BlockCalculations(0)[17], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HeliumMol", () => BlockCalculations(0)[18], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "ArgonMol", () => BlockCalculations(0)[19], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "CarbonMonoxideMol", () => BlockCalculations(0)[20], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "OxygenMol", () => BlockCalculations(0)[21], false, new UTScalar(), ScalarUnits.Scalar);
 
             // Index 1 is the first band value from the table, reported as repeatability. Under
             // Custom these outputs are all zero.
-            AddOutput("Outputs", "MethaneRepeat", () => BlockCalculations(1)[0], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "EthaneRepeat", () => BlockCalculations(1)[1], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "PropaneRepeat", () => BlockCalculations(1)[2], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-ButaneRepeat", () => BlockCalculations(1)[3], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "i-ButaneRepeat", () => BlockCalculations(1)[4], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-PentaneRepeat", () => BlockCalculations(1)[5], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "i-PentaneRepeat", () => BlockCalculations(1)[6], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "neo-PentaneRepeat", () => BlockCalculations(1)[7], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-HexaneRepeat", () => BlockCalculations(1)[8], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-HeptaneRepeat", () => BlockCalculations(1)[9], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-OctaneRepeat", () => BlockCalculations(1)[10], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-NonaneRepeat", () => BlockCalculations(1)[11], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-DecaneRepeat", () => BlockCalculations(1)[12], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "NitrogenRepeat", () => BlockCalculations(1)[13], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "CarbonDioxideRepeat", () => BlockCalculations(1)[14], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HydrogenRepeat", () => BlockCalculations(1)[15], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "WaterRepeat", () => BlockCalculations(1)[16], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HydrogenSulphideRepeat", () => BlockCalculations(1)[17], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HeliumRepeat", () => BlockCalculations(1)[18], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "ArgonRepeat", () => BlockCalculations(1)[19], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "CarbonMonoxideRepeat", () => BlockCalculations(1)[20], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "OxygenRepeat", () => BlockCalculations(1)[21], false, new UTScalar(), ScalarUnits.Undefined);
+            AddOutput("Outputs", "MethaneRepeat", () => BlockCalculations(1)[0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "EthaneRepeat", () => BlockCalculations(1)[1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "PropaneRepeat", () => BlockCalculations(1)[2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-ButaneRepeat", () => BlockCalculations(1)[3], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "i-ButaneRepeat", () => BlockCalculations(1)[4], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-PentaneRepeat", () => BlockCalculations(1)[5], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "i-PentaneRepeat", () => BlockCalculations(1)[6], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "neo-PentaneRepeat", () => BlockCalculations(1)[7], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-HexaneRepeat", () => BlockCalculations(1)[8], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-HeptaneRepeat", () => BlockCalculations(1)[9], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-OctaneRepeat", () => BlockCalculations(1)[10], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-NonaneRepeat", () => BlockCalculations(1)[11], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-DecaneRepeat", () => BlockCalculations(1)[12], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "NitrogenRepeat", () => BlockCalculations(1)[13], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "CarbonDioxideRepeat", () => BlockCalculations(1)[14], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HydrogenRepeat", () => BlockCalculations(1)[15], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "WaterRepeat", () => BlockCalculations(1)[16], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HydrogenSulphideRepeat", () => BlockCalculations(1)[17], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HeliumRepeat", () => BlockCalculations(1)[18], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "ArgonRepeat", () => BlockCalculations(1)[19], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "CarbonMonoxideRepeat", () => BlockCalculations(1)[20], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "OxygenRepeat", () => BlockCalculations(1)[21], false, new UTScalar(), ScalarUnits.Scalar);
 
 
             // Index 2 is the reproducibility band value. Under Custom these outputs are all zero.
-            AddOutput("Outputs", "MethaneRepro", () => BlockCalculations(2)[0], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "EthaneRepro", () => BlockCalculations(2)[1], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "PropaneRepro", () => BlockCalculations(2)[2], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-ButaneRepro", () => BlockCalculations(2)[3], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "i-ButaneRepro", () => BlockCalculations(2)[4], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-PentaneRepro", () => BlockCalculations(2)[5], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "i-PentaneRepro", () => BlockCalculations(2)[6], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "neo-PentaneRepro", () => BlockCalculations(2)[7], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-HexaneRepro", () => BlockCalculations(2)[8], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-HeptaneRepro", () => BlockCalculations(2)[9], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-OctaneRepro", () => BlockCalculations(2)[10], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-NonaneRepro", () => BlockCalculations(2)[11], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "n-DecaneRepro", () => BlockCalculations(2)[12], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "NitrogenRepro", () => BlockCalculations(2)[13], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "CarbonDioxideRepro", () => BlockCalculations(2)[14], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HydrogenRepro", () => BlockCalculations(2)[15], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "WaterRepro", () => BlockCalculations(2)[16], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HydrogenSulphideRepro", () => BlockCalculations(2)[17], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "HeliumRepro", () => BlockCalculations(2)[18], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "ArgonRepro", () => BlockCalculations(2)[19], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "CarbonMonoxideRepro", () => BlockCalculations(2)[20], false, new UTScalar(), ScalarUnits.Undefined);
-            AddOutput("Outputs", "OxygenRepro", () => BlockCalculations(2)[21], false, new UTScalar(), ScalarUnits.Undefined);
+            AddOutput("Outputs", "MethaneRepro", () => BlockCalculations(2)[0], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "EthaneRepro", () => BlockCalculations(2)[1], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "PropaneRepro", () => BlockCalculations(2)[2], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-ButaneRepro", () => BlockCalculations(2)[3], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "i-ButaneRepro", () => BlockCalculations(2)[4], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-PentaneRepro", () => BlockCalculations(2)[5], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "i-PentaneRepro", () => BlockCalculations(2)[6], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "neo-PentaneRepro", () => BlockCalculations(2)[7], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-HexaneRepro", () => BlockCalculations(2)[8], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-HeptaneRepro", () => BlockCalculations(2)[9], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-OctaneRepro", () => BlockCalculations(2)[10], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-NonaneRepro", () => BlockCalculations(2)[11], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "n-DecaneRepro", () => BlockCalculations(2)[12], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "NitrogenRepro", () => BlockCalculations(2)[13], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "CarbonDioxideRepro", () => BlockCalculations(2)[14], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HydrogenRepro", () => BlockCalculations(2)[15], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "WaterRepro", () => BlockCalculations(2)[16], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HydrogenSulphideRepro", () => BlockCalculations(2)[17], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "HeliumRepro", () => BlockCalculations(2)[18], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "ArgonRepro", () => BlockCalculations(2)[19], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "CarbonMonoxideRepro", () => BlockCalculations(2)[20], false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Outputs", "OxygenRepro", () => BlockCalculations(2)[21], false, new UTScalar(), ScalarUnits.Scalar);
             /////////////////////////////////end/////////////////////////////////////
 
             var cG = new CompositionInputGroup();
