@@ -109,8 +109,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         }
 
         /// <summary>
-        /// Returns {ρ60, Ctl, Cpl, standard density, density}; Ctl and Cpl belong to Temp and
-        /// Pressure.
+        /// Returns {ρ60, Ctl, Cpl, standard density, density}; Ctl (from the base temperature) and
+        /// Cpl belong to Temp and Pressure.
         /// </summary>
         private double[] Results()
         {
@@ -136,11 +136,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 rho60 = Rho60FromObserved((double)GetInput("Density").InputUnit, T, P, Pe, group, alphaUser);
             }
 
+            // Ctl refers T to the selected base temperature: Ctl60(T) / Ctl60(Tb).
             double alpha = Alpha60(rho60, group, alphaUser);
-            double ctl = Calc_Ctl(T, alpha);
+            double ctlBase = Calc_Ctl(Tb, alpha);
+            double ctl = Calc_Ctl(T, alpha) / ctlBase;
             double cpl = Calc_Cpl(T, P, Pe, rho60);
-            double stdDen = rho60 * Calc_Ctl(Tb, alpha);
-            return new double[] { rho60, ctl, cpl, stdDen, rho60 * ctl * cpl };
+            double stdDen = rho60 * ctlBase;
+            return new double[] { rho60, ctl, cpl, stdDen, stdDen * ctl * cpl };
         }
 
         private short SelectedComGroup()

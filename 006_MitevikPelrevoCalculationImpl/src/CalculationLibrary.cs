@@ -46,6 +46,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C315.CalcCRef, C315.CalcFRef, C315.CalcKRef, C315.CalcTitle, () => new C315()), "Other");
             Add(new CalculationDetail(C099.CalcCRef, C099.CalcFRef, C099.CalcKRef, C099.CalcTitle, () => new C099()), "ISO");
 
+            Add(new CalculationDetail(C019.CalcCRef, C019.CalcFRef, C019.CalcKRef, C019.CalcTitle, () => new C019()), "IP");
+            Add(new CalculationDetail(C012.CalcCRef, C012.CalcFRef, C012.CalcKRef, C012.CalcTitle, () => new C012()), "API");
+            Add(new CalculationDetail(C022.CalcCRef, C022.CalcFRef, C022.CalcKRef, C022.CalcTitle, () => new C022()), "IP");
+            Add(new CalculationDetail(C023.CalcCRef, C023.CalcFRef, C023.CalcKRef, C023.CalcTitle, () => new C023()), "API");
+            Add(new CalculationDetail(C251.CalcCRef, C251.CalcFRef, C251.CalcKRef, C251.CalcTitle, () => new C251()), "API");
+            Add(new CalculationDetail(C295.CalcCRef, C295.CalcFRef, C295.CalcKRef, C295.CalcTitle, () => new C295()), "GPA");
+            Add(new CalculationDetail(C296.CalcCRef, C296.CalcFRef, C296.CalcKRef, C296.CalcTitle, () => new C296()), "GPA");
+
             // Gas properties
             Add(new CalculationDetail(C111.CalcCRef, C111.CalcFRef, C111.CalcKRef, C111.CalcTitle, () => new C111()), "ISO");
             Add(new CalculationDetail(C308.CalcCRef, C308.CalcFRef, C308.CalcKRef, C308.CalcTitle, () => new C308()), "ISO");
@@ -62,6 +70,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C034.CalcCRef, C034.CalcFRef, C034.CalcKRef, C034.CalcTitle, () => new C034()), "Other");
             Add(new CalculationDetail(C160.CalcCRef, C160.CalcFRef, C160.CalcKRef, C160.CalcTitle, () => new C160()), "Other");
 
+            Add(new CalculationDetail(C156.CalcCRef, C156.CalcFRef, C156.CalcKRef, C156.CalcTitle, () => new C156()), "AGA");
+            Add(new CalculationDetail(C265.CalcCRef, C265.CalcFRef, C265.CalcKRef, C265.CalcTitle, () => new C265()), "AGA");
             // Differential-pressure flow
             Add(new CalculationDetail(C311.CalcCRef, C311.CalcFRef, C311.CalcKRef, C311.CalcTitle, () => new C311()), "ISO");
             Add(new CalculationDetail(C313.CalcCRef, C313.CalcFRef, C313.CalcKRef, C313.CalcTitle, () => new C313()), "ISO");
@@ -72,6 +82,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C104.CalcCRef, C104.CalcFRef, C104.CalcKRef, C104.CalcTitle, () => new C104()), "API");
 
             // Meters, instruments, totals and checks
+            Add(new CalculationDetail(C268.CalcCRef, C268.CalcFRef, C268.CalcKRef, C268.CalcTitle, () => new C268()), "AGA");
+            Add(new CalculationDetail(C269.CalcCRef, C269.CalcFRef, C269.CalcKRef, C269.CalcTitle, () => new C269()), "AGA");
+            Add(new CalculationDetail(C051.CalcCRef, C051.CalcFRef, C051.CalcKRef, C051.CalcTitle, () => new C051()), "Other");
+            Add(new CalculationDetail(C053.CalcCRef, C053.CalcFRef, C053.CalcKRef, C053.CalcTitle, () => new C053()), "Other");
+            Add(new CalculationDetail(C108.CalcCRef, C108.CalcFRef, C108.CalcKRef, C108.CalcTitle, () => new C108()), "Other");
+            Add(new CalculationDetail(C109.CalcCRef, C109.CalcFRef, C109.CalcKRef, C109.CalcTitle, () => new C109()), "Other");
+            Add(new CalculationDetail(C125.CalcCRef, C125.CalcFRef, C125.CalcKRef, C125.CalcTitle, () => new C125()), "Other");
+            Add(new CalculationDetail(C124.CalcCRef, C124.CalcFRef, C124.CalcKRef, C124.CalcTitle, () => new C124()), "Other");
+            Add(new CalculationDetail(C170.CalcCRef, C170.CalcFRef, C170.CalcKRef, C170.CalcTitle, () => new C170()), "Other");
+            Add(new CalculationDetail(C171.CalcCRef, C171.CalcFRef, C171.CalcKRef, C171.CalcTitle, () => new C171()), "Other");
+            Add(new CalculationDetail(C186.CalcCRef, C186.CalcFRef, C186.CalcKRef, C186.CalcTitle, () => new C186()), "Other");
+            Add(new CalculationDetail(C189.CalcCRef, C189.CalcFRef, C189.CalcKRef, C189.CalcTitle, () => new C189()), "Other");
+            Add(new CalculationDetail(C193.CalcCRef, C193.CalcFRef, C193.CalcKRef, C193.CalcTitle, () => new C193()), "Other");
             Add(new CalculationDetail(C166.CalcCRef, C166.CalcFRef, C166.CalcKRef, C166.CalcTitle, () => new C166()), "Other");
             Add(new CalculationDetail(C195.CalcCRef, C195.CalcFRef, C195.CalcKRef, C195.CalcTitle, () => new C195()), "Other");
             Add(new CalculationDetail(C152.CalcCRef, C152.CalcFRef, C152.CalcKRef, C152.CalcTitle, () => new C152()), "Other");

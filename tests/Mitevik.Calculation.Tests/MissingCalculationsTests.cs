@@ -1,0 +1,107 @@
+using Mitevik.Pelrevo.Calculation;
+using Mitevik.UnitConverter;
+using Xunit;
+
+namespace StackTests
+{
+    /// <summary>
+    /// The calculations that 006 and 007 embed and the first commit lacked (issue 6), picked from
+    /// CompositeLibrary as a user picks them.
+    /// </summary>
+    [Collection("Licensing")]
+    public class MissingCalculationsTests
+    {
+        private static Calculation Pick(string reference)
+        {
+            var calculation = (Calculation)new CompositeLibrary().CreateInstance(reference);
+            Assert.NotNull(calculation);
+            return calculation;
+        }
+
+        private static void Select(Calculation calculation, string group, string option)
+        {
+            calculation.GetOptionGroup(group).GetOption(option).Value = true;
+        }
+
+        /// <summary>
+        /// API MPMS 11.1:2004, crude oil, 15 °C base: 850 kg/m³ observed at 30 °C and atmospheric
+        /// pressure refers to 860.7433 kg/m³ (ρ60 = 860.3468 by the standard's iteration, ITS-90
+        /// temperatures converted to IPTS-68), Ctl 0.9875 as Table 54A of 1980 gives it; and back.
+        /// </summary>
+        [Fact]
+        public void Api2004DensityReferralToStandardDensityAndBack()
+        {
+            var calculation = Pick("C251");
+            Select(calculation, "ComGroup", "Crude");
+            Select(calculation, "StdTemp", "15");
+            Select(calculation, "Solve", "StdFromDen");
+            calculation.GetInput("Temp").Value = 30;
+            calculation.GetInput("Pressure").Value = 1.01325;
+            calculation.GetInput("Vapour").Value = 1.01325;
+            calculation.GetInput("Density").Value = 850;
+
+            Assert.Equal(860.74334, calculation.GetOutput("StdDensity").Value, 4);
+            Assert.Equal(0.9875, calculation.GetIntermediate("Ctl").Value, 4);
+            Assert.Equal(1.0, calculation.GetIntermediate("Cpl").Value, 12);
+
+            Select(calculation, "Solve", "DenFromStd");
+            calculation.GetInput("StdDensity").Value = 860.7433405603274;
+            Assert.Equal(850.0, calculation.GetOutput("Density").Value, 6);
+        }
+
+        /// <summary>
+        /// AGA 8 (1994) detail method through C156: the 21-component check mixture of the detail
+        /// method at 400 K and 50 MPa has Z = 1.173801364147 and 12.807924036 mol/dm³ (molar mass
+        /// 20.54333051 g/mol).
+        /// </summary>
+        [Fact]
+        public void Aga8DetailCompressibilityOfTheCheckMixture()
+        {
+            var calculation = Pick("K141");
+            Select(calculation, "Std", "94");
+            var composition = new[]
+            {
+                new object[] { "CH4", 77.824 }, new object[] { "N2", 2.0 }, new object[] { "CO2", 6.0 },
+                new object[] { "C2H6", 8.0 }, new object[] { "C3H8", 3.0 }, new object[] { "C4H10_iso", 0.15 },
+                new object[] { "C4H10_n", 0.3 }, new object[] { "C5H12_iso", 0.05 }, new object[] { "C5H12_n", 0.165 },
+                new object[] { "C6H14_n", 0.215 }, new object[] { "C7H16_n", 0.088 }, new object[] { "C8H18_n", 0.024 },
+                new object[] { "C9H20_n", 0.015 }, new object[] { "C10H22_n", 0.009 }, new object[] { "H2", 0.4 },
+                new object[] { "O2", 0.5 }, new object[] { "CO", 0.2 }, new object[] { "H2O", 0.01 },
+                new object[] { "H2S", 0.25 }, new object[] { "He", 0.7 }, new object[] { "Ar", 0.1 },
+            };
+            foreach (var component in composition)
+            {
+                calculation.GetInput((string)component[0]).Value = (double)component[1];
+            }
+            var pressure = calculation.GetInput("LinePressure");
+            pressure.Units = PressureUnits.bara;
+            pressure.Value = 500;
+            calculation.GetInput("LineTemp").Value = 126.85;
+
+            Assert.Equal(1.173801364147, calculation.GetOutput("LineCompFactor").Value, 9);
+            Assert.Equal(12.807924036488 * 20.54333051, calculation.GetOutput("LineDensity").Value, 6);
+        }
+
+        /// <summary>
+        /// AGA 7 turbine meter: Qb = Qf·(Pf/Pb)·(Tb/Tf)·(Zb/Zf) = 100 m³/h · (50/1.01325) ·
+        /// (288.15/293.15) · (0.998/0.9) = 5378.6112 m³/h, and the mass flow rate at 0.8 kg/Sm³.
+        /// </summary>
+        [Fact]
+        public void Aga7BaseFlowRateFromFlowingConditions()
+        {
+            var calculation = Pick("F088");
+            Select(calculation, "Calculate", "Mass");
+            calculation.GetInput("Qf").Value = 100;
+            calculation.GetInput("Pf").Value = 50;
+            calculation.GetInput("Tf").Value = 20;
+            calculation.GetInput("Zf").Value = 0.9;
+            calculation.GetInput("Pb").Value = 1.01325;
+            calculation.GetInput("Tb").Value = 15;
+            calculation.GetInput("Zb").Value = 0.998;
+            calculation.GetInput("RhoB").Value = 0.8;
+
+            Assert.Equal(5378.611167, calculation.GetOutput("Qb").Value, 5);
+            Assert.Equal(5378.611167 * 0.8, calculation.GetOutput("Qm").Value, 4);
+        }
+    }
+}
