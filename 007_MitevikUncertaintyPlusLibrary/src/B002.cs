@@ -1690,23 +1690,23 @@ namespace Mitevik.UncertaintyPlus.Library
                            PressureUUnits.bar);
             AddInput("Inputs", "Inputs", "Span", "Span", 500, true, new UTPressureU(), PressureUUnits.bar, SpanMessage);
 
-            AddInput("Inputs", "RefUnc", "Calibration uncertainty", 0.1, true, new UTFactor(), unit: FactorUnits.PerCent);
-            AddInput("Inputs", "CalTol", "Calibration tolerance", 0.25, true, new UTFactor(), unit: FactorUnits.PerCent);
-            AddInput("Inputs", "CalInt", "Calibration interval", 12, true, new UTInterval(), unit: IntervalUnits.Month);
+            AddInput("Inputs", "RefUnc", "Calibration uncertainty", 0.1, true, new UTFactor(), units: FactorUnits.PerCent);
+            AddInput("Inputs", "CalTol", "Calibration tolerance", 0.25, true, new UTFactor(), units: FactorUnits.PerCent);
+            AddInput("Inputs", "CalInt", "Calibration interval", 12, true, new UTInterval(), units: IntervalUnits.Month);
             AddInput("Inputs", "Pressure", 50, true, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "CalPress", "Calibration pressure", 30, true, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs", "TempDiff", "ΔT ambient", 10, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             AddInput("Inputs", "VoltDiff", "Voltage difference", 5, true, new UTVoltage(), VoltageUnits.V);
 
-            AddInput("Inputs", "Urestol", "Detector resistor tolerance", 0, false, new UTFactor(), unit: FactorUnits.PerCent);
-            AddInput("Inputs", "Uadcres", "ADC resolution", 0, false, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Inputs", "Urestol", "Detector resistor tolerance", 0, false, new UTFactor(), units: FactorUnits.PerCent);
+            AddInput("Inputs", "Uadcres", "ADC resolution", 0, false, new UTFactor(), units: FactorUnits.PerCent);
 
             AddInput("Transmitter", "URL", "Upper range limit", 4.0, false, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Transmitter", "Ref_Acc_Hspan", "Reference accuracy (% Span)", 0.04, false, new UTFactor(), unit: FactorUnits.PerCent);
-            AddInput("Transmitter", "Drift", "Drift (% URL/year)", 0.1, false, new UTFactor(), unit: FactorUnits.PerCent);
-            AddInput("Transmitter", "Volt_eff", "Voltage effect (% span/V)", 0.005, false, new UTFactor(), unit: FactorUnits.PerCent);
-            AddInput("Transmitter", "Amb_temp_eff_span", "Ambient temperature effect (% span/°C)", 0.04, false, new UTFactor(), unit: FactorUnits.PerCent);
-            AddInput("Transmitter", "Stat_P_eff_span", "Static pressure effect (% span/bar)", 0.075, false, new UTFactor(), unit: FactorUnits.PerCent);
+            AddInput("Transmitter", "Ref_Acc_Hspan", "Reference accuracy (% Span)", 0.04, false, new UTFactor(), units: FactorUnits.PerCent);
+            AddInput("Transmitter", "Drift", "Drift (% URL/year)", 0.1, false, new UTFactor(), units: FactorUnits.PerCent);
+            AddInput("Transmitter", "Volt_eff", "Voltage effect (% span/V)", 0.005, false, new UTFactor(), units: FactorUnits.PerCent);
+            AddInput("Transmitter", "Amb_temp_eff_span", "Ambient temperature effect (% span/°C)", 0.04, false, new UTFactor(), units: FactorUnits.PerCent);
+            AddInput("Transmitter", "Stat_P_eff_span", "Static pressure effect (% span/bar)", 0.075, false, new UTFactor(), units: FactorUnits.PerCent);
             AddInput("Transmitter", "Conf", "Coverage factor (k)", 2.00, false, new UTScalar(), ScalarUnits.Scalar);
 
 

@@ -81,8 +81,8 @@ namespace Mitevik.UncertaintyPlus.Library
             b010_apiOption = b010_Calc.AddOption("API", false, true, "API MPMS Ch 14.5/GPA 2172");
 
             OptionGroup b010_HeatingValMeth = AddOptionGroup(OptionGroupType.Radio, "B010_HeatVal", "Heating Value Method");
-            b010_HeatingValMeth.AddOption("Mol", true, Description: "Molar");
-            b010_HeatingValMeth.AddOption("Vol", false, Description: "Volumetric");
+            b010_HeatingValMeth.AddOption("Mol", true, isActive: true, displayName: "Molar");
+            b010_HeatingValMeth.AddOption("Vol", false, isActive: true, displayName: "Volumetric");
 
             OptionGroup b010_StdTempOptnGp = AddOptionGroup(OptionGroupType.Radio, "B010_StdTempOptnGp", "Standard temperature");
             b010_StdTempOptnGp.AddNamedOption("0COptn", "0°C", true);
@@ -103,15 +103,15 @@ namespace Mitevik.UncertaintyPlus.Library
             b010_StdCondtnOptnGp.AddNamedOption("60F15025Optn", "60°F, 15.025psi");
 
             OptionGroup b010_ASTMStd = AddOptionGroup(OptionGroupType.Radio, "B010_ASTMStd", "Standard");
-            b010_ASTMStd.AddOption("89", true, Description: "1989");
-            b010_ASTMStd.AddOption("00", false, Description: "2000");
-            b010_ASTMStd.AddOption("03", false, Description: "2003");
-            b010_ASTMStd.AddOption("08", false, Description: "2009");
+            b010_ASTMStd.AddOption("89", true, isActive: true, displayName: "1989");
+            b010_ASTMStd.AddOption("00", false, isActive: true, displayName: "2000");
+            b010_ASTMStd.AddOption("03", false, isActive: true, displayName: "2003");
+            b010_ASTMStd.AddOption("08", false, isActive: true, displayName: "2009");
 
             OptionGroup b010_ISOStd = AddOptionGroup(OptionGroupType.Radio, "B010_ISOStd", "Standard");
-            b010_ISOStd.AddOption("83", false, Description: "1983");
-            b010_ISOStd.AddOption("89", false, Description: "1989");
-            b010_ISOStd.AddOption("95", true, Description: "1995");
+            b010_ISOStd.AddOption("83", false, isActive: true, displayName: "1983");
+            b010_ISOStd.AddOption("89", false, isActive: true, displayName: "1989");
+            b010_ISOStd.AddOption("95", true, isActive: true, displayName: "1995");
 
             OptionGroup b010_RefTemp83 = AddOptionGroup(OptionGroupType.Radio, "B010_RefTemp83", "Reference Temperature");
             b010_RefTemp83.AddNamedOption("25_0", "25/0", true, true);
@@ -136,9 +136,9 @@ namespace Mitevik.UncertaintyPlus.Library
             b010_RefTemp95.AddNamedOption("25_15", "25/15", false, true);
 
             OptionGroup b010_BasePress = AddOptionGroup(OptionGroupType.Radio, "B010_BasePress", "Base Pressure");
-            b010_BasePress.AddOption("0", true, Description: "14.696 psi");
-            b010_BasePress.AddOption("1", false, Description: "14.73 psi");
-            b010_BasePress.AddOption("2", false, Description: "14.7345 psi");
+            b010_BasePress.AddOption("0", true, isActive: true, displayName: "14.696 psi");
+            b010_BasePress.AddOption("1", false, isActive: true, displayName: "14.73 psi");
+            b010_BasePress.AddOption("2", false, isActive: true, displayName: "14.7345 psi");
         }
 
         protected override void InitInputs()

@@ -176,8 +176,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitConstants()
         {
-            AddConstant("C1", () => 443.00, true, new UTTemperature(), TemperatureUnits.Kelvin, OrderBelow:"Inputs");
-            AddConstant("D1", () => 543.00, true, new UTTemperature(), TemperatureUnits.Kelvin, OrderBelow:"Inputs");
+            AddConstant("C1", () => 443.00, true, new UTTemperature(), TemperatureUnits.Kelvin);
+            AddConstant("D1", () => 543.00, true, new UTTemperature(), TemperatureUnits.Kelvin);
         }
 
         protected override void InitIntermediates()

@@ -11,6 +11,16 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class B404 : UncertaintyCalculation
     {
+        /// <summary>
+        /// Column indexes of the input table (CommonFunctions.CreateInputTableAndColumns).
+        /// </summary>
+        private enum InputTableColumns { Symbol, Quantity, Value, Distribution, Divisor, Uncertainty, PartialDerivative, Contribution }
+
+        /// <summary>
+        /// Column indexes of the output table (CommonFunctions.CreateOutputTableAndColumns).
+        /// </summary>
+        private enum OutputTableColumns { Symbol, Quantity, Output, StndAbsUncertainty, Distribution, Divisor, ExpAbsUncertainty, ExpRelUncertainty }
+
         public const string CalcTitle = "Net Oil Flow Rates";
         public const int CalcRevision = 1;
         public const string CalcLastModified = "05/02/2015";

@@ -189,190 +189,190 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitInputs()
         {
-            methaneInput = AddInput(CalcTitle, "Methane", 90.6724, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            methaneInput = AddInput(CalcTitle, "Methane", 90.6724, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             // Each component is kept within 0–100%. The total can still exceed 100, which the
             // CompTotal warning reports.
             methaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             methaneInput.EnforceRange = true;
 
-            ethaneInput = AddInput(CalcTitle, "Ethane", 4.5279, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            ethaneInput = AddInput(CalcTitle, "Ethane", 4.5279, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             ethaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             ethaneInput.EnforceRange = true;
 
-            propaneInput = AddInput(CalcTitle, "Propane", 0.828, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            propaneInput = AddInput(CalcTitle, "Propane", 0.828, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             propaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             propaneInput.EnforceRange = true;
 
-            nButaneInput = AddInput(CalcTitle, "n-Butane", 0.1563, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nButaneInput = AddInput(CalcTitle, "n-Butane", 0.1563, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             nButaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nButaneInput.EnforceRange = true;
 
-            iButaneInput = AddInput(CalcTitle, "i-Butane", 0.1037, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iButaneInput = AddInput(CalcTitle, "i-Butane", 0.1037, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             iButaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             iButaneInput.EnforceRange = true;
 
-            nPentaneInput = AddInput(CalcTitle, "n-Pentane", 0.0443, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nPentaneInput = AddInput(CalcTitle, "n-Pentane", 0.0443, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             nPentaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nPentaneInput.EnforceRange = true;
 
-            iPentaneInput = AddInput(CalcTitle, "i-Pentane", 0.0321, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            iPentaneInput = AddInput(CalcTitle, "i-Pentane", 0.0321, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             iPentaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             iPentaneInput.EnforceRange = true;
 
-            neoPentaneInput = AddInput(CalcTitle, "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            neoPentaneInput = AddInput(CalcTitle, "neo-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             neoPentaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             neoPentaneInput.EnforceRange = true;
 
-            nHexaneInput = AddInput(CalcTitle, "n-Hexane", 0.0393, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHexaneInput = AddInput(CalcTitle, "n-Hexane", 0.0393, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             nHexaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nHexaneInput.EnforceRange = true;
 
-            nHeptaneInput = AddInput(CalcTitle, "n-Heptane", 0.0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nHeptaneInput = AddInput(CalcTitle, "n-Heptane", 0.0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             nHeptaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nHeptaneInput.EnforceRange = true;
 
-            nOctaneInput = AddInput(CalcTitle, "n-Octane", 0.0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nOctaneInput = AddInput(CalcTitle, "n-Octane", 0.0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             nOctaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nOctaneInput.EnforceRange = true;
 
-            nNonaneInput = AddInput(CalcTitle, "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nNonaneInput = AddInput(CalcTitle, "n-Nonane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             nNonaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nNonaneInput.EnforceRange = true;
 
-            nDecaneInput = AddInput(CalcTitle, "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nDecaneInput = AddInput(CalcTitle, "n-Decane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             nDecaneInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nDecaneInput.EnforceRange = true;
 
-            nitrogenInput = AddInput(CalcTitle, "Nitrogen", 3.1284, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            nitrogenInput = AddInput(CalcTitle, "Nitrogen", 3.1284, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             nitrogenInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             nitrogenInput.EnforceRange = true;
 
-            carbonDioxideInput = AddInput(CalcTitle, "CarbonDioxide", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonDioxideInput = AddInput(CalcTitle, "CarbonDioxide", "Carbon Dioxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             carbonDioxideInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             carbonDioxideInput.EnforceRange = true;
 
-            hydrogenInput = AddInput(CalcTitle, "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenInput = AddInput(CalcTitle, "Hydrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             hydrogenInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             hydrogenInput.EnforceRange = true;
 
-            waterInput = AddInput(CalcTitle, "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            waterInput = AddInput(CalcTitle, "Water", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             waterInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             waterInput.EnforceRange = true;
 
-            hydrogenSulphideInput = AddInput(CalcTitle, "HydrogenSulphide", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            hydrogenSulphideInput = AddInput(CalcTitle, "HydrogenSulphide", "Hydrogen sulphide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             hydrogenSulphideInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             hydrogenSulphideInput.EnforceRange = true;
 
-            heliumInput = AddInput(CalcTitle, "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            heliumInput = AddInput(CalcTitle, "Helium", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             heliumInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             heliumInput.EnforceRange = true;
 
-            argonInput = AddInput(CalcTitle, "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            argonInput = AddInput(CalcTitle, "Argon", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             argonInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             argonInput.EnforceRange = true;
 
-            carbonMonoxideInput = AddInput(CalcTitle, "CarbonMonoxide", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            carbonMonoxideInput = AddInput(CalcTitle, "CarbonMonoxide", "Carbon Monoxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             carbonMonoxideInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             carbonMonoxideInput.EnforceRange = true;
 
-            oxygenInput = AddInput(CalcTitle, "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            oxygenInput = AddInput(CalcTitle, "Oxygen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
             oxygenInput.ValidRange = new Range(FactorUnits.PerCent, 0, 100, true);
             oxygenInput.EnforceRange = true;
 
 
             // The Mol, Ucg, Ur and Ui inputs have no enforced range. Their values go straight into
             // the formulas.
-            methaneMolInput = AddInput("Moler", "MethaneMol", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            ethaneMolInput = AddInput("Moler", "EthaneMol", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            propaneMolInput = AddInput("Moler", "PropaneMol", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nButaneMolInput = AddInput("Moler", "n-ButaneMol", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            iButaneMolInput = AddInput("Moler", "i-ButaneMol", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nPentaneMolInput = AddInput("Moler", "n-PentaneMol", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            iPentaneMolInput = AddInput("Moler", "i-PentaneMol", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            neoPentaneMolInput = AddInput("Moler", "neo-PentaneMol", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nHexaneMolInput = AddInput("Moler", "n-HexaneMol", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nHeptaneMolInput = AddInput("Moler", "n-HeptaneMol", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nOctaneMolInput = AddInput("Moler", "n-OctaneMol", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nNonaneMolInput = AddInput("Moler", "n-NonaneMol", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nDecaneMolInput = AddInput("Moler", "n-DecaneMol", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nitrogenMolInput = AddInput("Moler", "NitrogenMol", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            carbonDioxideMolInput = AddInput("Moler", "CarbonDioxideMol", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            hydrogenMolInput = AddInput("Moler", "HydrogenMol", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            waterMolInput = AddInput("Moler", "WaterMol", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            hydrogenSulphideMolInput = AddInput("Moler", "HydrogenSulphideMol", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            heliumMolInput = AddInput("Moler", "HeliumMol", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            argonMolInput = AddInput("Moler", "ArgonMol", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            carbonMonoxideMolInput = AddInput("Moler", "CarbonMonoxideMol", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            oxygenMolInput = AddInput("Moler", "OxygenMol", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            methaneMolInput = AddInput("Moler", "MethaneMol", "Methane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            ethaneMolInput = AddInput("Moler", "EthaneMol", "Ethane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            propaneMolInput = AddInput("Moler", "PropaneMol", "Propane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nButaneMolInput = AddInput("Moler", "n-ButaneMol", "n-Butane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            iButaneMolInput = AddInput("Moler", "i-ButaneMol", "i-Butane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nPentaneMolInput = AddInput("Moler", "n-PentaneMol", "n-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            iPentaneMolInput = AddInput("Moler", "i-PentaneMol", "i-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            neoPentaneMolInput = AddInput("Moler", "neo-PentaneMol", "neo-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nHexaneMolInput = AddInput("Moler", "n-HexaneMol", "n-Hexane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nHeptaneMolInput = AddInput("Moler", "n-HeptaneMol", "n-Heptane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nOctaneMolInput = AddInput("Moler", "n-OctaneMol", "n-Octane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nNonaneMolInput = AddInput("Moler", "n-NonaneMol", "n-Nonane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nDecaneMolInput = AddInput("Moler", "n-DecaneMol", "n-Decane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nitrogenMolInput = AddInput("Moler", "NitrogenMol", "Nitrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            carbonDioxideMolInput = AddInput("Moler", "CarbonDioxideMol", "Carbon Dioxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            hydrogenMolInput = AddInput("Moler", "HydrogenMol", "Hydrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            waterMolInput = AddInput("Moler", "WaterMol", "Water", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            hydrogenSulphideMolInput = AddInput("Moler", "HydrogenSulphideMol", "Hydrogen sulphide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            heliumMolInput = AddInput("Moler", "HeliumMol", "Helium", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            argonMolInput = AddInput("Moler", "ArgonMol", "Argon", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            carbonMonoxideMolInput = AddInput("Moler", "CarbonMonoxideMol", "Carbon Monoxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            oxygenMolInput = AddInput("Moler", "OxygenMol", "Oxygen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
 
-            methaneInputUcg = AddInput("Moler", "MethaneUcg", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            ethaneInputUcg = AddInput("Moler", "EthaneUcg", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            propaneInputUcg = AddInput("Moler", "PropaneUcg", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nButaneInputUcg = AddInput("Moler", "n-ButaneUcg", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            iButaneInputUcg = AddInput("Moler", "i-ButaneUcg", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nPentaneInputUcg = AddInput("Moler", "n-PentaneUcg", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            iPentaneInputUcg = AddInput("Moler", "i-PentaneUcg", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            neoPentaneInputUcg = AddInput("Moler", "neo-PentaneUcg", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nHexaneInputUcg = AddInput("Moler", "n-HexaneUcg", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nHeptaneInputUcg = AddInput("Moler", "n-HeptaneUcg", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nOctaneInputUcg = AddInput("Moler", "n-OctaneUcg", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nNonaneInputUcg = AddInput("Moler", "n-NonaneUcg", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nDecaneInputUcg = AddInput("Moler", "n-DecaneUcg", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nitrogenInputUcg = AddInput("Moler", "NitrogenUcg", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            carbonDioxideInputUcg = AddInput("Moler", "CarbonDioxideUcg", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            hydrogenInputUcg = AddInput("Moler", "HydrogenUcg", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            waterInputUcg = AddInput("Moler", "WaterUcg", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            hydrogenSulphideInputUcg = AddInput("Moler", "HydrogenSulphideUcg", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            heliumInputUcg = AddInput("Moler", "HeliumUcg", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            argonInputUcg = AddInput("Moler", "ArgonUcg", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            carbonMonoxideInputUcg = AddInput("Moler", "CarbonMonoxideUcg", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            oxygenInputUcg = AddInput("Moler", "OxygenUcg", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            methaneInputUcg = AddInput("Moler", "MethaneUcg", "Methane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            ethaneInputUcg = AddInput("Moler", "EthaneUcg", "Ethane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            propaneInputUcg = AddInput("Moler", "PropaneUcg", "Propane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nButaneInputUcg = AddInput("Moler", "n-ButaneUcg", "n-Butane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            iButaneInputUcg = AddInput("Moler", "i-ButaneUcg", "i-Butane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nPentaneInputUcg = AddInput("Moler", "n-PentaneUcg", "n-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            iPentaneInputUcg = AddInput("Moler", "i-PentaneUcg", "i-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            neoPentaneInputUcg = AddInput("Moler", "neo-PentaneUcg", "neo-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nHexaneInputUcg = AddInput("Moler", "n-HexaneUcg", "n-Hexane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nHeptaneInputUcg = AddInput("Moler", "n-HeptaneUcg", "n-Heptane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nOctaneInputUcg = AddInput("Moler", "n-OctaneUcg", "n-Octane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nNonaneInputUcg = AddInput("Moler", "n-NonaneUcg", "n-Nonane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nDecaneInputUcg = AddInput("Moler", "n-DecaneUcg", "n-Decane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nitrogenInputUcg = AddInput("Moler", "NitrogenUcg", "Nitrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            carbonDioxideInputUcg = AddInput("Moler", "CarbonDioxideUcg", "Carbon Dioxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            hydrogenInputUcg = AddInput("Moler", "HydrogenUcg", "Hydrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            waterInputUcg = AddInput("Moler", "WaterUcg", "Water", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            hydrogenSulphideInputUcg = AddInput("Moler", "HydrogenSulphideUcg", "Hydrogen sulphide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            heliumInputUcg = AddInput("Moler", "HeliumUcg", "Helium", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            argonInputUcg = AddInput("Moler", "ArgonUcg", "Argon", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            carbonMonoxideInputUcg = AddInput("Moler", "CarbonMonoxideUcg", "Carbon Monoxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            oxygenInputUcg = AddInput("Moler", "OxygenUcg", "Oxygen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
 
-            methaneInputUr = AddInput("Moler", "MethaneUr", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            ethaneInputUr = AddInput("Moler", "EthaneUr", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            propaneInputUr = AddInput("Moler", "PropaneUr", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nButaneInputUr = AddInput("Moler", "n-ButaneUr", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            iButaneInputUr = AddInput("Moler", "i-ButaneUr", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nPentaneInputUr = AddInput("Moler", "n-PentaneUr", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            iPentaneInputUr = AddInput("Moler", "i-PentaneUr", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            neoPentaneInputUr = AddInput("Moler", "neo-PentaneUr", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nHexaneInputUr = AddInput("Moler", "n-HexaneUr", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nHeptaneInputUr = AddInput("Moler", "n-HeptaneUr", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nOctaneInputUr = AddInput("Moler", "n-OctaneUr", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nNonaneInputUr = AddInput("Moler", "n-NonaneUr", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nDecaneInputUr = AddInput("Moler", "n-DecaneUr", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nitrogenInputUr = AddInput("Moler", "NitrogenUr", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            carbonDioxideInputUr = AddInput("Moler", "CarbonDioxideUr", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            hydrogenInputUr = AddInput("Moler", "HydrogenUr", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            waterInputUr = AddInput("Moler", "WaterUr", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            hydrogenSulphideInputUr = AddInput("Moler", "HydrogenSulphideUr", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            heliumInputUr = AddInput("Moler", "HeliumUr", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            argonInputUr = AddInput("Moler", "ArgonUr", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            carbonMonoxideInputUr = AddInput("Moler", "CarbonMonoxideUr", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            oxygenInputUr = AddInput("Moler", "OxygenUr", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            methaneInputUr = AddInput("Moler", "MethaneUr", "Methane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            ethaneInputUr = AddInput("Moler", "EthaneUr", "Ethane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            propaneInputUr = AddInput("Moler", "PropaneUr", "Propane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nButaneInputUr = AddInput("Moler", "n-ButaneUr", "n-Butane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            iButaneInputUr = AddInput("Moler", "i-ButaneUr", "i-Butane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nPentaneInputUr = AddInput("Moler", "n-PentaneUr", "n-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            iPentaneInputUr = AddInput("Moler", "i-PentaneUr", "i-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            neoPentaneInputUr = AddInput("Moler", "neo-PentaneUr", "neo-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nHexaneInputUr = AddInput("Moler", "n-HexaneUr", "n-Hexane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nHeptaneInputUr = AddInput("Moler", "n-HeptaneUr", "n-Heptane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nOctaneInputUr = AddInput("Moler", "n-OctaneUr", "n-Octane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nNonaneInputUr = AddInput("Moler", "n-NonaneUr", "n-Nonane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nDecaneInputUr = AddInput("Moler", "n-DecaneUr", "n-Decane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nitrogenInputUr = AddInput("Moler", "NitrogenUr", "Nitrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            carbonDioxideInputUr = AddInput("Moler", "CarbonDioxideUr", "Carbon Dioxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            hydrogenInputUr = AddInput("Moler", "HydrogenUr", "Hydrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            waterInputUr = AddInput("Moler", "WaterUr", "Water", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            hydrogenSulphideInputUr = AddInput("Moler", "HydrogenSulphideUr", "Hydrogen sulphide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            heliumInputUr = AddInput("Moler", "HeliumUr", "Helium", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            argonInputUr = AddInput("Moler", "ArgonUr", "Argon", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            carbonMonoxideInputUr = AddInput("Moler", "CarbonMonoxideUr", "Carbon Monoxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            oxygenInputUr = AddInput("Moler", "OxygenUr", "Oxygen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
 
-            methaneInputUi = AddInput("Moler", "MethaneUi", "Methane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            ethaneInputUi = AddInput("Moler", "EthaneUi", "Ethane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            propaneInputUi = AddInput("Moler", "PropaneUi", "Propane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nButaneInputUi = AddInput("Moler", "n-ButaneUi", "n-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            iButaneInputUi = AddInput("Moler", "i-ButaneUi", "i-Butane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nPentaneInputUi = AddInput("Moler", "n-PentaneUi", "n-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            iPentaneInputUi = AddInput("Moler", "i-PentaneUi", "i-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            neoPentaneInputUi = AddInput("Moler", "neo-PentaneUi", "neo-Pentane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nHexaneInputUi = AddInput("Moler", "n-HexaneUi", "n-Hexane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nHeptaneInputUi = AddInput("Moler", "n-HeptaneUi", "n-Heptane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nOctaneInputUi = AddInput("Moler", "n-OctaneUi", "n-Octane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nNonaneInputUi = AddInput("Moler", "n-NonaneUi", "n-Nonane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nDecaneInputUi = AddInput("Moler", "n-DecaneUi", "n-Decane", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            nitrogenInputUi = AddInput("Moler", "NitrogenUi", "Nitrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            carbonDioxideInputUi = AddInput("Moler", "CarbonDioxideUi", "Carbon Dioxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            hydrogenInputUi = AddInput("Moler", "HydrogenUi", "Hydrogen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            waterInputUi = AddInput("Moler", "WaterUi", "Water", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            hydrogenSulphideInputUi = AddInput("Moler", "HydrogenSulphideUi", "Hydrogen sulphide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            heliumInputUi = AddInput("Moler", "HeliumUi", "Helium", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            argonInputUi = AddInput("Moler", "ArgonUi", "Argon", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            carbonMonoxideInputUi = AddInput("Moler", "CarbonMonoxideUi", "Carbon Monoxide", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
-            oxygenInputUi = AddInput("Moler", "OxygenUi", "Oxygen", 0, allowCorrelation: false, unitType: new UTFactor(), unit: FactorUnits.PerCent);
+            methaneInputUi = AddInput("Moler", "MethaneUi", "Methane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            ethaneInputUi = AddInput("Moler", "EthaneUi", "Ethane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            propaneInputUi = AddInput("Moler", "PropaneUi", "Propane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nButaneInputUi = AddInput("Moler", "n-ButaneUi", "n-Butane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            iButaneInputUi = AddInput("Moler", "i-ButaneUi", "i-Butane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nPentaneInputUi = AddInput("Moler", "n-PentaneUi", "n-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            iPentaneInputUi = AddInput("Moler", "i-PentaneUi", "i-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            neoPentaneInputUi = AddInput("Moler", "neo-PentaneUi", "neo-Pentane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nHexaneInputUi = AddInput("Moler", "n-HexaneUi", "n-Hexane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nHeptaneInputUi = AddInput("Moler", "n-HeptaneUi", "n-Heptane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nOctaneInputUi = AddInput("Moler", "n-OctaneUi", "n-Octane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nNonaneInputUi = AddInput("Moler", "n-NonaneUi", "n-Nonane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nDecaneInputUi = AddInput("Moler", "n-DecaneUi", "n-Decane", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            nitrogenInputUi = AddInput("Moler", "NitrogenUi", "Nitrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            carbonDioxideInputUi = AddInput("Moler", "CarbonDioxideUi", "Carbon Dioxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            hydrogenInputUi = AddInput("Moler", "HydrogenUi", "Hydrogen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            waterInputUi = AddInput("Moler", "WaterUi", "Water", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            hydrogenSulphideInputUi = AddInput("Moler", "HydrogenSulphideUi", "Hydrogen sulphide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            heliumInputUi = AddInput("Moler", "HeliumUi", "Helium", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            argonInputUi = AddInput("Moler", "ArgonUi", "Argon", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            carbonMonoxideInputUi = AddInput("Moler", "CarbonMonoxideUi", "Carbon Monoxide", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
+            oxygenInputUi = AddInput("Moler", "OxygenUi", "Oxygen", 0, active: false, unit: new UTFactor(), units: FactorUnits.PerCent);
         }
 
         protected override void InitConstants()

@@ -75,22 +75,22 @@ namespace Mitevik.UncertaintyPlus.Library
             // ConfigureSubCalc, ConfigureC111 and CalculateSensitivity rely on exactly one option
             // being set.
             var gUncertOption = AddOptionGroup(OptionGroupType.Radio, "Calc", "Reference", true);
-            gpaOption = gUncertOption.AddOption("GPA", true, description: "GPA 2172");
-            astmOption = gUncertOption.AddOption("ASTM", false, description: "ASTM D3588");
-            iso6976Option = gUncertOption.AddOption("ISO", false, description: "ISO 6976");
+            gpaOption = gUncertOption.AddOption("GPA", true, isActive: true, displayName: "GPA 2172");
+            astmOption = gUncertOption.AddOption("ASTM", false, isActive: true, displayName: "ASTM D3588");
+            iso6976Option = gUncertOption.AddOption("ISO", false, isActive: true, displayName: "ISO 6976");
 
             var gStandard = AddOptionGroup(OptionGroupType.Radio, "GpaStd", "Standard", false);
-            gStandard.AddOption("89", true, description: "1989");
-            gStandard.AddOption("00", false, description: "2000");
-            gStandard.AddOption("03", false, description: "2003");
-            gStandard.AddOption("09", false, description: "2009");
-            gStandard.AddOption("16", false, description: "2016");
+            gStandard.AddOption("89", true, isActive: true, displayName: "1989");
+            gStandard.AddOption("00", false, isActive: true, displayName: "2000");
+            gStandard.AddOption("03", false, isActive: true, displayName: "2003");
+            gStandard.AddOption("09", false, isActive: true, displayName: "2009");
+            gStandard.AddOption("16", false, isActive: true, displayName: "2016");
 
             var gPress = AddOptionGroup(OptionGroupType.Radio, "RefPressure", "Base Pressure", false);
-            gPress.AddOption("1465", true, description: "14.65 psi");
-            gPress.AddOption("14696", false, description: "14.696 psi");
-            gPress.AddOption("1473", false, description: "14.73 psi");
-            gPress.AddOption("15025", false, description: "15.025 psi");
+            gPress.AddOption("1465", true, isActive: true, displayName: "14.65 psi");
+            gPress.AddOption("14696", false, isActive: true, displayName: "14.696 psi");
+            gPress.AddOption("1473", false, isActive: true, displayName: "14.73 psi");
+            gPress.AddOption("15025", false, isActive: true, displayName: "15.025 psi");
 
             var gTabOption = AddOptionGroup(OptionGroupType.Radio, "TabYrOptnGp", "GPA 2145 physical constants reference table", false);
             gTabOption.AddNamedOption("1989Optn", "1989", true);
@@ -101,10 +101,10 @@ namespace Mitevik.UncertaintyPlus.Library
             // Only the 2016 edition is selected by default, and it is the edition ConfigureC111
             // falls back to when none of the other three is set.
             var gStdOptn111 = AddOptionGroup(OptionGroupType.Radio, "C111Std", "Standard", false);
-            c11183Std = gStdOptn111.AddOption("83", false, description: "1983");
-            c11189Std = gStdOptn111.AddOption("89", false, description: "1989");
-            c11195Std = gStdOptn111.AddOption("95", false, description: "1995");
-            c11116Std = gStdOptn111.AddOption("16", true, description: "2016");
+            c11183Std = gStdOptn111.AddOption("83", false, isActive: true, displayName: "1983");
+            c11189Std = gStdOptn111.AddOption("89", false, isActive: true, displayName: "1989");
+            c11195Std = gStdOptn111.AddOption("95", false, isActive: true, displayName: "1995");
+            c11116Std = gStdOptn111.AddOption("16", true, isActive: true, displayName: "2016");
 
             c111StdGroup = gStdOptn111;
             // The reference-temperature groups differ per ISO edition because each edition offers
@@ -148,8 +148,8 @@ namespace Mitevik.UncertaintyPlus.Library
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
             // Base pressure and temperature are created disabled. Only the ASTM option enables the
             // base pressure, in InitActivations.
-            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, isEnabled: false, new UTPressureU(), PressureUUnits.bar);
-            AddInput("Inputs", "BaseTemp", "Base temperature", 15, isEnabled: false, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("Inputs", "BasePress", "Base pressure", 1.01325, active: false, new UTPressureU(), PressureUUnits.bar);
+            AddInput("Inputs", "BaseTemp", "Base temperature", 15, active: false, new UTTemperature(), TemperatureUnits.Celcius);
             // The EOS uncertainty is applied as a fraction of the relative density in
             // BlockCalculations, not as an absolute value.
             ueosInput = AddInput("Inputs", "UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);

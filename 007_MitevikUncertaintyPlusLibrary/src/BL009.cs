@@ -162,15 +162,15 @@ namespace Mitevik.UncertaintyPlus.Library
             this.kfactor = this.AddInput("Inputs", "B010_KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             // The 1.01325 bar default is one standard atmosphere.
             this.basePressure = this.AddInput("Inputs", "B010_BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
-            this.ueosInput = this.AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, hideInExport: true, unitType: new UTFactor(), units: FactorUnits.PerCent);
+            this.ueosInput = this.AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, active: true, unit: new UTFactor(), units: FactorUnits.PerCent);
 
             var previousCalcInput = this.AddInput("Inputs", "B010_VCF", 106.7453843, true, new UTScalar(), ScalarUnits.Scalar);
             previousCalcInput.Description = "** For B010 - Will come from B007 **";
-            previousCalcInput = this.AddInput("Inputs", "B010_U_EOS_den", "Uncertainty in VCF equation", 0.1, hideInExport: true, unitType: new UTFactor(), units: FactorUnits.PerCent);
+            previousCalcInput = this.AddInput("Inputs", "B010_U_EOS_den", "Uncertainty in VCF equation", 0.1, active: true, unit: new UTFactor(), units: FactorUnits.PerCent);
             previousCalcInput.Description = "** For B010 -  Will come from B007 **";
-            previousCalcInput = this.AddInput("Inputs", "B010_U_press", "Uncertainty in pressure", 0, hideInExport: true, unitType: new UTPressureU(), units: PressureUUnits.bar);
+            previousCalcInput = this.AddInput("Inputs", "B010_U_press", "Uncertainty in pressure", 0, active: true, unit: new UTPressureU(), units: PressureUUnits.bar);
             previousCalcInput.Description = "** For B010 -  Will come from B001 **";
-            previousCalcInput = this.AddInput("Inputs", "B010_U_temp", "Uncertainty in temperature", 0, hideInExport: true, unitType: new UTTemperatureDifference(), units: TemperatureDifferenceUnits.Kelvin);
+            previousCalcInput = this.AddInput("Inputs", "B010_U_temp", "Uncertainty in temperature", 0, active: true, unit: new UTTemperatureDifference(), units: TemperatureDifferenceUnits.Kelvin);
             previousCalcInput.Description = "** For B010 -  Will come from B003 **";
         }
 

@@ -265,15 +265,15 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each of these four outputs runs BlockCalculations again, which reads all the
             // coefficient outputs. Index [0][3] is UQv, the calorific value multiplied by VCF.
             o = AddOutput("Outputs", CalcTitle, "Calorific Value Of The Output Gas Stream", () => BlockCalculations()[0][3], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
-            outputValues.Value = o;
+            outputValues.Value = (Output)o;
             // Result slots from Fun_Comb_Unc, as the comments in BlockCalculations mark them: [0]
             // expanded, [1] relative expanded, [2] standard.
             o = AddOutput("Outputs", "StdAbsECF", "Absolute uncertainty in ECF (Standard)", () => BlockCalculations()[0][2], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
-            outputValues.AbsoluteUncertaintyStandard = o;
+            outputValues.AbsoluteUncertaintyStandard = (Output)o;
             o = AddOutput("Outputs", "ExpAbsECF", "Absolute uncertainty in ECF (Expanded)", () => BlockCalculations()[0][0], true, new UTEnergyPerVolume(), EnergyPerVolumeUnits.MJperm3);
-            outputValues.AbsoluteUncertaintyExpanded = o;
+            outputValues.AbsoluteUncertaintyExpanded = (Output)o;
             o = AddOutput("Outputs", "RelAbsECF", "Relative uncertainty in ECF (Expanded)", () => BlockCalculations()[0][1], true, new UTFactor(), FactorUnits.PerCent);
-            outputValues.RelativeUncertaintyExpanded = o;
+            outputValues.RelativeUncertaintyExpanded = (Output)o;
             _outputValuesWithUncertainties.Add(outputValues);
         }
 

@@ -520,7 +520,7 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("Inputs", "Pcal", "Calibration pressure", 1, true, new UTPressureU(), PressureUUnits.bar);
             // This value is subtracted from the process temperature to give the temperature
             // difference that Fun_Cor uses.
-            AddInput("Inputs", "deltaT", "Calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius, "Maximum operational fluid temperature variation from meter zero");
+            AddInput("Inputs", "deltaT", "Calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius).Description = "Maximum operational fluid temperature variation from meter zero";
 
             // Fractions are stored as factors, so 25.0 / 100.0 shows as 25 %. qm multiplied by
             // this gives an absolute uncertainty.

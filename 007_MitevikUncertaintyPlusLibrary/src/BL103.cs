@@ -175,10 +175,10 @@ namespace Mitevik.UncertaintyPlus.Library
             AddConstant("U_Ctlmw", () => 5.0E-4, true, new UTFactor(), FactorUnits.PerCent);
             // These correction factors are fixed at 1. They are listed so that their uncertainties
             // get a sensitivity coefficient, not to change the flow values.
-            AddConstant("Cplmw", () => 1.0, true, new UTScalar());
-            AddConstant("Ctlmw", () => 1.0, true, new UTScalar());
-            AddConstant("Cplmo", () => 1.0, true, new UTScalar());
-            AddConstant("Ctlmo", () => 1.0, true, new UTScalar());
+            AddConstant("Cplmw", () => 1.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant("Ctlmw", () => 1.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant("Cplmo", () => 1.0, true, new UTScalar(), ScalarUnits.Scalar);
+            AddConstant("Ctlmo", () => 1.0, true, new UTScalar(), ScalarUnits.Scalar);
             AddConstant("Rhow", () => 999.016, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
             AddConstant("C1", () => 501.48333333333335, true, new UTTemperature(), TemperatureUnits.Kelvin);
             AddConstant("D1", () => 557.0388888888889, true, new UTTemperature(), TemperatureUnits.Kelvin);
@@ -188,10 +188,10 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Index 11 of BlockCalculations holds, in order, water density, oil density, water
             // mass fraction and oil mass fraction.
-            AddIntermediate("WaterDensityCalculation", "Water density calculation", "pw_m", "Water density at meter conditions", () => BlockCalculations()[11][0], true, new UTDensity());
-            AddIntermediate("OilDensityCalculation ", "Oil density calculation ", "p0_m", "Oil density at meter conditions", () => BlockCalculations()[11][1], true, new UTDensity());
-            AddIntermediate("MassFractions", "Mass fractions ", "WaterMassFraction", "Water mass fraction", () => BlockCalculations()[11][2], true, new UTScalar());
-            AddIntermediate("MassFractions", "Mass fractions ", "OilMassFraction", "Oil mass fraction", () => BlockCalculations()[11][3], true, new UTScalar());
+            AddIntermediate("WaterDensityCalculation", "Water density calculation", "pw_m", "Water density at meter conditions", () => BlockCalculations()[11][0], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("OilDensityCalculation ", "Oil density calculation ", "p0_m", "Oil density at meter conditions", () => BlockCalculations()[11][1], true, new UTDensity(), DensityUnits.Kgperm3);
+            AddIntermediate("MassFractions", "Mass fractions ", "WaterMassFraction", "Water mass fraction", () => BlockCalculations()[11][2], true, new UTScalar(), ScalarUnits.Scalar);
+            AddIntermediate("MassFractions", "Mass fractions ", "OilMassFraction", "Oil mass fraction", () => BlockCalculations()[11][3], true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitOutputs()

@@ -119,93 +119,93 @@ namespace Mitevik.UncertaintyPlus.Library
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "VolFlow", "Volume flow rate",
-                    () => (double)this.GetInput("qv").InputUnit, show: true,
-                    outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perhr),
+                    () => (double)this.GetInput("qv").InputUnit, active: true,
+                    unit: new UTVolumePerTime(),
+                    units: VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "VolStdAbsUnc", "Volume",
-                    () => BlockCalculations()[0][2], show: true,
-                    outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perhr),
+                    () => BlockCalculations()[0][2], active: true,
+                    unit: new UTVolumePerTime(),
+                    units: VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "VolExpAbsUnc", "Volume",
-                    () => BlockCalculations()[0][0], show: true,
-                    outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perhr),
+                    () => BlockCalculations()[0][0], active: true,
+                    unit: new UTVolumePerTime(),
+                    units: VolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "VolExpRelUnc", "Volume",
-                    () => BlockCalculations()[0][1], show: true,
-                    outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.PerCent)
+                    () => BlockCalculations()[0][1], active: true,
+                    unit: new UTFactor(),
+                    units: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "StdVolFlow", "Standard volume flow rate",
-                    () => BlockCalculations()[1][3], show: true,
-                    outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
+                    () => BlockCalculations()[1][3], active: true,
+                    unit: new UTStandardVolumePerTime(),
+                    units: StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "StdVolStdAbsUnc", "StdVolume",
-                    () => BlockCalculations()[1][2], show: true,
-                    outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
+                    () => BlockCalculations()[1][2], active: true,
+                    unit: new UTStandardVolumePerTime(),
+                    units: StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "StdVolExpAbsUnc", "StdVolume",
-                    () => BlockCalculations()[1][0], show: true,
-                    outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
+                    () => BlockCalculations()[1][0], active: true,
+                    unit: new UTStandardVolumePerTime(),
+                    units: StandardVolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "StdVolExpRelUnc", "StdVolume",
-                    () => BlockCalculations()[1][1], show: true,
-                    outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.PerCent)
+                    () => BlockCalculations()[1][1], active: true,
+                    unit: new UTFactor(),
+                    units: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "MassFlow", "Mass flow rate",
-                    () => BlockCalculations()[2][3], show: true,
-                    outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.KgPerhr),
+                    () => BlockCalculations()[2][3], active: true,
+                    unit: new UTMassPerTime(),
+                    units: MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "MassStdAbsUnc", "Mass",
-                    () => BlockCalculations()[2][2], show: true,
-                    outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.KgPerhr),
+                    () => BlockCalculations()[2][2], active: true,
+                    unit: new UTMassPerTime(),
+                    units: MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "MassExpAbsUnc", "Mass",
-                    () => BlockCalculations()[2][0], show: true,
-                    outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.KgPerhr),
+                    () => BlockCalculations()[2][0], active: true,
+                    unit: new UTMassPerTime(),
+                    units: MassPerTimeUnits.KgPerhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "MassExpRelUnc", "Mass",
-                    () => BlockCalculations()[2][1], show: true,
-                    outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.PerCent)
+                    () => BlockCalculations()[2][1], active: true,
+                    unit: new UTFactor(),
+                    units: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 Value = AddOutput("Outputs", "EnergyFlow", "Energy flow rate",
-                    () => BlockCalculations()[3][3], show: true,
-                    outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJperhr),
+                    () => BlockCalculations()[3][3], active: true,
+                    unit: new UTEnergyPerTime(),
+                    units: EnergyPerTimeUnits.MJperhr),
 
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "EnergyStdAbsUnc", "Energy",
-                    () => BlockCalculations()[3][2], show: true,
-                    outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJperhr),
+                    () => BlockCalculations()[3][2], active: true,
+                    unit: new UTEnergyPerTime(),
+                    units: EnergyPerTimeUnits.MJperhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "EnergyExpAbsUnc", "Energy",
-                    () => BlockCalculations()[3][0], show: true,
-                    outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJperhr),
+                    () => BlockCalculations()[3][0], active: true,
+                    unit: new UTEnergyPerTime(),
+                    units: EnergyPerTimeUnits.MJperhr),
 
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "EnergyExpRelUnc", "Energy",
-                    () => BlockCalculations()[3][1], show: true,
-                    outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.PerCent)
+                    () => BlockCalculations()[3][1], active: true,
+                    unit: new UTFactor(),
+                    units: FactorUnits.PerCent)
             });
 
             // Multiple-meter outputs read rows of value, absolute and relative expanded
@@ -214,76 +214,76 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 OutputType = OutputType.MultipleMeter,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolFlowMM", "Volume flow rate",
-                    () => MultipleMeterCalculation()[0][0], show: true,
-                    outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perhr),
+                    () => MultipleMeterCalculation()[0][0], active: true,
+                    unit: new UTVolumePerTime(),
+                    units: VolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolExpAbsUncMM", "Volume",
-                    () => MultipleMeterCalculation()[0][1], show: true,
-                    outputUnitType: new UTVolumePerTime(),
-                    outputUnit: VolumePerTimeUnits.m3perhr),
+                    () => MultipleMeterCalculation()[0][1], active: true,
+                    unit: new UTVolumePerTime(),
+                    units: VolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "VolExpRelUncMM", "Volume",
-                    () => MultipleMeterCalculation()[0][2], show: true,
-                    outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.PerCent)
+                    () => MultipleMeterCalculation()[0][2], active: true,
+                    unit: new UTFactor(),
+                    units: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = OutputType.MultipleMeter,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolFlowMM", "Standard volume flow rate",
-                    () => MultipleMeterCalculation()[1][0], show: true,
-                    outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
+                    () => MultipleMeterCalculation()[1][0], active: true,
+                    unit: new UTStandardVolumePerTime(),
+                    units: StandardVolumePerTimeUnits.m3perhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpAbsUncMM", "StdVolume",
-                    () => MultipleMeterCalculation()[1][1], show: true,
-                    outputUnitType: new UTStandardVolumePerTime(),
-                    outputUnit: StandardVolumePerTimeUnits.m3perhr),
+                    () => MultipleMeterCalculation()[1][1], active: true,
+                    unit: new UTStandardVolumePerTime(),
+                    units: StandardVolumePerTimeUnits.m3perhr),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "StdVolExpRelUncMM", "StdVolume",
-                    () => MultipleMeterCalculation()[1][2], show: true,
-                    outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.PerCent)
+                    () => MultipleMeterCalculation()[1][2], active: true,
+                    unit: new UTFactor(),
+                    units: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = OutputType.MultipleMeter,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassFlowMM", "Mass flow rate",
-                    () => MultipleMeterCalculation()[2][0], show: true,
-                    outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.KgPerhr),
+                    () => MultipleMeterCalculation()[2][0], active: true,
+                    unit: new UTMassPerTime(),
+                    units: MassPerTimeUnits.KgPerhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpAbsUncMM", "Mass",
-                    () => MultipleMeterCalculation()[2][1], show: true,
-                    outputUnitType: new UTMassPerTime(),
-                    outputUnit: MassPerTimeUnits.KgPerhr),
+                    () => MultipleMeterCalculation()[2][1], active: true,
+                    unit: new UTMassPerTime(),
+                    units: MassPerTimeUnits.KgPerhr),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "MassExpRelUncMM", "Mass",
-                    () => MultipleMeterCalculation()[2][2], show: true,
-                    outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.PerCent)
+                    () => MultipleMeterCalculation()[2][2], active: true,
+                    unit: new UTFactor(),
+                    units: FactorUnits.PerCent)
             });
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
                 OutputType = OutputType.MultipleMeter,
                 Value = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyFlowMM", "Energy flow rate",
-                    () => MultipleMeterCalculation()[3][0], show: true,
-                    outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJperhr),
+                    () => MultipleMeterCalculation()[3][0], active: true,
+                    unit: new UTEnergyPerTime(),
+                    units: EnergyPerTimeUnits.MJperhr),
 
                 AbsoluteUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpAbsUncMM", "Energy",
-                    () => MultipleMeterCalculation()[3][1], show: true,
-                    outputUnitType: new UTEnergyPerTime(),
-                    outputUnit: EnergyPerTimeUnits.MJperhr),
+                    () => MultipleMeterCalculation()[3][1], active: true,
+                    unit: new UTEnergyPerTime(),
+                    units: EnergyPerTimeUnits.MJperhr),
 
                 RelativeUncertaintyExpanded = AddOutput("MultipleMeterOutputGroup", "Outputs", "EnergyExpRelUncMM", "Energy",
-                    () => MultipleMeterCalculation()[3][2], show: true,
-                    outputUnitType: new UTFactor(),
-                    outputUnit: FactorUnits.PerCent)
+                    () => MultipleMeterCalculation()[3][2], active: true,
+                    unit: new UTFactor(),
+                    units: FactorUnits.PerCent)
             });
         }
 

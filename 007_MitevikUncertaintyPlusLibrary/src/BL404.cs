@@ -13,6 +13,11 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class BL404 : UncertaintyCalculation
     {
+        /// <summary>
+        /// Option ids of this block.
+        /// </summary>
+        private enum BoolOptions { Auto, Den, Density, Full, Include, Manual, Rounding, StdDen }
+
         public const string CalcTitle = "Net Oil Flow Rates";
         public const int CalcRevision = 1;
         public const string CalcLastModified = "05/02/2015";
@@ -115,62 +120,62 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, i: true, inputType: new UTScalar(),
-                defaultInputUnit: ScalarUnits.Scalar);
-            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, inputType: new UTPressureU(),
-                defaultInputUnit: PressureUUnits.bar);
-            AddInput("Inputs", "wStdDen", "Water standard density", 1040, i: true, inputType: new UTStandardDensity(),
-                defaultInputUnit: StandardDensityUnits.Kgperm3);
-            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1, i: true,
-                inputType: new UTStandardDensity(), defaultInputUnit: StandardDensityUnits.Kgperm3);
-            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, inputType: new UTPerTemperature(),
-                defaultInputUnit: PerTemperatureUnits.Kelvin);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, active: true, unit: new UTScalar(),
+                units: ScalarUnits.Scalar);
+            AddInput("Inputs", "Pe", "Equilibrium pressure", 1.01325, active: false, unit: new UTPressureU(),
+                units: PressureUUnits.bar);
+            AddInput("Inputs", "wStdDen", "Water standard density", 1040, active: true, unit: new UTStandardDensity(),
+                units: StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "U_wStdDen", "Uncertainty in water standard density", 1, active: true,
+                unit: new UTStandardDensity(), units: StandardDensityUnits.Kgperm3);
+            AddInput("Inputs", "Thermal", "Thermal expansion coefficient", 0.001669, active: false, unit: new UTPerTemperature(),
+                units: PerTemperatureUnits.Kelvin);
             // K0–K2 are passed only to the API 1980 and IP sub-calculations, and are activated
             // only for the Other product group.
-            AddInput("Inputs", "K0", 613.9723, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.Scalar);
-            AddInput("Inputs", "K1", 0, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.Scalar);
-            AddInput("Inputs", "K2", 0, inputType: new UTScalar(), defaultInputUnit: ScalarUnits.Scalar);
-            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, inputType: new UTFactor(),
-                defaultInputUnit: FactorUnits.PerCent);
-            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, inputType: new UTFactor(),
-                defaultInputUnit: FactorUnits.PerCent);
+            AddInput("Inputs", "K0", 613.9723, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Inputs", "U_Cplmo", "Uncertainty in oil pressure correction", 0.05, active: false, unit: new UTFactor(),
+                units: FactorUnits.PerCent);
+            AddInput("Inputs", "U_Ctlmo", "Uncertainty in oil temperature correction", 0.05, active: false, unit: new UTFactor(),
+                units: FactorUnits.PerCent);
 
-            AddInput("Prerequisites", "Pd", "Densitometer pressure", 10, i: true, inputType: new UTPressureU(),
-                defaultInputUnit: PressureUUnits.bar);
-            AddInput("Prerequisites", "Td", "Densitometer temperature", 26, i: true, inputType: new UTTemperature(),
-                defaultInputUnit: TemperatureUnits.Celcius);
-            AddInput("Prerequisites", "Pm", "Meter pressure", 9, i: true, inputType: new UTPressureU(),
-                defaultInputUnit: PressureUUnits.bar);
-            AddInput("Prerequisites", "Tm", "Meter temperature", 25, i: true, inputType: new UTTemperature(),
-                defaultInputUnit: TemperatureUnits.Celcius);
-            AddInput("Prerequisites", "pd", "Measured mixture density", 856.3, i: true, inputType: new UTDensity(),
-                defaultInputUnit: DensityUnits.Kgperm3);
-            AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.2, i: true,
-                inputType: new UTVolumePerTime(), defaultInputUnit: VolumePerTimeUnits.m3perhr);
-            AddInput("Prerequisites", "WCv", "Volume based water cut", 3.78, i: true, inputType: new UTFactor(),
-                defaultInputUnit: FactorUnits.PerCent);
-            AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, i: true,
-                inputType: new UTPressureU(), defaultInputUnit: PressureUUnits.bar);
-            AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, i: true,
-                inputType: new UTTemperatureDifference(), defaultInputUnit: TemperatureDifferenceUnits.Celcius);
-            AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.04215491249, i: true,
-                inputType: new UTPressureU(), defaultInputUnit: PressureUUnits.bar);
-            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.358747822293042, i: true,
-                inputType: new UTTemperatureDifference(), defaultInputUnit: TemperatureDifferenceUnits.Celcius);
-            AddInput("Prerequisites", "U_pd", "Uncertainty in measured mixture density", 0.63440574096, i: true,
-                inputType: new UTDensity(), defaultInputUnit: DensityUnits.Kgperm3);
-            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 0.32925140634, i: true,
-                inputType: new UTFactor(), defaultInputUnit: FactorUnits.PerCent);
-            AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 0.45210314747, i: true,
-                inputType: new UTVolumePerTime(), defaultInputUnit: VolumePerTimeUnits.m3perhr);
+            AddInput("Prerequisites", "Pd", "Densitometer pressure", 10, active: true, unit: new UTPressureU(),
+                units: PressureUUnits.bar);
+            AddInput("Prerequisites", "Td", "Densitometer temperature", 26, active: true, unit: new UTTemperature(),
+                units: TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "Pm", "Meter pressure", 9, active: true, unit: new UTPressureU(),
+                units: PressureUUnits.bar);
+            AddInput("Prerequisites", "Tm", "Meter temperature", 25, active: true, unit: new UTTemperature(),
+                units: TemperatureUnits.Celcius);
+            AddInput("Prerequisites", "pd", "Measured mixture density", 856.3, active: true, unit: new UTDensity(),
+                units: DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "qv", "Mixture volume flow rate", 276.2, active: true,
+                unit: new UTVolumePerTime(), units: VolumePerTimeUnits.m3perhr);
+            AddInput("Prerequisites", "WCv", "Volume based water cut", 3.78, active: true, unit: new UTFactor(),
+                units: FactorUnits.PerCent);
+            AddInput("Prerequisites", "U_Pd", "Uncertainty in densitometer pressure", 0.04215491249, active: true,
+                unit: new UTPressureU(), units: PressureUUnits.bar);
+            AddInput("Prerequisites", "U_Td", "Uncertainty in densitometer temperature", 0.358747822293042, active: true,
+                unit: new UTTemperatureDifference(), units: TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "U_Pm", "Uncertainty in meter pressure", 0.04215491249, active: true,
+                unit: new UTPressureU(), units: PressureUUnits.bar);
+            AddInput("Prerequisites", "U_Tm", "Uncertainty in meter temperature", 0.358747822293042, active: true,
+                unit: new UTTemperatureDifference(), units: TemperatureDifferenceUnits.Celcius);
+            AddInput("Prerequisites", "U_pd", "Uncertainty in measured mixture density", 0.63440574096, active: true,
+                unit: new UTDensity(), units: DensityUnits.Kgperm3);
+            AddInput("Prerequisites", "U_WC", "Uncertainty in water cut", 0.32925140634, active: true,
+                unit: new UTFactor(), units: FactorUnits.PerCent);
+            AddInput("Prerequisites", "U_qv", "Uncertainty in mixture volume flow rate", 0.45210314747, active: true,
+                unit: new UTVolumePerTime(), units: VolumePerTimeUnits.m3perhr);
         }
 
         protected override void InitConstants()
         {
-            AddConstant("C1", () => 443, i: true, inputType: new UTTemperature(),
-                defaultInputUnit: TemperatureUnits.Kelvin);
-            AddConstant("D1", () => 543, i: true, inputType: new UTTemperature(),
-                defaultInputUnit: TemperatureUnits.Kelvin);
+            AddConstant("C1", () => 443, active: true, unit: new UTTemperature(),
+                units: TemperatureUnits.Kelvin);
+            AddConstant("D1", () => 543, active: true, unit: new UTTemperature(),
+                units: TemperatureUnits.Kelvin);
         }
 
         /// <summary>

@@ -11,6 +11,13 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class BL501 : UncertaintyCalculation
     {
+        /// <summary>
+        /// Rows of BlockCalculations read by UpdateInputTable: the mass, standard-volume and energy
+        /// uncertainties, the divisors, the sensitivities and the row whose first element is the
+        /// calorific-value basis.
+        /// </summary>
+        private enum InputUncertaintyBlockCalculationRef { UcInputTableIndex = 0, StandardInputTableIndex = 1, CentralInputTableIndex = 2, DivisorInputTableIndex = 3, SensitivityInputTableIndex = 6, UnitRef = 9, DegOfFreedom, qRef }
+
         public const int CalcRevision = 1;
         public const string CalcLastModified = "23/08/2019";
         C288 c288 = new C288();
@@ -67,16 +74,16 @@ namespace Mitevik.UncertaintyPlus.Library
             base.AddOptionGroup(c288.GetOptionGroup("DisCoeffValOptnGp"));
 
             OptionGroup PipeDiameterUnc = base.AddOptionGroup(OptionGroupType.Radio, "PipeDiameterUnc", "Pipe diameter uncertainty", true);
-            PipeDiameterUnc.AddOption("UserEntered", true, name: "User entered");
-            PipeDiameterUnc.AddOption("UncLimit", false, name: "Uncertainty Limit");
+            PipeDiameterUnc.AddOption("UserEntered", true, isActive: true, displayName: "User entered");
+            PipeDiameterUnc.AddOption("UncLimit", false, isActive: true, displayName: "Uncertainty Limit");
 
             OptionGroup ConeDiameterUnc = base.AddOptionGroup(OptionGroupType.Radio, "ConeDiameterUnc", "Cone diameter uncertainty", true);
-            ConeDiameterUnc.AddOption("UserEntered", true, name: "User entered");
-            ConeDiameterUnc.AddOption("UncLimit", false, name: "Uncertainty Limit");
+            ConeDiameterUnc.AddOption("UserEntered", true, isActive: true, displayName: "User entered");
+            ConeDiameterUnc.AddOption("UncLimit", false, isActive: true, displayName: "Uncertainty Limit");
 
             OptionGroup calVal = base.AddOptionGroup(OptionGroupType.Radio, "CalVal", "Calorific value", false);
-            calVal.AddOption("Vol", true, name: "Volume based");
-            calVal.AddOption("Mass", false, name: "Mass based");
+            calVal.AddOption("Vol", true, isActive: true, displayName: "Volume based");
+            calVal.AddOption("Mass", false, isActive: true, displayName: "Mass based");
 
             //Windows: P2, P1, dP and T options
             base.AddOptionGroup(c288.GetOptionGroup("o_TempOptnGp"));
@@ -116,57 +123,57 @@ namespace Mitevik.UncertaintyPlus.Library
             base.AddInput("Discharge coefficient", "U_Cd", "Uncertainty in discharge coefficient", 0.005, false, new UTFactor(), FactorUnits.PerCent);
 
             //Block inputs
-            kfactor = base.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.Scalar);
+            kfactor = base.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, active: false, new UTScalar(), ScalarUnits.Scalar);
             kfactor.Description = "** Will come from Input/Output block **";
-            k006 =    base.AddInput("Inputs", "K006", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.Scalar);
+            k006 =    base.AddInput("Inputs", "K006", "Coverage factor (k)", 2, active: false, new UTScalar(), ScalarUnits.Scalar);
             k006.Description = "** Will come from Input/Output block **";
-            k008 =    base.AddInput("Inputs", "K008", "Coverage factor (k)", 2, isAdjustable: false, new UTScalar(), ScalarUnits.Scalar);
+            k008 =    base.AddInput("Inputs", "K008", "Coverage factor (k)", 2, active: false, new UTScalar(), ScalarUnits.Scalar);
             k008.Description = "** Will come from Input/Output block **";
 
-            pressureInput =       base.AddInput("Inputs", "Pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.kPa);
+            pressureInput =       base.AddInput("Inputs", "Pressure", 0, active: false, new UTPressureU(), PressureUUnits.kPa);
             pressureInput.Description = "** Will come from Input/Output block **";
-            AtmosphericPressure = base.AddInput("Inputs", "AtmosphericPressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.kPa);
+            AtmosphericPressure = base.AddInput("Inputs", "AtmosphericPressure", 0, active: false, new UTPressureU(), PressureUUnits.kPa);
             AtmosphericPressure.Description = "** Will come from Input/Output block **";
-            diffPressureInput =   base.AddInput("Inputs", "DiffPressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.inH2O);
+            diffPressureInput =   base.AddInput("Inputs", "DiffPressure", 0, active: false, new UTPressureU(), PressureUUnits.inH2O);
             diffPressureInput.Description = "** Will come from Input/Output block **";
-            temperatureInput =    base.AddInput("Inputs", "Temperature", 0, isAdjustable: false, new UTTemperature(), TemperatureUnits.Celcius);
+            temperatureInput =    base.AddInput("Inputs", "Temperature", 0, active: false, new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "** Will come from Input/Output block **";
-            densityInput =        base.AddInput("Inputs", "Density", 0, isAdjustable: false, new UTDensity(), DensityUnits.Kgperm3);
+            densityInput =        base.AddInput("Inputs", "Density", 0, active: false, new UTDensity(), DensityUnits.Kgperm3);
             densityInput.Description = "** Will come from Density block **";
-            standardDensityInput =base.AddInput("Inputs", "StdDensity", "Standard density", 0, isAdjustable: false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            standardDensityInput =base.AddInput("Inputs", "StdDensity", "Standard density", 0, active: false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             standardDensityInput.Description = "** Will come from Standard Density block **";
-            var inputCVvol =      base.AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            var inputCVvol =      base.AddInput("Inputs", "CVvol", "Calorific Value (Volumetric)", 0, active: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             inputCVvol.Description = "** Will come from CV block **";
-            var inputCVmass =     base.AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            var inputCVmass =     base.AddInput("Inputs", "CVmass", "Calorific Value (Mass)", 0, active: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             inputCVmass.Description = "** Will come from CV block **";
-            var inputStdAbsCVvol =base.AddInput("Inputs", "StdAbsCVvol", "StdAbsCalorific Value (Volumetric)", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            var inputStdAbsCVvol =base.AddInput("Inputs", "StdAbsCVvol", "StdAbsCalorific Value (Volumetric)", 0, active: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             inputStdAbsCVvol.Description = "** Will come from CV block **";
-            var inputStdAbsCVmass=base.AddInput("Inputs", "StdAbsCVmass", "StdAbsCalorific Value (Mass)", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            var inputStdAbsCVmass=base.AddInput("Inputs", "StdAbsCVmass", "StdAbsCalorific Value (Mass)", 0, active: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             inputStdAbsCVmass.Description = "** Will come from CV block **";
 
-            uncertaintyPressureInput =      base.AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.kPa);
+            uncertaintyPressureInput =      base.AddInput("Inputs", "UPress", "Uncertainty in pressure", 0, active: false, new UTPressureU(), PressureUUnits.kPa);
             uncertaintyPressureInput.Description = "** Will come from Pressure block **";
-            uncertaintyDiffPressureInput =  base.AddInput("Inputs", "UDiffPress", "Uncertainty in differential pressure", 0, isAdjustable: false, new UTPressureU(), PressureUUnits.inH2O);
+            uncertaintyDiffPressureInput =  base.AddInput("Inputs", "UDiffPress", "Uncertainty in differential pressure", 0, active: false, new UTPressureU(), PressureUUnits.inH2O);
             uncertaintyDiffPressureInput.Description = "** Will come from DP block **";
-            uncertaintyTemperatureInput =   base.AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, isAdjustable: false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
+            uncertaintyTemperatureInput =   base.AddInput("Inputs", "UTemp", "Uncertainty in temperature", 0, active: false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             uncertaintyTemperatureInput.Description = "** Will come from Temperature block **";
 
-            var inputVolCalo = base.AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0, isAdjustable: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
+            var inputVolCalo = base.AddInput("Inputs", "UVolCal", "Uncertainty in volumetric calorific value", 0, active: false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.MJperm3);
             inputVolCalo.Description = "** Will come from CV block **";
 
-            var inputMassCalo = base.AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0, isAdjustable: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
+            var inputMassCalo = base.AddInput("Inputs", "UMassCal", "Uncertainty in mass calorific value", 0, active: false, new UTEnergyPerMass(), EnergyPerMassUnits.MJperKg);
             inputMassCalo.Description = "** Will come from CV block **";
-            uncertaintyDensityInput =       base.AddInput("Inputs", "UDensity", "Uncertainty in density", 0, isAdjustable: false, new UTDensity(), DensityUnits.Kgperm3);
+            uncertaintyDensityInput =       base.AddInput("Inputs", "UDensity", "Uncertainty in density", 0, active: false, new UTDensity(), DensityUnits.Kgperm3);
             uncertaintyDensityInput.Description = "** Will come from Density block **";
-            uncertaintyStandardDensityInput =base.AddInput("Inputs", "UStdDensity", "Uncertainty in standard density", 0, isAdjustable: false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+            uncertaintyStandardDensityInput =base.AddInput("Inputs", "UStdDensity", "Uncertainty in standard density", 0, active: false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             uncertaintyStandardDensityInput.Description = "** Will come from Standard Density block **";
-            uncertaintyRelativeStandardDensityInput = base.AddInput("Inputs", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, isAdjustable: false, new UTFactor(), FactorUnits.PerCent);
+            uncertaintyRelativeStandardDensityInput = base.AddInput("Inputs", "URelativeStdDensity", "Relative Uncertainty in standard density", 0, active: false, new UTFactor(), FactorUnits.PerCent);
             uncertaintyRelativeStandardDensityInput.Description = "** Will come from Standard Density block **";
 
-            var inputVolCaloRelative = base.AddInput("Inputs", "UVolCalRelative", "Relative Uncertainty in volumetric calorific value", 0, isAdjustable: false, new UTFactor(), FactorUnits.PerCent);
+            var inputVolCaloRelative = base.AddInput("Inputs", "UVolCalRelative", "Relative Uncertainty in volumetric calorific value", 0, active: false, new UTFactor(), FactorUnits.PerCent);
             inputVolCaloRelative.Description = "** Will come from CV block **";
 
-            var inputMassCaloRelative = base.AddInput("Inputs", "UMassCalRelative", "Relative Uncertainty in mass calorific value", 0, isAdjustable: false, new UTFactor(), FactorUnits.PerCent);
+            var inputMassCaloRelative = base.AddInput("Inputs", "UMassCalRelative", "Relative Uncertainty in mass calorific value", 0, active: false, new UTFactor(), FactorUnits.PerCent);
             inputMassCaloRelative.Description = "** Will come from CV block **";
         }
         protected override void InitConstants(){}
@@ -195,20 +202,20 @@ namespace Mitevik.UncertaintyPlus.Library
             });
 
             //Uncertainty values with uncertainties
-            base.AddOutput("Outputs", "UCd", "UCd", () => BlockCalculations()[0][0], isAdjustable: true, new UTScalar(), ScalarUnits.Scalar);
-            base.AddOutput("Outputs", "UExp", "UExp", () => BlockCalculations()[0][1], isAdjustable: true, new UTScalar(), ScalarUnits.Scalar);
-            base.AddOutput("Outputs", "UConeDia", "UConeDia", () => BlockCalculations()[0][2], isAdjustable: true, new UTLength(), LengthUnits.mm);
-            base.AddOutput("Outputs", "UPipeDia", "UPipeDia", () => BlockCalculations()[0][3], isAdjustable: true, new UTLength(), LengthUnits.mm);
-            base.AddOutput("Outputs", "UDiffPressure", "UDiffPressure", () => BlockCalculations()[0][4], isAdjustable: true, new UTPressure(), PressureUnits.cmH2O);
-            base.AddOutput("Outputs", "UDensity", "UDensity", () => BlockCalculations()[0][5], isAdjustable: true, new UTDensity(), DensityUnits.Kgperm3);
-            base.AddOutput("Outputs", "UComputation", "UComputation", () => BlockCalculations()[0][6], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
-            base.AddOutput("Outputs", "UDrift", "UDrift", () => BlockCalculations()[0][7], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "UCd", "UCd", () => BlockCalculations()[0][0], active: true, new UTScalar(), ScalarUnits.Scalar);
+            base.AddOutput("Outputs", "UExp", "UExp", () => BlockCalculations()[0][1], active: true, new UTScalar(), ScalarUnits.Scalar);
+            base.AddOutput("Outputs", "UConeDia", "UConeDia", () => BlockCalculations()[0][2], active: true, new UTLength(), LengthUnits.mm);
+            base.AddOutput("Outputs", "UPipeDia", "UPipeDia", () => BlockCalculations()[0][3], active: true, new UTLength(), LengthUnits.mm);
+            base.AddOutput("Outputs", "UDiffPressure", "UDiffPressure", () => BlockCalculations()[0][4], active: true, new UTPressure(), PressureUnits.cmH2O);
+            base.AddOutput("Outputs", "UDensity", "UDensity", () => BlockCalculations()[0][5], active: true, new UTDensity(), DensityUnits.Kgperm3);
+            base.AddOutput("Outputs", "UComputation", "UComputation", () => BlockCalculations()[0][6], active: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "UDrift", "UDrift", () => BlockCalculations()[0][7], active: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
             
-            base.AddOutput("Outputs", "Uqm", "Uqm", () => BlockCalculations()[1][0], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
-            base.AddOutput("Outputs", "UcalcStdDen", "UcalcStdDen", () => BlockCalculations()[1][1], isAdjustable: true, new UTDensity(), DensityUnits.Kgperm3);
+            base.AddOutput("Outputs", "Uqm", "Uqm", () => BlockCalculations()[1][0], active: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "UcalcStdDen", "UcalcStdDen", () => BlockCalculations()[1][1], active: true, new UTDensity(), DensityUnits.Kgperm3);
 
-            base.AddOutput("Outputs", "Uq", "Uq", () => BlockCalculations()[2][0], isAdjustable: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
-            base.AddOutput("Outputs", "UCV", "UCV", () => BlockCalculations()[2][1], isAdjustable: true, new UTScalar(), ScalarUnits.Scalar);
+            base.AddOutput("Outputs", "Uq", "Uq", () => BlockCalculations()[2][0], active: true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            base.AddOutput("Outputs", "UCV", "UCV", () => BlockCalculations()[2][1], active: true, new UTScalar(), ScalarUnits.Scalar);
         }
 
         protected override void InitActivations(){

@@ -10,6 +10,16 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class BL804 : UncertaintyCalculation
     {
+        /// <summary>
+        /// Column indexes of the input tables (CommonFunctions.CreateInputTableAndColumns).
+        /// </summary>
+        private enum ColumnHeaders { Symbol, Quantity, Estimate, Distribution, StandardEquivalent, SensitivityCoefficient, UncertaintyContribution, UncertaintyContributionPercentage }
+
+        /// <summary>
+        /// Column indexes of the output table (CommonFunctions.CreateOutputTableAndColumns).
+        /// </summary>
+        private enum OutputTableHeader { Symbol, Quantity, Estimate, StandardAbsoluteUncertainty, KDistribution, CoverageFactor, ExpandedAbsoluteUncertainty, ExpandedPercentageUncertainty }
+
         public const string CalcTitle = "Oil Vortex Meter";
         public const int CalcRevision = 1;
         public const string CalcLastModified = "03/12/2015";

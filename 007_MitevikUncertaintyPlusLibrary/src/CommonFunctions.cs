@@ -1,4 +1,6 @@
+using Mitevik.Pelrevo.Calculation;
 using Mitevik.UncertaintyPlus.Model;
+using Mitevik.UnitConverter;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -9,6 +11,25 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public static class CommonFunctions
     {
+        /// <summary>
+        /// Column indexes of the table CreateInputTableAndColumns makes.
+        /// </summary>
+        public enum InputTableHeader { Symbol, Variable, Unit, Distribution, Divisor, uxi, ci, unxi }
+
+        /// <summary>
+        /// Column indexes of the table CreateOutputTableAndColumns makes (the value column, then
+        /// the standard uncertainty).
+        /// </summary>
+        public enum OutputTableHeader { Symbol, Variable, StandardUncertainty, AbsoluteUncertainty, Distribution, CoverageFactor, ExpandedUncertainty, ExpandedRelative }
+
+        /// <summary>
+        /// The display text of a unit.
+        /// </summary>
+        public static string GetJsonDescriptionAttribute(Enum unit)
+        {
+            return EnumHelper.GetDescription(unit);
+        }
+
         public static double[] Sens_qe(double qs, double CVvol)
         {
             double qm_de = CVvol;

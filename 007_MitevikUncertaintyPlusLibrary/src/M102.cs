@@ -57,21 +57,21 @@ namespace Mitevik.UncertaintyPlus.Library
             // it scales the expanded uncertainties reported below.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",
                 2, false,
-                new UTScalar(), (int) ScalarUnits.Scalar);
+                new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "qm", "Mass flow rate",
                 5000, true,
-                new UTMassPerTime(), (int) MassPerTimeUnits.KgPermin);
+                new UTMassPerTime(), MassPerTimeUnits.KgPermin);
             AddInput("Inputs", "P", "Pressure",
                 50, true,
-                new UTPressureU(), (int) PressureUUnits.psia);
+                new UTPressureU(), PressureUUnits.psia);
             AddInput("Inputs", "pb", "Standard density",
                 800, true,
-                new UTStandardDensity(), (int) StandardDensityUnits.Kgperm3);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
             // This is an absolute uncertainty in the same units as the standard density. With the
             // defaults, 0.6 on 800 kg/m3 is 0.075 %.
             AddInput("Inputs", "U_ps", "Uncertainty in standard density",
                 0.6, true,
-                new UTStandardDensity(), (int) StandardDensityUnits.Kgperm3);
+                new UTStandardDensity(), StandardDensityUnits.Kgperm3);
         }
 
         /// <summary>

@@ -84,28 +84,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // uncertainty fed into b112 is at the same coverage level.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)",
                 2, false,
-                new UTScalar(), (int)ScalarUnits.Scalar);
+                new UTScalar(), ScalarUnits.Scalar);
             // This single pressure feeds b001 (its uncertainty), b102's P and b112's Pm, so all
             // three see the same operating point.
             pressureInput = AddInput("Inputs", "Pressure",
                 60, true,
-                new UTPressureU(), (int)PressureUUnits.psia);
+                new UTPressureU(), PressureUUnits.psia);
             pressureInput.Description = "The pressure at which the uncertainty is estimated";
             temperatureInput = AddInput("Inputs", "Temperature",
                 50, true,
-                new UTTemperature(), (int)TemperatureUnits.Celcius);
+                new UTTemperature(), TemperatureUnits.Celcius);
             temperatureInput.Description = "The temperature at which the uncertainty is estimated";
             densityInput = AddInput("Inputs", "Density",
                 800, true,
-                new UTDensity(), (int)DensityUnits.Kgperm3);
+                new UTDensity(), DensityUnits.Kgperm3);
             // The default is 10 % in percent units. The units are forwarded with the value, so
             // entering a fraction would need the units changed to match.
             waterCutInput = AddInput("Inputs", "WC", "Water cut",
                 10, true,
-                new UTFactor(), (int)FactorUnits.PerCent);
+                new UTFactor(), FactorUnits.PerCent);
             massFlowInput = AddInput("Inputs", "qm", "Mass flow rate",
                 5000, true,
-                new UTMassPerTime(), (int)MassPerTimeUnits.KgPermin);
+                new UTMassPerTime(), MassPerTimeUnits.KgPermin);
         }
 
 

@@ -116,21 +116,21 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             // Outputs are b201's own output objects, so the module shows b201's values directly.
-            var Q = AddOutput(b201.GetOutput("VolumeFlow"), DisplayedByDefault: true);
-            var QAbs = AddOutput(b201.GetOutput("ObVolExpAbs"), DisplayedByDefault: true);
-            var QRel = AddOutput(b201.GetOutput("ObVolExpRel"), DisplayedByDefault: true);
+            var Q = AddOutput(b201.GetOutput("VolumeFlow"), active: true);
+            var QAbs = AddOutput(b201.GetOutput("ObVolExpAbs"), active: true);
+            var QRel = AddOutput(b201.GetOutput("ObVolExpRel"), active: true);
 
-            var Vs = AddOutput(b201.GetOutput("StdFlowRate"), DisplayedByDefault: true);
-            var VsAbs = AddOutput(b201.GetOutput("StdExpAbs"), DisplayedByDefault: true);
-            var VsRel = AddOutput(b201.GetOutput("StdExpRel"), DisplayedByDefault: true);
+            var Vs = AddOutput(b201.GetOutput("StdFlowRate"), active: true);
+            var VsAbs = AddOutput(b201.GetOutput("StdExpAbs"), active: true);
+            var VsRel = AddOutput(b201.GetOutput("StdExpRel"), active: true);
 
-            var Qm = AddOutput(b201.GetOutput("MassFlow"), DisplayedByDefault: true);
-            var QmAbs = AddOutput(b201.GetOutput("MassExpAbs"), DisplayedByDefault: true);
-            var QmRel = AddOutput(b201.GetOutput("MassExpRel"), DisplayedByDefault: true);
+            var Qm = AddOutput(b201.GetOutput("MassFlow"), active: true);
+            var QmAbs = AddOutput(b201.GetOutput("MassExpAbs"), active: true);
+            var QmRel = AddOutput(b201.GetOutput("MassExpRel"), active: true);
 
-            var Qe = AddOutput(b201.GetOutput("EnergyFlowRate"), DisplayedByDefault: true);
-            var QeAbs = AddOutput(b201.GetOutput("EnergyExpAbs"), DisplayedByDefault: true);
-            var QeRel = AddOutput(b201.GetOutput("EnergyExpRel"), DisplayedByDefault: true);
+            var Qe = AddOutput(b201.GetOutput("EnergyFlowRate"), active: true);
+            var QeAbs = AddOutput(b201.GetOutput("EnergyExpAbs"), active: true);
+            var QeRel = AddOutput(b201.GetOutput("EnergyExpRel"), active: true);
 
             // Each result groups a rate with its absolute and relative expanded uncertainties, all
             // taken from b201.

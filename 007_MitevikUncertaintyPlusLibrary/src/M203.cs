@@ -73,13 +73,13 @@ namespace Mitevik.UncertaintyPlus.Library
 		{
 			// The single coverage factor k, 2 by default, is copied into every block's KFactor
 			// input.
-			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, @fixed: false, new UTScalar(), ScalarUnits.Scalar);
-			volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000.0, @fixed: true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
-			pressureInput = AddInput("Inputs", "Pressure", 60.0, @fixed: true, new UTPressureU(), PressureUUnits.bar);
-			temperatureInput = AddInput("Inputs", "Temperature", 50.0, @fixed: true, new UTTemperature(), TemperatureUnits.Celcius);
-			densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0.0, @fixed: true, new UTPressureU(), PressureUUnits.bar);
-			densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0.0, @fixed: true, new UTTemperature(), TemperatureUnits.Celcius);
-			densityInput = AddInput("Inputs", "Density", 800.0, @fixed: true, new UTDensity(), DensityUnits.Kgperm3);
+			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, active: false, new UTScalar(), ScalarUnits.Scalar);
+			volumeFlowRate = AddInput("Inputs", "qv", "Volume flow rate", 1000.0, active: true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
+			pressureInput = AddInput("Inputs", "Pressure", 60.0, active: true, new UTPressureU(), PressureUUnits.bar);
+			temperatureInput = AddInput("Inputs", "Temperature", 50.0, active: true, new UTTemperature(), TemperatureUnits.Celcius);
+			densitometerPressureInput = AddInput("Inputs", "Pd", "Densitometer pressure", 0.0, active: true, new UTPressureU(), PressureUUnits.bar);
+			densitometerTempInput = AddInput("Inputs", "Td", "Densitometer temperature", 0.0, active: true, new UTTemperature(), TemperatureUnits.Celcius);
+			densityInput = AddInput("Inputs", "Density", 800.0, active: true, new UTDensity(), DensityUnits.Kgperm3);
 		}
 
 		protected override void InitConstants()

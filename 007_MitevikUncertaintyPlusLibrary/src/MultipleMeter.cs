@@ -265,7 +265,7 @@ namespace Mitevik.UncertaintyPlus.Library
       // id is not numeric. Option ids here are "2" to "99", so parsing succeeds for every option
       // added in InitOptionGroups.
       double.TryParse(NMOptionGroup.SelectedOption.Id, out nm);
-      bl201.GetInput(Inputs.NM.ToString()).Value = nm;
+      bl201.GetInput("NM").Value = nm;
 
       // Option value assignments, at the last possible (synchronous) moment
 

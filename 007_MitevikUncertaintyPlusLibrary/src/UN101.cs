@@ -96,11 +96,11 @@ namespace Mitevik.UncertaintyPlus.Library
             // Default k is 2, matching the coverage factor the blocks use when their own KFactor
             // is hidden.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
-            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, isPrimary: true, unitType: new UTMassPerTime(), units: MassPerTimeUnits.KgPerhr);
+            massFlowInput = AddInput("Inputs", "qm", "Mass flow rate", 5000, active: true, unit: new UTMassPerTime(), units: MassPerTimeUnits.KgPerhr);
             // Base inputs are added between flow and temperature, so the order on screen follows
             // this call order.
             base.InitInputs();
-            temperatureInput = AddInput("Inputs", "Temperature", 50, isPrimary: true, unitType: new UTTemperature(), units: TemperatureUnits.Fahrenheit);
+            temperatureInput = AddInput("Inputs", "Temperature", 50, active: true, unit: new UTTemperature(), units: TemperatureUnits.Fahrenheit);
         }
 
         protected override void InitConstants()

@@ -8,6 +8,11 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public class UN203:MultipleMeter
     {
+        /// <summary>
+        /// Component indexes of BL004's composition and uncertainty arrays.
+        /// </summary>
+        private enum ValidationProperty { Methane = 0, Ethane = 1, Propane = 2, nButane = 3, iButane = 4, nPentane = 5, iPentane = 6, nHexane = 8, Nitrogen = 13, Oxygen = 21 }
+
         public const string CalcTitle = "LNG USM (Calculated density, VCF and ECF) ";
         public const string UncertaintyCalcRef = "UN-203";
 

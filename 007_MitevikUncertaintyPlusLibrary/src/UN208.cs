@@ -71,24 +71,24 @@ namespace Mitevik.UncertaintyPlus.Library
             // KFactor is added before base.InitInputs, which places it ahead of the base inputs.
             // Its default is 2.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false,
-            new UTScalar(), (int)ScalarUnits.Scalar);
+            new UTScalar(), ScalarUnits.Scalar);
 
             base.InitInputs();
 
             temperatureInput = AddInput("Inputs", "Temperature", 20, true,
-            new UTTemperature(), (int)TemperatureUnits.Celcius);
+            new UTTemperature(), TemperatureUnits.Celcius);
 
             // Velocity is entered as a prerequisite and passed to b208, where it is used for the
             // meter factor lookup.
             velocityThroughUsmInput = AddInput("Prerequisites", "v", "Velocity through USM", 35, true,
-            new UTVelocity(), (int)VelocityUnits.MetresPerSec);
+            new UTVelocity(), VelocityUnits.MetresPerSec);
 
             // Qmax and QmaxLR are passed to b208 unchanged, with their default values in m3/h.
             qmaxInput = AddInput("Inputs", "Qmax", "Qmax", 40000, true,
-            new UTVolumePerTime(), (int)VolumePerTimeUnits.m3perhr);
+            new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
             qmaxLRInput = AddInput("Inputs", "QmaxLR", "Qmax Low Range", 800, true,
-            new UTVolumePerTime(), (int)VolumePerTimeUnits.m3perhr);
+            new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
 
 
 

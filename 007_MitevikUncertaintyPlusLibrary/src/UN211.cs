@@ -14,6 +14,11 @@ namespace Mitevik.UncertaintyPlus.Library
     public class UN211 : GasTurbine211
     {
         /// <summary>
+        /// Component indexes of BL004's composition and uncertainty arrays, in their order.
+        /// </summary>
+        private enum CompType { Methane, Ethane, Propane, Butane, IButane, Pentane, IPentane, NeoPentane, Hexane, Heptane, Octane, Nonane, Decane, Nitrogen, CO2, H2, H20, H2S, Helium, Argon, CO, O2 }
+
+        /// <summary>
         /// Shown as the module title, with UncertaintyCalcRef as its reference.
         /// </summary>
         public const string CalcTitle = "Gas Turbine (Calculated density, VCF and ECF)";

@@ -49,15 +49,15 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             base.InitOutputs();
 
-            var MassFlow = this.AddOutput(bl211.GetOutput("MassFlow"), isCrucial: true);
-            var MassExpAbsUnc = this.AddOutput(bl211.GetOutput("MassExpAbsUnc"), isCrucial: true);
-            var MassExpRelUnc = this.AddOutput(bl211.GetOutput("MassExpRelUnc"), isCrucial: true);
+            var MassFlow = this.AddOutput(bl211.GetOutput("MassFlow"), active: true);
+            var MassExpAbsUnc = this.AddOutput(bl211.GetOutput("MassExpAbsUnc"), active: true);
+            var MassExpRelUnc = this.AddOutput(bl211.GetOutput("MassExpRelUnc"), active: true);
             this.AddUncertaintyOutput("Mass flow rate", MassFlow, MassExpAbsUnc, MassExpRelUnc);
 
 
-            var MassFlowMM = this.AddOutput(bl211.GetOutput("MassFlowMM"), isCrucial: true, relatedGroup: "MultipleMeterOutputGroup");
-            var MassExpAbsUncMM = this.AddOutput(bl211.GetOutput("MassExpAbsUncMM"), isCrucial: true, relatedGroup: "MultipleMeterOutputGroup");
-            var MassExpRelUncMM = this.AddOutput(bl211.GetOutput("MassExpRelUncMM"), isCrucial: true, relatedGroup: "MultipleMeterOutputGroup");
+            var MassFlowMM = this.AddOutput(bl211.GetOutput("MassFlowMM"), active: true, groupId: "MultipleMeterOutputGroup");
+            var MassExpAbsUncMM = this.AddOutput(bl211.GetOutput("MassExpAbsUncMM"), active: true, groupId: "MultipleMeterOutputGroup");
+            var MassExpRelUncMM = this.AddOutput(bl211.GetOutput("MassExpRelUncMM"), active: true, groupId: "MultipleMeterOutputGroup");
             this.AddUncertaintyMMOutput("Mass flow rate", MassFlowMM, MassExpAbsUncMM, MassExpRelUncMM);
         }
 

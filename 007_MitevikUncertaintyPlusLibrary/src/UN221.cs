@@ -233,25 +233,25 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             // Linked outputs
-            Output volume_flow_rate_output = this.AddOutput(this.b803.GetOutput(nameof(this.b803.VolFlowRate)), true);
+            Output volume_flow_rate_output = this.AddOutput(this.b803.GetOutput("VolFlowRate"), true);
             // These outputs are b803's own objects, added as linked outputs, so the module shows
             // exactly what the custom block computed rather than copies.
-            Output volume_flow_rate_output_abs = this.AddOutput(this.b803.GetOutput(nameof(this.b803.VolExpAbsUnc)), true);
-            Output volume_flow_rate_output_rel = this.AddOutput(this.b803.GetOutput(nameof(this.b803.VolExpRelUnc)), true);
+            Output volume_flow_rate_output_abs = this.AddOutput(this.b803.GetOutput("VolExpAbsUnc"), true);
+            Output volume_flow_rate_output_rel = this.AddOutput(this.b803.GetOutput("VolExpRelUnc"), true);
 
             // Each quantity gets a rate, an expanded absolute uncertainty and an expanded relative
             // uncertainty, all at the module's coverage factor.
-            Output standard_volume_flow_rate_output = this.AddOutput(this.b803.GetOutput(nameof(this.b803.StdFlowRate)), true);
-            Output standard_volume_flow_rate_output_abs = this.AddOutput(this.b803.GetOutput(nameof(this.b803.StdExpAbsUnc)), true);
-            Output standard_volume_flow_rate_output_rel = this.AddOutput(this.b803.GetOutput(nameof(this.b803.StdExpRelUnc)), true);
+            Output standard_volume_flow_rate_output = this.AddOutput(this.b803.GetOutput("StdFlowRate"), true);
+            Output standard_volume_flow_rate_output_abs = this.AddOutput(this.b803.GetOutput("StdExpAbsUnc"), true);
+            Output standard_volume_flow_rate_output_rel = this.AddOutput(this.b803.GetOutput("StdExpRelUnc"), true);
 
-            Output mass_flow_rate_output = this.AddOutput(this.b803.GetOutput(nameof(this.b803.MassFlowRate)), true);
-            Output mass_flow_rate_output_abs = this.AddOutput(this.b803.GetOutput(nameof(this.b803.MassExpAbsUnc)), true);
-            Output mass_flow_rate_output_rel = this.AddOutput(this.b803.GetOutput(nameof(this.b803.MassExpRelUnc)), true);
+            Output mass_flow_rate_output = this.AddOutput(this.b803.GetOutput("MassFlowRate"), true);
+            Output mass_flow_rate_output_abs = this.AddOutput(this.b803.GetOutput("MassExpAbsUnc"), true);
+            Output mass_flow_rate_output_rel = this.AddOutput(this.b803.GetOutput("MassExpRelUnc"), true);
 
-            Output energy_flow_rate_output = this.AddOutput(this.b803.GetOutput(nameof(this.b803.EnergyFlowRate)), true);
-            Output energy_flow_rate_output_abs = this.AddOutput(this.b803.GetOutput(nameof(this.b803.EnergyExpAbsUnc)), true);
-            Output energy_flow_rate_output_rel = this.AddOutput(this.b803.GetOutput(nameof(this.b803.EnergyExpRelUnc)), true);
+            Output energy_flow_rate_output = this.AddOutput(this.b803.GetOutput("EnergyFlowRate"), true);
+            Output energy_flow_rate_output_abs = this.AddOutput(this.b803.GetOutput("EnergyExpAbsUnc"), true);
+            Output energy_flow_rate_output_rel = this.AddOutput(this.b803.GetOutput("EnergyExpRelUnc"), true);
 
 
             // Uncertainty outputs
@@ -274,15 +274,15 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Vortex
 
-            this.b001.GetInput(nameof(this.b001.KFactor)).Value = this.kfactor.Value;
+            this.b001.GetInput("KFactor").Value = this.kfactor.Value;
 
             // Units are set before Value in each pair, so the value is read in the units it was
             // given in.
-            this.b001.GetInput(nameof(this.b001.Pressure)).Units = this.aps.Units;
-            this.b001.GetInput(nameof(this.b001.Pressure)).Value = this.absolutePressureValue;
+            this.b001.GetInput("Pressure").Units = this.aps.Units;
+            this.b001.GetInput("Pressure").Value = this.absolutePressureValue;
 
-            this.b001.GetInput(nameof(this.b001.GaugePressure)).Units = this.gaugePressureInput.Units;
-            this.b001.GetInput(nameof(this.b001.GaugePressure)).Value = this.gaugePressureValue;
+            this.b001.GetInput("GaugePressure").Units = this.gaugePressureInput.Units;
+            this.b001.GetInput("GaugePressure").Value = this.gaugePressureValue;
 
             // b001 reports results in the module's chosen pressure unit. b005, b007 and b010 get
             // the same unit further down.
@@ -290,42 +290,42 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // b003 is the temperature uncertainty block. Its ExpAbsUnc output becomes UTemp for
             // b005, b007 and b010.
-            this.b003.GetInput(nameof(this.b003.KFactor)).Value = this.kfactor.Value;
+            this.b003.GetInput("KFactor").Value = this.kfactor.Value;
 
-            this.b003.GetInput(nameof(this.b003.Temperature)).Units = this.temperatureInput.Units;
-            this.b003.GetInput(nameof(this.b003.Temperature)).Value = this.temperatureInput.Value;
+            this.b003.GetInput("Temperature").Units = this.temperatureInput.Units;
+            this.b003.GetInput("Temperature").Value = this.temperatureInput.Value;
 
             // Line Density
 
-            this.b005.GetInput(nameof(this.b005.KFactor)).Value = this.kfactor.Value;
+            this.b005.GetInput("KFactor").Value = this.kfactor.Value;
 
             // b005 gets absolute pressure, not gauge, since density depends on absolute pressure.
-            this.b005.GetInput(nameof(this.b005.Pressure)).Units = this.aps.Units;
-            this.b005.GetInput(nameof(this.b005.Pressure)).Value = this.absolutePressureValue;
+            this.b005.GetInput("Pressure").Units = this.aps.Units;
+            this.b005.GetInput("Pressure").Value = this.absolutePressureValue;
 
             this.b005.pressureUnit.Units = this.pressureUnit.Units;
 
             // The expanded pressure uncertainty from b001 is taken from its output as computed
             // before this run; b001 is not recalculated here. Units are copied with the value so
             // b005 interprets it correctly.
-            this.b005.GetInput(nameof(this.b005.UPress)).Units = this.b001.GetOutput(nameof(this.b001.ExpAbsUnc)).Units;
-            this.b005.GetInput(nameof(this.b005.UPress)).Value = this.b001.GetOutput(nameof(this.b001.ExpAbsUnc)).Value;
+            this.b005.GetInput("UPress").Units = this.b001.GetOutput("ExpAbsUnc").Units;
+            this.b005.GetInput("UPress").Value = this.b001.GetOutput("ExpAbsUnc").Value;
 
-            this.b005.GetInput(nameof(this.b005.Temperature)).Units = this.temperatureInput.Units;
-            this.b005.GetInput(nameof(this.b005.Temperature)).Value = this.temperatureInput.Value;
+            this.b005.GetInput("Temperature").Units = this.temperatureInput.Units;
+            this.b005.GetInput("Temperature").Value = this.temperatureInput.Value;
 
             // The same applies to temperature: b003's expanded uncertainty becomes b005's UTemp in
             // b003's units.
-            this.b005.GetInput(nameof(this.b005.UTemp)).Units = this.b003.GetOutput(nameof(this.b003.ExpAbsUnc)).Units;
-            this.b005.GetInput(nameof(this.b005.UTemp)).Value = this.b003.GetOutput(nameof(this.b003.ExpAbsUnc)).Value;
+            this.b005.GetInput("UTemp").Units = this.b003.GetOutput("ExpAbsUnc").Units;
+            this.b005.GetInput("UTemp").Value = this.b003.GetOutput("ExpAbsUnc").Value;
 
             // VCF ECF
 
-            this.b007.GetInput(nameof(this.b007.KFactor)).Value = this.kfactor.Value;
+            this.b007.GetInput("KFactor").Value = this.kfactor.Value;
 
             // Gas Density VCF ECF
 
-            this.b010.GetInput(nameof(this.b010.KFactor)).Value = this.kfactor.Value;
+            this.b010.GetInput("KFactor").Value = this.kfactor.Value;
 
             /////////////////////////////////////////
             // DECOMPOSITED CELLS INFLUENCE
@@ -443,23 +443,23 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // b007 receives the same line conditions and uncertainties as b005, so VCF and density
             // come from one operating point.
-            this.b007.GetInput(nameof(this.b007.LinePress)).Units = this.aps.Units;
-            this.b007.GetInput(nameof(this.b007.LinePress)).Value = this.absolutePressureValue;
+            this.b007.GetInput("LinePress").Units = this.aps.Units;
+            this.b007.GetInput("LinePress").Value = this.absolutePressureValue;
             this.b007.pressureUnit.Units = this.pressureUnit.Units;
 
-            this.b007.GetInput(nameof(this.b007.LineTemp)).Units = this.temperatureInput.Units;
-            this.b007.GetInput(nameof(this.b007.LineTemp)).Value = this.temperatureInput.Value;
+            this.b007.GetInput("LineTemp").Units = this.temperatureInput.Units;
+            this.b007.GetInput("LineTemp").Value = this.temperatureInput.Value;
 
-            this.b007.GetInput(nameof(this.b007.UPress)).Units = this.b001.GetOutput(nameof(this.b001.ExpAbsUnc)).Units;
-            this.b007.GetInput(nameof(this.b007.UPress)).Value = this.b001.GetOutput(nameof(this.b001.ExpAbsUnc)).Value;
+            this.b007.GetInput("UPress").Units = this.b001.GetOutput("ExpAbsUnc").Units;
+            this.b007.GetInput("UPress").Value = this.b001.GetOutput("ExpAbsUnc").Value;
 
-            this.b007.GetInput(nameof(this.b007.UTemp)).Units = this.b003.GetOutput(nameof(this.b003.ExpAbsUnc)).Units;
-            this.b007.GetInput(nameof(this.b007.UTemp)).Value = this.b003.GetOutput(nameof(this.b003.ExpAbsUnc)).Value;
+            this.b007.GetInput("UTemp").Units = this.b003.GetOutput("ExpAbsUnc").Units;
+            this.b007.GetInput("UTemp").Value = this.b003.GetOutput("ExpAbsUnc").Value;
 
             // This reads b005's U_EOS input, not an output. The equation-of-state uncertainty
             // entered for line density is reused as b007's line-condition EOS uncertainty.
-            this.b007.GetInput(nameof(this.b007.UEOS_lpc)).Units = this.b005.GetInput(nameof(this.b005.U_EOS)).Units;
-            this.b007.GetInput(nameof(this.b007.UEOS_lpc)).Value = this.b005.GetInput(nameof(this.b005.U_EOS)).Value;
+            this.b007.GetInput("UEOS_lpc").Units = this.b005.GetInput("U_EOS").Units;
+            this.b007.GetInput("UEOS_lpc").Value = this.b005.GetInput("U_EOS").Value;
 
             // Density VCF ECF
 
@@ -467,16 +467,16 @@ namespace Mitevik.UncertaintyPlus.Library
             // For each option group, the option selected in b007 is set in b010. FirstOrDefault
             // returns null if nothing in b007 is selected, so option.Id would then throw. Each
             // b007 group is therefore expected to always have one selected option.
-            option = this.b007.GetOptionGroup(nameof(this.b007.CalcLineDensity)).Options.Where(x => x.BoolValue).FirstOrDefault();
+            option = this.b007.GetOptionGroup("CalcLineDensity").Options.Where(x => x.BoolValue).FirstOrDefault();
             // Only the matching option is set to true. Clearing the others in the group is left to
             // b010's option group.
-            this.b010.GetOptionGroup(nameof(this.b010.CalcLineDensity)).GetOption(option.Id).Value = true;
-            option = this.b007.GetOptionGroup(nameof(this.b007.CalcStdDensity)).Options.Where(x => x.BoolValue).FirstOrDefault();
-            this.b010.GetOptionGroup(nameof(this.b010.CalcStdDensity)).GetOption(option.Id).Value = true;
-            option = this.b007.GetOptionGroup(nameof(this.b007.Std)).Options.Where(x => x.BoolValue).FirstOrDefault();
-            this.b010.GetOptionGroup(nameof(this.b010.Std)).GetOption(option.Id).Value = true;
-            option = this.b007.GetOptionGroup(nameof(this.b007.addto)).Options.Where(x => x.BoolValue).FirstOrDefault();
-            this.b010.GetOptionGroup(nameof(this.b010.addto)).GetOption(option.Id).Value = true;
+            this.b010.GetOptionGroup("CalcLineDensity").GetOption(option.Id).Value = true;
+            option = this.b007.GetOptionGroup("CalcStdDensity").Options.Where(x => x.BoolValue).FirstOrDefault();
+            this.b010.GetOptionGroup("CalcStdDensity").GetOption(option.Id).Value = true;
+            option = this.b007.GetOptionGroup("Std").Options.Where(x => x.BoolValue).FirstOrDefault();
+            this.b010.GetOptionGroup("Std").GetOption(option.Id).Value = true;
+            option = this.b007.GetOptionGroup("addto").Options.Where(x => x.BoolValue).FirstOrDefault();
+            this.b010.GetOptionGroup("addto").GetOption(option.Id).Value = true;
             // These group names have no matching members in b007 and b010, so they are looked up
             // by string and must match the Ids in both blocks exactly.
             option = this.b007.GetOptionGroup("TabYrOptnGp").Options.Where(x => x.BoolValue).FirstOrDefault();
@@ -537,69 +537,69 @@ namespace Mitevik.UncertaintyPlus.Library
             this.b010.GetInput("MolCarbonMonoxide").Value = b004_output_comp[20];
             this.b010.GetInput("MolOxygen").Value = b004_output_comp[21];
 
-            this.b010.GetInput(nameof(this.b010.LinePress)).Units = this.aps.Units;
-            this.b010.GetInput(nameof(this.b010.LinePress)).Value = this.absolutePressureValue;
+            this.b010.GetInput("LinePress").Units = this.aps.Units;
+            this.b010.GetInput("LinePress").Value = this.absolutePressureValue;
             this.b010.pressureUnit.Units = this.pressureUnit.Units;
 
-            this.b010.GetInput(nameof(this.b010.LineTemp)).Units = this.temperatureInput.Units;
-            this.b010.GetInput(nameof(this.b010.LineTemp)).Value = this.temperatureInput.Value;
+            this.b010.GetInput("LineTemp").Units = this.temperatureInput.Units;
+            this.b010.GetInput("LineTemp").Value = this.temperatureInput.Value;
 
-            this.b010.GetInput(nameof(this.b010.UPress)).Units = this.b001.GetOutput(nameof(this.b001.ExpAbsUnc)).Units;
-            this.b010.GetInput(nameof(this.b010.UPress)).Value = this.b001.GetOutput(nameof(this.b001.ExpAbsUnc)).Value;
+            this.b010.GetInput("UPress").Units = this.b001.GetOutput("ExpAbsUnc").Units;
+            this.b010.GetInput("UPress").Value = this.b001.GetOutput("ExpAbsUnc").Value;
 
-            this.b010.GetInput(nameof(this.b010.UTemp)).Units = this.b003.GetOutput(nameof(this.b003.ExpAbsUnc)).Units;
-            this.b010.GetInput(nameof(this.b010.UTemp)).Value = this.b003.GetOutput(nameof(this.b003.ExpAbsUnc)).Value;
+            this.b010.GetInput("UTemp").Units = this.b003.GetOutput("ExpAbsUnc").Units;
+            this.b010.GetInput("UTemp").Value = this.b003.GetOutput("ExpAbsUnc").Value;
 
             // From VCF ECF
 
-            this.b010.GetInput(nameof(this.b010.B010_VCF)).Value = this.b007.GetOutput(nameof(this.b007.VCF)).Value;
-            this.b010.GetInput(nameof(this.b010.B010_VCF)).Units = this.b007.GetOutput(nameof(this.b007.VCF)).Units;
+            this.b010.GetInput("B010_VCF").Value = this.b007.GetOutput("VCF").Value;
+            this.b010.GetInput("B010_VCF").Units = this.b007.GetOutput("VCF").Units;
 
             // b010's EOS density uncertainty is copied from b007's UEOS_lpc input, which came from
             // b005's U_EOS above. This step must come after the b007 assignment.
-            this.b010.GetInput(nameof(this.b010.B010_U_EOS_den)).Value = this.b007.GetInput(nameof(this.b007.UEOS_lpc)).Value;
-            this.b010.GetInput(nameof(this.b010.B010_U_EOS_den)).Units = this.b007.GetInput(nameof(this.b007.UEOS_lpc)).Units;
+            this.b010.GetInput("B010_U_EOS_den").Value = this.b007.GetInput("UEOS_lpc").Value;
+            this.b010.GetInput("B010_U_EOS_den").Units = this.b007.GetInput("UEOS_lpc").Units;
 
             // Base conditions are read from b007's inputs, so the user sets base pressure and
             // temperature once, in b007.
-            this.b010.GetInput(nameof(this.b010.BasePress)).Value = this.b007.GetInput(nameof(this.b007.BasePress)).Value;
-            this.b010.GetInput(nameof(this.b010.BasePress)).Units = this.b007.GetInput(nameof(this.b007.BasePress)).Units;
-            this.b010.GetInput(nameof(this.b010.BaseTemp)).Value = this.b007.GetInput(nameof(this.b007.BaseTemp)).Value;
-            this.b010.GetInput(nameof(this.b010.BaseTemp)).Units = this.b007.GetInput(nameof(this.b007.BaseTemp)).Units;
+            this.b010.GetInput("BasePress").Value = this.b007.GetInput("BasePress").Value;
+            this.b010.GetInput("BasePress").Units = this.b007.GetInput("BasePress").Units;
+            this.b010.GetInput("BaseTemp").Value = this.b007.GetInput("BaseTemp").Value;
+            this.b010.GetInput("BaseTemp").Units = this.b007.GetInput("BaseTemp").Units;
 
-            this.b010.GetInput(nameof(this.b010.UEOS_lpc)).Value = this.b007.GetInput(nameof(this.b007.UEOS_lpc)).Value;
-            this.b010.GetInput(nameof(this.b010.UEOS_lpc)).Units = this.b007.GetInput(nameof(this.b007.UEOS_lpc)).Units;
-            this.b010.GetInput(nameof(this.b010.UEOS_bpc)).Value = this.b007.GetInput(nameof(this.b007.UEOS_bpc)).Value;
-            this.b010.GetInput(nameof(this.b010.UEOS_bpc)).Units = this.b007.GetInput(nameof(this.b007.UEOS_bpc)).Units;
+            this.b010.GetInput("UEOS_lpc").Value = this.b007.GetInput("UEOS_lpc").Value;
+            this.b010.GetInput("UEOS_lpc").Units = this.b007.GetInput("UEOS_lpc").Units;
+            this.b010.GetInput("UEOS_bpc").Value = this.b007.GetInput("UEOS_bpc").Value;
+            this.b010.GetInput("UEOS_bpc").Units = this.b007.GetInput("UEOS_bpc").Units;
 
             // B010_U_press and B010_U_temp receive the same b001/b003 uncertainties as UPress and
             // UTemp.
-            this.b010.GetInput(nameof(this.b010.B010_U_press)).Units = this.b001.GetOutput(nameof(this.b001.ExpAbsUnc)).Units;
-            this.b010.GetInput(nameof(this.b010.B010_U_press)).Value = this.b001.GetOutput(nameof(this.b001.ExpAbsUnc)).Value;
+            this.b010.GetInput("B010_U_press").Units = this.b001.GetOutput("ExpAbsUnc").Units;
+            this.b010.GetInput("B010_U_press").Value = this.b001.GetOutput("ExpAbsUnc").Value;
 
-            this.b010.GetInput(nameof(this.b010.B010_U_temp)).Units = this.b003.GetOutput(nameof(this.b003.ExpAbsUnc)).Units;
-            this.b010.GetInput(nameof(this.b010.B010_U_temp)).Value = this.b003.GetOutput(nameof(this.b003.ExpAbsUnc)).Value;
+            this.b010.GetInput("B010_U_temp").Units = this.b003.GetOutput("ExpAbsUnc").Units;
+            this.b010.GetInput("B010_U_temp").Value = this.b003.GetOutput("ExpAbsUnc").Value;
 
 
             // Custom
 
-            this.b803.GetInput(nameof(this.b803.KFactor)).Value = this.kfactor.Value;
+            this.b803.GetInput("KFactor").Value = this.kfactor.Value;
 
             // b803 combines density from b005, VCF from b007 and ECF from b010, each with its
             // expanded absolute uncertainty. The standard-volume, mass and energy results depend
             // on these assignments running after the blocks they read from.
-            this.b803.GetInput(nameof(this.b803.Density)).Value = this.b005.GetOutput(nameof(this.b005.LineDensity)).Value;
-            this.b803.GetInput(nameof(this.b803.Density)).Units = this.b005.GetOutput(nameof(this.b005.LineDensity)).Units;
-            this.b803.GetInput(nameof(this.b803.U_Density)).Value = this.b005.GetOutput(nameof(this.b005.ExpAbsDensity)).Value;
-            this.b803.GetInput(nameof(this.b803.U_Density)).Units = this.b005.GetOutput(nameof(this.b005.ExpAbsDensity)).Units;
-            this.b803.GetInput(nameof(this.b803.VCF)).Value = this.b007.GetOutput(nameof(this.b007.VCF)).Value;
-            this.b803.GetInput(nameof(this.b803.VCF)).Units = this.b007.GetOutput(nameof(this.b007.VCF)).Units;
-            this.b803.GetInput(nameof(this.b803.U_VCF)).Value = this.b007.GetOutput(nameof(this.b007.ExpAbsVCF)).Value;
-            this.b803.GetInput(nameof(this.b803.U_VCF)).Units = this.b007.GetOutput(nameof(this.b007.ExpAbsVCF)).Units;
-            this.b803.GetInput(nameof(this.b803.ECF)).Value = this.b010.GetOutput(nameof(this.b010.ECF)).Value;
-            this.b803.GetInput(nameof(this.b803.ECF)).Units = this.b010.GetOutput(nameof(this.b010.ECF)).Units;
-            this.b803.GetInput(nameof(this.b803.U_ECF)).Value = this.b010.GetOutput(nameof(this.b010.ExpAbsECF)).Value;
-            this.b803.GetInput(nameof(this.b803.U_ECF)).Units = this.b010.GetOutput(nameof(this.b010.ExpAbsECF)).Units;
+            this.b803.GetInput("Density").Value = this.b005.GetOutput("LineDensity").Value;
+            this.b803.GetInput("Density").Units = this.b005.GetOutput("LineDensity").Units;
+            this.b803.GetInput("U_Density").Value = this.b005.GetOutput("ExpAbsDensity").Value;
+            this.b803.GetInput("U_Density").Units = this.b005.GetOutput("ExpAbsDensity").Units;
+            this.b803.GetInput("VCF").Value = this.b007.GetOutput("VCF").Value;
+            this.b803.GetInput("VCF").Units = this.b007.GetOutput("VCF").Units;
+            this.b803.GetInput("U_VCF").Value = this.b007.GetOutput("ExpAbsVCF").Value;
+            this.b803.GetInput("U_VCF").Units = this.b007.GetOutput("ExpAbsVCF").Units;
+            this.b803.GetInput("ECF").Value = this.b010.GetOutput("ECF").Value;
+            this.b803.GetInput("ECF").Units = this.b010.GetOutput("ECF").Units;
+            this.b803.GetInput("U_ECF").Value = this.b010.GetOutput("ExpAbsECF").Value;
+            this.b803.GetInput("U_ECF").Units = this.b010.GetOutput("ExpAbsECF").Units;
         }
     }
 }

@@ -36,28 +36,28 @@ namespace Mitevik.UncertaintyPlus.Library
             Blocks.Add(b002Lo);
             Blocks.Add(b003);
 
-            (densitometerPressureInput as IParameter<double>).IsActive = true;
-            (b001.GetInput("Pressure") as IParameter<double>).IsActive = false;            
+            densitometerPressureInput.IsActive = true;
+            b001.GetInput("Pressure").IsActive = false;            
 
             // The block pressure inputs are excluded from activation because they are always
             // filled from the module's absolute pressure in CalculateModule.
             b002Lo.ExcludeActivation(b002Lo.GetInput("Pressure"));
-            (b002Lo.GetInput("DiffPressure") as IParameter<double>).IsActive = false;
+            b002Lo.GetInput("DiffPressure").IsActive = false;
 
             b002Mid.ExcludeActivation(b002Mid.GetInput("Pressure"));
-            (b002Mid.GetInput("DiffPressure") as IParameter<double>).IsActive = false;
+            b002Mid.GetInput("DiffPressure").IsActive = false;
 
             b002Hi.ExcludeActivation(b002Hi.GetInput("Pressure"));
-            (b002Hi.GetInput("DiffPressure") as IParameter<double>).IsActive = false;
+            b002Hi.GetInput("DiffPressure").IsActive = false;
 
-            (b003.GetInput("Temperature") as IParameter<double>).IsActive = false;
+            b003.GetInput("Temperature").IsActive = false;
 
-            (b001.GetInput("KFactor") as IParameter<double>).IsActive = false;
-            (b002Lo.GetInput("KFactor") as IParameter<double>).IsActive = false;
-            (b002Mid.GetInput("KFactor") as IParameter<double>).IsActive = false;
-            (b002Hi.GetInput("KFactor") as IParameter<double>).IsActive = false;
-            (b003.GetInput("KFactor") as IParameter<double>).IsActive = false;
-            (b303.GetInput("KFactor") as IParameter<double>).IsActive = false;
+            b001.GetInput("KFactor").IsActive = false;
+            b002Lo.GetInput("KFactor").IsActive = false;
+            b002Mid.GetInput("KFactor").IsActive = false;
+            b002Hi.GetInput("KFactor").IsActive = false;
+            b003.GetInput("KFactor").IsActive = false;
+            b303.GetInput("KFactor").IsActive = false;
 
             // b002Lo has no title set here. Its title is set when the transmitter count changes,
             // to "Differential Pressure" for one transmitter or "(Lo)" for more.
@@ -177,24 +177,24 @@ namespace Mitevik.UncertaintyPlus.Library
 
         private void IsActiveFalse()
         {
-            (b303.GetInput("UdisCoeff") as IParameter<double>).IsActive = false;
-            (b303.GetInput("UorificeTD") as IParameter<double>).IsActive = false;
-            (b303.GetInput("Udiameter") as IParameter<double>).IsActive = false;
-            (b303.GetInput("Upressure") as IParameter<double>).IsActive = false;
-            (b303.GetInput("Udensity") as IParameter<double>).IsActive = false;
-            (b303.GetInput("Udrift") as IParameter<double>).IsActive = false;
-            (b303.GetInput("Ucomp") as IParameter<double>).IsActive = false;
+            b303.GetInput("UdisCoeff").IsActive = false;
+            b303.GetInput("UorificeTD").IsActive = false;
+            b303.GetInput("Udiameter").IsActive = false;
+            b303.GetInput("Upressure").IsActive = false;
+            b303.GetInput("Udensity").IsActive = false;
+            b303.GetInput("Udrift").IsActive = false;
+            b303.GetInput("Ucomp").IsActive = false;
         }
 
         private void IsActiveTrue()
         {
-            (b303.GetInput("UdisCoeff") as IParameter<double>).IsActive = true;
-            (b303.GetInput("UorificeTD") as IParameter<double>).IsActive = true;
-            (b303.GetInput("Udiameter") as IParameter<double>).IsActive = true;
-            (b303.GetInput("Upressure") as IParameter<double>).IsActive = true;
-            (b303.GetInput("Udensity") as IParameter<double>).IsActive = true;
-            (b303.GetInput("Udrift") as IParameter<double>).IsActive = true;
-            (b303.GetInput("Ucomp") as IParameter<double>).IsActive = true;
+            b303.GetInput("UdisCoeff").IsActive = true;
+            b303.GetInput("UorificeTD").IsActive = true;
+            b303.GetInput("Udiameter").IsActive = true;
+            b303.GetInput("Upressure").IsActive = true;
+            b303.GetInput("Udensity").IsActive = true;
+            b303.GetInput("Udrift").IsActive = true;
+            b303.GetInput("Ucomp").IsActive = true;
         }
 
         #endregion
@@ -214,7 +214,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The switch point is a fraction of full scale, so 95 means 0.95 of the span. It is
             // excluded from ranging.
             AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.PerCent);
-            (GetInput("DP_Threshold") as IParameter<double>).IsRangable = false;
+            GetInput("DP_Threshold").IsRangable = false;
             temperatureInput = AddInput("Inputs", "Temperature", 50, true, new UTTemperature(), TemperatureUnits.Fahrenheit);
 
             // Densitometer temperature and density are added after base.InitInputs so they follow
@@ -298,44 +298,44 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // b001 receives both absolute and gauge pressure along with the module's display unit.
             b001.GetInput("Pressure").Units = aps.Units;
-            (b001.GetInput("Pressure") as IParameter<double>).Value = absolutePressureValue;
+            b001.GetInput("Pressure").Value = absolutePressureValue;
 
             b001.GetInput("GaugePressure").Units = gaugePressureInput.Units;
-            (b001.GetInput("GaugePressure") as IParameter<double>).Value = gaugePressureValue;
+            b001.GetInput("GaugePressure").Value = gaugePressureValue;
             b001.pressureUnit.Units = pressureUnit.Units;
 
             // All three differential pressure blocks get the same differential and absolute
             // pressure, whether or not they are currently in Blocks. A later change to the
             // transmitter count therefore needs no re-feeding of inputs.
             b002Lo.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            (b002Lo.GetInput("DiffPressure") as IParameter<double>).Value = (diffPressureInput as IParameter<double>).Value;
+            b002Lo.GetInput("DiffPressure").Value = diffPressureInput.Value;
             b002Lo.GetInput("Pressure").Units = aps.Units;
-            (b002Lo.GetInput("Pressure") as IParameter<double>).Value = absolutePressureValue;
+            b002Lo.GetInput("Pressure").Value = absolutePressureValue;
 
             b002Mid.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            (b002Mid.GetInput("DiffPressure") as IParameter<double>).Value = (diffPressureInput as IParameter<double>).Value;
+            b002Mid.GetInput("DiffPressure").Value = diffPressureInput.Value;
             b002Mid.GetInput("Pressure").Units = aps.Units;
-            (b002Mid.GetInput("Pressure") as IParameter<double>).Value = absolutePressureValue;
+            b002Mid.GetInput("Pressure").Value = absolutePressureValue;
 
             b002Hi.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            (b002Hi.GetInput("DiffPressure") as IParameter<double>).Value = (diffPressureInput as IParameter<double>).Value;
+            b002Hi.GetInput("DiffPressure").Value = diffPressureInput.Value;
             b002Hi.GetInput("Pressure").Units = aps.Units;
-            (b002Hi.GetInput("Pressure") as IParameter<double>).Value = absolutePressureValue;
+            b002Hi.GetInput("Pressure").Value = absolutePressureValue;
 
             b003.GetInput("Temperature").Units = temperatureInput.Units;
-            (b003.GetInput("Temperature") as IParameter<double>).Value = (temperatureInput as IParameter<double>).Value;
+            b003.GetInput("Temperature").Value = temperatureInput.Value;
 
-            (b303.GetInput("KFactor") as IParameter<double>).Value = (kfactor as IParameter<double>).Value;
+            b303.GetInput("KFactor").Value = kfactor.Value;
 
 
             b303.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            (b303.GetInput("DiffPressure") as IParameter<double>).Value = (diffPressureInput as IParameter<double>).Value;
+            b303.GetInput("DiffPressure").Value = diffPressureInput.Value;
             // Only one transmitter's expanded uncertainty ever reaches b303, chosen by the
             // transmitter count and the switch point. The others are computed but not combined.
             if (dpTransmitterOptionGroup.GetOption("1").BoolValue)
             {
                 b303.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                (b303.GetInput("UDiffPress") as IParameter<double>).Value = (b002Lo.GetOutput("ExpAbsUnc") as IParameter<double>).Value;
+                b303.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
             }
             else if (dpTransmitterOptionGroup.GetOption("2").BoolValue)
             {
@@ -346,12 +346,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 if ((double)diffPressureInput.InputUnit < (double)b002Lo.GetInput("Span").InputUnit * (double)GetInput("DP_Threshold").InputUnit)
                 {
                     b303.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                    (b303.GetInput("UDiffPress") as IParameter<double>).Value = (b002Lo.GetOutput("ExpAbsUnc") as IParameter<double>).Value;
+                    b303.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
                 }
                 else
                 {
                     b303.GetInput("UDiffPress").Units = b002Hi.GetOutput("ExpAbsUnc").Units;
-                    (b303.GetInput("UDiffPress") as IParameter<double>).Value = (b002Hi.GetOutput("ExpAbsUnc") as IParameter<double>).Value;
+                    b303.GetInput("UDiffPress").Value = b002Hi.GetOutput("ExpAbsUnc").Value;
                 }
             }
             else
@@ -362,36 +362,36 @@ namespace Mitevik.UncertaintyPlus.Library
                 if ((double)diffPressureInput.InputUnit < (double)b002Lo.GetInput("Span").InputUnit * (double)GetInput("DP_Threshold").InputUnit)
                 {
                     b303.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                    (b303.GetInput("UDiffPress") as IParameter<double>).Value = (b002Lo.GetOutput("ExpAbsUnc") as IParameter<double>).Value;
+                    b303.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
                 }
                 else if ((double)diffPressureInput.InputUnit >= (double)b002Lo.GetInput("Span").InputUnit * (double)GetInput("DP_Threshold").InputUnit && (double)diffPressureInput.InputUnit <= (double)b002Mid.GetInput("Span").InputUnit * (double)GetInput("DP_Threshold").InputUnit)
                 {
                     b303.GetInput("UDiffPress").Units = b002Mid.GetOutput("ExpAbsUnc").Units;
-                    (b303.GetInput("UDiffPress") as IParameter<double>).Value = (b002Mid.GetOutput("ExpAbsUnc") as IParameter<double>).Value;
+                    b303.GetInput("UDiffPress").Value = b002Mid.GetOutput("ExpAbsUnc").Value;
                 }
                 else
                 {
                     b303.GetInput("UDiffPress").Units = b002Hi.GetOutput("ExpAbsUnc").Units;
-                    (b303.GetInput("UDiffPress") as IParameter<double>).Value = (b002Hi.GetOutput("ExpAbsUnc") as IParameter<double>).Value;
+                    b303.GetInput("UDiffPress").Value = b002Hi.GetOutput("ExpAbsUnc").Value;
                 }
             }
 
             // b303 takes the process temperature together with b003's expanded uncertainty.
             b303.GetInput("Temperature").Units = temperatureInput.Units;
-            (b303.GetInput("Temperature") as IParameter<double>).Value = (temperatureInput as IParameter<double>).Value;
+            b303.GetInput("Temperature").Value = temperatureInput.Value;
             b303.GetInput("UTemp").Units = b003.GetOutput("ExpAbsUnc").Units;
-            (b303.GetInput("UTemp") as IParameter<double>).Value = (b003.GetOutput("ExpAbsUnc") as IParameter<double>).Value;
+            b303.GetInput("UTemp").Value = b003.GetOutput("ExpAbsUnc").Value;
 
             // The meter count is read back from the selected option's Id.
             double num = 2.0;
             double.TryParse(NMOptionGroup.SelectedOption.Id, out num);
-            (b303.GetInput("NM") as IParameter<double>).Value = num;
+            b303.GetInput("NM").Value = num;
 
-            (b303.GetOptionGroup("StationUnc").GetOption("SingleStream") as IParameter<object>).Value = GetOptionGroup("StationUnc").GetOption("SingleStream").BoolValue;
-            (b303.GetOptionGroup("StationUnc").GetOption("ParallelStreams") as IParameter<object>).Value = GetOptionGroup("StationUnc").GetOption("ParallelStreams").BoolValue;
+            b303.GetOptionGroup("StationUnc").GetOption("SingleStream").Value = GetOptionGroup("StationUnc").GetOption("SingleStream").BoolValue;
+            b303.GetOptionGroup("StationUnc").GetOption("ParallelStreams").Value = GetOptionGroup("StationUnc").GetOption("ParallelStreams").BoolValue;
 
-            (b303.GetOptionGroup("CorrelationCoeff").GetOption("Default") as IParameter<object>).Value = correlationCoeffOptionGroup.GetOption("Default").BoolValue;
-            (b303.GetOptionGroup("CorrelationCoeff").GetOption("UserEntered") as IParameter<object>).Value = correlationCoeffOptionGroup.GetOption("UserEntered").BoolValue;
+            b303.GetOptionGroup("CorrelationCoeff").GetOption("Default").Value = correlationCoeffOptionGroup.GetOption("Default").BoolValue;
+            b303.GetOptionGroup("CorrelationCoeff").GetOption("UserEntered").Value = correlationCoeffOptionGroup.GetOption("UserEntered").BoolValue;
 
         }
         #endregion Manual Inputs C# Convert

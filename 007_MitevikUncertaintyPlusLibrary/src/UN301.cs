@@ -42,7 +42,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b005.GetOptionGroup("Std").GetOption("94").Value = true;
 
             // KFactor is turned off in all three blocks because CalculateModule overwrites it from
-            // aqd on every run.
+            // kFactorInput on every run.
             b005.GetInput("KFactor").IsActive = false;
             b006.GetInput("KFactor").IsActive = false;
             b008.GetInput("KFactor").IsActive = false;
@@ -83,25 +83,25 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void CalculateModule()
         {
-            // This must run first, so that the values read below from b001, b003, b004, aqd, aqc
+            // This must run first, so that the values read below from b001, b003, b004, kFactorInput, temperatureInput
             // and aps are the ones from this pass rather than the previous one.
             base.CalculateModule();
 
-            // The same aqd value is used as KFactor for b005, b006 and b008, so the three blocks
+            // The same kFactorInput value is used as KFactor for b005, b006 and b008, so the three blocks
             // stay on one coverage factor.
-            b005.GetInput("KFactor").Value = aqd.Value;
+            b005.GetInput("KFactor").Value = kFactorInput.Value;
             b005.GetInput("Pressure").Units = aps.Units;
             (b005.GetInput("Pressure")).Value = absolutePressureValue;
             (b005.GetInput("UPress")).Units = b001.GetOutput("ExpAbsUnc").Units;
             (b005.GetInput("UPress")).Value = b001.GetOutput("ExpAbsUnc").Value;
-            b005.GetInput("Temperature").Units = aqc.Units;
-            (b005.GetInput("Temperature")).Value = aqc.Value;
+            b005.GetInput("Temperature").Units = temperatureInput.Units;
+            (b005.GetInput("Temperature")).Value = temperatureInput.Value;
             b005.GetInput("UTemp").Units = b003.GetOutput("ExpAbsUnc").Units;
             (b005.GetInput("UTemp")).Value = b003.GetOutput("ExpAbsUnc").Value;
 
-            b006.GetInput("KFactor").Value = aqd.Value;
+            b006.GetInput("KFactor").Value = kFactorInput.Value;
 
-            b008.GetInput("KFactor").Value = aqd.Value;
+            b008.GetInput("KFactor").Value = kFactorInput.Value;
 
             // All three arrays are read by fixed index 0 to 21, in the order Methane through
             // Oxygen. Each array must hold at least 22 entries, or an IndexOutOfRangeException is
@@ -284,12 +284,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The b301 Vol and Mass selections mirror b008's choice, so the final module uses the
             // same calorific value basis as the block that produced it.
-            b301.GetOptionGroup(nameof(AG_Text.CalVal)).GetOption("Vol").Value = b008.GetOptionGroup("CalVal").GetOption("Vol").BoolValue;
-            b301.GetOptionGroup(nameof(AG_Text.CalVal)).GetOption("Mass").Value = b008.GetOptionGroup("CalVal").GetOption("Mass").BoolValue;
+            b301.GetOptionGroup("CalVal").GetOption("Vol").Value = b008.GetOptionGroup("CalVal").GetOption("Vol").BoolValue;
+            b301.GetOptionGroup("CalVal").GetOption("Mass").Value = b008.GetOptionGroup("CalVal").GetOption("Mass").BoolValue;
             //force if API
-            if (b008.GetOptionGroup(nameof(AG_Text.Calc)).GetOption("API").BoolValue)
+            if (b008.GetOptionGroup("Calc").GetOption("API").BoolValue)
             {
-                b301.GetOptionGroup(nameof(AG_Text.CalVal)).GetOption("Vol").Value = true;
+                b301.GetOptionGroup("CalVal").GetOption("Vol").Value = true;
             }
 
             // Both the volumetric and the mass calorific values are passed on, whichever basis is

@@ -92,8 +92,8 @@ namespace Mitevik.UncertaintyPlus.Library
 			bl015.GetInput("P").Value = absolutePressureValue;
 			bl015.GetInput("UPress").Units = b001.GetOutput("ExpAbsUnc").Units;
 			bl015.GetInput("UPress").Value = b001.GetOutput("ExpAbsUnc").Value;
-			bl015.GetInput("T").Units = aqc.Units;
-			bl015.GetInput("T").Value = aqc.Value;
+			bl015.GetInput("T").Units = temperatureInput.Units;
+			bl015.GetInput("T").Value = temperatureInput.Value;
 			bl015.GetInput("UTemp").Units = b003.GetOutput("ExpAbsUnc").Units;
 			bl015.GetInput("UTemp").Value = b003.GetOutput("ExpAbsUnc").Value;
 

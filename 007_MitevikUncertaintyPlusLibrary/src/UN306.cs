@@ -32,7 +32,7 @@ namespace Mitevik.UncertaintyPlus.Library
             bl012.GetInput("Dens").IsActive = false;
             bl012.GetInput("Temperature").IsActive = false;
             bl012.GetInput("Pressure").IsActive = false;
-            // KFactor on both composition blocks is filled from aqd in CalculateModule, so the
+            // KFactor on both composition blocks is filled from kFactorInput in CalculateModule, so the
             // user sets it once and not per block.
             bl006.GetInput("KFactor").IsActive = false;
             bl008.GetInput("KFactor").IsActive = false;
@@ -64,11 +64,11 @@ namespace Mitevik.UncertaintyPlus.Library
             bl012.GetInput("Pressure").Units = aps.Units;
             // bl012 gets absolutePressureValue, not aps.Value, with the units of aps.
             bl012.GetInput("Pressure").Value = absolutePressureValue;
-            bl012.GetInput("Temperature").Units = aqc.Units;
-            bl012.GetInput("Temperature").Value = aqc.Value;
+            bl012.GetInput("Temperature").Units = temperatureInput.Units;
+            bl012.GetInput("Temperature").Value = temperatureInput.Value;
 
-            bl006.GetInput("KFactor").Value = aqd.Value;
-            bl008.GetInput("KFactor").Value = aqd.Value;
+            bl006.GetInput("KFactor").Value = kFactorInput.Value;
+            bl008.GetInput("KFactor").Value = kFactorInput.Value;
 
             // The same pd, comp and unc arrays go to bl006 and bl008, so both blocks always see
             // the same composition and coverage factor.

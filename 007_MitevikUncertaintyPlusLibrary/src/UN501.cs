@@ -23,9 +23,9 @@ namespace Mitevik.UncertaintyPlus.Library {
             Blocks.Add(b805);
 
             // Block inputs are supplied from this calculation
-            (b805.GetInput(BL805.Velocity) as Input).IsActive = false;
-            (b805.GetInput(BL805.WaterDensity) as Input).IsActive = false;
-            (b805.GetInput(BL805.U_WaterDensity) as Input).IsActive = false;
+            (b805.GetInput("Velocity") as Input).IsActive = false;
+            (b805.GetInput("WaterDensity") as Input).IsActive = false;
+            (b805.GetInput("U_WaterDensity") as Input).IsActive = false;
 
             // CalculateModule is what pushes the user's inputs into the block. Without this
             // assignment the block would compute from stale or default values.
@@ -38,9 +38,9 @@ namespace Mitevik.UncertaintyPlus.Library {
 
         protected override void InitInputs()
         {
-            AddInput("Inputs", BL805.Velocity, "Flow velocity", 30, required: true, unitType: new UTVelocity(), initialUnits: VelocityUnits.MetresPerSec);
-            AddInput("Inputs", BL805.WaterDensity, "Water density", 1000, required: true, unitType: new UTDensity(), initialUnits: DensityUnits.Kgperm3);
-            AddInput("Inputs", BL805.U_WaterDensity, "Uncertainty in water density", 1, required: true, unitType: new UTDensity(), initialUnits: DensityUnits.Kgperm3);
+            AddInput("Inputs", "Velocity", "Flow velocity", 30, active: true, unit: new UTVelocity(), units: VelocityUnits.MetresPerSec);
+            AddInput("Inputs", "WaterDensity", "Water density", 1000, active: true, unit: new UTDensity(), units: DensityUnits.Kgperm3);
+            AddInput("Inputs", "U_WaterDensity", "Uncertainty in water density", 1, active: true, unit: new UTDensity(), units: DensityUnits.Kgperm3);
         }
 
 
@@ -53,19 +53,19 @@ namespace Mitevik.UncertaintyPlus.Library {
         protected override void InitOutputs()
         {
             // Add uncertainty outputs
-            Output OutputVolFlowRate = AddOutput(b805.GetOutput(BL805.VolFlowRate), true);
+            Output OutputVolFlowRate = AddOutput(b805.GetOutput("VolFlowRate"), true);
             // Only the display units are set here. The values come from the block and are
             // converted for display, so changing these units doesn't change the calculation.
-            Output OutputVolUnc = AddOutput(b805.GetOutput(BL805.VolExpAbsUnc), true);
-            Output OutputVolRel = AddOutput(b805.GetOutput(BL805.VolExpRelUnc), true);
+            Output OutputVolUnc = AddOutput(b805.GetOutput("VolExpAbsUnc"), true);
+            Output OutputVolRel = AddOutput(b805.GetOutput("VolExpRelUnc"), true);
 
             OutputVolFlowRate.Units = VolumePerTimeUnits.lpermin;
             OutputVolUnc.Units = VolumePerTimeUnits.lpermin;
             OutputVolRel.Units = FactorUnits.PerCent;
 
-            Output OutputMassFlowRate = AddOutput(b805.GetOutput(BL805.MassFlowRate), true);
-            Output OutputMassUnc = AddOutput(b805.GetOutput(BL805.MassExpAbsUnc), true);
-            Output OutputMassRel = AddOutput(b805.GetOutput(BL805.MassExpRelUnc), true);
+            Output OutputMassFlowRate = AddOutput(b805.GetOutput("MassFlowRate"), true);
+            Output OutputMassUnc = AddOutput(b805.GetOutput("MassExpAbsUnc"), true);
+            Output OutputMassRel = AddOutput(b805.GetOutput("MassExpRelUnc"), true);
 
             OutputMassFlowRate.Units = MassPerTimeUnits.KgPermin;
             OutputMassUnc.Units = MassPerTimeUnits.KgPermin;
@@ -90,14 +90,14 @@ namespace Mitevik.UncertaintyPlus.Library {
         /// </summary>
         private void CalculateModule() {
             // Inputs
-            (b805.GetInput(BL805.Velocity) as Input).Value = (GetInput(BL805.Velocity) as Input).Value;
-            b805.GetInput(BL805.Velocity).Units = GetInput(BL805.Velocity).Units;
+            (b805.GetInput("Velocity") as Input).Value = (GetInput("Velocity") as Input).Value;
+            b805.GetInput("Velocity").Units = GetInput("Velocity").Units;
 
-            (b805.GetInput(BL805.WaterDensity) as Input).Value = (GetInput(BL805.WaterDensity) as Input).Value;
-            b805.GetInput(BL805.WaterDensity).Units = GetInput(BL805.WaterDensity).Units;
+            (b805.GetInput("WaterDensity") as Input).Value = (GetInput("WaterDensity") as Input).Value;
+            b805.GetInput("WaterDensity").Units = GetInput("WaterDensity").Units;
 
-            (b805.GetInput(BL805.U_WaterDensity) as Input).Value = (GetInput(BL805.U_WaterDensity) as Input).Value;
-            b805.GetInput(BL805.U_WaterDensity).Units = GetInput(BL805.U_WaterDensity).Units;
+            (b805.GetInput("U_WaterDensity") as Input).Value = (GetInput("U_WaterDensity") as Input).Value;
+            b805.GetInput("U_WaterDensity").Units = GetInput("U_WaterDensity").Units;
         }
     }
 }

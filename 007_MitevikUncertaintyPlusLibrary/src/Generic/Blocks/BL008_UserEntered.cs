@@ -20,8 +20,8 @@ namespace Mitevik.UncertaintyPlus.Library.Generic.Blocks
         protected override void InitOptionGroups()
         {
             var calorificValueOg = AddOptionGroup(OptionGroupType.Radio, CALORIFIC_VALUE, "Calorific value");
-            calorificValueOg.AddOption("Vol", true, Reset:true, Label: "Volume based");
-            calorificValueOg.AddOption("Mass", false,  Reset: true, Label: "Mass based");
+            calorificValueOg.AddOption("Vol", true, isActive: true, displayName: "Volume based");
+            calorificValueOg.AddOption("Mass", false,  isActive: true, displayName: "Mass based");
 
             // Any change to the option group re-points the calorific value input at the unit type
             // and unit of the newly chosen mode.

@@ -11,8 +11,8 @@ namespace Mitevik.UncertaintyPlus.Library.Generic.Blocks
         protected override void InitOptionGroups()
         {
             var opgDensity = AddOptionGroup(OptionGroupType.Radio, DENSITY_OPT, "Density uncertainty");
-            opgDensity.AddOption(DENSITY_OPT_USERENTER, true, Reset: true, Label: "User entered");
-            opgDensity.AddOption(DENSITY_OPT_SIMPLECALC, false, Reset: true, Label: "Simple calculation");
+            opgDensity.AddOption(DENSITY_OPT_USERENTER, true, isActive: true, displayName: "User entered");
+            opgDensity.AddOption(DENSITY_OPT_SIMPLECALC, false, isActive: true, displayName: "Simple calculation");
         }
     }
 }
