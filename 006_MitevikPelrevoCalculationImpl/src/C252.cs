@@ -183,9 +183,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Water reference densities for the specific gravity method. The one used is chosen by
             // StdTemp2.
-            AddConstant("Constants", "DenWater60F", "Density of water at 60°F", () => 999.016, false, new UTDensity(), DensityUnits.Kgperm3);
-            AddConstant("Constants", "DenWater15C", "Density of water at 15°C", () => 999.102, false, new UTDensity(), DensityUnits.Kgperm3);
-            AddConstant("Constants", "DenWater20C", "Density of water at 20°C", () => 998.206, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddConstant("Constants", "Constants", "DenWater60F", "Density of water at 60°F", () => 999.016, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddConstant("Constants", "Constants", "DenWater15C", "Density of water at 15°C", () => 999.102, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddConstant("Constants", "Constants", "DenWater20C", "Density of water at 20°C", () => 998.206, false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitIntermediates()

@@ -53,6 +53,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C251.CalcCRef, C251.CalcFRef, C251.CalcKRef, C251.CalcTitle, () => new C251()), "API");
             Add(new CalculationDetail(C295.CalcCRef, C295.CalcFRef, C295.CalcKRef, C295.CalcTitle, () => new C295()), "GPA");
             Add(new CalculationDetail(C296.CalcCRef, C296.CalcFRef, C296.CalcKRef, C296.CalcTitle, () => new C296()), "GPA");
+            Add(new CalculationDetail(C252.CalcCRef, C252.CalcFRef, C252.CalcKRef, C252.CalcTitle, () => new C252()), "API", "IP", "GPA");
 
             // Gas properties
             Add(new CalculationDetail(C111.CalcCRef, C111.CalcFRef, C111.CalcKRef, C111.CalcTitle, () => new C111()), "ISO");
@@ -73,6 +74,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C156.CalcCRef, C156.CalcFRef, C156.CalcKRef, C156.CalcTitle, () => new C156()), "AGA");
             Add(new CalculationDetail(C265.CalcCRef, C265.CalcFRef, C265.CalcKRef, C265.CalcTitle, () => new C265()), "AGA");
             // Differential-pressure flow
+            Add(new CalculationDetail(C266.CalcCRef, C266.CalcFRef, C266.CalcKRef, C266.CalcTitle, () => new C266()), "AGA");
+            Add(new CalculationDetail(C285.CalcCRef, C285.CalcFRef, C285.CalcKRef, C285.CalcTitle, () => new C285()), "AGA");
+            Add(new CalculationDetail(C267.CalcCRef, C267.CalcFRef, C267.CalcKRef, C267.CalcTitle, () => new C267()), "AGA");
+            Add(new CalculationDetail(C280.CalcCRef, C280.CalcFRef, C280.CalcKRef, C280.CalcTitle, () => new C280()), "ISO");
+            Add(new CalculationDetail(C281.CalcCRef, C281.CalcFRef, C281.CalcKRef, C281.CalcTitle, () => new C281()), "ISO");
+            Add(new CalculationDetail(C290.CalcCRef, C290.CalcFRef, C290.CalcKRef, C290.CalcTitle, () => new C290()), "ISO");
             Add(new CalculationDetail(C311.CalcCRef, C311.CalcFRef, C311.CalcKRef, C311.CalcTitle, () => new C311()), "ISO");
             Add(new CalculationDetail(C313.CalcCRef, C313.CalcFRef, C313.CalcKRef, C313.CalcTitle, () => new C313()), "ISO");
             Add(new CalculationDetail(C312.CalcCRef, C312.CalcFRef, C312.CalcKRef, C312.CalcTitle, () => new C312()), "Other");
@@ -82,6 +89,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C104.CalcCRef, C104.CalcFRef, C104.CalcKRef, C104.CalcTitle, () => new C104()), "API");
 
             // Meters, instruments, totals and checks
+            Add(new CalculationDetail(C050.CalcCRef, C050.CalcFRef, C050.CalcKRef, C050.CalcTitle, () => new C050()), "Other");
             Add(new CalculationDetail(C268.CalcCRef, C268.CalcFRef, C268.CalcKRef, C268.CalcTitle, () => new C268()), "AGA");
             Add(new CalculationDetail(C269.CalcCRef, C269.CalcFRef, C269.CalcKRef, C269.CalcTitle, () => new C269()), "AGA");
             Add(new CalculationDetail(C051.CalcCRef, C051.CalcFRef, C051.CalcKRef, C051.CalcTitle, () => new C051()), "Other");
