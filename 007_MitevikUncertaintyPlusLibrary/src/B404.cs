@@ -12,34 +12,14 @@ namespace Mitevik.UncertaintyPlus.Library
     public class B404 : UncertaintyCalculation
     {
         /// <summary>
-        /// Column positions of the input (budget) tables, as made by CreateInputTableAndColumns.
+        /// Column indexes of the input table (CommonFunctions.CreateInputTableAndColumns).
         /// </summary>
-        private enum InputTableColumns
-        {
-            Symbol,
-            Quantity,
-            Value,
-            Distribution,
-            Divisor,
-            Uncertainty,
-            PartialDerivative,
-            Contribution
-        }
+        private enum InputTableColumns { Symbol, Quantity, Value, Distribution, Divisor, Uncertainty, PartialDerivative, Contribution }
 
         /// <summary>
-        /// Column positions of the output (results) table, as made by CreateOutputTableAndColumns.
+        /// Column indexes of the output table (CommonFunctions.CreateOutputTableAndColumns).
         /// </summary>
-        private enum OutputTableColumns
-        {
-            Symbol,
-            Quantity,
-            Output,
-            StndAbsUncertainty,
-            Distribution,
-            Divisor,
-            ExpAbsUncertainty,
-            ExpRelUncertainty
-        }
+        private enum OutputTableColumns { Symbol, Quantity, Output, StndAbsUncertainty, Distribution, Divisor, ExpAbsUncertainty, ExpRelUncertainty }
 
         public const string CalcTitle = "Net Oil Flow Rates";
         public const int CalcRevision = 1;

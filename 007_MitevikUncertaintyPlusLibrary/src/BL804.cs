@@ -11,34 +11,14 @@ namespace Mitevik.UncertaintyPlus.Library
     public class BL804 : UncertaintyCalculation
     {
         /// <summary>
-        /// Column positions of the input (budget) tables, as made by CreateInputTableAndColumns.
+        /// Column indexes of the input tables (CommonFunctions.CreateInputTableAndColumns).
         /// </summary>
-        private enum ColumnHeaders
-        {
-            Symbol,
-            Quantity,
-            Estimate,
-            Distribution,
-            StandardEquivalent,
-            SensitivityCoefficient,
-            UncertaintyContribution,
-            UncertaintyContributionPercentage
-        }
+        private enum ColumnHeaders { Symbol, Quantity, Estimate, Distribution, StandardEquivalent, SensitivityCoefficient, UncertaintyContribution, UncertaintyContributionPercentage }
 
         /// <summary>
-        /// Column positions of the output (results) table, as made by CreateOutputTableAndColumns.
+        /// Column indexes of the output table (CommonFunctions.CreateOutputTableAndColumns).
         /// </summary>
-        private enum OutputTableHeader
-        {
-            Symbol,
-            Quantity,
-            Estimate,
-            StandardAbsoluteUncertainty,
-            KDistribution,
-            CoverageFactor,
-            ExpandedAbsoluteUncertainty,
-            ExpandedPercentageUncertainty
-        }
+        private enum OutputTableHeader { Symbol, Quantity, Estimate, StandardAbsoluteUncertainty, KDistribution, CoverageFactor, ExpandedAbsoluteUncertainty, ExpandedPercentageUncertainty }
 
         public const string CalcTitle = "Oil Vortex Meter";
         public const int CalcRevision = 1;

@@ -14,33 +14,9 @@ namespace Mitevik.UncertaintyPlus.Library
     public class UN211 : GasTurbine211
     {
         /// <summary>
-        /// Component positions in the arrays of BL004 (GetCompositionInputs and the outputs).
+        /// Component indexes of BL004's composition and uncertainty arrays, in their order.
         /// </summary>
-        private enum CompType
-        {
-            Methane,
-            Ethane,
-            Propane,
-            Butane,
-            IButane,
-            Pentane,
-            IPentane,
-            NeoPentane,
-            Hexane,
-            Heptane,
-            Octane,
-            Nonane,
-            Decane,
-            Nitrogen,
-            CO2,
-            H2,
-            H20,
-            H2S,
-            Helium,
-            Argon,
-            CO,
-            O2
-        }
+        private enum CompType { Methane, Ethane, Propane, Butane, IButane, Pentane, IPentane, NeoPentane, Hexane, Heptane, Octane, Nonane, Decane, Nitrogen, CO2, H2, H20, H2S, Helium, Argon, CO, O2 }
 
         /// <summary>
         /// Shown as the module title, with UncertaintyCalcRef as its reference.

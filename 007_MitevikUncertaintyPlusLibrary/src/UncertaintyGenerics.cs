@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Mitevik.UncertaintyPlus.Library.Models;
@@ -6,40 +7,26 @@ using Newtonsoft.Json;
 namespace Mitevik.UncertaintyPlus.Library
 {
     /// <summary>
-    /// The definitions of the generic modules (UN999): one RestCalcData JSON file each, in the
-    /// folder "Generics" beside this assembly, read in file-name order.
+    /// The generic modules: one RestCalcData JSON file each, in the "Generics" folder beside the
+    /// application. No folder gives no generic modules.
     /// </summary>
     public static class UncertaintyGenerics
     {
-        public const string FolderName = "Generics";
+        public static string Folder => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Generics");
 
-        /// <summary>
-        /// No folder gives no generics; a file that does not parse is skipped.
-        /// </summary>
         public static IEnumerable<RestCalcData> GetGenerics()
         {
             var generics = new List<RestCalcData>();
-            var folder = Path.Combine(Path.GetDirectoryName(typeof(UncertaintyGenerics).Assembly.Location), FolderName);
-            if (!Directory.Exists(folder))
+            if (!Directory.Exists(Folder))
             {
                 return generics;
             }
-
-            var files = Directory.GetFiles(folder, "*.json");
-            System.Array.Sort(files, System.StringComparer.OrdinalIgnoreCase);
-            foreach (var file in files)
+            foreach (var file in Directory.GetFiles(Folder, "*.json"))
             {
-                try
+                var data = JsonConvert.DeserializeObject<RestCalcData>(File.ReadAllText(file));
+                if (data != null)
                 {
-                    var data = JsonConvert.DeserializeObject<RestCalcData>(File.ReadAllText(file));
-                    if (data != null && !string.IsNullOrEmpty(data.SelectedCalc))
-                    {
-                        generics.Add(data);
-                    }
-                }
-                catch (JsonException ex)
-                {
-                    System.Console.WriteLine("Generic module not read, " + file + " " + ex.Message);
+                    generics.Add(data);
                 }
             }
             return generics;
