@@ -50,6 +50,38 @@ namespace StackTests
         }
 
         /// <summary>
+        /// AGA 3 orifice flow of a liquid (C266), standard volume through the embedded density
+        /// referral (C262, C252, API MPMS 11.1:2004): 850 kg/m³ at 30 °C and 0 kPa g is 860.7433
+        /// kg/m³ at 15 °C, so the standard volume flow is the mass flow over that density.
+        /// </summary>
+        [Fact]
+        public void OrificeLiquidStandardVolumeUsesTheDensityReferral()
+        {
+            var calculation = Pick("F074");
+            Select(calculation, "Fluid", "Liquid");
+            Select(calculation, "SolveFor", "Flow");
+            calculation.GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
+            Select(calculation, "StdDen", "Calculated");
+            Select(calculation, "DenCal", "APIDenRef04");
+            Select(calculation, "StdTemp2", "15C");
+            Select(calculation, "ComGroup", "Crude");
+            calculation.GetInput("Dr").Value = 200;
+            calculation.GetInput("dr").Value = 100;
+            calculation.GetInput("Pfl").Value = 0;
+            calculation.GetInput("Tf").Value = 30;
+            calculation.GetInput("Ptlp").Value = 850;
+            calculation.GetInput("u").Value = 0.005;
+            calculation.GetInput("deltaP").Value = 50;
+            calculation.GetInput("EqPress").Value = 1;
+
+            double mass = (double)calculation.GetOutput("C262Mass").OutputUnit;
+            double standard = (double)calculation.GetOutput("C262Standard").OutputUnit;
+            Assert.True(mass > 0);
+            Assert.Equal(860.74334, (double)calculation.GetIntermediate("C262StdDensity").OutputUnit, 4);
+            Assert.Equal(860.74334, mass / standard, 4);
+        }
+
+        /// <summary>
         /// AGA 8 (1994) detail method through C156: the 21-component check mixture of the detail
         /// method at 400 K and 50 MPa has Z = 1.173801364147 and 12.807924036 mol/dm³ (molar mass
         /// 20.54333051 g/mol).
