@@ -635,7 +635,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
     };
     }
 
-     private double[][] Tabl_09() {
+     internal double[][] Tabl_09() {
   return new double[][] {
     new double[]{16.0425, 23892,    1010,   21511,  909.4, 0.0116, 0.5539,  59.138},
     new double[]{30.0690, 22334,    1769.7, 20429,  1618.7, 0.0238, 1.0382, 37.488},
@@ -680,7 +680,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
    /// This edition has no 8th column. Every reader of column 7 must be guarded by the 89 option
    /// check.
    /// </summary>
-   private double[][] Tabl_89(){
+   internal double[][] Tabl_89(){
       double[][] table =  new double[][] {
       new double[]{16.043,  23891,  1010,   21511,  909.4, 0.0116,  0.55392},
       new double[]{30.07,   22333,  1769.7, 20429,  1618.7, 0.0239,   1.0382},
@@ -723,7 +723,7 @@ return table;
 
   }
 
-   private double[][] Tabl_00() {
+   internal double[][] Tabl_00() {
   return new double[][] {
     new double[]{16.043,      23891,  1010,   21511,  909.4, 0.0116,  0.55392, 59.136  },
     new double[]{  30.07,     22333,  1769.7, 20429,  1618.7, 0.0239,  1.0382, 37.499  },
@@ -763,7 +763,7 @@ return table;
   };
   }
 
-  private double[][] Tabl_03() {
+  internal double[][] Tabl_03() {
     return new double[][]{
     new double[]{16.042,   23892,    1010, 21511,   909.4, 0.0116,  0.55397,59.137},
     new double[]{30.069,   22334,  1769.7, 20429,  1618.7, 0.0238,  1.0383, 37.503},
