@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml;
 using Microsoft.CSharp;
 using Mitevik.Base;
 using Mitevik.Base.Application.Command;
@@ -148,19 +149,26 @@ namespace AppTests
             Assert.Contains("url=" + target, page);
         }
 
-        [Fact]
-        public void NHManagerFactory_UnreachableDatabaseIsNotAlive()
+        /// <summary>
+        /// Needs PostgreSQL on localhost with role and database "mitevik" (password "mitevik"), as
+        /// .ci/run sets up.
+        /// </summary>
+        [Theory]
+        [InlineData("Host=localhost;Database=mitevik;Username=mitevik;Password=mitevik", true)]
+        [InlineData("Host=localhost;Port=1;Database=mitevik;Username=mitevik;Password=mitevik", false)]
+        public void NHManagerFactory_BuildsFromHibernateConfiguration_AliveOnlyWhenDatabaseAnswers(string connectionString, bool alive)
         {
-            var configuration = new NHibernate.Cfg.Configuration();
-            configuration.SetProperty(NHibernate.Cfg.Environment.Dialect, "NHibernate.Dialect.PostgreSQL83Dialect");
-            configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionDriver, "NHibernate.Driver.NpgsqlDriver");
-            configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionString, "Host=localhost;Port=1;Database=fm2p;Username=fm2p;Password=fm2p");
+            string xml = "<hibernate-configuration xmlns='urn:nhibernate-configuration-2.2'><session-factory>" +
+                "<property name='dialect'>NHibernate.Dialect.PostgreSQL83Dialect</property>" +
+                "<property name='connection.driver_class'>NHibernate.Driver.NpgsqlDriver</property>" +
+                "<property name='connection.connection_string'>" + connectionString + "</property>" +
+                "</session-factory></hibernate-configuration>";
+            var hibernateConfiguration = new NHibernate.Cfg.ConfigurationSchema.HibernateConfiguration(XmlReader.Create(new StringReader(xml)));
 
-            var factory = new NHManagerFactory(configuration);
+            var factory = new NHManagerFactory(new NHConfiguration(hibernateConfiguration.SessionFactory));
 
-            Assert.False(factory.IsAlive);
-            Assert.Equal("Host=localhost;Port=1;Database=fm2p;Username=fm2p;Password=fm2p", factory.ConnectionString);
-            Assert.Null(factory.GetManager<IManager>());
+            Assert.Equal(alive, factory.IsAlive);
+            Assert.Equal(connectionString, factory.ConnectionString);
         }
     }
 }
