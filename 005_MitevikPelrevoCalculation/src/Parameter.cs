@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Mitevik.PelrevoInterface;
-using Mitevik.Pelrevo.CalculationInterface;
 
 namespace Mitevik.Pelrevo.Calculation
 {
@@ -11,7 +9,7 @@ namespace Mitevik.Pelrevo.Calculation
     /// U is the derived type itself, so CreateMultiple and Multiples return the concrete parameter
     /// type.
     /// </summary>
-    public abstract class Parameter<T, U> : IActivate, IMultiply, INotifyPropertyChanged
+    public abstract class Parameter<T, U> : IParameter<T>, IActivate, IMultiply, INotifyPropertyChanged
         where U : Parameter<T, U>
     {
         #region Fields

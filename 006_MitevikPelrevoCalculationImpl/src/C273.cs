@@ -29,7 +29,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
  	 	 	 
           protected override void InitOptionGroups()
           {
-               OptionGroup meterTypeOptnGp = AddOptionGroup(OptionGroupType.None, "o_MeterTypeOptnGp", "Meter type", true);
+               OptionGroup meterTypeOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_MeterTypeOptnGp", "Meter type", true);
                meterTypeOptnGp.AddNamedOption("OrificeOptn", "Orifice", true);
                meterTypeOptnGp.AddNamedOption("VenturiOptn", "Venturi", false);
                meterTypeOptnGp.AddNamedOption("VConeOptn", "V-Cone", false);
@@ -37,35 +37,35 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                meterTypeOptnGp.AddNamedOption("ConeISO51675Optn", "Cone (ISO5167-5)", false);
                meterTypeOptnGp.AddNamedOption("NozzleOptn", "Nozzle", false);
 
-               OptionGroup stdOptionGp = AddOptionGroup(OptionGroupType.None, "o_StdOptnGp", "Standard version", false);
+               OptionGroup stdOptionGp = AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", false);
                stdOptionGp.AddNamedOption("1991Optn", "1991", true);
                stdOptionGp.AddNamedOption("1998Optn", "1998", false);
                stdOptionGp.AddNamedOption("2003Optn", "2003", false);
 
                // This second edition group serves the V-Cone only. The orifice and venturi use
                // o_StdOptnGp.
-               OptionGroup std1OptionGp = AddOptionGroup(OptionGroupType.None, "o_Std1OptnGp", "Standard version", false);
+               OptionGroup std1OptionGp = AddOptionGroup(OptionGroupType.Radio, "o_Std1OptnGp", "Standard version", false);
                std1OptionGp.AddNamedOption("2000Optn", "2000", true);
                std1OptionGp.AddNamedOption("2005Optn", "2005", false);
 
-               OptionGroup flOptnGp = AddOptionGroup(OptionGroupType.None, "o_flOptnGp", "Fluid", true);
+               OptionGroup flOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
                flOptnGp.AddNamedOption("GasOptn", "Gas", true);
                flOptnGp.AddNamedOption("LiquidOptn", "Liquid", false);              
 
-               OptionGroup eOptnGp = AddOptionGroup(OptionGroupType.None, "o_EOptnGp", "Expansibility factor", false);
+               OptionGroup eOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor", false);
                eOptnGp.AddNamedOption("UserEntOptn", "User entered", false);
                eOptnGp.AddNamedOption("CalcOptn", "Calculated", true);
 
-               OptionGroup tappOptnGp = AddOptionGroup(OptionGroupType.None, "o_tappOptnGp", "Tapping type", false);
+               OptionGroup tappOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_tappOptnGp", "Tapping type", false);
                tappOptnGp.AddNamedOption("FlangeOptn", "Flange", true);
                tappOptnGp.AddNamedOption("D_D2Optn", "D / D2", false);
                tappOptnGp.AddNamedOption("CornerOptn", "Corner", false);
 
-               OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.None, "o_drainOptnGp", "Drain hole", false);
+               OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_drainOptnGp", "Drain hole", false);
                drainOptnGp.AddNamedOption("NoneOptn", "None", true);
                drainOptnGp.AddNamedOption("BS1042Optn", "BS 1042", false);
 
-               OptionGroup v_CdOptnGp = AddOptionGroup(OptionGroupType.None, "o_v_CdOptnGp", "Discharge coefficient", false);
+               OptionGroup v_CdOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_v_CdOptnGp", "Discharge coefficient", false);
                v_CdOptnGp.AddNamedOption("UserEntOptn", "User entered",true);
                v_CdOptnGp.AddNamedOption("ReynoldOptn", "Variable with Reynold's number", false);
                v_CdOptnGp.AddNamedOption("as_castOptn", "Clasical venturi with 'as cast' convergent section", false);
@@ -73,12 +73,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                v_CdOptnGp.AddNamedOption("machinedOptn", "Clasical venturi with a machined convergent section", false);
                v_CdOptnGp.AddNamedOption("nozzleOptn", "Venturi nozzle", false);
 
-               OptionGroup c_CdOptnGp = AddOptionGroup(OptionGroupType.None, "o_c_CdOptnGp", "Discharge coefficient", false);
+               OptionGroup c_CdOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_c_CdOptnGp", "Discharge coefficient", false);
                c_CdOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
                c_CdOptnGp.AddNamedOption("ReynoldOptn", "Variable with reynold's number", false);
                c_CdOptnGp.AddNamedOption("UncalibrateOptn", "Uncalibrated", false);
 
-               OptionGroup CdValOptnGp = AddOptionGroup(OptionGroupType.MultiGroup, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
+               OptionGroup CdValOptnGp = AddOptionGroup(OptionGroupType.Integer, "DisCoeffValOptnGp", "Discharge coefficient calibration value ", false);
                // The default of 5 sets how many R and C calibration pairs are offered.
                CdValOptnGp.AddNamedOption("nOptn", "No. of data points", 5);
 
@@ -87,35 +87,35 @@ namespace Mitevik.Pelrevo.Calculation.Impl
           protected override void InitInputs()
           {
               AddInput("Pipe data", "DuInput", "Pipe diameter (D)", 0d, true, new UTLength(), LengthUnits.m);
-              AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0d, true, new UTPerTemperature(), PerTemperatureUnits.perdgC);
-              AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20d, true, new UTTemperature(), TemperatureUnits.gC);
+              AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient (αD)", 0d, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+              AddInput("Pipe data", "TDcInput", "Pipe calibration temperature (TDc)", 20d, true, new UTTemperature(), TemperatureUnits.Celcius);
 
               AddInput("Flow element data", "duInputO", "Orifice diameter (d)", 0d, false, new UTLength(), LengthUnits.m);
-              AddInput("Flow element data", "alphadInputO", "Orifice temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.perdgC);
-              AddInput("Flow element data", "TdcInputO", "Orifice calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.gC);
+              AddInput("Flow element data", "alphadInputO", "Orifice temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+              AddInput("Flow element data", "TdcInputO", "Orifice calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
               AddInput("Flow element data", "drInput", "Drain hole diameter (dr)", 0d, false, new UTLength(), LengthUnits.m);
 
 
               AddInput("Flow element data", "duInputV", "Throat diameter (d)", 0d, false, new UTLength(), LengthUnits.m);
-              AddInput("Flow element data", "alphadInputV", "Throat temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.perdgC);
-              AddInput("Flow element data", "TdcInputV", "Venturi calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.gC);
+              AddInput("Flow element data", "alphadInputV", "Throat temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+              AddInput("Flow element data", "TdcInputV", "Venturi calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
 
               AddInput("Flow element data", "duInputC", "Cone diameter (d)", 0d, false, new UTLength(), LengthUnits.m);
-              AddInput("Flow element data", "alphadInputC", "Cone temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.perdgC);
-              AddInput("Flow element data", "TdcInputC", "Cone calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.gC);
+              AddInput("Flow element data", "alphadInputC", "Cone temperature coefficient (αd)", 0d, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+              AddInput("Flow element data", "TdcInputC", "Cone calibration temperature (Tdc)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
 
-              AddInput("Process data", "qmInput", "Mass Flowrate (qm)", 0d, true, new UTMassPerTime(), MassPerTimeUnits.kgps);
-              AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20d, true, new UTTemperature(), TemperatureUnits.gC);
-              AddInput("Process data", "rhoInput", "Line density (p)", 0d, true, new UTDensity(), DensityUnits.kgpm3);
+              AddInput("Process data", "qmInput", "Mass Flowrate (qm)", 0d, true, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+              AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20d, true, new UTTemperature(), TemperatureUnits.Celcius);
+              AddInput("Process data", "rhoInput", "Line density (p)", 0d, true, new UTDensity(), DensityUnits.Kgperm3);
               AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0d, true, new UTViscosity(), ViscosityUnits.cP);
-              AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0d, false, new UTPressure(), PressureUnits.bar);
+              AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0d, false, new UTPressure(), PressureUnits.bara);
               AddInput("Process data", "kInput", "Isentropic exponent (k)", 0d, false, new UTScalar(), ScalarUnits.Scalar);
               AddInput("Process data", "EInput", "Expansibility factor (ε₁)", 0d, false, new UTScalar(), ScalarUnits.Scalar);
 
               AddInput("Discharge coeffficient", "CdInput", "Cd ", 0d, false, new UTScalar(), ScalarUnits.Scalar);
-              AddInput("Certified Reynold's number", "RInput", "R", 0d, false, new UTFactor(), FactorUnits.Factor);
+              AddInput("Certified Reynold's number", "RInput", "R", 0d, false, new UTFactor(), FactorUnits.Decimal);
               GetInput("RInput").UseIndexForMultipleName = true;
-              AddInput("Certified Discharge coefficient", "CInput", "C", 0d, false, new UTFactor(), FactorUnits.Factor);
+              AddInput("Certified Discharge coefficient", "CInput", "C", 0d, false, new UTFactor(), FactorUnits.Decimal);
               GetInput("CInput").UseIndexForMultipleName = true;
           }
           

@@ -291,7 +291,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Add the three level options - Manufacturer, Model and the range
             // Manufacturer
-            ManufacturerOptions = AddOptionGroup(OptionGroupType.ListSingleSelect, "Manufacturer", true);
+            ManufacturerOptions = AddOptionGroup(OptionGroupType.Radio, "Manufacturer", true);
 
             // The first option is selected by default, so a new calculation starts with Solartron,
             // the 7835 and its single range.
@@ -306,7 +306,7 @@ namespace Mitevik.UncertaintyPlus.Library
             UnspecifiedOption = ManufacturerOptions.AddOption("Unspecified", false, true);
 
             // Solartron
-            SolartronModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "SolartronModels", "Model", false);
+            SolartronModels = AddOptionGroup(OptionGroupType.Radio, "SolartronModels", "Model", false);
             Solartron_7835 = SolartronModels.AddDataOption("7835", true, true, R7835);
             Solartron_7845 = SolartronModels.AddDataOption("7845", false, true, R7845);
             Solartron_7812 = SolartronModels.AddDataOption("7812", false, true, R7812);
@@ -317,7 +317,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Solartron_7811 = SolartronModels.AddDataOption("7811", false, true, R7811);
 
             // Micromotion
-            MicromotionModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "MicromotionModels", "Model", false);
+            MicromotionModels = AddOptionGroup(OptionGroupType.Radio, "MicromotionModels", "Model", false);
             Micromotion_CMF2400 = MicromotionModels.AddDataOption("CMF2400S", "CMF 2400S", true, true, RCMF2400S);
             Micromotion_CMF2700 = MicromotionModels.AddDataOption("CMF2700MVD", "CMF 2700MVD", false, true, RCMF2700MVD);
             Micromotion_DSeriesExc = MicromotionModels.AddDataOption("DSexIFT9701", "D Series (exc IFT9701)", false, true, RDseriesExc);
@@ -325,54 +325,54 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CDM100 = MicromotionModels.AddDataOption("CDM100", false, true, RCDM100);
 
             // Sarasota
-            SarasotaModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "SarasotaModels", "Model", false);
+            SarasotaModels = AddOptionGroup(OptionGroupType.Radio, "SarasotaModels", "Model", false);
             Sarasota_FD910 = SarasotaModels.AddDataOption("FD910", "FD910/950/960", true, true, RFD910);
             Sarasota_FD900 = SarasotaModels.AddDataOption("FDIDPD", "FD/ID/PD 900", false, true, RFD900);
 
             // Endress + Hauser
-            EndressHauserModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "EHModels", "Model", false);
+            EndressHauserModels = AddOptionGroup(OptionGroupType.Radio, "EHModels", "Model", false);
             EndressHauser_PromassF = EndressHauserModels.AddDataOption("F", "Promass F", true, true, RPromassF);
             EndressHauser_PromassMEAH = EndressHauserModels.AddDataOption("MEAH", "Promass M/E/A/H", false, true, RPromassMEAH);
             EndressHauser_PromassI = EndressHauserModels.AddDataOption("I", "Promass I", false, true, RPromassI);
             EndressHauser_PromassS = EndressHauserModels.AddDataOption("S", "Promass S", false, true, RPromassS);
 
             // DensiTrak
-            DensiTrakModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "DensiTrakModels", "Model", false);
+            DensiTrakModels = AddOptionGroup(OptionGroupType.Radio, "DensiTrakModels", "Model", false);
             DensiTrak_D625 = DensiTrakModels.AddDataOption("D625", true, true, RD625);
 
             // Krohne
-            KrohneModels = AddOptionGroup(OptionGroupType.ListSingleSelect, "KrohneModels", "Model", false);
+            KrohneModels = AddOptionGroup(OptionGroupType.Radio, "KrohneModels", "Model", false);
             Krohne_Optimass2000 = KrohneModels.AddDataOption("2000", "Optimass 2000", true, true, ROptimass2000);
             Krohne_Optimass6000 = KrohneModels.AddDataOption("6000", "Optimass 6000", false, true, ROptimass6000);
             Krohne_Optimass7000 = KrohneModels.AddDataOption("7000", "Optimass 7000", false, true, ROptimass7000);
 
             // Solartron ranges
-            Solartron_7835Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7835_Ranges", "Range", false);
+            Solartron_7835Ranges = AddOptionGroup(OptionGroupType.Radio, "7835_Ranges", "Range", false);
             Solartron_7835Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7845Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7845_Ranges", "Range", false);
+            Solartron_7845Ranges = AddOptionGroup(OptionGroupType.Radio, "7845_Ranges", "Range", false);
             Solartron_7845Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7812Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7812_Ranges", "Range", false);
+            Solartron_7812Ranges = AddOptionGroup(OptionGroupType.Radio, "7812_Ranges", "Range", false);
             Solartron_7812Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_78267828Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "78267828_Ranges", "Range", false);
+            Solartron_78267828Ranges = AddOptionGroup(OptionGroupType.Radio, "78267828_Ranges", "Range", false);
             Solartron_78267828Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7830Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7830_Ranges", "Range", false);
+            Solartron_7830Ranges = AddOptionGroup(OptionGroupType.Radio, "7830_Ranges", "Range", false);
             Solartron_7830Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7840Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7840_Ranges", "Range", false);
+            Solartron_7840Ranges = AddOptionGroup(OptionGroupType.Radio, "7840_Ranges", "Range", false);
             Solartron_7840Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7810Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7810_Ranges", "Range", false);
+            Solartron_7810Ranges = AddOptionGroup(OptionGroupType.Radio, "7810_Ranges", "Range", false);
             Solartron_7810Ranges.AddOption("0", true, true, "N/A");
 
-            Solartron_7811Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "7811_Ranges", "Range", false);
+            Solartron_7811Ranges = AddOptionGroup(OptionGroupType.Radio, "7811_Ranges", "Range", false);
             Solartron_7811Ranges.AddOption("0", true, true, "N/A");
 
             // Micromotion ranges
-            Micromotion_CMF2400Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "CMF2400_Ranges", "Range", false);
+            Micromotion_CMF2400Ranges = AddOptionGroup(OptionGroupType.Radio, "CMF2400_Ranges", "Range", false);
             // The order of the options added here is the row index into RCMF2400S, so it must
             // follow the table's row order.
             Micromotion_CMF2400Ranges.AddOption("CMF010", true, true);
@@ -386,7 +386,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CMF2400Ranges.AddOption("CMFHC3", false, true);
             Micromotion_CMF2400Ranges.AddOption("CMFHC4", false, true);
 
-            Micromotion_CMF2700Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "CMF2700_Ranges", "Range", false);
+            Micromotion_CMF2700Ranges = AddOptionGroup(OptionGroupType.Radio, "CMF2700_Ranges", "Range", false);
             Micromotion_CMF2700Ranges.AddOption("CMF010", true, true);
             Micromotion_CMF2700Ranges.AddOption("CMF025", false, true);
             Micromotion_CMF2700Ranges.AddOption("CMF050", false, true);
@@ -398,7 +398,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_CMF2700Ranges.AddOption("CMFHC3", false, true);
             Micromotion_CMF2700Ranges.AddOption("CMFHC4", false, true);
 
-            Micromotion_DSeriesExcRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "DSeriesExc_Ranges", "Range", false);
+            Micromotion_DSeriesExcRanges = AddOptionGroup(OptionGroupType.Radio, "DSeriesExc_Ranges", "Range", false);
             Micromotion_DSeriesExcRanges.AddOption("D150T", true, true, "D150 Tefzel");
             Micromotion_DSeriesExcRanges.AddOption("D300", false, true);
             Micromotion_DSeriesExcRanges.AddOption("D300T", false, true, "D300 Tefzel");
@@ -410,7 +410,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_DSeriesExcRanges.AddOption("DT100", false, true);
             Micromotion_DSeriesExcRanges.AddOption("DT150", false, true);
 
-            Micromotion_DSeriesRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "DSeries_Ranges", "Range", false);
+            Micromotion_DSeriesRanges = AddOptionGroup(OptionGroupType.Radio, "DSeries_Ranges", "Range", false);
             Micromotion_DSeriesRanges.AddOption("D150T", true, true, "D150 Tefzel");
             Micromotion_DSeriesRanges.AddOption("D300", false, true);
             Micromotion_DSeriesRanges.AddOption("D300T", false, true, "D300 Tefzel");
@@ -422,52 +422,52 @@ namespace Mitevik.UncertaintyPlus.Library
             Micromotion_DSeriesRanges.AddOption("DT100", false, true);
             Micromotion_DSeriesRanges.AddOption("DT150", false, true);
 
-            Micromotion_CDM100Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "CDM100_Ranges", "Range", false);
+            Micromotion_CDM100Ranges = AddOptionGroup(OptionGroupType.Radio, "CDM100_Ranges", "Range", false);
             Micromotion_CDM100Ranges.AddOption("CDM100P", true, true);
             Micromotion_CDM100Ranges.AddOption("CDM100M", false, true);
 
             // Sarasota ranges
-            Sarasota_FD910Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "FD910_Ranges", "Range", false);
+            Sarasota_FD910Ranges = AddOptionGroup(OptionGroupType.Radio, "FD910_Ranges", "Range", false);
             Sarasota_FD910Ranges.AddOption("0", true, true, "N/A");
 
-            Sarasota_FD900Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "FD900_Ranges", "Range", false);
+            Sarasota_FD900Ranges = AddOptionGroup(OptionGroupType.Radio, "FD900_Ranges", "Range", false);
             Sarasota_FD900Ranges.AddOption("0", true, true, "N/A");
 
             // E+H ranges
-            EndressHauser_PromassFRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "PromassF_Ranges", "Range", false);
+            EndressHauser_PromassFRanges = AddOptionGroup(OptionGroupType.Radio, "PromassF_Ranges", "Range", false);
             // These three options index rows 0 to 2 of the matching Promass table, in order.
             EndressHauser_PromassFRanges.AddOption("Standard", true, true);
             EndressHauser_PromassFRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassFRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassMEAHRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "PromassMEAH_Ranges", "Range", false);
+            EndressHauser_PromassMEAHRanges = AddOptionGroup(OptionGroupType.Radio, "PromassMEAH_Ranges", "Range", false);
             EndressHauser_PromassMEAHRanges.AddOption("Standard", true, true);
             EndressHauser_PromassMEAHRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassMEAHRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassIRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "PromassI_Ranges", "Range", false);
+            EndressHauser_PromassIRanges = AddOptionGroup(OptionGroupType.Radio, "PromassI_Ranges", "Range", false);
             EndressHauser_PromassIRanges.AddOption("Standard", true, true);
             EndressHauser_PromassIRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassIRanges.AddOption("Field", false, true, "Field dens cal");
 
-            EndressHauser_PromassSRanges = AddOptionGroup(OptionGroupType.ListSingleSelect, "PromassS_Ranges", "Range", false);
+            EndressHauser_PromassSRanges = AddOptionGroup(OptionGroupType.Radio, "PromassS_Ranges", "Range", false);
             EndressHauser_PromassSRanges.AddOption("Standard", true, true);
             EndressHauser_PromassSRanges.AddOption("Dens", false, true, "Dens cal option");
             EndressHauser_PromassSRanges.AddOption("Field", false, true, "Field dens cal");
 
             // DensiTrak ranges
-            DensiTrak_D625Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "D625_Ranges", "Range", false);
+            DensiTrak_D625Ranges = AddOptionGroup(OptionGroupType.Radio, "D625_Ranges", "Range", false);
             DensiTrak_D625Ranges.AddOption("0", true, true, "N/A");
 
             // Krohne ranges
-            Krohne_Optimass2000Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "Optimass2000_Ranges", "Range", false);
+            Krohne_Optimass2000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass2000_Ranges", "Range", false);
             Krohne_Optimass2000Ranges.AddOption("0", true, true, "N/A");
 
-            Krohne_Optimass6000Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "Optimass6000_Ranges", "Range", false);
+            Krohne_Optimass6000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass6000_Ranges", "Range", false);
             Krohne_Optimass6000Ranges.AddOption("Standard", true, true);
             Krohne_Optimass6000Ranges.AddOption("Onsite", false, true, "On-site cal");
 
-            Krohne_Optimass7000Ranges = AddOptionGroup(OptionGroupType.ListSingleSelect, "Optimass7000_Ranges", "Range", false);
+            Krohne_Optimass7000Ranges = AddOptionGroup(OptionGroupType.Radio, "Optimass7000_Ranges", "Range", false);
             Krohne_Optimass7000Ranges.AddOption("Standard", true, true);
             Krohne_Optimass7000Ranges.AddOption("Onsite", false, true, "On-site cal");
         }
@@ -475,19 +475,19 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitInputs()
         {
             // The user inputs
-            AddInput("Inputs", "Dens", "Density value", 800, true, new UTDensity(), DensityUnits.kilogram_per_cubic_metre).Description = "The density at which the uncertainty is estimated";
-            AddInput("Inputs", "Ucalref", "Reference uncertainty", 0.01, true, new UTFactor(), FactorUnits.x_1).Description = "The reference uncertainty in the calibration of the density transducer";
-            AddInput("Inputs", "Ucaltol", "Calibration tolerance", 0.02, true, new UTFactor(), FactorUnits.x_1).Description = "The tolerance/acceptance limit for the temperature element calibration";
-            AddInput("Inputs", "Drift", 0.02, true, new UTFactor(), FactorUnits.x_1).Description = "The interval between density transducer calibrations (based on calibrations not the manufacturer's specification)";
-            AddInput("Inputs", "TempDiff", "Temperature difference", 50, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.degree_Celsius).Description = "Difference in process temperature between transmitter calibration and operation";
-            AddInput("Inputs", "PressDiff", "Pressure difference", 20, true, new UTPressureU(), PressureUUnits.kilopascal).Description = "Difference in process pressure between transmitter calibration and operation.  For Coriolis meters this can be corrected out";
-            AddInput("Inputs", "Inst", "Installation effect", 0.02, true, new UTFactor(), FactorUnits.x_1).Description = "The additional uncertainty due to installation effects (vibration, insulation levels, etc)";
-            AddInput("Inputs", "Usig", "Signal conversion", 0.01, true, new UTFactor(), FactorUnits.x_1).Description = "Frequency signal conversion";
+            AddInput("Inputs", "Dens", "Density value", 800, true, new UTDensity(), DensityUnits.Kgperm3).Description = "The density at which the uncertainty is estimated";
+            AddInput("Inputs", "Ucalref", "Reference uncertainty", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "The reference uncertainty in the calibration of the density transducer";
+            AddInput("Inputs", "Ucaltol", "Calibration tolerance", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "The tolerance/acceptance limit for the temperature element calibration";
+            AddInput("Inputs", "Drift", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "The interval between density transducer calibrations (based on calibrations not the manufacturer's specification)";
+            AddInput("Inputs", "TempDiff", "Temperature difference", 50, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius).Description = "Difference in process temperature between transmitter calibration and operation";
+            AddInput("Inputs", "PressDiff", "Pressure difference", 20, true, new UTPressureU(), PressureUUnits.kPa).Description = "Difference in process pressure between transmitter calibration and operation.  For Coriolis meters this can be corrected out";
+            AddInput("Inputs", "Inst", "Installation effect", 0.02, true, new UTFactor(), FactorUnits.PerCent).Description = "The additional uncertainty due to installation effects (vibration, insulation levels, etc)";
+            AddInput("Inputs", "Usig", "Signal conversion", 0.01, true, new UTFactor(), FactorUnits.PerCent).Description = "Frequency signal conversion";
 
             // Inputs set by the transmitter chosen
-            AddInput("Transmitter", "Acc", "Accuracy", 0.025, false, new UTFactor(), FactorUnits.x_1);
-            AddInput("Transmitter", "T_eff", "Temperature effect", 0.005, false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
-            AddInput("Transmitter", "P_eff", "Pressure effect", 0.005, false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
+            AddInput("Transmitter", "Acc", "Accuracy", 0.025, false, new UTFactor(), FactorUnits.PerCent);
+            AddInput("Transmitter", "T_eff", "Temperature effect", 0.005, false, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("Transmitter", "P_eff", "Pressure effect", 0.005, false, new UTDensity(), DensityUnits.Kgperm3);
         }
 
         protected override void InitConstants()
@@ -501,12 +501,12 @@ namespace Mitevik.UncertaintyPlus.Library
         protected override void InitOutputs()
         {
             // Define the output
-            AddOutput("Outputs", "Dens", () => (double)GetInput("Dens").InputUnit, false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
+            AddOutput("Outputs", "Dens", () => (double)GetInput("Dens").InputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
             // Each output calls CalculateOutputs again, so the full calculation runs once per
             // output read.
-            AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
-            AddOutput("Outputs", "ExpAbsUnc", "Density", () => CalculateOutputs()[0][0], false, new UTDensity(), DensityUnits.kilogram_per_cubic_metre);
-            AddOutput("Outputs", "ExpRelUnc", "Density", () => CalculateOutputs()[0][1], false, new UTFactor(), FactorUnits.x_1);
+            AddOutput("Outputs", "StdAbsUnc", "Standard absolute uncertainty", () => CalculateOutputs()[0][2], false, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpAbsUnc", "Density", () => CalculateOutputs()[0][0], false, new UTDensity(), DensityUnits.Kgperm3);
+            AddOutput("Outputs", "ExpRelUnc", "Density", () => CalculateOutputs()[0][1], false, new UTFactor(), FactorUnits.PerCent);
         }
 
         protected override void InitActivations()
@@ -565,7 +565,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double deltaT = (double)GetInput("TempDiff").InputUnit;
             // Pressure is read explicitly in kPa because the pressure coefficients in the tables
             // are per kPa. The other inputs are read in their input units.
-            double deltaP = GetInput("PressDiff").InputUnit[PressureUUnits.kilopascal];
+            double deltaP = GetInput("PressDiff").InputUnit[PressureUUnits.kPa];
             double Uinst = (double)GetInput("Inst").InputUnit;
             double Usig = (double)GetInput("Usig").InputUnit;
 
@@ -709,7 +709,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The Unspecified row has only four elements and no fifth column. AlterRow leaves
                 // it untouched because Unspecified matches none of its branches. Accuracy is read
                 // explicitly in x_1 so that a user's unit choice does not rescale the percentage.
-                return new double[4] { (double)GetInput("Acc").InputUnit[FactorUnits.x_1], (double)GetInput("T_eff").InputUnit, (double)GetInput("P_eff").InputUnit, 2 };
+                return new double[4] { (double)GetInput("Acc").InputUnit[FactorUnits.PerCent], (double)GetInput("T_eff").InputUnit, (double)GetInput("P_eff").InputUnit, 2 };
             }
 
             double[][] rowValues = GetDataTable();
@@ -806,7 +806,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable inputTable = CommonFunctions.CreateInputTableAndColumns();
 
-            string densityUnits = $" {EnumHelper.GetDescription(DensityUnits.kilogram_per_cubic_metre)}";
+            string densityUnits = $" {EnumHelper.GetDescription(DensityUnits.Kgperm3)}";
 
             double[][] outputs = CalculateOutputs();
             // Index 1 holds the per-source uncertainties and index 2 holds their divisors, in the
@@ -948,7 +948,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = $"{(double)(GetOutput("ExpAbsUnc").OutputUnit[densityActiveUnit])} {densityUnits}";
             // The relative output is read in x_1 and given a % suffix. This assumes the combining
             // function already returns it as a percentage.
-            row[7] = Convert.ToString((double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.x_1]) + " %";
+            row[7] = Convert.ToString((double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             outputTable.Rows.Add(row);
             
             OutputTable = outputTable;

@@ -56,20 +56,20 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            stationUncOptionGroup = AddOptionGroup(OptionGroupType.CheckBox, "StationUnc",
+            stationUncOptionGroup = AddOptionGroup(OptionGroupType.Radio, "StationUnc",
                                                    "Station Uncertainty", true);
             stationUncOptionGroup.AddNamedOption("SingleStream", "Single stream", true);
             stationUncOptionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false);
             stationUncOptionGroup.PropertyChanged += StationUncOptionChange;
 
-            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.CheckBox, "CorrelationCoeff",
+            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff",
                                                          "Meter run correlation coefficients", false);
             correlationCoeffOptionGroup.AddNamedOption("Default", "Default", true);
             correlationCoeffOptionGroup.AddNamedOption("UserEntered", "User entered",
                                                        false);
             correlationCoeffOptionGroup.PropertyChanged += CorrelationCoeffOptionChange;
 
-            NMOptionGroup = AddOptionGroup(OptionGroupType.CheckBox, "NMx", "Number of parallel meters", false);
+            NMOptionGroup = AddOptionGroup(OptionGroupType.Radio, "NMx", "Number of parallel meters", false);
             NMOptionGroup.AddNamedOption("2", "2", true);
             // The upper bound is exclusive, so the selectable counts run from 2 to 99. The count 2
             // is added separately above as the default.
@@ -175,12 +175,12 @@ namespace Mitevik.UncertaintyPlus.Library
                                                     "Volume flow rate",
                                                     1000d,
                                                     true,
-                                                    new UTVolumePerTime(), VolumePerTimeUnits.CubicMeterPerHour);
+                                                    new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
             kfactor = AddInput("Inputs", "KFactor",
                                                     "Coverage factor (k)",
                                                     2d,
                                                     false,
-                                                    new UTScalar(), ScalarUnits.Dimensionless);
+                                                    new UTScalar(), ScalarUnits.Scalar);
 
             //Line up rows
             base.InitInputs();
@@ -188,7 +188,7 @@ namespace Mitevik.UncertaintyPlus.Library
             temperatureInput = AddInput("Inputs", "Temperature",
                                                     50d,
                                                     true,
-                                                    new UTTemperature(), TemperatureUnits.Celsius);
+                                                    new UTTemperature(), TemperatureUnits.Celcius);
 
         }
 

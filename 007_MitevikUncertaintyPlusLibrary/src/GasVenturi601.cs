@@ -88,23 +88,23 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOptionGroups()
         {
-            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.RadioGroup, "DP_Transmitters", "DP Transmitters", true);
+            dpTransmitterOptionGroup = AddOptionGroup(OptionGroupType.Radio, "DP_Transmitters", "DP Transmitters", true);
             dpTransmitterOptionGroup.AddOption("1", true, true);
             dpTransmitterOptionGroup.AddOption("2", false, true);
             dpTransmitterOptionGroup.AddOption("3", false, true);
             dpTransmitterOptionGroup.PropertyChanged += DPTransmitterOptionChange;
 
-            stationUncOptionGroup = AddOptionGroup(OptionGroupType.RadioGroup, "StationUnc", "Station Uncertainty", true);
+            stationUncOptionGroup = AddOptionGroup(OptionGroupType.Radio, "StationUnc", "Station Uncertainty", true);
             stationUncOptionGroup.AddNamedOption("SingleStream", "Single stream", true, true);
             stationUncOptionGroup.AddNamedOption("ParallelStreams", "Parallel streams", false, true);
             stationUncOptionGroup.PropertyChanged += StationUncOptionChange;
 
-            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.RadioGroup, "CorrelationCoeff", "Meter run correlation coefficients", false);
+            correlationCoeffOptionGroup = AddOptionGroup(OptionGroupType.Radio, "CorrelationCoeff", "Meter run correlation coefficients", false);
             correlationCoeffOptionGroup.AddNamedOption("Default", "Default", true, true);
             correlationCoeffOptionGroup.AddNamedOption("UserEntered", "User entered", false, true);
             correlationCoeffOptionGroup.PropertyChanged += CorrelationCoeffOptionChange;
 
-            NMOptionGroup = AddOptionGroup(OptionGroupType.RadioGroup, "NMx", "Number of parallel meters", false);
+            NMOptionGroup = AddOptionGroup(OptionGroupType.Radio, "NMx", "Number of parallel meters", false);
             NMOptionGroup.AddNamedOption("2", "2", true, true);
             for (int i = 3; i < 100; i++)
             {
@@ -224,10 +224,10 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitInputs()
         {
-            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.NumberFraction);
+            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             base.InitInputs();
-            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.inH2O68F);
-            this.AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.Percentage);
+            diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 100, true, new UTPressureU(), PressureUUnits.inH2O_68);
+            this.AddInput("Inputs", "DP_Threshold", "DP Transmitter Switch Point", 95, false, new UTFactor(), FactorUnits.PerCent);
             // The switch point is a percentage of transmitter span, not a measured quantity, so it
             // is excluded from ranging.
             this.GetInput("DP_Threshold").IsRangable = false;
