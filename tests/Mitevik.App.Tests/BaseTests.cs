@@ -8,9 +8,12 @@ using System.Threading;
 using System.Xml;
 using Microsoft.CSharp;
 using Mitevik.Base;
+using Mitevik.Base.Application;
 using Mitevik.Base.Application.Command;
+using Mitevik.Base.Application.Scheduler;
 using Mitevik.Base.Application.Security;
 using Mitevik.Base.Manager;
+using Mitevik.Base.ValueConverter;
 using Mitevik.Opc;
 using Mitevik.Stubs;
 using Xunit;
@@ -169,6 +172,60 @@ namespace AppTests
 
             Assert.Equal(alive, factory.IsAlive);
             Assert.Equal(connectionString, factory.ConnectionString);
+        }
+
+        private class TestApplicationModel : BaseApplicationModel
+        {
+        }
+
+        private class TestModel : BaseModel
+        {
+        }
+
+        [Fact]
+        public void ApplicationModel_OpenViewModelsFillTheGrid_ClosingCurrentFallsBackToLast()
+        {
+            var applicationModel = new TestApplicationModel();
+            var changed = new List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)applicationModel.ViewModels).PropertyChanged += (o, e) => changed.Add(e.PropertyName);
+            var viewModels = Enumerable.Range(0, 5).Select(i => new BaseViewModel { Name = "Document " + i }).ToList();
+
+            Assert.Equal(0, applicationModel.ViewModels.CountSqrt);
+            viewModels.ForEach(applicationModel.OpenViewModel);
+            applicationModel.OpenViewModel(viewModels[4]);
+
+            Assert.Equal(5, applicationModel.ViewModels.Count);
+            Assert.Equal(3, applicationModel.ViewModels.CountSqrt);
+            Assert.Contains("CountSqrt", changed);
+            Assert.Same(applicationModel, viewModels[0].ApplicationModel);
+            applicationModel.CloseViewModel(viewModels[4]);
+            Assert.Same(viewModels[3], applicationModel.CurrentViewModel);
+            Assert.Equal(2, applicationModel.ViewModels.CountSqrt);
+        }
+
+        [Fact]
+        public void TreeViewVM_RebuiltNodeKeepsItsStateInThePropertyBag()
+        {
+            var bag = new Dictionary<string, object>();
+            var model = new TestModel { Id = "calc1" };
+            new TreeViewVM(model, bag, "workbook").IsExpanded = true;
+
+            var rebuilt = new TreeViewVM(model, bag, "workbook");
+
+            Assert.True(rebuilt.IsExpanded);
+            Assert.False(rebuilt.IsSelected);
+            Assert.False(new TreeViewVM(model, bag, "library").IsExpanded);
+        }
+
+        [Fact]
+        public void EnumValueDescription_ShowsTheEnumDescription_EqualByValue()
+        {
+            var inProgress = new EnumValueDescription(ScheduleStatus.InProgress);
+
+            Assert.Equal("In Progress", inProgress.Description);
+            Assert.Equal("InProgress", inProgress.ToString());
+            Assert.Equal(inProgress, new EnumValueDescription(ScheduleStatus.InProgress, "other text"));
+            Assert.NotEqual(inProgress, new EnumValueDescription(ScheduleStatus.Failed));
         }
     }
 }
