@@ -17,9 +17,6 @@ namespace Mitevik.Base
     /// </summary>
     public partial class App : BaseApplication
     {
-        /// <summary>
-        /// No resources or startup logic are declared.
-        /// </summary>
         public App()
         {
         }
