@@ -35,6 +35,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C200.CalcCRef, C200.CalcFRef, C200.CalcKRef, C200.CalcTitle, () => new C200()), "ASTM", "IP");
             Add(new CalculationDetail(C255.CalcCRef, C255.CalcFRef, C255.CalcKRef, C255.CalcTitle, () => new C255()), "ASTM", "IP");
             Add(new CalculationDetail(C219.CalcCRef, C219.CalcFRef, C219.CalcKRef, C219.CalcTitle, () => new C219()), "ASTM", "IP");
+            Add(new CalculationDetail(C019.CalcCRef, C019.CalcFRef, C019.CalcKRef, C019.CalcTitle, () => new C019()), "IP", "ASTM");
             Add(new CalculationDetail(C303.CalcCRef, C303.CalcFRef, C303.CalcKRef, C303.CalcTitle, () => new C303()), "API");
             Add(new CalculationDetail(C257.CalcCRef, C257.CalcFRef, C257.CalcKRef, C257.CalcTitle, () => new C257()), "API", "GPA");
             Add(new CalculationDetail(C243.CalcCRef, C243.CalcFRef, C243.CalcKRef, C243.CalcTitle, () => new C243()), "GPA");
@@ -72,6 +73,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C104.CalcCRef, C104.CalcFRef, C104.CalcKRef, C104.CalcTitle, () => new C104()), "API");
 
             // Meters, instruments, totals and checks
+            Add(new CalculationDetail(C268.CalcCRef, C268.CalcFRef, C268.CalcKRef, C268.CalcTitle, () => new C268()), "AGA");
+            Add(new CalculationDetail(C269.CalcCRef, C269.CalcFRef, C269.CalcKRef, C269.CalcTitle, () => new C269()), "AGA");
+            Add(new CalculationDetail(C170.CalcCRef, C170.CalcFRef, C170.CalcKRef, C170.CalcTitle, () => new C170()), "Other");
+            Add(new CalculationDetail(C051.CalcCRef, C051.CalcFRef, C051.CalcKRef, C051.CalcTitle, () => new C051()), "Other");
+            Add(new CalculationDetail(C186.CalcCRef, C186.CalcFRef, C186.CalcKRef, C186.CalcTitle, () => new C186()), "Other");
+            Add(new CalculationDetail(C189.CalcCRef, C189.CalcFRef, C189.CalcKRef, C189.CalcTitle, () => new C189()), "Other");
             Add(new CalculationDetail(C166.CalcCRef, C166.CalcFRef, C166.CalcKRef, C166.CalcTitle, () => new C166()), "Other");
             Add(new CalculationDetail(C195.CalcCRef, C195.CalcFRef, C195.CalcKRef, C195.CalcTitle, () => new C195()), "Other");
             Add(new CalculationDetail(C152.CalcCRef, C152.CalcFRef, C152.CalcKRef, C152.CalcTitle, () => new C152()), "Other");
