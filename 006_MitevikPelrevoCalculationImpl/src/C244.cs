@@ -115,7 +115,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       // Its value selects the falling calibration set when it is 0.
       AddInput("Rising", 1, false, new UTBoolean(), BooleanUnits.TrueFalse).RisingFallingInput = true;
 
-      AddInput("Inputs", "MaxVolFlowRate", "Maximum flow rate", 10, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+      AddInput("Inputs", "MaxVolFlowRate", "Maximum flow rate", 10, false, new UTVolumePerTime(), VolumePerTimeUnits.lpers);
       AddInput("Inputs", "MaxMassFlowRate", "Maximum flow rate", 4, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
       // Five point sets are built here, to match the DataPoints default. The count handler later
@@ -309,7 +309,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
       string mainInputId;
 
       if (CalUnits.GetOption("Volume").BoolValue) {
-        mainUnit = VolumePerTimeUnits.m3pers;
+        mainUnit = VolumePerTimeUnits.lpers;
         mainInputId = "Volume flow rate";
       }
       else if (CalUnits.GetOption("Mass").BoolValue) {
@@ -666,7 +666,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         if (CalUnits.GetOption("Volume").BoolValue)
         {
           unitType = new UTVolumePerTime();
-          outputUnit = VolumePerTimeUnits.m3pers;
+          outputUnit = VolumePerTimeUnits.lpers;
         }
         else if (CalUnits.GetOption("Mass").BoolValue)
         {
