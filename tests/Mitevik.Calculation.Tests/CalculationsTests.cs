@@ -93,10 +93,10 @@ namespace StackTests
 
         /// <summary>
         /// Table 54 (1952) algorithm: at the 15 °C base temperature the correction is exactly 1;
-        /// the lookup-table option has no table data shipped and gives NaN.
+        /// out of range, or by the lookup-table option (no table data shipped), it is NaN.
         /// </summary>
         [Fact]
-        public void Table54CtlIsOneAtBaseTemperatureAndLookupWithoutDataGivesNaN()
+        public void Table54CtlIsOneAtBaseTemperatureAndNaNOutOfRangeOrWithoutTableData()
         {
             var calculation = Pick("F073");
             calculation.GetInput("Rho15").Value = 850;
@@ -105,6 +105,12 @@ namespace StackTests
 
             calculation.GetInput("T").Value = 40;
             Assert.True(calculation.GetOutput("Ctl").Value < 1.0);
+
+            // Outside the algorithm's 500–1200 kg/m³ range the input warns and Ctl is NaN.
+            calculation.GetInput("Rho15").Value = 450;
+            Assert.True(double.IsNaN(calculation.GetOutput("Ctl").Value));
+            Assert.False(string.IsNullOrEmpty(calculation.GetInput("Rho15").InputWarning));
+            calculation.GetInput("Rho15").Value = 850;
 
             Select(calculation, SharedConstants.CalcOptnGp, SharedConstants.tableOptn);
             Assert.True(double.IsNaN(calculation.GetOutput("Ctl").Value));
