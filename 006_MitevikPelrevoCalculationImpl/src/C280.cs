@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mitevik.UnitConverter;
-using Mitevik.UnitConverter.MathsUtils;
 
 namespace Mitevik.Pelrevo.Calculation.Impl
 {
@@ -57,32 +56,32 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// Each TrueFalse group is read elsewhere as holding exactly one selected option, and
 			// the first option with BoolValue true is copied to the sub-calculation. A group with
 			// nothing selected would make that lookup null and the copy would throw.
-			OptionGroup solveForGroup = AddOptionGroup(OptionGroupType.TrueFalse, "SolveFor", "Solve for", true);
+			OptionGroup solveForGroup = AddOptionGroup(OptionGroupType.Radio, "SolveFor", "Solve for", true);
 			solveForGroup.AddNamedOption("Flow", "Flow rate", true);
 			solveForGroup.AddNamedOption("Orifice", "Orifice size", false);
 			solveForGroup.AddNamedOption("DiffPress", "Differential pressure", false);
 
-			OptionGroup fluidOptions = AddOptionGroup(OptionGroupType.TrueFalse, "o_flOptnGp", "Fluid", true);
+			OptionGroup fluidOptions = AddOptionGroup(OptionGroupType.Radio, "o_flOptnGp", "Fluid", true);
 			fluidOptions.AddNamedOption("GasOptn", "Gas", true).PropertyChanged += FluidOption_PropertyChanged;
 			fluidOptions.AddNamedOption("LiquidOptn", "Liquid", false).PropertyChanged += FluidOption_PropertyChanged;
 
-			OptionGroup standardGroup = AddOptionGroup(OptionGroupType.TrueFalse, "o_StdOptnGp", "Standard version", true);
+			OptionGroup standardGroup = AddOptionGroup(OptionGroupType.Radio, "o_StdOptnGp", "Standard version", true);
 			standardGroup.AddNamedOption("1991Optn", "1991", true);
 			standardGroup.AddNamedOption("1998Optn", "1998", false);
 			standardGroup.AddNamedOption("2003Optn", "2003", false);
 
-			OptionGroup tappingGroup = AddOptionGroup(OptionGroupType.TrueFalse, "o_tappOptnGp", "Tapping type", true);
+			OptionGroup tappingGroup = AddOptionGroup(OptionGroupType.Radio, "o_tappOptnGp", "Tapping type", true);
 			tappingGroup.AddNamedOption("FlangeOptn", "Flange", true);
 			tappingGroup.AddNamedOption("D_D2Optn", "D / D2", false);
 			tappingGroup.AddNamedOption("CornerOptn", "Corner", false);
 
-			OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.TrueFalse, "o_drainOptnGp", "Drain hole", true);
+			OptionGroup drainOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_drainOptnGp", "Drain hole", true);
 			drainOptnGp.AddNamedOption("NoneOptn", "None", true);
 			drainOptnGp.AddNamedOption("BS1042Optn", "BS 1042", false);
 
 			// CalcFor is MultipleChoice, so several flow kinds can be produced in one run. "Mass
 			// in air" is the one option added as false in its last argument.
-			OptionGroup calcFor = AddOptionGroup(OptionGroupType.MultipleChoice, "CalcFor", "Calculate for");
+			OptionGroup calcFor = AddOptionGroup(OptionGroupType.MultipleOption, "CalcFor", "Calculate for");
 			calcFor.AddOption("Mass", true, true).PropertyChanged += MassOption_PropertyChanged;
 			calcFor.AddOption("Observed", false, true, "Observed volume");
 			calcFor.AddOption("Standard", false, true, "Standard volume");
@@ -94,63 +93,63 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// "IsenthaOptn" are reused across several groups. The ConfigureMainSubCalc and
 			// ConfigureC261 methods forward them by Id, so the matching groups in the
 			// sub-calculations must use the same Ids.
-			OptionGroup expansibilityGroup = AddOptionGroup(OptionGroupType.TrueFalse, "o_EOptnGp", "Expansibility factor");
+			OptionGroup expansibilityGroup = AddOptionGroup(OptionGroupType.Radio, "o_EOptnGp", "Expansibility factor");
 			expansibilityGroup.AddNamedOption("UserEntOptn", "User entered");
 			expansibilityGroup.AddNamedOption("CalcOptn", "Calculated", true);
 
-			OptionGroup upOrDown = AddOptionGroup(OptionGroupType.TrueFalse, "o_TempOptnGp", "Temperature");
+			OptionGroup upOrDown = AddOptionGroup(OptionGroupType.Radio, "o_TempOptnGp", "Temperature");
 			upOrDown.AddNamedOption("UpstrmOptn", "Upstream (T1)", true);
 			upOrDown.AddNamedOption("DownstrmOptn", "Downstream (T3)");
 
-			OptionGroup isenOrIsenthalpic = AddOptionGroup(OptionGroupType.TrueFalse, "o_T_ROptnGp", "Temperature referral");
+			OptionGroup isenOrIsenthalpic = AddOptionGroup(OptionGroupType.Radio, "o_T_ROptnGp", "Temperature referral");
 			isenOrIsenthalpic.AddNamedOption("IsenOptn", "Isentropic", true);
 			isenOrIsenthalpic.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
-			OptionGroup coefOptnGp = AddOptionGroup(OptionGroupType.TrueFalse, "o_JTOptnGp", "Joule-Thomson Coefficient");
+			OptionGroup coefOptnGp = AddOptionGroup(OptionGroupType.Radio, "o_JTOptnGp", "Joule-Thomson Coefficient");
 			coefOptnGp.AddNamedOption("UserEntOptn", "User entered", true);
 			coefOptnGp.AddNamedOption("CalcOptn", "Calculated");
 
-			OptionGroup isenOrIsentha = AddOptionGroup(OptionGroupType.TrueFalse, "o_DenOptnGp", "Density");
+			OptionGroup isenOrIsentha = AddOptionGroup(OptionGroupType.Radio, "o_DenOptnGp", "Density");
 			isenOrIsentha.AddNamedOption("UpstrmOptn", "Upstream (P1)", true);
 			isenOrIsentha.AddNamedOption("DownstrmOptn", "Downstream (P2)");
 
 			// DenCorrMethOptnGp is forwarded to C270 under the group name "DenRefMethOptnGp", so
 			// the selection passes from one name to the other.
-			OptionGroup isenOrIsenthalpic2 = AddOptionGroup(OptionGroupType.TrueFalse, "DenCorrMethOptnGp", "Density referral");
+			OptionGroup isenOrIsenthalpic2 = AddOptionGroup(OptionGroupType.Radio, "DenCorrMethOptnGp", "Density referral");
 			isenOrIsenthalpic2.AddNamedOption("IsenOptn", "Isentropic", true);
 			isenOrIsenthalpic2.AddNamedOption("IsenthaOptn", "Isenthalpic");
 
-			OptionGroup volOrMass = AddOptionGroup(OptionGroupType.TrueFalse, "CalValOptnGp", "Calorific value");
+			OptionGroup volOrMass = AddOptionGroup(OptionGroupType.Radio, "CalValOptnGp", "Calorific value");
 			volOrMass.AddNamedOption("VolBOptn", "Volume based", false);
 			volOrMass.AddNamedOption("MassBOptn", "Mass based", true);
 
-			OptionGroup densityOrVCF = AddOptionGroup(OptionGroupType.TrueFalse, "MethOptnGp", "Density calculation method");
+			OptionGroup densityOrVCF = AddOptionGroup(OptionGroupType.Radio, "MethOptnGp", "Density calculation method");
 			densityOrVCF.AddNamedOption("DensityOptn", "Density", true);
 			densityOrVCF.AddNamedOption("VolCorrFacOptn", "Volume correction factor", false);
 
-			OptionGroup calcOrUser = AddOptionGroup(OptionGroupType.TrueFalse, "VCFOptnGp", "Volume correction factor");
+			OptionGroup calcOrUser = AddOptionGroup(OptionGroupType.Radio, "VCFOptnGp", "Volume correction factor");
 			calcOrUser.AddNamedOption("UserEntOptn", "User entered", true);
 			calcOrUser.AddNamedOption("CalcOptn", "Calculated", false);
 
-			OptionGroup rdOrDen = AddOptionGroup(OptionGroupType.TrueFalse, "StdDenOptnGp", "Standard density");
+			OptionGroup rdOrDen = AddOptionGroup(OptionGroupType.Radio, "StdDenOptnGp", "Standard density");
 			rdOrDen.AddOption("User", true, true, "User entered");
 			rdOrDen.AddOption("RelDen", false, true, "Input as relative density");
 
-			OptionGroup userOrLineDen = AddOptionGroup(OptionGroupType.TrueFalse, "LineDen", "Line Density");
+			OptionGroup userOrLineDen = AddOptionGroup(OptionGroupType.Radio, "LineDen", "Line Density");
 			userOrLineDen.AddOption("User", true, true, "User entered");
 			userOrLineDen.AddOption("Calculated", false, true);
 
-			OptionGroup userOrStdDen = AddOptionGroup(OptionGroupType.TrueFalse, "StdDen", "Standard Density");
+			OptionGroup userOrStdDen = AddOptionGroup(OptionGroupType.Radio, "StdDen", "Standard Density");
 			userOrStdDen.AddOption("User", true, true, "User entered");
 			userOrStdDen.AddOption("Calculated", false, true);
 
-			OptionGroup calcFrom = AddOptionGroup(OptionGroupType.TrueFalse, "From", "Calculate from");
+			OptionGroup calcFrom = AddOptionGroup(OptionGroupType.Radio, "From", "Calculate from");
 			calcFrom.AddOption("Mass", true, true);
 			calcFrom.AddOption("Observed", false, true, "Observed volume");
 			calcFrom.AddOption("Standard", false, true, "Standard volume");
 			calcFrom.AddOption("Normal", false, true, "Normal volume");
 
-			OptionGroup denCalc = AddOptionGroup(OptionGroupType.TrueFalse, "DenCal", "Density Calculation");
+			OptionGroup denCalc = AddOptionGroup(OptionGroupType.Radio, "DenCal", "Density Calculation");
 			denCalc.AddOption("IP", true, true, "IP Paper II");
 			denCalc.AddOption("IPTab54", false, true, "IP Paper II/Table 54");
 			denCalc.AddOption("APITab54", false, true, "API 1984-86/Table 54");
@@ -163,25 +162,25 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			// VapPress2 and Precision2 serve the APIGPA density method, while VapPress and
 			// Precision serve the IP and API table methods. Both pairs are forwarded to C262.
-			OptionGroup vapOptn = AddOptionGroup(OptionGroupType.TrueFalse, "VapPress2", "Vapour pressure");
+			OptionGroup vapOptn = AddOptionGroup(OptionGroupType.Radio, "VapPress2", "Vapour pressure");
 			vapOptn.AddOption("Include", true, true, "User entered");
 			vapOptn.AddOption("Calculated", false, true, "Calculated using TP-15");
 
-			OptionGroup presc = AddOptionGroup(OptionGroupType.TrueFalse, "Precision2", "Precision");
+			OptionGroup presc = AddOptionGroup(OptionGroupType.Radio, "Precision2", "Precision");
 			presc.AddOption("FullPrec", true, true, "Full precision");
 			presc.AddOption("FullRound", false, true, "Full rounding");
 			presc.AddOption("InputsOnly", false, true, "Rounding of inputs");
 
 			// This group has a single option and is MultipleChoice, so the option works as an
 			// on/off switch rather than a choice.
-			OptionGroup VapOptnGp = AddOptionGroup(OptionGroupType.MultipleChoice, "VapPress", "Vapour Pressure");
+			OptionGroup VapOptnGp = AddOptionGroup(OptionGroupType.MultipleOption, "VapPress", "Vapour Pressure");
 			VapOptnGp.AddOption("VapPress", false, true, "Include");
 
-			OptionGroup PrecOptnGp = AddOptionGroup(OptionGroupType.TrueFalse, "Precision");
+			OptionGroup PrecOptnGp = AddOptionGroup(OptionGroupType.Radio, "Precision");
 			PrecOptnGp.AddOption("Rounding", true, true);
 			PrecOptnGp.AddOption("Full", false, true);
 
-			OptionGroup comGroup = AddOptionGroup(OptionGroupType.TrueFalse, "ComGroup", "Commodity Group");
+			OptionGroup comGroup = AddOptionGroup(OptionGroupType.Radio, "ComGroup", "Commodity Group");
 			comGroup.AddOption("Crude", true, true, "Crude Oil");
 			comGroup.AddOption("Fuel", false, true, "Fuel Oils");
 			comGroup.AddOption("Jet", false, true, "Jet Fuels");
@@ -190,7 +189,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			comGroup.AddOption("Lube", false, true, "Lubricating Oil");
 			comGroup.AddOption("User", false, true, "User entered");
 
-			OptionGroup prodGroup = AddOptionGroup(OptionGroupType.TrueFalse, "ProdGroup", "Product Group");
+			OptionGroup prodGroup = AddOptionGroup(OptionGroupType.Radio, "ProdGroup", "Product Group");
 			prodGroup.AddOption("Crude", true, true, "Crude Oil");
 			prodGroup.AddOption("Gas", false, true, "Gasoline Napthenes");
 			prodGroup.AddOption("JetNap", false, true, "Jet Fuel Napthenes");
@@ -199,21 +198,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			prodGroup.AddOption("Lube", false, true, "Lubricating oil");
 			prodGroup.AddOption("Other", false, true);
 
-			OptionGroup stdT = AddOptionGroup(OptionGroupType.TrueFalse, "StdTemp", "Standard Temperature");
+			OptionGroup stdT = AddOptionGroup(OptionGroupType.Radio, "StdTemp", "Standard Temperature");
 			stdT.AddOption("15C", true, true, "15°C");
 			stdT.AddOption("60F", false, true, "60°F");
 
-			OptionGroup stdT2 = AddOptionGroup(OptionGroupType.TrueFalse, "StdTemp2", "Standard Temperature");
+			OptionGroup stdT2 = AddOptionGroup(OptionGroupType.Radio, "StdTemp2", "Standard Temperature");
 			stdT2.AddOption("15C", true, true, "15°C");
 			stdT2.AddOption("20C", false, true, "20°C");
 			stdT2.AddOption("60F", false, true, "60°F");
 
-			OptionGroup denRange = AddOptionGroup(OptionGroupType.TrueFalse, "DenRange", "Density Range");
+			OptionGroup denRange = AddOptionGroup(OptionGroupType.Radio, "DenRange", "Density Range");
 			denRange.AddOption("Auto", true, true);
 			denRange.AddOption("350", false, true, "350 to 637 kg/m³");
 			denRange.AddOption("637", false, true, "637 to 1074 kg/m³");
 
-			OptionGroup apiUnits = AddOptionGroup(OptionGroupType.TrueFalse, "Units", "API Compressibility");
+			OptionGroup apiUnits = AddOptionGroup(OptionGroupType.Radio, "Units", "API Compressibility");
 			apiUnits.AddOption("Metric", true);
 			apiUnits.AddOption("US Customary");
 
@@ -257,53 +256,53 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		{
 			// Pipe diameter is limited to 0.05–1 m. The orifice diameter below has only a 0.0125 m
 			// bound.
-			AddInput("Pipe data", "DuInput", "Pipe diameter", 0, true, new UTLength(), LengthUnits.Metre).ValidRange = new Range(LengthUnits.Metre, 0.05, 1);
-			AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
-			AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
-			AddInput("Flow element data", "duInput", "Orifice diameter", 0, false, new UTLength(), LengthUnits.Metre).ValidRange = new Range(LengthUnits.Metre, 0.0125);
-			AddInput("Flow element data", "alphadInput", "Orifice temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.PerKelvin);
-			AddInput("Flow element data", "TdcInput", "Orifice calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celsius);
-			AddInput("Flow element data", "drInput", "Drain hole diameter", 0, false, new UTLength(), LengthUnits.Metre);
-			AddInput("Process data", "u1Input", "Dynamic viscosity", 0, true, new UTViscosity(), ViscosityUnits.Centipoise);
+			AddInput("Pipe data", "DuInput", "Pipe diameter", 0, true, new UTLength(), LengthUnits.m).ValidRange = new Range(LengthUnits.m, 0.05, 1);
+			AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+			AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("Flow element data", "duInput", "Orifice diameter", 0, false, new UTLength(), LengthUnits.m).ValidRange = new Range(LengthUnits.m, 0.0125);
+			AddInput("Flow element data", "alphadInput", "Orifice temperature coefficient", 0, true, new UTPerTemperature(), PerTemperatureUnits.Kelvin);
+			AddInput("Flow element data", "TdcInput", "Orifice calibration temperature", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("Flow element data", "drInput", "Drain hole diameter", 0, false, new UTLength(), LengthUnits.m);
+			AddInput("Process data", "u1Input", "Dynamic viscosity", 0, true, new UTViscosity(), ViscosityUnits.cP);
 			AddInput("Process data", "deltaPInput", "Differential pressure", 0, false, new UTPressure(), PressureUnits.Pa);
-			AddInput("Process data", "T1Input", "Upstream temperature", 20, false, new UTTemperature(), TemperatureUnits.Celsius);
+			AddInput("Process data", "T1Input", "Upstream temperature", 20, false, new UTTemperature(), TemperatureUnits.Celcius);
 			// The overload with a repeated group name takes a warning callback. That callback is
 			// checked against this input's value.
-			AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20, false, new UTTemperature(), TemperatureUnits.Celsius, DownstreamTempWarning);
-			AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KelvinPerBar);
-			AddInput("Process data", "EqPress", "Vapour pressure", 0, false, new UTPressure(), PressureUnits.Bar);
-			AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0, false, new UTPressure(), PressureUnits.BarG, LinePressureWarning);
-			AddInput("Process data", "rhoInput", "Upstream density", 0, false, new UTDensity(), DensityUnits.KgPerMetreCubed);
-			AddInput("Process data", "StandardDen", "Standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.KgPerMetreCubed);
-			AddInput("Process data", "NormDen", "Normal density", 0, false, new UTNormalDensity(), NormalDensityUnits.KgPerMetreCubed);
-			AddInput("Process data", "rhoDInput", "Downstream density", 0, false, new UTDensity(), DensityUnits.KgPerMetreCubed);
+			AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20, false, new UTTemperature(), TemperatureUnits.Celcius, DownstreamTempWarning);
+			AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
+			AddInput("Process data", "EqPress", "Vapour pressure", 0, false, new UTPressure(), PressureUnits.bara);
+			AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0, false, new UTPressure(), PressureUnits.barg, LinePressureWarning);
+			AddInput("Process data", "rhoInput", "Upstream density", 0, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddInput("Process data", "StandardDen", "Standard density", 0, false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddInput("Process data", "NormDen", "Normal density", 0, false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
+			AddInput("Process data", "rhoDInput", "Downstream density", 0, false, new UTDensity(), DensityUnits.Kgperm3);
 			// The default air density is 1.22541 kg/m³. It is used when standard density is
 			// entered as a relative density.
-			AddInput("Process data", "pAirInput","Density of air", 1.22541, false, new UTDensity(), DensityUnits.KgPerMetreCubed);
+			AddInput("Process data", "pAirInput","Density of air", 1.22541, false, new UTDensity(), DensityUnits.Kgperm3);
 			AddInput("Process data", "RD","Relative density", 0, false, new UTScalar());
 			AddInput("Process data", "E1Input", "Expansibility factor", 0, false, new UTScalar());
 			AddInput("Process data", "kInput", "Isentropic exponent", 0, false, new UTScalar());
 			AddInput("Process data", "Z1Input", "Upstream compressibility", 0, false, new UTScalar());
 			AddInput("Process data", "Z3Input", "Downstream compressibility", 0, false, new UTScalar());
-			AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.PerDegreeCelsius);
-			AddInput("Process data", "Mass", "Mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-			AddInput("Process data", "Observed", "Observed volume flow rate", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.MetreCubedPerSecond);
-			AddInput("Process data", "Standard", "Standard volume flow rate", 0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
-			AddInput("Process data", "Normal", "Normal volume flow rate", 0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.MetreCubedPerSecond);
+			AddInput("Process data", "Thermal", "Thermal expansion coefficient", 0, false, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+			AddInput("Process data", "Mass", "Mass flow rate", 0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			AddInput("Process data", "Observed", "Observed volume flow rate", 0, false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+			AddInput("Process data", "Standard", "Standard volume flow rate", 0, false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+			AddInput("Process data", "Normal", "Normal volume flow rate", 0, false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
 			AddInput("Corrections", "VCF", "Volume correction factor", 0, false, new UTScalar());
 			AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", 0, false, new UTScalar());
 			AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", 0, false, new UTScalar());
 			AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", 0, false, new UTScalar());
 			AddInput("Corrections", "CTL", "Temperature correction factor", 0, false, new UTScalar());
 			AddInput("Corrections", "CPL", "Pressure correction factor", 0, false, new UTScalar());
-			AddInput("PTZ", "TbInput", "Base temperature", 0, false, new UTTemperature(), TemperatureUnits.Celsius);
-			AddInput("PTZ", "PbInput", "Base pressure", 0, false, new UTPressure(), PressureUnits.BarG);
+			AddInput("PTZ", "TbInput", "Base temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("PTZ", "PbInput", "Base pressure", 0, false, new UTPressure(), PressureUnits.barg);
 			AddInput("PTZ", "ZbInput", "Base compressibilty", 0, false, new UTScalar());
-			AddInput("PTZ", "TnInput", "Normal temperature", 0, false, new UTTemperature(), TemperatureUnits.Celsius);
-			AddInput("PTZ", "PnInput", "Normal pressure", 0, false, new UTPressure(), PressureUnits.BarG);
+			AddInput("PTZ", "TnInput", "Normal temperature", 0, false, new UTTemperature(), TemperatureUnits.Celcius);
+			AddInput("PTZ", "PnInput", "Normal pressure", 0, false, new UTPressure(), PressureUnits.barg);
 			AddInput("PTZ", "ZnInput", "Normal compressibilty", 0, false, new UTScalar());
-			AddInput("Calorific value", "CVvolInput", "Real calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KiloJoulePerMetreCubed);
-			AddInput("Calorific value", "CVmassInput", "Calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.Kilojoule);
+			AddInput("Calorific value", "CVvolInput", "Real calorific value", 0, false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.KJperm3);
+			AddInput("Calorific value", "CVmassInput", "Calorific value", 0, false, new UTEnergyPerMass(), EnergyPerMassUnits.KJperKg);
 			AddInput("Inputs", "K0", 0,false, new UTScalar());
 			AddInput("Inputs", "K1", 0, false, new UTScalar());
 			AddInput("Inputs", "K2", 0, false, new UTScalar());
@@ -327,8 +326,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// Each intermediate and output is a lambda that reconfigures its sub-calculation on
 			// every read. Reading many of them repeats the full configuration each time.
 			AddIntermediate("Intermediates", "C270T1", "Upstream Temperature", () => GetC270Intermediate("T1"), false, new UTTemperature(), TemperatureUnits.Kelvin);
-			AddIntermediate("Intermediates", "C270d", "Corrected orifice diameter", () => GetC270Intermediate("d"), false, new UTLength(), LengthUnits.Metre);
-			AddIntermediate("Intermediates", "C270D", "Corrected pipe diameter", () => GetC270Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
+			AddIntermediate("Intermediates", "C270d", "Corrected orifice diameter", () => GetC270Intermediate("d"), false, new UTLength(), LengthUnits.m);
+			AddIntermediate("Intermediates", "C270D", "Corrected pipe diameter", () => GetC270Intermediate("D"), false, new UTLength(), LengthUnits.m);
 			// Beta, expansibility and Reynolds intermediates carry warning callbacks. Those
 			// callbacks pick which sub-calculation to read from the SolveFor option.
 			AddIntermediate("Intermediates", "Intermediates", "C270Beta", "Beta ratio", () => GetC270Intermediate("Beta"), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
@@ -336,28 +335,28 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddIntermediate("Intermediates", "Intermediates", "C270E1", "Expansibility factor", () => GetC270Intermediate("e1"), false, new UTScalar(), ScalarUnits.Scalar, ExpansibilityWarning);
 			AddIntermediate("Intermediates", "C270Cd", "Discharge coefficient", () => GetC270Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "Intermediates", "C270Re", "Reynolds number", () => GetC270Intermediate("Re"), false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
-			AddIntermediate("Intermediates", "C270uJT", "Joule-Thomson coefficient", () => GetC270Intermediate("uJT"), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KelvinPerBar);
-			AddIntermediate("Intermediates", "C270rho", "Density", () => GetC270Intermediate("rho"), false, new UTDensity(), DensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C273d", "Corrected orifice diameter", () => GetC273Intermediate("d"), false, new UTLength(), LengthUnits.Metre);
-			AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", () => GetC273Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
+			AddIntermediate("Intermediates", "C270uJT", "Joule-Thomson coefficient", () => GetC270Intermediate("uJT"), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
+			AddIntermediate("Intermediates", "C270rho", "Density", () => GetC270Intermediate("rho"), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C273d", "Corrected orifice diameter", () => GetC273Intermediate("d"), false, new UTLength(), LengthUnits.m);
+			AddIntermediate("Intermediates", "C273D", "Corrected pipe diameter", () => GetC273Intermediate("D"), false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "C273Cd", "Discharge coefficient", () => GetC273Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "Intermediates", "C273Re", "Reynold's number", () => GetC273Intermediate("Re"), false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
 			AddIntermediate("Intermediates", "Intermediates", "C273B", "Beta ratio", () => GetC273Intermediate("B"), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
-			AddIntermediate("Intermediates", "C274D", "Pipe diameter at operating temperature", () => GetC274Intermediate("D"), false, new UTLength(), LengthUnits.Metre);
-			AddIntermediate("Intermediates", "C274d", "Orifice bore at operating temperature", () => GetC274Intermediate("d"), false, new UTLength(), LengthUnits.Metre);
+			AddIntermediate("Intermediates", "C274D", "Pipe diameter at operating temperature", () => GetC274Intermediate("D"), false, new UTLength(), LengthUnits.m);
+			AddIntermediate("Intermediates", "C274d", "Orifice bore at operating temperature", () => GetC274Intermediate("d"), false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "Intermediates", "C274beta", "Beta ratio", () => GetC274Intermediate("beta"), false, new UTScalar(), ScalarUnits.Scalar, BetaRatioWarning);
 			AddIntermediate("Intermediates", "C274Cd", "Discharge coefficient", () => GetC274Intermediate("Cd"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "Intermediates", "C274E1", "Expansibility factor", () => GetC274Intermediate("E1"), false, new UTScalar(), ScalarUnits.Scalar, ExpansibilityWarning);
 			AddIntermediate("Intermediates", "Intermediates", "C274Re", "Reynold's number", () => GetC274Intermediate("Re"), false, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
-			AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", () => GetC274Intermediate("deltaW"), false, new UTPressure(), PressureUnits.Bar);
+			AddIntermediate("Intermediates", "C274deltaW", "Permanent pressure loss", () => GetC274Intermediate("deltaW"), false, new UTPressure(), PressureUnits.bara);
 			AddIntermediate("Intermediates", "C261slVCFOutput", "VCFsl", () => GetC261Intermediate("slVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "C261nlVCFOutput", "VCFnl", () => GetC261Intermediate("nlVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
 			AddIntermediate("Intermediates", "C261snVCFOutput", "VCFsn", () => GetC261Intermediate("snVCFOutput"), false, new UTScalar(), ScalarUnits.Scalar);
-			AddIntermediate("Intermediates", "C261pOutput", "Density", () => GetC261Intermediate("pOutput"), false, new UTDensity(), DensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C261psOutput", "Standard density", () => GetC261Intermediate("psOutput"), false, new UTStandardDensity(), StandardDensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C261pnOutput", "Normal density", () => GetC261Intermediate("pnOutput"), false, new UTNormalDensity(), NormalDensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C262Density", "Line density", () => GetC262Intermediate("C262Density"), false, new UTDensity(), DensityUnits.KgPerMetreCubed);
-			AddIntermediate("Intermediates", "C262StdDensity", "Standard density", () => GetC262Intermediate("C262StdDensity"), false, new UTStandardDensity(), StandardDensityUnits.KgPerMetreCubed);
+			AddIntermediate("Intermediates", "C261pOutput", "Density", () => GetC261Intermediate("pOutput"), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C261psOutput", "Standard density", () => GetC261Intermediate("psOutput"), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C261pnOutput", "Normal density", () => GetC261Intermediate("pnOutput"), false, new UTNormalDensity(), NormalDensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C262Density", "Line density", () => GetC262Intermediate("C262Density"), false, new UTDensity(), DensityUnits.Kgperm3);
+			AddIntermediate("Intermediates", "C262StdDensity", "Standard density", () => GetC262Intermediate("C262StdDensity"), false, new UTStandardDensity(), StandardDensityUnits.Kgperm3);
 		}
 
 		protected override void InitOutputs()
@@ -365,20 +364,20 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			// Only one of C270qm, C273deltap and C274duO is active per solve mode. C261 outputs
 			// are used for gas and C262 outputs for liquid.
-			AddOutput("Flow rates", "C270qm", "Mass", () => GetC270Output("qm"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-			AddOutput("Output", "C273deltap", "Differential pressure", () => GetC273Output("deltap"), false, new UTPressure(), PressureUnits.Bar);
-			AddOutput("Output", "C274duO", "Orifice diameter", () => GetC274Output("duO"), false, new UTLength(), LengthUnits.Metre);
-			AddOutput("Flow rates", "C261QvOutput", "Observed volume", () => GetC261Output("QvOutput"), false, new UTVolumePerTime(), VolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C261QsOutput", "Standard volume", () => GetC261Output("QsOutput"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C261QnOutput", "Normal volume", () => GetC261Output("QnOutput"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C261QeOutput", "Energy", () => GetC261Output("QeOutput"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Kilowatt);
-			AddOutput("Flow rates", "C262Mass", "Mass", () => GetC262Output("Mass"), false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
-			AddOutput("Flow rates", "C262Observed", "Observed volume", () => GetC262Output("Observed"), false, new UTVolumePerTime(), VolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.MetreCubedPerSecond);
-			AddOutput("Flow rates", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.Kilowatt);
+			AddOutput("Flow rates", "C270qm", "Mass", () => GetC270Output("qm"), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			AddOutput("Output", "C273deltap", "Differential pressure", () => GetC273Output("deltap"), false, new UTPressure(), PressureUnits.bara);
+			AddOutput("Output", "C274duO", "Orifice diameter", () => GetC274Output("duO"), false, new UTLength(), LengthUnits.m);
+			AddOutput("Flow rates", "C261QvOutput", "Observed volume", () => GetC261Output("QvOutput"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C261QsOutput", "Standard volume", () => GetC261Output("QsOutput"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C261QnOutput", "Normal volume", () => GetC261Output("QnOutput"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C261QeOutput", "Energy", () => GetC261Output("QeOutput"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
+			AddOutput("Flow rates", "C262Mass", "Mass", () => GetC262Output("Mass"), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+			AddOutput("Flow rates", "C262Observed", "Observed volume", () => GetC262Output("Observed"), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
+			AddOutput("Flow rates", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
 			// Qm_air divides by the StandardDen input, so it needs a non-zero standard density.
-			AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPerSecond);
+			AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
 		}
 
