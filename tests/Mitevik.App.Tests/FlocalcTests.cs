@@ -10,6 +10,7 @@ using Mitevik.Flocalc.Scheduler;
 using Mitevik.Flocalc.ViewModel;
 using Mitevik.Licensing.Abstraction;
 using Mitevik.Pelrevo.Calculation;
+using Mitevik.Pelrevo.Calculation.Impl;
 using Mitevik.UnitConverter;
 using System.Xml.Serialization;
 using Xunit;
@@ -19,8 +20,8 @@ using Workbook = Mitevik.Flocalc.Model.SessionObjects.Workbook;
 namespace AppTests
 {
     /// <summary>
-    /// A small calculation for these tests only (no 006 calculation is in the build yet): Y is X
-    /// times two or three, chosen by a radio option group.
+    /// A small calculation for the workbook, library and file tests: Y is X times two or three,
+    /// chosen by a radio option group.
     /// </summary>
     public class FlocalcTestCalculation : Mitevik.Pelrevo.Calculation.Calculation
     {
@@ -159,6 +160,28 @@ namespace AppTests
             Assert.True(closed);
             Assert.Equal("F901", chosen.RefNo);
             Assert.Equal("C9101", chosen.PelrevoCalculation.CRef);
+        }
+
+        /// <summary>
+        /// The 006 steam tables (F057) at the IAPWS-IF97 region 1 verification point of the release
+        /// (Table 5): T = 300 K, p = 3 MPa.
+        /// </summary>
+        [Fact]
+        public void CalculationComputesThroughPelrevoCalculate()
+        {
+            var library = new SingleLibrary();
+            library.AllCalculations.Add(new CalculationDetail(C160.CalcCRef, C160.CalcFRef, C160.CalcKRef, C160.CalcTitle, () => new C160()));
+            var model = new FlocalcApplicationModel(library, new NullLicenseCheck());
+            var calculation = NewCalculation(model, "F057");
+            calculation.Inputs.Single(i => i.PelrevoInput.Id == "TInput").Value = 300;
+            calculation.Inputs.Single(i => i.PelrevoInput.Id == "PInput").Value = 3;
+
+            calculation.PelrevoCalculate();
+
+            var volume = calculation.Outputs.Single(o => o.PelrevoOutput.Id == "v1");
+            Assert.True(volume.HasCalculated);
+            Assert.Equal(0.100215168e-2, volume.Value, 11);
+            Assert.DoesNotContain(calculation.Inputs, i => i.Updated);
         }
 
         [Fact]
