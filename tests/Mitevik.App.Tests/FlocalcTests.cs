@@ -230,6 +230,33 @@ namespace AppTests
         }
 
         [Fact]
+        public void CalculationSavedAsFtxTemplateOpensAgainAndCopiesIntoANewCalculation()
+        {
+            var model = CreateModel();
+            var calculation = NewCalculation(model, "C9101");
+            calculation.ApplicationModel = model;
+            calculation.Inputs.Single().Value = 4;
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ftx");
+            try
+            {
+                model.SaveFlocalcObject(calculation, path);
+                var template = (Calculation)model.LoadFlocalcObject(path);
+                var copy = template.Clone();
+
+                Assert.True(template.IsTemplate);
+                Assert.Equal("F901", template.RefNo);
+                Assert.Equal(4, template.Inputs.Single().Value);
+                Assert.NotEqual(template.CalculationId, copy.CalculationId);
+                Assert.Equal(4, copy.Inputs.Single().Value);
+                Assert.Equal(8, copy.Outputs.Single().Value, 9);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void ScheduledWorkbookSavedToSfwxLoadsAgain()
         {
             var model = CreateModel();
