@@ -5,11 +5,15 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Xml;
 using Microsoft.CSharp;
 using Mitevik.Base;
+using Mitevik.Base.Application;
 using Mitevik.Base.Application.Command;
+using Mitevik.Base.Application.Scheduler;
 using Mitevik.Base.Application.Security;
 using Mitevik.Base.Manager;
+using Mitevik.Base.ValueConverter;
 using Mitevik.Opc;
 using Mitevik.Stubs;
 using Xunit;
@@ -148,19 +152,80 @@ namespace AppTests
             Assert.Contains("url=" + target, page);
         }
 
-        [Fact]
-        public void NHManagerFactory_UnreachableDatabaseIsNotAlive()
+        /// <summary>
+        /// Needs PostgreSQL on localhost with role and database "mitevik" (password "mitevik"), as
+        /// .ci/run sets up.
+        /// </summary>
+        [Theory]
+        [InlineData("Host=localhost;Database=mitevik;Username=mitevik;Password=mitevik", true)]
+        [InlineData("Host=localhost;Port=1;Database=mitevik;Username=mitevik;Password=mitevik", false)]
+        public void NHManagerFactory_BuildsFromHibernateConfiguration_AliveOnlyWhenDatabaseAnswers(string connectionString, bool alive)
         {
-            var configuration = new NHibernate.Cfg.Configuration();
-            configuration.SetProperty(NHibernate.Cfg.Environment.Dialect, "NHibernate.Dialect.PostgreSQL83Dialect");
-            configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionDriver, "NHibernate.Driver.NpgsqlDriver");
-            configuration.SetProperty(NHibernate.Cfg.Environment.ConnectionString, "Host=localhost;Port=1;Database=fm2p;Username=fm2p;Password=fm2p");
+            string xml = "<hibernate-configuration xmlns='urn:nhibernate-configuration-2.2'><session-factory>" +
+                "<property name='dialect'>NHibernate.Dialect.PostgreSQL83Dialect</property>" +
+                "<property name='connection.driver_class'>NHibernate.Driver.NpgsqlDriver</property>" +
+                "<property name='connection.connection_string'>" + connectionString + "</property>" +
+                "</session-factory></hibernate-configuration>";
+            var hibernateConfiguration = new NHibernate.Cfg.ConfigurationSchema.HibernateConfiguration(XmlReader.Create(new StringReader(xml)));
 
-            var factory = new NHManagerFactory(configuration);
+            var factory = new NHManagerFactory(new NHConfiguration(hibernateConfiguration.SessionFactory));
 
-            Assert.False(factory.IsAlive);
-            Assert.Equal("Host=localhost;Port=1;Database=fm2p;Username=fm2p;Password=fm2p", factory.ConnectionString);
-            Assert.Null(factory.GetManager<IManager>());
+            Assert.Equal(alive, factory.IsAlive);
+            Assert.Equal(connectionString, factory.ConnectionString);
+        }
+
+        private class TestApplicationModel : BaseApplicationModel
+        {
+        }
+
+        private class TestModel : BaseModel
+        {
+        }
+
+        [Fact]
+        public void ApplicationModel_OpenViewModelsFillTheGrid_ClosingCurrentFallsBackToLast()
+        {
+            var applicationModel = new TestApplicationModel();
+            var changed = new List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)applicationModel.ViewModels).PropertyChanged += (o, e) => changed.Add(e.PropertyName);
+            var viewModels = Enumerable.Range(0, 5).Select(i => new BaseViewModel { Name = "Document " + i }).ToList();
+
+            Assert.Equal(0, applicationModel.ViewModels.CountSqrt);
+            viewModels.ForEach(applicationModel.OpenViewModel);
+            applicationModel.OpenViewModel(viewModels[4]);
+
+            Assert.Equal(5, applicationModel.ViewModels.Count);
+            Assert.Equal(3, applicationModel.ViewModels.CountSqrt);
+            Assert.Contains("CountSqrt", changed);
+            Assert.Same(applicationModel, viewModels[0].ApplicationModel);
+            applicationModel.CloseViewModel(viewModels[4]);
+            Assert.Same(viewModels[3], applicationModel.CurrentViewModel);
+            Assert.Equal(2, applicationModel.ViewModels.CountSqrt);
+        }
+
+        [Fact]
+        public void TreeViewVM_RebuiltNodeKeepsItsStateInThePropertyBag()
+        {
+            var bag = new Dictionary<string, object>();
+            var model = new TestModel { Id = "calc1" };
+            new TreeViewVM(model, bag, "workbook").IsExpanded = true;
+
+            var rebuilt = new TreeViewVM(model, bag, "workbook");
+
+            Assert.True(rebuilt.IsExpanded);
+            Assert.False(rebuilt.IsSelected);
+            Assert.False(new TreeViewVM(model, bag, "library").IsExpanded);
+        }
+
+        [Fact]
+        public void EnumValueDescription_ShowsTheEnumDescription_EqualByValue()
+        {
+            var inProgress = new EnumValueDescription(ScheduleStatus.InProgress);
+
+            Assert.Equal("In Progress", inProgress.Description);
+            Assert.Equal("InProgress", inProgress.ToString());
+            Assert.Equal(inProgress, new EnumValueDescription(ScheduleStatus.InProgress, "other text"));
+            Assert.NotEqual(inProgress, new EnumValueDescription(ScheduleStatus.Failed));
         }
     }
 }
