@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
@@ -12,68 +11,49 @@ using System.Windows.Threading;
 using Mitevik.Base.Application.Command;
 using Mitevik.Base.Application.Event;
 using Mitevik.Base.Application.Report;
-using Mitevik.Base.Application.Scheduler;
 using Mitevik.Base.Application.Security;
 using Mitevik.Base.Manager;
+using Mitevik.Licensing.Abstraction;
 using Mitevik.Opc;
 
 namespace Mitevik.Base.Application
 {
     /// <summary>
-    /// The shell's side of IApplicationModelHost: the plugins exported through MEF from Mitevik*.dll
-    /// files in the application directory, the running applications, the process-data servers and
-    /// the one message box and popup the main window shows. A plugin whose licence is refused is
-    /// listed but never started.
+    /// The shell: finds the plugin applications exported through MEF from Mitevik*.dll files in the
+    /// application directory, offers those whose licence the licence check grants, runs their
+    /// application models and shows their message boxes and popups.
     /// </summary>
     public class ApplicationModelHost : BaseModel, IApplicationModelHost
     {
         private readonly IAuthenticationProvider authenticationProvider;
         private readonly IManagerFactory managerFactory;
-        private readonly Dictionary<Type, List<object>> listeners = new Dictionary<Type, List<object>>();
         private readonly List<IApplicationModelPlugin> plugins = new List<IApplicationModelPlugin>();
+        private readonly Dictionary<Type, List<object>> listeners = new Dictionary<Type, List<object>>();
         private IApplicationModel currentApplication;
         private bool showMixedMode = true;
-        private bool showAll = true;
+        private bool showAll;
         private bool showLauncher = true;
 
-        public ApplicationModelHost(IAuthenticationProvider authenticationProvider, IManagerFactory managerFactory)
+        public ApplicationModelHost(Dispatcher dispatcher, ResourceDictionary resources, IAuthenticationProvider authenticationProvider, IManagerFactory managerFactory)
         {
+            Dispatcher = dispatcher;
+            Resources = resources;
             this.authenticationProvider = authenticationProvider;
             this.managerFactory = managerFactory;
-            Dispatcher = Dispatcher.CurrentDispatcher;
-            Resources = new ResourceDictionary();
+
             ApplicationPlugins = new BaseObservableCollection<IApplicationModelPlugin>();
             RunningApplications = new BaseObservableCollection<IApplicationModel>();
             RunningApplicationViewModels = new BaseObservableCollection<ApplicationViewModel>();
             OpcServers = new ObservableCollection<IOpcServer>();
             DataCollectorServers = new ObservableCollection<IOpcServer>();
+            AvailableRoles = new List<string>();
             MessageBox = new Popup();
             Popup = new Popup();
 
-            AggregateCatalog pluginCatalog = new AggregateCatalog();
-            pluginCatalog.Catalogs.Add(new DirectoryCatalog(AppDomain.CurrentDomain.BaseDirectory, @"Mitevik*.dll"));
-            CompositionContainer container = new CompositionContainer(pluginCatalog);
-            try
-            {
-                container.ComposeParts(this);
-
-                foreach (IApplicationModelPlugin plugin in plugins)
-                {
-                    plugin.Host = this;
-                    ApplicationPlugins.Add(plugin);
-                    if (plugin.ResourceDictionary != null)
-                        Resources.MergedDictionaries.Add(plugin.ResourceDictionary);
-                }
-            }
-            catch (Exception exception)
-            {
-                ExceptionHandler.Handle(exception);
-            }
-
-            AvailableRoles = ApplicationPlugins.Where(p => p.Roles != null).SelectMany(p => p.Roles).Distinct().ToList();
-            Scheduler = new global::Mitevik.Base.Application.Scheduler.Scheduler();
-            Resources.MergedDictionaries.Add(Scheduler.Resources);
+            LoadPlugins();
             ReportCatalog = new ReportCatalog(this);
+            Scheduler = new Scheduler.Scheduler();
+            Resources.MergedDictionaries.Add(Scheduler.Resources);
         }
 
         [ImportMany(typeof(IApplicationModelPlugin))]
@@ -82,7 +62,43 @@ namespace Mitevik.Base.Application
             get { return plugins; }
         }
 
-        public IScheduler Scheduler { get; private set; }
+        public Scheduler.Scheduler Scheduler { get; private set; }
+
+        /// <summary>
+        /// A plugin is offered when its licence is granted and, while the server cannot be
+        /// reached, only when it is available offline.
+        /// </summary>
+        private void LoadPlugins()
+        {
+            AggregateCatalog pluginCatalog = new AggregateCatalog();
+            pluginCatalog.Catalogs.Add(new DirectoryCatalog(AppDomain.CurrentDomain.BaseDirectory, @"Mitevik*.dll"));
+            CompositionContainer container = new CompositionContainer(pluginCatalog);
+            try
+            {
+                container.ComposeParts(this);
+            }
+            catch (Exception exception)
+            {
+                ExceptionHandler.Handle(exception);
+            }
+
+            foreach (IApplicationModelPlugin plugin in plugins)
+            {
+                foreach (string role in plugin.Roles ?? new string[0])
+                {
+                    if (!AvailableRoles.Contains(role))
+                        AvailableRoles.Add(role);
+                }
+
+                if (!CheckIsLicensed(plugin.LicenseName) || (IsOffline && !plugin.AvailableOffline))
+                    continue;
+
+                plugin.Host = this;
+                if (plugin.ResourceDictionary != null)
+                    Resources.MergedDictionaries.Add(plugin.ResourceDictionary);
+                ApplicationPlugins.Add(plugin);
+            }
+        }
 
         public void AddOpcServer(string name, IOpcServer opcServer, IList<OpcItemDescription> itemFilters)
         {
@@ -106,13 +122,13 @@ namespace Mitevik.Base.Application
 
         public void RemoveOpcServer(string name)
         {
-            foreach (var server in OpcServers.Where(s => s.ConnectionName == name).ToList())
+            foreach (IOpcServer server in OpcServers.Where(s => s.ConnectionName == name).ToList())
                 OpcServers.Remove(server);
         }
 
         public void RemoveDataCollectorServer(string name)
         {
-            foreach (var server in DataCollectorServers.Where(s => s.ConnectionName == name).ToList())
+            foreach (IOpcServer server in DataCollectorServers.Where(s => s.ConnectionName == name).ToList())
                 DataCollectorServers.Remove(server);
         }
 
@@ -123,23 +139,33 @@ namespace Mitevik.Base.Application
 
         public ApplicationViewModel GetApplicationViewModel(IApplicationModel applicationModel)
         {
-            return RunningApplicationViewModels.FirstOrDefault(vm => vm.ApplicationModel == applicationModel)
-                ?? new ApplicationViewModel(applicationModel);
+            ApplicationViewModel viewModel = RunningApplicationViewModels.FirstOrDefault(vm => vm.ApplicationModel == applicationModel);
+            if (viewModel == null)
+            {
+                int index = RunningApplicationViewModels.Count % 10;
+                viewModel = new ApplicationViewModel(applicationModel) { Left = 30 * index, Top = 30 * index };
+            }
+            return viewModel;
         }
 
         public void CloseApplicationModel(IApplicationModel application)
         {
-            RunningApplicationViewModels.Remove(GetApplicationViewModel(application));
             RunningApplications.Remove(application);
+            foreach (ApplicationViewModel viewModel in RunningApplicationViewModels.Where(vm => vm.ApplicationModel == application).ToList())
+                RunningApplicationViewModels.Remove(viewModel);
             if (CurrentApplication == application)
                 CurrentApplication = RunningApplications.LastOrDefault();
         }
 
         /// <summary>
-        /// Managers come from the FM2P server; standalone there is none, and null is returned.
+        /// Resolves the host itself, the manager factory, or a manager the factory holds.
         /// </summary>
         public T Resolve<T>() where T : class
         {
+            if (this is T)
+                return this as T;
+            if (managerFactory is T)
+                return managerFactory as T;
             return managerFactory != null ? managerFactory.GetManager<T>() : null;
         }
 
@@ -150,32 +176,30 @@ namespace Mitevik.Base.Application
 
         public void QueueBackgroundJob(Action backgroundJob)
         {
-            ThreadPool.QueueUserWorkItem(delegate (object state)
+            ThreadPool.QueueUserWorkItem(state => ExceptionWrapper.Execute(() =>
             {
-                try
-                {
-                    backgroundJob();
-                }
-                catch (Exception e)
-                {
-                    ExceptionHandler.Handle(e);
-                }
-            });
+                backgroundJob();
+                return true;
+            }, false));
         }
 
         public void Subscribe<T>(IApplicationEventListener<T> listener)
         {
-            if (!listeners.ContainsKey(typeof(T)))
-                listeners[typeof(T)] = new List<object>();
-            listeners[typeof(T)].Add(listener);
+            List<object> typeListeners;
+            if (!listeners.TryGetValue(typeof(T), out typeListeners))
+            {
+                typeListeners = new List<object>();
+                listeners[typeof(T)] = typeListeners;
+            }
+            typeListeners.Add(listener);
         }
 
         public void Publish<T>(T applicationEvent)
         {
-            List<object> subscribed;
-            if (listeners.TryGetValue(typeof(T), out subscribed))
+            List<object> typeListeners;
+            if (listeners.TryGetValue(typeof(T), out typeListeners))
             {
-                foreach (IApplicationEventListener<T> listener in subscribed.ToList())
+                foreach (IApplicationEventListener<T> listener in typeListeners.ToList())
                     listener.HandleApplicationEvent(applicationEvent);
             }
         }
@@ -256,12 +280,9 @@ namespace Mitevik.Base.Application
 
         public void ApplicationPopupTheatre(IApplicationModel applicationModel, string title, object content, bool stretch = false)
         {
-            Popup.Show(applicationModel, title, content, null, null, null, stretch, fullScreen: true);
+            Popup.Show(applicationModel, title, content, new BaseCommand(parameter => { }), null, null, stretch, "Close", fullScreen: true);
         }
 
-        /// <summary>
-        /// Asks the licence check that Licensing gives; a refusal is final.
-        /// </summary>
         public bool CheckIsLicensed(string definition)
         {
             return Licensing.Abstraction.Licensing.CreateLicenseCheck().ValidPlugin(definition);
@@ -270,15 +291,19 @@ namespace Mitevik.Base.Application
         public Dispatcher Dispatcher { get; private set; }
 
         public BaseObservableCollection<IApplicationModelPlugin> ApplicationPlugins { get; private set; }
+
         public IList<string> AvailableRoles { get; private set; }
 
         public BaseObservableCollection<IApplicationModel> RunningApplications { get; private set; }
+
         public BaseObservableCollection<ApplicationViewModel> RunningApplicationViewModels { get; private set; }
+
         public ObservableCollection<IOpcServer> OpcServers { get; private set; }
+
         public ObservableCollection<IOpcServer> DataCollectorServers { get; private set; }
 
         /// <summary>
-        /// The current application's window is the active one; the others are not.
+        /// Only the current application's window is active.
         /// </summary>
         public IApplicationModel CurrentApplication
         {
@@ -286,7 +311,7 @@ namespace Mitevik.Base.Application
             set
             {
                 currentApplication = value;
-                foreach (var viewModel in RunningApplicationViewModels)
+                foreach (ApplicationViewModel viewModel in RunningApplicationViewModels)
                     viewModel.IsActive = viewModel.ApplicationModel == value;
                 OnPropertyChanged("CurrentApplication");
             }
@@ -313,24 +338,26 @@ namespace Mitevik.Base.Application
         }
 
         /// <summary>
-        /// Standalone when no FM2P server is set; online when signed in through a reachable server.
+        /// With no server configured the shell runs stand-alone; with one, it is online while the
+        /// sign-in service reaches it and offline otherwise.
         /// </summary>
+        public bool IsStandAlone
+        {
+            get { return string.IsNullOrEmpty(ApplicationConfig.Fm2pServerUri); }
+        }
+
         public bool IsOnline
         {
-            get { return GlobalOptions.IsFm2pClient && authenticationProvider.ConnectionStatus == ConnectionState.Connected; }
+            get { return !IsStandAlone && authenticationProvider != null && authenticationProvider.ConnectionStatus == ConnectionState.Connected; }
         }
 
         public bool IsOffline
         {
-            get { return GlobalOptions.IsFm2pClient && !IsOnline; }
-        }
-
-        public bool IsStandAlone
-        {
-            get { return !GlobalOptions.IsFm2pClient; }
+            get { return !IsStandAlone && !IsOnline; }
         }
 
         public Popup MessageBox { get; private set; }
+
         public Popup Popup { get; private set; }
 
         public ReportCatalog ReportCatalog { get; private set; }
@@ -341,7 +368,8 @@ namespace Mitevik.Base.Application
         }
 
         /// <summary>
-        /// Starts a new instance of the plugin given as parameter, in its own window.
+        /// Starts a new instance of the plugin given as parameter; a plugin whose licence is
+        /// refused does not start.
         /// </summary>
         public ICommand LoadNewPluginApplicationCommand
         {
@@ -349,36 +377,30 @@ namespace Mitevik.Base.Application
             {
                 return new BaseCommand(parameter =>
                 {
-                    var plugin = (IApplicationModelPlugin)parameter;
+                    IApplicationModelPlugin plugin = (IApplicationModelPlugin)parameter;
                     if (!CheckIsLicensed(plugin.LicenseName))
                     {
-                        HostMessageBox(plugin.Name, plugin.Name + " is not licensed.", new BaseCommand(p => true), null, null, PopupDialogType.Error);
+                        HostMessageBox("Not licensed", plugin.Name + " is not licensed.", new BaseCommand(p => { }));
                         return;
                     }
-                    var application = plugin.CreateApplicationModelInstance();
-                    application.Host = this;
-                    application.Plugin = plugin;
-                    var viewModel = GetApplicationViewModel(application);
-                    viewModel.PropertyChanged += (sender, e) =>
-                    {
-                        if (e.PropertyName == "IsActive" && viewModel.IsActive && CurrentApplication != application)
-                            CurrentApplication = application;
-                    };
-                    RunningApplications.Add(application);
-                    RunningApplicationViewModels.Add(viewModel);
-                    CurrentApplication = application;
-                });
+                    IApplicationModel applicationModel = plugin.CreateApplicationModelInstance();
+                    applicationModel.Host = this;
+                    applicationModel.Plugin = plugin;
+                    RunningApplications.Add(applicationModel);
+                    RunningApplicationViewModels.Add(GetApplicationViewModel(applicationModel));
+                    CurrentApplication = applicationModel;
+                }, parameter => parameter is IApplicationModelPlugin);
             }
         }
 
         public ICommand CloseApplicationCommand
         {
-            get { return new BaseCommand(parameter => CloseApplicationModel((IApplicationModel)parameter)); }
+            get { return new BaseCommand(parameter => CloseApplicationModel((IApplicationModel)parameter), parameter => parameter is IApplicationModel); }
         }
 
         public ICommand SetCurrentAppCommand
         {
-            get { return new BaseCommand(parameter => CurrentApplication = (IApplicationModel)parameter); }
+            get { return new BaseCommand(parameter => CurrentApplication = (IApplicationModel)parameter, parameter => parameter is IApplicationModel); }
         }
 
         public ICommand ShowMixedModeCommand

@@ -1,14 +1,14 @@
-// Stand-in for the FM2P sign-in service (the IAuthenticationProvider of the FM2P server and its
-// LDAP directory), which can't be had here. It signs in the user name it is given, with no password
-// check and no roles, and reaches no server. It grants no licence: licences stay with Licensing.
-// Compiled into Mitevik.Base; the IAuthenticationProvider setting of app.config names it.
+// Stand-in for the FM2P server's sign-in service (and the LDAP / remote authenticators behind it),
+// which cannot be had here. It signs in the user the shell names, with the client's identity and
+// no password check, as a local user with no roles; it cannot change passwords. It grants no
+// licence: licence checks go through Mitevik.Licensing.Abstraction as before.
 using System;
 using System.Collections.Generic;
 using Mitevik.Base.Application.Security;
 
 namespace Mitevik.Stubs
 {
-    public class LocalAuthenticationProvider : IAuthenticationProvider
+    public class StandInAuthenticationProvider : IAuthenticationProvider
     {
         public Fm2pUser Authenticate(string userName, string password, string version, bool localOnly = false)
         {
@@ -22,12 +22,12 @@ namespace Mitevik.Stubs
 
         public void ChangePassword(string userName, string oldPassword, string newPassword)
         {
-            throw new NotSupportedException("The local sign-in keeps no passwords.");
+            throw new NotSupportedException("The stand-in sign-in service cannot change passwords.");
         }
 
         public ConnectionState ConnectionStatus
         {
-            get { return ConnectionState.CantConnectToServer; }
+            get { return ConnectionState.Connected; }
         }
 
         public bool UseClientIdentity

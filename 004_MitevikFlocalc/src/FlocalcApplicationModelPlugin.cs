@@ -9,13 +9,13 @@ using System.Windows;
 namespace Mitevik.Flocalc
 {
     /// <summary>
-    /// MEF-exported plugin the shell lists and starts; each start is a new FlocalcApplicationModel.
-    /// A .fwx or .ftx file named on the command line opens in the first Flocalc started.
+    /// MEF-exported plugin that starts Flocalc. Its resources hold the views of the workbook, the
+    /// calculation and the calculation library.
     /// </summary>
     [Export(typeof(IApplicationModelPlugin))]
-    public class FlocalcPlugin : IApplicationModelPlugin
+    public class FlocalcApplicationModelPlugin : IApplicationModelPlugin
     {
-        public FlocalcPlugin()
+        public FlocalcApplicationModelPlugin()
         {
             SubPlugins = new List<IApplicationModelPlugin>();
             ResourceDictionary = new ResourceDictionary()
@@ -31,7 +31,7 @@ namespace Mitevik.Flocalc
 
         public string LicenseName
         {
-            get { return "FLOCALC.net"; }
+            get { return "Flocalc"; }
         }
 
         public string Description
@@ -41,7 +41,7 @@ namespace Mitevik.Flocalc
 
         public string LongDescription
         {
-            get { return "Workbooks of flow-measurement calculations, saved as .fwx files, and calculation templates (.ftx)."; }
+            get { return "Workbooks of flow calculations, linked to each other and to OPC servers."; }
         }
 
         public string VersionDescription
@@ -51,12 +51,12 @@ namespace Mitevik.Flocalc
 
         public string DefaultRole
         {
-            get { return null; }
+            get { return "Flocalc"; }
         }
 
         public string[] Roles
         {
-            get { return new string[0]; }
+            get { return new[] { DefaultRole }; }
         }
 
         public bool IsCorePlugin
@@ -64,6 +64,9 @@ namespace Mitevik.Flocalc
             get { return false; }
         }
 
+        /// <summary>
+        /// Workbooks and templates are files, so Flocalc needs no server.
+        /// </summary>
         public bool AvailableOffline
         {
             get { return true; }
@@ -76,17 +79,20 @@ namespace Mitevik.Flocalc
             return Activator.CreateInstance<T>();
         }
 
+        /// <summary>
+        /// A .fwx or .ftx file named on the command line is opened in the first Flocalc started.
+        /// </summary>
         public IApplicationModel CreateApplicationModelInstance()
         {
-            var applicationModel = new FlocalcApplicationModel() { Host = Host, Plugin = this };
-
+            var model = new FlocalcApplicationModel() { Host = Host, Plugin = this };
             string file = GlobalOptions.FileToOpen;
-            if (file != null && (Path.GetExtension(file).Equals(".fwx", StringComparison.OrdinalIgnoreCase) || Path.GetExtension(file).Equals(".ftx", StringComparison.OrdinalIgnoreCase)))
+            if (!string.IsNullOrEmpty(file)
+                && (Path.GetExtension(file).Equals(".fwx", StringComparison.OrdinalIgnoreCase) || Path.GetExtension(file).Equals(".ftx", StringComparison.OrdinalIgnoreCase)))
             {
                 GlobalOptions.FileToOpen = null;
-                applicationModel.OpenViewModel((BaseViewModel)applicationModel.LoadFlocalcObject(file));
+                model.OpenViewModel((BaseViewModel)model.LoadFlocalcObject(file));
             }
-            return applicationModel;
+            return model;
         }
 
         public ResourceDictionary ResourceDictionary { get; private set; }
