@@ -5,8 +5,8 @@ using Mitevik.Pelrevo.Calculation;
 
 namespace Mitevik.Flocalc.TemplateSelector {
     /// <summary>
-    /// Maps an option group type to its template; any type not listed here, including ones added
-    /// later, falls back to the text template.
+    /// Maps an option group type to its template: the legacy (002) types and the calculation
+    /// framework's radio, boolean and integer groups; any other type falls back to the text template.
     /// </summary>
     public class OptionGroupTemplateSelector : DataTemplateSelector {
         public DataTemplate ExlusiveOptionGroupTemplate { get; set; }
@@ -23,11 +23,12 @@ namespace Mitevik.Flocalc.TemplateSelector {
         /// <returns></returns>
         public override DataTemplate SelectTemplate(object item, DependencyObject container) {
             // Specifies a data template for a input
-            if (((IOptionGroup)item).Type == OptionGroupType.ExclusiveOption)
+            OptionGroupType type = ((IOptionGroup)item).Type;
+            if (type == OptionGroupType.ExclusiveOption || type == OptionGroupType.Radio || type == OptionGroupType.RadioButtons)
                 return ExlusiveOptionGroupTemplate;
-            else if (((IOptionGroup)item).Type == OptionGroupType.MultipleOption)
+            else if (type == OptionGroupType.MultipleOption || type == OptionGroupType.Boolean || type == OptionGroupType.CheckBoxes)
                 return MultipleOptionGroupTemplate;
-            else if (((IOptionGroup)item).Type == OptionGroupType.MultipleInteger)
+            else if (type == OptionGroupType.MultipleInteger || type == OptionGroupType.Integer)
                 return MultipleIntegerOptionGroupTemplate;
             else
                 return TextOptionGroupTemplate;
