@@ -1,6 +1,8 @@
 using System.Linq;
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UncertaintyPlus.Library;
+using Mitevik.UncertaintyPlus.Library.Models;
+using Newtonsoft.Json;
 using Mitevik.UnitConverter;
 using Xunit;
 
@@ -60,6 +62,35 @@ namespace StackTests
             Assert.Equal(MassPerTimeUnits.tonnePerhr, copy.GetInput("qm").Units);
             Assert.Equal(7.25, copy.GetInput("qm").Value);
             Assert.Equal(formula, CommonFunctions.ConvertModuleToFormula(copy));
+        }
+
+        private const string GenericVortexJson = @"{
+  ""SelectedCalc"": ""UN-990"", ""CalcTitle"": ""Water vortex (generic)"", ""LibraryGroups"": [ ""Vortex Meter"" ],
+  ""Settings"": {
+    ""Blocks"": [ { ""BlockRef"": ""BL805"", ""BlockTitle"": ""Water meter"", ""BlockIDKey"": ""BL805"" } ],
+    ""UNCSettings"": [ {
+      ""Id"": ""Vol"", ""Title"": ""Volume flow rate"",
+      ""Output1"": { ""Name"": ""VolFlowRate"", ""ValueBlockId"": ""BL805"", ""ValueId"": ""VolFlowRate"", ""UnitType"": ""Mitevik.UnitConverter.VolumePerTimeUnits"", ""Unit"": ""m3perhr"" },
+      ""Output2"": { ""Name"": ""VolExpAbsUnc"", ""ValueBlockId"": ""BL805"", ""ValueId"": ""VolExpAbsUnc"", ""UnitType"": ""Mitevik.UnitConverter.VolumePerTimeUnits"", ""Unit"": ""m3perhr"" },
+      ""Output3"": { ""Name"": ""VolExpRelUnc"", ""ValueBlockId"": ""BL805"", ""ValueId"": ""VolExpRelUnc"", ""UnitType"": ""Mitevik.UnitConverter.FactorUnits"", ""Unit"": ""PerCent"" } } ]
+  }
+}";
+
+        [Fact]
+        public void GenericModuleBuiltFromItsJsonComputes()
+        {
+            var module = new UN999(JsonConvert.DeserializeObject<RestCalcData>(GenericVortexJson));
+            var block = module.Blocks.Single(b => b.BlockIDKey == "BL805");
+            block.GetInput("Velocity").Value = 2; // m/s
+
+            Assert.Equal("Water vortex (generic)", module.Title);
+            var entry = module.UncertaintyOutputs.Single(e => e.Key == "Volume flow rate").Value;
+            Assert.Same(block.GetOutput("VolFlowRate"), entry.Value);
+            Assert.Equal(VolumePerTimeUnits.m3perhr, entry.Value.Units);
+            double flow = entry.Value.Value;
+            Assert.True(flow > 0);
+            Assert.Equal(entry.AbsoluteUncertaintyExpanded.Value / flow * 100, entry.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 6);
+            Assert.Equal("Volume flow rate", module.OutputTable.Rows[0][0]);
         }
     }
 }
