@@ -35,6 +35,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C200.CalcCRef, C200.CalcFRef, C200.CalcKRef, C200.CalcTitle, () => new C200()), "ASTM", "IP");
             Add(new CalculationDetail(C255.CalcCRef, C255.CalcFRef, C255.CalcKRef, C255.CalcTitle, () => new C255()), "ASTM", "IP");
             Add(new CalculationDetail(C219.CalcCRef, C219.CalcFRef, C219.CalcKRef, C219.CalcTitle, () => new C219()), "ASTM", "IP");
+            Add(new CalculationDetail(C019.CalcCRef, C019.CalcFRef, C019.CalcKRef, C019.CalcTitle, () => new C019()), "IP", "ASTM");
             Add(new CalculationDetail(C303.CalcCRef, C303.CalcFRef, C303.CalcKRef, C303.CalcTitle, () => new C303()), "API");
             Add(new CalculationDetail(C257.CalcCRef, C257.CalcFRef, C257.CalcKRef, C257.CalcTitle, () => new C257()), "API", "GPA");
             Add(new CalculationDetail(C243.CalcCRef, C243.CalcFRef, C243.CalcKRef, C243.CalcTitle, () => new C243()), "GPA");
@@ -46,7 +47,6 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C315.CalcCRef, C315.CalcFRef, C315.CalcKRef, C315.CalcTitle, () => new C315()), "Other");
             Add(new CalculationDetail(C099.CalcCRef, C099.CalcFRef, C099.CalcKRef, C099.CalcTitle, () => new C099()), "ISO");
 
-            Add(new CalculationDetail(C019.CalcCRef, C019.CalcFRef, C019.CalcKRef, C019.CalcTitle, () => new C019()), "IP");
             Add(new CalculationDetail(C012.CalcCRef, C012.CalcFRef, C012.CalcKRef, C012.CalcTitle, () => new C012()), "API");
             Add(new CalculationDetail(C022.CalcCRef, C022.CalcFRef, C022.CalcKRef, C022.CalcTitle, () => new C022()), "IP");
             Add(new CalculationDetail(C023.CalcCRef, C023.CalcFRef, C023.CalcKRef, C023.CalcTitle, () => new C023()), "API");
