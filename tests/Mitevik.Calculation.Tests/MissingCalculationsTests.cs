@@ -50,6 +50,27 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The other bases of API MPMS 11.1:2004: at 60 °F the standard density is ρ60 itself, at
+        /// 20 °C it is ρ60 · Ctl(20 °C).
+        /// </summary>
+        [Theory]
+        [InlineData("20", 857.17084)]
+        [InlineData("60", 860.34683)]
+        public void Api2004StandardDensityAtTheChosenBase(string baseTemperature, double expected)
+        {
+            var calculation = Pick("C251");
+            Select(calculation, "ComGroup", "Crude");
+            Select(calculation, "StdTemp", baseTemperature);
+            Select(calculation, "Solve", "StdFromDen");
+            calculation.GetInput("Temp").Value = 30;
+            calculation.GetInput("Pressure").Value = 1.01325;
+            calculation.GetInput("Vapour").Value = 1.01325;
+            calculation.GetInput("Density").Value = 850;
+
+            Assert.Equal(expected, calculation.GetOutput("StdDensity").Value, 4);
+        }
+
+        /// <summary>
         /// AGA 3 orifice flow of a liquid (C266), standard volume through the embedded density
         /// referral (C262, C252, API MPMS 11.1:2004): 850 kg/m³ at 30 °C and 0 kPa g is 860.7433
         /// kg/m³ at 15 °C, so the standard volume flow is the mass flow over that density.
