@@ -16,7 +16,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public const string CalcFRef = null;
         public const string CalcKRef = null;
         public const int CalcRevision = 1;
-        public const string CalcLastModified = "29/10/2013";
+        public const string CalcLastModified = "13/12/2026";
 
         private readonly C219 c219 = new C219(false);
         private readonly C220 c220 = new C220();

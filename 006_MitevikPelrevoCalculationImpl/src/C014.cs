@@ -14,7 +14,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public new const string CalcFRef = null;
         public new const string CalcKRef = null;
         public new const int CalcRevision = 1;
-        public new const string CalcLastModified = "20/03/2014";
+        public new const string CalcLastModified = "13/12/2026";
 
         public C014()
         {

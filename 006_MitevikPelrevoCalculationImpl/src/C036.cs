@@ -15,7 +15,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public const string CalcFRef = null;
         public const string CalcKRef = null;
         public const int CalcRevision = 1;
-        public const string CalcLastModified = "20/03/2014";
+        public const string CalcLastModified = "13/12/2026";
 
         public C036()
         {

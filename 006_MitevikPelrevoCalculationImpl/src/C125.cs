@@ -18,7 +18,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public new const string CalcFRef = null;
         public new const string CalcKRef = null;
         public new const int CalcRevision = 1;
-        public new const string CalcLastModified = "24/01/2013";
+        public new const string CalcLastModified = "13/12/2026";
 
         private readonly C248 c248 = new C248();
 

@@ -16,7 +16,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public const string CalcFRef = null;
         public const string CalcKRef = null;
         public const int CalcRevision = 1;
-        public const string CalcLastModified = "17/10/2012";
+        public const string CalcLastModified = "13/12/2026";
 
         /// <summary>
         /// K0, K1, K2 per product group with ρ in kg/m³ and α per °C (15 °C base), in the order of

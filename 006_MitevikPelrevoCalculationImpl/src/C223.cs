@@ -16,7 +16,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public const string CalcFRef = null;
         public const string CalcKRef = null;
         public const int CalcRevision = 1;
-        public const string CalcLastModified = "17/10/2012";
+        public const string CalcLastModified = "13/12/2026";
 
         private const double AtmosphericPressure = 101325d;
 

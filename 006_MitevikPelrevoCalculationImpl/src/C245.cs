@@ -17,7 +17,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public const string CalcFRef = null;
         public const string CalcKRef = null;
         public const int CalcRevision = 1;
-        public const string CalcLastModified = "15/07/2013";
+        public const string CalcLastModified = "13/12/2026";
 
         public C245()
         {
