@@ -108,7 +108,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Every output delegate except mass in air runs Get203Output, which pushes the current
             // flow rates into C203 before the value is read.
             AddOutput( "Duration",
-                      "Duration", delegate { return Get203Output("Duration"); },
+                      "Duration", delegate () { return Get203Output("Duration"); },
                       false, new UTTime(),
                       TimeUnits.hour );
 

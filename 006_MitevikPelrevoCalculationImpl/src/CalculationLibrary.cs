@@ -80,6 +80,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C280.CalcCRef, C280.CalcFRef, C280.CalcKRef, C280.CalcTitle, () => new C280()), "ISO");
             Add(new CalculationDetail(C281.CalcCRef, C281.CalcFRef, C281.CalcKRef, C281.CalcTitle, () => new C281()), "ISO");
             Add(new CalculationDetail(C290.CalcCRef, C290.CalcFRef, C290.CalcKRef, C290.CalcTitle, () => new C290()), "ISO");
+            Add(new CalculationDetail(C291.CalcCRef, C291.CalcFRef, C291.CalcKRef, C291.CalcTitle, () => new C291()), "ISO");
             Add(new CalculationDetail(C311.CalcCRef, C311.CalcFRef, C311.CalcKRef, C311.CalcTitle, () => new C311()), "ISO");
             Add(new CalculationDetail(C313.CalcCRef, C313.CalcFRef, C313.CalcKRef, C313.CalcTitle, () => new C313()), "ISO");
             Add(new CalculationDetail(C312.CalcCRef, C312.CalcFRef, C312.CalcKRef, C312.CalcTitle, () => new C312()), "Other");
