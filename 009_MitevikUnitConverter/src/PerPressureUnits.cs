@@ -24,6 +24,8 @@ namespace Mitevik.UnitConverter
 		/// The member is named psia but shown as /psi.
 		/// </summary>
 		[EnumDescription( @"/psi" ) ]
-		psia
+		psia,
+		[EnumDescription( @"/daPa" ) ]
+		daPascal
 	}
 }

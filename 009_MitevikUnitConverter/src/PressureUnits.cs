@@ -99,6 +99,8 @@ namespace Mitevik.UnitConverter
 		[EnumDescription("cmH2O (con)")]
 		cmH2O,
 		[EnumDescription("inH2O @ 68°F")]
-		inH2O_68
+		inH2O_68,
+		[EnumDescription("mH2O @ 4°C")]
+		mH2O_4
 	}
 }

@@ -16,6 +16,8 @@ namespace Mitevik.UnitConverter
 		[EnumDescription("pulses/ft³")]
 		CubicFoot,
 		[EnumDescription("pulses/bbl")]
-		Barrel
+		Barrel,
+		[EnumDescription("pulses/USgal")]
+		galUS
 	}
 }

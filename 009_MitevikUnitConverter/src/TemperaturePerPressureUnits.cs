@@ -16,6 +16,12 @@ namespace Mitevik.UnitConverter
 		[EnumDescription( @"K/bar" ) ]
 		KperBar,
 		[EnumDescription( @"°C/bar" ) ]
-		CperBar
+		CperBar,
+		[EnumDescription( @"K/kPa" ) ]
+		KperkPa,
+		[EnumDescription( @"K/MPa" ) ]
+		KperMPa,
+		[EnumDescription( @"°C/mmHg" ) ]
+		CpermmHg
 	}
 }

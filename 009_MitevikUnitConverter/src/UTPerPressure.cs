@@ -66,6 +66,9 @@ namespace Mitevik.UnitConverter
                 case PerPressureUnits.psia:
                     fu = value / 6894.757293168361;
                     break;
+                case PerPressureUnits.daPascal:
+                    fu = value / 10;
+                    break;
             }
 
             // Every factor here is the inverse of its counterpart above. For example, 1e-5 per Pa
@@ -95,6 +98,9 @@ namespace Mitevik.UnitConverter
                     break;
                 case PerPressureUnits.psia:
                     tu = fu * 6894.757293168361;
+                    break;
+                case PerPressureUnits.daPascal:
+                    tu = fu * 10;
                     break;
 
             }

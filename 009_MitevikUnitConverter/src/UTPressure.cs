@@ -91,6 +91,10 @@ namespace Mitevik.UnitConverter
                 case PressureUnits.inH2O_68:
                     fu = value * 248.64;
                     break;
+                // Water at 4 °C, the head the ftH2O and inH2O @ 39.2°F factors use per metre.
+                case PressureUnits.mH2O_4:
+                    fu = value * 9806.38;
+                    break;
                 // One cm of water column is ten mm, 98.0665 Pa.
                 case PressureUnits.cmH2O:
                     fu = value * GravitationalConstant * 10;
@@ -254,6 +258,9 @@ namespace Mitevik.UnitConverter
                     break;
                 case PressureUnits.inH2O_68:
                     tu = fu / 248.64;
+                    break;
+                case PressureUnits.mH2O_4:
+                    tu = fu / 9806.38;
                     break;
                 case PressureUnits.cmH2O:
                     tu = fu / (GravitationalConstant * 10);

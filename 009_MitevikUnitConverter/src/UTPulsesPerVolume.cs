@@ -51,6 +51,9 @@ namespace Mitevik.UnitConverter
                 case PulsesPerVolumeUnits.Barrel:
                     value2 = value / 0.158987294928;
                     break;
+                case PulsesPerVolumeUnits.galUS:
+                    value2 = value / 0.003785411784;
+                    break;
             }
             
             // Multiplying by the target unit size inverts the from step. For example, 2000
@@ -74,6 +77,9 @@ namespace Mitevik.UnitConverter
                     break;
                 case PulsesPerVolumeUnits.Barrel:
                     result = value2 * 0.158987294928;
+                    break;
+                case PulsesPerVolumeUnits.galUS:
+                    result = value2 * 0.003785411784;
                     break;
             }
             return result;

@@ -66,6 +66,16 @@ namespace Mitevik.UnitConverter
                 case TemperaturePerPressureUnits.CperBar:
                     intermediateValue = new UTPerPressure().Convert(value, PerPressureUnits.Bar,PerPressureUnits.Pascal);
                     break;
+                case TemperaturePerPressureUnits.KperkPa:
+                    intermediateValue = new UTPerPressure().Convert(value, PerPressureUnits.KPascal, PerPressureUnits.Pascal);
+                    break;
+                case TemperaturePerPressureUnits.KperMPa:
+                    intermediateValue = new UTPerPressure().Convert(value, PerPressureUnits.MPascal, PerPressureUnits.Pascal);
+                    break;
+                // The per-pressure units have no mmHg, so UTPressure's mmHg factor is used.
+                case TemperaturePerPressureUnits.CpermmHg:
+                    intermediateValue = value / new UTPressure().Convert(1, PressureUnits.mmHg, PressureUnits.Pa);
+                    break;
             }
 
             //Convert to requested unit
@@ -83,6 +93,15 @@ namespace Mitevik.UnitConverter
                 case TemperaturePerPressureUnits.KperBar:
                 case TemperaturePerPressureUnits.CperBar:
                     resultValue = new UTPerPressure().Convert(intermediateValue, PerPressureUnits.Pascal, PerPressureUnits.Bar);
+                    break;
+                case TemperaturePerPressureUnits.KperkPa:
+                    resultValue = new UTPerPressure().Convert(intermediateValue, PerPressureUnits.Pascal, PerPressureUnits.KPascal);
+                    break;
+                case TemperaturePerPressureUnits.KperMPa:
+                    resultValue = new UTPerPressure().Convert(intermediateValue, PerPressureUnits.Pascal, PerPressureUnits.MPascal);
+                    break;
+                case TemperaturePerPressureUnits.CpermmHg:
+                    resultValue = intermediateValue * new UTPressure().Convert(1, PressureUnits.mmHg, PressureUnits.Pa);
                     break;
             }
             return resultValue;
