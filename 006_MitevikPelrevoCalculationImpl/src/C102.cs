@@ -50,7 +50,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected override void InitInputs()
         {
-            // The tolerance is the only input; it defaults to zero and is entered in kPa.
+            // The tolerance is the only input; it defaults to zero and is entered in %.
             base.AddInput("Inputs", "UncTol", "Uncertainty Tolerance", 0d, true, new UTFactor(), FactorUnits.PerCent);
         }
 

@@ -96,8 +96,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // of the two. A zero default in a denominator (RG, RP, T, RX, Q, or G for method D)
             // yields infinity or NaN under IEEE double arithmetic.
             this.AddInput("Inputs", "RT", "Design temperature", 0d, false, new UTTemperature(), TemperatureUnits.Kelvin);
-            this.AddInput("Inputs", "P", "Pressure", 0d, false, new UTPressure(), PressureUnits.psig);
-            this.AddInput("Inputs", "RP", "Design pressure", 0d, false, new UTPressure(), PressureUnits.psig);
+            this.AddInput("Inputs", "P", "Pressure", 0d, false, new UTPressure(), PressureUnits.psia);
+            this.AddInput("Inputs", "RP", "Design pressure", 0d, false, new UTPressure(), PressureUnits.psia);
             this.AddInput("Inputs", "G", "Specific gravity", 0d, false, new UTFactor(), FactorUnits.Decimal);
             this.AddInput("Inputs", "RG", "Design specific gravity", 0d, false, new UTFactor(), FactorUnits.Decimal);
             this.AddInput("Inputs", "X", "Steam compressibility", 0d, false, new UTFactor(), FactorUnits.Decimal);

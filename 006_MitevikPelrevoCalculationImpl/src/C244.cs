@@ -277,7 +277,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             else if (GetOptionGroup("UnitType").GetOption("PulsesVol").BoolValue)
             {
               GetInput(input.Id).InputUnit = new UTPulsesPerVolume();
-              GetInput(input.Id).Units = PulsesPerVolumeUnits.litre;
+              GetInput(input.Id).Units = PulsesPerVolumeUnits.galUS;
             }
             else if (GetOptionGroup("UnitType").GetOption("MassPulses").BoolValue)
             {
@@ -361,7 +361,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
           else if (GetOptionGroup("UnitType").GetOption("PulsesVol").BoolValue)
           {
             GetInput(input.Id).InputUnit = new UTPulsesPerVolume();
-            GetInput(input.Id).Units = PulsesPerVolumeUnits.litre;
+            GetInput(input.Id).Units = PulsesPerVolumeUnits.galUS;
           }
           else if (GetOptionGroup("UnitType").GetOption("MassPulses").BoolValue)
           {
@@ -414,7 +414,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             else if (GetOptionGroup("UnitType").GetOption("PulsesVol").BoolValue)
             {
               GetInput(input.Id).InputUnit = new UTPulsesPerVolume();
-              GetInput(input.Id).Units = PulsesPerVolumeUnits.litre;
+              GetInput(input.Id).Units = PulsesPerVolumeUnits.galUS;
             }
             else if (GetOptionGroup("UnitType").GetOption("MassPulses").BoolValue)
             {
@@ -710,7 +710,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             else
             {
               unitType = new UTPulsesPerVolume();
-              outputUnit = PulsesPerVolumeUnits.litre;
+              outputUnit = PulsesPerVolumeUnits.galUS;
             }
           }
           else

@@ -447,14 +447,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("Temperature Correction", "SpoolRefTemp", "Spool reference temperature", 0.0d, false, new UTTemperature(), TemperatureUnits.Celcius);
 
             AddInput("Pressure Correction", "Cpsm", 0.0d, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Pressure Correction", "SpoolPress", "Spool pressure", 0.0d, false, new UTPressure(), PressureUnits.mmH2O);
-            AddInput("Pressure Correction", "SpoolPressCo", "Spool pressure coefficient", 0.0d, false, new UTPerPressure(), PerPressureUnits.Pascal);
-            AddInput("Pressure Correction", "SpoolRefPress", "Spool reference pressure", 0.0d, false, new UTPressure(), PressureUnits.mmH2O);
+            AddInput("Pressure Correction", "SpoolPress", "Spool pressure", 0.0d, false, new UTPressure(), PressureUnits.mH2O_4);
+            AddInput("Pressure Correction", "SpoolPressCo", "Spool pressure coefficient", 0.0d, false, new UTPerPressure(), PerPressureUnits.daPascal);
+            AddInput("Pressure Correction", "SpoolRefPress", "Spool reference pressure", 0.0d, false, new UTPressure(), PressureUnits.mH2O_4);
 
             // TPF defaults to 1.0 so that an untouched entry leaves flow unchanged.
             AddInput("Pressure Correction", "TPF", "Total process pressure factor", 1.0d, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Pressure Correction", "Ktpfl", "Process pressure effect", 0.0d, false, new UTPerPressure(), PerPressureUnits.Pascal);
-            AddInput("Pressure Correction", "Pcal", "Calibration pressure", 0.0d, false, new UTPressure(), PressureUnits.mmH2O);
+            AddInput("Pressure Correction", "Ktpfl", "Process pressure effect", 0.0d, false, new UTPerPressure(), PerPressureUnits.daPascal);
+            AddInput("Pressure Correction", "Pcal", "Calibration pressure", 0.0d, false, new UTPressure(), PressureUnits.mH2O_4);
 
             base.InitInputs();
         }

@@ -515,7 +515,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         #region Intermediate Calculation Methods
         private double CalcRhoAir()
         {
-            double T = this.GetInput("BaseTemp").InputUnit[TemperatureUnits.Celcius];
+            double T = this.GetInput("BaseTemp").InputUnit[TemperatureUnits.Kelvin];
             double P = this.GetInput("BasePressure").InputUnit[PressureUnits.MPa];
             return C253.Calc_RhoAir(T, P);
         }
@@ -560,7 +560,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         #region Validation
         private string AGA10LinePressureWarning()
         {
-            double p = this.GetInput("LinePressure").InputUnit[PressureUnits.MPa];
+            double p = this.GetInput("LinePressure").InputUnit[PressureUnits.MPaGauge];
             // The range check is done in gauge MPa; a value below 0 or above 138 only produces a
             // warning and does not stop the calculation.
             if (p < 0 || p > 138.0)

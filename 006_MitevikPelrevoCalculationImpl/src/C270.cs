@@ -113,7 +113,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0d, true, new UTViscosity(), ViscosityUnits.cP);
             AddInput("Process data", "T1Input", "Upstream temperature (T₁)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("Process data", "T3Input", "Downstream temperature (T3)", 20d, false, new UTTemperature(), TemperatureUnits.Celcius);
-            AddInput("Process data", "uJTInput", "Joule Thomson coefficient (µJT)", 0d, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.CpermBar);
+            AddInput("Process data", "uJTInput", "Joule Thomson coefficient (µJT)", 0d, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.CpermmHg);
             AddInput("Process data", "P1Input", "Upstream pressure (P₁)", 0d, false, new UTPressure(), PressureUnits.Pa);
             AddInput("Process data", "rhoInput", "Line density (p)", 0d, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Process data", "rhoDInput", "Downstream density (pd)", 0d, false, new UTDensity(), DensityUnits.Kgperm3);
@@ -144,7 +144,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddIntermediate("Intermediates", "e1", "Expansibility factor (ε₁)", () => orderQmOutputs(5), true, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "Cd", "Discharge coefficient (Cd)", () => orderQmOutputs(6), true, new UTScalar(), ScalarUnits.Scalar);
             AddIntermediate("Intermediates", "Re", "Reynolds number (Re)", () => orderQmOutputs(7), true, new UTScalar(), ScalarUnits.Scalar);
-            AddIntermediate("Intermediates", "uJT", "Joule-Thomson coefficient (µJT)", () => orderQmOutputs(8), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.CpermBar);
+            AddIntermediate("Intermediates", "uJT", "Joule-Thomson coefficient (µJT)", () => orderQmOutputs(8), false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.CpermmHg);
             AddIntermediate("Intermediates", "rho", "Density (ρ₁)", () => orderQmOutputs(10), false, new UTDensity(), DensityUnits.Kgperm3);
         }
 

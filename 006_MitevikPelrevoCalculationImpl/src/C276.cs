@@ -108,7 +108,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("Flow element data", "duInput", "Cone diameter (d)", 0, true, new UTLength());
             AddInput("Flow element data", "alphadInput", "Cone temperature coefficient (αd)", 0, true, new UTPerTemperature());
             AddInput("Flow element data", "TdcInput", "Cone calibration temperature (Tdc)", 20, true, new UTTemperature(), TemperatureUnits.Celcius);
-            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0, true, new UTPressure(), PressureUnits.inH2O_60);
+            AddInput("Process data", "deltaPInput", "Differential pressure (Δp)", 0, true, new UTPressure(), PressureUnits.inH2O);
             AddInput("Process data", "u1Input", "Dynamic viscosity (µ₁)", 0, true, new UTViscosity(), ViscosityUnits.Pas);
 
 

@@ -244,7 +244,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddInput("Process data", "deltaPInput", "Differential pressure", 0.0, false, new UTPressure(), PressureUnits.kPa);
 			AddInput("Process data", "T1Input", "Upstream temperature", 20.0, false, new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("Process data", "Process data", "T3Input", "Downstream temperature", 20.0, false, new UTTemperature(), TemperatureUnits.Celcius, DownstreamTempWarning);
-			AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0.0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
+			AddInput("Process data", "uJTInput", "Joule thomson coefficient", 0.0, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperMPa);
 			AddInput("Process data", "EqPress", "Vapour pressure", 0.0, false, new UTPressure(), PressureUnits.Pa);
 			AddInput("Process data", "Process data", "P1Input", "Upstream pressure", 0.0, false, new UTPressure(), PressureUnits.kPaGauge, LinePressureWarning);
 			AddInput("Process data", "rhoInput", "Upstream density", 0.0, false, new UTDensity(), DensityUnits.Kgperm3);
@@ -322,7 +322,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddIntermediate("Intermediates", "C271D", "Corrected pipe diameter", () => {return GetC271Intermediate("D");}, false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "Intermediates", "C271Beta", "Beta ratio", () => {return GetC271Intermediate("Beta"); }, false, new UTScalar(), ScalarUnits.Scalar, this.BetaRatioWaring);
 			AddIntermediate("Intermediates", "C271deltaW", "Pressure loss", () => {return GetC271Intermediate("deltaW"); }, false, new UTPressure(), PressureUnits.Pa);
-			AddIntermediate("Intermediates", "C271uJT", "Joule-Thomson coefficient", () => {return GetC271Intermediate("uJT"); }, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperBar);
+			AddIntermediate("Intermediates", "C271uJT", "Joule-Thomson coefficient", () => {return GetC271Intermediate("uJT"); }, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperMPa);
 			AddIntermediate("Intermediates", "C271d-Upstream", "Corrected throat diameter", () => {return GetC271Intermediate("d-Upstream"); }, false, new UTLength(), LengthUnits.m);
 			AddIntermediate("Intermediates", "Intermediates", "C271E1", "Expansibility factor", () => { return GetC271Intermediate("E1");}, false, new UTScalar(), ScalarUnits.Scalar, ExpansibilityWarning);
 			AddIntermediate("Intermediates", "C271rho", "Density", () => {return GetC271Intermediate("rho"); }, false, new UTDensity(), DensityUnits.Kgperm3);

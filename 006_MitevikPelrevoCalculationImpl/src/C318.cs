@@ -296,7 +296,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
       AddOutput("CompMW", "Outputs", "CpIsobaricheatcapacity", "Isobaric heat capacity", () => { PerformAgaCalculation(); return CpIsobaricheatcapacity; }, false, new UTEnergyPerMolePerTemperature(), EnergyPerMolePerTemperatureUnits.JpermolperK);
       AddOutput("CompMW", "Outputs", "WSpeedofsound", "Speed of sound", () => { PerformAgaCalculation(); return WSpeedofsound; }, false, new UTVelocity(), VelocityUnits.MetresPerSec);
       AddOutput("CompMW", "Outputs", "GGibbsenergy", "Gibbs energy", () => { PerformAgaCalculation(); return GGibbsenergy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KJpermol);
-      AddOutput("CompMW", "Outputs", "JTJouleThomsoncoefficient", "Joule Thomson coefficient", () => { PerformAgaCalculation(); return JTJouleThomsoncoefficient / 1000d; }, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperPa);
+      AddOutput("CompMW", "Outputs", "JTJouleThomsoncoefficient", "Joule Thomson coefficient", () => { PerformAgaCalculation(); return JTJouleThomsoncoefficient / 1000d; }, false, new UTTemperaturePerPressure(), TemperaturePerPressureUnits.KperkPa);
       AddOutput("CompMW", "Outputs", "KappaIsentropicExponent", "Isentropic Exponent", () => { PerformAgaCalculation(); return KappaIsentropicExponent; }, false, new UTFactor(), FactorUnits.Decimal);
       AddOutput("CompMW", "Outputs", "AHelmholtzenergy", "Helmholtz energy", () => { PerformAgaCalculation(); return AHelmholtzenergy; }, false, new UTEnergyPerMole(), EnergyPerMoleUnits.KJpermol);
 
