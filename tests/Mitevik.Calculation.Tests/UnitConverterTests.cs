@@ -172,5 +172,22 @@ namespace StackTests
                 CultureInfo.CurrentCulture = culture;
             }
         }
+
+        // The units added for 006 are listed under their label and convert by their kind.
+        [Theory]
+        [InlineData("UTTemperaturePerPressure", "KperMPa", "K/MPa", "KperPa", 1.0, 1e-6)]
+        [InlineData("UTTemperaturePerPressure", "KperkPa", "K/kPa", "KperMPa", 1.0, 1000.0)]
+        [InlineData("UTTemperaturePerPressure", "CpermmHg", "°C/mmHg", "KperBar", 1.0, 750.0615050434)]
+        [InlineData("UTPerPressure", "daPascal", "/daPa", "KPascal", 1.0, 100.0)]
+        [InlineData("UTPressure", "mH2O_4", "mH2O @ 4°C", "mbar", 1.0, 98.0638)]
+        [InlineData("UTPulsesPerVolume", "galUS", "pulses/USgal", "CubicMetre", 1.0, 264.1720523581)]
+        public void AddedUnitsAreListedAndConvert(string kind, string from, string label, string to, double value, double expected)
+        {
+            var unitType = ConversionHelper.UnitTypes.First(k => k.EnumName == kind);
+            var units = ConversionHelper.Units(unitType);
+            var fromUnit = units.Single(u => u.EnumName == from);
+            Assert.Equal(label, fromUnit.UnitLabel);
+            Assert.Equal(expected, ConversionHelper.DoConvert(unitType, value, fromUnit, units.Single(u => u.EnumName == to)), 9);
+        }
     }
 }
