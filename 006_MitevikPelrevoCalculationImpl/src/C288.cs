@@ -226,73 +226,73 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
 
         protected override void InitInputs() {
             // The warning delegate is evaluated on the stored SI value, which is in metres.
-            AddInput("Pipe data", "Pipe data", "DuInput", "Pipe diameter", value: 0, validateValue: true, type: new UTLength(), defaultUnit: LengthUnits.m, warning: PipeDiameterWarning);
-            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", value: 0, validateValue: true, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.Celcius);
+            AddInput("Pipe data", "Pipe data", "DuInput", "Pipe diameter", value: 0, active: true, unit: new UTLength(), units: LengthUnits.m, warningMethod: PipeDiameterWarning);
+            AddInput("Pipe data", "alphaDInput", "Pipe temperature coefficient", value: 0, active: true, unit: new UTPerTemperature(), units: PerTemperatureUnits.Celcius);
             AddInput("Pipe data", "TDcInput", "Pipe calibration temperature", value: 20, true, new UTTemperature(), TemperatureUnits.Celcius);
 
 
-            AddInput("Flow element data", "duInput", "Cone diameter", value: 0, validateValue: false, type: new UTLength(), defaultUnit: LengthUnits.m);
-            AddInput("Flow element data", "alphadInput", "Cone temperature coefficient", value: 0, validateValue: true, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.Celcius);
-            AddInput("Flow element data", "TdcInput", "Cone calibration temperature", value: 20, validateValue: true, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius);
+            AddInput("Flow element data", "duInput", "Cone diameter", value: 0, active: false, unit: new UTLength(), units: LengthUnits.m);
+            AddInput("Flow element data", "alphadInput", "Cone temperature coefficient", value: 0, active: true, unit: new UTPerTemperature(), units: PerTemperatureUnits.Celcius);
+            AddInput("Flow element data", "TdcInput", "Cone calibration temperature", value: 20, active: true, unit: new UTTemperature(), units: TemperatureUnits.Celcius);
 
 
-            AddInput("Process data", "u1Input", "Dynamic viscosity", value: 0, validateValue: true, type: new UTViscosity(), defaultUnit: ViscosityUnits.cP);
+            AddInput("Process data", "u1Input", "Dynamic viscosity", value: 0, active: true, unit: new UTViscosity(), units: ViscosityUnits.cP);
             // This input carries the gas pressure-ratio warning, because that ratio depends on the
             // differential pressure as well as the line pressure.
-            AddInput("Process data", "Process data", "deltaPInput", "Differential pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.kPa, warning: IntermediateWarning);
-            AddInput("Process data", "T1Input", "Upstream temperature", value: 20, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius);
-            AddInput("Process data", "Process data", "T3Input", "Downstream temperature", value: 20, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius, warning: TemperatureWarning);
-            AddInput("Process data", "uJTInput", "Joule thomson coefficient", value: 0, validateValue: false, type: new UTTemperaturePerPressure(), defaultUnit: TemperaturePerPressureUnits.KperBar);
-            AddInput("Process data", "EqPress", "Vapour pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.bara);
-            AddInput("Process data", "Process data", "P1Input", "Upstream pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.bara, warning: PressureWarning);
-            AddInput("Process data", "rhoInput", "Line density", value: 0, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.Kgperm3);
-            AddInput("Process data", "StandardDen", "Standard density", value: 0, validateValue: false, type: new UTStandardDensity(), defaultUnit: StandardDensityUnits.Kgperm3);
-            AddInput("Process data", "NormDen", "Normal density", value: 0, validateValue: false, type: new UTNormalDensity(), defaultUnit: NormalDensityUnits.Kgperm3);
-            AddInput("Process data", "rhoDInput", "Downstream density", value: 0, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.Kgperm3);
+            AddInput("Process data", "Process data", "deltaPInput", "Differential pressure", value: 0, active: false, unit: new UTPressure(), units: PressureUnits.kPa, warningMethod: IntermediateWarning);
+            AddInput("Process data", "T1Input", "Upstream temperature", value: 20, active: false, unit: new UTTemperature(), units: TemperatureUnits.Celcius);
+            AddInput("Process data", "Process data", "T3Input", "Downstream temperature", value: 20, active: false, unit: new UTTemperature(), units: TemperatureUnits.Celcius, warningMethod: TemperatureWarning);
+            AddInput("Process data", "uJTInput", "Joule thomson coefficient", value: 0, active: false, unit: new UTTemperaturePerPressure(), units: TemperaturePerPressureUnits.KperBar);
+            AddInput("Process data", "EqPress", "Vapour pressure", value: 0, active: false, unit: new UTPressure(), units: PressureUnits.bara);
+            AddInput("Process data", "Process data", "P1Input", "Upstream pressure", value: 0, active: false, unit: new UTPressure(), units: PressureUnits.bara, warningMethod: PressureWarning);
+            AddInput("Process data", "rhoInput", "Line density", value: 0, active: false, unit: new UTDensity(), units: DensityUnits.Kgperm3);
+            AddInput("Process data", "StandardDen", "Standard density", value: 0, active: false, unit: new UTStandardDensity(), units: StandardDensityUnits.Kgperm3);
+            AddInput("Process data", "NormDen", "Normal density", value: 0, active: false, unit: new UTNormalDensity(), units: NormalDensityUnits.Kgperm3);
+            AddInput("Process data", "rhoDInput", "Downstream density", value: 0, active: false, unit: new UTDensity(), units: DensityUnits.Kgperm3);
             // The default air density is used only to convert a relative density into a standard
             // density through C261.
-            AddInput("Process data", "pAirInput", "Density of air", value: 1.22541, validateValue: false, type: new UTDensity(), defaultUnit: DensityUnits.Kgperm3);
-            AddInput("Process data", "RD", "Relative density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Process data", "E1Input", "Expansibility factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Process data", "kInput", "Isentropic exponent", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Process data", "Z1Input", "Upstream compressibility", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Process data", "Z3Input", "Downstream compressibility", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Process data", "Thermal", "Thermal expansion coefficient", value: 0, validateValue: false, type: new UTPerTemperature(), defaultUnit: PerTemperatureUnits.Celcius);
-            AddInput("Process data", "Mass", "Mass flow rate", value: 0, validateValue: false, type: new UTMassPerTime(), defaultUnit: MassPerTimeUnits.KgPerhr);
-            AddInput("Process data", "Observed", "Observed volume flow rate", value: 0, validateValue: false, type: new UTVolumePerTime(), defaultUnit: VolumePerTimeUnits.m3perhr);
-            AddInput("Process data", "Standard", "Standard volume flow rate", value: 0, validateValue: false, type: new UTStandardVolumePerTime(), defaultUnit: StandardVolumePerTimeUnits.m3perhr);
-            AddInput("Process data", "Normal", "Normal volume flow rate", value: 0, validateValue: false, type: new UTNormalVolumePerTime(), defaultUnit: NormalVolumePerTimeUnits.m3perhr);
+            AddInput("Process data", "pAirInput", "Density of air", value: 1.22541, active: false, unit: new UTDensity(), units: DensityUnits.Kgperm3);
+            AddInput("Process data", "RD", "Relative density", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Process data", "E1Input", "Expansibility factor", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Process data", "kInput", "Isentropic exponent", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Process data", "Z1Input", "Upstream compressibility", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Process data", "Z3Input", "Downstream compressibility", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Process data", "Thermal", "Thermal expansion coefficient", value: 0, active: false, unit: new UTPerTemperature(), units: PerTemperatureUnits.Celcius);
+            AddInput("Process data", "Mass", "Mass flow rate", value: 0, active: false, unit: new UTMassPerTime(), units: MassPerTimeUnits.KgPerhr);
+            AddInput("Process data", "Observed", "Observed volume flow rate", value: 0, active: false, unit: new UTVolumePerTime(), units: VolumePerTimeUnits.m3perhr);
+            AddInput("Process data", "Standard", "Standard volume flow rate", value: 0, active: false, unit: new UTStandardVolumePerTime(), units: StandardVolumePerTimeUnits.m3perhr);
+            AddInput("Process data", "Normal", "Normal volume flow rate", value: 0, active: false, unit: new UTNormalVolumePerTime(), units: NormalVolumePerTimeUnits.m3perhr);
 
-            AddInput("Corrections", "VCF", "Volume correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Corrections", "CTL", "Temperature correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Corrections", "CPL", "Pressure correction factor", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Corrections", "VCF", "Volume correction factor", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFslInput", "Volume correction factor from standard to line density", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFnlInput", "Volume correction factor from normal to line density", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Corrections", "VCFsnInput", "Volume correction factor from standard to normal density", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Corrections", "CTL", "Temperature correction factor", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Corrections", "CPL", "Pressure correction factor", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
 
-            AddInput("PTZ", "TbInput", "Base temperature", value: 0, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius);
-            AddInput("PTZ", "PbInput", "Base pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.bara);
-            AddInput("PTZ", "ZbInput", "Base compressibilty", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("PTZ", "TnInput", "Normal temperature", value: 0, validateValue: false, type: new UTTemperature(), defaultUnit: TemperatureUnits.Celcius);
-            AddInput("PTZ", "PnInput", "Normal pressure", value: 0, validateValue: false, type: new UTPressure(), defaultUnit: PressureUnits.bara);
-            AddInput("PTZ", "ZnInput", "Normal compressibilty", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("PTZ", "TbInput", "Base temperature", value: 0, active: false, unit: new UTTemperature(), units: TemperatureUnits.Celcius);
+            AddInput("PTZ", "PbInput", "Base pressure", value: 0, active: false, unit: new UTPressure(), units: PressureUnits.bara);
+            AddInput("PTZ", "ZbInput", "Base compressibilty", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("PTZ", "TnInput", "Normal temperature", value: 0, active: false, unit: new UTTemperature(), units: TemperatureUnits.Celcius);
+            AddInput("PTZ", "PnInput", "Normal pressure", value: 0, active: false, unit: new UTPressure(), units: PressureUnits.bara);
+            AddInput("PTZ", "ZnInput", "Normal compressibilty", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
 
-            AddInput("Calorific value", "CVvolInput", "Real calorific value", value: 0, validateValue: false, type: new UTEnergyPerStandardVolume(), defaultUnit: EnergyPerStandardVolumeUnits.MJperm3);
-            AddInput("Calorific value", "CVmassInput", "Calorific value", value: 0, validateValue: false, type: new UTEnergyPerMass(), defaultUnit: EnergyPerMassUnits.KJperKg);
+            AddInput("Calorific value", "CVvolInput", "Real calorific value", value: 0, active: false, unit: new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.MJperm3);
+            AddInput("Calorific value", "CVmassInput", "Calorific value", value: 0, active: false, unit: new UTEnergyPerMass(), units: EnergyPerMassUnits.KJperKg);
 
-            AddInput("Inputs", "K0", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Inputs", "K1", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Inputs", "K2", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
-            AddInput("Inputs", "SG", "Specific gravity", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Inputs", "K0", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
+            AddInput("Inputs", "SG", "Specific gravity", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
 
 
-            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", value: 0, validateValue: false, type: new UTScalar(), defaultUnit: ScalarUnits.Scalar);
+            AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", value: 0, active: false, unit: new UTScalar(), units: ScalarUnits.Scalar);
             // Certified Reynolds numbers and discharge coefficients are multi-valued inputs, one
             // value per calibration point. With UseIndexForMultipleName set, each entry is
             // labelled by its index.
-            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", value: 0, validateValue: false, type: new UTFactor(), defaultUnit: FactorUnits.Decimal);
+            AddInput("Certified Reynold's number", "RInput", "Certified Reynold's number", value: 0, active: false, unit: new UTFactor(), units: FactorUnits.Decimal);
             GetInput("RInput").UseIndexForMultipleName = true;
-            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", value: 0, validateValue: false, type: new UTFactor(), defaultUnit: FactorUnits.Decimal);
+            AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", value: 0, active: false, unit: new UTFactor(), units: FactorUnits.Decimal);
             GetInput("CInput").UseIndexForMultipleName = true;
 
             // The sub-calculations are switched to SI units because this class always passes them

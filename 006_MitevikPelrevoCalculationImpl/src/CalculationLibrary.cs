@@ -72,7 +72,6 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C160.CalcCRef, C160.CalcFRef, C160.CalcKRef, C160.CalcTitle, () => new C160()), "Other");
 
             Add(new CalculationDetail(C156.CalcCRef, C156.CalcFRef, C156.CalcKRef, C156.CalcTitle, () => new C156()), "AGA");
-            Add(new CalculationDetail(C265.CalcCRef, C265.CalcFRef, C265.CalcKRef, C265.CalcTitle, () => new C265()), "AGA");
             // Differential-pressure flow
             Add(new CalculationDetail(C266.CalcCRef, C266.CalcFRef, C266.CalcKRef, C266.CalcTitle, () => new C266()), "AGA");
             Add(new CalculationDetail(C285.CalcCRef, C285.CalcFRef, C285.CalcKRef, C285.CalcTitle, () => new C285()), "AGA");
@@ -81,6 +80,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C281.CalcCRef, C281.CalcFRef, C281.CalcKRef, C281.CalcTitle, () => new C281()), "ISO");
             Add(new CalculationDetail(C290.CalcCRef, C290.CalcFRef, C290.CalcKRef, C290.CalcTitle, () => new C290()), "ISO");
             Add(new CalculationDetail(C291.CalcCRef, C291.CalcFRef, C291.CalcKRef, C291.CalcTitle, () => new C291()), "ISO");
+            Add(new CalculationDetail(C288.CalcCRef, C288.CalcFRef, C288.CalcKRef, C288.CalcTitle, () => new C288()), "ISO");
+            Add(new CalculationDetail(C289.CalcCRef, C289.CalcFRef, C289.CalcKRef, C289.CalcTitle, () => new C289()), "ISO");
             Add(new CalculationDetail(C311.CalcCRef, C311.CalcFRef, C311.CalcKRef, C311.CalcTitle, () => new C311()), "ISO");
             Add(new CalculationDetail(C313.CalcCRef, C313.CalcFRef, C313.CalcKRef, C313.CalcTitle, () => new C313()), "ISO");
             Add(new CalculationDetail(C312.CalcCRef, C312.CalcFRef, C312.CalcKRef, C312.CalcTitle, () => new C312()), "Other");
