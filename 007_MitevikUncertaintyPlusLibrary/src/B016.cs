@@ -765,28 +765,28 @@ namespace Mitevik.UncertaintyPlus.Library
             var uncUnitAbbr1 = " " + EnumHelper.GetDescription(PressureUUnits.bar);
 
             DataRow dr = Main_Table.NewRow();
-            dr["Par"] = "Pm";
-            dr["Desc"] = "Line pressure";
-            dr["U-Val"] = uncValue1 + uncUnitAbbr1;
-            dr["Dist"] = "Normal";
-            dr["U-Div"] = input1[0];
+            dr[0] = "Pm";
+            dr[1] = "Line pressure";
+            dr[2] = uncValue1 + uncUnitAbbr1;
+            dr[3] = "Normal";
+            dr[4] = input1[0];
             // Column 'c' is the standard uncertainty, U divided by its divisor. 'cu' is that value
             // times the sensitivity, and its square is added to the sum.
-            dr["c"] = (uncValue1 / input1[0]) + uncUnitAbbr1;
-            dr["u"] = input2[0];
-            dr["cu"] = uncValue1 / input1[0] * input2[0];
+            dr[5] = (uncValue1 / input1[0]) + uncUnitAbbr1;
+            dr[6] = input2[0];
+            dr[7] = uncValue1 / input1[0] * input2[0];
             Main_Table.Rows.Add(dr);
             sumVCF = sumVCF + Math.Pow(uncValue1 / input1[0] * input2[0], 2);
             // ImportRow copies the finished VCF row. Its 'u' and 'cu' are then overwritten with
             // the values for the other quantity. Row indices 0 to 6 rely on the rows being
             // imported in this order.
             stdDenTable.ImportRow(dr);
-            stdDenTable.Rows[0]["u"] = input3[0];
-            stdDenTable.Rows[0]["cu"] = uncValue1 / input1[0] * input3[0];
+            stdDenTable.Rows[0][6] = input3[0];
+            stdDenTable.Rows[0][7] = uncValue1 / input1[0] * input3[0];
             sumMDen = sumMDen + Math.Pow(uncValue1 / input1[0] * input3[0], 2);
             measDenTable.ImportRow(dr);
-            measDenTable.Rows[0]["u"] = input4[0];
-            measDenTable.Rows[0]["cu"] = uncValue1 / input1[0] * input4[0];
+            measDenTable.Rows[0][6] = input4[0];
+            measDenTable.Rows[0][7] = uncValue1 / input1[0] * input4[0];
             sumSDen = sumSDen + Math.Pow(uncValue1 / input1[0] * input4[0], 2);
 
             // Process second input
@@ -794,23 +794,23 @@ namespace Mitevik.UncertaintyPlus.Library
             var uncUnitAbbr2 = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celcius);
 
             dr = Main_Table.NewRow();
-            dr["Par"] = "Tm";
-            dr["Desc"] = "Line temperature";
-            dr["U-Val"] = uncValue2 + uncUnitAbbr2;
-            dr["Dist"] = "Normal";
-            dr["U-Div"] = input1[1];
-            dr["c"] = (uncValue2 / input1[1]) + uncUnitAbbr2;
-            dr["u"] = input2[1];
-            dr["cu"] = uncValue2 / input1[1] * input2[1];
+            dr[0] = "Tm";
+            dr[1] = "Line temperature";
+            dr[2] = uncValue2 + uncUnitAbbr2;
+            dr[3] = "Normal";
+            dr[4] = input1[1];
+            dr[5] = (uncValue2 / input1[1]) + uncUnitAbbr2;
+            dr[6] = input2[1];
+            dr[7] = uncValue2 / input1[1] * input2[1];
             Main_Table.Rows.Add(dr);
             sumVCF = sumVCF + Math.Pow(uncValue2 / input1[1] * input2[1], 2);
             stdDenTable.ImportRow(dr);
-            stdDenTable.Rows[1]["u"] = input3[1];
-            stdDenTable.Rows[1]["cu"] = uncValue2 / input1[1] * input3[1];
+            stdDenTable.Rows[1][6] = input3[1];
+            stdDenTable.Rows[1][7] = uncValue2 / input1[1] * input3[1];
             sumMDen = sumMDen + Math.Pow(uncValue2 / input1[1] * input3[1], 2);
             measDenTable.ImportRow(dr);
-            measDenTable.Rows[1]["u"] = input4[1];
-            measDenTable.Rows[1]["cu"] = uncValue2 / input1[1] * input4[1];
+            measDenTable.Rows[1][6] = input4[1];
+            measDenTable.Rows[1][7] = uncValue2 / input1[1] * input4[1];
             sumSDen = sumSDen + Math.Pow(uncValue2 / input1[1] * input4[1], 2);
 
             // Process third input
@@ -818,23 +818,23 @@ namespace Mitevik.UncertaintyPlus.Library
             var uncUnitAbbr3 = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
             dr = Main_Table.NewRow();
-            dr["Par"] = "pd";
-            dr["Desc"] = "Measured density";
-            dr["U-Val"] = uncValue3 + uncUnitAbbr3;
-            dr["Dist"] = "Normal";
-            dr["U-Div"] = input1[2];
-            dr["c"] = (uncValue3 / input1[2]) + uncUnitAbbr3;
-            dr["u"] = input2[2];
-            dr["cu"] = uncValue3 / input1[2] * input2[2];
+            dr[0] = "pd";
+            dr[1] = "Measured density";
+            dr[2] = uncValue3 + uncUnitAbbr3;
+            dr[3] = "Normal";
+            dr[4] = input1[2];
+            dr[5] = (uncValue3 / input1[2]) + uncUnitAbbr3;
+            dr[6] = input2[2];
+            dr[7] = uncValue3 / input1[2] * input2[2];
             Main_Table.Rows.Add(dr);
             sumVCF = sumVCF + Math.Pow(uncValue3 / input1[2] * input2[2], 2);
             stdDenTable.ImportRow(dr);
-            stdDenTable.Rows[2]["u"] = input3[2];
-            stdDenTable.Rows[2]["cu"] = uncValue3 / input1[2] * input3[2];
+            stdDenTable.Rows[2][6] = input3[2];
+            stdDenTable.Rows[2][7] = uncValue3 / input1[2] * input3[2];
             sumMDen = sumMDen + Math.Pow(uncValue3 / input1[2] * input3[2], 2);
             measDenTable.ImportRow(dr);
-            measDenTable.Rows[2]["u"] = input4[2];
-            measDenTable.Rows[2]["cu"] = uncValue3 / input1[2] * input4[2];
+            measDenTable.Rows[2][6] = input4[2];
+            measDenTable.Rows[2][7] = uncValue3 / input1[2] * input4[2];
             sumSDen = sumSDen + Math.Pow(uncValue3 / input1[2] * input4[2], 2);
 
             // Process fourth input
@@ -842,23 +842,23 @@ namespace Mitevik.UncertaintyPlus.Library
             var uncUnitAbbr4 = " " + EnumHelper.GetDescription(PressureUUnits.bar);
 
             dr = Main_Table.NewRow();
-            dr["Par"] = "Pd";
-            dr["Desc"] = "Densitometer pressure";
-            dr["U-Val"] = uncValue4 + uncUnitAbbr4;
-            dr["Dist"] = "Normal";
-            dr["U-Div"] = input1[3];
-            dr["c"] = (uncValue4 / input1[3]) + uncUnitAbbr4;
-            dr["u"] = input2[3];
-            dr["cu"] = uncValue4 / input1[3] * input2[3];
+            dr[0] = "Pd";
+            dr[1] = "Densitometer pressure";
+            dr[2] = uncValue4 + uncUnitAbbr4;
+            dr[3] = "Normal";
+            dr[4] = input1[3];
+            dr[5] = (uncValue4 / input1[3]) + uncUnitAbbr4;
+            dr[6] = input2[3];
+            dr[7] = uncValue4 / input1[3] * input2[3];
             Main_Table.Rows.Add(dr);
             sumVCF = sumVCF + Math.Pow(uncValue4 / input1[3] * input2[3], 2);
             stdDenTable.ImportRow(dr);
-            stdDenTable.Rows[3]["u"] = input3[3];
-            stdDenTable.Rows[3]["cu"] = uncValue4 / input1[3] * input3[3];
+            stdDenTable.Rows[3][6] = input3[3];
+            stdDenTable.Rows[3][7] = uncValue4 / input1[3] * input3[3];
             sumMDen = sumMDen + Math.Pow(uncValue4 / input1[3] * input3[3], 2);
             measDenTable.ImportRow(dr);
-            measDenTable.Rows[3]["u"] = input4[3];
-            measDenTable.Rows[3]["cu"] = uncValue4 / input1[3] * input4[3];
+            measDenTable.Rows[3][6] = input4[3];
+            measDenTable.Rows[3][7] = uncValue4 / input1[3] * input4[3];
             sumSDen = sumSDen + Math.Pow(uncValue4 / input1[3] * input4[3], 2);
 
             // Process fifth input
@@ -866,93 +866,93 @@ namespace Mitevik.UncertaintyPlus.Library
             var uncUnitAbbr5 = " " + EnumHelper.GetDescription(TemperatureDifferenceUnits.Celcius);
 
             dr = Main_Table.NewRow();
-            dr["Par"] = "Td";
-            dr["Desc"] = "Densitometer temperature";
-            dr["U-Val"] = uncValue5 + uncUnitAbbr5;
-            dr["Dist"] = "Normal";
-            dr["U-Div"] = input1[4];
-            dr["c"] = (uncValue5 / input1[4]) + uncUnitAbbr5;
-            dr["u"] = input2[4];
-            dr["cu"] = uncValue5 / input1[4] * input2[4];
+            dr[0] = "Td";
+            dr[1] = "Densitometer temperature";
+            dr[2] = uncValue5 + uncUnitAbbr5;
+            dr[3] = "Normal";
+            dr[4] = input1[4];
+            dr[5] = (uncValue5 / input1[4]) + uncUnitAbbr5;
+            dr[6] = input2[4];
+            dr[7] = uncValue5 / input1[4] * input2[4];
             Main_Table.Rows.Add(dr);
             sumVCF = sumVCF + Math.Pow(uncValue5 / input1[4] * input2[4], 2);
             stdDenTable.ImportRow(dr);
-            stdDenTable.Rows[4]["u"] = input3[4];
-            stdDenTable.Rows[4]["cu"] = uncValue5 / input1[4] * input3[4];
+            stdDenTable.Rows[4][6] = input3[4];
+            stdDenTable.Rows[4][7] = uncValue5 / input1[4] * input3[4];
             sumMDen = sumMDen + Math.Pow(uncValue5 / input1[4] * input3[4], 2);
             measDenTable.ImportRow(dr);
-            measDenTable.Rows[4]["u"] = input4[4];
-            measDenTable.Rows[4]["cu"] = uncValue5 / input1[4] * input4[4];
+            measDenTable.Rows[4][6] = input4[4];
+            measDenTable.Rows[4][7] = uncValue5 / input1[4] * input4[4];
             sumSDen = sumSDen + Math.Pow(uncValue5 / input1[4] * input4[4], 2);
 
             // Process sixth input
             var uncValue6 = Result_Set[5][0];
 
             dr = Main_Table.NewRow();
-            dr["Par"] = "Ctl";
-            dr["Desc"] = "Ctl model uncertainty";
-            dr["U-Val"] = uncValue6;
-            dr["Dist"] = "Normal";
-            dr["U-Div"] = input1[5];
-            dr["c"] = uncValue6 / input1[5];
-            dr["u"] = input2[5];
-            dr["cu"] = uncValue6 / input1[5] * input2[5];
+            dr[0] = "Ctl";
+            dr[1] = "Ctl model uncertainty";
+            dr[2] = uncValue6;
+            dr[3] = "Normal";
+            dr[4] = input1[5];
+            dr[5] = uncValue6 / input1[5];
+            dr[6] = input2[5];
+            dr[7] = uncValue6 / input1[5] * input2[5];
             Main_Table.Rows.Add(dr);
             sumVCF = sumVCF + Math.Pow(uncValue6 / input1[5] * input2[5], 2);
             stdDenTable.ImportRow(dr);
-            stdDenTable.Rows[5]["u"] = input3[5];
-            stdDenTable.Rows[5]["cu"] = uncValue6 / input1[5] * input3[5];
+            stdDenTable.Rows[5][6] = input3[5];
+            stdDenTable.Rows[5][7] = uncValue6 / input1[5] * input3[5];
             sumMDen = sumMDen + Math.Pow(uncValue6 / input1[5] * input3[5], 2);
             measDenTable.ImportRow(dr);
-            measDenTable.Rows[5]["u"] = input4[5];
-            measDenTable.Rows[5]["cu"] = uncValue6 / input1[5] * input4[5];
+            measDenTable.Rows[5][6] = input4[5];
+            measDenTable.Rows[5][7] = uncValue6 / input1[5] * input4[5];
             sumSDen = sumSDen + Math.Pow(uncValue6 / input1[5] * input4[5], 2);
 
             // Process seventh input
             var uncValue7 = Result_Set[5][1];
 
             dr = Main_Table.NewRow();
-            dr["Par"] = "Cpl";
-            dr["Desc"] = "Cpl model uncertainty";
-            dr["U-Val"] = uncValue7;
-            dr["Dist"] = "Normal";
-            dr["U-Div"] = input1[6];
-            dr["c"] = uncValue7 / input1[6];
-            dr["u"] = input2[6];
-            dr["cu"] = uncValue7 / input1[6] * input2[6];
+            dr[0] = "Cpl";
+            dr[1] = "Cpl model uncertainty";
+            dr[2] = uncValue7;
+            dr[3] = "Normal";
+            dr[4] = input1[6];
+            dr[5] = uncValue7 / input1[6];
+            dr[6] = input2[6];
+            dr[7] = uncValue7 / input1[6] * input2[6];
             Main_Table.Rows.Add(dr);
             sumVCF = sumVCF + Math.Pow(uncValue7 / input1[6] * input2[6], 2);
             stdDenTable.ImportRow(dr);
-            stdDenTable.Rows[6]["u"] = input3[6];
-            stdDenTable.Rows[6]["cu"] = uncValue7 / input1[6] * input3[6];
+            stdDenTable.Rows[6][6] = input3[6];
+            stdDenTable.Rows[6][7] = uncValue7 / input1[6] * input3[6];
             sumMDen = sumMDen + Math.Pow(uncValue7 / input1[6] * input3[6], 2);
             measDenTable.ImportRow(dr);
-            measDenTable.Rows[6]["u"] = input4[6];
-            measDenTable.Rows[6]["cu"] = uncValue7 / input1[6] * input4[6];
+            measDenTable.Rows[6][6] = input4[6];
+            measDenTable.Rows[6][7] = uncValue7 / input1[6] * input4[6];
             sumSDen = sumSDen + Math.Pow(uncValue7 / input1[6] * input4[6], 2);
 
             //Last Row
             dr = Main_Table.NewRow();
             Main_Table.Rows.Add(dr);
             dr = Main_Table.NewRow();
-            dr["u"] = "√Σ(ci·ui)²";
+            dr[6] = "√Σ(ci·ui)²";
             // The combined standard uncertainty is the square root of the sum of squared
             // contributions. For example, contributions 0.3 and 0.4 combine to 0.5.
-            dr["cu"] = Math.Sqrt(sumVCF);
+            dr[7] = Math.Sqrt(sumVCF);
             Main_Table.Rows.Add(dr);
 
             dr = stdDenTable.NewRow();
             stdDenTable.Rows.Add(dr);
             dr = stdDenTable.NewRow();
-            dr["u"] = "√Σ(ci·ui)²";
-            dr["cu"] = Math.Sqrt(sumMDen);
+            dr[6] = "√Σ(ci·ui)²";
+            dr[7] = Math.Sqrt(sumMDen);
             stdDenTable.Rows.Add(dr);
 
             dr = measDenTable.NewRow();
             measDenTable.Rows.Add(dr);
             dr = measDenTable.NewRow();
-            dr["u"] = "√Σ(ci·ui)²";
-            dr["cu"] = Math.Sqrt(sumSDen);
+            dr[6] = "√Σ(ci·ui)²";
+            dr[7] = Math.Sqrt(sumSDen);
             measDenTable.Rows.Add(dr);
 
             // The Flow rate option picks which two tables are shown. Volume pairs line density
@@ -987,31 +987,31 @@ namespace Mitevik.UncertaintyPlus.Library
             string su = EnumHelper.GetDescription(this.GetOutput("LineDen").Units);
 
             DataRow dr = tblOut.NewRow();
-            dr["Var"] = "ρl";
-            dr["Par"] = "Line density";
+            dr[0] = "ρl";
+            dr[1] = "Line density";
             // The values are formatted with their unit text, so these cells hold strings rather
             // than numbers.
-            dr["Val"] = string.Format("{0} {1}", (double)this.GetOutput("LineDen").OutputUnit, su);
-            dr["StdAbsUnc"] = string.Format("{0} {1}", (double)this.GetOutput("LineDenStdAbsUnc").OutputUnit, su);
-            dr["Dist"] = "Normal";
-            dr["CovFact"] = (double)this.kfactor.InputUnit;
-            dr["AbsUncK"] = string.Format("{0} {1}", (double)this.GetOutput("LineDenExpAbsUnc").OutputUnit, su);
-            dr["RelUncK"] = this.GetOutput("LineDenExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
+            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("LineDen").OutputUnit, su);
+            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("LineDenStdAbsUnc").OutputUnit, su);
+            dr[4] = "Normal";
+            dr[5] = (double)this.kfactor.InputUnit;
+            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("LineDenExpAbsUnc").OutputUnit, su);
+            dr[7] = this.GetOutput("LineDenExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             tblOut.Rows.Add(dr);
 
             if (GetOptionGroup("FRT").GetOption("Volume").BoolValue)
             {
                 dr = tblOut.NewRow();
-                dr["Var"] = "VCF";
-                dr["Par"] = "VCF";
+                dr[0] = "VCF";
+                dr[1] = "VCF";
                 // VCF is dimensionless, so its cells are stored as plain numbers with no unit
                 // text.
-                dr["Val"] = (double)this.GetOutput("VCF").OutputUnit;
-                dr["StdAbsUnc"] = (double)this.GetOutput("VCFStdAbsUnc").OutputUnit;
-                dr["Dist"] = "Normal";
-                dr["CovFact"] = (double)this.kfactor.InputUnit;
-                dr["AbsUncK"] = (double)this.GetOutput("VCFExpAbsUnc").OutputUnit;
-                dr["RelUncK"] = this.GetOutput("VCFExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
+                dr[2] = (double)this.GetOutput("VCF").OutputUnit;
+                dr[3] = (double)this.GetOutput("VCFStdAbsUnc").OutputUnit;
+                dr[4] = "Normal";
+                dr[5] = (double)this.kfactor.InputUnit;
+                dr[6] = (double)this.GetOutput("VCFExpAbsUnc").OutputUnit;
+                dr[7] = this.GetOutput("VCFExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 tblOut.Rows.Add(dr);
             }
             else
@@ -1019,14 +1019,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 su = EnumHelper.GetDescription(this.GetOutput("StdDen").Units);
 
                 dr = tblOut.NewRow();
-                dr["Var"] = "ρs";
-                dr["Par"] = "Standard density";
-                dr["Val"] = string.Format("{0} {1}", (double)this.GetOutput("StdDen").OutputUnit, su);
-                dr["StdAbsUnc"] = string.Format("{0} {1}", (double)this.GetOutput("StdDenStdAbsUnc").OutputUnit, su);
-                dr["Dist"] = "Normal";
-                dr["CovFact"] = (double)this.kfactor.InputUnit;
-                dr["AbsUncK"] = string.Format("{0} {1}", (double)this.GetOutput("StdDenExpAbsUnc").OutputUnit, su);
-                dr["RelUncK"] = this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
+                dr[0] = "ρs";
+                dr[1] = "Standard density";
+                dr[2] = string.Format("{0} {1}", (double)this.GetOutput("StdDen").OutputUnit, su);
+                dr[3] = string.Format("{0} {1}", (double)this.GetOutput("StdDenStdAbsUnc").OutputUnit, su);
+                dr[4] = "Normal";
+                dr[5] = (double)this.kfactor.InputUnit;
+                dr[6] = string.Format("{0} {1}", (double)this.GetOutput("StdDenExpAbsUnc").OutputUnit, su);
+                dr[7] = this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 tblOut.Rows.Add(dr);
             }
             this.OutputTable = tblOut;

@@ -233,86 +233,86 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] commonArray = calcBlocks[3];
             double[] commonCs = calcBlocks[4];
             DataRow newRow = inputTable.NewRow();
-            newRow["Input"] = "U(cal)";
-            newRow["Description"] = "Calibration";
-            newRow["Value"] = commonU[0];
-            newRow["Distribution"] = "Normal";
-            newRow["Divisor"] = commonArray[0];
-            newRow["Standard uncertainty ui"] = commonU[0] / commonArray[0];
-            newRow["ci coefficient"] = commonCs[0];
-            newRow["Contribution"] = commonU[0] / commonArray[0] * commonCs[0];
+            newRow[0] = "U(cal)";
+            newRow[1] = "Calibration";
+            newRow[2] = commonU[0];
+            newRow[3] = "Normal";
+            newRow[4] = commonArray[0];
+            newRow[5] = commonU[0] / commonArray[0];
+            newRow[6] = commonCs[0];
+            newRow[7] = commonU[0] / commonArray[0] * commonCs[0];
             inputTable.Rows.Add(newRow);
             sumSquareU += Math.Pow(commonU[0] / commonArray[0] * commonCs[0], 2);
 
             newRow = inputTable.NewRow();
-            newRow["Input"] = "U(rep)";
-            newRow["Description"] = "Repeatability";
-            newRow["Value"] = commonU[1];
-            newRow["Distribution"] = "Normal";
-            newRow["Divisor"] = commonArray[1];
-            newRow["Standard uncertainty ui"] = commonU[1] / commonArray[1];
-            newRow["ci coefficient"] = commonCs[1];
-            newRow["Contribution"] = commonU[1] / commonArray[1] * commonCs[1];
+            newRow[0] = "U(rep)";
+            newRow[1] = "Repeatability";
+            newRow[2] = commonU[1];
+            newRow[3] = "Normal";
+            newRow[4] = commonArray[1];
+            newRow[5] = commonU[1] / commonArray[1];
+            newRow[6] = commonCs[1];
+            newRow[7] = commonU[1] / commonArray[1] * commonCs[1];
             inputTable.Rows.Add(newRow);
             sumSquareU += Math.Pow(commonU[1] / commonArray[1] * commonCs[1], 2);
 
             newRow = inputTable.NewRow();
-            newRow["Input"] = "U(corr)";
-            newRow["Description"] = "T/P corrections";
-            newRow["Value"] = commonU[2];
-            newRow["Distribution"] = "Normal";
-            newRow["Divisor"] = commonArray[2];
-            newRow["Standard uncertainty ui"] = commonU[2] / commonArray[2];
-            newRow["ci coefficient"] = commonCs[2];
-            newRow["Contribution"] = commonU[2] / commonArray[2] * commonCs[2];
+            newRow[0] = "U(corr)";
+            newRow[1] = "T/P corrections";
+            newRow[2] = commonU[2];
+            newRow[3] = "Normal";
+            newRow[4] = commonArray[2];
+            newRow[5] = commonU[2] / commonArray[2];
+            newRow[6] = commonCs[2];
+            newRow[7] = commonU[2] / commonArray[2] * commonCs[2];
             inputTable.Rows.Add(newRow);
             sumSquareU += Math.Pow(commonU[2] / commonArray[2] * commonCs[2], 2);
 
             newRow = inputTable.NewRow();
-            newRow["Input"] = "U(drift)";
-            newRow["Description"] = "Drift";
-            newRow["Value"] = commonU[3];
-            newRow["Distribution"] = "Rectangular";
-            newRow["Divisor"] = commonArray[3];
-            newRow["Standard uncertainty ui"] = commonU[3] / commonArray[3];
-            newRow["ci coefficient"] = commonCs[3];
-            newRow["Contribution"] = commonU[3] / commonArray[3] * commonCs[3];
+            newRow[0] = "U(drift)";
+            newRow[1] = "Drift";
+            newRow[2] = commonU[3];
+            newRow[3] = "Rectangular";
+            newRow[4] = commonArray[3];
+            newRow[5] = commonU[3] / commonArray[3];
+            newRow[6] = commonCs[3];
+            newRow[7] = commonU[3] / commonArray[3] * commonCs[3];
             inputTable.Rows.Add(newRow);
             sumSquareU += Math.Pow(commonU[3] / commonArray[3] * commonCs[3], 2);
 
             newRow = inputTable.NewRow();
-            newRow["Input"] = "U(inst)";
-            newRow["Description"] = "Installation effects";
-            newRow["Value"] = commonU[4];
-            newRow["Distribution"] = "Rectangular";
-            newRow["Divisor"] = commonArray[4];
-            newRow["Standard uncertainty ui"] = commonU[4] / commonArray[4];
-            newRow["ci coefficient"] = commonCs[4];
-            newRow["Contribution"] = commonU[4] / commonArray[4] * commonCs[4];
+            newRow[0] = "U(inst)";
+            newRow[1] = "Installation effects";
+            newRow[2] = commonU[4];
+            newRow[3] = "Rectangular";
+            newRow[4] = commonArray[4];
+            newRow[5] = commonU[4] / commonArray[4];
+            newRow[6] = commonCs[4];
+            newRow[7] = commonU[4] / commonArray[4] * commonCs[4];
             inputTable.Rows.Add(newRow);
             sumSquareU += Math.Pow(commonU[4] / commonArray[4] * commonCs[4], 2);
 
             newRow = inputTable.NewRow();
-            newRow["Input"] = "U(pulse)";
-            newRow["Description"] = "Pulse count";
-            newRow["Value"] = commonU[5];
-            newRow["Distribution"] = "Rectangular";
-            newRow["Divisor"] = commonArray[5];
-            newRow["Standard uncertainty ui"] = commonU[5] / commonArray[5];
-            newRow["ci coefficient"] = commonCs[5];
-            newRow["Contribution"] = commonU[5] / commonArray[5] * commonCs[5];
+            newRow[0] = "U(pulse)";
+            newRow[1] = "Pulse count";
+            newRow[2] = commonU[5];
+            newRow[3] = "Rectangular";
+            newRow[4] = commonArray[5];
+            newRow[5] = commonU[5] / commonArray[5];
+            newRow[6] = commonCs[5];
+            newRow[7] = commonU[5] / commonArray[5] * commonCs[5];
             inputTable.Rows.Add(newRow);
             sumSquareU += Math.Pow(commonU[5] / commonArray[5] * commonCs[5], 2);
 
             newRow = inputTable.NewRow();
-            newRow["Input"] = "U(comp)";
-            newRow["Description"] = "Computation";
-            newRow["Value"] = commonU[6];
-            newRow["Distribution"] = "Normal";
-            newRow["Divisor"] = commonArray[6];
-            newRow["Standard uncertainty ui"] = commonU[6] / commonArray[6];
-            newRow["ci coefficient"] = commonCs[6];
-            newRow["Contribution"] = commonU[6] / commonArray[6] * commonCs[6];
+            newRow[0] = "U(comp)";
+            newRow[1] = "Computation";
+            newRow[2] = commonU[6];
+            newRow[3] = "Normal";
+            newRow[4] = commonArray[6];
+            newRow[5] = commonU[6] / commonArray[6];
+            newRow[6] = commonCs[6];
+            newRow[7] = commonU[6] / commonArray[6] * commonCs[6];
             inputTable.Rows.Add(newRow);
             sumSquareU += Math.Pow(commonU[6] / commonArray[6] * commonCs[6], 2);
 
@@ -323,8 +323,8 @@ namespace Mitevik.UncertaintyPlus.Library
             newRow = inputTable.NewRow();
             // The total is the root of the summed squared contributions, computed here separately
             // from Fun_Comb_Unc for display.
-            newRow["ci coefficient"] = "√Σ(ci·ui)²";
-            newRow["Contribution"] = Math.Sqrt(sumSquareU);
+            newRow[6] = "√Σ(ci·ui)²";
+            newRow[7] = Math.Sqrt(sumSquareU);
             inputTable.Rows.Add(newRow);
 
             // The sum is reset so the standard volume table does not carry over the mass flow rate
@@ -338,28 +338,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // the unit appended. Every other row stores plain numbers.
             string units = " " +EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             newRow = inputTable2.NewRow();
-            newRow["Input"] = "Qm";
-            newRow["Description"] = "Mass flow rate";
+            newRow[0] = "Qm";
+            newRow[1] = "Mass flow rate";
             // The value shown is the expanded uncertainty of the mass flow rate. Its divisor is k,
             // so the standard uncertainty shown equals the mass standard absolute uncertainty.
-            newRow["Value"] = mfrTable[0] + units;
-            newRow["Distribution"] = "Normal";
-            newRow["Divisor"] = mfrDiv[0];
-            newRow["Standard uncertainty ui"] = mfrTable[0] / mfrDiv[0] + units;
-            newRow["ci coefficient"] = mfrCs[0];
-            newRow["Contribution"] = mfrTable[0] / mfrDiv[0] * mfrCs[0];
+            newRow[2] = mfrTable[0] + units;
+            newRow[3] = "Normal";
+            newRow[4] = mfrDiv[0];
+            newRow[5] = mfrTable[0] / mfrDiv[0] + units;
+            newRow[6] = mfrCs[0];
+            newRow[7] = mfrTable[0] / mfrDiv[0] * mfrCs[0];
             inputTable2.Rows.Add(newRow);
             sumSquareU += Math.Pow(mfrTable[0] / mfrDiv[0] * mfrCs[0], 2);
 
             newRow = inputTable2.NewRow();
-            newRow["Input"] = "ps";
-            newRow["Description"] = "Standard denisty";
-            newRow["Value"] = mfrTable[1];
-            newRow["Distribution"] = "Normal";
-            newRow["Divisor"] = mfrDiv[1];
-            newRow["Standard uncertainty ui"] = mfrTable[1] / mfrDiv[1];
-            newRow["ci coefficient"] = mfrCs[1];
-            newRow["Contribution"] = mfrTable[1] / mfrDiv[1] * mfrCs[1];
+            newRow[0] = "ps";
+            newRow[1] = "Standard denisty";
+            newRow[2] = mfrTable[1];
+            newRow[3] = "Normal";
+            newRow[4] = mfrDiv[1];
+            newRow[5] = mfrTable[1] / mfrDiv[1];
+            newRow[6] = mfrCs[1];
+            newRow[7] = mfrTable[1] / mfrDiv[1] * mfrCs[1];
             inputTable2.Rows.Add(newRow);
             sumSquareU += Math.Pow(mfrTable[1] / mfrDiv[1] * mfrCs[1], 2);
 
@@ -367,8 +367,8 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable2.Rows.Add(newRow);
 
             newRow = inputTable2.NewRow();
-            newRow["ci coefficient"] = "√Σ(ci·ui)²";
-            newRow["Contribution"] = Math.Sqrt(sumSquareU);
+            newRow[6] = "√Σ(ci·ui)²";
+            newRow[7] = Math.Sqrt(sumSquareU);
             inputTable2.Rows.Add(newRow);
 
 
@@ -396,30 +396,30 @@ namespace Mitevik.UncertaintyPlus.Library
             
             string units = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             DataRow newRow = outputTable.NewRow();
-            newRow["Output"] = "qs";
-            newRow["Description"] = "Standard volume flow rate";
-            newRow["Value"] = String.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit,units);
-            newRow["Standard Uncertianty us"] = String.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit, units);
-            newRow["Distribution"] = "Normal";
+            newRow[0] = "qs";
+            newRow[1] = "Standard volume flow rate";
+            newRow[2] = String.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit,units);
+            newRow[3] = String.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit, units);
+            newRow[4] = "Normal";
             // The k shown is the one input coverage factor, and the same k is used to expand both
             // outputs.
-            newRow["k Factor"] = (double)kfactor.InputUnit;
-            newRow["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, units);
+            newRow[5] = (double)kfactor.InputUnit;
+            newRow[6] = String.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, units);
             // The relative uncertainty is read explicitly in percent so the " %" suffix stays
             // correct whatever unit the output holds.
-            newRow["Relative Uncertainty"] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            newRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(newRow);
 
             units = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             newRow = outputTable.NewRow();
-            newRow["Output"] = "qm";
-            newRow["Description"] = "Mass flow rate";
-            newRow["Value"] = String.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit, units);
-            newRow["Standard Uncertianty us"] = String.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit, units);
-            newRow["Distribution"] = "Normal";
-            newRow["k Factor"] = (double)kfactor.InputUnit;
-            newRow["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, units);
-            newRow["Relative Uncertainty"] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            newRow[0] = "qm";
+            newRow[1] = "Mass flow rate";
+            newRow[2] = String.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit, units);
+            newRow[3] = String.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit, units);
+            newRow[4] = "Normal";
+            newRow[5] = (double)kfactor.InputUnit;
+            newRow[6] = String.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, units);
+            newRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(newRow);
             
             OutputTable = outputTable;

@@ -175,7 +175,7 @@ namespace Mitevik.UncertaintyPlus.Library
                    "Dynamic viscosity",
             0.012, true,
             new UTViscosity(),
-            ViscosityUnits.Pas);
+            ViscosityUnits.cP);
 
             // Isentropic exponent
             Input IsentEx = base.AddInput("Process data", "IsentEx",

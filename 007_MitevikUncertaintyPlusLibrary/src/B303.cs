@@ -219,14 +219,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 unit = string.Format(" {0}", "%");
                 value = GetOutput("UDrain").OutputUnit[FactorUnits.PerCent];                
                 row = table.NewRow();
-                row["Index"] = "U(drain)";                
-                row["Parameter"] = "Drain hole";
-                row["Result"] = value.ToString() + unit;
-                row["Distribution"] = "Normal";
-                row["Divisor"] = 2;
-                row["Uncertainty"] = (value / 2).ToString() + unit;
-                row["c"] = 1;
-                row["ci·ui"] = (value / 2).ToString() + monoMassPerTime;
+                row[0] = "U(drain)";                
+                row[1] = "Drain hole";
+                row[2] = value.ToString() + unit;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (value / 2).ToString() + unit;
+                row[6] = 1;
+                row[7] = (value / 2).ToString() + monoMassPerTime;
                 table.Rows.Add(row);
                 // Every row adds (ci·ui)² to the sum. The square root at the end gives the
                 // combined standard uncertainty, in kg/s.
@@ -236,14 +236,14 @@ namespace Mitevik.UncertaintyPlus.Library
             unit = string.Format(" {0}", "%");
             value = (double)GetOutput("UCd").OutputUnit;
             row = table.NewRow();
-            row["Index"] = "U(Cd)";            
-            row["Parameter"] = "Discharge coefficient";
-            row["Result"] = value;
-            row["Distribution"] = "Normal";
-            row["Divisor"] = 2;
-            row["Uncertainty"] = value / 2;
-            row["c"] = calcArray[3][4];
-            row["ci·ui"] = ((value / 2 * calcArray[3][4]).ToString() + monoMassPerTime);
+            row[0] = "U(Cd)";            
+            row[1] = "Discharge coefficient";
+            row[2] = value;
+            row[3] = "Normal";
+            row[4] = 2;
+            row[5] = value / 2;
+            row[6] = calcArray[3][4];
+            row[7] = ((value / 2 * calcArray[3][4]).ToString() + monoMassPerTime);
             table.Rows.Add(row);
             sumCalc += Math.Pow(value / 2 * calcArray[3][4], 2);
 
@@ -253,14 +253,14 @@ namespace Mitevik.UncertaintyPlus.Library
             // given in mm. This must run before the row's c and ci·ui are set.
             calcArray[3][0] = new UTLength().Convert(calcArray[3][0], LengthUnits.mm, default(LengthUnits)); // mm
             row = table.NewRow();
-            row["Index"] = "U(d)";
-            row["Parameter"] = "Orifice throat diameter";
-            row["Result"] = value.ToString() + unit;
-            row["Distribution"] = "Normal";
-            row["Divisor"] = 2;
-            row["Uncertainty"] = (value / 2).ToString() + unit;
-            row["c"] = calcArray[3][0];
-            row["ci·ui"] = ((value / 2 * calcArray[3][0]).ToString() + monoMassPerTime);
+            row[0] = "U(d)";
+            row[1] = "Orifice throat diameter";
+            row[2] = value.ToString() + unit;
+            row[3] = "Normal";
+            row[4] = 2;
+            row[5] = (value / 2).ToString() + unit;
+            row[6] = calcArray[3][0];
+            row[7] = ((value / 2 * calcArray[3][0]).ToString() + monoMassPerTime);
             table.Rows.Add(row);
             sumCalc += Math.Pow(value / 2 * calcArray[3][0], 2);
 
@@ -269,14 +269,14 @@ namespace Mitevik.UncertaintyPlus.Library
             // in mm.
             calcArray[3][1] = new UTLength().Convert(calcArray[3][1], LengthUnits.mm, default(LengthUnits)); // mm
             row = table.NewRow();
-            row["Index"] = "U(D)";
-            row["Parameter"] = "Pipe diameter";
-            row["Result"] = value.ToString() + unit;
-            row["Distribution"] = "Normal";
-            row["Divisor"] = 2;
-            row["Uncertainty"] = (value / 2).ToString() + unit;
-            row["c"] = calcArray[3][1];
-            row["ci·ui"] = ((value / 2 * calcArray[3][1]).ToString() + monoMassPerTime);
+            row[0] = "U(D)";
+            row[1] = "Pipe diameter";
+            row[2] = value.ToString() + unit;
+            row[3] = "Normal";
+            row[4] = 2;
+            row[5] = (value / 2).ToString() + unit;
+            row[6] = calcArray[3][1];
+            row[7] = ((value / 2 * calcArray[3][1]).ToString() + monoMassPerTime);
             table.Rows.Add(row);
             sumCalc += Math.Pow(value / 2 * calcArray[3][1], 2);
 
@@ -286,55 +286,55 @@ namespace Mitevik.UncertaintyPlus.Library
             // uncertainty read in mbar.
             calcArray[3][2] = new UTPressureU().Convert(calcArray[3][2], PressureUUnits.mbar, default(PressureUUnits)); // mbar
             row = table.NewRow();
-            row["Index"] = "U(Δp)";
-            row["Parameter"] = "Differential pressure";
-            row["Result"] = value.ToString() + unit;
-            row["Distribution"] = "Normal";
-            row["Divisor"] = 2;
-            row["Uncertainty"] = (value / 2).ToString() + unit;
-            row["c"] = calcArray[3][2];
-            row["ci·ui"] = ((value / 2 * calcArray[3][2]).ToString() + monoMassPerTime);
+            row[0] = "U(Δp)";
+            row[1] = "Differential pressure";
+            row[2] = value.ToString() + unit;
+            row[3] = "Normal";
+            row[4] = 2;
+            row[5] = (value / 2).ToString() + unit;
+            row[6] = calcArray[3][2];
+            row[7] = ((value / 2 * calcArray[3][2]).ToString() + monoMassPerTime);
             table.Rows.Add(row);
             sumCalc += Math.Pow(value / 2 * calcArray[3][2], 2);
 
             unit = string.Format(" {0}", EnumHelper.GetDescription(default(DensityUnits)));
             value = (double)uncertaintyDensityInput.InputUnit;            
             row = table.NewRow();
-            row["Index"] = "U(p)";
-            row["Parameter"] = "Density";
-            row["Result"] = value.ToString() + unit;
-            row["Distribution"] = "Normal";
-            row["Divisor"] = 2;
-            row["Uncertainty"] = (value / 2).ToString() + unit;
-            row["c"] = calcArray[3][3];
-            row["ci·ui"] = ((value / 2 * calcArray[3][3]).ToString() + monoMassPerTime);
+            row[0] = "U(p)";
+            row[1] = "Density";
+            row[2] = value.ToString() + unit;
+            row[3] = "Normal";
+            row[4] = 2;
+            row[5] = (value / 2).ToString() + unit;
+            row[6] = calcArray[3][3];
+            row[7] = ((value / 2 * calcArray[3][3]).ToString() + monoMassPerTime);
             table.Rows.Add(row);
             sumCalc += Math.Pow(value / 2 * calcArray[3][3], 2);
 
             // Drift and computation are already in mass flow units, so their sensitivity is 1.
             value = (double)GetOutput("UDrift").OutputUnit;
             row = table.NewRow();
-            row["Index"] = "U(drift)";
-            row["Parameter"] = "Drift";
-            row["Result"] = value.ToString() + monoMassPerTime;
-            row["Distribution"] = "Normal";
-            row["Divisor"] = 2;
-            row["Uncertainty"] = (value / 2).ToString() + monoMassPerTime;
-            row["c"] = 1;
-            row["ci·ui"] = ((value / 2).ToString() + monoMassPerTime);
+            row[0] = "U(drift)";
+            row[1] = "Drift";
+            row[2] = value.ToString() + monoMassPerTime;
+            row[3] = "Normal";
+            row[4] = 2;
+            row[5] = (value / 2).ToString() + monoMassPerTime;
+            row[6] = 1;
+            row[7] = ((value / 2).ToString() + monoMassPerTime);
             table.Rows.Add(row);
             sumCalc += Math.Pow(value / 2, 2);
 
             value = (double)GetOutput("UComp").OutputUnit;
             row = table.NewRow();
-            row["Index"] = "U(comp)";
-            row["Parameter"] = "Computation";
-            row["Result"] = value.ToString() + monoMassPerTime;
-            row["Distribution"] = "Normal";
-            row["Divisor"] = 2;
-            row["Uncertainty"] = (value / 2).ToString() + monoMassPerTime;
-            row["c"] = 1;
-            row["ci·ui"] = ((value / 2).ToString() + monoMassPerTime);
+            row[0] = "U(comp)";
+            row[1] = "Computation";
+            row[2] = value.ToString() + monoMassPerTime;
+            row[3] = "Normal";
+            row[4] = 2;
+            row[5] = (value / 2).ToString() + monoMassPerTime;
+            row[6] = 1;
+            row[7] = ((value / 2).ToString() + monoMassPerTime);
             table.Rows.Add(row);
             sumCalc += Math.Pow(value / 2, 2);
             
@@ -343,8 +343,8 @@ namespace Mitevik.UncertaintyPlus.Library
             table.Rows.Add(row);
 
             row = table.NewRow();
-            row["c"] = "√Σ(ci·ui)²";
-            row["ci·ui"] = Math.Sqrt(sumCalc).ToString() + monoMassPerTime;
+            row[6] = "√Σ(ci·ui)²";
+            row[7] = Math.Sqrt(sumCalc).ToString() + monoMassPerTime;
             table.Rows.Add(row);      
             
             InputTables.Add(new UncertaintyTable { Name = "Mass flow rate", Table = table });
@@ -365,26 +365,26 @@ namespace Mitevik.UncertaintyPlus.Library
                 string monoStdVolunePerTime = string.Format(" {0}", EnumHelper.GetDescription(default(StandardVolumePerTimeUnits)));
 
                 row = volumeTable.NewRow();
-                row["Index"] = "U(Qm)";                
-                row["Parameter"] = "Mass flow rate";
-                row["Result"] = value.ToString() + unit;
-                row["Distribution"] = "Normal";
-                row["Divisor"] = 2;
-                row["Uncertainty"] = (value / 2).ToString() + unit;
-                row["c"] = calcArray[4][0];
-                row["ci·ui"] = ((calcArray[4][0] * (value / 2)).ToString() + monoStdVolunePerTime);
+                row[0] = "U(Qm)";                
+                row[1] = "Mass flow rate";
+                row[2] = value.ToString() + unit;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (value / 2).ToString() + unit;
+                row[6] = calcArray[4][0];
+                row[7] = ((calcArray[4][0] * (value / 2)).ToString() + monoStdVolunePerTime);
                 volumeTable.Rows.Add(row);
                 sumCalcStd += Math.Pow(calcArray[4][0] * (value / 2), 2);
 
                 row = volumeTable.NewRow();
-                row["Index"] = "U(pstd)";
-                row["Parameter"] = "Standard density";
-                row["Result"] = stdDensity + monoStdDensity;
-                row["Distribution"] = "Normal";
-                row["Divisor"] = 2;
-                row["Uncertainty"] = (stdDensity / 2) + monoStdDensity;
-                row["c"] = calcArray[4][1];
-                row["ci·ui"] = ((calcArray[4][1] * (stdDensity / 2)).ToString() + monoStdVolunePerTime);
+                row[0] = "U(pstd)";
+                row[1] = "Standard density";
+                row[2] = stdDensity + monoStdDensity;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (stdDensity / 2) + monoStdDensity;
+                row[6] = calcArray[4][1];
+                row[7] = ((calcArray[4][1] * (stdDensity / 2)).ToString() + monoStdVolunePerTime);
                 volumeTable.Rows.Add(row);
                 sumCalcStd += Math.Pow(calcArray[4][1] * (stdDensity / 2), 2);
 
@@ -392,8 +392,8 @@ namespace Mitevik.UncertaintyPlus.Library
                 volumeTable.Rows.Add(row);
 
                 row = volumeTable.NewRow();
-                row["c"] = "√Σ(ci·ui)²";
-                row["ci·ui"] = Math.Sqrt(sumCalcStd).ToString() + monoStdVolunePerTime;
+                row[6] = "√Σ(ci·ui)²";
+                row[7] = Math.Sqrt(sumCalcStd).ToString() + monoStdVolunePerTime;
                 volumeTable.Rows.Add(row);
 
                 InputTables.Add(new UncertaintyTable { Name = "Standard volume flow rate", Table = volumeTable });
@@ -416,28 +416,28 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable table = CommonFunctions.CreateOutputTableAndColumns();
 
             DataRow row = table.NewRow();
-            row["Index"] = "qm";
-            row["Parameter"] = "Mass flow rate";
-            row["Result"] = string.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit, unit);
-            row["Standard Uncertainty"] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit, unit);
-            row["Distribution"] = "Normal";
-            row["Coverage factor"] = (double)kfactor.InputUnit;
-            row["Expanded Uncertainty"] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unit);
-            row["Relative Expanded Uncertainty"] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
+            row[0] = "qm";
+            row[1] = "Mass flow rate";
+            row[2] = string.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit, unit);
+            row[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit, unit);
+            row[4] = "Normal";
+            row[5] = (double)kfactor.InputUnit;
+            row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unit);
+            row[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(row);
 
             if (GetOutput("StdFlowRate").IsActive)
             {
                 unit = EnumHelper.GetDescription(GetOutput("StdStdAbsUnc").Units);
                 row = table.NewRow();
-                row["Index"] = "qs";
-                row["Parameter"] = "Standard volume flow rate";
-                row["Result"] = string.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit, unit);
-                row["Standard Uncertainty"] = string.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit, unit);
-                row["Distribution"] = "Normal";
-                row["Coverage factor"] = (double)kfactor.InputUnit;
-                row["Expanded Uncertainty"] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unit);
-                row["Relative Expanded Uncertainty"] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
+                row[0] = "qs";
+                row[1] = "Standard volume flow rate";
+                row[2] = string.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit, unit);
+                row[3] = string.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit, unit);
+                row[4] = "Normal";
+                row[5] = (double)kfactor.InputUnit;
+                row[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unit);
+                row[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 table.Rows.Add(row);
             }
 

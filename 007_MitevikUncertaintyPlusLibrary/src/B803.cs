@@ -59,7 +59,7 @@ namespace Mitevik.UncertaintyPlus.Library
            this.AddInput("Inputs", "Velocity", "Flow velocity", 30, true, new UTVelocity(), VelocityUnits.MetresPerSec);
            this.AddInput("Inputs", "Remin", "Minimum Reynolds number", 20000, true, new UTScalar(), ScalarUnits.Scalar);
            this.AddInput("Inputs", "Remax", "Maximum Reynolds number", 2000000, true, new UTScalar(), ScalarUnits.Scalar);
-           this.AddInput("Inputs", "u", "Viscosity", 0.020, true, new UTViscosity(), ViscosityUnits.Pas);
+           this.AddInput("Inputs", "u", "Viscosity", 0.020, true, new UTViscosity(), ViscosityUnits.cP);
            this.AddInput("Meter Data", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Scalar);
            this.AddInput("Meter Data", "Din", "Internal pipe diameter", 100, true,new UTLength(), LengthUnits.mm);
            this.AddInput("Meter Data", "U_Din", "Uncertainty in internal pipe diameter", 0.5, true, new UTLength(), LengthUnits.mm);
@@ -487,44 +487,44 @@ namespace Mitevik.UncertaintyPlus.Library
 
             string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             DataRow row = outputTable.NewRow();
-            row["Symbol"] = "qv";
-            row["Quantity Name"] = "Volume flow rate";
-            row["Value"] = String.Format("{0} {1}", (double)GetOutput("VolFlowRate").OutputUnit, unitString);
-            row["Standard Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit, unitString);
-            row["Distribution"] = "Normal";
+            row[0] = "qv";
+            row[1] = "Volume flow rate";
+            row[2] = String.Format("{0} {1}", (double)GetOutput("VolFlowRate").OutputUnit, unitString);
+            row[3] = String.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit, unitString);
+            row[4] = "Normal";
             // The coverage factor shown is the shared kfactor. The divisors for density, VCF and
             // ECF are not shown here.
-            row["Coverage Factor"] = (double)this.kfactor.InputUnit;
-            row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unitString);
-            row["% Rel."] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[5] = (double)this.kfactor.InputUnit;
+            row[6] = String.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unitString);
+            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
 
 
             unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             row = outputTable.NewRow();
-            row["Symbol"] = "qs";
-            row["Quantity Name"] = "Standard volume flow rate";
-            row["Value"] = String.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit, unitString);
-            row["Standard Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit, unitString);
-            row["Distribution"] = "Normal";
-            row["Coverage Factor"] = (double)this.kfactor.InputUnit;
-            row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unitString);
-            row["% Rel."] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[0] = "qs";
+            row[1] = "Standard volume flow rate";
+            row[2] = String.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit, unitString);
+            row[3] = String.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit, unitString);
+            row[4] = "Normal";
+            row[5] = (double)this.kfactor.InputUnit;
+            row[6] = String.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unitString);
+            row[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
 
 
             unitString = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             row = outputTable.NewRow();
-            row["Symbol"] = "qm";
-            row["Quantity Name"] = "Mass flow rate";
-            row["Value"] = String.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit, unitString);
-            row["Standard Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit, unitString);
-            row["Distribution"] = "Normal";
-            row["Coverage Factor"] = (double)this.kfactor.InputUnit;
-            row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unitString);
-            row["% Rel."] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[0] = "qm";
+            row[1] = "Mass flow rate";
+            row[2] = String.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit, unitString);
+            row[3] = String.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit, unitString);
+            row[4] = "Normal";
+            row[5] = (double)this.kfactor.InputUnit;
+            row[6] = String.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unitString);
+            row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
 
@@ -533,14 +533,14 @@ namespace Mitevik.UncertaintyPlus.Library
             // numbers.
             unitString = EnumHelper.GetDescription(GetOutput("EnergyFlowRate").Units);
             row = outputTable.NewRow();
-            row["Symbol"] = "qe";
-            row["Quantity Name"] = "Energy flow rate";
-            row["Value"] = String.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
-            row["Standard Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
-            row["Distribution"] = "Normal";
-            row["Coverage Factor"] = (double)this.kfactor.InputUnit;
-            row["Expanded Uncertainty"] = String.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
-            row["% Rel."] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[0] = "qe";
+            row[1] = "Energy flow rate";
+            row[2] = String.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
+            row[3] = String.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
+            row[4] = "Normal";
+            row[5] = (double)this.kfactor.InputUnit;
+            row[6] = String.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
+            row[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             outputTable.Rows.Add(row);
 
             this.OutputTable = outputTable;

@@ -43,7 +43,7 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("Inputs", "Velocity", "Flow velocity", 30.0, true, new UTVelocity(), VelocityUnits.MetresPerSec);
             AddInput("Inputs", "Remin", "Minimum Reynolds number", 20000.0, true, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Inputs", "Remax", "Maximum Reynolds number", 2000000.0, true, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Inputs", "u", "Viscosity", 0.41, true, new UTViscosity(), ViscosityUnits.Pas);
+            AddInput("Inputs", "u", "Viscosity", 0.41, true, new UTViscosity(), ViscosityUnits.cP);
 
             AddInput("Meter Data", "MF", "Meter factor", 1.0, true, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Meter Data", "Din", "Internal pipe diameter", 100.0, true, new UTLength(), LengthUnits.mm);

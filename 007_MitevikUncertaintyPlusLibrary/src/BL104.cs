@@ -243,16 +243,16 @@ namespace Mitevik.UncertaintyPlus.Library
 
             string unit_string = " " + MassPerTimeUnits.KgPers.GetDescription();
             DataRow newrow = MassUncertaintiiesTable.NewRow();
-            newrow["VARIABLE"] = "U(cal)";
-            newrow["SOURCE"] = "Calibration";
-            newrow["ESTIMATE"] = c[0].ToString() + unit_string;
-            newrow["DISTRIBUTION"] = "Normal";
-            newrow["U_STATED"] = u[0];
+            newrow[0] = "U(cal)";
+            newrow[1] = "Calibration";
+            newrow[2] = c[0].ToString() + unit_string;
+            newrow[3] = "Normal";
+            newrow[4] = u[0];
             // The standard uncertainty is the estimate divided by its divisor. For example, 0.2
             // kg/s with a divisor of 2 gives 0.1 kg/s.
-            newrow["STD_UNC"] = (c[0]/u[0]).ToString() + unit_string;
-            newrow["SENSITIVITY_COEFFICIENT"] = v[0];
-            newrow["UNCERTAINTY"] = ((c[0] / u[0]) * v[0]).ToString() + unit_string;
+            newrow[5] = (c[0]/u[0]).ToString() + unit_string;
+            newrow[6] = v[0];
+            newrow[7] = ((c[0] / u[0]) * v[0]).ToString() + unit_string;
             MassUncertaintiiesTable.Rows.Add(newrow);
 
             // Squares of each cᵢ·uᵢ are summed here, and the combined uncertainty is the square
@@ -260,79 +260,79 @@ namespace Mitevik.UncertaintyPlus.Library
             root_sum_squared += Math.Pow((c[0] / u[0]) * v[0], 2);
 
             newrow = MassUncertaintiiesTable.NewRow();
-            newrow["VARIABLE"] = "U(rep)";
-            newrow["SOURCE"] = "Repeatability";
-            newrow["ESTIMATE"] = c[1].ToString() + unit_string;
-            newrow["DISTRIBUTION"] = "Normal";
-            newrow["U_STATED"] = u[1];
-            newrow["STD_UNC"] = (c[1] / u[1]).ToString() + unit_string;
-            newrow["SENSITIVITY_COEFFICIENT"] = v[1];
-            newrow["UNCERTAINTY"] = ((c[1] / u[1]) * v[1]).ToString() + unit_string;
+            newrow[0] = "U(rep)";
+            newrow[1] = "Repeatability";
+            newrow[2] = c[1].ToString() + unit_string;
+            newrow[3] = "Normal";
+            newrow[4] = u[1];
+            newrow[5] = (c[1] / u[1]).ToString() + unit_string;
+            newrow[6] = v[1];
+            newrow[7] = ((c[1] / u[1]) * v[1]).ToString() + unit_string;
             MassUncertaintiiesTable.Rows.Add(newrow);
 
             root_sum_squared += Math.Pow((c[1] / u[1]) * v[1], 2);
 
             newrow = MassUncertaintiiesTable.NewRow();
-            newrow["VARIABLE"] = "U(corr)";
-            newrow["SOURCE"] = "T/P corrections";
-            newrow["ESTIMATE"] = c[2].ToString() + unit_string;
-            newrow["DISTRIBUTION"] = "Normal";
-            newrow["U_STATED"] = u[2];
-            newrow["STD_UNC"] = (c[2] / u[2]).ToString() + unit_string;
-            newrow["SENSITIVITY_COEFFICIENT"] = v[2];
-            newrow["UNCERTAINTY"] = ((c[2] / u[2]) * v[2]).ToString() + unit_string;
+            newrow[0] = "U(corr)";
+            newrow[1] = "T/P corrections";
+            newrow[2] = c[2].ToString() + unit_string;
+            newrow[3] = "Normal";
+            newrow[4] = u[2];
+            newrow[5] = (c[2] / u[2]).ToString() + unit_string;
+            newrow[6] = v[2];
+            newrow[7] = ((c[2] / u[2]) * v[2]).ToString() + unit_string;
             MassUncertaintiiesTable.Rows.Add(newrow);
 
             root_sum_squared += Math.Pow((c[2] / u[2]) * v[2], 2);
 
             newrow = MassUncertaintiiesTable.NewRow();
-            newrow["VARIABLE"] = "U(drift)";
-            newrow["SOURCE"] = "Drift";
-            newrow["ESTIMATE"] = c[3].ToString() + unit_string;
-            newrow["DISTRIBUTION"] = "Rectangular";
-            newrow["U_STATED"] = u[3];
-            newrow["STD_UNC"] = (c[3] / u[3]).ToString() + unit_string;
-            newrow["SENSITIVITY_COEFFICIENT"] = v[3];
-            newrow["UNCERTAINTY"] = ((c[3] / u[3]) * v[3]).ToString() + unit_string;
+            newrow[0] = "U(drift)";
+            newrow[1] = "Drift";
+            newrow[2] = c[3].ToString() + unit_string;
+            newrow[3] = "Rectangular";
+            newrow[4] = u[3];
+            newrow[5] = (c[3] / u[3]).ToString() + unit_string;
+            newrow[6] = v[3];
+            newrow[7] = ((c[3] / u[3]) * v[3]).ToString() + unit_string;
             MassUncertaintiiesTable.Rows.Add(newrow);
 
             root_sum_squared += Math.Pow((c[3] / u[3]) * v[3], 2);
 
             newrow = MassUncertaintiiesTable.NewRow();
-            newrow["VARIABLE"] = "U(inst)";
-            newrow["SOURCE"] = "Installation effects";
-            newrow["ESTIMATE"] = c[4].ToString() + unit_string;
-            newrow["DISTRIBUTION"] = "Rectangular";
-            newrow["U_STATED"] = u[4]; ;
-            newrow["STD_UNC"] = (c[4] / u[4]).ToString() + unit_string;
-            newrow["SENSITIVITY_COEFFICIENT"] = v[4];
-            newrow["UNCERTAINTY"] = ((c[4] / u[4]) * v[4]).ToString() + unit_string;
+            newrow[0] = "U(inst)";
+            newrow[1] = "Installation effects";
+            newrow[2] = c[4].ToString() + unit_string;
+            newrow[3] = "Rectangular";
+            newrow[4] = u[4]; ;
+            newrow[5] = (c[4] / u[4]).ToString() + unit_string;
+            newrow[6] = v[4];
+            newrow[7] = ((c[4] / u[4]) * v[4]).ToString() + unit_string;
             MassUncertaintiiesTable.Rows.Add(newrow);
 
             root_sum_squared += Math.Pow((c[4] / u[4]) * v[4], 2);
 
             newrow = MassUncertaintiiesTable.NewRow();
-            newrow["VARIABLE"] = "U(pulse)";
-            newrow["SOURCE"] = "Pulse count";
-            newrow["ESTIMATE"] = c[5].ToString() + unit_string;
-            newrow["DISTRIBUTION"] = "Rectangular";
-            newrow["U_STATED"] = u[5];
-            newrow["STD_UNC"] = (c[5] / u[5]).ToString() + unit_string;
-            newrow["SENSITIVITY_COEFFICIENT"] = v[5];
-            newrow["UNCERTAINTY"] = ((c[5] / u[5]) * v[5]).ToString() + unit_string;
+            newrow[0] = "U(pulse)";
+            newrow[1] = "Pulse count";
+            newrow[2] = c[5].ToString() + unit_string;
+            newrow[3] = "Rectangular";
+            newrow[4] = u[5];
+            newrow[5] = (c[5] / u[5]).ToString() + unit_string;
+            newrow[6] = v[5];
+            newrow[7] = ((c[5] / u[5]) * v[5]).ToString() + unit_string;
             MassUncertaintiiesTable.Rows.Add(newrow);
 
             root_sum_squared += Math.Pow((c[5] / u[5]) * v[5], 2);
 
             newrow = MassUncertaintiiesTable.NewRow();
-            newrow["VARIABLE"] = "U(comp)";
-            newrow["SOURCE"] = "Computation";
-            newrow["ESTIMATE"] = c[6].ToString() + unit_string;
-            newrow["DISTRIBUTION"] = "Normal";
-            newrow["U_STATED"] = u[6];
-            newrow["STD_UNC"] = (c[6] / u[6]).ToString() + unit_string;
-            newrow["SENSITIVITY_COEFFICIENT"] = v[6];
-            newrow["UNCERTAINTY"] = ((c[6] / u[6]) * v[6]).ToString() + unit_string;
+            newrow[0] = "U(comp)";
+            newrow[1] = "Computation";
+            newrow[2] = c[6].ToString() + unit_string;
+            newrow[3] = "Normal";
+            newrow[4] = u[6];
+            newrow[5] = (c[6] / u[6]).ToString() + unit_string;
+            newrow[6] = v[6];
+            newrow[7] = ((c[6] / u[6]) * v[6]).ToString() + unit_string;
             MassUncertaintiiesTable.Rows.Add(newrow);
 
             root_sum_squared += Math.Pow((c[6] / u[6]) * v[6], 2);
@@ -341,8 +341,8 @@ namespace Mitevik.UncertaintyPlus.Library
             newrow = MassUncertaintiiesTable.NewRow();
             MassUncertaintiiesTable.Rows.Add(newrow);
             newrow = MassUncertaintiiesTable.NewRow();
-            newrow["UNCERTAINTY"] = "√Σ(ci·ui)²";
-            newrow["COMBINED_UNCERTAINTY"] = Math.Sqrt(root_sum_squared).ToString() + unit_string;
+            newrow[6] = "√Σ(ci·ui)²";
+            newrow[7] = Math.Sqrt(root_sum_squared).ToString() + unit_string;
             MassUncertaintiiesTable.Rows.Add(newrow);
 
             // The table list is set to the mass table first so that it is complete when the volume
@@ -361,16 +361,16 @@ namespace Mitevik.UncertaintyPlus.Library
                 qm_values[0] = new UTMassPerTime().Convert(qm_values[0], MassPerTimeUnits.KgPerhr, MassPerTimeUnits.KgPers);
                 qm_v[1] = new UTMassPerTime().Convert(qm_v[1], MassPerTimeUnits.KgPerhr, MassPerTimeUnits.KgPers);
                 newrow = VolumeUncertaintiesTable.NewRow();
-                newrow["VARIABLE"] = "Qm";
-                newrow["SOURCE"] = "Mass flow rate";
-                newrow["ESTIMATE"] = qm_values[0].ToString() + unit_string;
-                newrow["DISTRIBUTION"] = "Normal";
+                newrow[0] = "Qm";
+                newrow[1] = "Mass flow rate";
+                newrow[2] = qm_values[0].ToString() + unit_string;
+                newrow[3] = "Normal";
                 // The divisor here is the coverage factor, which turns the expanded mass
                 // uncertainty back into a standard one.
-                newrow["U_STATED"] = qm_k[0];
-                newrow["STD_UNC"] = (qm_values[0] / qm_k[0]).ToString() + unit_string;
-                newrow["SENSITIVITY_COEFFICIENT"] = qm_v[0];
-                newrow["UNCERTAINTY"] = ((qm_values[0] / qm_k[0]) * qm_v[0]).ToString() + vol_unit_string;
+                newrow[4] = qm_k[0];
+                newrow[5] = (qm_values[0] / qm_k[0]).ToString() + unit_string;
+                newrow[6] = qm_v[0];
+                newrow[7] = ((qm_values[0] / qm_k[0]) * qm_v[0]).ToString() + vol_unit_string;
                 VolumeUncertaintiesTable.Rows.Add(newrow);
 
                 root_sum_squared += Math.Pow((qm_values[0] / qm_k[0]) * qm_v[0], 2);
@@ -379,14 +379,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 // value are already written.
                 unit_string = " " + DensityUnits.Kgperm3.GetDescription();
                 newrow = VolumeUncertaintiesTable.NewRow();
-                newrow["VARIABLE"] = "ps";
-                newrow["SOURCE"] = "Standard denisty";
-                newrow["ESTIMATE"] = qm_values[1].ToString() + unit_string;
-                newrow["DISTRIBUTION"] = "Normal";
-                newrow["U_STATED"] = qm_k[1];
-                newrow["STD_UNC"] = (qm_values[1] / qm_k[1]).ToString() + unit_string;
-                newrow["SENSITIVITY_COEFFICIENT"] = qm_v[1];
-                newrow["UNCERTAINTY"] = ((qm_values[1] / qm_k[1]) * qm_v[1]).ToString() + vol_unit_string;
+                newrow[0] = "ps";
+                newrow[1] = "Standard denisty";
+                newrow[2] = qm_values[1].ToString() + unit_string;
+                newrow[3] = "Normal";
+                newrow[4] = qm_k[1];
+                newrow[5] = (qm_values[1] / qm_k[1]).ToString() + unit_string;
+                newrow[6] = qm_v[1];
+                newrow[7] = ((qm_values[1] / qm_k[1]) * qm_v[1]).ToString() + vol_unit_string;
                 VolumeUncertaintiesTable.Rows.Add(newrow);
 
                 root_sum_squared += Math.Pow((qm_values[1] / qm_k[1]) * qm_v[1], 2);
@@ -394,8 +394,8 @@ namespace Mitevik.UncertaintyPlus.Library
                 newrow = VolumeUncertaintiesTable.NewRow();
                 VolumeUncertaintiesTable.Rows.Add(newrow);
                 newrow = VolumeUncertaintiesTable.NewRow();
-                newrow["UNCERTAINTY"] = "√Σ(ci·ui)²";
-                newrow["COMBINED_UNCERTAINTY"] = Math.Sqrt(root_sum_squared).ToString() + vol_unit_string;
+                newrow[6] = "√Σ(ci·ui)²";
+                newrow[7] = Math.Sqrt(root_sum_squared).ToString() + vol_unit_string;
                 VolumeUncertaintiesTable.Rows.Add(newrow);
 
                 this.InputTables = new List<UncertaintyTable>
@@ -415,9 +415,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
             unit_string = MassPerTimeUnits.KgPers.GetDescription();
             newrow = uncertaintyTable.NewRow();
-            newrow["VARIABLE"] = "qm";
-            newrow["SOURCE"] = "Mass flow rate";
-            newrow["ESTIMATE"] = string.Format(
+            newrow[0] = "qm";
+            newrow[1] = "Mass flow rate";
+            newrow[2] = string.Format(
                 "{0} {1}",
                 (double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
@@ -425,18 +425,18 @@ namespace Mitevik.UncertaintyPlus.Library
             // uncertainty, STD_UNC the expanded absolute one and SENSITIVITY_COEFFICIENT the
             // expanded relative one as a percentage. Any reader of this table must use that
             // placement.
-            newrow["UNCERTAINTY"] = string.Format(
+            newrow[3] = string.Format(
                 "{0} {1}",
                 (double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
-            newrow["DISTRIBUTION"] = "Normal";
+            newrow[4] = "Normal";
             // U_STATED shows the coverage factor that was applied to the expanded values.
-            newrow["U_STATED"] = (double)kfactor.InputUnit;
-            newrow["STD_UNC"] = string.Format(
+            newrow[5] = (double)kfactor.InputUnit;
+            newrow[6] = string.Format(
                 "{0} {1}",
                 (double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
-            newrow["SENSITIVITY_COEFFICIENT"] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            newrow[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             uncertaintyTable.Rows.Add(newrow);
 
             // The standard volume row is written only when the block is not excluding it, which
@@ -445,23 +445,23 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 unit_string = StandardVolumePerTimeUnits.m3pers.GetDescription();
                 newrow = uncertaintyTable.NewRow();
-                newrow["VARIABLE"] = "qs";
-                newrow["SOURCE"] = "Standard volume flow rate";
-                newrow["ESTIMATE"] = string.Format(
+                newrow[0] = "qs";
+                newrow[1] = "Standard volume flow rate";
+                newrow[2] = string.Format(
                     "{0} {1}",
                     (double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
-                newrow["UNCERTAINTY"] = string.Format(
+                newrow[3] = string.Format(
                     "{0} {1}",
                     (double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
-                newrow["DISTRIBUTION"] = "Normal";
-                newrow["U_STATED"] = (double)kfactor.InputUnit;
-                newrow["STD_UNC"] = string.Format(
+                newrow[4] = "Normal";
+                newrow[5] = (double)kfactor.InputUnit;
+                newrow[6] = string.Format(
                     "{0} {1}",
                     (double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
-                newrow["SENSITIVITY_COEFFICIENT"] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                newrow[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 uncertaintyTable.Rows.Add(newrow);
             }
 

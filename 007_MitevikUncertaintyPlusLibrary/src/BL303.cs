@@ -537,16 +537,16 @@ namespace Mitevik.UncertaintyPlus.Library
             if (!this.GetOptionGroup("StationUnc").GetOption("ParallelStreams").BoolValue)
             {
                 row = tableInput.NewRow();
-                row["u"] = "U(Cd)";
-                row["name"] = "Discharge coefficient";
-                row["value_abunc"] = currentValue;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
+                row[0] = "U(Cd)";
+                row[1] = "Discharge coefficient";
+                row[2] = currentValue;
+                row[3] = "Normal";
+                row[4] = 2;
                 // Divisor 2 assumes the expanded value is quoted at k = 2 with a normal
                 // distribution.
-                row["std_uncertainty"] = currentValue / 2.0;
-                row["sensitivity"] = results[3][4];
-                row["contribution"] = (currentValue / 2.0 * results[3][4]) + uUnits;
+                row[5] = currentValue / 2.0;
+                row[6] = results[3][4];
+                row[7] = (currentValue / 2.0 * results[3][4]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -564,14 +564,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 results[3][0] = new UTLength().Convert(results[3][0], LengthUnits.mm, LengthUnits.m);
 
                 row = tableInput.NewRow();
-                row["u"] = "U(d)";
-                row["name"] = "Orifice diameter";
-                row["value_abunc"] = currentValue + unitstr;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + unitstr;
-                row["sensitivity"] = results[3][0];
-                row["contribution"] = (currentValue / 2.0 * results[3][0]) + uUnits;
+                row[0] = "U(d)";
+                row[1] = "Orifice diameter";
+                row[2] = currentValue + unitstr;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (currentValue / 2.0) + unitstr;
+                row[6] = results[3][0];
+                row[7] = (currentValue / 2.0 * results[3][0]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -582,14 +582,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 results[3][1] = new UTLength().Convert(results[3][1], LengthUnits.mm, LengthUnits.m);
 
                 row = tableInput.NewRow();
-                row["u"] = "U(D)";
-                row["name"] = "Pipe diameter";
-                row["value_abunc"] = currentValue + unitstr;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + unitstr;
-                row["sensitivity"] = results[3][1];
-                row["contribution"] = (currentValue / 2.0 * results[3][1]) + uUnits;
+                row[0] = "U(D)";
+                row[1] = "Pipe diameter";
+                row[2] = currentValue + unitstr;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (currentValue / 2.0) + unitstr;
+                row[6] = results[3][1];
+                row[7] = (currentValue / 2.0 * results[3][1]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -604,14 +604,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 results[3][2] = new UTPressureU().Convert(results[3][2], PressureUUnits.mbar, PressureUUnits.bar);
 
                 row = tableInput.NewRow();
-                row["u"] = "U(Δp)";
-                row["name"] = "Differential pressure";
-                row["value_abunc"] = currentValue + unitstr;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + unitstr;
-                row["sensitivity"] = results[3][2];
-                row["contribution"] = (currentValue / 2.0 * results[3][2]) + uUnits;
+                row[0] = "U(Δp)";
+                row[1] = "Differential pressure";
+                row[2] = currentValue + unitstr;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (currentValue / 2.0) + unitstr;
+                row[6] = results[3][2];
+                row[7] = (currentValue / 2.0 * results[3][2]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -623,14 +623,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 currentValue = (double)this.uncertaintyDensityInput.InputUnit;
 
                 row = tableInput.NewRow();
-                row["u"] = "U(p)";
-                row["name"] = "Density";
-                row["value_abunc"] = currentValue + unitstr;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + unitstr;
-                row["sensitivity"] = results[3][3];
-                row["contribution"] = (currentValue / 2.0 * results[3][3]) + uUnits;
+                row[0] = "U(p)";
+                row[1] = "Density";
+                row[2] = currentValue + unitstr;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (currentValue / 2.0) + unitstr;
+                row[6] = results[3][3];
+                row[7] = (currentValue / 2.0 * results[3][3]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -640,14 +640,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 currentValue = (double)this.GetOutput("UDrift").OutputUnit;
 
                 row = tableInput.NewRow();
-                row["u"] = "U(drift)";
-                row["name"] = "Drift";
-                row["value_abunc"] = currentValue + uUnits;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + uUnits;
-                row["sensitivity"] = 1;
-                row["contribution"] = (currentValue / 2.0) + uUnits;
+                row[0] = "U(drift)";
+                row[1] = "Drift";
+                row[2] = currentValue + uUnits;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (currentValue / 2.0) + uUnits;
+                row[6] = 1;
+                row[7] = (currentValue / 2.0) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0, 2);
@@ -656,14 +656,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 currentValue = (double)this.GetOutput("UComp").OutputUnit;
 
                 row = tableInput.NewRow();
-                row["u"] = "U(comp)";
-                row["name"] = "Computation";
-                row["value_abunc"] = currentValue + uUnits;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + uUnits;
-                row["sensitivity"] = 1;
-                row["contribution"] = (currentValue / 2.0) + uUnits;
+                row[0] = "U(comp)";
+                row[1] = "Computation";
+                row[2] = currentValue + uUnits;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (currentValue / 2.0) + uUnits;
+                row[6] = 1;
+                row[7] = (currentValue / 2.0) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0, 2);
@@ -673,9 +673,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 tableInput.Rows.Add(row);
 
                 row = tableInput.NewRow();
-                row["sensitivity"] = "√Σ(ci·ui)²";
+                row[6] = "√Σ(ci·ui)²";
                 // Combined standard uncertainty, √Σ(ci·ui)², in kg/s.
-                row["contribution"] = Math.Sqrt(varianceInput) + uUnits;
+                row[7] = Math.Sqrt(varianceInput) + uUnits;
                 tableInput.Rows.Add(row);
 
                 //Set tables
@@ -691,15 +691,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 tableInput = CommonFunctions.CreateInputTableAndColumnsForMultipleMeter();
 
                 row = tableInput.NewRow();
-                row["u"] = "U(Cd)";
-                row["name"] = "Discharge coefficient";
-                row["Rvalue"] = MRC[4];
-                row["value_abunc"] = currentValue;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = currentValue / 2;
-                row["sensitivity"] = results[3][4];
-                row["contribution"] = (currentValue / 2 * results[3][4]) + uUnits;
+                row[0] = "U(Cd)";
+                row[1] = "Discharge coefficient";
+                row[2] = MRC[4];
+                row[3] = currentValue;
+                row[4] = "Normal";
+                row[5] = 2;
+                row[6] = currentValue / 2;
+                row[7] = results[3][4];
+                row[8] = (currentValue / 2 * results[3][4]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -713,15 +713,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 results[3][0] = new UTLength().Convert(results[3][0], LengthUnits.mm, LengthUnits.m);
 
                 row = tableInput.NewRow();
-                row["u"] = "U(d)";
-                row["name"] = "Orifice diameter";
-                row["Rvalue"] = MRC[0];
-                row["value_abunc"] = currentValue + unitstr;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + unitstr;
-                row["sensitivity"] = results[3][0];
-                row["contribution"] = (currentValue / 2.0 * results[3][0]) + uUnits;
+                row[0] = "U(d)";
+                row[1] = "Orifice diameter";
+                row[2] = MRC[0];
+                row[3] = currentValue + unitstr;
+                row[4] = "Normal";
+                row[5] = 2;
+                row[6] = (currentValue / 2.0) + unitstr;
+                row[7] = results[3][0];
+                row[8] = (currentValue / 2.0 * results[3][0]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -732,15 +732,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 results[3][1] = new UTLength().Convert(results[3][1], LengthUnits.mm, LengthUnits.m);
 
                 row = tableInput.NewRow();
-                row["u"] = "U(D)";
-                row["name"] = "Pipe diameter";
-                row["Rvalue"] = MRC[1];
-                row["value_abunc"] = currentValue + unitstr;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + unitstr;
-                row["sensitivity"] = results[3][1];
-                row["contribution"] = (currentValue / 2.0 * results[3][1]) + uUnits;
+                row[0] = "U(D)";
+                row[1] = "Pipe diameter";
+                row[2] = MRC[1];
+                row[3] = currentValue + unitstr;
+                row[4] = "Normal";
+                row[5] = 2;
+                row[6] = (currentValue / 2.0) + unitstr;
+                row[7] = results[3][1];
+                row[8] = (currentValue / 2.0 * results[3][1]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -753,15 +753,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 results[3][2] = new UTPressureU().Convert(results[3][2], PressureUUnits.mbar, PressureUUnits.bar);
 
                 row = tableInput.NewRow();
-                row["u"] = "U(Δp)";
-                row["name"] = "Differential pressure";
-                row["Rvalue"] = MRC[2];
-                row["value_abunc"] = currentValue + unitstr;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + unitstr;
-                row["sensitivity"] = results[3][2];
-                row["contribution"] = (currentValue / 2.0 * results[3][2]) + uUnits;
+                row[0] = "U(Δp)";
+                row[1] = "Differential pressure";
+                row[2] = MRC[2];
+                row[3] = currentValue + unitstr;
+                row[4] = "Normal";
+                row[5] = 2;
+                row[6] = (currentValue / 2.0) + unitstr;
+                row[7] = results[3][2];
+                row[8] = (currentValue / 2.0 * results[3][2]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -773,15 +773,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 currentValue = (double)this.uncertaintyDensityInput.InputUnit;
 
                 row = tableInput.NewRow();
-                row["u"] = "U(p)";
-                row["name"] = "Density";
-                row["Rvalue"] = MRC[3];
-                row["value_abunc"] = currentValue + unitstr;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + unitstr;
-                row["sensitivity"] = results[3][3];
-                row["contribution"] = (currentValue / 2.0 * results[3][3]) + uUnits;
+                row[0] = "U(p)";
+                row[1] = "Density";
+                row[2] = MRC[3];
+                row[3] = currentValue + unitstr;
+                row[4] = "Normal";
+                row[5] = 2;
+                row[6] = (currentValue / 2.0) + unitstr;
+                row[7] = results[3][3];
+                row[8] = (currentValue / 2.0 * results[3][3]) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0 *
@@ -791,15 +791,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 currentValue = (double)this.GetOutput("UDrift").OutputUnit;
 
                 row = tableInput.NewRow();
-                row["u"] = "U(drift)";
-                row["name"] = "Drift";
-                row["Rvalue"] = MRC[5];
-                row["value_abunc"] = currentValue + uUnits;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + uUnits;
-                row["sensitivity"] = 1;
-                row["contribution"] = (currentValue / 2.0) + uUnits;
+                row[0] = "U(drift)";
+                row[1] = "Drift";
+                row[2] = MRC[5];
+                row[3] = currentValue + uUnits;
+                row[4] = "Normal";
+                row[5] = 2;
+                row[6] = (currentValue / 2.0) + uUnits;
+                row[7] = 1;
+                row[8] = (currentValue / 2.0) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0, 2);
@@ -808,15 +808,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 currentValue = (double)this.GetOutput("UComp").OutputUnit;
 
                 row = tableInput.NewRow();
-                row["u"] = "U(comp)";
-                row["name"] = "Computation";
-                row["Rvalue"] = MRC[6];
-                row["value_abunc"] = currentValue + uUnits;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + uUnits;
-                row["sensitivity"] = 1;
-                row["contribution"] = (currentValue / 2.0) + uUnits;
+                row[0] = "U(comp)";
+                row[1] = "Computation";
+                row[2] = MRC[6];
+                row[3] = currentValue + uUnits;
+                row[4] = "Normal";
+                row[5] = 2;
+                row[6] = (currentValue / 2.0) + uUnits;
+                row[7] = 1;
+                row[8] = (currentValue / 2.0) + uUnits;
                 tableInput.Rows.Add(row);
 
                 varianceInput += Math.Pow(currentValue / 2.0, 2);
@@ -825,8 +825,8 @@ namespace Mitevik.UncertaintyPlus.Library
                 tableInput.Rows.Add(row);
 
                 row = tableInput.NewRow();
-                row["sensitivity"] = "√Σ(ci·ui)²";
-                row["contribution"] = Math.Sqrt(varianceInput) + uUnits;
+                row[7] = "√Σ(ci·ui)²";
+                row[8] = Math.Sqrt(varianceInput) + uUnits;
                 tableInput.Rows.Add(row);
 
                 //Set tables
@@ -849,14 +849,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 uUnits = $" {EnumHelper.GetDescription(MassPerTimeUnits.KgPers)}";
 
                 row = tableInput1.NewRow();
-                row["u"] = "U(Qm)";
-                row["name"] = "Mass flow rate";
-                row["value_abunc"] = currentValue + uUnits;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + uUnits;
-                row["sensitivity"] = results[4][0];
-                row["contribution"] = (results[4][0] * (currentValue / 2.0)) +
+                row[0] = "U(Qm)";
+                row[1] = "Mass flow rate";
+                row[2] = currentValue + uUnits;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (currentValue / 2.0) + uUnits;
+                row[6] = results[4][0];
+                row[7] = (results[4][0] * (currentValue / 2.0)) +
                         $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
 
                 tableInput1.Rows.Add(row);
@@ -869,14 +869,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 uUnits = $" {EnumHelper.GetDescription(StandardDensityUnits.Kgperm3)}";
 
                 row = tableInput1.NewRow();
-                row["u"] = "U(pstd)";
-                row["name"] = "Standard density";
-                row["value_abunc"] = currentValue + uUnits;
-                row["distribution"] = "Normal";
-                row["divisor"] = 2;
-                row["std_uncertainty"] = (currentValue / 2.0) + uUnits;
-                row["sensitivity"] = results[4][1];
-                row["contribution"] = (results[4][1] * (currentValue / 2.0)) +
+                row[0] = "U(pstd)";
+                row[1] = "Standard density";
+                row[2] = currentValue + uUnits;
+                row[3] = "Normal";
+                row[4] = 2;
+                row[5] = (currentValue / 2.0) + uUnits;
+                row[6] = results[4][1];
+                row[7] = (results[4][1] * (currentValue / 2.0)) +
                         $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
 
                 tableInput1.Rows.Add(row);
@@ -888,8 +888,8 @@ namespace Mitevik.UncertaintyPlus.Library
                 tableInput1.Rows.Add(row);
 
                 row = tableInput1.NewRow();
-                row["sensitivity"] = "√Σ(ci·ui)²";
-                row["contribution"] = Math.Sqrt(varianceInput1) + $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
+                row[6] = "√Σ(ci·ui)²";
+                row[7] = Math.Sqrt(varianceInput1) + $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
                 tableInput1.Rows.Add(row);
 
                 //Set tables
@@ -916,14 +916,14 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable tableOutput = CommonFunctions.CreateOutputTableAndColumns();
 
             DataRow row = tableOutput.NewRow();
-            row["symbol"] = "qm";
-            row["name"] = "Mass flow rate";
-            row["value"] = $"{(double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPers]} {str}";
-            row["std_uncertainty"] = $"{(double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
-            row["distribution"] = "Normal";
-            row["std_factor"] = (double)kfactor.InputUnit;
-            row["exp_uncertainty"] = $"{(double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
-            row["exp_deviation"] = $"{(double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            row[0] = "qm";
+            row[1] = "Mass flow rate";
+            row[2] = $"{(double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPers]} {str}";
+            row[3] = $"{(double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
+            row[4] = "Normal";
+            row[5] = (double)kfactor.InputUnit;
+            row[6] = $"{(double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
+            row[7] = $"{(double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             tableOutput.Rows.Add(row);
 
             // Outputs - Std Volume Flow Rate
@@ -932,14 +932,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 str = EnumHelper.GetDescription(StandardVolumePerTimeUnits.lpers);
 
                 row = tableOutput.NewRow();
-                row["symbol"] = "qs";
-                row["name"] = "Standard volume flow rate";
-                row["value"] = $"{(double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
-                row["std_uncertainty"] = $"{(double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
-                row["distribution"] = "Normal";
-                row["std_factor"] = (double)kfactor.InputUnit;
-                row["exp_uncertainty"] = $"{(double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
-                row["exp_deviation"] = $"{(double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+                row[0] = "qs";
+                row[1] = "Standard volume flow rate";
+                row[2] = $"{(double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
+                row[3] = $"{(double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
+                row[4] = "Normal";
+                row[5] = (double)kfactor.InputUnit;
+                row[6] = $"{(double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
+                row[7] = $"{(double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
                 tableOutput.Rows.Add(row);
             }
 

@@ -607,14 +607,14 @@ namespace Mitevik.UncertaintyPlus.Library
             //The units to be looked up from the calc for the centraltable
             string[] units = { "UCd", "UExp", "UConeDia", "UPipeDia", "UDiffPressure", "UDensity", "UComputation", "UDrift"};
             dr = inputTable.NewRow();
-            dr["Symbol"] =  "U(Cd)";
-            dr["Description"] = "Discharge coefficient";
-            dr["Units"] =   $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-            dr["PDF"] =     "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] =  $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[0] =  "U(Cd)";
+            dr[1] = "Discharge coefficient";
+            dr[2] =   $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+            dr[3] =     "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] =  $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable.Rows.Add(dr);
             total += Math.Pow(inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
@@ -624,100 +624,100 @@ namespace Mitevik.UncertaintyPlus.Library
             if (IsGas)
             {
                 dr = inputTable.NewRow();
-                dr["Symbol"] = "U(ε)";
-                dr["Description"] = "Expansibility factor";
-                dr["Units"] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-                dr["PDF"] = "Normal";
-                dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-                dr["Values"] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-                dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-                dr["Contribution"] =
+                dr[0] = "U(ε)";
+                dr[1] = "Expansibility factor";
+                dr[2] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+                dr[3] = "Normal";
+                dr[4] = inputTableCalcs[divisorTableIndex][i];
+                dr[5] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+                dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+                dr[7] =
                     $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
                 inputTable.Rows.Add(dr);
                 total += Math.Pow(inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             }
             i += 1;
             dr = inputTable.NewRow();
-            dr["Symbol"] = "U(d)";
-            dr["Description"] = "Cone Diameter";
-            dr["Units"] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[0] = "U(d)";
+            dr[1] = "Cone Diameter";
+            dr[2] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+            dr[3] = "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable.Rows.Add(dr);
             total += Math.Pow(inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             i += 1;
             dr = inputTable.NewRow();
-            dr["Symbol"] = "U(D)";
-            dr["Description"] = "Pipe Diameter";
-            dr["Units"] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[0] = "U(D)";
+            dr[1] = "Pipe Diameter";
+            dr[2] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+            dr[3] = "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable.Rows.Add(dr);
             total += Math.Pow(inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             i += 1;
             dr = inputTable.NewRow();
-            dr["Symbol"] = "U(Δp)";
-            dr["Description"] = "Differential pressure";
-            dr["Units"] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[0] = "U(Δp)";
+            dr[1] = "Differential pressure";
+            dr[2] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+            dr[3] = "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable.Rows.Add(dr);
             total += Math.Pow(inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             i += 1;
             dr = inputTable.NewRow();
-            dr["Symbol"] = "U(p)";
-            dr["Description"] = "Density";
-            dr["Units"] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[0] = "U(p)";
+            dr[1] = "Density";
+            dr[2] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+            dr[3] = "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable.Rows.Add(dr);
             total += Math.Pow(inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             i += 1;
             dr = inputTable.NewRow();
-            dr["Symbol"] = "U(comp)";
-            dr["Description"] = "Computation";
-            dr["Units"] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[0] = "U(comp)";
+            dr[1] = "Computation";
+            dr[2] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+            dr[3] = "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable.Rows.Add(dr);
             total += Math.Pow(inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             i += 1;
             dr = inputTable.NewRow();
-            dr["Symbol"] = "U(drift)";
-            dr["Description"] = "Drift";
-            dr["Units"] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[0] = "U(drift)";
+            dr[1] = "Drift";
+            dr[2] = $"{inputTableCalcs[outputTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+            dr[3] = "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] = $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable.Rows.Add(dr);
             total += Math.Pow(inputTableCalcs[outputTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             //Rel exp uncertainty
             dr = inputTable.NewRow();
-            dr["Contribution"] = "√Σ(ci·ui)²";
-            dr["Units"] = Math.Sqrt(total);
+            dr[7] = "√Σ(ci·ui)²";
+            dr[2] = Math.Sqrt(total);
             inputTable.Rows.Add(dr);
             UncertaintyTable un1 = new UncertaintyTable()
             {
@@ -735,36 +735,36 @@ namespace Mitevik.UncertaintyPlus.Library
             i = 0;
             //First input
             dr = inputTable2.NewRow();
-            dr["Symbol"] = "U(Qm)";
-            dr["Description"] = "Mass Flow Rate";
-            dr["Units"] = $"{inputTableCalcs[standardTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[0] = "U(Qm)";
+            dr[1] = "Mass Flow Rate";
+            dr[2] = $"{inputTableCalcs[standardTableIndex][i].ToString()}{ReturnUnitText(units[i])}";
+            dr[3] = "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable2.Rows.Add(dr);
             total2 += Math.Pow(inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             i += 1;
             dr = inputTable2.NewRow();
-            dr["Symbol"] = "U(pstd)";
-            dr["Description"] = "Standard density";
+            dr[0] = "U(pstd)";
+            dr[1] = "Standard density";
             // The NaN case is formatted through the same ToString call as any other value.
             string bing0 = Double.IsNaN(inputTableCalcs[standardTableIndex][i])?(double.NaN).ToString():inputTableCalcs[standardTableIndex][i].ToString();
-            dr["Units"] = $"{bing0} {EnumHelper.GetDescription(StandardDensityUnits.Kgperm3)}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-            dr["Values"] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-            dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-            dr["Contribution"] =
+            dr[2] = $"{bing0} {EnumHelper.GetDescription(StandardDensityUnits.Kgperm3)}";
+            dr[3] = "Normal";
+            dr[4] = inputTableCalcs[divisorTableIndex][i];
+            dr[5] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+            dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+            dr[7] =
                 $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
             inputTable2.Rows.Add(dr);
             total2 += Math.Pow(inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
             //Rel exp uncertainty
             dr = inputTable2.NewRow();
-            dr["Contribution"] = "√Σ(ci·ui)²";
-            dr["Units"] = Math.Sqrt(total2);
+            dr[7] = "√Σ(ci·ui)²";
+            dr[2] = Math.Sqrt(total2);
             inputTable2.Rows.Add(dr);
             UncertaintyTable un2 = new UncertaintyTable()
             {
@@ -800,38 +800,38 @@ namespace Mitevik.UncertaintyPlus.Library
                 int uncVal = (int)inputTableCalcs[unitRefIndex][0];
                 //First input
                 dr = inputTable3.NewRow();
-                dr["Symbol"] = descriptors[uncVal][0];
-                dr["Description"] = descriptors[uncVal][1];
+                dr[0] = descriptors[uncVal][0];
+                dr[1] = descriptors[uncVal][1];
                 Enum outputEnumType = base.GetOptionGroup("CalVal").GetOption("Mass").BoolValue ? (Enum)EnergyPerMassUnits.MJperKg : EnergyPerStandardVolumeUnits.MJperm3;
                 string bing = Double.IsNaN(inputTableCalcs[standardTableIndex][i])?(double.NaN).ToString():inputTableCalcs[standardTableIndex][i].ToString();
                 // The unit label is always standard volume per time, even when the row holds a
                 // mass-flow uncertainty under the mass-based CV option.
-                dr["Units"] = $"{bing} {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
-                dr["PDF"] = "Normal";
-                dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-                dr["Values"] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
-                dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-                dr["Contribution"] =
+                dr[2] = $"{bing} {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
+                dr[3] = "Normal";
+                dr[4] = inputTableCalcs[divisorTableIndex][i];
+                dr[5] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]}{ReturnUnitText(units[i])}";
+                dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+                dr[7] =
                     $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]}{ReturnUnitText(units[i])}";
                 inputTable3.Rows.Add(dr);
                 total3 += Math.Pow(inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
                 i += 1;
                 dr = inputTable3.NewRow();
-                dr["Symbol"] = "U(Cv)";
-                dr["Description"] = "Calorific Value";
-                dr["Units"] = $"{inputTableCalcs[standardTableIndex][i].ToString()} {EnumHelper.GetDescription(outputEnumType)}";
-                dr["PDF"] = "Normal";
-                dr["Divisor"] = inputTableCalcs[divisorTableIndex][i];
-                dr["Values"] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]} {EnumHelper.GetDescription(outputEnumType)}";
-                dr["SensitivityCoefficent"] = inputTableCalcs[sensitivityTableIndex][i];
-                dr["Contribution"] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]} {EnumHelper.GetDescription(outputEnumType)}";
+                dr[0] = "U(Cv)";
+                dr[1] = "Calorific Value";
+                dr[2] = $"{inputTableCalcs[standardTableIndex][i].ToString()} {EnumHelper.GetDescription(outputEnumType)}";
+                dr[3] = "Normal";
+                dr[4] = inputTableCalcs[divisorTableIndex][i];
+                dr[5] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i]} {EnumHelper.GetDescription(outputEnumType)}";
+                dr[6] = inputTableCalcs[sensitivityTableIndex][i];
+                dr[7] = $"{inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i]} {EnumHelper.GetDescription(outputEnumType)}";
                 inputTable3.Rows.Add(dr);
                 total3 += Math.Pow(inputTableCalcs[standardTableIndex][i] / inputTableCalcs[divisorTableIndex][i] * inputTableCalcs[sensitivityTableIndex][i], 2);
                 
                 //Rel exp uncertainty
                 dr = inputTable3.NewRow();
-                dr["Contribution"] = "√Σ(ci·ui)²";
-                dr["Units"] = Math.Sqrt(total3);
+                dr[7] = "√Σ(ci·ui)²";
+                dr[2] = Math.Sqrt(total3);
                 inputTable3.Rows.Add(dr);
                 
                 UncertaintyTable un3 = new UncertaintyTable()
@@ -868,40 +868,40 @@ namespace Mitevik.UncertaintyPlus.Library
 
             DataRow dr = outputTable.NewRow();
             string unit = EnumHelper.GetDescription(MassPerTimeUnits.gPerhr);
-            dr["Symbol"] = "qm";
-            dr["Description"] = "Mass flow rate";
-            dr["Value"] = $"{GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
-            dr["StandardAbsUnc"] = $"{GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = (double)kfactor.InputUnit;
-            dr["ExpandedAbsUnc"] = $"{GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
-            dr["ExpandedAbsUncPct"] = $"{GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            dr[0] = "qm";
+            dr[1] = "Mass flow rate";
+            dr[2] = $"{GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
+            dr[3] = $"{GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
+            dr[4] = "Normal";
+            dr[5] = (double)kfactor.InputUnit;
+            dr[6] = $"{GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPerhr]} {unit}";
+            dr[7] = $"{GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(dr);
 
             dr = outputTable.NewRow();
             unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.kft3permin);
-            dr["Symbol"] = "qs";
-            dr["Description"] = "Standard volume flow rate";
-            dr["Value"] = $"{GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}";
-            dr["StandardAbsUnc"] = $"{GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}"; ;
-            dr["PDF"] = "Normal";
-            dr["Divisor"] = (double)kfactor.InputUnit;
-            dr["ExpandedAbsUnc"] = $"{GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}"; ;
-            dr["ExpandedAbsUncPct"] = $"{GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            dr[0] = "qs";
+            dr[1] = "Standard volume flow rate";
+            dr[2] = $"{GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}";
+            dr[3] = $"{GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}"; ;
+            dr[4] = "Normal";
+            dr[5] = (double)kfactor.InputUnit;
+            dr[6] = $"{GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.kft3permin]} {unit}"; ;
+            dr[7] = $"{GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(dr);
 
             if (IsGas)
             {
                 dr = outputTable.NewRow();
                 unit = EnumHelper.GetDescription(EnergyPerTimeUnits.GWHrperd);
-                dr["Symbol"] = "qe";
-                dr["Description"] = "Energy flow rate";
-                dr["Value"] = $"{GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}";
-                dr["StandardAbsUnc"] = $"{GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}"; ;
-                dr["PDF"] = "Normal";
-                dr["Divisor"] = (double)kfactor.InputUnit;
-                dr["ExpandedAbsUnc"] = $"{GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}"; ;
-                dr["ExpandedAbsUncPct"] = $"{GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+                dr[0] = "qe";
+                dr[1] = "Energy flow rate";
+                dr[2] = $"{GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}";
+                dr[3] = $"{GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}"; ;
+                dr[4] = "Normal";
+                dr[5] = (double)kfactor.InputUnit;
+                dr[6] = $"{GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.GWHrperd]} {unit}"; ;
+                dr[7] = $"{GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
                 outputTable.Rows.Add(dr);
             }
             OutputTable = outputTable;

@@ -114,7 +114,7 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("Process data", "U_met", "Uncertainty in methanol density", 16, false, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("Process data", "MethRatio", "Methanol to gas mass ratio", 0, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Process data", "U_MGMR", "Uncertainty in methanol to gas mass ratio", 0, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("Process data", "u1", "Dynamic viscosity", 0.018, true, new UTViscosity(), ViscosityUnits.Pas);
+            AddInput("Process data", "u1", "Dynamic viscosity", 0.018, true, new UTViscosity(), ViscosityUnits.cP);
             AddInput("Process data", "IsentEx", "Isentropic exponent", 1.3, true, new UTScalar(), ScalarUnits.Scalar);
             AddInput("Process data", "g", "Gravity", 9.80665, true, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);
 

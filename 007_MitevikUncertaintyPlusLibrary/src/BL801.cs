@@ -1549,30 +1549,30 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
                 row = datatableOut.NewRow();
-                row["Symbol"] = "qm";
-                row["Quantity"] = "Mass flow rate";
-                row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPermin], si);
-                row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
-                row["Distribution"] = "Normal";
+                row[0] = "qm";
+                row[1] = "Mass flow rate";
+                row[2] = String.Format("{0} {1}", (double)base.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPermin], si);
+                row[3] = String.Format("{0} {1}", (double)base.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
+                row[4] = "Normal";
                 // The k column shows the coverage factor input that is also passed to every
                 // combined-uncertainty call.
-                row["k"] = (double)kfactor.InputUnit;
-                row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
-                row["Rel. unc. with k"] = (((double)base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                row[5] = (double)kfactor.InputUnit;
+                row[6] = String.Format("{0} {1}", (double)base.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
+                row[7] = (((double)base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 
                 datatableOut.Rows.Add(row);
 
 
                 string Stdvol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.StandardVolumePerTimeUnits.lpermin);
                 row = datatableOut.NewRow();
-                row["Symbol"] = "qs";
-                row["Quantity"] = "Standard volume flow rate";
-                row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
-                row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
-                row["Distribution"] = "Normal";
-                row["k"] = (double)kfactor.InputUnit;
-                row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
-                row["Rel. unc. with k"] = (((double)base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                row[0] = "qs";
+                row[1] = "Standard volume flow rate";
+                row[2] = String.Format("{0} {1}", (double)base.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
+                row[3] = String.Format("{0} {1}", (double)base.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
+                row[4] = "Normal";
+                row[5] = (double)kfactor.InputUnit;
+                row[6] = String.Format("{0} {1}", (double)base.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
+                row[7] = (((double)base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
                 datatableOut.Rows.Add(row);
 
 
@@ -1582,28 +1582,28 @@ namespace Mitevik.UncertaintyPlus.Library
                 // describe the energy flow rate row.
                 if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true)
                 {
-                    row["Symbol"] = "qe";
-                    row["Quantity"] = "Energy flow rate";
-                    row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("VolFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("VolStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row["Distribution"] = "Normal";
-                    row["k"] = (double)kfactor.InputUnit;
-                    row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("VolExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row["Rel. unc. with k"] = (((double)base.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                    row[0] = "qe";
+                    row[1] = "Energy flow rate";
+                    row[2] = String.Format("{0} {1}", (double)base.GetOutput("VolFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[3] = String.Format("{0} {1}", (double)base.GetOutput("VolStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[4] = "Normal";
+                    row[5] = (double)kfactor.InputUnit;
+                    row[6] = String.Format("{0} {1}", (double)base.GetOutput("VolExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[7] = (((double)base.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 
                     datatableOut.Rows.Add(row);
                 }
                 else
                 {
 
-                    row["Symbol"] = "qe";
-                    row["Quantity"] = "Energy flow rate";
-                    row["Value"] = String.Format("{0} {1}", (double)base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row["Abs. unc."] = String.Format("{0} {1}", (double)base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row["Distribution"] = "Normal";
-                    row["k"] = (double)kfactor.InputUnit;
-                    row["Abs. unc. with k"] = String.Format("{0} {1}", (double)base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row["Rel. unc. with k"] = (((double)base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                    row[0] = "qe";
+                    row[1] = "Energy flow rate";
+                    row[2] = String.Format("{0} {1}", (double)base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[3] = String.Format("{0} {1}", (double)base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[4] = "Normal";
+                    row[5] = (double)kfactor.InputUnit;
+                    row[6] = String.Format("{0} {1}", (double)base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[7] = (((double)base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 
                     datatableOut.Rows.Add(row);
                 }

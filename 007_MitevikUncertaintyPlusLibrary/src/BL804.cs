@@ -74,7 +74,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 2000000, true, new UTScalar(), ScalarUnits.Scalar);
 
             AddInput("Inputs", "u", "Viscosity",
-                0.41, true, new UTViscosity(), ViscosityUnits.Pas);
+                0.41, true, new UTViscosity(), ViscosityUnits.cP);
 
             AddInput("Meter Data", "MF", "Meter factor",
                 1, true, new UTScalar(), ScalarUnits.Scalar);

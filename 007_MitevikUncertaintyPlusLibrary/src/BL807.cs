@@ -49,7 +49,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
            kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
            AddInput("Inputs", "Velocity", "Flow velocity", 100, true, new UTVelocity(), VelocityUnits.MetresPerSec);
-            AddInput("Inputs", "u", "Viscosity", 1, true, new UTViscosity(), ViscosityUnits.Pas);
+            AddInput("Inputs", "u", "Viscosity", 1, true, new UTViscosity(), ViscosityUnits.cP);
             AddInput("Inputs", "Density", 1000, true, new UTDensity(), DensityUnits.Kgperm3);
 
             AddInput("Meter Data", "MF", "Meter factor", 1, true, new UTScalar(), ScalarUnits.Scalar);

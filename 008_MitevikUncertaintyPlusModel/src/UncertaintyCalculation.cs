@@ -21,6 +21,7 @@ namespace Mitevik.UncertaintyPlus.Model
         private readonly ObservableCollection<UncertaintyCalculation> blocks = new ObservableCollection<UncertaintyCalculation>();
         private readonly List<KeyValuePair<string, OutputValuesWithUncertainties>> uncertaintyOutputs = new List<KeyValuePair<string, OutputValuesWithUncertainties>>();
         private bool updating;
+        private Action calculateModuleMethod;
 
         protected bool firstTime = true;
         protected List<OutputValuesWithUncertainties> _outputValuesWithUncertainties = new List<OutputValuesWithUncertainties>();
@@ -38,7 +39,22 @@ namespace Mitevik.UncertaintyPlus.Model
         public ObservableCollection<UncertaintyCalculation> Blocks => blocks;
         public string BlockIDKey { get; set; }
 
-        public Action CalculateModuleMethod { get; set; }
+        /// <summary>
+        /// Set by a module (last in its constructor): the blocks are wired at once, so the first
+        /// results read are those of the module's inputs.
+        /// </summary>
+        public Action CalculateModuleMethod
+        {
+            get { return calculateModuleMethod; }
+            set
+            {
+                calculateModuleMethod = value;
+                if (value != null)
+                {
+                    Reset();
+                }
+            }
+        }
         public Action UpdateInputTablesMethod { get; set; }
         public Action UpdateOutputTableMetod { get; set; }
 

@@ -92,5 +92,40 @@ namespace StackTests
             Assert.Equal(entry.AbsoluteUncertaintyExpanded.Value / flow * 100, entry.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 6);
             Assert.Equal("Volume flow rate", module.OutputTable.Rows[0][0]);
         }
+
+        [Theory]
+        [InlineData("UN303")] // orifice
+        [InlineData("UN110")] // coriolis
+        [InlineData("UN213")] // turbine
+        [InlineData("UN417")] // ultrasonic
+        [InlineData("UN323")] // venturi
+        [InlineData("UN807")] // vortex
+        [InlineData("UN501")] // electromagnetic
+        [InlineData("UN431")] // positive displacement
+        [InlineData("M001")]  // instrument
+        public void EachMeterFamilyGivesAnExpandedUncertainty(string module)
+        {
+            var calculation = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)System.Activator.CreateInstance(
+                typeof(UN110).Assembly.GetType("Mitevik.UncertaintyPlus.Library." + module));
+            // BL001's transmitter tables are not in the repository: its pressure uncertainty is
+            // user-entered here.
+            foreach (var transmitter in calculation.Blocks.OfType<BL001>())
+            {
+                transmitter.GetOptionGroup("Uncertainty").GetOption("User").Value = true;
+            }
+            // A differential pressure within the DP transmitters' default span (500 Pa).
+            var diffPressure = calculation.Inputs.Cast<Input>().FirstOrDefault(i => i.Id == "DiffPressure");
+            if (diffPressure != null)
+            {
+                diffPressure.Units = PressureUUnits.Pa;
+                diffPressure.Value = 300;
+            }
+            var first = calculation.UncertaintyOutputs.First().Value;
+
+            double value = first.Value.Value;
+            double expanded = first.AbsoluteUncertaintyExpanded.OutputUnit[first.Value.Units];
+            double relative = first.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent];
+            Assert.True(value > 0 && expanded > 0 && relative > 0, $"{first.Value.Id} = {value}, U = {expanded}, U% = {relative}");
+        }
     }
 }
