@@ -99,6 +99,7 @@ namespace StackTests
         [InlineData("UN213")] // turbine
         [InlineData("UN417")] // ultrasonic
         [InlineData("UN323")] // venturi
+        [InlineData("UN502")] // cone
         [InlineData("UN807")] // vortex
         [InlineData("UN501")] // electromagnetic
         [InlineData("UN431")] // positive displacement
