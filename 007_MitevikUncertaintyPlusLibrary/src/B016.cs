@@ -740,9 +740,9 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void UpdateInputTable()
         {
-            DataTable Main_Table = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "Par", "Desc", "U-Val", "Dist", "U-Div", "c", "u", "cu");
-            DataTable stdDenTable = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "Par", "Desc", "U-Val", "Dist", "U-Div", "c", "u", "cu");
-            DataTable measDenTable = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "Par", "Desc", "U-Val", "Dist", "U-Div", "c", "u", "cu");
+            DataTable Main_Table = CommonFunctions.CreateInputTableAndColumns();
+            DataTable stdDenTable = CommonFunctions.CreateInputTableAndColumns();
+            DataTable measDenTable = CommonFunctions.CreateInputTableAndColumns();
 
             Double[][] Result_Set = BlockCalculations();
             Double[] input1 = Result_Set[2];
@@ -982,7 +982,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void UpdateOutputTable()
         {
-            DataTable tblOut = CommonFunctions.NameColumns(CommonFunctions.CreateOutputTableAndColumns(), "Var", "Par", "Val", "StdAbsUnc", "Dist", "CovFact", "AbsUncK", "RelUncK");
+            DataTable tblOut = CommonFunctions.CreateOutputTableAndColumns();
 
             string su = EnumHelper.GetDescription(this.GetOutput("LineDen").Units);
 

@@ -220,8 +220,8 @@ namespace Mitevik.UncertaintyPlus.Library
 		/// </summary>
         private void UpdateInputTable()
         {
-            DataTable inputTable = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "Input", "Description", "Value", "Distribution", "Divisor", "Standard uncertainty ui", "ci coefficient", "Contribution");
-            DataTable inputTable2 = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "Input", "Description", "Value", "Distribution", "Divisor", "Standard uncertainty ui", "ci coefficient", "Contribution");
+            DataTable inputTable = CommonFunctions.CreateInputTableAndColumns();
+            DataTable inputTable2 = CommonFunctions.CreateInputTableAndColumns();
             double[][] calcBlocks = BlockCalculations();
             //Block 1 
             double sumSquareU = 0;
@@ -392,7 +392,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		/// </summary>
         private void UpdateOutputTable()
         {
-            DataTable outputTable = CommonFunctions.NameColumns(CommonFunctions.CreateOutputTableAndColumns(), "Output", "Description", "Value", "Standard Uncertianty us", "Distribution", "k Factor", "Expanded Uncertainty", "Relative Uncertainty");
+            DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
             
             string units = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             DataRow newRow = outputTable.NewRow();

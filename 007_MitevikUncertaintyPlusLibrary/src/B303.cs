@@ -200,7 +200,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void UpdateInputTable()
         {
-            DataTable table = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "Index", "Parameter", "Result", "Distribution", "Divisor", "Uncertainty", "c", "ci·ui");
+            DataTable table = CommonFunctions.CreateInputTableAndColumns();
             List<UncertaintyTable> InputTables = new List<UncertaintyTable>();
             // The array is filled once and then changed in place below. Rows 3 and 4 are the mass
             // and standard volume sensitivities, in the same order as the uncertainties array.
@@ -350,7 +350,7 @@ namespace Mitevik.UncertaintyPlus.Library
             InputTables.Add(new UncertaintyTable { Name = "Mass flow rate", Table = table });
            
 
-            DataTable volumeTable = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "Index", "Parameter", "Result", "Distribution", "Divisor", "Uncertainty", "c", "ci·ui");
+            DataTable volumeTable = CommonFunctions.CreateInputTableAndColumns();
 
             // The standard volume budget has two terms: the mass flow expanded uncertainty and the
             // standard density uncertainty. Each is halved before it is multiplied by its
@@ -413,7 +413,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The unit label comes from the output's current display units, so the label matches
             // the values read by OutputUnit.
             string unit = EnumHelper.GetDescription(GetOutput("MassStdAbsUnc").Units);
-            DataTable table = CommonFunctions.NameColumns(CommonFunctions.CreateOutputTableAndColumns(), "Index", "Parameter", "Result", "Standard Uncertainty", "Distribution", "Coverage factor", "Expanded Uncertainty", "Relative Expanded Uncertainty");
+            DataTable table = CommonFunctions.CreateOutputTableAndColumns();
 
             DataRow row = table.NewRow();
             row[0] = "qm";

@@ -483,7 +483,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void UpdateOutputTable()
         {
-            DataTable outputTable = CommonFunctions.NameColumns(CommonFunctions.CreateOutputTableAndColumns(), "Symbol", "Quantity Name", "Value", "Standard Uncertainty", "Distribution", "Coverage Factor", "Expanded Uncertainty", "% Rel.");
+            DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
             string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
             DataRow row = outputTable.NewRow();

@@ -501,7 +501,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void UpdateInputTable()
         {
-            DataTable tableInput = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "u", "name", "value_abunc", "distribution", "divisor", "std_uncertainty", "sensitivity", "contribution");
+            DataTable tableInput = CommonFunctions.CreateInputTableAndColumns();
 
             List<UncertaintyTable> uncTables = new List<UncertaintyTable>();
 
@@ -688,7 +688,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // Cd row takes MRC[4].
                 double[] MRC = this.MRC();
 
-                tableInput = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumnsForMultipleMeter(), "u", "name", "Rvalue", "value_abunc", "distribution", "divisor", "std_uncertainty", "sensitivity", "contribution");
+                tableInput = CommonFunctions.CreateInputTableAndColumnsForMultipleMeter();
 
                 row = tableInput.NewRow();
                 row[0] = "U(Cd)";
@@ -836,7 +836,7 @@ namespace Mitevik.UncertaintyPlus.Library
             #region Assign values - Standard Volume Flow Rate
             // The standard-volume budget has two terms: the mass flow and the standard density. It
             // is built only while the StdFlowRate output is active.
-            DataTable tableInput1 = CommonFunctions.NameColumns(CommonFunctions.CreateInputTableAndColumns(), "u", "name", "value_abunc", "distribution", "divisor", "std_uncertainty", "sensitivity", "contribution");
+            DataTable tableInput1 = CommonFunctions.CreateInputTableAndColumns();
 
             if (GetOutput("StdFlowRate").IsActive)
             {
@@ -913,7 +913,7 @@ namespace Mitevik.UncertaintyPlus.Library
             string str = EnumHelper.GetDescription(MassPerTimeUnits.gPers);
 
             // generates rows
-            DataTable tableOutput = CommonFunctions.NameColumns(CommonFunctions.CreateOutputTableAndColumns(), "symbol", "name", "value", "std_uncertainty", "distribution", "std_factor", "exp_uncertainty", "exp_deviation");
+            DataTable tableOutput = CommonFunctions.CreateOutputTableAndColumns();
 
             DataRow row = tableOutput.NewRow();
             row[0] = "qm";

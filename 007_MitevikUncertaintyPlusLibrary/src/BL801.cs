@@ -1540,7 +1540,7 @@ namespace Mitevik.UncertaintyPlus.Library
         }
         private void UpdateOutputTable()
         {
-            DataTable datatableOut = CommonFunctions.NameColumns(CommonFunctions.CreateOutputTableAndColumns(), "Symbol", "Quantity", "Value", "Abs. unc.", "Distribution", "k", "Abs. unc. with k", "Rel. unc. with k");
+            DataTable datatableOut = CommonFunctions.CreateOutputTableAndColumns();
             string si = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.MassPerTimeUnits.KgPermin);
 
             DataRow row = datatableOut.NewRow();

@@ -439,19 +439,6 @@ namespace Mitevik.UncertaintyPlus.Library
             catch { }
             return Input_Table;
         }
-        /// <summary>
-        /// Gives the columns of a table made above the names a block writes its cells by, in
-        /// column order; the shown header text stays as each column's caption.
-        /// </summary>
-        public static DataTable NameColumns(DataTable table, params string[] names)
-        {
-            for (int i = 0; i < names.Length; i++)
-            {
-                table.Columns[i].Caption = table.Columns[i].ColumnName;
-                table.Columns[i].ColumnName = names[i];
-            }
-            return table;
-        }
         public static DataTable CreateInputTableAndColumnsForMultipleMeter()
         {
             DataTable Input_Table = new DataTable();
