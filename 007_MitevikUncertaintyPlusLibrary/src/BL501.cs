@@ -602,7 +602,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             DataRow dr;
             double total = 0;
-            DataTable inputTable = NameColumns(CommonFunctions.CreateInputTableAndColumns(), InputColumnNames);
+            DataTable inputTable = CommonFunctions.CreateInputTableAndColumns();
             int i = 0;
             //The units to be looked up from the calc for the centraltable
             string[] units = { "UCd", "UExp", "UConeDia", "UPipeDia", "UDiffPressure", "UDensity", "UComputation", "UDrift"};
@@ -726,7 +726,7 @@ namespace Mitevik.UncertaintyPlus.Library
             };
 
             //Qs Table
-            DataTable inputTable2 = NameColumns(CommonFunctions.CreateInputTableAndColumns(), InputColumnNames);
+            DataTable inputTable2 = CommonFunctions.CreateInputTableAndColumns();
             // The standard-volume table reads row 1 of BlockCalculations through
             // standardTableIndex, but its divisors and sensitivities still come through
             // divisorTableIndex and sensitivityTableIndex.
@@ -775,7 +775,7 @@ namespace Mitevik.UncertaintyPlus.Library
             if (IsGas)
             {
                 //Qe Table
-                DataTable inputTable3 = NameColumns(CommonFunctions.CreateInputTableAndColumns(), InputColumnNames);
+                DataTable inputTable3 = CommonFunctions.CreateInputTableAndColumns();
                 double total3 = 0;
                 units = new[] { "Uq", "UCV" };
                 i = 0;
@@ -862,27 +862,9 @@ namespace Mitevik.UncertaintyPlus.Library
         /// GWh/day), converted from the SI outputs. The divisor column shows the mass coverage
         /// factor k.
         /// </summary>
-        // The names this block writes its table cells by, in column order.
-        private static readonly string[] InputColumnNames = { "Symbol", "Description", "Units", "PDF", "Divisor", "Values", "SensitivityCoefficent", "Contribution" };
-        private static readonly string[] OutputColumnNames = { "Symbol", "Description", "Value", "StandardAbsUnc", "PDF", "Divisor", "ExpandedAbsUnc", "ExpandedAbsUncPct" };
-
-        /// <summary>
-        /// Gives the shared table's columns the names the rows here are written by; the shown
-        /// header text stays as each column's caption.
-        /// </summary>
-        private static DataTable NameColumns(DataTable table, string[] names)
-        {
-            for (int i = 0; i < names.Length; i++)
-            {
-                table.Columns[i].Caption = table.Columns[i].ColumnName;
-                table.Columns[i].ColumnName = names[i];
-            }
-            return table;
-        }
-
         private void UpdateOutputTable()
         {
-            DataTable outputTable = NameColumns(CommonFunctions.CreateOutputTableAndColumns(), OutputColumnNames);
+            DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
             DataRow dr = outputTable.NewRow();
             string unit = EnumHelper.GetDescription(MassPerTimeUnits.gPerhr);
