@@ -317,9 +317,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddInput("Calorific value", "CVmassInput", "Calorific value", 0.0, false, new UTEnergyPerMass() as Mitevik.UnitConverter.UnitTypeBase, EnergyPerMassUnits.MJperKg, null);
 
             //K0-K2 and SG for std density calc
-            AddInput("Inputs", "K0", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
-            AddInput("Inputs", "K1", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
-            AddInput("Inputs", "K2", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
+            AddInput("Inputs", "K0", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar);
+            AddInput("Inputs", "K1", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar);
+            AddInput("Inputs", "K2", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar);
             AddInput("Inputs", "SG", "Specific gravity", 0.0, false, new UTScalar() as Mitevik.UnitConverter.UnitTypeBase, ScalarUnits.Scalar, null);
 
             //discharge coefficient

@@ -121,21 +121,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitConstants()
         {
             AddConstant("Constants", "Constants", "R", "Gas constant", () => 8.314472,
-                readOnly: true, units: EnergyPerMolePerTemperatureUnits.JpermolperK);
+                active: true, unit: new UTEnergyPerMolePerTemperature(), units: EnergyPerMolePerTemperatureUnits.JpermolperK);
             // The vapour pressure of water is created with a per-pressure conversion but labelled
             // in psia. The Saturated path divides it by Pb.
             AddConstant("Constants", "Constants", "Pwsat", "Vapour pressure of water",
                 () => new UTPerPressure().Convert(0.2564, PerPressureUnits.millibar, PerPressureUnits.psia),
-                readOnly: true, units: PressureUnits.psia);
+                active: true, unit: new UTPressure(), units: PressureUnits.psia);
             // Stored as the molar mass of air. F_Dry divides the AGA molar mass by this value to
             // get the ideal relative density.
             AddConstant("Constants", "Constants", "Mair", "Molar mass of air ",
                 () => new UTMassPerMole().Convert(28.9625, MassPerMoleUnits.KgPerKMole, MassPerMoleUnits.gPerMole),
-                readOnly: true, units: MassPerMoleUnits.KgPerKMole);
+                active: true, unit: new UTMassPerMole(), units: MassPerMoleUnits.KgPerKMole);
             // Converted to Rankine because F_Wet uses it as an absolute temperature in R·Tb/Pb.
             AddConstant("Constants", "Constants", "Tb", "Standard temperature",
                 () => new UTTemperature().Convert(60.0, TemperatureUnits.Fahrenheit, TemperatureUnits.Rankine),
-                false, units: TemperatureUnits.Fahrenheit);
+                false, new UTTemperature(), units: TemperatureUnits.Fahrenheit);
         }
 
         /// <summary>
@@ -301,55 +301,55 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Each output calls Calculate() again, so the whole composition is recomputed once for
             // every displayed value.
             AddOutput("CompositionTotal", "Composition Total", "Dry_CompositionTotal", "Composition total", () => Calculate()[2, 2].Value,
-               units: FactorUnits.Decimal);
+               false, new UTFactor(), units: FactorUnits.Decimal);
             AddOutput("RelativeDensity", "Relative Density", "Dry_IdealGasRelativeDensity", "Ideal gas relative density", () => Calculate()[1, 1].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Dry_RealGasRelativeDensity", "Real gas relative density", () => Calculate()[1,0].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Compressibility", "Dry_CompressibilityOfAir", "Compressibility of air", () => Calculate()[2, 1].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Dry_CompressibilityOfGas", "Compressibility of gas", () => Calculate()[2, 0].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             // The heating-value column is read from the tables and converted. Its label and unit
             // arguments follow the conversion as written.
             AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
-                units: EnergyPerStandardVolumeUnits.KJperm3);
+                false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
             AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
-                units: EnergyPerStandardVolumeUnits.KJperm3);
+                false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
             AddOutput("TheoreticaliquidContent", "Theoretical Liquid Content", "Dry_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[1, 2].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
 
             AddOutput("Composition", "Composition", "Wet_CompositionTotal", "Composition total", () => Calculate()[3, 3].Value,
-                units: FactorUnits.Decimal);
+                false, new UTFactor(), units: FactorUnits.Decimal);
             // The water content is the water mole fraction multiplied by 100, giving a percentage.
             AddOutput("Composition", "Wet_WaterContent", "Water content", () => Calculate()[3, 2].Value *100,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("TheoreticalLiquidContent", "Theoretical Liquid Content", "Wet_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[3, 4].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Relative Density", "Wet_IdealGasRelativeDensity_Saturated", "Ideal gas relative density (saturated)", () => Calculate()[1, 1].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Wet_RealGasRelativeDensity_Saturated", "Real gas relative density (saturated)", () => Calculate()[1, 0].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Wet_IdealGasRelativeDensity_Dry", "Ideal gas relative density (dry)", () => Calculate()[1, 3].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("RelativeDensity", "Wet_RealGasRelativeDensity_Dry", "Real gas relative density (dry)", () => Calculate()[1, 2].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Compressibility", "Wet_CompressibilityOfGas_Dry", "Compressibility of gas (dry)", () => Calculate()[2, 2].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Wet_CompressibilityOfGas_Saturated", "Compressibility of gas (saturated)", () => Calculate()[2, 0].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Wet_CompressibilityOfAir_Dry", "Compressibility of air (dry)", () => Calculate()[2, 1].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Wet_CompressibilityOfAir_Saturated", "Compressibility of air (saturated)", () => Calculate()[2, 3].Value,
-                units: ScalarUnits.Scalar);
+                false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
-                units: EnergyPerStandardVolumeUnits.KJperm3);
+                false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
             AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 3].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
-                units: EnergyPerStandardVolumeUnits.KJperm3);
+                false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
             AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 2].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
-                units: EnergyPerStandardVolumeUnits.KJperm3);
+                false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
             AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
-                units: EnergyPerStandardVolumeUnits.KJperm3);
+                false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
         }
 
         /// <summary>

@@ -60,6 +60,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C308.CalcCRef, C308.CalcFRef, C308.CalcKRef, C308.CalcTitle, () => new C308()), "ISO");
             Add(new CalculationDetail(C103.CalcCRef, C103.CalcFRef, C103.CalcKRef, C103.CalcTitle, () => new C103()), "GPA", "API");
             Add(new CalculationDetail(C307.CalcCRef, C307.CalcFRef, C307.CalcKRef, C307.CalcTitle, () => new C307()), "GPA");
+            Add(new CalculationDetail(C306.CalcCRef, C306.CalcFRef, C306.CalcKRef, C306.CalcTitle, () => new C306()), "GPA");
             Add(new CalculationDetail(C321.CalcCRef, C321.CalcFRef, C321.CalcKRef, C321.CalcTitle, () => new C321()), "ASTM");
             Add(new CalculationDetail(C253.CalcCRef, C253.CalcFRef, C253.CalcKRef, C253.CalcTitle, () => new C253()), "AGA");
             Add(new CalculationDetail(C178.CalcCRef, C178.CalcFRef, C178.CalcKRef, C178.CalcTitle, () => new C178()), "AGA");
@@ -80,6 +81,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C281.CalcCRef, C281.CalcFRef, C281.CalcKRef, C281.CalcTitle, () => new C281()), "ISO");
             Add(new CalculationDetail(C290.CalcCRef, C290.CalcFRef, C290.CalcKRef, C290.CalcTitle, () => new C290()), "ISO");
             Add(new CalculationDetail(C291.CalcCRef, C291.CalcFRef, C291.CalcKRef, C291.CalcTitle, () => new C291()), "ISO");
+            Add(new CalculationDetail(C282.CalcCRef, C282.CalcFRef, C282.CalcKRef, C282.CalcTitle, () => new C282()), "ISO");
+            Add(new CalculationDetail(C283.CalcCRef, C283.CalcFRef, C283.CalcKRef, C283.CalcTitle, () => new C283()), "ISO");
+            Add(new CalculationDetail(C292.CalcCRef, C292.CalcFRef, C292.CalcKRef, C292.CalcTitle, () => new C292()), "ISO");
             Add(new CalculationDetail(C288.CalcCRef, C288.CalcFRef, C288.CalcKRef, C288.CalcTitle, () => new C288()), "ISO");
             Add(new CalculationDetail(C289.CalcCRef, C289.CalcFRef, C289.CalcKRef, C289.CalcTitle, () => new C289()), "ISO");
             Add(new CalculationDetail(C311.CalcCRef, C311.CalcFRef, C311.CalcKRef, C311.CalcTitle, () => new C311()), "ISO");
