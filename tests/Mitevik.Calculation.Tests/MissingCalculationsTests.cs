@@ -156,5 +156,26 @@ namespace StackTests
             Assert.Equal(5378.611167, calculation.GetOutput("Qb").Value, 5);
             Assert.Equal(5378.611167 * 0.8, calculation.GetOutput("Qm").Value, 4);
         }
+
+        /// <summary>
+        /// ISO 5167-5 cone meter (C282 over C272), liquid, user discharge coefficient: D = 100 mm,
+        /// cone 70 mm, so β² = 1 − 0.49 = 0.51; qm = C/√(1 − β⁴)·(π/4)·D²β²·√(2Δpρ) = 0.8/√0.7399 ·
+        /// 0.0040055 m² · √(2·10 kPa·1000 kg/m³) = 16.66014 kg/s.
+        /// </summary>
+        [Fact]
+        public void ConeMeterLiquidMassFlow()
+        {
+            var calculation = Pick("F080");
+            Select(calculation, "SolveFor", "Flow");
+            Select(calculation, "o_flOptnGp", "LiquidOptn");
+            Select(calculation, "o_v_CdOptnGp", "UserEntOptn");
+            calculation.GetInput("DuInput").Value = 0.1;
+            calculation.GetInput("duInput").Value = 0.07;
+            calculation.GetInput("deltaPInput").Value = 10;
+            calculation.GetInput("rhoInput").Value = 1000;
+            calculation.GetInput("CdInput").Value = 0.8;
+
+            Assert.Equal(16.66014, (double)calculation.GetOutput("C272qm").OutputUnit, 4);
+        }
     }
 }
