@@ -177,5 +177,39 @@ namespace StackTests
 
             Assert.Equal(16.66014, (double)calculation.GetOutput("C272qm").OutputUnit, 4);
         }
+
+        /// <summary>
+        /// Wet gas Venturi (C026, as the 007 wet-gas block sets it up): D = 300 mm, d = 180 mm
+        /// (β = 0.6), machined convergent (C = 0.995), 50 bar a, Δp = 1 bar, κ = 1.3, ρg = 41.673
+        /// kg/m³: ε = 0.98616 and the Venturi reads 77.2662 kg/s. 5 % condensate (800 kg/m³) by
+        /// mass gives X = 0.05·√(41.673/800) = 0.011412; de Leeuw at Frg = 3.4785 gives n =
+        /// 0.56076, C = 5.43382, OR = 1.03060, so the gas flow is 74.97195 kg/s (F = 0.970307)
+        /// and 89.0951 Sm³/s at 0.84148 kg/Sm³.
+        /// </summary>
+        [Fact]
+        public void WetGasVenturiCorrectsTheOverReadingByDeLeeuw()
+        {
+            var calculation = new Mitevik.Pelrevo.Calculation.Impl.C026();
+            calculation.GetOptionGroup("DischangeCoeff").GetOption("ClassicalMachined").Value = true;
+            calculation.AllInputsToSiUnit();
+            calculation.GetInput("Du").Value = 0.3;
+            calculation.GetInput("dinu").Value = 0.18;
+            calculation.GetInput("T").Value = 323.15;
+            calculation.GetInput("T3").Value = 323.15;
+            calculation.GetInput("P").Value = 5e6;
+            calculation.GetInput("dP").Value = 1e5;
+            calculation.GetInput("k").Value = 1.3;
+            calculation.GetInput("Rhog").Value = 41.6732638604414;
+            calculation.GetInput("Rhosg").Value = 0.84148249;
+            calculation.GetInput("Psic").Value = 0.05;
+            calculation.GetInput("Rhoc").Value = 800;
+            calculation.GetInput("Rhow").Value = 1020;
+            calculation.GetInput("Rhom").Value = 1;
+
+            Assert.Equal(0.98616, (double)calculation.GetIntermediate("Epsilon").OutputUnit, 5);
+            Assert.Equal(0.970307, (double)calculation.GetIntermediate("F").OutputUnit, 6);
+            Assert.Equal(74.97195, (double)calculation.GetOutput("Qmg_dry").OutputUnit, 4);
+            Assert.Equal(89.0951, (double)calculation.GetOutput("Qsv_g").OutputUnit, 3);
+        }
     }
 }
