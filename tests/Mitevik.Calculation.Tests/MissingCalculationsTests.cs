@@ -211,5 +211,26 @@ namespace StackTests
             Assert.Equal(74.97195, (double)calculation.GetOutput("Qmg_dry").OutputUnit, 4);
             Assert.Equal(89.0951, (double)calculation.GetOutput("Qsv_g").OutputUnit, 3);
         }
+
+        /// <summary>
+        /// AGA 5 heating value (C127) at 60 °F and 14.65 psia from the GPA 2145-09 table: 90 %
+        /// methane, 5 % ethane, 3 % nitrogen, 2 % carbon dioxide give M = 17.662292, a mass GHV of
+        /// 21431.914 Btu/lb, Σ x·√b = 0.0121526, Z = 1 − 14.65·0.0121526² = 0.9978364 and a real
+        /// GHV of 997.485·(14.65/14.696)/Z = 996.5188 Btu/ft³.
+        /// </summary>
+        [Fact]
+        public void Aga5HeatingValueAt60FFromTheGpaTable()
+        {
+            var calculation = new Mitevik.Pelrevo.Calculation.Impl.C127();
+            calculation.GetOptionGroup("HeatValMethOptnGp").GetOption("VolumeOptn").Value = true;
+            calculation.GetOptionGroup("StdCondtnOptnGp").GetOption("60F1465Optn").Value = true;
+            calculation.GetInput("MethaneInput").Value = 90;
+            calculation.GetInput("EthaneInput").Value = 5;
+            calculation.GetInput("NitrogenInput").Value = 3;
+            calculation.GetInput("CarbonDioxideInput").Value = 2;
+
+            Assert.Equal(21431.914, calculation.GetOutput("MasGHV").Value, 3);
+            Assert.Equal(996.5188, calculation.GetOutput("VolGHVre").Value, 4);
+        }
     }
 }
