@@ -232,5 +232,24 @@ namespace StackTests
             Assert.Equal(21431.914, calculation.GetOutput("MasGHV").Value, 3);
             Assert.Equal(996.5188, calculation.GetOutput("VolGHVre").Value, 4);
         }
+
+        /// <summary>
+        /// GPA 2172 with the GPA 2145-09 table (C306), dry gas at 14.696 psia: 90 % methane, 5 %
+        /// ethane, 3 % nitrogen, 2 % carbon dioxide give Σ x·√b = 0.0121526 and
+        /// Z = 1 − 14.696·0.0121526² = 0.9978296.
+        /// </summary>
+        [Fact]
+        public void Gpa2172CompressibilityBySummationFactors()
+        {
+            var calculation = Pick("F108");
+            Select(calculation, "Tab_Source", "09");
+            Select(calculation, "BasePress", "14696");
+            calculation.GetInput("Methane").Value = 0.90;
+            calculation.GetInput("Ethane").Value = 0.05;
+            calculation.GetInput("Nitrogen").Value = 0.03;
+            calculation.GetInput("Carbon dioxide").Value = 0.02;
+
+            Assert.Equal(0.9978296, calculation.GetOutput("Dry_CompressibilityOfGas").Value, 7);
+        }
     }
 }
