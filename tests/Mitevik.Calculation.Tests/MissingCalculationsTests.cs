@@ -156,5 +156,100 @@ namespace StackTests
             Assert.Equal(5378.611167, calculation.GetOutput("Qb").Value, 5);
             Assert.Equal(5378.611167 * 0.8, calculation.GetOutput("Qm").Value, 4);
         }
+
+        /// <summary>
+        /// ISO 5167-5 cone meter (C282 over C272), liquid, user discharge coefficient: D = 100 mm,
+        /// cone 70 mm, so β² = 1 − 0.49 = 0.51; qm = C/√(1 − β⁴)·(π/4)·D²β²·√(2Δpρ) = 0.8/√0.7399 ·
+        /// 0.0040055 m² · √(2·10 kPa·1000 kg/m³) = 16.66014 kg/s.
+        /// </summary>
+        [Fact]
+        public void ConeMeterLiquidMassFlow()
+        {
+            var calculation = Pick("F080");
+            Select(calculation, "SolveFor", "Flow");
+            Select(calculation, "o_flOptnGp", "LiquidOptn");
+            Select(calculation, "o_v_CdOptnGp", "UserEntOptn");
+            calculation.GetInput("DuInput").Value = 0.1;
+            calculation.GetInput("duInput").Value = 0.07;
+            calculation.GetInput("deltaPInput").Value = 10;
+            calculation.GetInput("rhoInput").Value = 1000;
+            calculation.GetInput("CdInput").Value = 0.8;
+
+            Assert.Equal(16.66014, (double)calculation.GetOutput("C272qm").OutputUnit, 4);
+        }
+
+        /// <summary>
+        /// Wet gas Venturi (C026, as the 007 wet-gas block sets it up): D = 300 mm, d = 180 mm
+        /// (β = 0.6), machined convergent (C = 0.995), 50 bar a, Δp = 1 bar, κ = 1.3, ρg = 41.673
+        /// kg/m³: ε = 0.98616 and the Venturi reads 77.2662 kg/s. 5 % condensate (800 kg/m³) by
+        /// mass gives X = 0.05·√(41.673/800) = 0.011412; de Leeuw at Frg = 3.4785 gives n =
+        /// 0.56076, C = 5.43382, OR = 1.03060, so the gas flow is 74.97195 kg/s (F = 0.970307)
+        /// and 89.0951 Sm³/s at 0.84148 kg/Sm³.
+        /// </summary>
+        [Fact]
+        public void WetGasVenturiCorrectsTheOverReadingByDeLeeuw()
+        {
+            var calculation = new Mitevik.Pelrevo.Calculation.Impl.C026();
+            calculation.GetOptionGroup("DischangeCoeff").GetOption("ClassicalMachined").Value = true;
+            calculation.AllInputsToSiUnit();
+            calculation.GetInput("Du").Value = 0.3;
+            calculation.GetInput("dinu").Value = 0.18;
+            calculation.GetInput("T").Value = 323.15;
+            calculation.GetInput("T3").Value = 323.15;
+            calculation.GetInput("P").Value = 5e6;
+            calculation.GetInput("dP").Value = 1e5;
+            calculation.GetInput("k").Value = 1.3;
+            calculation.GetInput("Rhog").Value = 41.6732638604414;
+            calculation.GetInput("Rhosg").Value = 0.84148249;
+            calculation.GetInput("Psic").Value = 0.05;
+            calculation.GetInput("Rhoc").Value = 800;
+            calculation.GetInput("Rhow").Value = 1020;
+            calculation.GetInput("Rhom").Value = 1;
+
+            Assert.Equal(0.98616, (double)calculation.GetIntermediate("Epsilon").OutputUnit, 5);
+            Assert.Equal(0.970307, (double)calculation.GetIntermediate("F").OutputUnit, 6);
+            Assert.Equal(74.97195, (double)calculation.GetOutput("Qmg_dry").OutputUnit, 4);
+            Assert.Equal(89.0951, (double)calculation.GetOutput("Qsv_g").OutputUnit, 3);
+        }
+
+        /// <summary>
+        /// AGA 5 heating value (C127) at 60 °F and 14.65 psia from the GPA 2145-09 table: 90 %
+        /// methane, 5 % ethane, 3 % nitrogen, 2 % carbon dioxide give M = 17.662292, a mass GHV of
+        /// 21431.914 Btu/lb, Σ x·√b = 0.0121526, Z = 1 − 14.65·0.0121526² = 0.9978364 and a real
+        /// GHV of 997.485·(14.65/14.696)/Z = 996.5188 Btu/ft³.
+        /// </summary>
+        [Fact]
+        public void Aga5HeatingValueAt60FFromTheGpaTable()
+        {
+            var calculation = new Mitevik.Pelrevo.Calculation.Impl.C127();
+            calculation.GetOptionGroup("HeatValMethOptnGp").GetOption("VolumeOptn").Value = true;
+            calculation.GetOptionGroup("StdCondtnOptnGp").GetOption("60F1465Optn").Value = true;
+            calculation.GetInput("MethaneInput").Value = 90;
+            calculation.GetInput("EthaneInput").Value = 5;
+            calculation.GetInput("NitrogenInput").Value = 3;
+            calculation.GetInput("CarbonDioxideInput").Value = 2;
+
+            Assert.Equal(21431.914, calculation.GetOutput("MasGHV").Value, 3);
+            Assert.Equal(996.5188, calculation.GetOutput("VolGHVre").Value, 4);
+        }
+
+        /// <summary>
+        /// GPA 2172 with the GPA 2145-09 table (C306), dry gas at 14.696 psia: 90 % methane, 5 %
+        /// ethane, 3 % nitrogen, 2 % carbon dioxide give Σ x·√b = 0.0121526 and
+        /// Z = 1 − 14.696·0.0121526² = 0.9978296.
+        /// </summary>
+        [Fact]
+        public void Gpa2172CompressibilityBySummationFactors()
+        {
+            var calculation = Pick("F108");
+            Select(calculation, "Tab_Source", "09");
+            Select(calculation, "BasePress", "14696");
+            calculation.GetInput("Methane").Value = 0.90;
+            calculation.GetInput("Ethane").Value = 0.05;
+            calculation.GetInput("Nitrogen").Value = 0.03;
+            calculation.GetInput("Carbon dioxide").Value = 0.02;
+
+            Assert.Equal(0.9978296, calculation.GetOutput("Dry_CompressibilityOfGas").Value, 7);
+        }
     }
 }
