@@ -73,6 +73,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Add(new CalculationDetail(C160.CalcCRef, C160.CalcFRef, C160.CalcKRef, C160.CalcTitle, () => new C160()), "Other");
 
             Add(new CalculationDetail(C156.CalcCRef, C156.CalcFRef, C156.CalcKRef, C156.CalcTitle, () => new C156()), "AGA");
+            Add(new CalculationDetail(C318.CalcCRef, C318.CalcFRef, C318.CalcKRef, C318.CalcTitle, () => new C318()), "AGA");
             // Differential-pressure flow
             Add(new CalculationDetail(C266.CalcCRef, C266.CalcFRef, C266.CalcKRef, C266.CalcTitle, () => new C266()), "AGA");
             Add(new CalculationDetail(C285.CalcCRef, C285.CalcFRef, C285.CalcKRef, C285.CalcTitle, () => new C285()), "AGA");
