@@ -213,12 +213,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			double vUnc = 0;
 
-			// Indices 3 to 5 hold the volume flow contributions (ui, vi, ci); indices 0 to 2 hold
+			// Indices 4 to 6 hold the volume flow contributions (ui, vi, ci); indices 0 to 3 hold
 			// the combined results and are not read here. The index layout must match the return
 			// order in BlockCalculations.
-			double[] ui = blockCalcArray[3];
-			double[] vi = blockCalcArray[4];
-			double[] ci = blockCalcArray[5];
+			double[] ui = blockCalcArray[4];
+			double[] vi = blockCalcArray[5];
+			double[] ci = blockCalcArray[6];
 			
 			DataRow dr = table1.NewRow();
 			dr[0] = "U(cal)"; dr[1] = "Calibration"; dr[2] = ui[0];
@@ -275,9 +275,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			table1.Rows.Add(dr);
 			vUnc = 0;
 
-			ui = blockCalcArray[6];
-			vi = blockCalcArray[7];
-			ci = blockCalcArray[8];
+			ui = blockCalcArray[7];
+			vi = blockCalcArray[8];
+			ci = blockCalcArray[9];
 			
 			string unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 			dr = table2.NewRow();
@@ -303,9 +303,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			table2.Rows.Add(dr);
 			vUnc = 0;
 
-			ui = blockCalcArray[9];
-			vi = blockCalcArray[10];
-			ci = blockCalcArray[11];
+			ui = blockCalcArray[10];
+			vi = blockCalcArray[11];
+			ci = blockCalcArray[12];
 			
 			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 			dr = table3.NewRow();
@@ -332,9 +332,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			table3.Rows.Add(dr);
 			vUnc = 0;
 
-			ui = blockCalcArray[12];
-			vi = blockCalcArray[13];
-			ci = blockCalcArray[14];
+			ui = blockCalcArray[13];
+			vi = blockCalcArray[14];
+			ci = blockCalcArray[15];
 
 			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(EnergyPerTimeUnits.KJpers);
 			dr = table4.NewRow();
