@@ -94,20 +94,19 @@ namespace StackTests
         }
 
         [Theory]
-        [InlineData("UN303")] // orifice
-        [InlineData("UN110")] // coriolis
-        [InlineData("UN213")] // turbine
-        [InlineData("UN417")] // ultrasonic
-        [InlineData("UN323")] // venturi
-        [InlineData("UN502")] // cone
-        [InlineData("UN807")] // vortex
-        [InlineData("UN501")] // electromagnetic
-        [InlineData("UN431")] // positive displacement
-        [InlineData("M001")]  // instrument
-        public void EachMeterFamilyGivesAnExpandedUncertainty(string module)
+        [InlineData("UN-303")] // orifice
+        [InlineData("UN-110")] // coriolis
+        [InlineData("UN-213")] // turbine
+        [InlineData("UN-417")] // ultrasonic
+        [InlineData("UN-323")] // venturi
+        [InlineData("UN-502")] // cone
+        [InlineData("UN-807")] // vortex
+        [InlineData("UN-501")] // electromagnetic
+        [InlineData("UN-431")] // positive displacement
+        [InlineData("M001")]   // instrument
+        public void EachMeterFamilyGivesAnExpandedUncertainty(string reference)
         {
-            var calculation = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)System.Activator.CreateInstance(
-                typeof(UN110).Assembly.GetType("Mitevik.UncertaintyPlus.Library." + module));
+            var calculation = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)new CompositeLibrary().CreateInstance(reference);
             // BL001's transmitter tables are not in the repository: its pressure uncertainty is
             // user-entered here.
             foreach (var transmitter in calculation.Blocks.OfType<BL001>())
