@@ -1,8 +1,6 @@
 using System.Linq;
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UncertaintyPlus.Library;
-using Mitevik.UncertaintyPlus.Library.Models;
-using Newtonsoft.Json;
 using Mitevik.UnitConverter;
 using Xunit;
 
@@ -79,7 +77,23 @@ namespace StackTests
         [Fact]
         public void GenericModuleBuiltFromItsJsonComputes()
         {
-            var module = new UN999(JsonConvert.DeserializeObject<RestCalcData>(GenericVortexJson));
+            // The library reads each generic module from its JSON file in the Generics folder.
+            System.IO.Directory.CreateDirectory(UncertaintyGenerics.Folder);
+            var file = System.IO.Path.Combine(UncertaintyGenerics.Folder, "UN-990.json");
+            System.IO.File.WriteAllText(file, GenericVortexJson);
+            UN999 module;
+            try
+            {
+                var library = new UncertaintyLibrary();
+                Assert.Contains(library.CalculationGroups.Single(g => g.Name == "Vortex Meter").CalculationDetails, d => d.CRef == "UN-990");
+                var detail = (CalculationDetail)library.AllCalculations.Single(d => d.CRef == "UN-990");
+                detail.CheckLicence();
+                module = Assert.IsType<UN999>(detail.CreateInstance());
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
             var block = module.Blocks.Single(b => b.BlockIDKey == "BL805");
             block.GetInput("Velocity").Value = 2; // m/s
 
