@@ -1033,7 +1033,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		protected override void InitInputs()
 		{
 			kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, true, new UTScalar(),ScalarUnits.Scalar);
-			AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr);
+			AddInput("Inputs", "qm", "Mass flow rate", 5000, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 			AddInput("Inputs", "Pcal", "Calibration pressure", 1.0, true, new UTPressureU(), PressureUUnits.bar);
 			AddInput("Inputs", "deltaT", "Calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius).Description = "The maximum operational fluid temperature variation from meter zero";
 			Input calref = AddInput("Inputs", "Inputs", "calref", "Calibration uncertainty", 0.05, true,new UTFactor(), FactorUnits.PerCent, () => "(of reading)");
@@ -1053,9 +1053,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			AddInput("Inputs", "Temp", "Temperature", 30, false, new UTTemperature(), TemperatureUnits.Celcius);
 			
 			// Transmitter
-			AddInput("Transmitter", "QmMax", "Maximum flow rate", 100000, false, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr);
+			AddInput("Transmitter", "QmMax", "Maximum flow rate", 100000, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 			AddInput("Transmitter", "Acc", "Flow accuracy", 0.1, false, new UTFactor(), FactorUnits.PerCent);
-			AddInput("Transmitter", "Zstab", "Zero stability", 10, false, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr);
+			AddInput("Transmitter", "Zstab", "Zero stability", 10, false, new UTMassPerTime(), MassPerTimeUnits.KgPerhr);
 			AddInput("Transmitter", "TE", "Temperature effect (% Qmax)", 0.0005, false, new UTFactor(), FactorUnits.PerCent);
 			AddInput("Transmitter", "PE", "Pressure effect (% readng/bar)", -0.005, false, new UTFactor(), FactorUnits.PerCent);
 		}
@@ -1065,7 +1065,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		protected override void InitIntermediates()
 		{
 			// The warning compares the flow against row[1], which is qmax in the table layout.
-			AddIntermediate("Calculation Parameters", "Calculation Parameters", "qm", "Mass flow rate", intqm, true, new UTMassPerTime(), MassPerTimeUnits.tonnePerhr, () =>
+			AddIntermediate("Calculation Parameters", "Calculation Parameters", "qm", "Mass flow rate", intqm, true, new UTMassPerTime(), MassPerTimeUnits.KgPerhr, () =>
 			{	
 				double[] row = AlteredRow();
 				double qmin = row[1];
@@ -1075,9 +1075,9 @@ namespace Mitevik.UncertaintyPlus.Library
 		
 		private double intqm()
 		{
-			// Converts t/h to per second by dividing by 3600. For example, 5000 t/h gives about
+			// Converts kg/h to per second by dividing by 3600. For example, 5000 kg/h gives about
 			// 1.389.
-			return GetInput("qm").InputUnit[MassPerTimeUnits.tonnePerhr] / 3600;
+			return GetInput("qm").InputUnit[MassPerTimeUnits.KgPerhr] / 3600;
 		}
 
 		protected override void InitOutputs()
@@ -1207,7 +1207,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			
 			// This compares against row[1], which is qmax in the table layout. If the flow is
 			// above it, the mass results stay NaN.
-			if (qminput.InputUnit[MassPerTimeUnits.tonnePerhr] <= qmin)
+			if (qminput.InputUnit[MassPerTimeUnits.KgPerhr] <= qmin)
 			{
 				mass_output = CommonFunctions.Fun_Comb_Unc(Tab_Core, Tab_COV, Tab_C, qm, (double)kfactor.InputUnit);
 			}
@@ -1215,11 +1215,11 @@ namespace Mitevik.UncertaintyPlus.Library
 			// Despite its name, this variable holds the standard volume flow, qm divided by
 			// standard density.
 			double pb = qm / (double)GetInput("pb").InputUnit;
-			double qm_m3h = new UTMassPerTime().Convert(qm, MassPerTimeUnits.KgPers,MassPerTimeUnits.tonnePerhr);
+			double qm_m3h = new UTMassPerTime().Convert(qm, MassPerTimeUnits.KgPers,MassPerTimeUnits.KgPerhr);
 			double[] Tab_core_vol = {mass_output[0], (double)GetInput("U_ps").InputUnit};
 			double[] Tab_COV_vol = {(double)kfactor.InputUnit, densityKfactor};
 			// The sensitivities are computed twice: the per-second set is used in the calculation,
-			// and the t/h set is used only for the display table.
+			// and the kg/h set is used only for the display table.
 			double[] Tab_SENS_vol = Sens_qs(qm, (double)GetInput("pb").InputUnit);
 			double[] Tab_SENS_vol_m3h = Sens_qs(qm_m3h, (double)GetInput("pb").InputUnit);
 			double[] vol_output = CommonFunctions.Fun_Comb_Unc(Tab_core_vol, Tab_COV_vol, Tab_SENS_vol, pb, (double)kfactor.InputUnit);
@@ -1260,7 +1260,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		/// </summary>
 		private double[] AlterRow(double[] inuse)
 		{
-			double flowrate = GetInput("qm").InputUnit[MassPerTimeUnits.tonnePerhr];
+			double flowrate = GetInput("qm").InputUnit[MassPerTimeUnits.KgPerhr];
 			
 			if (inuse != null)
 			{
@@ -1269,10 +1269,10 @@ namespace Mitevik.UncertaintyPlus.Library
 					if (MicroMotion_Elite2400S.BoolValue)
 					{
 						// The divisor is the zero-stability fraction of qmax used as the switch
-						// point into column 4. For example, 0.33 / 0.0005 gives 660 t/h.
+						// point into column 4. For example, 0.33 / 0.0005 gives 660 kg/h.
 						inuse[4] = inuse[2] / 0.0005;
 						// This expresses zero stability as a percent of the current reading. For
-						// example, 0.33 t/h at 5000 t/h gives 0.0066 %.
+						// example, 0.33 kg/h at 5000 kg/h gives 0.0066 %.
 						inuse[5] = 100 * (inuse[2] / flowrate);
 					} 
 					else if (MicroMotion_EliteMVD.BoolValue)
@@ -1590,8 +1590,8 @@ namespace Mitevik.UncertaintyPlus.Library
 				// accuracy always applies.
 				double[] dat = new double[8];
 				dat[0] = 0;
-				dat[1] = GetInput("QmMax").InputUnit[MassPerTimeUnits.tonnePerhr];
-				dat[2] = GetInput("Zstab").InputUnit[MassPerTimeUnits.tonnePerhr];
+				dat[1] = GetInput("QmMax").InputUnit[MassPerTimeUnits.KgPerhr];
+				dat[2] = GetInput("Zstab").InputUnit[MassPerTimeUnits.KgPerhr];
 				dat[3] = GetInput("Acc").InputUnit[FactorUnits.PerCent];
 				dat[4] = 0;
 				dat[5] = 0;
@@ -1790,7 +1790,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			massflowrate_table.Rows.Add(tempRow);
 			
 			// values[5] holds the volume budget terms, values[6] the divisors, and values[7] the
-			// sensitivities in t/h. The local names here are swapped relative to that.
+			// sensitivities in kg/h. The local names here are swapped relative to that.
 			if (GetOptionGroup("ShowStdVol").GetOption("Yes").BoolValue)
 			{
 				Uc = 0;
@@ -1855,16 +1855,16 @@ namespace Mitevik.UncertaintyPlus.Library
 		private void UpdateOutputTable()
 		{
 			DataTable table = CommonFunctions.CreateOutputTableAndColumns();
-			string unit = EnumHelper.GetDescription(MassPerTimeUnits.tonnePerhr);
+			string unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 			
 			DataRow tempRow = table.NewRow();
 			tempRow[0] = "qm";
 			tempRow[1] = "Mass flow rate";
-			tempRow[2] = (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.tonnePerhr] + " " + unit;
-			tempRow[3] = (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.tonnePerhr] + " " + unit;
+			tempRow[2] = (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
+			tempRow[3] = (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
 			tempRow[4] = "Normal";
 			tempRow[5] = (double)kfactor.InputUnit;
-			tempRow[6] = (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.tonnePerhr] + " " + unit;
+			tempRow[6] = (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
 			tempRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 			table.Rows.Add(tempRow);
 
@@ -1902,12 +1902,12 @@ namespace Mitevik.UncertaintyPlus.Library
 				inuse[i] /= 100;
 			}
 			// After the division by 100, the further division by 36 gives a net factor of 1/3600.
-			// A table value in t/h then ends up in the same per-second unit as intqm. For example,
+			// A table value in kg/h then ends up in the same per-second unit as intqm. For example,
 			// 108 becomes 1.08 and then 0.03.
 			double qmax = inuse[1] / 36;
 			// Column 4 is the flow below which the zero-stability term is used in place of the
 			// accuracy term. AlterRow builds it as zero stability divided by a fraction, so for
-			// Elite 2400S, 0.002 / 0.0005 gives 4 t/h.
+			// Elite 2400S, 0.002 / 0.0005 gives 4 kg/h.
 			double qmstab = inuse[4] / 36;
 			
 			// The starting value of 1 is always overwritten, because both branches of the test

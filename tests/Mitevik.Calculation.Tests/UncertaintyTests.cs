@@ -141,5 +141,17 @@ namespace StackTests
             double relative = first.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent];
             Assert.True(value > 0 && expanded > 0 && relative > 0, $"{first.Value.Id} = {value}, U = {expanded}, U% = {relative}");
         }
+
+        [Fact]
+        public void LiquidCoriolisReadsItsMeterTableInKilogramsPerHour()
+        {
+            var module = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)new CompositeLibrary().CreateInstance("UN-114");
+            module.GetInput("qm").Units = MassPerTimeUnits.KgPers;
+            module.GetInput("qm").Value = 10; // 36 t/h on the default CMF300 (272,000 kg/h, zero stability 6.8 kg/h)
+
+            // Elite accuracy 0.1 % + 6.8 / 36,000 of reading, with the calibration terms: about 0.2 %.
+            var gross = module.UncertaintyOutputs.First(e => e.Key == "Gross mass flow rate").Value;
+            Assert.InRange(gross.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 0.15, 0.3);
+        }
     }
 }
