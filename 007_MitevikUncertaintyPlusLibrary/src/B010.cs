@@ -148,7 +148,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Coverage factor of the result; also used as divisor for the equation-of-state entry.
             kfactor = AddInput("Inputs", "B010_KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
 
-            basePressure = AddInput("Inputs", "B010_BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.kPa);
+            basePressure = AddInput("Inputs", "B010_BasePress", "Base pressure", 1.01325, false, new UTPressureU(), PressureUUnits.bar);
 
             ueosInput = AddInput("Inputs", "B010_UEOS", "Uncertainty in equation of state", 0.1, true, new UTFactor(), FactorUnits.PerCent);
 
@@ -834,9 +834,8 @@ namespace Mitevik.UncertaintyPlus.Library
                     {
                         pressureOrTemp = c156.GetInput("LinePressure");
                         pressureOrTempDiv = pressureKfactor;
-                        // Line pressure is perturbed in MPa here and set back to kPa afterwards;
-                        // the value passed in must be in the unit set at this point.
-                        pressureOrTemp.Units = PressureUnits.MPa;
+                        // Line pressure is perturbed in kPa, the unit of the value passed in.
+                        pressureOrTemp.Units = PressureUnits.kPa;
                     }
                     else
                     {

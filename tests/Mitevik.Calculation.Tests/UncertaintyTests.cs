@@ -153,5 +153,24 @@ namespace StackTests
             var gross = module.UncertaintyOutputs.First(e => e.Key == "Gross mass flow rate").Value;
             Assert.InRange(gross.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 0.15, 0.3);
         }
+
+        [Fact]
+        public void GasUltrasonicEnergyFlowAtSixtyFahrenheitHasTheGasHeatingValue()
+        {
+            var module = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)new CompositeLibrary().CreateInstance("M201");
+            var transmitter = module.Blocks.OfType<B001>().Single();
+            transmitter.GetOptionGroup("Uncertainty").GetOption("User").Value = true;
+            transmitter.GetInput("UPress").Value = 0.01; // bar
+            // AGA 5 at 60 °F (the SI reference temperatures need the ISO 6976 tables).
+            module.Blocks.OfType<B010>().Single().GetOptionGroup("B010_StdTempOptnGp").GetOption("60FOptn").Value = true;
+
+            var energy = module.UncertaintyOutputs.Single(e => e.Key == "Energy flow rate").Value;
+            var standard = module.UncertaintyOutputs.Single(e => e.Key == "Standard volume flow rate").Value;
+            // Natural gas: some 35-45 MJ per standard m³, at 1.01325 bar base pressure.
+            double heatingValue = energy.Value.OutputUnit[EnergyPerTimeUnits.MJperhr] / standard.Value.OutputUnit[StandardVolumePerTimeUnits.m3perhr];
+            Assert.InRange(heatingValue, 35, 45);
+            // The line-pressure sensitivity is taken in the unit of the pressure it is given.
+            Assert.InRange(energy.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 0.3, 2);
+        }
     }
 }
