@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Linq;
+using Mitevik.Pelrevo.Calculation;
+using Mitevik.UncertaintyPlus.Model;
+using Mitevik.UnitConverter;
+using Xunit;
+
+namespace StackTests
+{
+    /// <summary>
+    /// The uncertainty modules as a user picks them: from the library by reference (the
+    /// UncertaintyLibrary plug-in), inputs set, the module's uncertainty results read.
+    /// </summary>
+    [Collection("Licensing")]
+    public class UncertaintyModulesTests
+    {
+        private static UncertaintyCalculation Pick(CompositeLibrary library, string reference)
+        {
+            var module = (UncertaintyCalculation)library.CreateInstance(reference);
+            Assert.NotNull(module);
+            return module;
+        }
+
+        /// <summary>
+        /// The pressure transmitter blocks have no maker data here: their expanded uncertainty is
+        /// entered ("User"), as for a transmitter without tables.
+        /// </summary>
+        private static void EnterPressureTransmitterUncertainty(UncertaintyCalculation module)
+        {
+            foreach (var block in module.Blocks.Where(b => b is Mitevik.UncertaintyPlus.Library.BL001 || b is Mitevik.UncertaintyPlus.Library.BL002))
+            {
+                block.GetOptionGroup("Uncertainty").GetOption("User").Value = true;
+            }
+        }
+
+        private static OutputValuesWithUncertainties Result(UncertaintyCalculation module, string title)
+        {
+            return module.UncertaintyOutputs.First(e => e.Key == title && e.Value.OutputType == OutputType.BuiltIn).Value;
+        }
+
+        [Theory]
+        [InlineData("UN-307", "Mass flow", "DiffPressure", 150, null, 0)]                     // orifice (gas, user entered density)
+        [InlineData("UN-102", "Mass flow", "qm", 16, "Line density", 60)]                   // coriolis (small meter)
+        [InlineData("UN-213", "Volume flow rate", "qv", 1500, null, 0)]                       // turbine
+        [InlineData("UN-414", "Gross volume flow", "qv", 1500, null, 0)]                      // ultrasonic
+        [InlineData("UN-323", "Mass flow", "DiffPressure", 50, null, 0)]                      // venturi
+        [InlineData("UN-502", "Mass flow", "DiffPressure", 50, null, 0)]                      // cone
+        [InlineData("UN-807", "Gross volume flow", "Velocity", 10, null, 0)]                  // vortex
+        [InlineData("UN-501", "Volume flow rate", "Velocity", 3, null, 0)]                    // electromagnetic
+        [InlineData("UN-431", "Volume Flow Rate", "qv", 1500, null, 0)]                       // positive displacement
+        public void MeterModuleGivesAnExpandedUncertaintyFromTheInputsSet(string reference, string title, string inputId, double value, string otherInputId, double otherValue)
+        {
+            var module = Pick(new CompositeLibrary(), reference);
+            EnterPressureTransmitterUncertainty(module);
+            if (otherInputId != null)
+            {
+                module.GetInput(otherInputId).Value = otherValue;
+            }
+            module.GetInput(inputId).Value = value;
+
+            var result = Result(module, title);
+            double measured = result.Value.OutputUnit;
+            double expanded = result.AbsoluteUncertaintyExpanded.OutputUnit;
+            Assert.True(measured > 0 && !double.IsInfinity(measured), reference + " value " + measured);
+            Assert.True(expanded > 0 && !double.IsInfinity(expanded), reference + " expanded " + expanded);
+            Assert.Equal(expanded / measured * 100, result.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 6);
+
+            // The module's input reaches its blocks.
+            module.GetInput(inputId).Value = value * 1.25;
+            Assert.NotEqual(measured, (double)result.Value.OutputUnit, 6);
+        }
+
+        /// <summary>
+        /// Pressure transmitter instrument with an entered uncertainty (the path that works without
+        /// maker data): 60 mbar absolute, U = 1.5 mbar at k = 2.
+        /// </summary>
+        [Fact]
+        public void PressureTransmitterWithEnteredUncertaintyGivesItAndItsRelativeValue()
+        {
+            var module = Pick(new CompositeLibrary(), "M001");
+            var transmitter = module.Blocks.Single();
+            transmitter.GetOptionGroup("Uncertainty").GetOption("User").Value = true;
+            transmitter.GetOptionGroup("Type").GetOption("Absolute").Value = true;
+            transmitter.GetInput("UPress").Units = PressureUUnits.mbar;
+            transmitter.GetInput("UPress").Value = 1.5;
+            module.GetInput("Pressure").Value = 60;
+
+            var result = Result(module, "Pressure");
+            Assert.Equal(60, result.Value.OutputUnit[PressureUUnits.mbar], 9);
+            Assert.Equal(1.5, result.AbsoluteUncertaintyExpanded.OutputUnit[PressureUUnits.mbar], 9);
+            Assert.Equal(2.5, result.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 9);
+            Assert.Equal(0.75, transmitter.GetOutput("StdAbsUnc").OutputUnit[PressureUUnits.mbar], 9);
+        }
+
+        /// <summary>
+        /// A generic module defined by a RestCalcData file: one pressure transmitter block, the
+        /// module's pressure mapped onto it, its results listed as the module's uncertainty.
+        /// </summary>
+        private const string GenericPressureJson = @"{
+  ""SelectedCalc"": ""UN-901"", ""CalcTitle"": ""Pressure (generic)"", ""LibraryGroups"": [ ""Instruments"" ],
+  ""Settings"": {
+    ""Blocks"": [ { ""BlockRef"": ""BL001"", ""BlockTitle"": ""Pressure transmitter"", ""BlockIDKey"": ""BL001"" } ],
+    ""Overrides"": [ { ""Type"": ""Option"", ""OptionGroupId"": ""DP_Transmitters"", ""Action"": ""IsActiveFalse"" } ],
+    ""Mappings"": [
+      { ""FromId"": ""Pressure"", ""FromType"": ""Input"", ""ToBlock"": ""BL001"", ""ToId"": ""Pressure"", ""ToType"": ""Input"", ""Mode"": ""UV"" },
+      { ""FromId"": ""KFactor"", ""FromType"": ""Input"", ""ToBlock"": ""BL001"", ""ToId"": ""KFactor"", ""ToType"": ""Input"", ""Mode"": ""V"" } ],
+    ""UNCSettings"": [ {
+      ""Id"": ""P"", ""Title"": ""Pressure"",
+      ""Output1"": { ""Name"": ""Pressure"", ""ValueBlockId"": ""BL001"", ""ValueId"": ""Pressure"", ""UnitType"": ""Mitevik.UnitConverter.PressureUUnits"", ""Unit"": ""bar"" },
+      ""Output2"": { ""Name"": ""ExpAbsUnc"", ""ValueBlockId"": ""BL001"", ""ValueId"": ""ExpAbsUnc"", ""UnitType"": ""Mitevik.UnitConverter.PressureUUnits"", ""Unit"": ""bar"" },
+      ""Output3"": { ""Name"": ""ExpRelUnc"", ""ValueBlockId"": ""BL001"", ""ValueId"": ""ExpRelUnc"", ""UnitType"": ""Mitevik.UnitConverter.FactorUnits"", ""Unit"": ""PerCent"" } } ]
+  }
+}";
+
+        [Fact]
+        public void GenericModuleFromItsJsonFileIsListedAndComputes()
+        {
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Generics");
+            var file = Path.Combine(folder, "UN-901.json");
+            bool created = !Directory.Exists(folder);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(file, GenericPressureJson);
+            try
+            {
+                var library = new CompositeLibrary();
+                Assert.Contains(library.CalculationGroups.Single(g => g.Name == "Instruments").CalculationDetails, d => d.CRef == "UN-901");
+
+                var module = Pick(library, "UN-901");
+                Assert.Equal("Pressure (generic)", module.Title);
+                var transmitter = module.Blocks.Single(b => b.BlockIDKey == "BL001");
+                transmitter.GetOptionGroup("Uncertainty").GetOption("User").Value = true;
+                transmitter.GetOptionGroup("Type").GetOption("Absolute").Value = true;
+                transmitter.GetInput("UPress").Units = PressureUUnits.bar;
+                transmitter.GetInput("UPress").Value = 0.5;
+                module.GetInput("Pressure").Units = PressureUUnits.bar;
+                module.GetInput("Pressure").Value = 50;
+
+                var result = Result(module, "Pressure");
+                Assert.Equal(50, result.Value.OutputUnit[PressureUUnits.bar], 9);
+                Assert.Equal(0.5, result.AbsoluteUncertaintyExpanded.OutputUnit[PressureUUnits.bar], 9);
+                Assert.Equal(1, result.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 9);
+            }
+            finally
+            {
+                File.Delete(file);
+                if (created)
+                {
+                    Directory.Delete(folder);
+                }
+            }
+        }
+    }
+}
