@@ -1,8 +1,6 @@
 using System.Linq;
 using Mitevik.Pelrevo.Calculation;
 using Mitevik.UncertaintyPlus.Library;
-using Mitevik.UncertaintyPlus.Library.Models;
-using Newtonsoft.Json;
 using Mitevik.UnitConverter;
 using Xunit;
 
@@ -79,7 +77,23 @@ namespace StackTests
         [Fact]
         public void GenericModuleBuiltFromItsJsonComputes()
         {
-            var module = new UN999(JsonConvert.DeserializeObject<RestCalcData>(GenericVortexJson));
+            // The library reads each generic module from its JSON file in the Generics folder.
+            System.IO.Directory.CreateDirectory(UncertaintyGenerics.Folder);
+            var file = System.IO.Path.Combine(UncertaintyGenerics.Folder, "UN-990.json");
+            System.IO.File.WriteAllText(file, GenericVortexJson);
+            UN999 module;
+            try
+            {
+                var library = new UncertaintyLibrary();
+                Assert.Contains(library.CalculationGroups.Single(g => g.Name == "Vortex Meter").CalculationDetails, d => d.CRef == "UN-990");
+                var detail = (CalculationDetail)library.AllCalculations.Single(d => d.CRef == "UN-990");
+                detail.CheckLicence();
+                module = Assert.IsType<UN999>(detail.CreateInstance());
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
             var block = module.Blocks.Single(b => b.BlockIDKey == "BL805");
             block.GetInput("Velocity").Value = 2; // m/s
 
@@ -94,20 +108,19 @@ namespace StackTests
         }
 
         [Theory]
-        [InlineData("UN303")] // orifice
-        [InlineData("UN110")] // coriolis
-        [InlineData("UN213")] // turbine
-        [InlineData("UN417")] // ultrasonic
-        [InlineData("UN323")] // venturi
-        [InlineData("UN502")] // cone
-        [InlineData("UN807")] // vortex
-        [InlineData("UN501")] // electromagnetic
-        [InlineData("UN431")] // positive displacement
-        [InlineData("M001")]  // instrument
-        public void EachMeterFamilyGivesAnExpandedUncertainty(string module)
+        [InlineData("UN-303")] // orifice
+        [InlineData("UN-110")] // coriolis
+        [InlineData("UN-213")] // turbine
+        [InlineData("UN-417")] // ultrasonic
+        [InlineData("UN-323")] // venturi
+        [InlineData("UN-502")] // cone
+        [InlineData("UN-807")] // vortex
+        [InlineData("UN-501")] // electromagnetic
+        [InlineData("UN-431")] // positive displacement
+        [InlineData("M001")]   // instrument
+        public void EachMeterFamilyGivesAnExpandedUncertainty(string reference)
         {
-            var calculation = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)System.Activator.CreateInstance(
-                typeof(UN110).Assembly.GetType("Mitevik.UncertaintyPlus.Library." + module));
+            var calculation = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)new CompositeLibrary().CreateInstance(reference);
             // BL001's transmitter tables are not in the repository: its pressure uncertainty is
             // user-entered here.
             foreach (var transmitter in calculation.Blocks.OfType<BL001>())
