@@ -760,9 +760,9 @@ namespace Mitevik.UncertaintyPlus.Library
         private static double Gross_vol(double[] inputs)
         {
             // Inputs are unpacked by position, in the order the caller builds its array.
-            var Tcal = inputs[0];
-            var TC = inputs[1];
-            var T = inputs[2];
+            var TC = inputs[0];
+            var T = inputs[1];
+            var Tcal = inputs[2];
             var E = inputs[3];
             var Dex = inputs[4];
             var Din = inputs[5];

@@ -139,9 +139,8 @@ namespace Mitevik.UncertaintyPlus.Library
             // default inputs that is 1.0 × 30 × π × 0.1² / 4 ≈ 0.2356, in whatever base units
             // InputUnit gives.
             double qmeter = (double)GetInput("MF").InputUnit * (double)GetInput("Velocity").InputUnit * (Math.PI * Math.Pow((double)GetInput("Din").InputUnit, 2.0) / 4.0);
-            // The result is read as m³/h and converted to m³/s, so qvol is qmeter / 3600. The
-            // volume budget works in m³/s, and its results are turned back into m³/h further down.
-            double qvol = new UTVolumePerTime().Convert(qmeter, VolumePerTimeUnits.m3perhr, VolumePerTimeUnits.m3pers);
+            // InputUnit gives SI values, so qmeter is already in m³/s, the unit of the volume budget.
+            double qvol = qmeter;
 
             double qvol_acc = qvol * (double)GetInput("Acc").InputUnit;
             double qvol_lin = qvol * (double)GetInput("Lin").InputUnit;
@@ -180,22 +179,21 @@ namespace Mitevik.UncertaintyPlus.Library
             din *= Math.Pow(10.0, -6.0);
             din = new UTLength().Convert(din, LengthUnits.m, LengthUnits.mm);
             // The diameter sensitivity has the form (π/2)·v·D, the derivative of π·D²·v/4 with
-            // respect to D. Velocity is taken in m/h here while the flow terms are in m³/s, so the
-            // budget row for this term mixes those units.
-            vvol[0] = (Math.PI / 2.0) * (double)GetInput("Velocity").InputUnit[VelocityUnits.MetersPerHour] * (double)din;
+            // respect to D, in m³/s per mm like the other flow terms.
+            vvol[0] = (Math.PI / 2.0) * (double)GetInput("Velocity").InputUnit[VelocityUnits.MetresPerSec] * (double)din;
 
-            // comb[0] and comb[2] are read later as flow values in m³/s that need converting, and
+            // comb[0] and comb[2] are read later as flow values in m³/s, and
             // comb[1] is passed through unchanged as the relative uncertainty. That fits comb[0]
             // being the expanded and comb[2] the standard uncertainty, which matches how
             // InitOutputs maps indices 0, 1 and 2.
             comb = CommonFunctions.Fun_Comb_Unc(uncomb, cvol, vvol, qvol, (double)kfactor.InputUnit);
 
             // This snapshot keeps the volume results before comb is overwritten by the mass
-            // calculation two steps later. Index 3 is the flow value itself, in m³/h.
+            // calculation two steps later. Index 3 is the flow value itself, in m³/s.
             qvol_combunc = new double[4] { comb[0], comb[1], comb[2], qmeter };
 
             double rhomass = qmeter * (double)GetInput("WaterDensity").InputUnit;
-            double qmass = new UTMassPerTime().Convert(rhomass, MassPerTimeUnits.KgPerhr, MassPerTimeUnits.KgPers);
+            double qmass = rhomass;
             // The mass budget has two terms: the volume uncertainty taken from comb[0] and the
             // density uncertainty. Each one's sensitivity is the other quantity, so volume
             // uncertainty is weighted by density and density uncertainty by qvol.
@@ -209,11 +207,9 @@ namespace Mitevik.UncertaintyPlus.Library
             // Despite its name, qvol_expunc holds the mass results from here on.
             qvol_expunc = comb;
 
-            // Indices 0 and 2 are converted from m³/s to m³/h so that they match the m³/h units
-            // declared in InitOutputs. Index 1 is a fraction and carries no unit.
-            qvol_combunc = new double[4] { new UTVolumePerTime().Convert(qvol_combunc[0], VolumePerTimeUnits.m3pers, VolumePerTimeUnits.m3perhr), qvol_combunc[1], new UTVolumePerTime().Convert(qvol_combunc[2], VolumePerTimeUnits.m3pers, VolumePerTimeUnits.m3perhr), qmeter };
-            // Indices 0 and 2 go from kg/s to kg/h, and index 3 is the mass flow in kg/h.
-            qvol_expunc = new double[4] { new UTMassPerTime().Convert(qvol_expunc[0], MassPerTimeUnits.KgPers, MassPerTimeUnits.KgPerhr), qvol_expunc[1], new UTMassPerTime().Convert(qvol_expunc[2], MassPerTimeUnits.KgPers, MassPerTimeUnits.KgPerhr), rhomass };
+            // The outputs take SI values (m³/s, kg/s); index 1 is a fraction and carries no unit,
+            // and index 3 is the mass flow.
+            qvol_expunc = new double[4] { qvol_expunc[0], qvol_expunc[1], qvol_expunc[2], rhomass };
 
             // Callers depend on this order: 0 holds the volume results, 1 the mass results, 2 to 4
             // the volume budget arrays and 5 to 7 the mass budget arrays.

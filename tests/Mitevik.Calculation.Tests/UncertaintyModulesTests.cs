@@ -72,6 +72,35 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Electromagnetic meter at its defaults (30 m/s in a 100 mm pipe, U(D) = 0.5 mm, the
+        /// meter's percentage terms): q = π·0.1²/4·30 m³/s, and the budget worked by hand in m³/s
+        /// gives U = 1.96702 % at k = 2.
+        /// </summary>
+        [Fact]
+        public void ElectromagneticMeterBudgetIsWorkedInOneFlowUnit()
+        {
+            var module = Pick(new CompositeLibrary(), "UN-501");
+
+            var result = Result(module, "Volume flow rate");
+            Assert.Equal(848.2300, result.Value.OutputUnit[VolumePerTimeUnits.m3perhr], 3);
+            Assert.Equal(1.96702, result.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 4);
+            Assert.Equal(16.6849, result.AbsoluteUncertaintyExpanded.OutputUnit[VolumePerTimeUnits.m3perhr], 3);
+        }
+
+        /// <summary>
+        /// Flare USM without a meter-factor table: gross volume = π·D²/4·v·Ctsm·Cpsm, here
+        /// π·0.39²/4·35 m³/s with the body corrections at 20 °C and 60 bar (about +0.2 %).
+        /// </summary>
+        [Fact]
+        public void FlareUsmGrossVolumeIsPipeAreaTimesVelocityWithTheBodyCorrections()
+        {
+            var module = Pick(new CompositeLibrary(), "UN-208");
+            module.Blocks.OfType<Mitevik.UncertaintyPlus.Library.BL208>().Single().GetOptionGroup("M_Factor_Option").GetOption("No").Value = true;
+
+            Assert.Equal(4.18986, Result(module, "Gross Volume Flowrate").Value.OutputUnit[VolumePerTimeUnits.m3pers], 4);
+        }
+
+        /// <summary>
         /// Pressure transmitter instrument with an entered uncertainty (the path that works without
         /// maker data): 60 mbar absolute, U = 1.5 mbar at k = 2.
         /// </summary>
