@@ -300,7 +300,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // applies.
             if (t < 0)
             {
-                rt = ro * (1 + a * t + b * Math.Pow(t, 2) + c * (t - ro) * Math.Pow(t, 3));
+                rt = ro * (1 + a * t + b * Math.Pow(t, 2) + c * (t - 100) * Math.Pow(t, 3));
             }
             else
             {
@@ -321,12 +321,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             long i = 0;
             // Starting estimate taken from the resistance difference divided by 0.385.
             tw = (rt - ro) * Math.Pow(0.385, -1);
-            tw2 = ro * (1 + a * tw + b * Math.Pow(tw, 2) + c * (tw - ro) * Math.Pow(tw, 3));
+            tw2 = ro * (1 + a * tw + b * Math.Pow(tw, 2) + c * (tw - 100) * Math.Pow(tw, 3));
             // The residual is divided by rt, so rt = 0 gives infinity or NaN in the test.
             while (Math.Abs((rt - tw2) / rt) > Math.Pow(10, -12) && i < Math.Pow(10, 4))
             {
                 rt2 = tw;
-                tw2 = ro * (1 + a * rt2 + b * Math.Pow(rt2, 2) + c * (rt2 - ro) * Math.Pow(rt2, 3));
+                tw2 = ro * (1 + a * rt2 + b * Math.Pow(rt2, 2) + c * (rt2 - 100) * Math.Pow(rt2, 3));
                 // Scales the estimate by the ratio of the wanted resistance change to the
                 // resistance change at the current estimate. If tw2 equals ro, this divides by
                 // zero.
@@ -339,9 +339,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public static double Calc_T(double ro, double rt, double a, double b, double c)
         {
             double tw;
-            // The branch is chosen by comparing the raw resistance against 100, not against ro.
+            // The branch is chosen by comparing the resistance against ro, its value at 0 °C.
             // Only the branch that calls Bcalc_T includes the C term.
-            if (rt < 100)
+            if (rt < ro)
             {
                 tw = Bcalc_T(rt, ro, a, b, c);
             }

@@ -221,6 +221,27 @@ namespace StackTests
         }
 
         /// <summary>
+        /// PRT by BS EN 60751, Pt1000 (R0 = 1 kΩ) at −148 °F (−100 °C), where the C term counts:
+        /// R = R0 (1 + A t + B t² + C (t − 100) t³) = 602.5584 Ω, and back to −100 °C.
+        /// </summary>
+        [Fact]
+        public void PrtResistanceAndTemperatureOfAPt1000BelowZero()
+        {
+            var calculation = Pick("C193");
+            calculation.GetInput("PRT Resistance at 0°C").Units = Mitevik.UnitConverter.ResistanceUnits.KOhm;
+            calculation.GetInput("PRT Resistance at 0°C").Value = 1;
+
+            Select(calculation, "Solve For", "Resistance");
+            calculation.GetInput("Temperature").Units = Mitevik.UnitConverter.TemperatureUnits.Fahrenheit;
+            calculation.GetInput("Temperature").Value = -148;
+            Assert.Equal(602.5584, calculation.GetOutput("PRT Resistance").Value, 9);
+
+            Select(calculation, "Solve For", "Temperature");
+            calculation.GetInput("PRT Resistance").Value = 602.5584;
+            Assert.Equal(-100.0, calculation.GetOutput("Temperature").Value, 9);
+        }
+
+        /// <summary>
         /// Flare tip velocity: 9 MSCF over 1 ft² in a 900 s block is 0.01 ft/s.
         /// </summary>
         [Fact]
