@@ -188,10 +188,9 @@ namespace Mitevik.UnitConverter
         [EnumDescription("UTEnergyEmissionIntensity")]
         EnergyEmissionIntensity,
         /// <summary>
-        /// PressureU is last here but follows Pressure in AllUnitTypes. Its description matches
-        /// Pressure's, so description lookups return the first match.
+        /// PressureU is last here but follows Pressure in AllUnitTypes.
         /// </summary>
-        [EnumDescription("UTPressure")]
+        [EnumDescription("UTPressureU")]
         PressureU
     }
 }

@@ -137,6 +137,17 @@ namespace StackTests
             Assert.Equal(100000.0, ConversionHelper.DoConvert(pressure, 1, bara, pa), 9);
         }
 
+        // "Pressure U" is the kind of the pressures without gauge or absolute: bar is bara.
+        [Fact]
+        public void PressureUListsItsOwnUnitsAndConverts()
+        {
+            var pressureU = ConversionHelper.UnitTypes.Single(k => k.UnitLabel == "Pressure U");
+            var units = ConversionHelper.Units(pressureU);
+            Assert.Equal(Enum.GetNames(typeof(PressureUUnits)), units.Select(u => u.EnumName));
+            var bar = units.Single(u => u.EnumName == "bar");
+            Assert.Equal(100.0, ConversionHelper.DoConvert(pressureU, 1, bar, units.Single(u => u.EnumName == "kPa")), 9);
+        }
+
         [Fact]
         public void AllUnitTypesHelperNamesEveryKind()
         {
