@@ -31,7 +31,7 @@ namespace Mitevik.Base.Application
         private readonly Dictionary<Type, List<object>> listeners = new Dictionary<Type, List<object>>();
         private IApplicationModel currentApplication;
         private bool showMixedMode = true;
-        private bool showAll;
+        private bool showAll = true;
         private bool showLauncher = true;
 
         public ApplicationModelHost(Dispatcher dispatcher, ResourceDictionary resources, IAuthenticationProvider authenticationProvider, IManagerFactory managerFactory)
