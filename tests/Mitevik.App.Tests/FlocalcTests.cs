@@ -283,6 +283,50 @@ namespace AppTests
             Assert.Same(loaded.Workbook.Calculations[0].Outputs.Single(), loaded.Workbook.Calculations[1].Inputs.Single().Source);
         }
 
+        /// <summary>
+        /// WorkbookScheduleProvider (a WPF class, which Mono can't load) saves the item as .sfwx,
+        /// loads it again and runs it on a copy made through its saved form, given the servers the
+        /// shell registered: its lines are followed here, with the in-memory server as the shell
+        /// registers it.
+        /// </summary>
+        [Fact]
+        public void ScheduledOpcWorkbookLoadedFromSfwxRunsAndWritesItsOutputToTheOpcItem()
+        {
+            var model = CreateModel();
+            var library = model.CalculationLibrary.PelrevoLibrary;
+            var workbook = NewLinkedWorkbook(model);
+            workbook.Opc = true;
+            workbook.Calculations[1].Outputs.Single().OutputOpcItem = new Mitevik.Opc.OpcItem { Host = "localhost", Server = "InMemory", Path = "Plant", Name = "Y" };
+            var item = new WorkbookScheduledItem { CalculationLibrary = library, Id = "42", Name = "Nightly" };
+            item.Workbook = workbook;
+            var server = new Mitevik.Stubs.InMemoryOpcServer("localhost", "InMemory");
+            server.AddItem("Plant", "Y", Mitevik.Opc.DataTypeFilter.Numeric, 0.0);
+            var serializer = new XmlSerializer(typeof(ScheduledWorkbook));
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".sfwx");
+            try
+            {
+                using (var stream = new FileStream(path, FileMode.Create))
+                {
+                    serializer.Serialize(stream, item.ToPoco());
+                }
+                var loaded = new WorkbookScheduledItem { CalculationLibrary = library };
+                using (var stream = new FileStream(path, FileMode.Open))
+                {
+                    loaded.FromPoco((ScheduledWorkbook)serializer.Deserialize(stream));
+                }
+
+                var run = new Workbook { CalculationLibrary = library, OpcServers = new System.Collections.ObjectModel.ObservableCollection<Mitevik.Opc.IOpcServer> { new Mitevik.Opc.OpcServerWrapper(server.ConnectionName, server, null) } };
+                run.FromPoco(loaded.Workbook.ToPoco());
+                run.RunOpc();
+
+                Assert.Equal(20, (double)server.ReadValue(new Mitevik.Opc.OpcItem { Path = "Plant", Name = "Y" }), 9);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         [Fact]
         public void SavedCalculationWhoseLicenceIsRefusedGivesNotLicencedException()
         {

@@ -213,9 +213,12 @@ namespace Mitevik.Flocalc.Scheduler
                 var workbookSchedule = (WorkbookScheduledItem)item;
                 if (workbookSchedule.Workbook != null)
                 {
-                    // Runs on a clone so the stored schedule's workbook is not changed by the OPC
-                    // run.
-                    var workbook = workbookSchedule.Workbook.Clone();
+                    // Runs on a copy made through the saved form, which keeps the calculations'
+                    // links (a clone drops them), so the stored schedule's workbook is not changed
+                    // by the OPC run. The copy has no application model and writes through the
+                    // servers the shell registered.
+                    var workbook = new Model.SessionObjects.Workbook() { CalculationLibrary = CalculationLibrary, OpcServers = ((BaseApplication)System.Windows.Application.Current).Host.OpcServers };
+                    workbook.FromPoco(workbookSchedule.Workbook.ToPoco());
                     workbook.RunOpc();
                 }
             }

@@ -5,6 +5,7 @@ using Mitevik.Opc;
 using Mitevik.Pelrevo.Calculation;
 using System;
 using System.Globalization;
+using System.Linq;
 using Calculation = Mitevik.Flocalc.Model.SessionObjects.Calculation;
 
 namespace Mitevik.Flocalc.ViewModel
@@ -240,6 +241,11 @@ namespace Mitevik.Flocalc.ViewModel
 
         private IOpcServer GetServer(OpcItem item)
         {
+            // A scheduled run's workbook has no application model; it is given the servers.
+            if (Calculation.ApplicationModel == null)
+            {
+                return Calculation.Workbook.OpcServers.FirstOrDefault(s => s.Host == item.Host && s.Server == item.Server);
+            }
             return Calculation.ApplicationModel.Host.GetOpcServer(item.Host, item.Server)
                 ?? Calculation.ApplicationModel.Host.GetDataCollectorServer(item.Host, item.Server);
         }

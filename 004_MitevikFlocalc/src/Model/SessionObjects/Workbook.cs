@@ -42,6 +42,7 @@ namespace Mitevik.Flocalc.Model.SessionObjects
         private int isCalculatingCount = 0;
         private bool intermediatesIsSelected = false;
         private bool outputsIsSelected = false;
+        private ObservableCollection<IOpcServer> opcServers;
 
         public Workbook()
         {
@@ -779,11 +780,19 @@ namespace Mitevik.Flocalc.Model.SessionObjects
             }
         }
 
+        /// <summary>
+        /// The host's servers, or those set for a workbook without an application model (a
+        /// scheduled run).
+        /// </summary>
         public ObservableCollection<IOpcServer> OpcServers
         {
             get
             {
-                return ApplicationModel.Host.OpcServers;
+                return opcServers ?? ApplicationModel.Host.OpcServers;
+            }
+            set
+            {
+                opcServers = value;
             }
         }
 
