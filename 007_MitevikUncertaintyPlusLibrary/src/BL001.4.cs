@@ -638,7 +638,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // by 28. The temperature figure is written to both index 7 and index 10.
             if (this.UnspecifiedOption.BoolValue)
             {
-                return new[] { GetInput("P_URL").InputUnit[PressureUUnits.Pa], GetInput("Ref_Acc_hi_span").InputUnit[FactorUnits.PerCent], 1.0, GetInput("Ref_Acc_hi_span").InputUnit[FactorUnits.PerCent], GetInput("Drift").InputUnit[FactorUnits.PerCent] * 5.0, GetInput("Volt_eff").InputUnit[FactorUnits.PerCent], 0.0, GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent] * 28.0, 1.0, 0.0, GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent] * 28.0, (double)GetInput("Conf").InputUnit };
+                return new[] { GetInput("P_URL").InputUnit[PressureUUnits.bar], GetInput("Ref_Acc_hi_span").InputUnit[FactorUnits.PerCent], 1.0, GetInput("Ref_Acc_hi_span").InputUnit[FactorUnits.PerCent], GetInput("Drift").InputUnit[FactorUnits.PerCent] * 5.0, GetInput("Volt_eff").InputUnit[FactorUnits.PerCent], 0.0, GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent] * 28.0, 1.0, 0.0, GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent] * 28.0, (double)GetInput("Conf").InputUnit };
             }
             var theData = this.GetDataTable();
             if (theData != null)

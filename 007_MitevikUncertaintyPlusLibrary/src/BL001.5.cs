@@ -35,11 +35,11 @@ public partial class BL001 : UncertaintyCalculation
         double PhySpan = AlteredRow()[11];
         double[] Uncertainty = CalculateOutputs();
 
-        // Outputs come back in MPa and are converted in place, so every later index reads the
-        // display unit.
+        // The budget terms (from index 3) come back in bar and are converted in place, so every
+        // later index reads the display unit.
         for (int i = 0; i < Uncertainty.Length; i++)
         {
-            Uncertainty[i] = new UTPressureU().Convert(Uncertainty[i], PressureUUnits.MPa, (PressureUUnits)unit);
+            Uncertainty[i] = new UTPressureU().Convert(Uncertainty[i], PressureUUnits.bar, (PressureUUnits)unit);
         }
         System.Data.DataRow row = table.NewRow();
         row[0] = "U(ac)";

@@ -4,7 +4,7 @@ namespace Mitevik.UncertaintyPlus.Library
 {
     public partial class BL001 : UncertaintyCalculation
     {
-        // The transmitter range tables of the models below (rows of 12: URL [Pa], reference
+        // The transmitter range tables of the models below (rows of 12: URL [bar], reference
         // accuracy, ...) are manufacturer data that this repository lacks. They are declared
         // without rows: a model chosen from them gives no table row, so the block works from
         // zero specifications (AlteredRow); the unspecified-vendor and user-entered paths

@@ -682,11 +682,15 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             if (uncertaintyModule.CalculateModuleMethod != null)
             {
-                uncertaintyModule.IgnorePropertyChanges = false;
                 //Re-enable property changes
-                foreach (var tb in uncertaintyModule.Blocks)
+                foreach (var tb in uncertaintyModule.Blocks.Concat(new[] { uncertaintyModule }))
                 {
                     tb.IgnorePropertyChanges = false;
+                    // None of the changes above was seen: a property change of one input
+                    // recalculates each block (the module still ignoring it) and last the module,
+                    // which wires its blocks again.
+                    var input = tb.CalculationInputGroups.SelectMany(g => g.Inputs).Cast<Input>().FirstOrDefault();
+                    if (input != null) input.IsRangable = input.IsRangable;
                 }
             }
 

@@ -85,6 +85,10 @@ namespace Mitevik.UncertaintyPlus.Library
             
             b001.GetInput("Pressure").Units = pressureInput.Units;
             b001.GetInput("Pressure").Value = pressureInput.Value;
+            // The block reads its gauge or its absolute input by its Type (gauge by default, and
+            // hidden with an entered uncertainty): both take the module's pressure.
+            b001.GetInput("GaugePressure").Units = pressureInput.Units;
+            b001.GetInput("GaugePressure").Value = pressureInput.Value;
         }
     }
 }

@@ -110,7 +110,6 @@ namespace StackTests
             var module = Pick(new CompositeLibrary(), "M001");
             var transmitter = module.Blocks.Single();
             transmitter.GetOptionGroup("Uncertainty").GetOption("User").Value = true;
-            transmitter.GetOptionGroup("Type").GetOption("Absolute").Value = true;
             transmitter.GetInput("UPress").Units = PressureUUnits.mbar;
             transmitter.GetInput("UPress").Value = 1.5;
             module.GetInput("Pressure").Value = 60;
@@ -120,6 +119,60 @@ namespace StackTests
             Assert.Equal(1.5, result.AbsoluteUncertaintyExpanded.OutputUnit[PressureUUnits.mbar], 9);
             Assert.Equal(2.5, result.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 9);
             Assert.Equal(0.75, transmitter.GetOutput("StdAbsUnc").OutputUnit[PressureUUnits.mbar], 9);
+        }
+
+        /// <summary>
+        /// Pressure transmitter of no listed maker, absolute, analogue, at 60 bar with its defaults
+        /// (URL 320 bar, span 100 bar): by the block's own formulas the terms are accuracy 0.1,
+        /// drift 0.32, supply 0.025, temperature 0.778, calibration 0.06 and 0.25, resistor 0.006
+        /// and ADC 0.05 bar; the first five divided by k = 2, the rest by √3, give u = 0.44952 bar
+        /// and U = 0.89904 bar. The budget's rows combine to its total.
+        /// </summary>
+        [Fact]
+        public void UnspecifiedVendorTransmitterGivesTheUncertaintyOfItsOwnFormulas()
+        {
+            var module = Pick(new CompositeLibrary(), "M001");
+            var transmitter = module.Blocks.Single();
+            transmitter.GetOptionGroup("Manufacturer").GetOption("Unspecified").Value = true;
+            transmitter.GetOptionGroup("Type").GetOption("Absolute").Value = true;
+            module.GetInput("Pressure").Units = PressureUUnits.bar;
+            module.GetInput("Pressure").Value = 60;
+
+            var result = Result(module, "Pressure");
+            Assert.Equal(0.899043, result.AbsoluteUncertaintyExpanded.OutputUnit[PressureUUnits.bar], 6);
+            Assert.Equal(1.498405, result.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 6);
+
+            var rows = module.InputTables.Single().Table.Rows.Cast<System.Data.DataRow>().Select(r => r[7] as string).Where(c => !string.IsNullOrEmpty(c))
+                .Select(c => double.Parse(c.Split(' ')[0])).ToList();
+            Assert.Equal(0.449521, rows.Last(), 6);
+            Assert.Equal(rows.Last(), Math.Sqrt(rows.Take(rows.Count - 1).Sum(u => u * u)), 9);
+        }
+
+        /// <summary>
+        /// A module restored from its formula (CommonFunctions) shows the results of the module it
+        /// was written from: gas orifice at 450 Pa, within its DP transmitter's 500 Pa span.
+        /// </summary>
+        [Fact]
+        public void ModuleRestoredFromItsFormulaShowsTheResultsOfTheOriginal()
+        {
+            var library = new CompositeLibrary();
+            var original = Pick(library, "UN-307");
+            original.Blocks.OfType<Mitevik.UncertaintyPlus.Library.BL001>().Single().GetOptionGroup("Uncertainty").GetOption("User").Value = true;
+            original.GetInput("DiffPressure").Units = PressureUUnits.Pa;
+            original.GetInput("DiffPressure").Value = 450;
+
+            var copy = Mitevik.UncertaintyPlus.Library.CommonFunctions.ConfigureModuleFromFormula(
+                Mitevik.UncertaintyPlus.Library.CommonFunctions.ConvertModuleToFormula(original), Pick(library, "UN-307"));
+
+            Assert.True(Result(original, "Mass flow").AbsoluteUncertaintyExpanded.Value > 0);
+            Assert.Equal(original.UncertaintyOutputs.Count, copy.UncertaintyOutputs.Count);
+            for (int i = 0; i < original.UncertaintyOutputs.Count; i++)
+            {
+                var expected = original.UncertaintyOutputs[i].Value;
+                var restored = copy.UncertaintyOutputs[i].Value;
+                Assert.Equal(expected.Value.Value, restored.Value.Value, 9);
+                Assert.Equal(expected.AbsoluteUncertaintyExpanded.Value, restored.AbsoluteUncertaintyExpanded.Value, 9);
+            }
         }
 
         /// <summary>
