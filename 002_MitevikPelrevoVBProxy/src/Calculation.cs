@@ -229,16 +229,26 @@ namespace Mitevik.Pelrevo.VBProxy
 
                 object objCalculateOK = null;
                 object[] paramCalcualtes = { };
-                objCalculateOK = outerPointer.GetType().InvokeMember("ICalc_Calculate",
-                                                                            BindingFlags.InvokeMethod, null,
-                                                                            outerPointer, paramCalcualtes);
+                try
+                {
+                    objCalculateOK = outerPointer.GetType().InvokeMember("ICalc_Calculate",
+                                                                                BindingFlags.InvokeMethod, null,
+                                                                                outerPointer, paramCalcualtes);
 
-                // IsValid is true only when the call returns a boolean true. Null, or a value of
-                // any other type, gives false.
-                IsValid = (objCalculateOK != null && objCalculateOK.GetType().Equals(typeof(bool)))
-                                    ? (bool)objCalculateOK : false;
-
-                IsCalculating = false;
+                    // IsValid is true only when the call returns a boolean true. Null, or a value of
+                    // any other type, gives false.
+                    IsValid = (objCalculateOK != null && objCalculateOK.GetType().Equals(typeof(bool)))
+                                        ? (bool)objCalculateOK : false;
+                }
+                catch
+                {
+                    Recalculate = true;
+                    throw;
+                }
+                finally
+                {
+                    IsCalculating = false;
+                }
 
                 //to update intermediates
                 IOReset();
