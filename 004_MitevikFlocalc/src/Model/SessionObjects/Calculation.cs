@@ -1035,12 +1035,18 @@ namespace Mitevik.Flocalc.Model.SessionObjects
                         StartIsCalculating();
                         ApplicationModel.Host.QueueBackgroundJob(() =>
                         {
-                            PelrevoCalculate();
-                            ApplicationModel.Host.Dispatcher.Invoke(() =>
+                            try
                             {
-                                FinishIsCalculating();
-                                FireOutputChanges();
-                            });
+                                PelrevoCalculate();
+                            }
+                            finally
+                            {
+                                ApplicationModel.Host.Dispatcher.Invoke(() =>
+                                {
+                                    FinishIsCalculating();
+                                    FireOutputChanges();
+                                });
+                            }
                         });
                     }
                 }
@@ -1072,13 +1078,13 @@ namespace Mitevik.Flocalc.Model.SessionObjects
         }
 
         /// <summary>
-        /// Runs on the background thread. Nothing is computed unless at least one input reports
-        /// Updated. Inputs are pushed into the library first, then intermediates are evaluated
+        /// Runs on the background thread. Nothing is computed unless an option has changed or at
+        /// least one input reports Updated. Inputs are pushed into the library first, then intermediates are evaluated
         /// before outputs, so the outputs read already computed intermediate values.
         /// </summary>
         public void PelrevoCalculate()
         {
-            if (Inputs.Exists(fi => fi.Updated))
+            if (OptionsUpdated || Inputs.Exists(fi => fi.Updated))
             {
                 double val;
 
@@ -1542,6 +1548,9 @@ namespace Mitevik.Flocalc.Model.SessionObjects
 
             RefreshShowGroups();
 
+            base.IsDirty = false;
+            LastModified = calculationModel.LastModified;
+
             return result;
         }
 
@@ -1880,6 +1889,10 @@ namespace Mitevik.Flocalc.Model.SessionObjects
                 {
                     // The copy is made savable and dirty, so closing it prompts for a save.
                     var newCalculation = Clone();
+                    if (newCalculation == null)
+                    {
+                        return false;
+                    }
                     newCalculation.CanSave = true;
                     newCalculation.IsDirty = true;
                     ApplicationModel.OpenViewModel(newCalculation);
