@@ -274,6 +274,7 @@ namespace Mitevik.Flocalc.Model.SessionObjects
                 // remaining output source tree are then rebuilt.
                 ApplicationModel.CloseViewModel(calculation);
                 Calculations.Remove(calculation);
+                IsDirty = true;
                 RefreshInputs();
                 RefreshIntermediates();
                 RefreshOutputs();
