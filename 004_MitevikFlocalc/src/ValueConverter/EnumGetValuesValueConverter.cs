@@ -71,8 +71,8 @@ namespace Mitevik.Flocalc.ValueConverter {
         public override bool Equals(object obj) {
             // Check if object is of type EnumDescription
             if (obj.GetType() == typeof(EnumValueDescription)) {
-                // Check if values refer to the same enum object
-                return (this.Value == ((EnumValueDescription)obj).Value);
+                // Check if values hold the same enum member
+                return object.Equals(this.Value, ((EnumValueDescription)obj).Value);
             } else
                 return base.Equals(obj);
         }
