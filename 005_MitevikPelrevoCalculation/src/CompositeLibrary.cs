@@ -152,8 +152,16 @@ namespace Mitevik.Pelrevo.Calculation
                         foreach (string pluginDll in pluginDlls)
                         {
                             // GetTypes throws ReflectionTypeLoadException when a plugin's
-                            // dependencies cannot load, and that aborts the whole scan.
-                            Type[] types = Assembly.LoadFile(pluginDll).GetTypes();
+                            // dependencies cannot load, and then only the types that did load are used.
+                            Type[] types;
+                            try
+                            {
+                                types = Assembly.LoadFile(pluginDll).GetTypes();
+                            }
+                            catch (ReflectionTypeLoadException ex)
+                            {
+                                types = ex.Types.Where(t => t != null).ToArray();
+                            }
                             // Skips any assembly that defines this composite type, so the
                             // composite never loads itself as a plugin.
                             if (!types.Any(x => x.FullName == this.GetType().FullName))
