@@ -67,7 +67,7 @@ namespace Mitevik.Pelrevo.Calculation
         public Input Clone()
         {
             // The clone starts at value 0 and shares the same unit object, not a copy of it.
-            return new Input(Id, 0, true) { unit = this.unit, Units = this.Units };
+            return new Input(Id, 0, true) { unit = this.unit, units = this.units };
         }
 
         private bool isRangable = true;
