@@ -50,8 +50,8 @@ namespace Mitevik.Pelrevo.Calculation
                     name = id;
 
                 // A group called "default" in any letter case is shown as "Inputs". If both name
-                // and id are null, ToLower throws here.
-                if (name.ToLower() == "default")
+                // and id are null, the name stays null.
+                if (name != null && name.ToLower() == "default")
                     name = "Inputs";
 
                 return name;
