@@ -264,6 +264,7 @@ namespace Mitevik.Pelrevo.Calculation
             cloneOutput.units = this.units;
             // The Value setter is empty, so this assignment stores nothing.
             cloneOutput.Value = this.Value;
+            cloneOutput.outputUnit[cloneOutput.outputUnit.SiUnit] = this.OutputUnit[this.OutputUnit.SiUnit];
             return cloneOutput;
         }
     }
