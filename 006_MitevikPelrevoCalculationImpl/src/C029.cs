@@ -513,13 +513,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		}
 
 		/// <summary>
-		/// Returns 0 as soon as any code equals 1. Otherwise no break happens, and the result is
+		/// Returns 0 as soon as any code equals 1, or E_error equals 2. Otherwise no break happens, and the result is
 		/// the last code minus one. With a passing roughness code of 2 that gives 1, which
 		/// PassFailMessage treats as PASS. Fe_error codes 3 and 4 never stop the loop.
 		/// </summary>
 		public static int Insp(int d_Error, int B_error, int e_error, int E_error, int F_error, int gap_error, int Ra_error)
 		{
-			int[] iArray = new[] { d_Error, B_error, e_error, E_error, F_error, gap_error, Ra_error };
+			int[] iArray = new[] { d_Error, B_error, e_error, E_error == 2 ? 1 : E_error, F_error, gap_error, Ra_error };
 			int count = iArray.Length;
 			int i = 0;
 			int err = 0;
