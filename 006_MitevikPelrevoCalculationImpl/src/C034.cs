@@ -450,8 +450,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         private double DewPointTemperature()
         {
             double res = 0.0;
-            // The input is read in bara but used by the solvers as atm, the unit of the Pc table.
-            double temp = GetInput("Pressure").InputUnit[PressureUnits.bara];
+            // The input is read in bara and turned into atm, the unit of the Pc table used by the solvers.
+            double temp = GetInput("Pressure").InputUnit[PressureUnits.bara] / 1.01325;
             Calculate(ref res, ref temp, eSolveFor.DewTemp);
             return res;
         }
@@ -619,7 +619,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                             GetOutput("CricondenthermTemperature").AddWarning(WarningType.TemperatureTooLow);
                             break;
                         case eError.eerr7:
-                            GetOutput("Pressure").AddWarning(WarningType.PressureTooLow);
+                            GetInput("Pressure").AddWarning(WarningType.PressureTooLow);
                             break;
                         default:
                             break;
