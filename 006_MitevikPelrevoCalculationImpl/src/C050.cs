@@ -487,11 +487,18 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private double rhos_air()
         {
-            // Takes the standard density as entered, scales it by 1.000149926 and subtracts
+            // Takes the standard density, entered or calculated, scales it by 1.000149926 and subtracts
             // 1.199407795 kg/m³. The result is the density used to convert mass to mass in air.
             // For example, 850 kg/m³ gives 850 × 1.000149926 − 1.199407795 ≈ 848.928 kg/m³.
-            var rho_s = (double)GetInput("C262StandardDen").InputUnit * 1.000149926;
+            var rho_s = StandardDensity() * 1.000149926;
             return rho_s - 1.199407795;
+        }
+
+        private double StandardDensity()
+        {
+            return GetOptionGroup("StdDen").GetOption("Calculated").BoolValue
+                ? GetC262Output("C262StdDensity", true)
+                : (double)GetInput("C262StandardDen").InputUnit;
         }
 
         private double Qm_air()
@@ -501,11 +508,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // ConfigureC262 copies across.
             var qmAir = (double)GetOutput("C262Mass").OutputUnit;
             var rhoAir = rhos_air();
-            var rhoS = (double)GetInput("C262StandardDen").InputUnit;
+            var rhoS = StandardDensity();
             // Scales the mass flow rate by the ratio of adjusted density to standard density. With
             // 10 kg/s at 850 kg/m³ this gives 10 × 848.928 / 850 ≈ 9.987 kg/s. A standard density
-            // of zero divides by zero, so this output depends on the "C262StandardDen" input being
-            // set whenever "Mass in air" is active.
+            // of zero divides by zero, so this output depends on the standard density being
+            // non-zero whenever "Mass in air" is active.
             return qmAir * rhoAir / rhoS;
         }
 
