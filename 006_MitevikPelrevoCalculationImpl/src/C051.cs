@@ -668,7 +668,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         /// <summary>
         /// Gives the mass rate after calibration correction when that is applied (stage 2 of the
-        /// base flow rate), otherwise the raw base mass rate.
+        /// base flow rate, or the corrected rate after the spool), otherwise the raw base mass rate.
         /// </summary>
         private double MassFlowRateOutput()
         {
@@ -676,7 +676,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             {
                 bool frequency = GetOptionGroup("CorrectTo").GetOption("Frequency").BoolValue;
 
-                return FlowRateOutput(2);
+                if (frequency || GetOptionGroup("SpoolCalCorr").GetOption("BeforeSpool").BoolValue)
+                {
+                    return FlowRateOutput(2);
+                }
+
+                return (double)GetIntermediate("CorrMassRate").OutputUnit;
             }
             else
             {
