@@ -145,9 +145,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             d /= 0.0254; // Convert to inches
             double fb = 0;
-            // Small-bore correction applies only when the orifice bore d * beta is under 2.8 in;
-            // its size still scales with the pipe term (2.8 - d).
-            if (d * beta < 2.8)
+            // Small-pipe correction applies only when the pipe diameter d is under 2.8 in;
+            // its size scales with the pipe term (2.8 - d).
+            if (d < 2.8)
             {
                 fb = 0.003 * (1 - beta) * (2.8 - d);
             }
