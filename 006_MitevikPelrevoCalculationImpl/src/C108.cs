@@ -654,8 +654,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             }
             else
             {
-                // Any other method choice returns the entered coefficient from ProvePressCo.
-                cpls = (Double)GetInput("ProvePressCo").InputUnit;
+                // Any other method choice returns the entered coefficient, from MasterPressCo for a
+                // master meter prover and from ProvePressCo otherwise.
+                cpls = GetOptionGroup("ProverType").GetOption("Master").BoolValue ? (Double)GetInput("MasterPressCo").InputUnit : (Double)GetInput("ProvePressCo").InputUnit;
             }
             return cpls;
         }
