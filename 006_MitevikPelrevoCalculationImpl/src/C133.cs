@@ -961,9 +961,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double pressureDiff = unitStandard * (pressure - pressureRef);
             double tempDiff = rateChange * (temp - tempRef);
 
+            if (units == 1)
+            {
+                density = 0.001 * density;
+            }
+
             // The coupling term uses the product of temperature and pressure differences. It
             // leaves the density unchanged when either difference is zero.
-            return density * (1 + k22 * tempDiff * pressureDiff) + k23 * tempDiff * pressureDiff;
+            double retDensity = density * (1 + k22 * tempDiff * pressureDiff) + k23 * tempDiff * pressureDiff;
+
+            if (units == 1)
+            {
+                retDensity = 1000 * retDensity;
+            }
+
+            return retDensity;
         }
 
         // Pd method for corrected gas flow calculations
