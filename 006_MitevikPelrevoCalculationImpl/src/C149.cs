@@ -516,10 +516,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 case "Normal Volume/Pulse":
                     result = new UTNormalVolumePerPulse();
                     break;
-                // "Normal Volume/Time" maps to UTVolumePerTime here, the same type as
+                // "Normal Volume/Time" maps to UTNormalVolumePerTime here, distinct from
                 // "Volume/Time".
                 case "Normal Volume/Time":
-                    result = new UTVolumePerTime();
+                    result = new UTNormalVolumePerTime();
                     break;
                 case "/Mass":
                     result = new UTPerMass();
