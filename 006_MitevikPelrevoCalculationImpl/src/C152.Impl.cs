@@ -83,7 +83,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // The suffix is the tail of an option Id built as "NameForStream" + n, so it picks out
             // the input groups "Stream" + n, "StreamStart" + n and "StreamEnd" + n that belong to
             // this stream.
-            string suffix = option.Id.Substring(option.Id.Length - 1, 1);
+            string suffix = option.Id.Substring("NameForStream".Length);
             // The new stream name becomes the display name of all three of the stream's input
             // groups. A group that is not found is skipped rather than treated as an error.
             string id = option.Value as string;
