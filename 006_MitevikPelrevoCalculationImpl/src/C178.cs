@@ -333,10 +333,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     Ft = Calc_Ft1(g,xC,xN);
                     break;
                 case "M2":
-                    // The raw composition values are passed here, not the normalised ones, so the
-                    // weighted sums in Calc_Fp2/Calc_Ft2 scale with whatever total was entered.
-                    Fp = Calc_Fp2(PCs, Xs);
-                    Ft = Calc_Ft2(TCs, Xs);
+                    // The normalised composition values are passed here, so the weighted sums in
+                    // Calc_Fp2/Calc_Ft2 use fractions that total 1 whatever total was entered.
+                    Fp = Calc_Fp2(PCs, Calc_NormalizedComponents());
+                    Ft = Calc_Ft2(TCs, Calc_NormalizedComponents());
                     break;
                 case "M3":
                     Fp = Calc_Fp3(g,xC,xN,xM);
@@ -554,7 +554,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             E321 = 1 - 0.00075 * pie23P * (2 - t2minus) + 0.455 * (200 * t26 - 0.03249 * t2 + 2.0167 * t22 - 18.028 * t23 + 42.844 * t24) * 0.7 * (power - Math.Pow(2, 2)) - y;
             E322 = 1 - 0.00075 * pie23P * (2 - t2minus) + 0.455 * (200 * t26 - 0.03249 * t2 + 2.0167 * t22 - 18.028 * t23 + 42.844 * t24) * 0.7 * (power2 - Math.Pow(2, 2)) - y;
             E421 = 1 - 0.00075 * (pie23P * t1minus) - 0.0011 * t1 * Math.Pow(2, 2) * Math.Pow((2.17 + 1.4 * t1 - 2), 2) - y;
-            E422 = 1 - 0.00075 * (pie23P * t1minus) - 0.0011 * t1 * Math.Pow(2, 2) * Math.Pow((2.17 + 1.4 * t1 - nPie), 2) - y - u;
+            E422 = 1 - 0.00075 * (pie23P * t1minus) - 0.0011 * t1 * Math.Pow(2, 2) * Math.Pow((2.17 + 1.4 * t1 - 2), 2) - y - u;
             if ((1.09 <= tau) && (tau <= 1.4) && ( 0 <= nPie) && (nPie < 2)) { E = E111; }
             if ((0.84 <= tau) && (tau < 1.09) && (0 <= nPie) && (nPie < 1.3)) { E = E211; }
             if ((0.88 <= tau) && ( tau < 1.09) && (1.3 <= nPie) && (nPie < 2)) { E = E212; }
