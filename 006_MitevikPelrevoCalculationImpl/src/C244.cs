@@ -445,6 +445,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         // variable.
         GetOutput("y").OutputUnit = CurrentOutputUnit();
       GetOutput("y").Units = outputUnit;
+      CheckOutputUnits_PropertyChanged(sender, e);
     }
 
     /// <summary>
