@@ -308,9 +308,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			while (q[jj] < rx)
 			{
 				jj++;
-				// Above the last value the loop ends after one step, so the returned rows hold jj
-				// - 1 = 0 and jj = 1 with zero densities.
-				if (rx > q[11])
+				// Above the last value the loop ends once jj passes the table, keeping the values of
+				// the last two rows.
+				if (jj > 11)
 				{
 					break;
 				}
