@@ -293,8 +293,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Option calcMassInAir = GetOptionGroup("Calculate").GetOption("Mass in air");
             calcMassInAir.Activates(GetOutput("Qm_air"));
             calcMassInAir.Activates(GetOptionGroup("StdDen"));
-            // Standard density must be entered by the user here, because rhos_air reads the input
-            // directly.
+            // The standard density input is shown here when it is user entered. Otherwise rhos_air
+            // uses the calculated intermediate.
             calcMassInAir.Activates(GetInput("StandardDen"), GetOptionGroup("StdDen").GetOption("User"));
 
             Option calcObserved = GetOptionGroup("Calculate").GetOption("Observed");
@@ -424,15 +424,24 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         #region Special helper methods
 
         /// <summary>
-        /// Returns the mass-in-air density derived from the user-entered standard density. Both
-        /// this method and Qm_air read the StandardDen input directly, never the calculated
+        /// Returns the mass-in-air density derived from the standard density. Both this method
+        /// and Qm_air use the StandardDen input when it is active, and otherwise the calculated
         /// intermediate.
         /// </summary>
         public double rhos_air()
         {
-            // Mass-in-air density is a linear function of the standard density input. For example,
+            // Mass-in-air density is a linear function of the standard density. For example,
             // 850 kg/m³ gives 850 × 1.000149926 − 1.199407795 ≈ 848.928 kg/m³.
-            return GetInput("StandardDen").InputUnit * 1.000149926 - 1.199407795;
+            return StandardDensityValue() * 1.000149926 - 1.199407795;
+        }
+
+        /// <summary>
+        /// Returns the standard density input when it is active, otherwise the calculated
+        /// intermediate.
+        /// </summary>
+        private double StandardDensityValue()
+        {
+            return GetInput("StandardDen").IsActive ? GetInput("StandardDen").InputUnit : GetIntermediate("C262StdDensity").OutputUnit;
         }
 
         /// <summary>
@@ -445,7 +454,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // density. For example, 10 kg/s at 850 kg/m³ gives 10 × 848.928 / 850 ≈ 9.987 kg/s.
             // This reads the Mass output, so it follows whichever From path CalculateMass takes. A
             // zero standard density gives an infinite or NaN result.
-            return GetOutput("Mass").OutputUnit * rhos_air() / GetInput("StandardDen").InputUnit;
+            return GetOutput("Mass").OutputUnit * rhos_air() / StandardDensityValue();
         }
 
         #endregion
