@@ -982,7 +982,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             ((Parameter<double, Input>)c262.GetInput("StandardDen")).Value = GetInput("Rhob").InputUnit;
             ((Parameter<double, Input>)c262.GetInput("NormDen")).Value = GetInput("Pn").InputUnit;
             ((Parameter<double, Input>)c262.GetInput("C262Temp")).Value = GetInput("Tf").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262Pressure")).Value = GetInput("Pfl").InputUnit;
+            ((Parameter<double, Input>)c262.GetInput("C262Pressure")).Value = GetOptionGroup("SolveFor").GetOption("Flow").BoolValue ? CalculateOutputs()[14] : GetInput("Pfl").InputUnit;
             ((Parameter<double, Input>)c262.GetInput("C262EqPress")).Value = GetInput("EqPress").InputUnit;
             ((Parameter<double, Input>)c262.GetInput("C262Thermal")).Value = GetInput("Thermal").InputUnit;
             ((Parameter<double, Input>)c262.GetInput("C262RelDen")).Value = GetInput("SG").InputUnit;
