@@ -376,7 +376,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddOutput("Flow rates", "C262Standard", "Standard volume", () => GetC262Output("Standard"), false, new UTStandardVolumePerTime(), StandardVolumePerTimeUnits.m3pers);
 			AddOutput("Flow rates", "C262Normal", "Normal volume", () => GetC262Output("Normal"), false, new UTNormalVolumePerTime(), NormalVolumePerTimeUnits.m3pers);
 			AddOutput("Flow rates", "C262Energy", "Energy", () => GetC262Output("Energy"), false, new UTEnergyPerTime(), EnergyPerTimeUnits.KJpers);
-			// Qm_air divides by the StandardDen input, so it needs a non-zero standard density.
+			// Qm_air divides by the standard density, so it needs a non-zero standard density.
 			AddOutput("Flow rates", "Qm_air", "Mass in air flow rate", () => Qm_air(), false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
 
 		}
@@ -729,7 +729,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		/// </summary>
 		protected double rhos_air()
 		{
-			return (double)GetInput("StandardDen").InputUnit * 1.000149926 - 1.199407795;
+			return StdDensityForAir() * 1.000149926 - 1.199407795;
+		}
+
+		private double StdDensityForAir()
+		{
+			if (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue)
+				return (double)GetIntermediate("C262StdDensity").OutputUnit;
+			return (double)GetInput("StandardDen").InputUnit;
 		}
 
 		/// <summary>
@@ -738,7 +745,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		/// </summary>
 		private double Qm_air()
 		{
-			return (double)GetOutput("C262Mass").OutputUnit * rhos_air() / (double)GetInput("StandardDen").InputUnit;
+			return (double)GetOutput("C262Mass").OutputUnit * rhos_air() / StdDensityForAir();
 		}
 
 		private string ExpansibilityWarning()
@@ -1378,6 +1385,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		private double GetC261DensityIntermediate()
 		{
 			C261 c261local = new C261();
+			c261local.AllInputsToSiUnit();
 			c261local.GetOptionGroup("CalcOptnGp").GetOption("C_QvOptn").Value = GetOptionGroup("CalcFor").GetOption("Observed").Value;
 			c261local.GetOptionGroup("CalcOptnGp").GetOption("C_QsOptn").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
 			c261local.GetOptionGroup("CalcOptnGp").GetOption("C_QnOptn").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
@@ -1522,6 +1530,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			ioption = GetOptionGroup("DenCal").Options.Where(x => x.BoolValue).FirstOrDefault();
 			c262local.GetOptionGroup("DenCal").GetOption(ioption.Id).Value = true;
 
+			ioption = GetOptionGroup("Precision2").Options.Where(x => x.BoolValue).FirstOrDefault();
+			c262local.GetOptionGroup("Precision2").GetOption(ioption.Id).Value = true;
+
+			ioption = GetOptionGroup("VapPress2").Options.Where(x => x.BoolValue).FirstOrDefault();
+			c262local.GetOptionGroup("VapPress2").GetOption(ioption.Id).Value = true;
+
 			ioption = GetOptionGroup("Precision").Options.Where(x => x.BoolValue).FirstOrDefault();
 			c262local.GetOptionGroup("Precision").GetOption(ioption.Id).Value = true;
 
@@ -1539,6 +1553,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			ioption = GetOptionGroup("DenRange").Options.Where(x => x.BoolValue).FirstOrDefault();
 			c262local.GetOptionGroup("DenRange").GetOption(ioption.Id).Value = true;
+
+			ioption = GetOptionGroup("Units").Options.Where(x => x.BoolValue).FirstOrDefault();
+			c262local.GetOptionGroup("Units").GetOption(ioption.Id).Value = true;
 
 			if (calcForOption.GetOption(@"Flow").BoolValue)
 			{
