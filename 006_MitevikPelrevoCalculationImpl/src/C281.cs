@@ -1420,6 +1420,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		private double GetC261DensityIntermediate()
 		{
 			C261 localc261 = new C261();
+			localc261.AllInputsToSiUnit();
 			localc261.GetOptionGroup("CalcOptnGp").GetOption("C_QvOptn").Value = GetOptionGroup("CalcFor").GetOption("Observed").Value;
 			localc261.GetOptionGroup("CalcOptnGp").GetOption("C_QsOptn").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
 			localc261.GetOptionGroup("CalcOptnGp").GetOption("C_QnOptn").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
@@ -1553,10 +1554,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 			tiO2 = GetOptionGroup("DenCal").Options.Where(x => x.BoolValue).FirstOrDefault();
 			localc262.GetOptionGroup("DenCal").GetOption(tiO2.Id).Value = true;
-			// Unlike ConfigureC262, this copy does not pass Precision2, VapPress2 or Units. The
-			// local C262 keeps its own defaults for those groups.
+			// As in ConfigureC262, this copy passes Precision2, VapPress2 and Units.
 			tiO2 = GetOptionGroup("Precision").Options.Where(x => x.BoolValue).FirstOrDefault();
 			localc262.GetOptionGroup("Precision").GetOption(tiO2.Id).Value = true;
+			tiO2 = GetOptionGroup("Precision2").Options.Where(x => x.BoolValue).FirstOrDefault();
+			localc262.GetOptionGroup("Precision2").GetOption(tiO2.Id).Value = true;
+			tiO2 = GetOptionGroup("VapPress2").Options.Where(x => x.BoolValue).FirstOrDefault();
+			localc262.GetOptionGroup("VapPress2").GetOption(tiO2.Id).Value = true;
 			tiO2 = GetOptionGroup("ComGroup").Options.Where(x => x.BoolValue).FirstOrDefault();
 			localc262.GetOptionGroup("ComGroup").GetOption(tiO2.Id).Value = true;
 			tiO2 = GetOptionGroup("ProdGroup").Options.Where(x => x.BoolValue).FirstOrDefault();
@@ -1567,6 +1571,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			localc262.GetOptionGroup("StdTemp2").GetOption(tiO2.Id).Value = true;
 			tiO2 = GetOptionGroup("DenRange").Options.Where(x => x.BoolValue).FirstOrDefault();
 			localc262.GetOptionGroup("DenRange").GetOption(tiO2.Id).Value = true;
+			tiO2 = GetOptionGroup("Units").Options.Where(x => x.BoolValue).FirstOrDefault();
+			localc262.GetOptionGroup("Units").GetOption(tiO2.Id).Value = true;
 
 			if(optgrpsolveFor.GetOption("Flow").BoolValue)
 			{
