@@ -1773,6 +1773,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Uses a private C261 instance, so reading line density here never changes the options
             // or inputs of the shared c261 field that the C261 intermediates and outputs read.
             C261 c261NC = new C261();
+            c261NC.AllInputsToSiUnit();
             c261NC.GetOptionGroup("CalcOptnGp").GetOption("C_QvOptn").Value = GetOptionGroup("CalcFor").GetOption("Observed").Value;
             c261NC.GetOptionGroup("CalcOptnGp").GetOption("C_QsOptn").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
             c261NC.GetOptionGroup("CalcOptnGp").GetOption("C_QnOptn").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
@@ -1932,6 +1933,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             opt = (GetOptionGroup("DenCal").Options.Where(x => x.BoolValue)).FirstOrDefault();
             c262NC.GetOptionGroup("DenCal").GetOption(opt.Id).Value = true;
 
+            opt = (GetOptionGroup("Precision2").Options.Where(x => x.BoolValue)).FirstOrDefault();
+            c262NC.GetOptionGroup("Precision2").GetOption(opt.Id).Value = true;
+
+            opt = (GetOptionGroup("VapPress2").Options.Where(x => x.BoolValue)).FirstOrDefault();
+            c262NC.GetOptionGroup("VapPress2").GetOption(opt.Id).Value = true;
+
 
             opt = (GetOptionGroup("Precision").Options.Where(x => x.BoolValue)).FirstOrDefault();
             c262NC.GetOptionGroup("Precision").GetOption(opt.Id).Value = true;
@@ -1951,6 +1958,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             opt = (GetOptionGroup("DenRange").Options.Where(x => x.BoolValue)).FirstOrDefault();
             c262NC.GetOptionGroup("DenRange").GetOption(opt.Id).Value = true;
+
+            opt = (GetOptionGroup("Units").Options.Where(x => x.BoolValue)).FirstOrDefault();
+            c262NC.GetOptionGroup("Units").GetOption(opt.Id).Value = true;
 
             if (selOption.GetOption("Flow").BoolValue)
             {
