@@ -1275,6 +1275,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
         /// </summary>
         private double GetC261DensityIntermediate() {
             C261 c261 = new C261();
+            c261.AllInputsToSiUnit();
             c261.GetOptionGroup("CalcOptnGp").GetOption("C_QvOptn").Value = GetOptionGroup("CalcFor").GetOption("Observed").Value;
             c261.GetOptionGroup("CalcOptnGp").GetOption("C_QsOptn").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
             c261.GetOptionGroup("CalcOptnGp").GetOption("C_QnOptn").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
@@ -1393,6 +1394,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             op = GetOptionGroup("DenCal").Options.Where(x => x.BoolValue == true).FirstOrDefault();
             c262.GetOptionGroup("DenCal").GetOption(op.Id).Value = true;
 
+            op = GetOptionGroup("Precision2").Options.Where(x => x.BoolValue == true).FirstOrDefault();
+            c262.GetOptionGroup("Precision2").GetOption(op.Id).Value = true;
+
+            op = GetOptionGroup("VapPress2").Options.Where(x => x.BoolValue == true).FirstOrDefault();
+            c262.GetOptionGroup("VapPress2").GetOption(op.Id).Value = true;
+
             op = GetOptionGroup("Precision").Options.Where(x => x.BoolValue == true).FirstOrDefault();
             c262.GetOptionGroup("Precision").GetOption(op.Id).Value = true;
 
@@ -1410,6 +1417,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
 
             op = GetOptionGroup("DenRange").Options.Where(x => x.BoolValue == true).FirstOrDefault();
             c262.GetOptionGroup("DenRange").GetOption(op.Id).Value = true;
+
+            op = GetOptionGroup("Units").Options.Where(x => x.BoolValue == true).FirstOrDefault();
+            c262.GetOptionGroup("Units").GetOption(op.Id).Value = true;
 
             if(solve.GetOption("Flow").BoolValue == true) {
                 c262.GetInput("Mass").Value = (double) GetOutput("C276qm").OutputUnit;
