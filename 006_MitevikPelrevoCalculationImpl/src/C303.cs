@@ -260,15 +260,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         public static double[,] Cal_st_den(double T, double P, double Pe, double pw60_68, double SGt_60, double[,] tab3, double A, double B, double C, double D, int rnd)
         {
             int N = 0;
-            double DMs;
-            double SG = DMs = SGt_60 * pw60_68;
-            double SGnew = SG * 0.9;
+            double DMs = 0;
+            double SG = SGt_60 * pw60_68;
+            double SGnew = SG;
 
             double DMt = 0, Ctl = 0, F = 0, Cpl = 0;
 
             // The loop stops once successive standard densities differ by less than 1e-6 kg/m3, or
-            // after 12 passes. Starting SGnew at 0.9 times the observed density keeps the first
-            // test from passing, so the body always runs at least once.
+            // after 12 passes. Starting DMs at zero and SGnew at the observed density keeps the
+            // first test from passing, so the body always runs at least once.
             while ((Math.Abs(DMs - SGnew) >= Math.Pow(10, -6)) && N < 12)
             {
                 DMs = SGnew;
