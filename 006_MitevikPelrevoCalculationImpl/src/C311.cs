@@ -281,7 +281,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         /// <summary>
         /// Reynolds number limits depend on the tapping type. For D and D/2 or corner tappings: Re
-        /// must be at least 500 when beta ≤ 0.56, and at least 16000·beta² above that (beta 0.6
+        /// must be at least 5000 when beta ≤ 0.56, and at least 16000·beta² above that (beta 0.6
         /// gives 5760). For flange tappings: Re must exceed 5000 and also be at least
         /// 170000·beta²·D (beta 0.5 with D 0.1 gives 4250).
         /// </summary>
@@ -289,7 +289,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             OptionGroup tptnGrp = GetOptionGroup("o_tappOptnGp");
             if ((tptnGrp.GetOption("D_D2Optn").BoolValue || tptnGrp.GetOption("CornerOptn").BoolValue) &&
-            ((((double)GetIntermediate("Beta").OutputUnit <= 0.56) && ((double)GetIntermediate("Re").OutputUnit < 500)) ||
+            ((((double)GetIntermediate("Beta").OutputUnit <= 0.56) && ((double)GetIntermediate("Re").OutputUnit < 5000)) ||
             (((double)GetIntermediate("Beta").OutputUnit > 0.56) && ((double)GetIntermediate("Re").OutputUnit < 16000 * Math.Pow((double)GetIntermediate("Beta").OutputUnit, 2)))) ||
             (tptnGrp.GetOption("FlangeOptn").BoolValue && (((double)GetIntermediate("Re").OutputUnit <= 5000) ||
             ((double)GetIntermediate("Re").OutputUnit < 170000 * Math.Pow((double)GetIntermediate("Beta").OutputUnit, 2) * (double)GetIntermediate("D").OutputUnit))))
