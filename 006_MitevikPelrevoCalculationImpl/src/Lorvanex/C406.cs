@@ -7,8 +7,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
 {
     /// <summary>
     /// Converts a mass flow to a volumetric flow by multiplying by the molar volume constant and
-    /// dividing by a weight derived from the molecular weight. The molecular weight comes either
-    /// from the user input or from the selected gas.
+    /// dividing by the molecular weight. The molecular weight comes either from the user input or
+    /// from the selected gas.
     /// </summary>
     [CalcDetail(DetailType.Title, "Mass flow measurement is corrected to volumetric flow rate at standard conditions")]
     [CalcDetail(DetailType.CRef, "C406")]
@@ -91,7 +91,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                         molWeight = GasHelper.MolecularWeight(((FlareGas[])Enum.GetValues(typeof(FlareGas))).First(g => EnumHelper.GetDescription(g) == gasName || g.ToString() == gasName), MassPerMoleUnits.KgPerKMole);
                     }
 
-                    double carbonWeight = molWeight / 453.59237;
+                    double carbonWeight = molWeight;
                     // A zero or negative molecular weight returns 0, so the division below never
                     // runs with a zero or negative divisor.
                     if (carbonWeight <= 0)
