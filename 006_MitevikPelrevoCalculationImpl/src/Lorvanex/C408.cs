@@ -64,15 +64,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                 // is null and the lines below throw.
                 var activeSource = GetOptionGroup(SOURCE).Options.FirstOrDefault(g => g.BoolValue);
 
-                foreach (var optionGroup in OptionGroups.Select(g => g as OptionGroup))
+                foreach (var optionGroup in AllOptionGroups.Select(g => g as OptionGroup))
                 {
-                    // Group ids that start with the active source's name stay active, which covers
-                    // both the source group and the matching "Components" group.
-                    var wasActive = optionGroup.Id.StartsWith(activeSource.Id);
+                    // The source group and group ids that start with the active source's name
+                    // stay active, which covers the matching "Components" group.
+                    var wasActive = optionGroup.Id == SOURCE || optionGroup.Id.StartsWith(activeSource.Id);
                     optionGroup.IsActive = wasActive;
-
-                    foreach (var option in optionGroup.Options.Select(x => x as Option))
-                        option.IsActive = wasActive;
                 }
 
                 foreach (var outputGroup in ConstantGroups)
@@ -184,7 +181,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
             if (!IsSystem)
             {
                 foreach (var input in AllInputs
-                    .Where(x => systemInputRegex.IsMatch(x.Id)))
+                    .Where(x => systemInputRegex.IsMatch(x.Id)).ToList())
                 {
                     RemoveInput("System", input.Id);
                 }
