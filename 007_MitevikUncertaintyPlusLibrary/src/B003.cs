@@ -805,9 +805,9 @@ namespace Mitevik.UncertaintyPlus.Library
 				{
 					if(Rosemount_244R.BoolValue)
 					{
-						// T is the temperature input's InputUnit, which the Fun_ routines treat as
-						// kelvin.
-						inuse[5] = 0.01 + Math.Max(0.0001 * T, 0.010); 
+						// TLRV is the temperature input in °C, so the ambient term scales with
+						// Celsius.
+						inuse[5] = 0.01 + Math.Max(0.0001 * TLRV, 0.010); 
 						
 					}
 					else if (Rosemount_444.BoolValue)
