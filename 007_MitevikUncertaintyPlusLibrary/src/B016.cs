@@ -203,6 +203,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ipOption.Activates(GetOptionGroup("Precision"));
 
             var tp25Option = GetOptionGroup("Calc").GetOption("TP25");
+            tp25Option.Activates(GetOptionGroup("StdTemp2"));
             tp25Option.Activates(GetOptionGroup("VapPress2"));
             tp25Option.Activates(GetOptionGroup("Precision"));
 
@@ -349,7 +350,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                Cm = Fun_sens(inputs, m_unc, PU_Div, add_inputs, 1)[0];
+                Cm = Fun_sens(inputs, m_unc, PU_Div, add_inputs, 2)[0];
             }
             var stdSDenvalues = CommonFunctions.Fun_Comb_Unc(m_unc, PU_Div, Cm, standardDensity, this.kfactor.InputUnit);
 
@@ -522,7 +523,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 selected = this.GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue).FirstOrDefault();
                 this.c022.GetOptionGroup("ProductGroup").GetOption(selected.Id).Value = true;
                 selected = this.GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                this.c023.GetOptionGroup("StdTemp").GetOption(selected.Id).Value = true;
+                this.c022.GetOptionGroup("StdTemp").GetOption(selected.Id).Value = true;
                 this.c022.AllInputsToSiUnit();
                 this.c022.GetInput("Pressure").Value = (densPressure != null) ? (double)densPressure : GetInput("Pd").InputUnit;
                 this.c022.GetInput("T").Value = (densTemp != null) ? (double)densTemp : GetInput("Td").InputUnit;
@@ -1184,15 +1185,16 @@ namespace Mitevik.UncertaintyPlus.Library
                 // value is put back afterwards so that each pass moves only one variable.
                 inputs[i] = negvals[i];
                 // When 'variable' is 0 the sensitivity is taken of the VCF (element 0 of Fun_UE).
-                // Any other value takes it of the line density (element 4).
+                // A value of 2 takes it of the standard density (element 5), and any other value
+                // takes it of the line density (element 4).
                 if (variable == 0)
                 { minval[i] = Fun_UE(inputs, add_in)[0]; }
-                else { minval[i] = Fun_UE(inputs, add_in)[4]; }
+                else { minval[i] = Fun_UE(inputs, add_in)[variable == 2 ? 5 : 4]; }
 
                 inputs[i] = termvals[i];
                 if (variable == 0)
                 { plusval[i] = Fun_UE(inputs, add_in)[0]; }
-                else { plusval[i] = Fun_UE(inputs, add_in)[4]; }
+                else { plusval[i] = Fun_UE(inputs, add_in)[variable == 2 ? 5 : 4]; }
 
                 // A zero uncertainty gives a zero step, so the sensitivity is set to 0 here rather
                 // than dividing by 2·0.
