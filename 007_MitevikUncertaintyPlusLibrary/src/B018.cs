@@ -258,7 +258,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             AddOutput("Outputs", "Level", () =>
             {
-                if (GetOptionGroup("TransType").GetOption("PT").BoolValue)
+                if (GetOptionGroup("MS").GetOption("M").BoolValue && GetOptionGroup("TransType").GetOption("PT").BoolValue)
                 {
                     // For a pressure transmitter, the level is derived from Δp, density and
                     // gravity rather than entered.
