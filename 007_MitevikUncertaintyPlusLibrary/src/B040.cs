@@ -258,6 +258,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 Ur = Math.Sqrt(Math.Pow(U1, 2) + Math.Pow(U_smp, 2) + Math.Pow(Upr, 2) + Math.Pow(Upd, 2));
             }
 
+            // The components are at k = 2, so the result is rescaled to the entered coverage factor.
+            Ur = Ur * (double)kfactor.InputUnit / 2;
+
             // The output lambda reads element 0, so this order must be kept if more results are
             // added.
             return new double[] { Ur };
@@ -279,8 +282,8 @@ namespace Mitevik.UncertaintyPlus.Library
             // factor unit.
             row[2] = String.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
             row[4] = "Normal";
-            // The coverage factor is shown as entered, but CalculateOutputs never multiplies by
-            // it.
+            // The coverage factor is shown as entered, and CalculateOutputs scales the expanded
+            // uncertainty by it.
             row[5] = (double)kfactor.InputUnit;
             row[7] = String.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
 
