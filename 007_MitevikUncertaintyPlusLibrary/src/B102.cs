@@ -1672,10 +1672,11 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[1] = "Mass flow rate";
                 // This first component is in the mass-flow unit, and the density row afterwards
                 // switches the unit text. The two values are therefore not in the same unit.
-                row[2] = abscompsStd[0].ToString() + unit;
+                double qmUncDisplay = new UTMassPerTime().Convert(abscompsStd[0], MassPerTimeUnits.KgPers, (MassPerTimeUnits)qm.Units);
+                row[2] = qmUncDisplay.ToString() + unit;
                 row[3] = "Normal";
                 row[4] = DistsStd[0];
-                row[5] = (abscompsStd[0] / DistsStd[0]).ToString() + unit;
+                row[5] = (qmUncDisplay / DistsStd[0]).ToString() + unit;
                 row[6] = varsStd[0];
                 row[7] = abscompsStd[0] / DistsStd[0] * varsStd[0];
                 dt2.Rows.Add(row);
