@@ -897,7 +897,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 activeOption = GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue).FirstOrDefault();
                 c022.GetOptionGroup("ProductGroup").GetOption(activeOption.Id).Value = true;
                 activeOption = GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                c023.GetOptionGroup("StdTemp").GetOption(activeOption.Id).Value = true;
+                c022.GetOptionGroup("StdTemp").GetOption(activeOption.Id).Value = true;
                 c022.AllInputsToSiUnit();
                 c022.GetInput("Pressure").Value = (densPressure != null) ? (double)densPressure : (double)GetInput("Pd").InputUnit;
                 c022.GetInput("T").Value = (densTemp != null) ? (double)densTemp : (double)GetInput("Td").InputUnit;
