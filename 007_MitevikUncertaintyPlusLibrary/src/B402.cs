@@ -268,6 +268,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ip.Activates(this.GetOptionGroup("Precision"));
 
             Option tp25 = this.GetOptionGroup("Calc").GetOption("TP25");
+            tp25.Activates(this.GetOptionGroup("StdTemp2"));
             tp25.Activates(this.GetOptionGroup("VapPress2"));
             tp25.Activates(this.GetOptionGroup("Precision"));
 
@@ -571,6 +572,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // temperature.
             double DenRes = this.GetSubCalcOutputs(Pm, Tm, pdm, Pd, Td, null)[0];
             double vcfm = GetSubCalcOutputs(Pm, Tm, pdm, Pd, Td, DenRes)[1];
+            vcfm *= (CPLmoil_x * CTLmoil_x);
 
             double qmo = qv * vcfm * (1 - WCm); // kg/sec
             double qmw = qv * vcfm * WCm; // kg/sec
@@ -786,14 +788,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 this.c251.AllInputsToSiUnit();
                 // In this branch, a given standard density skips the densitometer stage. Pressure
-                // and temperature then always come from the Pm and Tm inputs, not from the
-                // arguments, and the returned standard density is 0.
+                // and temperature then come from the arguments, or from the Pm and Tm inputs when
+                // those are null, and the returned standard density is 0.
                 if (standardDensity != null)
                 {
                     this.c251.GetOptionGroup("Solve").GetOption("DenFromStd").Value = true;
                     this.c251.GetInput("StdDensity").Value = (double)standardDensity;
-                    this.c251.GetInput("Pressure").Value = (double)this.GetInput("Pm").InputUnit;
-                    this.c251.GetInput("Temp").Value = (double)this.GetInput("Tm").InputUnit;
+                    this.c251.GetInput("Pressure").Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
+                    this.c251.GetInput("Temp").Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
                     this.c251.GetInput("Vapour").Value = (double)this.GetInput("Pe").InputUnit;
 
                     si_density = (double)this.c251.GetOutput("Density").OutputUnit;
@@ -939,7 +941,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 option = this.GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue == true).FirstOrDefault();
                 this.c022.GetOptionGroup("ProductGroup").GetOption(option.Id).Value = true;
                 option = this.GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-                this.c023.GetOptionGroup("StdTemp").GetOption(option.Id).Value = true;
+                this.c022.GetOptionGroup("StdTemp").GetOption(option.Id).Value = true;
 
                 this.c022.AllInputsToSiUnit();
                 this.c022.GetInput("Pressure").Value = densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
