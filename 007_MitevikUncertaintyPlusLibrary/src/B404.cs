@@ -242,6 +242,7 @@ namespace Mitevik.UncertaintyPlus.Library
             iP_option.Activates(GetOptionGroup("Precision"));
 
             Option tP25_option = calc_optionGroup.GetOption("TP25");
+            tP25_option.Activates(GetOptionGroup("StdTemp2"));
             tP25_option.Activates(GetOptionGroup("VapPress2"));
             tP25_option.Activates(GetOptionGroup("Precision"));
 
@@ -1503,7 +1504,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 precision_option = GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue).FirstOrDefault();
                 c022.GetOptionGroup("ProductGroup").GetOption(precision_option.Id).Value = true;
                 precision_option = GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                c023.GetOptionGroup("StdTemp").GetOption(precision_option.Id).Value = true;
+                c022.GetOptionGroup("StdTemp").GetOption(precision_option.Id).Value = true;
 
                 c022.AllInputsToSiUnit();
 
