@@ -499,14 +499,18 @@ namespace Mitevik.UncertaintyPlus.Library
             calculation.GetInput("Ar").Value = argonInput.InputUnit;
             calculation.GetInput("CO").Value = carbonMonoxideInput.InputUnit;
             calculation.GetInput("O2").Value = oxygenInput.InputUnit;
-            // Reallocation values are sent only under Extended Analysis. Otherwise the
-            // sub-calculation keeps the values it already holds.
+            // All reallocation values are sent under Extended Analysis. Otherwise only the
+            // neopentane row, which the 2017 option always activates, is sent.
             if (osGasAanalysis.BoolValue)
             {
                 foreach (var aga8Input in reAllocationTable)
                 {
                     calculation.GetInput(aga8Input.Item1.Trim()).Value = GetInput(aga8Input.Item1.Trim()).InputUnit;
                 }
+            }
+            else
+            {
+                calculation.GetInput("2-Dimethylpropane (Neopentane)").Value = GetInput("2-Dimethylpropane (Neopentane)").InputUnit;
             }
         }
 
