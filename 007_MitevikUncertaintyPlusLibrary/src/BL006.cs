@@ -306,7 +306,7 @@ namespace Mitevik.UncertaintyPlus.Library
             std2017Option.Activates(GetOptionGroup("addto"));
             std2017Option.Activates(GetOptionGroup("Gas Analysis"));
 
-            InitReallocationInputs();
+            InitReallocationActivations(std2017Option);
 
             // All reassignment inputs except neo-pentane follow the Extended Analysis option.
             var xIsolatedEnabled = GetOptionGroup("Gas Analysis").GetOption("ExtendedAnalysis");
