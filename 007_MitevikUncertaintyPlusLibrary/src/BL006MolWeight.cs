@@ -1140,7 +1140,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				Calculation calc;
 				if (this.aga8Option.BoolValue)
 				{
-					calc = this.c156;
+					calc = this.GetOptionGroup("Std").GetOption("2017").BoolValue ? (Calculation)this.c318 : this.c156;
 				}
 				else if (this.astmOption.BoolValue)
 				{
@@ -1183,7 +1183,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 				// The value and units must be restored, or the perturbed value would leak into the
 				// molecular weight and the next coefficient.
-				input.Value = original;
+				input.Value = original * 100;
 
 				// Units are reset to MolPercent, not to whatever they were before the call.
 				input.Units = FactorUnits.PerCent;
