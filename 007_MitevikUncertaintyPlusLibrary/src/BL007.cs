@@ -1449,12 +1449,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Equation of state"; //Measured Quantity
             row[2] = inputVal; //Uncertainty Value
             row[3] = rowType;
-            row[4] = 2; //Div
-            row[5] = inputVal / 2; //U change from div
+            row[4] = result[3][24]; //Div
+            row[5] = inputVal / result[3][24]; //U change from div
             row[6] = 1; //Sensitivity
-            row[7] = inputVal / 2 * 1; //U change from sens
+            row[7] = inputVal / result[3][24] * 1; //U change from sens
             inputTable.Rows.Add(row);
-            cSquSum += Math.Pow((inputVal / 2) * 1, 2);
+            cSquSum += Math.Pow((inputVal / result[3][24]) * 1, 2);
 
             row = inputTable.NewRow();
             inputTable.Rows.Add(row);
