@@ -80,13 +80,15 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties
             {
-                Value = AddOutput("Outputs", "U_RD_Std", "Standard Uncertainty",
+                Value = AddOutput("Outputs", "RelDensity", "Relative Density",
+                    () => (double)GetInput("RD").InputUnit, true, new UTScalar(), ScalarUnits.Scalar),
+                AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_RD_Std", "Standard Uncertainty",
                     () =>
                     {
                         var result = CalculateOutputs();
                         return result[0][2];
                     }, true, new UTScalar(), ScalarUnits.Scalar),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "U_RD", "Absolute Uncertainty",
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "U_RD", "Absolute Uncertainty",
                     () =>
                     {
                         var result = CalculateOutputs();
