@@ -293,7 +293,10 @@ namespace Mitevik.UncertaintyPlus.Library
                 Enum diffUnits = CommonFunctions.TemperatureToTemperatureDifferenceUnits((TemperatureUnits)GetInput("Temperature").Units);
                 uncUnit = string.Format(" {0}", EnumHelper.GetDescription(diffUnits));
                 double UserUnc = GetInput("UTemp").InputUnit[diffUnits];
-                double datadivision = sensitivity[16];
+                // The sensitivity is per SI temperature unit, so it is rescaled to the displayed
+                // difference unit using the same uncertainty expressed in both units.
+                double siTempUnc = (double)GetInput("UTemp").InputUnit;
+                double datadivision = UserUnc != 0 ? sensitivity[16] * siTempUnc / UserUnc : sensitivity[16];
                 row = table.NewRow();
                 row[0] = "T";
                 row[1] = "Temperature";
