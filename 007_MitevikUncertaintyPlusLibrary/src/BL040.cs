@@ -128,7 +128,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				AbsoluteUncertaintyStandard = AddOutput("Outputs",
 														"StdAbsUnc",
 														"Water Cut",
-														() => { return CalculateOutputs()[0] / 2.0; }, // modified for optionGroup use
+														() => { return CalculateOutputs()[0] / kfactor.InputUnit; }, // modified for optionGroup use
 														true,
 														new UTFactor(), FactorUnits.PerCent)
 			};
