@@ -134,7 +134,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				AbsoluteUncertaintyStandard = AddOutput("Outputs",
 														"StdAbsUnc",
 														"Water Cut",
-														() => { return CalculateOutputs()[0] / 2.0; }, // modified for optionGroup use
+														() => { return CalculateOutputs()[0] / kfactor.InputUnit; }, // modified for optionGroup use
 														true,
 														new UTFactor(), FactorUnits.PerCent)
 			};
@@ -272,7 +272,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			dr[2] = string.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
 			dr[3] = string.Format("{0} {1}", (double)GetOutput("StdAbsUnc").OutputUnit[FactorUnits.PerCent], "%");
 			dr[4] = "Normal";
-			// KFactor is only displayed here; StdAbsUnc still divides by 2 regardless of its
+			// KFactor is displayed here; StdAbsUnc divides by its
 			// value.
 			dr[5] = kfactor.InputUnit;
 			dr[6] = string.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
