@@ -250,8 +250,10 @@ namespace Mitevik.UncertaintyPlus.Library
 		 private double RD60_Func(double api60) => (141.5 / (api60 + 131.5));
 		 private double T_Func()
 		 {
-			// The StdTemp group is read even when API1980 is selected. 20°C is honoured only with
-			// API2004. Any other case returns 60°F, that is 288.7056 K.
+			// API1980 reads the StdTemp2 group and API2004 reads the StdTemp group. 20°C is honoured
+			// only with API2004. Any other case returns 60°F, that is 288.7056 K.
+			if (GetOptionGroup("Calc").GetOption("API1980").BoolValue)
+				return GetOptionGroup("StdTemp2").GetOption("15").BoolValue ? 288.15 : 288.70555555555552;
 			if (GetOptionGroup("StdTemp").GetOption("15").BoolValue)
 				return 288.15;
 			else if (GetOptionGroup("StdTemp").GetOption("20").BoolValue && GetOptionGroup("Calc").GetOption("API2004").BoolValue)
