@@ -1501,8 +1501,8 @@ namespace Mitevik.UncertaintyPlus.Library
         }
 
         /// <summary>
-        /// Returns the base temperature in kelvin: 288.15 for 15°C, 295.15 for the API2004 and TP25
-        /// 20°C case, and otherwise 288.7055… for 60°F.
+        /// Returns the base temperature in kelvin: 288.15 for 15°C, 293.15 for the API2004, TP25 and
+        /// TP27 20°C case, and otherwise 288.7055… for 60°F.
         /// </summary>
         private double GetBaseTemperature()
         {
@@ -1515,9 +1515,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (selectedTempCase.Id == "20")
             {
-                if (currentCalc.Id == "API2004" || currentCalc.Id == "TP25")
+                if (currentCalc.Id == "API2004" || currentCalc.Id == "TP25" || currentCalc.Id == "TP27")
                 {
-                    return 295.15;
+                    return 293.15;
                 }
             }
             return 288.7055555555555;
