@@ -244,6 +244,7 @@ namespace Mitevik.UncertaintyPlus.Library
             calc.Activates(GetOptionGroup("VapPress"));
             calc.Activates(GetOptionGroup("Precision"));
             calc = GetOptionGroup("Calc").GetOption("TP25");
+            calc.Activates(GetOptionGroup("StdTemp2"));
             calc.Activates(GetOptionGroup("VapPress2"));
             calc.Activates(GetOptionGroup("Precision"));
             calc = GetOptionGroup("Calc").GetOption("TP27");
