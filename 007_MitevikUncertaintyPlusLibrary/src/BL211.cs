@@ -370,9 +370,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 vcf = actualDensity / stdDensity;
 
                 VCF_qs_Args = new[] { rho_l_uku_qv[0], uStdDensity };
-                // Both terms here are divided by the user coverage factor, unlike the
-                // calculated-VCF branch, which uses vcfKfactor for the second term.
-                VCF_qs_Divisor = new[] { kfactorValue, kfactorValue };
+                // The mass term is divided by the user coverage factor and the standard density
+                // term by the fixed densityKfactor.
+                VCF_qs_Divisor = new[] { kfactorValue, densityKfactor };
                 VCF_qs_C = CommonFunctions.Sens_qs_md(actualDensity, stdDensity);
 
                 VCF_qs_uku_qv = CommonFunctions.Fun_Comb_Unc(VCF_qs_Args, VCF_qs_Divisor, VCF_qs_C, vcf, (double)kfactor.InputUnit);
