@@ -357,6 +357,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			option.Activates(GetOptionGroup("Precision"));
 
 			option = GetOptionGroup("Calc").GetOption("TP25");
+			option.Activates(GetOptionGroup("StdTemp2"));
 			option.Activates(GetOptionGroup("VapPress2"));
 			option.Activates(GetOptionGroup("Precision"));
 
@@ -778,7 +779,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				opt = GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue == true).FirstOrDefault();
 				c022.GetOptionGroup("ProductGroup").GetOption(opt.Id).Value = true;
 				opt = GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-				c023.GetOptionGroup("StdTemp").GetOption(opt.Id).Value = true;
+				c022.GetOptionGroup("StdTemp").GetOption(opt.Id).Value = true;
 
 				//Run it
 				c022.AllInputsToSiUnit();
@@ -1053,7 +1054,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				opt = GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue == true).FirstOrDefault();
 				c022.GetOptionGroup("ProductGroup").GetOption(opt.Id).Value = true;
 				opt = GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-				c023.GetOptionGroup("StdTemp").GetOption(opt.Id).Value = true;
+				c022.GetOptionGroup("StdTemp").GetOption(opt.Id).Value = true;
 
 				//Run it
 				c022.AllInputsToSiUnit();
