@@ -203,6 +203,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ip.Activates(GetOptionGroup("Precision"));
 
             Option tp25 = GetOptionGroup("Calc").GetOption("TP25");
+            tp25.Activates(GetOptionGroup("StdTemp2"));
             tp25.Activates(GetOptionGroup("VapPress2"));
             tp25.Activates(GetOptionGroup("Precision"));
 
@@ -357,7 +358,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Two passes: densitometer density to standard density, then standard density to
             // density at meter pressure and temperature.
             double standardDensity = GetSubCalcOutputs(pressure, temperature, measuredDensity, densitometerPressure, densitometerTemperature, null)[0];
-            double lineDensity = GetSubCalcOutputs(pressure, temperature, measuredDensity, densitometerPressure, densitometerTemperature, standardDensity)[1];
+            double lineDensity = GetSubCalcOutputs(pressure, temperature, measuredDensity, densitometerPressure, densitometerTemperature, standardDensity)[1] * x[5] * x[6];
             double netOil = volumeFlowRate * lineDensity * (1d - waterCut);
             double water = volumeFlowRate * lineDensity * waterCut;
             return new double[] { netOil, water };
@@ -398,9 +399,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double waterDensity = B112.Comp_wat(pressure, temperature, waterStandardDensity, waterFactor2, waterFactor1, waterDensityMethod, waterChoice)[0];
             double mixtureStandardDensity = GetSubCalcOutputs(pressure, temperature, measuredDensity, densitometerPressure, densitometerTemperature, null)[0];
-            // Dividing by the correction multipliers here and multiplying the line density by them
-            // below lets a change in either factor move the mixture density at the meter.
-            mixtureStandardDensity /= pressureFactor * temperatureFactor;
+            // Multiplying the line density by the correction multipliers below lets a change in
+            // either factor move the mixture density at the meter.
             double mixtureDensity = GetSubCalcOutputs(pressure, temperature, measuredDensity, densitometerPressure, densitometerTemperature, mixtureStandardDensity)[1];
             mixtureDensity *= pressureFactor * temperatureFactor;
 
@@ -512,15 +512,15 @@ namespace Mitevik.UncertaintyPlus.Library
                 SetOption(c251, "ComGroup", GetSelectedOptionId("ComGroup"));
                 SetOption(c251, "StdTemp", GetSelectedOptionId("StdTemp2"));
                 c251.AllInputsToSiUnit();
-                // In this branch the line conditions always come from the Pm and Tm inputs,
-                // whatever is passed in. Index 0 of the result stays 0 when a standard density is
-                // supplied.
+                // In this branch the line conditions come from the passed values, or from the Pm
+                // and Tm inputs when none are passed. Index 0 of the result stays 0 when a standard
+                // density is supplied.
                 if (standardDensity != null)
                 {
                     SetOption(c251, "Solve", "DenFromStd");
                     SetInput(c251, "StdDensity", (double)standardDensity);
-                    SetInput(c251, "Pressure", InputValue("Pm"));
-                    SetInput(c251, "Temp", InputValue("Tm"));
+                    SetInput(c251, "Pressure", ValueOrInput(linePressure, "Pm"));
+                    SetInput(c251, "Temp", ValueOrInput(lineTemperature, "Tm"));
                     SetInput(c251, "Vapour", InputValue("Pe"));
                     lineDensity = GetSubCalcOutput(c251, "Density");
                 }
@@ -639,7 +639,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 SetOption(c022, "Vapour Pressure", "Include", IsVapourPressureIncluded());
                 SetOption(c022, "Precision", GetSelectedOptionId("Precision"));
                 SetOption(c022, "ProductGroup", GetSelectedOptionId("ProductGroup"));
-                SetOption(c023, "StdTemp", GetSelectedOptionId("StdTemp"));
+                SetOption(c022, "StdTemp", GetSelectedOptionId("StdTemp"));
                 c022.AllInputsToSiUnit();
                 SetInput(c022, "Pressure", ValueOrInput(densPressure, "Pd"));
                 SetInput(c022, "T", ValueOrInput(densTemp, "Td"));
