@@ -1094,22 +1094,22 @@ namespace Mitevik.UncertaintyPlus.Library
             outputRow = outputTable.NewRow();
             outputRow[0] = "qso";
             outputRow[1] = "Standard volume flow rate (Net Oil)";
-            outputRow[2] = $"{(double)GetOutput("StdNetOilFlowRate").OutputUnit} {massPerTime}";
-            outputRow[3] = $"{(double)GetOutput("StdNetOilStdAbsUnc").OutputUnit} {massPerTime}";
+            outputRow[2] = $"{(double)GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
+            outputRow[3] = $"{(double)GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
-            outputRow[6] = $"{(double)GetOutput("StdNetOilExpAbsUnc").OutputUnit} {massPerTime}";
+            outputRow[6] = $"{(double)GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
             outputRow[7] = $"{(double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             outputRow = outputTable.NewRow();
             outputRow[0] = "qsw";
             outputRow[1] = "Standard volume flow rate (Water)";
-            outputRow[2] = $"{(double)GetOutput("StdWaterFlowRate").OutputUnit} {massPerTime}";
-            outputRow[3] = $"{(double)GetOutput("StdWaterStdAbsUnc").OutputUnit} {massPerTime}";
+            outputRow[2] = $"{(double)GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
+            outputRow[3] = $"{(double)GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
-            outputRow[6] = $"{(double)GetOutput("StdWaterExpAbsUnc").OutputUnit} {massPerTime}";
+            outputRow[6] = $"{(double)GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
             outputRow[7] = $"{(double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
@@ -1650,7 +1650,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 c022.GetOptionGroup("ProductGroup").GetOption(product.Id).Value = true;
 
                 var tempOption = GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                c023.GetOptionGroup("StdTemp").GetOption(tempOption.Id).Value = true;
+                c022.GetOptionGroup("StdTemp").GetOption(tempOption.Id).Value = true;
 
                 c022.AllInputsToSiUnit();
 
