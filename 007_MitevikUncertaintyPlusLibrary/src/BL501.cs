@@ -432,8 +432,9 @@ namespace Mitevik.UncertaintyPlus.Library
             
             // Scales MJ/s to W for the energy outputs. For example, 2 MJ/s becomes 2e6 W.
             qmUnc_rel = qmUnc_rel * 1e6;
-            // Only element 0 of the energy result is scaled, so the other elements stay in MJ/s.
+            // The absolute elements 0 and 2 of the energy result are scaled; the relative element 1 is unitless.
             comb_uncs_qe[0] = comb_uncs_qe[0] * 1e6;
+            comb_uncs_qe[2] = comb_uncs_qe[2] * 1e6;
 
             double [][] calculations;
             if (base.GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
@@ -728,8 +729,10 @@ namespace Mitevik.UncertaintyPlus.Library
             //Qs Table
             DataTable inputTable2 = CommonFunctions.CreateInputTableAndColumns();
             // The standard-volume table reads row 1 of BlockCalculations through
-            // standardTableIndex, but its divisors and sensitivities still come through
-            // divisorTableIndex and sensitivityTableIndex.
+            // standardTableIndex, and its divisors and sensitivities from the next row of
+            // the divisor and sensitivity groups.
+            divisorTableIndex += 1;
+            sensitivityTableIndex += 1;
             double total2 = 0;
             units = new[] { "Uqm", "UcalcStdDen" };
             i = 0;
@@ -776,6 +779,9 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 //Qe Table
                 DataTable inputTable3 = CommonFunctions.CreateInputTableAndColumns();
+                standardTableIndex += 1;
+                divisorTableIndex += 1;
+                sensitivityTableIndex += 1;
                 double total3 = 0;
                 units = new[] { "Uq", "UCV" };
                 i = 0;
