@@ -493,7 +493,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             var qm = (double)GetOutput("MassFlow").OutputUnit;
             var stdDen = (double)GetInput("StdDensity").InputUnit;
-            var UStdDen = (double)GetInput("URelativeStdDensity").InputUnit;
+            var UStdDen = (double)GetInput("UStdDensity").InputUnit / stdDen;
             // The coverage factor is fixed at 2 here and does not follow the KFactor input.
             var kFact = 2.0;
             var NM = (double)GetInput("NM").InputUnit;
