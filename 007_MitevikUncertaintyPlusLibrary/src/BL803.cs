@@ -268,7 +268,7 @@ namespace Mitevik.UncertaintyPlus.Library
                            new[] { outputVolumeFlowArr[0], outputVolumeFlowArr[1], outputVolumeFlowArr[2], flowRateAtObsConditions },
                            new[] { outputStdVolumeFlowArr[0], outputStdVolumeFlowArr[1], outputStdVolumeFlowArr[2], stdFlowRateAtObsConditions },
                            new[] { outputMassFlowArr[0], outputMassFlowArr[1], outputMassFlowArr[2], massFlowRateAtObsConditions },
-                           new[] { outputEnergyArr[0] * 1e6, outputEnergyArr[1], outputEnergyArr[2] * 1e6, energyFlowRateAtObsConditions * 1e6 },
+                           new[] { outputEnergyArr[0] * 3.6e6, outputEnergyArr[1], outputEnergyArr[2] * 3.6e6, energyFlowRateAtObsConditions * 3.6e6 },
                            ui,
                            kValues,
                            dy,
