@@ -342,7 +342,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                U_Cd = (0.7 - 1.055 * B) * fac;
+                U_Cd = 0.01 * Cd * (0.7 - 1.055 * B) * fac;
             }
             // The small-pipe term uses D in metres against 2.8 inches (2.8*0.0254 m).
             if (D < 2.8 * 0.0254 && standard == 0)
