@@ -184,6 +184,9 @@ namespace Mitevik.UncertaintyPlus.Library
             b001.GetInput("Pressure").Units = pressureInput.Units;
             b001.GetInput("Pressure").Value = pressureInput.Value;
             b003.GetInput("KFactor").Value = kfactor.Value;
+            b036.GetInput("KFactor").Value = kfactor.Value;
+            b102.GetInput("KFactor").Value = kfactor.Value;
+            b112.GetInput("KFactor").Value = kfactor.Value;
             b003.GetInput("Temperature").Units = temperatureInput.Units;
             b003.GetInput("Temperature").Value = temperatureInput.Value;
             b012.GetInput("Dens").Units = densityInput.Units;
