@@ -162,6 +162,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			// b401 receives the coverage factor of the VCF and line density uncertainties from
 			// b016's KFactor input, which was set to the user's k above.
 			b401.VCFKfactor = (double)b016.GetInput("KFactor").InputUnit;
+			((Parameter<double, Input>)b701.GetInput("KFactor")).Value = kfactor.Value;
 			((Parameter<double, Input>)b401.GetInput("KFactor")).Value = kfactor.Value;
 			((Parameter<double, Input>)b401.GetInput("qv")).Value = volumeFlowRate.Value;
 			// Here Value is written before Units, unlike the other pairs above.
