@@ -49,8 +49,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b036.GetInput("WC").IsActive = false;
             b202.GetInput("qv").IsActive = false;
 
-            // A single coverage factor is entered here and copied into b001, b003 and b202. b036
-            // also has its KFactor input turned off, but CalculateModule never assigns it.
+            // A single coverage factor is entered here and copied into b001, b003, b036 and b202.
             b001.GetInput("KFactor").IsActive = false;
             b003.GetInput("KFactor").IsActive = false;
             b036.GetInput("KFactor").IsActive = false;
@@ -166,6 +165,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b012.GetInput("Dens").Units = densityInput.Units;
             b012.GetInput("Dens").Value = densityInput.Value;
 
+            b036.GetInput("KFactor").Value = kfactor.Value;
             b036.GetInput("WC").Units = waterCutInput.Units;
             b036.GetInput("WC").Value = waterCutInput.Value;
 
