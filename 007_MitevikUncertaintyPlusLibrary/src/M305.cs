@@ -332,6 +332,7 @@ namespace Mitevik.UncertaintyPlus.Library
       b003.GetInput("Temperature").Value = temperatureInput.Value;
       b012.GetInput("Dens").Units = densityInput.Units;
       b012.GetInput("Dens").Value = densityInput.Value;
+      b036.GetInput("KFactor").Value = kfactor.Value;
       b036.GetInput("WC").Value = waterCutInput.Value;
       b036.GetInput("WC").Units = waterCutInput.Units;
 
@@ -405,6 +406,7 @@ namespace Mitevik.UncertaintyPlus.Library
         b305.IgnorePropertyChanges = true;
       }
 
+      b305.GetInput("KFactor").Value = kfactor.Value;
       b305.GetInput("Pd").Units = densitometerPressureInput.Units;
       b305.GetInput("Pd").Value = densitometerPressureInput.Value;
       b305.GetInput("Td").Units = densitometerTempInput.Units;
