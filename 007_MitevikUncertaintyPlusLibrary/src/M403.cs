@@ -198,6 +198,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b012.GetInput("Dens").Value = densityInput.Value;
 
             //WC
+            b036.GetInput("KFactor").Value = kfactor.Value;
             b036.GetInput("WC").Units = waterCutInput.Units;
             b036.GetInput("WC").Value = waterCutInput.Value;
 
