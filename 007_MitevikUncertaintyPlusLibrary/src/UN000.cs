@@ -104,6 +104,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Initial module inputs
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, false, new UTScalar(), ScalarUnits.Scalar);
             base.InitInputs();
+            pressureInput = aps;
             // The default differential pressure is 125 in gauge units. Its active flag can be
             // changed by the PressureUnits activation below.
             diffPressureInput = AddInput("Inputs", "DiffPressure", "Differential pressure", 125, true, new UTPressureU(), PressureUUnits.psia);
@@ -186,9 +187,9 @@ namespace Mitevik.UncertaintyPlus.Library
             bl003.GetInput("Temperature").Value = temperatureInput.Value;
 
             bl005.GetInput("KFactor").Value = kfactor.Value;
-            bl005.GetInput("Pressure").Units = pressureUnit.Units;
+            bl005.GetInput("Pressure").Units = pressureInput.Units;
             bl005.GetInput("Pressure").Value = absolutePressureValue;
-            bl005.pressureUnit.Units = pressureInput.Units;
+            bl005.pressureUnit.Units = pressureUnit.Units;
             // Units travel with each value, so bl005 can read bl001's expanded pressure
             // uncertainty in whatever unit bl001 produced it.
             bl005.GetInput("UPress").Units = bl001.GetOutput("ExpAbsUnc").Units;
@@ -398,13 +399,10 @@ namespace Mitevik.UncertaintyPlus.Library
 
             propogateValueAndUnitThenHide(b801.GetInput("qm"), GetInput("qm"));
 
-            // Make sure we use the nice thin KFactor and Pressure inputs for the module instead of
-            // the one tucked at the end.
+            // Make sure we use the nice thin KFactor input for the module instead of the one tucked
+            // at the end.
             kfactor = AddInput("Inputs", "KFactor", "Coverage factor (k)", 2, true, new UTScalar(), ScalarUnits.Scalar);
             kfactor.Description = "** Will come from Input/Output block **";
-
-            pressureInput = AddInput("Inputs", "Pressure", 0, true, new UTPressureU(), PressureUUnits.psia);
-            pressureInput.Description = "** Will come from Input/Output block **";
         }
 
         /// <summary>
