@@ -166,6 +166,8 @@ namespace Mitevik.UncertaintyPlus.Library
       b102.GetInput("qm").Value = massFlowRateInput.Value;
       b102.GetInput("Temp").Units = temperatureInput.Units;
       b102.GetInput("Temp").Value = temperatureInput.Value;
+      b102.GetInput("P").Units = aps.Units;
+      b102.GetInput("P").Value = absolutePressureValue;
 
       // B-103 takes its meter conditions and their uncertainties from the outputs of B-001, B-003,
       // B-012 and B-102, so those outputs must already hold values from this pass. Reordering the
