@@ -220,6 +220,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b105.GetInput("U_StdDensity").Units = bl021.GetOutput("ExpAbsStdDensity").Units;
             ((Parameter<double, Input>)b105.GetInput("qm")).Value = ((Parameter<double, Input>)massFlowInput).Value;
             b105.GetInput("qm").Units = massFlowInput.Units;
+            ((Parameter<double, Input>)b105.GetInput("KFactor")).Value = kfactor.Value;
             ((Parameter<double, Input>)b105.GetInput("CVmass")).Value = ((Parameter<double, Output>)b008.GetOutput("CVmass")).Value;
             b105.GetInput("CVmass").Units = b008.GetOutput("CVmass").Units;
             ((Parameter<double, Input>)b105.GetInput("UMassCal")).Value = ((Parameter<double, Output>)b008.GetOutput("ExpAbsCVmass")).Value;
