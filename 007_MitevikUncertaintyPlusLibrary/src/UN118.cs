@@ -170,6 +170,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b012.GetInput("Temperature").Units = densitometerTempInput.Units;
             b012.GetInput("Temperature").DoubleValue = densitometerTempInput.DoubleValue;
 
+            b036.GetInput("KFactor").DoubleValue = kfactor.DoubleValue;
             b036.GetInput("WC").Units = waterCutInput.Units;
             b036.GetInput("WC").DoubleValue = waterCutInput.DoubleValue;
 
@@ -178,6 +179,8 @@ namespace Mitevik.UncertaintyPlus.Library
             b106.GetInput("qv").Units = volumeFlowRate.Units;
             b106.GetInput("LineDensity").DoubleValue = densityInput.DoubleValue;
             b106.GetInput("LineDensity").Units = densityInput.Units;
+
+            b701.GetInput("KFactor").DoubleValue = kfactor.DoubleValue;
 
             // With volume proving selected, the prover's expanded uncertainty becomes the
             // calibration term of the volume block; otherwise the master meter's expanded
