@@ -72,13 +72,13 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // Any change to a Value on a b007 input reruns the whole module calculation, because
             // many b007 inputs are overwritten from other blocks on every run. These writes happen
-            // inside CalculateModule itself, so each run can raise further Value notifications
-            // while it is still in progress.
+            // inside CalculateModule itself; Reset skips the rerun while a calculation is in
+            // progress, so a run does not re-enter itself.
             foreach (var input in b007.Inputs.Select(i => i as Input))
                 input.PropertyChanged += (obj, args) =>
                 {
                     if (args.PropertyName == "Value")
-                        CalculateModuleMethod();
+                        Reset();
                 };
 
             //Set inactive on option groups and inputs in block BL010
