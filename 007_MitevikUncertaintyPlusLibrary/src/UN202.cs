@@ -302,6 +302,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			bl006.PDDivArray = bl004PDdivs;
 
+			bl006.GetInput("KFactor").Value = kfactor.Value;
+
 			// Inputs
 			bl006.GetInput("Methane").Value = bl004Inputs[0];
 			bl006.GetInput("Ethane").Value = bl004Inputs[1];
