@@ -153,6 +153,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Density comes from molecular weight in BL031, so BL201 is always fed that density as
             // if measured, and the option is never left to the user.
             b201.GetOptionGroup("Module").GetOption("MeasuredDensity").Value = true; // We dont need the user to select this option.
+            b201.GetInput("KFactor").Value = kfactor.Value;
             b201.GetInput("v").Units = velocityInput.Units;
             b201.GetInput("v").Value = velocityInput.Value;
             b201.GetInput("P").Units = aps.Units;
