@@ -178,11 +178,10 @@ namespace Mitevik.UncertaintyPlus.Library
             b031.GetInput("UTemp").Value = b003.GetOutput("ExpAbsUnc").Value;
 
 
-            // b208 is given aps.Value here, while b001 and b031 are given absolutePressureValue,
-            // so the two sources must agree or b208 works from a different pressure than its
-            // pressure uncertainty.
+            // b208 is given absolutePressureValue here, as b001 and b031 are, so b208 works from
+            // the same pressure as its pressure uncertainty.
             b208.GetInput("P").Units = aps.Units;
-            b208.GetInput("P").Value = aps.Value;
+            b208.GetInput("P").Value = absolutePressureValue;
 
             b208.GetInput("t").Units = temperatureInput.Units;
             b208.GetInput("t").Value = temperatureInput.Value;
