@@ -249,6 +249,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b012.GetInput("Temperature").Value = densitometerTempInput.Value;
 
             //BL036
+            b036.GetInput("KFactor").Value = kfactor.Value;
             b036.GetInput("WC").Value = waterCutInput.Value;
             b036.GetInput("WC").Units = waterCutInput.Units;
 
@@ -317,6 +318,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // handling resumes, so that one assignment can raise a change.
             if(firstTime) b305.IgnorePropertyChanges = true;
             //BL305
+            b305.GetInput("KFactor").Value = kfactor.Value;
             b305.GetInput("Pd").Units = densitometerPressureInput.Units;
             b305.GetInput("Pd").Value = densitometerPressureValue;
             b305.GetInput("Td").Units = densitometerTempInput.Units;
