@@ -164,8 +164,8 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         protected override void InitInputs()
         {
-            // The coverage factor defaults to 2.0 and is copied into BL-001, BL-003 and BL-401,
-            // whose own KFactor inputs are hidden.
+            // The coverage factor defaults to 2.0 and is copied into BL-001, BL-003, BL-036, BL-701
+            // and BL-401, whose own KFactor inputs are hidden.
             this.kfactor = this.AddInput("Inputs", "KFactor", "Coverage factor (k)", 2.0, false, new UTScalar(), ScalarUnits.Scalar);
             this.volumeFlowRate = this.AddInput("Inputs", "qv", "Volume flow rate", 1000.0, true, new UTVolumePerTime(), VolumePerTimeUnits.m3perhr);
             this.temperatureInput = this.AddInput("Inputs", "Temperature", 50.0, true, new UTTemperature(), TemperatureUnits.Celcius);
@@ -258,12 +258,14 @@ namespace Mitevik.UncertaintyPlus.Library
             // Block BL-036 inputs
             this.b036.GetInput("WC").Units = this.waterCutInput.Units;
             this.b036.GetInput("WC").Value = this.waterCutInput.Value;
+            this.b036.GetInput("KFactor").Value = this.kfactor.Value;
 
             // Block BL-401 inputs
             this.b401.VCFKfactor = 2.0;
             this.b401.GetInput("KFactor").Value = this.kfactor.Value;
             this.b401.GetInput("qv").Value = this.volumeFlowRate.Value;
             this.b401.GetInput("qv").Units = this.volumeFlowRate.Units;
+            this.b701.GetInput("KFactor").Value = this.kfactor.Value;
             
             // If volume prover, use flow rate expanded uncertainty obtained from the uncertainty model for prover.
             // Otherwise, use master meter expanded uncertainty (for pipe prover)
