@@ -57,8 +57,8 @@ namespace Mitevik.UncertaintyPlus.Library
             b040.GetInput("WC").IsActive = false;
             b401.GetInput("qv").IsActive = false;
 
-            // The coverage factor is entered once, as kfactor, and copied into each block. b701 is
-            // not given it in CalculateModule.
+            // The coverage factor is entered once, as kfactor, and copied into each block,
+            // b701 included, in CalculateModule.
             b001.GetInput("KFactor").IsActive = false;
             b003.GetInput("KFactor").IsActive = false;
             b701.GetInput("KFactor").IsActive = false;
@@ -172,6 +172,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b001.pressureUnit.Units = pressureUnit.Units;
 
             b003.GetInput("KFactor").Value = kfactor.Value;
+            b701.GetInput("KFactor").Value = kfactor.Value;
 
             b003.GetInput("Temperature").Units = temperatureInput.Units;
             b003.GetInput("Temperature").Value = temperatureInput.Value;
