@@ -167,6 +167,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b012.GetInput("Temperature").Units = densitometerTempInput.Units;
             b012.GetInput("Temperature").Value = densitometerTempInput.Value;
 
+            b036.GetInput("KFactor").Value = kfactor.Value;
             b036.GetInput("WC").Units = waterCutInput.Units;
             b036.GetInput("WC").Value = waterCutInput.Value;
 
