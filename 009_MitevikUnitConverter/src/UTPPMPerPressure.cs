@@ -47,10 +47,10 @@ namespace Mitevik.UnitConverter
                 case PPMPerPressureUnits.Bar:
                     fu = value / 100000;
                     break;
-                // This MilliBar factor is 1000 times the Bar factor. Its inverse in the to switch
+                // This MilliBar factor is one thousandth of the Bar factor. Its inverse in the to switch
                 // must stay equal to it, so that round trips hold.
                 case PPMPerPressureUnits.MilliBar:
-                    fu = value / 100000000;
+                    fu = value / 100;
                     break;
             }
             switch (to)
@@ -65,7 +65,7 @@ namespace Mitevik.UnitConverter
                     tu = fu * 100000;
                     break;
                 case PPMPerPressureUnits.MilliBar:
-                    tu = fu * 100000000;
+                    tu = fu * 100;
                     break;
             }
             return tu;
