@@ -73,9 +73,9 @@ namespace Mitevik.UnitConverter
                     intermediateValue = value * 0.1;
                     break;
                 case ViscosityUnits.rhe:
-                    // The rhe case multiplies by 10 on the way in and divides by 10 on the way
-                    // out.
-                    intermediateValue = value * 10.0;
+                    // The rhe is reciprocal poise, so 0.1 is divided by the value on the way in and
+                    // on the way out.
+                    intermediateValue = 0.1 / value;
                     break;
 
 
@@ -107,7 +107,7 @@ namespace Mitevik.UnitConverter
                     resultValue = intermediateValue / 0.1;
                     break;
                 case ViscosityUnits.rhe:
-                    resultValue = intermediateValue / 10.0;
+                    resultValue = 0.1 / intermediateValue;
                     break;
 
 
