@@ -97,28 +97,34 @@ namespace Mitevik.Flocalc.Model.SessionObjects
                     }
                     ApplicationModel.Host.QueueBackgroundJob(delegate ()
                     {
-                        // Runs in list order, so each calculation sees results already produced by
-                        // the ones before it. The collection must not change during this loop,
-                        // because changing an ObservableCollection while it is enumerated throws.
-                        foreach (Calculation calculation in Calculations)
+                        try
                         {
-                            calculation.UpdateInputSources();
-                            calculation.PelrevoCalculate();
-                        }
-                        // Finishing and firing output changes go back to the UI thread. The
-                        // workbook count is lowered last, after every calculation.
-                        ApplicationModel.Host.Dispatcher.Invoke(delegate ()
-                        {
+                            // Runs in list order, so each calculation sees results already produced by
+                            // the ones before it. The collection must not change during this loop,
+                            // because changing an ObservableCollection while it is enumerated throws.
                             foreach (Calculation calculation in Calculations)
                             {
-                                calculation.FinishIsCalculating();
-                                ApplicationModel.Host.Dispatcher.Invoke(delegate ()
-                                {
-                                    calculation.FireOutputChanges();
-                                });
+                                calculation.UpdateInputSources();
+                                calculation.PelrevoCalculate();
                             }
-                            FinishIsCalculating();
-                        });
+                        }
+                        finally
+                        {
+                            // Finishing and firing output changes go back to the UI thread. The
+                            // workbook count is lowered last, after every calculation.
+                            ApplicationModel.Host.Dispatcher.Invoke(delegate ()
+                            {
+                                foreach (Calculation calculation in Calculations)
+                                {
+                                    calculation.FinishIsCalculating();
+                                    ApplicationModel.Host.Dispatcher.Invoke(delegate ()
+                                    {
+                                        calculation.FireOutputChanges();
+                                    });
+                                }
+                                FinishIsCalculating();
+                            });
+                        }
                     });
                 }
             }
@@ -218,6 +224,10 @@ namespace Mitevik.Flocalc.Model.SessionObjects
             foreach (Calculation calculation in Calculations)
             {
                 Calculation cloneCalc = calculation.Clone();
+                if (cloneCalc == null)
+                {
+                    return null;
+                }
                 cloneCalc.Workbook = workbook;
                 workbook.AddCalculation(cloneCalc);
             }
@@ -887,6 +897,10 @@ namespace Mitevik.Flocalc.Model.SessionObjects
                 {
                     // The copy is opened as a separate view, marked saveable and dirty.
                     BaseViewModel clone = Clone();
+                    if (clone == null)
+                    {
+                        return false;
+                    }
                     clone.CanSave = true;
                     clone.IsDirty = true;
                     ApplicationModel.OpenViewModel(clone);
