@@ -99,6 +99,38 @@ namespace StackTests
             Assert.Equal("Compressibility must be greater than zero", warning.Description);
         }
 
+        /// <summary>
+        /// The stand-in whose first calculation fails, as a COM call can.
+        /// </summary>
+        public class FailingOnceGasDensity : PtzGasDensity
+        {
+            bool failed;
+
+            public new bool ICalc_Calculate()
+            {
+                if (!failed)
+                {
+                    failed = true;
+                    throw new InvalidOperationException("COM call failed");
+                }
+                return base.ICalc_Calculate();
+            }
+        }
+
+        [Fact]
+        public void CalculateRunsAgainAfterTheLegacyCalculationThrows()
+        {
+            var calc = new LegacyCalculation(new FailingOnceGasDensity(), MitevikSystemType.None, "C", false);
+            GetInput(calc, "P").Value = 50;
+            GetInput(calc, "T").Value = 15;
+            GetInput(calc, "Z").Value = 0.9;
+            GetInput(calc, "M").Value = 17.5;
+
+            Assert.ThrowsAny<Exception>(() => calc.Calculate());
+
+            Assert.Equal(40.5801, calc.OutputGroups.Single().Outputs.Single().Value, 4);
+        }
+
         [Fact]
         public void OptionThatActivatesBaseConditionsChangesWhatIsShown()
         {
