@@ -54,6 +54,15 @@ namespace StackTests
             Assert.Equal(1.0, converter.Convert(1, KinematicViscosityUnits.cSt, KinematicViscosityUnits.SqMillimetrePerSec), 12);
         }
 
+        // The rhe is reciprocal poise: 1 rhe is 1/P, 0.1 Pa.s, and 50 cP is 0.5 P, 2 rhe.
+        [Fact]
+        public void ViscosityConvertsRheAsReciprocalPoise()
+        {
+            var converter = new UTViscosity();
+            Assert.Equal(0.1, converter.Convert(1, ViscosityUnits.rhe, ViscosityUnits.Pas), 12);
+            Assert.Equal(2.0, converter.Convert(50, ViscosityUnits.cP, ViscosityUnits.rhe), 12);
+        }
+
         // The rule 005 rests on: the indexer stores a value given in one unit and reads it in any
         // other; the implicit double is the SI value.
         [Fact]
