@@ -63,6 +63,15 @@ namespace StackTests
             Assert.Equal(2.0, converter.Convert(50, ViscosityUnits.cP, ViscosityUnits.rhe), 12);
         }
 
+        // A millibar is 100 Pa, so 1 ppm/mbar is 0.01 ppm/Pa and 1 ppm/bar is 0.001 ppm/mbar.
+        [Fact]
+        public void PpmPerPressureConvertsMillibar()
+        {
+            var converter = new UTPPMPerPressure();
+            Assert.Equal(0.01, converter.Convert(1, PPMPerPressureUnits.MilliBar, PPMPerPressureUnits.Pascal), 12);
+            Assert.Equal(0.001, converter.Convert(1, PPMPerPressureUnits.Bar, PPMPerPressureUnits.MilliBar), 12);
+        }
+
         // The rule 005 rests on: the indexer stores a value given in one unit and reads it in any
         // other; the implicit double is the SI value.
         [Fact]
