@@ -340,6 +340,21 @@ namespace AppTests
             Assert.Contains("C9102", e.Message);
         }
 
+        [Fact]
+        public void LoadedCalculationKeepsItsSavedLastModifiedAndIsNotDirty()
+        {
+            var model = CreateModel();
+            var poco = NewCalculation(model, "C9101").ToPoco();
+            poco.LastModified = new DateTime(2020, 1, 2, 3, 4, 5);
+            var calculation = new Calculation();
+            calculation.ApplicationModel = model;
+
+            calculation.FromPoco(poco);
+
+            Assert.Equal(new DateTime(2020, 1, 2, 3, 4, 5), calculation.LastModified);
+            Assert.False(calculation.IsDirty);
+        }
+
         [Theory]
         [InlineData("Full", "2.3456789")]
         [InlineData("R3", "2.346")]
