@@ -355,6 +355,16 @@ namespace AppTests
             Assert.False(calculation.IsDirty);
         }
 
+        /// <summary>
+        /// Mitevik.Flocalc.dll lies beside the tests, and under Mono its WPF types cannot load; the
+        /// plug-in scan still loads the calculation libraries beside it.
+        /// </summary>
+        [Fact]
+        public void CompositeLibraryLoadsBesideAPluginWhoseTypesCannotAllLoad()
+        {
+            Assert.NotEmpty(new CompositeLibrary().AllCalculations);
+        }
+
         [Theory]
         [InlineData("Full", "2.3456789")]
         [InlineData("R3", "2.346")]
