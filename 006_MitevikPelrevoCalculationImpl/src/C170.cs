@@ -296,13 +296,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         }
 
         /// <summary>
-        /// This is a linear fit from the entered standard density to a standard air density in
-        /// kg/m3.
+        /// This is a linear fit from the standard density, entered or calculated, to a standard air
+        /// density in kg/m3.
         /// </summary>
         protected double rhos_air()
         {
             // Density of Air in kg/m3 for Standard Conditions
-            double rhos_air = (double)GetInput("StdDensity").InputUnit * 1.000149926 - 1.199407795;
+            double rhos_air = (double)GetIntermediate("StdDensity").OutputUnit * 1.000149926 - 1.199407795;
             return rhos_air;
         }
 
@@ -310,9 +310,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Mass in Air flow rate for Liquids - kg/s
             double Qm_a = (double)GetOutput("Mass").OutputUnit * rhos_air();
-            // Divides by the standard density input, so a zero value gives infinity or NaN. This
+            // Divides by the standard density, so a zero value gives infinity or NaN. This
             // output is active only for liquids.
-            Qm_a = Qm_a / (double)GetInput("StdDensity").InputUnit;
+            Qm_a = Qm_a / (double)GetIntermediate("StdDensity").OutputUnit;
             return Qm_a;
         }
 
