@@ -258,7 +258,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         private double Qm_air()
         {
-            return (double)GetOutput("TotalMass").OutputUnit * rhos_air() / (double)GetInput("StdDensity").InputUnit;
+            return (double)GetOutput("TotalMass").OutputUnit * rhos_air() / (double)GetIntermediate("StdDensity").OutputUnit;
         }
     }
 }
