@@ -92,6 +92,21 @@ namespace StackTests
         }
 
         /// <summary>
+        /// ISO 6976:1995/GPA 2145-03 has only the 15/15 °C reference temperatures: choosing it after
+        /// another reference temperature selects 15/15.
+        /// </summary>
+        [Fact]
+        public void Gpa2145EditionSelectsItsOnlyReferenceTemperature()
+        {
+            var calculation = Pick("C111");
+            Select(calculation, "Std", C111.Iso697616);
+            Select(calculation, "RefTemp", "25_0");
+            Select(calculation, "Std", C111.Gpa214503);
+
+            Assert.True(calculation.GetOptionGroup("RefTemp").GetOption("15_15").BoolValue);
+        }
+
+        /// <summary>
         /// Table 54 (1952) algorithm: at the 15 °C base temperature the correction is exactly 1;
         /// out of range, or by the lookup-table option (no table data shipped), it is NaN.
         /// </summary>
