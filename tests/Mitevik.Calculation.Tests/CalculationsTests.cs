@@ -107,6 +107,19 @@ namespace StackTests
         }
 
         /// <summary>
+        /// ISO 5167 orifice plate check: a plate thicker than 3.2 mm in a 60 mm meter tube fails the
+        /// thickness check (code 2), so the plate fails whatever the other checks give.
+        /// </summary>
+        [Fact]
+        public void OrificePlateFailsOnPlateThicknessInA50To64MillimetreTube()
+        {
+            int plateThickness = C029.Fe_error(0.06, 0.004, 0.001);
+            Assert.Equal(2, plateThickness);
+            Assert.Equal(1, C029.Insp(2, 2, 2, 4, 2, 2, 2));
+            Assert.NotEqual(1, C029.Insp(2, 2, 2, plateThickness, 2, 2, 2));
+        }
+
+        /// <summary>
         /// Table 54 (1952) algorithm: at the 15 °C base temperature the correction is exactly 1;
         /// out of range, or by the lookup-table option (no table data shipped), it is NaN.
         /// </summary>
