@@ -120,6 +120,17 @@ namespace StackTests
         }
 
         /// <summary>
+        /// API MPMS 14.3 (AGA 3, 1992) flange-tap coefficient at β = 0.5, ReD = 10⁶: the small-pipe
+        /// term 0.003(1 − β)(2.8 − D) counts only for D under 2.8 in.
+        /// </summary>
+        [Fact]
+        public void FactorsApproachCoefficientAddsTheSmallPipeTermOnlyBelow2Point8Inches()
+        {
+            Assert.Equal(0.6016323148188342, C104.Calc_Fc(4 * 0.0254, 0.5, 1e6), 12);
+            Assert.Equal(0.6023594366647192, C104.Calc_Fc(2 * 0.0254, 0.5, 1e6), 12);
+        }
+
+        /// <summary>
         /// Table 54 (1952) algorithm: at the 15 °C base temperature the correction is exactly 1;
         /// out of range, or by the lookup-table option (no table data shipped), it is NaN.
         /// </summary>
