@@ -131,6 +131,32 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Pulse-output liquid meter, mass in air from a calculated standard density (API MPMS
+        /// 11.1:2004, crude, 850 kg/m³ at 30 °C): qm·(1.000149926·ρs − 1.199407795)/ρs.
+        /// </summary>
+        [Fact]
+        public void PulseMeterMassInAirUsesTheCalculatedStandardDensity()
+        {
+            var calculation = Pick("F105");
+            Select(calculation, "MeterType", "Mass");
+            Select(calculation, "FactorType", "KFact");
+            calculation.GetOptionGroup("Calculate").GetOption("Mass").Value = true;
+            calculation.GetOptionGroup("Calculate").GetOption("Mass in air").Value = true;
+            Select(calculation, "StdDen", "Calculated");
+            Select(calculation, "DenCal", "APIDenRef04");
+            Select(calculation, "StdTemp2", "15C");
+            Select(calculation, "ComGroup", "Crude");
+            calculation.GetInput("Freq").Value = 100;
+            calculation.GetInput("KFactorMass").Value = 10;
+            calculation.GetInput("C262LineDen").Value = 850;
+            calculation.GetInput("SpoolTemp").Value = 30;
+
+            double standardDensity = (double)calculation.GetIntermediate("C262StdDensity").OutputUnit;
+            Assert.InRange(standardDensity, 860, 861);
+            Assert.Equal(10 * (standardDensity * 1.000149926 - 1.199407795) / standardDensity, (double)calculation.GetOutput("Qm_air").OutputUnit, 9);
+        }
+
+        /// <summary>
         /// Table 54 (1952) algorithm: at the 15 °C base temperature the correction is exactly 1;
         /// out of range, or by the lookup-table option (no table data shipped), it is NaN.
         /// </summary>
