@@ -157,6 +157,30 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Ultrasonic meter, liquid, mass in air with the standard density input as relative
+        /// density (0.85 × 1000 kg/m³): qm·(1.000149926·ρs − 1.199407795)/ρs.
+        /// </summary>
+        [Fact]
+        public void UltrasonicMeterMassInAirUsesTheStandardDensityFromRelativeDensity()
+        {
+            var calculation = Pick("C170");
+            Select(calculation, "Fluid", "Liquid");
+            Select(calculation, "SpoolCorrFact", "User Entered");
+            calculation.GetInput("SpoolCorrFact").Value = 1;
+            calculation.GetOptionGroup("CalculateFor").GetOption("Mass").Value = true;
+            calculation.GetOptionGroup("CalculateFor").GetOption("Mass in air").Value = true;
+            calculation.GetInput("x").Value = 10;
+            calculation.GetInput("Density").Value = 850;
+            Select(calculation, "StdDensity", "RelDen");
+            calculation.GetInput("RelDen").Value = 0.85;
+            calculation.GetInput("DensityAir").Value = 1000;
+
+            double mass = (double)calculation.GetOutput("Mass").OutputUnit;
+            Assert.True(mass > 0);
+            Assert.Equal(mass * (850 * 1.000149926 - 1.199407795) / 850, (double)calculation.GetOutput("Qm_air").OutputUnit, 12);
+        }
+
+        /// <summary>
         /// Table 54 (1952) algorithm: at the 15 °C base temperature the correction is exactly 1;
         /// out of range, or by the lookup-table option (no table data shipped), it is NaN.
         /// </summary>
