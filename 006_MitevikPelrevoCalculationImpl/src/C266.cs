@@ -495,15 +495,21 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         protected double rhos_air()
         {
-            // Standard density in air is taken as a fixed linear function of Rhob, and the result
-            // is used only by Qm_air.
-            return GetInput("Rhob").InputUnit * 1.000149926 - 1.199407795;
+            // Standard density in air is taken as a fixed linear function of the standard density,
+            // and the result is used only by Qm_air.
+            return StdDensityForAir() * 1.000149926 - 1.199407795;
+        }
+        private double StdDensityForAir()
+        {
+            if (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue)
+                return GetIntermediate("C262StdDensity").OutputUnit;
+            return GetInput("Rhob").InputUnit;
         }
         private double Qm_air()
         {
             // This scales the C262 mass by the ratio of density in air to true density. A zero
-            // Rhob divides by zero.
-            return GetOutput("C262Mass").OutputUnit * rhos_air() / GetInput("Rhob").InputUnit;
+            // standard density divides by zero.
+            return GetOutput("C262Mass").OutputUnit * rhos_air() / StdDensityForAir();
         }
 
         private double GetC261Output(string id, bool intermediate)
