@@ -693,16 +693,23 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
 		/// <summary>
 		/// This is the standard density adjusted for the mass-in-air conversion. Qm_air divides by
-		/// the unadjusted StandardDen, so both must be read from the same input.
+		/// the unadjusted standard density, so both must be read from the same source.
 		/// </summary>
 		protected double rhos_air()
 		{
 			double trhos_air = 0.0;
-			// The result is the StandardDen input scaled by 1.000149926 and reduced by
-			// 1.199407795, in the same unit as StandardDen. For example, StandardDen = 1000 gives
+			// The result is the standard density scaled by 1.000149926 and reduced by
+			// 1.199407795, in the same unit. For example, a standard density of 1000 gives
 			// 1000 × 1.000149926 − 1.199407795 ≈ 998.9505.
-			trhos_air = ((double)GetInput("StandardDen").InputUnit * 1.000149926) - 1.199407795;
+			trhos_air = (StdDensityForAir() * 1.000149926) - 1.199407795;
 			return trhos_air;
+		}
+
+		private double StdDensityForAir()
+		{
+			if (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue)
+				return (double)GetIntermediate("C262StdDensity").OutputUnit;
+			return (double)GetInput("StandardDen").InputUnit;
 		}
 
 		/// <summary>
@@ -713,11 +720,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		private double Qm_air()
 		{
 			double tQm_air = 0.0;
-			// The mass-in-air flow is the C262 mass output times rhos_air() over StandardDen. For
-			// example, 5000 kg/h with StandardDen = 1000 gives 5000 × 998.9505 / 1000 ≈ 4994.75. A
-			// StandardDen of zero divides by zero and yields infinity or NaN, not an exception,
-			// because the arithmetic is double.
-			tQm_air = ((double)GetOutput("C262Mass").OutputUnit * rhos_air()) / (double)GetInput("StandardDen").InputUnit;
+			// The mass-in-air flow is the C262 mass output times rhos_air() over the standard
+			// density. For example, 5000 kg/h with a standard density of 1000 gives 5000 × 998.9505
+			// / 1000 ≈ 4994.75. A standard density of zero divides by zero and yields infinity or
+			// NaN, not an exception, because the arithmetic is double.
+			tQm_air = ((double)GetOutput("C262Mass").OutputUnit * rhos_air()) / StdDensityForAir();
 			return tQm_air;
 		}
 
