@@ -258,6 +258,26 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Table 24 (1952) referral of a light liquid: specific gravity 0.6 observed at 86 °F refers
+        /// to a standard density that, referred back to 86 °F, is 0.6 × 999.012 = 599.4072 kg/m³.
+        /// </summary>
+        [Fact]
+        public void Table24StandardDensityOfALightLiquidRefersBack()
+        {
+            var calculation = Pick("F103");
+            Select(calculation, "Solve", "StdDensity");
+            Select(calculation, "DenIn", "SpecGravity");
+            calculation.GetInput("SGt_60").Value = 0.6;
+            double standardDensity = calculation.GetOutput("StdDensity").Value;
+            Assert.False(double.IsNaN(standardDensity));
+
+            Select(calculation, "Solve", "Density");
+            Select(calculation, "DenIn", "Density");
+            calculation.GetInput("StdDen").Value = standardDensity;
+            Assert.Equal(0.6 * 999.012, calculation.GetOutput("Density").Value, 3);
+        }
+
+        /// <summary>
         /// Reynolds number of one flow stated six ways: D = 200 mm, ρ = 800 kg/m³,
         /// μ = 0.002 Pa·s (ν = 2.5 cSt), qm = 100 kg/s, qv = 0.125 m³/s, v = qv / (π D² / 4).
         /// Re = 4 qm / (π μ D) = 318 309.886.
