@@ -389,5 +389,22 @@ namespace StackTests
             calculation.GetInput("System Net heating value").Value = 20;
             Assert.Equal(20 + 938 * 0.1, netHeatingValue.Value, 9);
         }
+
+        /// <summary>
+        /// The flare monitoring source can be changed back: composition, system, composition.
+        /// </summary>
+        [Fact]
+        public void FlareMonitoringSourceCanBeChangedBack()
+        {
+            var calculation = Pick("F408");
+            Select(calculation, "Monitoring source", "System");
+            Assert.True(calculation.GetOptionGroup("Monitoring source").IsActive);
+
+            Select(calculation, "Monitoring source", "Components");
+            calculation.GetOptionGroup("Components").GetOption("Number of components").Value = 1;
+            calculation.GetInput("Components 1 Concentration").Value = 0.5;
+            calculation.GetInput("Components 1 Net heating value").Value = 30;
+            Assert.Equal(15, calculation.GetOutput("Net heating value of flare vent gas").Value, 9);
+        }
     }
 }
