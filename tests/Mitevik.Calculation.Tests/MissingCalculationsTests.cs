@@ -103,6 +103,95 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The same C266 liquid flow read at the downstream tap: 1950 kPa g there plus the 50 kPa
+        /// differential is 2000 kPa g upstream, so the density referral gives the standard density
+        /// of an upstream reading of 2000 kPa g.
+        /// </summary>
+        [Fact]
+        public void OrificeLiquidDownstreamTapRefersDensityAtTheUpstreamPressure()
+        {
+            double[] standardDensity = new double[2];
+            for (int tap = 0; tap < 2; tap++)
+            {
+                var calculation = Pick("F074");
+                Select(calculation, "Fluid", "Liquid");
+                Select(calculation, "SolveFor", "Flow");
+                calculation.GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
+                Select(calculation, "StdDen", "Calculated");
+                Select(calculation, "DenCal", "APIDenRef04");
+                Select(calculation, "StdTemp2", "15C");
+                Select(calculation, "ComGroup", "Crude");
+                Select(calculation, "Pressure", tap == 0 ? "P1" : "P2");
+                calculation.GetInput("Dr").Value = 200;
+                calculation.GetInput("dr").Value = 100;
+                calculation.GetInput(tap == 0 ? "Pfl" : "Pf2").Value = tap == 0 ? 2000 : 1950;
+                calculation.GetInput("Tf").Value = 30;
+                calculation.GetInput("Ptlp").Value = 850;
+                calculation.GetInput("u").Value = 0.005;
+                calculation.GetInput("deltaP").Value = 50;
+                calculation.GetInput("EqPress").Value = 1;
+                standardDensity[tap] = (double)calculation.GetIntermediate("C262StdDensity").OutputUnit;
+            }
+
+            Assert.Equal(standardDensity[0], standardDensity[1], 9);
+        }
+
+        /// <summary>
+        /// Liquid mass in air with the standard density calculated (C262): 850 kg/m³ at 30 °C and
+        /// atmospheric pressure refers to 860.7433 kg/m³, so 10 kg/s is 10 · (860.7433 ·
+        /// 1.000149926 − 1.199407795) / 860.7433 = 9.98756 kg/s in air.
+        /// </summary>
+        [Fact]
+        public void LiquidMassInAirWithCalculatedStandardDensity()
+        {
+            var calculation = new Mitevik.Pelrevo.Calculation.Impl.C262();
+            Select(calculation, "From", "Mass");
+            Select(calculation, "Calculate", "Mass");
+            calculation.GetOptionGroup("Calculate").GetOption("Mass in air").Value = true;
+            Select(calculation, "StdDen", "Calculated");
+            Select(calculation, "DenCal", "APIDenRef04");
+            Select(calculation, "StdTemp2", "15C");
+            Select(calculation, "ComGroup", "Crude");
+            calculation.GetInput("Mass").Value = 10;
+            calculation.GetInput("LineDen").Value = 850;
+            calculation.GetInput("C262Temp").Value = 30;
+            calculation.GetInput("C262Pressure").Value = 101.325;
+            calculation.GetInput("C262EqPress").Value = 101.325;
+
+            Assert.Equal(860.74334, (double)calculation.GetIntermediate("C262StdDensity").OutputUnit, 4);
+            Assert.Equal(9.98756, calculation.GetOutput("Qm_air").Value, 5);
+        }
+
+        /// <summary>
+        /// The same through the orifice calculation (C266): its mass in air uses the calculated
+        /// standard density of the referral above.
+        /// </summary>
+        [Fact]
+        public void OrificeLiquidMassInAirWithCalculatedStandardDensity()
+        {
+            var calculation = Pick("F074");
+            Select(calculation, "Fluid", "Liquid");
+            Select(calculation, "SolveFor", "Flow");
+            calculation.GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
+            calculation.GetOptionGroup("CalcFor").GetOption("Mass in air").Value = true;
+            Select(calculation, "StdDen", "Calculated");
+            Select(calculation, "DenCal", "APIDenRef04");
+            Select(calculation, "StdTemp2", "15C");
+            Select(calculation, "ComGroup", "Crude");
+            calculation.GetInput("Dr").Value = 200;
+            calculation.GetInput("dr").Value = 100;
+            calculation.GetInput("Pfl").Value = 0;
+            calculation.GetInput("Tf").Value = 30;
+            calculation.GetInput("Ptlp").Value = 850;
+            calculation.GetInput("u").Value = 0.005;
+            calculation.GetInput("deltaP").Value = 50;
+            calculation.GetInput("EqPress").Value = 1;
+
+            double mass = (double)calculation.GetOutput("C262Mass").OutputUnit;
+            Assert.Equal(mass * (860.74334 * 1.000149926 - 1.199407795) / 860.74334, (double)calculation.GetOutput("Qm_air").OutputUnit, 4);
+        }
+
+        /// <summary>
         /// AGA 8 (1994) detail method through C156: the 21-component check mixture of the detail
         /// method at 400 K and 50 MPa has Z = 1.173801364147 and 12.807924036 mol/dm³ (molar mass
         /// 20.54333051 g/mol).
