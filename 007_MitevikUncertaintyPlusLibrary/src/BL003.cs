@@ -991,9 +991,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 {
                     if (Rosemount_244R.BoolValue)
                     {
-                        // temp is in kelvin here. For example, at 50 °C (323.15 K) the max picks
-                        // 0.01, giving 0.02.
-                        inuse[5] = 0.01 + Math.Max(0.0001 * temp, 0.01);
+                        // Temp is in °C here. For example, at 50 °C the max picks 0.01, giving
+                        // 0.02.
+                        inuse[5] = 0.01 + Math.Max(0.0001 * Temp, 0.01);
                     }
                     else if (Rosemount_444.BoolValue)
                     {
