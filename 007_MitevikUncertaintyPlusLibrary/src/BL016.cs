@@ -238,6 +238,7 @@ namespace Mitevik.UncertaintyPlus.Library
             IP.Activates(this.GetOptionGroup("Precision"));
 
             Option TP25 = this.GetOptionGroup("Calc").GetOption("TP25");
+            TP25.Activates(this.GetOptionGroup("StdTemp2"));
             TP25.Activates(this.GetOptionGroup("VapPress2"));
             TP25.Activates(this.GetOptionGroup("Precision"));
 
@@ -449,7 +450,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                Sens_Den = Fun_sens(inp, m_unc, PD_Div, add_in, 1)[0];
+                Sens_Den = Fun_sens(inp, m_unc, PD_Div, add_in, 2)[0];
             }
             double[] dens_amb_comb_unc = CommonFunctions.Fun_Comb_Unc(m_unc, PD_Div, Sens_Den, Den_ambUE, (double)kfactor.InputUnit);
 
@@ -748,7 +749,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("ProductGroup").GetOption(commGroup.Id)).Value = true;
 
                 commGroup = this.GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("StdTemp").GetOption(commGroup.Id)).Value = true;
+                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("StdTemp").GetOption(commGroup.Id)).Value = true;
 
                 ((Mitevik.Pelrevo.Calculation.Calculation)c022).AllInputsToSiUnit();
                 
@@ -1578,9 +1579,9 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <summary>
         /// Central-difference sensitivities for the manual path. For each input l, the step is h =
         /// u/k, and the model is run at x−h and x+h. With variable 0 the result is taken from
-        /// Fun_UE element 0 (the line-to-standard ratio); any other value takes element 4 (line
-        /// density). For example, with u = 0.5 bar and k = 2, h = 0.25 bar and the slope is
-        /// (f(x+0.25) − f(x−0.25)) / 0.5.
+        /// Fun_UE element 0 (the line-to-standard ratio), with 2 element 5 (standard density), and any
+        /// other value element 4 (line density). For example, with u = 0.5 bar and k = 2, h = 0.25
+        /// bar and the slope is (f(x+0.25) − f(x−0.25)) / 0.5.
         /// </summary>
         public static double[][] Fun_sens(double[] inp, double[] m_unc, double[] PD_Div, double[] add_in, double variable)
         {
@@ -1613,7 +1614,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 }
                 else
                 {
-                    min0[l] = Fun_UE(in0, add_in)[4];
+                    min0[l] = Fun_UE(in0, add_in)[variable == 2 ? 5 : 4];
                 }
                 in0[l] = plus_h[l];
                 if (variable == 0)
@@ -1622,7 +1623,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 }
                 else
                 {
-                    plu0[l] = Fun_UE(in0, add_in)[4];
+                    plu0[l] = Fun_UE(in0, add_in)[variable == 2 ? 5 : 4];
                 }
                 // With zero uncertainty h is 0, and the difference quotient would be 0/0. The
                 // sensitivity is set to 0 so that a term with no uncertainty adds nothing to the
