@@ -281,6 +281,7 @@ namespace Mitevik.UncertaintyPlus.Library
             optCalc6.Activates(GetOptionGroup("VapPress"));
             optCalc6.Activates(GetOptionGroup("Precision"));
             var optCalc7 = meterMandOpt.GetOption("TP25");
+            optCalc7.Activates(GetOptionGroup("StdTemp2"));
             optCalc7.Activates(GetOptionGroup("VapPress2"));
             optCalc7.Activates(GetOptionGroup("Precision"));
             var optCalc8 = meterMandOpt.GetOption("TP27");
@@ -765,7 +766,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 this.c022.GetOptionGroup("ProductGroup").GetOption(productOption.Id).Value = true;
                 //StdTemp
                 var stdTempOption = this.GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                this.c023.GetOptionGroup("StdTemp").GetOption(stdTempOption.Id).Value = true;
+                this.c022.GetOptionGroup("StdTemp").GetOption(stdTempOption.Id).Value = true;
 
                 this.c022.AllInputsToSiUnit();
                 this.c022.GetInput("Pressure").Value = pressure;
