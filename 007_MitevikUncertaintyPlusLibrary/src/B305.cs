@@ -273,6 +273,7 @@ namespace Mitevik.UncertaintyPlus.Library
             in6.Activates(GetOptionGroup("Precision"));
 
             var in7 = GetOptionGroup("Calc").GetOption("TP25");
+            in7.Activates(GetOptionGroup("StdTemp2"));
             in7.Activates(GetOptionGroup("VapPress2"));
             in7.Activates(GetOptionGroup("Precision"));
 
