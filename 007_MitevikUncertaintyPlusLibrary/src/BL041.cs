@@ -249,6 +249,9 @@ namespace Mitevik.UncertaintyPlus.Library
 				Exp = Math.Sqrt(Math.Pow(Mix, 2) + Math.Pow(Smp, 2) + Math.Pow(U_rpt, 2) + Math.Pow(U_rpd, 2));
 			}
 
+			// The components are at k = 2, so the result is rescaled to the entered coverage factor.
+			Exp = Exp * kfactor.InputUnit / 2;
+
 			return new double[] { Exp };
 		}
 
