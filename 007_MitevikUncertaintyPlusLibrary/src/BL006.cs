@@ -660,7 +660,7 @@ namespace Mitevik.UncertaintyPlus.Library
         }
 
         /// <summary>
-        /// Neo-pentane is not written to C318. The addto option tells C318 which pentane should
+        /// Neo-pentane is always written to C318. The addto option tells C318 which pentane should
         /// receive it.
         /// </summary>
         void ConfigureC318()
@@ -704,7 +704,7 @@ namespace Mitevik.UncertaintyPlus.Library
             c318Calc.GetInput("CO").Value = (double)carbonMonoxideInput.InputUnit;
             c318Calc.GetInput("O2").Value = (double)oxygenInput.InputUnit;
             // Reassigned trace components are copied only when extended analysis is on. Otherwise
-            // C318 keeps whatever values it already holds.
+            // only neo-pentane, which the 2017 option always activates, is copied.
             if (gasAnalysisOption.BoolValue)
             {
                 foreach (var reallocationRow in reAllocationTable)
@@ -713,6 +713,10 @@ namespace Mitevik.UncertaintyPlus.Library
                     // reAllocationTable must match C318's inputs exactly.
                     c318Calc.GetInput(reallocationRow.Item1.Trim()).Value = GetInput(reallocationRow.Item1.Trim()).Value;
                 }
+            }
+            else
+            {
+                c318Calc.GetInput("2-Dimethylpropane (Neopentane)").Value = (double)GetInput("2-Dimethylpropane (Neopentane)").InputUnit;
             }
         }
         #endregion
