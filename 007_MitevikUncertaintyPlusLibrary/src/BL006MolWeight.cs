@@ -749,13 +749,18 @@ namespace Mitevik.UncertaintyPlus.Library
 			calculation.GetInput("O2").Value = (double)this.oxygenInput.InputUnit;
 
 			// Trace components are passed on only with extended analysis, and by trimmed name.
-			// C318 must expose inputs with the same names as reAllocationTable.
+			// C318 must expose inputs with the same names as reAllocationTable. Otherwise only
+			// neo-pentane, which the 2017 option always activates, is passed on.
 			if (ieExtendedAnalysisOptionBoolValue.BoolValue)
 			{
 				foreach (var item in this.reAllocationTable)
 				{
 					calculation.GetInput(item.Item1.Trim()).Value = this.GetInput(item.Item1.Trim()).Value;
 				}
+			}
+			else
+			{
+				calculation.GetInput("2-Dimethylpropane (Neopentane)").Value = (double)this.GetInput("2-Dimethylpropane (Neopentane)").InputUnit;
 			}
 		}
 
