@@ -1047,13 +1047,18 @@ namespace Mitevik.UncertaintyPlus.Library
             calc.GetInput("CO").Value = carbonMonoxideInput.InputUnit;
             calc.GetInput("O2").Value = oxygenInput.InputUnit;
             // The reallocated components are passed on only with extended analysis. Their raw
-            // stored values are copied, not unit-converted ones.
+            // stored values are copied, not unit-converted ones. Otherwise only neo-pentane, which
+            // the 2017 option always activates, is passed on.
             if (gasSub.BoolValue)
             {
                 foreach (var reallocation in reAllocationTable)
                 {
                     calc.GetInput(reallocation.Item1.Trim()).Value = GetInput(reallocation.Item1.Trim()).Value;
                 }
+            }
+            else
+            {
+                calc.GetInput("2-Dimethylpropane (Neopentane)").Value = GetInput("2-Dimethylpropane (Neopentane)").InputUnit;
             }
         }
 
