@@ -878,11 +878,11 @@ namespace Mitevik.UncertaintyPlus.Library
             nextRow[1] = "Equation of state";
             nextRow[2] = GetUEOSInput() * (double)GetOutput("LineDensity").OutputUnit;
             nextRow[3] = "Normal";
-            // This row uses a fixed divisor of 2 regardless of the coverage factor entered.
-            nextRow[4] = 2;
-            nextRow[5] = (GetUEOSInput() * (double)GetOutput("LineDensity").OutputUnit) / 2.0;
+            // This row uses the coverage factor entered as its divisor.
+            nextRow[4] = (double)kfactor.InputUnit;
+            nextRow[5] = (GetUEOSInput() * (double)GetOutput("LineDensity").OutputUnit) / (double)kfactor.InputUnit;
             nextRow[6] = 1;
-            nextRow[7] = ((GetUEOSInput() * (double)GetOutput("LineDensity").OutputUnit) / 2.0).ToString() + unit;
+            nextRow[7] = ((GetUEOSInput() * (double)GetOutput("LineDensity").OutputUnit) / (double)kfactor.InputUnit).ToString() + unit;
             table.Rows.Add(nextRow);
 
             nextRow = table.NewRow();
