@@ -1010,20 +1010,19 @@ namespace Mitevik.UncertaintyPlus.Library
             mTable.Rows.Add(row);
             SumUC_Squire += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * S_Array[21]), 2);
 
-            // The EOS row uses a fixed divisor of 2 and sensitivity 1 rather than the kfactor
-            // input.
+            // The EOS row uses the kfactor input as divisor and sensitivity 1.
             var UEOS = result[2][0];
             row = mTable.NewRow();
             row[0] = "EOS";
             row[1] = "Equation of state";
             row[2] = UEOS;
             row[3] = "Normal";
-            row[4] = 2;
-            row[5] = UEOS / 2;
+            row[4] = (double)kfactor.InputUnit;
+            row[5] = UEOS / (double)kfactor.InputUnit;
             row[6] = 1;
-            row[7] = (UEOS / 2) + stdDensityUnitShortName;
+            row[7] = (UEOS / (double)kfactor.InputUnit) + stdDensityUnitShortName;
             mTable.Rows.Add(row);
-            SumUC_Squire += Math.Pow((UEOS / 2), 2);
+            SumUC_Squire += Math.Pow((UEOS / (double)kfactor.InputUnit), 2);
 
             // A blank separator row comes before the total.
             row = mTable.NewRow();
