@@ -1078,14 +1078,14 @@ namespace Mitevik.UncertaintyPlus.Library
 				newRow[1] = "Equation of state";
 				newRow[2] = eosValue;
 				newRow[3] = "Normal";
-				// The EOS row uses a fixed divisor of 2, not PD_Div or the k factor used for this
-				// entry in BlockCalculations.
-				newRow[4] = 2;
-				newRow[5] = eosValue / 2;
+				// The EOS row uses the k factor, not PD_Div, as this entry does in
+				// BlockCalculations.
+				newRow[4] = (double)this.kfactor.InputUnit;
+				newRow[5] = eosValue / (double)this.kfactor.InputUnit;
 				newRow[6] = 1;
-				newRow[7] = (eosValue / 2).ToString() + unitString;
+				newRow[7] = (eosValue / (double)this.kfactor.InputUnit).ToString() + unitString;
 				dataTable.Rows.Add(newRow);
-				sumSquares += (Math.Pow((eosValue / 2), 2));
+				sumSquares += (Math.Pow((eosValue / (double)this.kfactor.InputUnit), 2));
 			}
 			{
 				// An empty row separates the components from the total.
