@@ -931,20 +931,20 @@ namespace Mitevik.UncertaintyPlus.Library
             table.Rows.Add(row);
             sumPd += Math.Pow(oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * sensitivities[21], 2);
 
-            // The EOS row shows a divisor of 2 and a sensitivity of 1 here, independent of PD_Div
-            // and of the coverage factor.
+            // The EOS row shows the coverage factor as divisor and a sensitivity of 1 here,
+            // independent of PD_Div.
             double eos = blocks[2][0];
             row = table.NewRow();
             row[0] = "EOS";
             row[1] = "Equation of state";
             row[2] = eos;
             row[3] = "Normal";
-            row[4] = 2;
-            row[5] = eos / 2;
+            row[4] = (double)kfactor.InputUnit;
+            row[5] = eos / (double)kfactor.InputUnit;
             row[6] = 1;
-            row[7] = (eos / 2) + unitStr;
+            row[7] = (eos / (double)kfactor.InputUnit) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(eos / 2, 2);
+            sumPd += Math.Pow(eos / (double)kfactor.InputUnit, 2);
 
             // An empty row separates the components from the summary row.
             row = table.NewRow();
