@@ -245,12 +245,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Equation of state";
             row[2] = eos;
             row[3] = "Normal";
-            row[4] = 2;
-            row[5] = eos / 2;
+            row[4] = (double)kfactor.InputUnit;
+            row[5] = eos / (double)kfactor.InputUnit;
             row[6] = 1;
-            row[7] = (eos / 2) + unitStr;
+            row[7] = (eos / (double)kfactor.InputUnit) + unitStr;
             table.Rows.Add(row);
-            sumPd += Math.Pow(eos / 2, 2);
+            sumPd += Math.Pow(eos / (double)kfactor.InputUnit, 2);
 
             row = table.NewRow();
             table.Rows.Add(row);
