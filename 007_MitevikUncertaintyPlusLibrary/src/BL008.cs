@@ -980,14 +980,14 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Equation of state";
             row[2] = uncertaintyValue;
             row[3] = "Normal";
-            // The equation-of-state row uses a fixed divisor of 2 and a sensitivity of 1, so its
-            // contribution is half the absolute uncertainty.
-            row[4] = 2;
-            row[5] = uncertaintyValue / 2;
+            // The equation-of-state row uses the coverage factor as divisor and a sensitivity of 1,
+            // as BlockCalculations does.
+            row[4] = (double)kfactor.InputUnit;
+            row[5] = uncertaintyValue / (double)kfactor.InputUnit;
             row[6] = 1;
-            row[7] = (uncertaintyValue / 2) + unit;
+            row[7] = (uncertaintyValue / (double)kfactor.InputUnit) + unit;
             tbl.Rows.Add(row);
-            sum += Math.Pow(uncertaintyValue / 2, 2);
+            sum += Math.Pow(uncertaintyValue / (double)kfactor.InputUnit, 2);
 
             // An empty spacer row is added before the total.
             row = tbl.NewRow();
