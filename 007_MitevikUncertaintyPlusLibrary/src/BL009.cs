@@ -1297,15 +1297,14 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Equation of state";
             row[2] = eosUnit;
             row[3] = "Normal";
-            // A divisor of 2 is hard-coded here, while BlockCalculations divides the same term by
-            // the coverage factor input. The row and the combined ECF result agree only when k =
-            // 2.
-            row[4] = 2;
-            row[5] = eosUnit / 2;
+            // The divisor is the coverage factor input, as BlockCalculations uses for the same
+            // term, so the row agrees with the combined ECF result.
+            row[4] = (double)this.kfactor.InputUnit;
+            row[5] = eosUnit / (double)this.kfactor.InputUnit;
             row[6] = 1;
-            row[7] = (eosUnit / 2).ToString() + cvUnit;
+            row[7] = (eosUnit / (double)this.kfactor.InputUnit).ToString() + cvUnit;
             dataTable.Rows.Add(row);
-            combinedAbsoluteUncertainty += Math.Pow((eosUnit / 2), 2);
+            combinedAbsoluteUncertainty += Math.Pow((eosUnit / (double)this.kfactor.InputUnit), 2);
 
             row = dataTable.NewRow();
             dataTable.Rows.Add(row);
