@@ -1054,12 +1054,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row[(int)CommonFunctions.InputTableHeader.Variable] = "Equation of state";
             row[(int)CommonFunctions.InputTableHeader.Unit] = eosUncertainty;
             row[(int)CommonFunctions.InputTableHeader.Distribution] = "Normal";
-            row[(int)CommonFunctions.InputTableHeader.Divisor] = 2;
-            row[(int)CommonFunctions.InputTableHeader.uxi] = eosUncertainty / 2;
+            row[(int)CommonFunctions.InputTableHeader.Divisor] = (double)kfactor.InputUnit;
+            row[(int)CommonFunctions.InputTableHeader.uxi] = eosUncertainty / (double)kfactor.InputUnit;
             row[(int)CommonFunctions.InputTableHeader.ci] = 1;
-            row[(int)CommonFunctions.InputTableHeader.unxi] = eosUncertainty / 2;
+            row[(int)CommonFunctions.InputTableHeader.unxi] = eosUncertainty / (double)kfactor.InputUnit;
             inputTable.Rows.Add(row);
-            sumOfSqr = sumOfSqr + Math.Pow(eosUncertainty / 2, 2);
+            sumOfSqr = sumOfSqr + Math.Pow(eosUncertainty / (double)kfactor.InputUnit, 2);
 
             //----------------------------------------------------------------
             row = inputTable.NewRow();
