@@ -439,11 +439,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
             row = table.NewRow();
             row[0] = "EOS"; row[1] = "Equation of state"; 
-            // The EOS row shows U_EOS times density in kg/m³ with a fixed divisor of 2 and a
-            // coefficient of 1.
+            // The EOS row shows U_EOS times density in kg/m³ with the coverage factor as divisor
+            // and a coefficient of 1.
             row[2] = ((double)ueosInput.InputUnit * (double)GetOutput("LineDensity").OutputUnit); row[3] = "Normal";
-            row[4] = 2; row[5] = (double)((double)ueosInput.InputUnit * (double)GetOutput("LineDensity").OutputUnit) / 2;
-            row[6] = 1; row[7] = ((double)ueosInput.InputUnit * (double)GetOutput("LineDensity").OutputUnit) / 2 + t2Suffix;
+            row[4] = (double)kfactor.InputUnit; row[5] = (double)((double)ueosInput.InputUnit * (double)GetOutput("LineDensity").OutputUnit) / (double)kfactor.InputUnit;
+            row[6] = 1; row[7] = ((double)ueosInput.InputUnit * (double)GetOutput("LineDensity").OutputUnit) / (double)kfactor.InputUnit + t2Suffix;
             table.Rows.Add(row);
 
             // An empty row separates the component rows from the total.
