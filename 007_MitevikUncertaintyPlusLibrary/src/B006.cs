@@ -809,20 +809,20 @@ namespace Mitevik.UncertaintyPlus.Library
             dataTable.Rows.Add(dataRow);
             negSqrtSum += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * sc[21]), 2);
 
-            // The equation-of-state row uses a literal divisor of 2 and a coefficient of 1,
-            // independent of PD_Div.
+            // The equation-of-state row uses the coverage factor as divisor and a coefficient of
+            // 1, independent of PD_Div.
             var eos = blockCalcs[2][0];
             dataRow = dataTable.NewRow();
             dataRow[0] = "EOS";
             dataRow[1] = "Equation of state";
             dataRow[2] = eos;
             dataRow[3] = "Normal";
-            dataRow[4] = 2;
-            dataRow[5] = eos / 2;
+            dataRow[4] = (double)kfactor.InputUnit;
+            dataRow[5] = eos / (double)kfactor.InputUnit;
             dataRow[6] = 1;
-            dataRow[7] = (eos / 2) + eosRow;
+            dataRow[7] = (eos / (double)kfactor.InputUnit) + eosRow;
             dataTable.Rows.Add(dataRow);
-            negSqrtSum += Math.Pow(eos / 2, 2);
+            negSqrtSum += Math.Pow(eos / (double)kfactor.InputUnit, 2);
 
             // An empty row separates the component rows from the total.
             dataRow = dataTable.NewRow();
