@@ -861,21 +861,20 @@ namespace Mitevik.UncertaintyPlus.Library
             table.Rows.Add(row);
             basicUncertainty += Math.Pow(uncertaintyTemperature / temperatureKfactor * coefficients[23], 2);
 
-            // The equation-of-state row uses a fixed divisor of 2 and coefficient 1, whatever the
-            // k-factor input says, while BlockCalculations divides this term by the k-factor input
-            // instead.
+            // The equation-of-state row uses the k-factor input as divisor and coefficient 1, as
+            // BlockCalculations does.
             double ueoslpc = block[1][24];
             row = table.NewRow();
             row[0] = "EOS";
             row[1] = "Equation of state";
             row[2] = ueoslpc;
             row[3] = "Normal";
-            row[4] = 2;
-            row[5] = ueoslpc / 2;
+            row[4] = (double)kfactor.InputUnit;
+            row[5] = ueoslpc / (double)kfactor.InputUnit;
             row[6] = 1;
-            row[7] = ueoslpc / 2;
+            row[7] = ueoslpc / (double)kfactor.InputUnit;
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow(ueoslpc / 2, 2);
+            basicUncertainty += Math.Pow(ueoslpc / (double)kfactor.InputUnit, 2);
 
             // An empty row separates the component rows from the total row.
             row = table.NewRow();
