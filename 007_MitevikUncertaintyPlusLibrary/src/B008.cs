@@ -1002,14 +1002,14 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Equation of state";
             row[2] = eos_uncertainty;
             row[3] = "Normal";
-            // The divisor 2 is hard-coded for this row, whereas BlockCalculations uses the
-            // coverage factor input for the same term.
-            row[4] = 2;
-            row[5] = eos_uncertainty / 2;
+            // The divisor is the coverage factor input, as BlockCalculations uses for the same
+            // term.
+            row[4] = (double)kfactor.InputUnit;
+            row[5] = eos_uncertainty / (double)kfactor.InputUnit;
             row[6] = 1;
-            row[7] = (eos_uncertainty / 2) + enstd;
+            row[7] = (eos_uncertainty / (double)kfactor.InputUnit) + enstd;
             result.Rows.Add(row);
-            rssub += Math.Pow(eos_uncertainty / 2, 2);
+            rssub += Math.Pow(eos_uncertainty / (double)kfactor.InputUnit, 2);
 
             // A blank row separates the components from the total.
             row = result.NewRow();
