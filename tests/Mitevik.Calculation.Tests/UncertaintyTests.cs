@@ -155,6 +155,17 @@ namespace StackTests
         }
 
         [Fact]
+        public void LevelNotMeasuredAfterChoosingAPressureTransmitterIsTheEnteredLevel()
+        {
+            var block = new B018();
+            block.GetOptionGroup("TransType").GetOption("PT").Value = true;
+            block.GetOptionGroup("MS").GetOption("NM").Value = true;
+            block.GetInput("LvL").Value = 4.11; // m
+
+            Assert.Equal(4.11, block.GetOutput("Level").OutputUnit[LengthUnits.m], 6);
+        }
+
+        [Fact]
         public void GasUltrasonicEnergyFlowAtSixtyFahrenheitHasTheGasHeatingValue()
         {
             var module = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)new CompositeLibrary().CreateInstance("M201");
