@@ -166,6 +166,16 @@ namespace StackTests
         }
 
         [Fact]
+        public void WaterCutExpandedUncertaintyFollowsTheCoverageFactor()
+        {
+            var block = new B040();
+            double atTwo = block.GetOutput("ExpRelUnc").Value;
+            block.GetInput("KFactor").Value = 3;
+
+            Assert.Equal(atTwo * 1.5, block.GetOutput("ExpRelUnc").Value, 9);
+        }
+
+        [Fact]
         public void GasUltrasonicEnergyFlowAtSixtyFahrenheitHasTheGasHeatingValue()
         {
             var module = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)new CompositeLibrary().CreateInstance("M201");
