@@ -176,6 +176,22 @@ namespace StackTests
         }
 
         [Fact]
+        public void LiquidStandardDensityByTheIpMethodAtSixtyFahrenheitIsBelowThatAtFifteenCelsius()
+        {
+            var block = new B016();
+            block.GetOptionGroup("Calc").GetOption("IP").Value = true;
+            block.GetInput("pd").Value = 800; // kg/m³ at the densitometer, 30 °C
+            block.GetInput("Td").Value = 30;
+            block.GetInput("Tm").Value = 30;
+            double at15 = block.GetOutput("StdDen").Value;
+
+            // 60 °F (15.56 °C) is the warmer base, so the oil is less dense there.
+            block.GetOptionGroup("StdTemp").GetOption("60").Value = true;
+            double at60 = block.GetOutput("StdDen").Value;
+            Assert.InRange(at15 - at60, 0.1, 1);
+        }
+
+        [Fact]
         public void GasUltrasonicEnergyFlowAtSixtyFahrenheitHasTheGasHeatingValue()
         {
             var module = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)new CompositeLibrary().CreateInstance("M201");
