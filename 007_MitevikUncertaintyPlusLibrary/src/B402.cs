@@ -631,10 +631,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             /// Iteration!!!!
             double DenRes = this.GetSubCalcOutputs(Pm, Tm, pdm, Pd, Td, null)[0];
-            // Dividing the standard density by CPL*CTL, and multiplying the line density back by
-            // it below, makes the oil correction factors act on the result. At the base point,
-            // both are 1 and change nothing.
-            DenRes /= (CPLmoil_x * CTLmoil_x);
+            // Multiplying the line density by CPL*CTL below makes the oil correction factors act
+            // on the result. At the base point, both are 1 and change nothing.
             double vcfm = GetSubCalcOutputs(Pm, Tm, pdm, Pd, Td, DenRes)[1];
             vcfm *= (CPLmoil_x * CTLmoil_x);
             /// Iteration!!!!
