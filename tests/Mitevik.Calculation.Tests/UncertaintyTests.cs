@@ -192,6 +192,21 @@ namespace StackTests
         }
 
         [Fact]
+        public void NetOilMassUncertaintyIncludesTheOilCorrectionFactors()
+        {
+            var block = new B402();
+            block.GetInput("U_Cplmo").Value = 0;
+            block.GetInput("U_Ctlmo").Value = 0;
+            double withoutFactors = block.GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent];
+
+            // Each factor carries 0.05 % (k = 2) straight into the mass of oil.
+            block.GetInput("U_Cplmo").Value = 0.05;
+            block.GetInput("U_Ctlmo").Value = 0.05;
+            Assert.Equal(System.Math.Sqrt(withoutFactors * withoutFactors + 2 * 0.05 * 0.05),
+                block.GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent], 4);
+        }
+
+        [Fact]
         public void GasUltrasonicEnergyFlowAtSixtyFahrenheitHasTheGasHeatingValue()
         {
             var module = (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation)new CompositeLibrary().CreateInstance("M201");
