@@ -304,6 +304,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             var calcOption7 = GetOptionGroup("Calc").GetOption("TP25");
 
+            calcOption7.Activates(GetOptionGroup("StdTemp2"));
             calcOption7.Activates(GetOptionGroup("VapPress2"));
             calcOption7.Activates(GetOptionGroup("Precision"));
 
