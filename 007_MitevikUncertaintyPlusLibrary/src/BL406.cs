@@ -1778,7 +1778,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 IOption stdO = GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
 
-                c023.GetOptionGroup("StdTemp").GetOption(stdO.Id).Value = true;
+                c022.GetOptionGroup("StdTemp").GetOption(stdO.Id).Value = true;
 
                 IOption prec = GetOptionGroup("Precision").Options.Where(x => x.BoolValue).FirstOrDefault();
 
