@@ -1126,8 +1126,8 @@ namespace Mitevik.UncertaintyPlus.Library
                 }
                 else
                 {
-                    // Below β = 0.175 the result is not scaled by Cd but is multiplied by λ.
-                    U_cd = (0.7 - 1.055 * B) * lam;
+                    // Below β = 0.175 the percentage is scaled by Cd like above and multiplied by λ.
+                    U_cd = 0.01 * Cd * (0.7 - 1.055 * B) * lam;
                 }
             }
 
