@@ -170,6 +170,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // b401's VCF coverage factor is read the same way, from the InputUnit of b016's
             // KFactor input.
             b401.VCFKfactor = (double)b016.GetInput("KFactor").InputUnit;
+            b701.GetInput("KFactor").Value = kfactor.Value;
             b401.GetInput("KFactor").Value = kfactor.Value;
             b401.GetInput("qv").Value = volumeFlowRate.Value;
             b401.GetInput("qv").Units = volumeFlowRate.Units;
