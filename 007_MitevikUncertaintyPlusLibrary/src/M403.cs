@@ -206,6 +206,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // user's k input.
             b401.VCFKfactor = 2;
             //volume flow rate
+            b701.GetInput("KFactor").Value = kfactor.Value;
             b401.GetInput("KFactor").Value = kfactor.Value;
             b401.GetInput("qv").Value = volumeFlowRate.Value;
             b401.GetInput("qv").Units = volumeFlowRate.Units;
