@@ -170,6 +170,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The VCF coverage factor is fixed at 2 and does not follow the user's KFactor input.
             b401.VCFKfactor = 2;
+            b701.GetInput("KFactor").Value = kfactor.Value;
             b401.GetInput("KFactor").Value = kfactor.Value;
             b401.GetInput("qv").Value = volumeFlowRate.Value;
             b401.GetInput("qv").Units = volumeFlowRate.Units;
