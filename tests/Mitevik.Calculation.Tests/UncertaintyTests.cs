@@ -224,5 +224,19 @@ namespace StackTests
             // The line-pressure sensitivity is taken in the unit of the pressure it is given.
             Assert.InRange(energy.RelativeUncertaintyExpanded.OutputUnit[FactorUnits.PerCent], 0.3, 2);
         }
+
+        /// <summary>
+        /// Vortex meter with its energy factor in kWh/m³: at 10 kWh/m³ (36 MJ/m³) the energy flow
+        /// is the volume flow in m³/h times 36 MJ/h.
+        /// </summary>
+        [Fact]
+        public void VortexEnergyFlowIsVolumeFlowTimesTheEnergyFactorInKilowattHours()
+        {
+            var block = new BL803();
+            block.GetInput("ECF").Value = 10; // kWh/m³
+
+            double volume = block.GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.m3perhr];
+            Assert.Equal(volume * 36, block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], 6);
+        }
     }
 }
