@@ -238,5 +238,15 @@ namespace StackTests
             double volume = block.GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.m3perhr];
             Assert.Equal(volume * 36, block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], 6);
         }
+
+        /// <summary>
+        /// AGA 3 below β = 0.175: U(Cd) = (0.7 − 1.055·β) % of Cd, here at β = 0.15 and a Reynolds
+        /// number at which the low-Reynolds factor is 1.
+        /// </summary>
+        [Fact]
+        public void AgaDischargeCoefficientUncertaintyAtSmallBetaIsAPercentageOfCd()
+        {
+            Assert.Equal(0.01 * 0.6 * (0.7 - 1.055 * 0.15), CommonFunctions.Fun_U_Cd(0.2, 0.15, 0.6, 0, 1e8, 1, 0), 12);
+        }
     }
 }
