@@ -248,5 +248,17 @@ namespace StackTests
         {
             Assert.Equal(0.01 * 0.6 * (0.7 - 1.055 * 0.15), CommonFunctions.Fun_U_Cd(0.2, 0.15, 0.6, 0, 1e8, 1, 0), 12);
         }
+
+        /// <summary>
+        /// The net oil summary row shows the standard volume flow in the Sm³/hr its label names.
+        /// </summary>
+        [Fact]
+        public void NetOilSummaryShowsTheStandardVolumeFlowInTheUnitOfItsLabel()
+        {
+            var block = new BL404();
+
+            var row = block.OutputTable.Rows.Cast<System.Data.DataRow>().Single(r => (string)r[0] == "qso");
+            Assert.Equal($"{block.GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} Sm³/hr", row[2]);
+        }
     }
 }
