@@ -188,11 +188,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
         // bl005 propagations
         bl005.GetInput("KFactor").Value = kfactor.Value;
-        bl005.GetInput("Pressure").Units = pressureUnit.Units;
+        bl005.GetInput("Pressure").Units = aps.Units;
         // bl005 receives the absolute pressure value, together with the pressure and temperature
         // uncertainties computed by bl001 and bl003 above.
         bl005.GetInput("Pressure").Value = absolutePressureValue;
-        bl005.pressureUnit.Units = aps.Units;
+        bl005.pressureUnit.Units = pressureUnit.Units;
         bl005.GetInput("UPress").Units = bl001.GetOutput("ExpAbsUnc").Units;
         bl005.GetInput("UPress").Value = bl001.GetOutput("ExpAbsUnc").Value;
         bl005.GetInput("Temperature").Units = temperatureInput.Units;
