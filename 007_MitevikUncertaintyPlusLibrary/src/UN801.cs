@@ -168,7 +168,7 @@ namespace Mitevik.UncertaintyPlus.Library
         base.CalculateModule();
 
         bl001.GetInput("Pressure").Units = this.aps.Units;
-        bl001.GetInput("Pressure").Value = this.aps.Value;
+        bl001.GetInput("Pressure").Value = this.absolutePressureValue;
         bl001.GetInput("GaugePressure").Units = this.gaugePressureInput.Units;
         bl001.GetInput("GaugePressure").Value = gaugePressureValue;
 
