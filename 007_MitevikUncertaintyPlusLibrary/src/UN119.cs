@@ -56,7 +56,7 @@ namespace Mitevik.UncertaintyPlus.Library
             b102.GetInput("qm").Units = massFlowInput.Units;
             b102.GetInput("Temp").DoubleValue = temperatureInput.DoubleValue;
             b102.GetInput("Temp").Units = temperatureInput.Units;
-            b102.GetInput("P").DoubleValue = aps.DoubleValue;
+            b102.GetInput("P").DoubleValue = absolutePressureValue;
             b102.GetInput("P").Units = aps.Units;
             // The expanded uncertainty of b102's mass flow becomes b112's U_qm input, so b112 is
             // always computed from this module's gross mass uncertainty.
