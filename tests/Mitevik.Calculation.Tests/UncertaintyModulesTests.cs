@@ -101,6 +101,28 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Flare USM with gauge pressure entered: the flow block works at gauge plus atmospheric
+        /// pressure, as its pressure and density blocks do, so 20 barg gives the flow at 21.01325 bara.
+        /// </summary>
+        [Fact]
+        public void FlareUsmWithGaugePressureGivesTheFlowAtTheSameAbsolutePressure()
+        {
+            var library = new CompositeLibrary();
+            var absolute = Pick(library, "UN-208");
+            var gauge = Pick(library, "UN-208");
+            foreach (var module in new[] { absolute, gauge })
+            {
+                module.Blocks.OfType<Mitevik.UncertaintyPlus.Library.BL208>().Single().GetOptionGroup("M_Factor_Option").GetOption("No").Value = true;
+            }
+            absolute.GetInput("Pressure").Value = 21.01325;
+            gauge.GetOptionGroup("PressureUnits").GetOption("Gauge").Value = true;
+            gauge.GetInput("GaugePressure").Value = 20;
+
+            Assert.Equal(Result(absolute, "Gross Volume Flowrate").Value.OutputUnit[VolumePerTimeUnits.m3pers],
+                Result(gauge, "Gross Volume Flowrate").Value.OutputUnit[VolumePerTimeUnits.m3pers], 9);
+        }
+
+        /// <summary>
         /// Pressure transmitter instrument with an entered uncertainty (the path that works without
         /// maker data): 60 mbar absolute, U = 1.5 mbar at k = 2.
         /// </summary>
