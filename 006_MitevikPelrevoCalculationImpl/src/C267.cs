@@ -229,13 +229,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		}
 
 		/// <summary>
-		/// Scales total mass by the ratio of air density to the Rhob input. For example, 1000 kg ×
-		/// 1.2 / 800 = 1.5 kg.
+		/// Scales total mass by rhos_air over the standard density: the Rhob input, or the
+		/// calculated intermediate when the standard density is Calculated. For example, 1000 kg ×
+		/// 848.928 / 850 ≈ 998.739 kg.
 		/// </summary>
 		private double Qm_airTotal()
 		{
 			return (double)this.GetOutput("TotalMass").OutputUnit
-					* rhos_air() / (double)this.GetInput("Rhob").InputUnit;
+					* rhos_air() / (this.GetOptionGroup("StdDen").GetOption("Calculated").BoolValue ? (double)this.GetIntermediate("C262StdDensity").OutputUnit : (double)this.GetInput("Rhob").InputUnit);
 		}
 	}
 }
