@@ -188,7 +188,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // Reads the TotalMass output, which reconfigures C203 through its delegate before the
             // mass is returned.
-            return (double)GetOutput("TotalMass").OutputUnit * rhos_air_262() / standardDen_262();
+            return (double)GetOutput("TotalMass").OutputUnit * rhos_air_262() / (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue ? (double)GetIntermediate("C262StdDensity").OutputUnit : standardDen_262());
         }
 
         protected override void InitActivations()
