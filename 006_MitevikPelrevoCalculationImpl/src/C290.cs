@@ -256,12 +256,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         }
 
         /// <summary>
-        /// Total mass times rhos_air over the entered StandardDen; for example 1000 kg * 1.2 / 800
-        /// = 1.5 kg. A zero StandardDen gives infinity or NaN.
+        /// Total mass times rhos_air over the standard density, the entered StandardDen or, when
+        /// Calculated, the calculated intermediate; for example 1000 kg * 848.928 / 850
+        /// = 998.739 kg. A zero standard density gives infinity or NaN.
         /// </summary>
         private double Qm_airTotal()
         {
-            return (double)GetOutput("TotalMass").OutputUnit * rhos_air() / (double)GetInput("StandardDen").InputUnit;
+            return (double)GetOutput("TotalMass").OutputUnit * rhos_air() / (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue ? (double)GetIntermediate("C262StdDensity").OutputUnit : (double)GetInput("StandardDen").InputUnit);
         }
     }
 }
