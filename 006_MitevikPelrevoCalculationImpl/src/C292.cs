@@ -279,7 +279,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         double Qm_airTotal()
         {
             return (double)GetOutput("TotalMass").OutputUnit
-                * rhos_air_262() / (double)GetInput("StandardDen").InputUnit;
+                * rhos_air_262() / (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue ? (double)GetIntermediate("C262StdDensity").OutputUnit : (double)GetInput("StandardDen").InputUnit);
         }
 
         #endregion
