@@ -181,6 +181,39 @@ namespace StackTests
         }
 
         /// <summary>
+        /// AGA 3 orifice totalisation, liquid, mass in air over an hour with the standard density
+        /// calculated (API MPMS 11.1:2004, crude, 850 kg/m³ at 30 °C): total·(1.000149926·ρs −
+        /// 1.199407795)/ρs.
+        /// </summary>
+        [Fact]
+        public void OrificeTotalisationMassInAirUsesTheCalculatedStandardDensity()
+        {
+            var calculation = Pick("K127");
+            Select(calculation, "Fluid", "Liquid");
+            calculation.GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
+            calculation.GetOptionGroup("CalcFor").GetOption("Mass in air").Value = true;
+            Select(calculation, "StdDen", "Calculated");
+            Select(calculation, "DenCal", "APIDenRef04");
+            Select(calculation, "StdTemp2", "15C");
+            Select(calculation, "ComGroup", "Crude");
+            calculation.GetInput("Dr").Value = 200;
+            calculation.GetInput("dr").Value = 100;
+            calculation.GetInput("Pfl").Value = 0;
+            calculation.GetInput("Tf").Value = 30;
+            calculation.GetInput("Ptlp").Value = 850;
+            calculation.GetInput("u").Value = 0.005;
+            calculation.GetInput("deltaP").Value = 50;
+            calculation.GetInput("EqPress").Value = 1;
+            calculation.GetInput("Duration").Value = 3600;
+
+            double standardDensity = (double)calculation.GetIntermediate("C262StdDensity").OutputUnit;
+            Assert.InRange(standardDensity, 860, 861);
+            double total = (double)calculation.GetOutput("TotalMass").OutputUnit;
+            Assert.True(total > 0);
+            Assert.Equal((standardDensity * 1.000149926 - 1.199407795) / standardDensity, (double)calculation.GetOutput("TotalMassInAir").OutputUnit / total, 12);
+        }
+
+        /// <summary>
         /// Table 54 (1952) algorithm: at the 15 °C base temperature the correction is exactly 1;
         /// out of range, or by the lookup-table option (no table data shipped), it is NaN.
         /// </summary>
