@@ -60,7 +60,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             optionGroup = AddOptionGroup(OptionGroupType.Integer, "NoOfStreams", "Number of Streams");
             // The stream count starts at 1 and matches the single stream whose inputs InitInputs
             // creates. Changing it adds or removes whole streams through NoOfStreamsOptionChanged.
-            Option numStreamOption = optionGroup.AddOption("Number of Streams", (int)1);
+            Option numStreamOption = optionGroup.AddOption("Number of Streams", 1);
             numStreamOption.PropertyChanged += NoOfStreamsOptionChanged;
             
             //

@@ -476,7 +476,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                         double t3 = (double)GetInput("T3Input").InputUnit;
                         // Reads the T1 intermediate, which reruns MFOutputs. When the upstream
                         // temperature option is active the value is T1Input.
-                        double t1 = (double)(double)GetIntermediate("T1").OutputUnit;
+                        double t1 = (double)GetIntermediate("T1").OutputUnit;
                         double z3 = (double)GetInput("Z3Input").InputUnit;
                         double z1 = (double)GetInput("Z1Input").InputUnit;
                         rhoInput = C150.UpstreamDensityCalculation(rhoD, p1, deltaP, t1, t3, z1, z3);
@@ -515,7 +515,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double k = (double)GetInput("kInput").InputUnit;
             double deltaP = (double)GetInput("deltaPInput").InputUnit;
             double P1 = (double)GetInput("P1Input").InputUnit;
-            double beta = (double)(double)GetIntermediate("beta").OutputUnit;
+            double beta = (double)GetIntermediate("beta").OutputUnit;
 
 
             // Passes 0 for a V-cone and 1 for a wafer cone to Calc_Eoc.

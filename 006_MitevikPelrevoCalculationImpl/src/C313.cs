@@ -97,27 +97,27 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         protected override void InitInputs()
         {
             //Pipe
-            AddInput("PipeData", "Pipe data", "Du", "Pipe diameter (D)", (double)0.1, true, new UTLength(), LengthUnits.m).ValidRange = new Range(LengthUnits.m, (double)0.05);
-            AddInput("PipeData", "alphaD", "Pipe temperature coefficient", (double)11.1e-6, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
-            AddInput("PipeData", "TDC", "Pipe calibration temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("PipeData", "Pipe data", "Du", "Pipe diameter (D)", 0.1, true, new UTLength(), LengthUnits.m).ValidRange = new Range(LengthUnits.m, 0.05);
+            AddInput("PipeData", "alphaD", "Pipe temperature coefficient", 11.1e-6, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("PipeData", "TDC", "Pipe calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             //Flow element
-            AddInput("FlowElementData", "Flow element data", "du", "Throat diameter (d)", (double)60.0e-3, true, new UTLength(), LengthUnits.m);
-            AddInput("FlowElementData", "alphad", "Throat temperature coefficient", (double)16.1e-6, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
-            AddInput("FlowElementData", "Tdc", "Venturi calibration temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("FlowElementData", "Flow element data", "du", "Throat diameter (d)", 60.0e-3, true, new UTLength(), LengthUnits.m);
+            AddInput("FlowElementData", "alphad", "Throat temperature coefficient", 16.1e-6, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
+            AddInput("FlowElementData", "Tdc", "Venturi calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             //Process data
-            AddInput("ProcessData", "Process Data", "p1", "Upstrem Pressure", (double)60.0, true, new UTPressureU(), PressureUUnits.bar);
+            AddInput("ProcessData", "Process Data", "p1", "Upstrem Pressure", 60.0, true, new UTPressureU(), PressureUUnits.bar);
             AddInput("ProcessData", "deltap", "Differential Pressure", 500.0, true, new UTPressure(), PressureUnits.mbar);
             AddInput("ProcessData", "deltaOmega", "Permanent Pressure Loss", 125.0, false, new UTPressure(), PressureUnits.mbar);
             AddInput("ProcessData", "Mu", "Dynamic Viscosity", 13.0e-2, true, new UTViscosity(), ViscosityUnits.poise);//Default is g/cm/s, same as Poise (13.0e-2 poise = 13 cP)
-            AddInput("ProcessData", "t1", "Upstream Temperature", (double)20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("ProcessData", "t1", "Upstream Temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
             AddInput("ProcessData", "g", "Gravity", 9.81, true, new UTAcceleration(), AccelerationUnits.mPerSecPerSec);// - default is m/s/s
-            AddInput("ProcessData", "kappa", "Isentropic Exponent", (double)1.3, false, new UTScalar(), ScalarUnits.Scalar);
+            AddInput("ProcessData", "kappa", "Isentropic Exponent", 1.3, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("ProcessData", "epsilon", "Expansibility factor", 0.96, false, new UTScalar(), ScalarUnits.Scalar);
-            AddInput("ProcessData", "rhol", "Liquid Density", (double)1000.0, true, new UTDensity(), DensityUnits.Kgperm3);
-            AddInput("ProcessData", "rhog", "Gas Density", (double)50.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("ProcessData", "rhol", "Liquid Density", 1000.0, true, new UTDensity(), DensityUnits.Kgperm3);
+            AddInput("ProcessData", "rhog", "Gas Density", 50.0, true, new UTDensity(), DensityUnits.Kgperm3);
             AddInput("ProcessData", "chi", "Gas Mass Fraction", 0.66666667, false, new UTScalar(), ScalarUnits.Scalar);
             AddInput("ProcessData", "qm_l", "Liquid Mass Flow Rate", 0.68, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
-            AddInput("ProcessData", "qm_tot", "Total Mass Flow Rate", (double)7.0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
+            AddInput("ProcessData", "qm_tot", "Total Mass Flow Rate", 7.0, false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
         protected override void InitIntermediates()
