@@ -689,7 +689,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // Upstream correction has been selected
             if (GetOptionGroup("Correct For").GetOption("Upstream").BoolValue)
             {
-                ((Parameter<double, Input>)c150.GetInput("Rho")).Value = outputDensity;   // Init upstream density from above
+                c150.GetInput("Rho").Value = outputDensity;   // Init upstream density from above
                 // The corrected density must be written into c150 before Rho1 is read, because
                 // Rho1 is computed from that input.
                 outputDensity = (double)c150.GetOutput("Rho1").OutputUnit;

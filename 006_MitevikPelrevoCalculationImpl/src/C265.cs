@@ -405,10 +405,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             base.InitOptionGroups();
             // Set individual options to true
-            ((Parameter<object, Option>)this.GetOptionGroup("Std").GetOption("94")).Value = true;
+            this.GetOptionGroup("Std").GetOption("94").Value = true;
             this.ExcludeActivation(this.GetOptionGroup("Std"));
             // Set individual options to true
-            ((Parameter<object, Option>)this.GetOptionGroup("addto").GetOption("iPentane")).Value = true;
+            this.GetOptionGroup("addto").GetOption("iPentane").Value = true;
             this.ExcludeActivation(this.GetOptionGroup("addto"));
         }
         /// <summary>
@@ -491,14 +491,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             this.AddOutput("", "kappa", "Isentropic Exponent", Kappa, true, new UTFactor(), FactorUnits.Decimal);
 
             // Following intermediates are not required
-            ((Parameter<double, Output>)this.GetOutput("CompMW")).IsActive = false;
-            ((Parameter<double, Output>)this.GetOutput("SuperComp")).IsActive = false;
-            ((Parameter<double, Output>)this.GetOutput("BaseDensity")).IsActive = false;
-            ((Parameter<double, Output>)this.GetOutput("CompFactor")).IsActive = false;
-            ((Parameter<double, Output>)this.GetOutput("OutLinePressure")).IsActive = false;
-            ((Parameter<double, Output>)this.GetOutput("OutLineTemp")).IsActive = false;
-            ((Parameter<double, Output>)this.GetOutput("LineDensity")).IsActive = false;
-            ((Parameter<double, Output>)this.GetOutput("LineCompFactor")).IsActive = false;
+            this.GetOutput("CompMW").IsActive = false;
+            this.GetOutput("SuperComp").IsActive = false;
+            this.GetOutput("BaseDensity").IsActive = false;
+            this.GetOutput("CompFactor").IsActive = false;
+            this.GetOutput("OutLinePressure").IsActive = false;
+            this.GetOutput("OutLineTemp").IsActive = false;
+            this.GetOutput("LineDensity").IsActive = false;
+            this.GetOutput("LineCompFactor").IsActive = false;
         }
         /// <summary>
         /// Add any constants required for calculation

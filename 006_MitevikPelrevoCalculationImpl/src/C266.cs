@@ -776,37 +776,37 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             if (GetOptionGroup("From").GetOption("Observed").BoolValue)
             {
                 //C262 Config
-                ((Parameter<object, Option>)c262.GetOptionGroup("From").GetOption("Observed")).Value = true;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Mass")).Value = true;
-                ((Parameter<double, Input>)c262.GetInput("Observed")).Value = GetInput("Qv").InputUnit;
-                ((Parameter<double, Input>)c262.GetInput("LineDen")).Value = GetInput("Ptlp").InputUnit;
+                c262.GetOptionGroup("From").GetOption("Observed").Value = true;
+                c262.GetOptionGroup("Calculate").GetOption("Mass").Value = true;
+                c262.GetInput("Observed").Value = GetInput("Qv").InputUnit;
+                c262.GetInput("LineDen").Value = GetInput("Ptlp").InputUnit;
 
                 qmAns = c262.GetOutput("Mass").OutputUnit;
             }
             else if (GetOptionGroup("From").GetOption("Standard").BoolValue)
             {
                 //C262 Config
-                ((Parameter<object, Option>)c262.GetOptionGroup("From").GetOption("Standard")).Value = true;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Mass")).Value = true;
-                ((Parameter<double, Input>)c262.GetInput("Standard")).Value = GetInput("Qb").InputUnit;
+                c262.GetOptionGroup("From").GetOption("Standard").Value = true;
+                c262.GetOptionGroup("Calculate").GetOption("Mass").Value = true;
+                c262.GetInput("Standard").Value = GetInput("Qb").InputUnit;
                 // For gas, standard density comes from C261 when relative density was entered. For
                 // liquid, it comes from C262 when standard density is calculated; otherwise the
                 // user value is used.
                 if (GetOptionGroup("Fluid").GetOption("Gas").BoolValue)
                 {
                     if (GetOptionGroup("StdDenOptnGp").GetOption("RelDen").BoolValue)
-                        ((Parameter<double, Input>)c262.GetInput("StandardDen")).Value = GetIntermediate("C261psOutput").OutputUnit;
+                        c262.GetInput("StandardDen").Value = GetIntermediate("C261psOutput").OutputUnit;
 
                     else
-                        ((Parameter<double, Input>)c262.GetInput("StandardDen")).Value = GetInput("Rhob").InputUnit;
+                        c262.GetInput("StandardDen").Value = GetInput("Rhob").InputUnit;
                 }
                 else
                 {
                     if (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue)
-                        ((Parameter<double, Input>)c262.GetInput("StandardDen")).Value = GetIntermediate("C262StdDensity").OutputUnit;
+                        c262.GetInput("StandardDen").Value = GetIntermediate("C262StdDensity").OutputUnit;
 
                     else
-                        ((Parameter<double, Input>)c262.GetInput("StandardDen")).Value = GetInput("Rhob").InputUnit;
+                        c262.GetInput("StandardDen").Value = GetInput("Rhob").InputUnit;
                 }
 
 
@@ -815,10 +815,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             else if (GetOptionGroup("From").GetOption("Normal").BoolValue)
             {
                 //C262 Config
-                ((Parameter<object, Option>)c262.GetOptionGroup("From").GetOption("Normal")).Value = true;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Mass")).Value = true;
-                ((Parameter<double, Input>)c262.GetInput("Normal")).Value = GetInput("Qn").InputUnit;
-                ((Parameter<double, Input>)c262.GetInput("NormDen")).Value = GetInput("Pn").InputUnit;
+                c262.GetOptionGroup("From").GetOption("Normal").Value = true;
+                c262.GetOptionGroup("Calculate").GetOption("Mass").Value = true;
+                c262.GetInput("Normal").Value = GetInput("Qn").InputUnit;
+                c262.GetInput("NormDen").Value = GetInput("Pn").InputUnit;
 
                 qmAns = c262.GetOutput("Mass").OutputUnit;
             }
@@ -834,172 +834,172 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         private void ConfigureC261()
         {
-            ((Parameter<object, Option>)c261.GetOptionGroup("CalcOptnGp").GetOption("C_QvOptn")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Observed")).Value;
-            ((Parameter<object, Option>)c261.GetOptionGroup("CalcOptnGp").GetOption("C_QsOptn")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Standard")).Value;
-            ((Parameter<object, Option>)c261.GetOptionGroup("CalcOptnGp").GetOption("C_QnOptn")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Normal")).Value;
-            ((Parameter<object, Option>)c261.GetOptionGroup("CalcOptnGp").GetOption("C_QeOptn")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Energy")).Value;
+            c261.GetOptionGroup("CalcOptnGp").GetOption("C_QvOptn").Value = GetOptionGroup("CalcFor").GetOption("Observed").Value;
+            c261.GetOptionGroup("CalcOptnGp").GetOption("C_QsOptn").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
+            c261.GetOptionGroup("CalcOptnGp").GetOption("C_QnOptn").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
+            c261.GetOptionGroup("CalcOptnGp").GetOption("C_QeOptn").Value = GetOptionGroup("CalcFor").GetOption("Energy").Value;
 
-            ((Parameter<object, Option>)c261.GetOptionGroup("InputDenOptnGp").GetOption("LineDenOptn")).Value = true;
-            ((Parameter<object, Option>)c261.GetOptionGroup("MethOptnGp").GetOption("DensityOptn")).Value = true;
+            c261.GetOptionGroup("InputDenOptnGp").GetOption("LineDenOptn").Value = true;
+            c261.GetOptionGroup("MethOptnGp").GetOption("DensityOptn").Value = true;
 
 
 
             // FirstOrDefault returns null if no option in the group is selected, and opt.Id would
             // then throw. Each radio group is relied on to have a selection.
             IOption opt = GetOptionGroup("CalVal").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c261.GetOptionGroup("CalValOptnGp").GetOption(opt.Id)).Value = true;
+            c261.GetOptionGroup("CalValOptnGp").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("StdDenOptnGp").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c261.GetOptionGroup("StdDenOptnGp").GetOption(opt.Id)).Value = true;
+            c261.GetOptionGroup("StdDenOptnGp").GetOption(opt.Id).Value = true;
 
             if (GetOptionGroup("SolveFor").GetOption("Flow").BoolValue)
             {
 
-                ((Parameter<double, Input>)c261.GetInput("QmInput")).Value = GetOutput("Qm").OutputUnit;
+                c261.GetInput("QmInput").Value = GetOutput("Qm").OutputUnit;
             }
             else
             {
-                ((Parameter<object, Option>)c261.GetOptionGroup("CalcOptnGp").GetOption("C_QsOptn")).Value = true;
+                c261.GetOptionGroup("CalcOptnGp").GetOption("C_QsOptn").Value = true;
             }
             if (GetOptionGroup("SolveFor").GetOption("Flow").BoolValue && GetOptionGroup("Fluid").GetOption("Gas").BoolValue && GetOptionGroup("Method").GetOption("FromGas").BoolValue)
             {
-                ((Parameter<double, Input>)c261.GetInput("pInput")).Value = GetIntermediate("Ptpl").OutputUnit;
+                c261.GetInput("pInput").Value = GetIntermediate("Ptpl").OutputUnit;
             }
             else
             {
-                ((Parameter<double, Input>)c261.GetInput("pInput")).Value = GetInput("Ptlp").InputUnit;
+                c261.GetInput("pInput").Value = GetInput("Ptlp").InputUnit;
             }
             // Standard density goes to C261 from the Rhob input while that input is active, and
             // otherwise from the calculated Pb intermediate.
-            if (((Parameter<double, Input>)GetInput("Rhob")).IsActive)
-                ((Parameter<double, Input>)c261.GetInput("psInput")).Value = GetInput("Rhob").InputUnit;
+            if (GetInput("Rhob").IsActive)
+                c261.GetInput("psInput").Value = GetInput("Rhob").InputUnit;
             else
-                ((Parameter<double, Input>)c261.GetInput("psInput")).Value = GetIntermediate("Pb").OutputUnit;
+                c261.GetInput("psInput").Value = GetIntermediate("Pb").OutputUnit;
 
-            ((Parameter<double, Input>)c261.GetInput("pnInput")).Value = GetInput("Pn").InputUnit;
-            ((Parameter<double, Input>)c261.GetInput("CVvolInput")).Value = GetInput("CVvolInput").InputUnit;
-            ((Parameter<double, Input>)c261.GetInput("CVmassInput")).Value = GetInput("CVmassInput").InputUnit;
-            ((Parameter<double, Input>)c261.GetInput("pAirInput")).Value = GetInput("pAirInput").InputUnit;
-            ((Parameter<double, Input>)c261.GetInput("RD")).Value = GetInput("RD").InputUnit;
+            c261.GetInput("pnInput").Value = GetInput("Pn").InputUnit;
+            c261.GetInput("CVvolInput").Value = GetInput("CVvolInput").InputUnit;
+            c261.GetInput("CVmassInput").Value = GetInput("CVmassInput").InputUnit;
+            c261.GetInput("pAirInput").Value = GetInput("pAirInput").InputUnit;
+            c261.GetInput("RD").Value = GetInput("RD").InputUnit;
         }
         private void ConfigureC262()
         {
             IOption opt = GetOptionGroup("From").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("From").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("From").GetOption(opt.Id).Value = true;
             if (GetOptionGroup("SolveFor").GetOption("Flow").BoolValue)
             {
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Mass")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Mass")).Value;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Observed")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Observed")).Value;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Standard")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Standard")).Value;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Normal")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Normal")).Value;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Energy")).Value = ((Parameter<object, Option>)GetOptionGroup("CalcFor").GetOption("Energy")).Value;
+                c262.GetOptionGroup("Calculate").GetOption("Mass").Value = GetOptionGroup("CalcFor").GetOption("Mass").Value;
+                c262.GetOptionGroup("Calculate").GetOption("Observed").Value = GetOptionGroup("CalcFor").GetOption("Observed").Value;
+                c262.GetOptionGroup("Calculate").GetOption("Standard").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
+                c262.GetOptionGroup("Calculate").GetOption("Normal").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
+                c262.GetOptionGroup("Calculate").GetOption("Energy").Value = GetOptionGroup("CalcFor").GetOption("Energy").Value;
 
 
                 // For a liquid in flow mode, C262 is switched to calculate from mass, after the
                 // From group was copied above.
                 if (GetOptionGroup("Fluid").GetOption("Liquid").BoolValue)
                 {
-                    ((Parameter<object, Option>)c262.GetOptionGroup("From").GetOption("Mass")).Value = true;
+                    c262.GetOptionGroup("From").GetOption("Mass").Value = true;
                 }
             }
             else
             {
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Mass")).Value = true;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Observed")).Value = false;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Standard")).Value = false;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Normal")).Value = false;
-                ((Parameter<object, Option>)c262.GetOptionGroup("Calculate").GetOption("Energy")).Value = false;
+                c262.GetOptionGroup("Calculate").GetOption("Mass").Value = true;
+                c262.GetOptionGroup("Calculate").GetOption("Observed").Value = false;
+                c262.GetOptionGroup("Calculate").GetOption("Standard").Value = false;
+                c262.GetOptionGroup("Calculate").GetOption("Normal").Value = false;
+                c262.GetOptionGroup("Calculate").GetOption("Energy").Value = false;
             }
 
             if (GetOptionGroup("CalVal").GetOption("VolBOptn").BoolValue)
             {
-                ((Parameter<object, Option>)c262.GetOptionGroup("CalVal").GetOption("Vol")).Value = true;
+                c262.GetOptionGroup("CalVal").GetOption("Vol").Value = true;
             }
             else
             {
-                ((Parameter<object, Option>)c262.GetOptionGroup("CalVal").GetOption("Mass")).Value = true;
+                c262.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
             }
 
-            ((Parameter<object, Option>)c262.GetOptionGroup("VapPress").GetOption("VapPress")).Value = ((Parameter<object, Option>)GetOptionGroup("VapPress").GetOption("VapPress")).Value;
+            c262.GetOptionGroup("VapPress").GetOption("VapPress").Value = GetOptionGroup("VapPress").GetOption("VapPress").Value;
 
             //Density Calculator Configuration
             opt = GetOptionGroup("DenCal").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("DenCal").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("DenCal").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("Precision2").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("Precision2").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("Precision2").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("VapPress2").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("VapPress2").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("VapPress2").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("Precision").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("Precision").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("Precision").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("ComGroup").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("ComGroup").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("ComGroup").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("ProdGroup").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("ProdGroup").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("ProdGroup").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("StdTemp").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("StdTemp").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("StdTemp2").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("StdTemp2").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("StdTemp2").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("DenRange").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("DenRange").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("DenRange").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("StdDen").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("StdDen").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("StdDen").GetOption(opt.Id).Value = true;
 
             opt = GetOptionGroup("Units").Options.Where(x => x.BoolValue == true).FirstOrDefault();
-            ((Parameter<object, Option>)c262.GetOptionGroup("Units").GetOption(opt.Id)).Value = true;
+            c262.GetOptionGroup("Units").GetOption(opt.Id).Value = true;
 
-            ((Parameter<object, Option>)c262.GetOptionGroup("LineDen").GetOption("User")).Value = true;
+            c262.GetOptionGroup("LineDen").GetOption("User").Value = true;
 
             // In flow mode, C262 gets the solved mass and standard volume. Otherwise it gets the
             // mass from GetMassFlowRate and the entered standard volume.
             if (GetOptionGroup("SolveFor").GetOption("Flow").BoolValue)
             {
-                ((Parameter<double, Input>)c262.GetInput("Mass")).Value = GetOutput("Qm").OutputUnit;
-                ((Parameter<double, Input>)c262.GetInput("Standard")).Value = GetOutput("Qb").OutputUnit;
+                c262.GetInput("Mass").Value = GetOutput("Qm").OutputUnit;
+                c262.GetInput("Standard").Value = GetOutput("Qb").OutputUnit;
             }
             else
             {
-                ((Parameter<double, Input>)c262.GetInput("Mass")).Value = GetMassFlowRate();
-                ((Parameter<double, Input>)c262.GetInput("Standard")).Value = GetInput("Qb").InputUnit;
+                c262.GetInput("Mass").Value = GetMassFlowRate();
+                c262.GetInput("Standard").Value = GetInput("Qb").InputUnit;
             }
 
             // Only the gas-relative-density flow route produces a calculated line density. Every
             // other route passes the user-entered Ptlp.
             if (GetOptionGroup("SolveFor").GetOption("Flow").BoolValue && GetOptionGroup("Fluid").GetOption("Gas").BoolValue && GetOptionGroup("Method").GetOption("FromGas").BoolValue)
             {
-                ((Parameter<double, Input>)c262.GetInput("LineDen")).Value = GetIntermediate("Ptpl").OutputUnit;
+                c262.GetInput("LineDen").Value = GetIntermediate("Ptpl").OutputUnit;
             }
             else
             {
-                ((Parameter<double, Input>)c262.GetInput("LineDen")).Value = GetInput("Ptlp").InputUnit;
+                c262.GetInput("LineDen").Value = GetInput("Ptlp").InputUnit;
             }
 
             
-            ((Parameter<double, Input>)c262.GetInput("Observed")).Value = GetInput("Qv").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("Normal")).Value = GetInput("Qn").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("StandardDen")).Value = GetInput("Rhob").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("NormDen")).Value = GetInput("Pn").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262Temp")).Value = GetInput("Tf").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262Pressure")).Value = GetOptionGroup("SolveFor").GetOption("Flow").BoolValue ? CalculateOutputs()[14] : GetInput("Pfl").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262EqPress")).Value = GetInput("EqPress").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262Thermal")).Value = GetInput("Thermal").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262RelDen")).Value = GetInput("SG").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262K0")).Value = GetInput("K0").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262K1")).Value = GetInput("K1").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262K2")).Value = GetInput("K2").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262VCF")).Value = GetInput("VCF").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262CTL")).Value = GetInput("CTL").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("C262CPL")).Value = GetInput("CPL").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("CVvolInput")).Value = GetInput("CVvolInput").InputUnit;
-            ((Parameter<double, Input>)c262.GetInput("CVmassInput")).Value = GetInput("CVmassInput").InputUnit;
+            c262.GetInput("Observed").Value = GetInput("Qv").InputUnit;
+            c262.GetInput("Normal").Value = GetInput("Qn").InputUnit;
+            c262.GetInput("StandardDen").Value = GetInput("Rhob").InputUnit;
+            c262.GetInput("NormDen").Value = GetInput("Pn").InputUnit;
+            c262.GetInput("C262Temp").Value = GetInput("Tf").InputUnit;
+            c262.GetInput("C262Pressure").Value = GetOptionGroup("SolveFor").GetOption("Flow").BoolValue ? CalculateOutputs()[14] : GetInput("Pfl").InputUnit;
+            c262.GetInput("C262EqPress").Value = GetInput("EqPress").InputUnit;
+            c262.GetInput("C262Thermal").Value = GetInput("Thermal").InputUnit;
+            c262.GetInput("C262RelDen").Value = GetInput("SG").InputUnit;
+            c262.GetInput("C262K0").Value = GetInput("K0").InputUnit;
+            c262.GetInput("C262K1").Value = GetInput("K1").InputUnit;
+            c262.GetInput("C262K2").Value = GetInput("K2").InputUnit;
+            c262.GetInput("C262VCF").Value = GetInput("VCF").InputUnit;
+            c262.GetInput("C262CTL").Value = GetInput("CTL").InputUnit;
+            c262.GetInput("C262CPL").Value = GetInput("CPL").InputUnit;
+            c262.GetInput("CVvolInput").Value = GetInput("CVvolInput").InputUnit;
+            c262.GetInput("CVmassInput").Value = GetInput("CVmassInput").InputUnit;
         }
 
 

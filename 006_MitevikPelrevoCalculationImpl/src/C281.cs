@@ -296,9 +296,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			//Discharge coefficient and calibration inputs
 			AddInput("Discharge coefficient", "CdInput", "Discharge coefficient", 0.0, false, new UTScalar(), ScalarUnits.Scalar);
 			AddInput("Certified Reynold's number", "RInput", "Certified reynold's number", 0.0, false, new UTFactor(), FactorUnits.Decimal);
-			((Input)GetInput("RInput")).UseIndexForMultipleName = true;
+			GetInput("RInput").UseIndexForMultipleName = true;
 			AddInput("Certified discharge coefficient", "CInput", "Certified discharge coefficient", 0.0, false, new UTFactor(), FactorUnits.Decimal);
-			((Input)GetInput("CInput")).UseIndexForMultipleName = true;
+			GetInput("CInput").UseIndexForMultipleName = true;
 
 			//AllInputsToIS
 			c261.AllInputsToSiUnit();
@@ -1012,8 +1012,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 				calc.GetInput("Z1Input").Value = (double)GetInput("Z1Input").InputUnit;
 				calc.GetInput("Z3Input").Value = (double)GetInput("Z3Input").InputUnit;
 				calc.GetInput("CdInput").Value = (double)GetInput("CdInput").InputUnit;
-				((Input)calc.GetInput("RInput")).Multiples = ((Input)GetInput("RInput")).Multiples;
-				((Input)calc.GetInput("CInput")).Multiples = ((Input)GetInput("CInput")).Multiples;
+				calc.GetInput("RInput").Multiples = GetInput("RInput").Multiples;
+				calc.GetInput("CInput").Multiples = GetInput("CInput").Multiples;
 			}
 			else if(GetOptionGroup("SolveFor").GetOption("Throat").BoolValue)
 			{
@@ -1021,7 +1021,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 				// throat inputs carry a "V" suffix (alphadInputV, TdcInputV) that differs from
 				// this calculation's names.
 				calc = c274;
-				((Option)calc.GetOptionGroup("o_MeterTypeOptnGp").GetOption("VenturiOptn")).Value = true;
+				calc.GetOptionGroup("o_MeterTypeOptnGp").GetOption("VenturiOptn").Value = true;
 				IOption tiO = GetOptionGroup("o_flOptnGp").Options.Where(x => x.BoolValue).FirstOrDefault();
 				calc.GetOptionGroup("o_flOptnGp").GetOption(tiO.Id).Value = true;
 				tiO = GetOptionGroup("o_v_CdOptnGp").Options.Where(x => x.BoolValue).FirstOrDefault();
@@ -1078,15 +1078,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 				calc.GetInput("u1Input").Value = (double)GetInput("u1Input").InputUnit;
 				calc.GetInput("kInput").Value = (double)GetInput("kInput").InputUnit;
 				calc.GetInput("CdInput").Value = (double)GetInput("CdInput").InputUnit;
-				((Input)calc.GetInput("RInput")).Multiples = ((Input)GetInput("RInput")).Multiples;
-				((Input)calc.GetInput("CInput")).Multiples = ((Input)GetInput("CInput")).Multiples;
+				calc.GetInput("RInput").Multiples = GetInput("RInput").Multiples;
+				calc.GetInput("CInput").Multiples = GetInput("CInput").Multiples;
 			}
 			else
 			{
 				// Differential-pressure solving uses c273. Its throat diameter input is duInputV,
 				// and the expansibility factor is passed as EInput rather than E1Input.
 				calc = c273;
-				((Option)calc.GetOptionGroup("o_MeterTypeOptnGp").GetOption("VenturiOptn")).Value = true;
+				calc.GetOptionGroup("o_MeterTypeOptnGp").GetOption("VenturiOptn").Value = true;
 				IOption tiO = GetOptionGroup("o_StdOptnGp").Options.Where(x => x.BoolValue).FirstOrDefault();
 				calc.GetOptionGroup("o_StdOptnGp").GetOption(tiO.Id).Value = true;
 				tiO = GetOptionGroup("o_flOptnGp").Options.Where(x => x.BoolValue).FirstOrDefault();
@@ -1139,8 +1139,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 				calc.GetInput("kInput").Value = (double)GetInput("kInput").InputUnit;
 				calc.GetInput("EInput").Value = (double)GetInput("E1Input").InputUnit;
 				calc.GetInput("CdInput").Value = (double)GetInput("CdInput").InputUnit;
-				((Input)calc.GetInput("RInput")).Multiples = ((Input)GetInput("RInput")).Multiples;
-				((Input)calc.GetInput("CInput")).Multiples = ((Input)GetInput("CInput")).Multiples;
+				calc.GetInput("RInput").Multiples = GetInput("RInput").Multiples;
+				calc.GetInput("CInput").Multiples = GetInput("CInput").Multiples;
 			}
 		}
 		

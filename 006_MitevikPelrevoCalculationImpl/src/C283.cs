@@ -210,14 +210,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                  // The R and C lists are copied pairwise in the order entered. The function
                  // receives them as parallel lists.
                  List<double> R = new List<double>();
-                 foreach (var item in ((Parameter<double, Input>)GetInput("RInput")).Multiples)
+                 foreach (var item in GetInput("RInput").Multiples)
                  {
                      R.Add((double)item.InputUnit);
                  }
 
                  List<double> C = new List<double>();
 
-                 foreach (var item in ((Parameter<double, Input>)GetInput("CInput")).Multiples)
+                 foreach (var item in GetInput("CInput").Multiples)
                  {
                      C.Add((double)item.InputUnit);
                  }

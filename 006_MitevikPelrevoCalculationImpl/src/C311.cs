@@ -71,9 +71,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             deltaPInput.WarningMethod = P1Warning;
             deltaPInput.WarningSeverity = WarningSeverity.Critical;
 
-            ((IOParameter<Input>)GetInput("DuInput")).ValidRange = new Range(LengthUnits.m, 0.0493, 0.1023);
-            ((IOParameter<Input>)GetInput("duInput")).ValidRange = new Range(LengthUnits.m, 0.0125, null);
-            ((IOParameter<Input>)GetInput("P1Input")).ValidRange = new Range(PressureUnits.bara, 1.0, 78.9);
+            GetInput("DuInput").ValidRange = new Range(LengthUnits.m, 0.0493, 0.1023);
+            GetInput("duInput").ValidRange = new Range(LengthUnits.m, 0.0125, null);
+            GetInput("P1Input").ValidRange = new Range(PressureUnits.bara, 1.0, 78.9);
 
             // Renamed because "qm" here is the base meter flow before the wet gas correction. The
             // corrected value is "qmg_corr" or "qmg_corrChis1".
