@@ -1540,7 +1540,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 num += this.ComponentMolecularWeight(current);
             }
             UTMassPerMole massPerMole = new UTMassPerMole();
-            ((UnitType<MassPerMoleUnits>)massPerMole)[MassPerMoleUnits.KgPerMole] = num;
+            massPerMole[MassPerMoleUnits.KgPerMole] = num;
             return (double)(UnitType<MassPerMoleUnits>)massPerMole;
         }
         /// <summary>
@@ -2113,7 +2113,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     }
                 }
                 UTEnergyPerVolume energyPerVolume = new UTEnergyPerVolume();
-                ((UnitType<EnergyPerVolumeUnits>)energyPerVolume)[EnergyPerVolumeUnits.Jperm3] = num;
+                energyPerVolume[EnergyPerVolumeUnits.Jperm3] = num;
                 num = (double)(UnitType<EnergyPerVolumeUnits>)energyPerVolume;
             }
             else if (type == "mol")
@@ -2168,7 +2168,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     }
                 }
                 UTEnergyPerMole energyPerMole = new UTEnergyPerMole();
-                ((UnitType<EnergyPerMoleUnits>)energyPerMole)[EnergyPerMoleUnits.Jpermol] = num;
+                energyPerMole[EnergyPerMoleUnits.Jpermol] = num;
                 num = (double)(UnitType<EnergyPerMoleUnits>)energyPerMole;
             }
             else if (type == "kg")
@@ -2200,7 +2200,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     num = this.GetOutput(string.Format("IdealCV{0}mol", (superior ? "S" : "I"))).OutputUnit[EnergyPerMoleUnits.Jpermol] / this.GetOutput("CompMW").OutputUnit[MassPerMoleUnits.KgPerMole];
                 }
                 UTEnergyPerMass energyPerMass = new UTEnergyPerMass();
-                ((UnitType<EnergyPerMassUnits>)energyPerMass)[EnergyPerMassUnits.JperKg] = num;
+                energyPerMass[EnergyPerMassUnits.JperKg] = num;
                 num = (double)(UnitType<EnergyPerMassUnits>)energyPerMass;
             }
             return num;

@@ -735,7 +735,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			double duInput = (double)GetInput("duInput").InputUnit;
 			// Only venturi nozzles have a minimum throat diameter here. A throat below 0.05 warns,
 			// while exactly 0.05 passes.
-			if((bool)GetOptionGroup("o_v_CdOptnGp").GetOption("nozzleOptn").BoolValue && duInput < 0.05)
+			if(GetOptionGroup("o_v_CdOptnGp").GetOption("nozzleOptn").BoolValue && duInput < 0.05)
 			{
 				return "Out of range";
 			}
