@@ -476,7 +476,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double D = CorrectedDiameter(Du, alphaD, t1, TDC);
             // Y is read through the intermediate, so it always goes through the same diameter
             // correction and pressure-loss baseline as the displayed value.
-            double Y = (double)GetIntermediate("CalculateFromPressureRatio_Y").Value;
+            double Y = GetIntermediate("CalculateFromPressureRatio_Y").Value;
             int BL = GetOptionGroup("Liq_type").GetOption("Water").BoolValue ? 1 : 0;
 
             double kappa = (double)GetInput("kappa").InputUnit;

@@ -424,7 +424,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		private double CpolMSL()
 		{
 			double FomMSL = (double)GetIntermediate("FomMSL").OutputUnit;
-			double deltap = (double)GetOutput("pm").OutputUnit[PressureUnits.bara] - (double)GetOutput("pe").OutputUnit[PressureUnits.bara];
+			double deltap = GetOutput("pm").OutputUnit[PressureUnits.bara] - GetOutput("pe").OutputUnit[PressureUnits.bara];
 			return 1.0 / (1.0 - 0.0001 * FomMSL * deltap);
 		}
 
@@ -491,7 +491,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		private double CpolSL()
 		{
 			double FomSL = (double)GetIntermediate("FomSL").OutputUnit;
-			double deltap = (double)GetOutput("pm").OutputUnit[PressureUnits.bara] - (double)GetOutput("pe").OutputUnit[PressureUnits.bara] ;
+			double deltap = GetOutput("pm").OutputUnit[PressureUnits.bara] - GetOutput("pe").OutputUnit[PressureUnits.bara] ;
 			return 1.0 / (1.0 - 0.0001 * FomSL * deltap);
 		}
 
@@ -535,8 +535,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		private double CplmSL()
 		{
 			double FmSL = (double)GetOutput("FmSL").OutputUnit;
-			double p = (double)GetOutput("pm").OutputUnit[PressureUnits.bara];
-			double pe = (double)GetOutput("pe").OutputUnit[PressureUnits.bara];
+			double p = GetOutput("pm").OutputUnit[PressureUnits.bara];
+			double pe = GetOutput("pe").OutputUnit[PressureUnits.bara];
 			return 1.0 / (1.0 - 0.0001 * FmSL * (p - pe));
 			
 		}
@@ -707,7 +707,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 				// compressibility from the previous line.
 				Cpw = 1.0 / (1.0 - Math.Pow(10.0, -5.0) * Ctpw * (pwioi() - GetOutput("pe").OutputUnit[PressureUnits.bara]));
 				// Pressure correction at the densitometer.
-				Cww = 1.0 / (1.0 - Math.Pow(10.0, -5.0) * Ctpl * ((double)GetInput("pdi").InputUnit[PressureUnits.psig] - GetOutput("pe").OutputUnit[PressureUnits.bara]));
+				Cww = 1.0 / (1.0 - Math.Pow(10.0, -5.0) * Ctpl * (GetInput("pdi").InputUnit[PressureUnits.psig] - GetOutput("pe").OutputUnit[PressureUnits.bara]));
 				rhomix15_w = Cl * Cpw;
 				rhomix15_d = Cpl * Cww;
                 double ww = (double)GetInput("ww").InputUnit;
