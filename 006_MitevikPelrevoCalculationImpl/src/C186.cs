@@ -751,8 +751,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // piston-buoyancy force. For example, m = 10, pa = 1.2, pm = 8000 and g = 9.80665 give
             // a first factor of 1 and a second factor of 0.99985, so the force is about 98.0518
             // before sigmaC and b are added.
-            double result = m * (1 - (pa - DensityOfAirDefaultValue) * ((1 / pm) - 0.000125)) * (1 - (pa / DensityOfMassDefaultValue)) * g1 + sigmaC + b;
-            return result;
+            return m * (1 - (pa - DensityOfAirDefaultValue) * ((1 / pm) - 0.000125)) * (1 - (pa / DensityOfMassDefaultValue)) * g1 + sigmaC + b;
         }
 
         /// <summary>
@@ -811,8 +810,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // This is the closed-form inverse of Fn_Force and Fn_P. Because the pressure is known,
             // the area A(p) is direct and needs no iteration. The buoyancy and surface-tension
             // forces are subtracted before dividing by the air, buoyancy and gravity factors.
-            double result = (p * (a * (1 + alpha * p) * (1 + lambda * (t - tc))) - b - sigmaC) / ((1 - (pa - DensityOfAirDefaultValue) * ((1 / pm) - 0.000125)) * (1 - (pa / DensityOfMassDefaultValue)) * g1);
-            return result;
+            return (p * (a * (1 + alpha * p) * (1 + lambda * (t - tc))) - b - sigmaC) / ((1 - (pa - DensityOfAirDefaultValue) * ((1 / pm) - 0.000125)) * (1 - (pa / DensityOfMassDefaultValue)) * g1);
         }
 
         /// <summary>
@@ -863,8 +861,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             // This is the closed-form inverse of Fn_Pkn. For example, with p = 5, kn = 0.5, equal
             // gravities and alpha = 0, the mass is 10. A kn of 0 gives infinity or NaN.
-            double result = (gc / g1) * ((p * (1.0 + lambda * (t - tc)) * (1.0 + alpha * p)) / kn);
-            return result;
+            return (gc / g1) * ((p * (1.0 + lambda * (t - tc)) * (1.0 + alpha * p)) / kn);
         }
 
         /// <summary>

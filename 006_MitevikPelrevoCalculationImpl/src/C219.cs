@@ -487,8 +487,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             if (rnd)
             {
                 //VCF expected to be rounded to 4 decimal places
-                double VAL = Math.Round(CTL, 4);
-                return VAL;
+                return Math.Round(CTL, 4);
 
             }
             else
