@@ -25,8 +25,7 @@ namespace Mitevik.Base.ValueConverter
 
 	        // Sorting is by the name string, so the list order differs from the declared order of
 	        // the enum.
-	        var sortData = enumObjects.OrderBy(x => x.Description).ToList();
-	        return sortData;
+	        return enumObjects.OrderBy(x => x.Description).ToList();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
