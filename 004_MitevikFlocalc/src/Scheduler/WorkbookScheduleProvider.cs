@@ -198,8 +198,7 @@ namespace Mitevik.Flocalc.Scheduler
         {
             // Recurring items are included whenever they start before the window ends; one-off
             // items only when their start lies inside the window, both ends inclusive.
-            var list = new List<IScheduledItem>(scheduledWorkbooks.FindAll(sw => (sw.IsRecurring && sw.StartTime < to) || (!sw.IsRecurring && sw.StartTime >= from && sw.StartTime <= to)));
-            return list;
+            return new List<IScheduledItem>(scheduledWorkbooks.FindAll(sw => (sw.IsRecurring && sw.StartTime < to) || (!sw.IsRecurring && sw.StartTime >= from && sw.StartTime <= to)));
         }
 
         #endregion IScheduleProvider Members

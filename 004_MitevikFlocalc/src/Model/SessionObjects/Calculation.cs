@@ -1786,8 +1786,7 @@ namespace Mitevik.Flocalc.Model.SessionObjects
                 {
                     if (model != null && model.GetType().Equals(typeof(Calculation)))
                     {
-                        List<string> result = new List<string>() { "Inputs", "Intermediates", "Outputs" };
-                        return result;
+                        return new List<string>() { "Inputs", "Intermediates", "Outputs" };
                     }
                     else if ("Inputs".Equals(model))
                     {
