@@ -434,7 +434,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
          {
              // Air uses the same form as the gas, with 0.005 as its summation factor and 0.0623
              // for water. Dry air at 14.696 psia gives 1 - 0.005^2 * 14.696 ≈ 0.99963.
-             return 1 - Math.Pow(saturatedFraction * 0.005 + H20Frac(saturatedFraction) * 0.0623, 2) * pressureBase;
+             return 1 - Math.Pow(saturatedFraction * 0.005 + H20Frac(saturatedFraction) * SummationWater, 2) * pressureBase;
          }
         
         /// <summary>
