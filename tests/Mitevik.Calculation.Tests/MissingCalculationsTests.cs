@@ -5,7 +5,7 @@ using Xunit;
 namespace StackTests
 {
     /// <summary>
-    /// The calculations that 006 and 007 embed and the first commit lacked (issue 6), picked from
+    /// The calculations that 006 and 007 embed, picked from
     /// CompositeLibrary as a user picks them.
     /// </summary>
     [Collection("Licensing")]
