@@ -29,9 +29,9 @@ namespace Mitevik.UncertaintyPlus.Library
             Blocks.Add(b008);
 
             // Replace calorific value options from basic model
-            ((Option)b008.GetOptionGroup("IdealCVmassMethod").GetOption("Definitive")).Value = true;
-            ((Option)b008.GetOptionGroup("IdealCVvolMethod").GetOption("Definitive")).Value = true;
-            ((Option)b008.GetOptionGroup("CalVal").GetOption("Vol")).Value = true;
+            b008.GetOptionGroup("IdealCVmassMethod").GetOption("Definitive").Value = true;
+            b008.GetOptionGroup("IdealCVvolMethod").GetOption("Definitive").Value = true;
+            b008.GetOptionGroup("CalVal").GetOption("Vol").Value = true;
             // The CalVal group is forced to "Vol" above and then excluded from activation, which
             // keeps the volumetric result this module reports from being switched to another
             // basis.

@@ -87,7 +87,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             ((B016)b016).Title = "Calculated Density";
 
-            ((OptionGroup)((B016)b016).GetOptionGroup("FRT")).GetOption("Mass").Value = true;
+            ((B016)b016).GetOptionGroup("FRT").GetOption("Mass").Value = true;
 
 
             ((B016)b016).GetInput("Pd").IsActive = false;
@@ -138,7 +138,7 @@ namespace Mitevik.UncertaintyPlus.Library
             if (dpTransmitterOptionGroup.GetOption("1").BoolValue)
             {
                 ((B002)b002Lo).Title = "Differential Pressure";
-                ((Input)GetInput("DP_Lo")).Name = "DP Transmitter Span";
+                GetInput("DP_Lo").Name = "DP Transmitter Span";
 
                 // After the removals, b001 and b003 sit at positions 0 and 1. Inserting from
                 // position 2 places the DP blocks straight after them, in Lo, Mid, Hi order.
@@ -147,7 +147,7 @@ namespace Mitevik.UncertaintyPlus.Library
             else if (dpTransmitterOptionGroup.GetOption("2").BoolValue)
             {
                 ((B002)b002Lo).Title = "Differential Pressure (Lo)";
-                ((Input)GetInput("DP_Lo")).Name = "Low DP Transmitter Span";
+                GetInput("DP_Lo").Name = "Low DP Transmitter Span";
 
                 Blocks.Insert(2, b002Lo);
                 Blocks.Insert(3, b002Hi);
@@ -155,7 +155,7 @@ namespace Mitevik.UncertaintyPlus.Library
             else
             {
                 ((B002)b002Lo).Title = "Differential Pressure (Lo)";
-                ((Input)GetInput("DP_Lo")).Name = "Low DP Transmitter Span";
+                GetInput("DP_Lo").Name = "Low DP Transmitter Span";
 
                 Blocks.Insert(2, b002Lo);
                 Blocks.Insert(3, b002Mid);

@@ -40,27 +40,27 @@ namespace Mitevik.UncertaintyPlus.Library
             Blocks.Add(b401); 
             
                      
-            ((Input)b001.GetInput("Pressure")).IsActive = false;
-            ((Input)b003.GetInput("Temperature")).IsActive = false;
-            ((Input)b012.GetInput("Dens")).IsActive = false; 
+            b001.GetInput("Pressure").IsActive = false;
+            b003.GetInput("Temperature").IsActive = false;
+            b012.GetInput("Dens").IsActive = false; 
 
-            ((Option)b016.GetOptionGroup("FRT").GetOption("Volume")).Value = true;
-            ((Input)b016.GetInput("Pd")).IsActive = false;
-            ((Input)b016.GetInput("Td")).IsActive = false; 
+            b016.GetOptionGroup("FRT").GetOption("Volume").Value = true;
+            b016.GetInput("Pd").IsActive = false;
+            b016.GetInput("Td").IsActive = false; 
 
-            ((Input)b401.GetInput("qv")).IsActive = false;
+            b401.GetInput("qv").IsActive = false;
 
-            ((Input)b001.GetInput("KFactor")).IsActive = false;
-            ((Input)b003.GetInput("KFactor")).IsActive = false;
-            ((Input)b016.GetInput("KFactor")).IsActive = false;
-            ((Input)b701.GetInput("KFactor")).IsActive = false;
-            ((Input)b401.GetInput("KFactor")).IsActive = false;
+            b001.GetInput("KFactor").IsActive = false;
+            b003.GetInput("KFactor").IsActive = false;
+            b016.GetInput("KFactor").IsActive = false;
+            b701.GetInput("KFactor").IsActive = false;
+            b401.GetInput("KFactor").IsActive = false;
 
-            ((Input)b401.GetInput("Density")).IsActive = false;
-            ((Input)b401.GetInput("U_Density")).IsActive = false;
-            ((Input)b401.GetInput("VCF")).IsActive = false;
-            ((Input)b401.GetInput("U_VCF")).IsActive = false;
-            ((Input)b401.GetInput("Cal")).IsActive = false;
+            b401.GetInput("Density").IsActive = false;
+            b401.GetInput("U_Density").IsActive = false;
+            b401.GetInput("VCF").IsActive = false;
+            b401.GetInput("U_VCF").IsActive = false;
+            b401.GetInput("Cal").IsActive = false;
 
             // CalculateModule runs as this module's calculation step.
             CalculateModuleMethod = CalculateModule;

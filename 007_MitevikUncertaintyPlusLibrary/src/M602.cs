@@ -121,7 +121,7 @@ namespace Mitevik.UncertaintyPlus.Library {
             // The following sets up one set of defaults for this module. 
             #region defaults
 
-            ((OptionGroup)b005.GetOptionGroup("Std")).GetOption("94").Value = true;
+            b005.GetOptionGroup("Std").GetOption("94").Value = true;
 
             // Pressure Measurement block
             b001.GetInput("Pressure").IsActive = false;

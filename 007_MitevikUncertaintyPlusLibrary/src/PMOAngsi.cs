@@ -22,7 +22,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             this.UncertaintyRef = PMOAngsi.UncertaintyCalcRef;
 
-            ((Option)b701.GetOptionGroup("Prov").GetOption("VolProv")).Value=true;
+            b701.GetOptionGroup("Prov").GetOption("VolProv").Value=true;
             b701.GetOptionGroup("Prov").IsActive = false;
 
         }

@@ -18,24 +18,24 @@ namespace Mitevik.UncertaintyPlus.Library
 
             this.UncertaintyRef = PMOOGTJDS.UncertaintyCalcRef;
 
-            ((OptionGroup)b005.GetOptionGroup("Calc")).IsActive = false;
-            ((Option)((OptionGroup)b005.GetOptionGroup("Std")).GetOption("94")).Value = true;
-            ((OptionGroup)b005.GetOptionGroup("Std")).IsActive = false;
+            b005.GetOptionGroup("Calc").IsActive = false;
+            b005.GetOptionGroup("Std").GetOption("94").Value = true;
+            b005.GetOptionGroup("Std").IsActive = false;
 
-            ((Option)((OptionGroup)b006.GetOptionGroup("Calc")).GetOption("AGA")).Value = true;
+            b006.GetOptionGroup("Calc").GetOption("AGA").Value = true;
             // B006 is fixed to the AGA calculation with the 94 standard.
             b006.GetOptionGroup("Calc").IsActive = false;
 
-            ((Option)((OptionGroup)b006.GetOptionGroup("Std")).GetOption("94")).Value = true;
+            b006.GetOptionGroup("Std").GetOption("94").Value = true;
             b006.GetOptionGroup("Std").IsActive = false;
 
-            ((Option)((OptionGroup)b008.GetOptionGroup("Calc")).GetOption("ISO")).Value = true;
+            b008.GetOptionGroup("Calc").GetOption("ISO").Value = true;
             b008.GetOptionGroup("Calc").IsActive = false;
 
-            ((Option)((OptionGroup)b008.GetOptionGroup("ISOStd")).GetOption("95")).Value = true;
+            b008.GetOptionGroup("ISOStd").GetOption("95").Value = true;
             b008.GetOptionGroup("ISOStd").IsActive = false;
 
-            ((Option)((OptionGroup)b301.GetOptionGroup("5167Standard")).GetOption("03")).Value = true;
+            b301.GetOptionGroup("5167Standard").GetOption("03").Value = true;
             b301.GetOptionGroup("5167Standard").IsActive = false;
         }
 

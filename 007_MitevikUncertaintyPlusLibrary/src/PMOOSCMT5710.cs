@@ -18,7 +18,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             this.UncertaintyRef = PMOOSCMT5710.UncertaintyCalcRef;
 
-            ((Option)b701.GetOptionGroup("Prov").GetOption("VolProv")).Value = true;
+            b701.GetOptionGroup("Prov").GetOption("VolProv").Value = true;
             b701.GetOptionGroup("Prov").IsActive = false;
         }
     }

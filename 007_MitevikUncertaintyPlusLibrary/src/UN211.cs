@@ -329,26 +329,26 @@ namespace Mitevik.UncertaintyPlus.Library
             // found by the same Id, so both blocks must define these groups with the same option
             // ids.
             var options007Line = bl007.GetOptionGroup("CalcLineDensity").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Option)(bl010.GetOptionGroup("CalcLineDensity").GetOption(options007Line.Id))).Value = true;
+            bl010.GetOptionGroup("CalcLineDensity").GetOption(options007Line.Id).Value = true;
 
             var options007Std = bl007.GetOptionGroup("CalcStdDensity").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Option)(bl010.GetOptionGroup("CalcStdDensity").GetOption(options007Std.Id))).Value = true;
+            bl010.GetOptionGroup("CalcStdDensity").GetOption(options007Std.Id).Value = true;
 
             var options007Std1 = bl007.GetOptionGroup("Std").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Option)(bl010.GetOptionGroup("Std").GetOption(options007Std1.Id))).Value = true;
+            bl010.GetOptionGroup("Std").GetOption(options007Std1.Id).Value = true;
 
             var options007Addto = bl007.GetOptionGroup("addto").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Option)(bl010.GetOptionGroup("addto").GetOption(options007Addto.Id))).Value = true;
+            bl010.GetOptionGroup("addto").GetOption(options007Addto.Id).Value = true;
 
             var options007TabYr = bl007.GetOptionGroup("TabYrOptnGp").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Option)(bl010.GetOptionGroup("TabYrOptnGp").GetOption(options007TabYr.Id))).Value = true;
+            bl010.GetOptionGroup("TabYrOptnGp").GetOption(options007TabYr.Id).Value = true;
 
             var options007RefTemp83 = bl007.GetOptionGroup("RefTemp83").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Option)(bl010.GetOptionGroup("RefTemp83").GetOption(options007RefTemp83.Id))).Value = true;
+            bl010.GetOptionGroup("RefTemp83").GetOption(options007RefTemp83.Id).Value = true;
             var options007RefTemp89 = bl007.GetOptionGroup("RefTemp89").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Option)(bl010.GetOptionGroup("RefTemp89").GetOption(options007RefTemp89.Id))).Value = true;
+            bl010.GetOptionGroup("RefTemp89").GetOption(options007RefTemp89.Id).Value = true;
             var options007RefTemp95 = bl007.GetOptionGroup("RefTemp95").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Option)(bl010.GetOptionGroup("RefTemp95").GetOption(options007RefTemp95.Id))).Value = true;
+            bl010.GetOptionGroup("RefTemp95").GetOption(options007RefTemp95.Id).Value = true;
 
             bl010.PDDivArray = coverageFactor;
             bl010.GetInput("Methane").Value = composition[(int)CompType.Methane];
