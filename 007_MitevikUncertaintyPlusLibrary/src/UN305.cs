@@ -48,52 +48,52 @@ namespace Mitevik.UncertaintyPlus.Library
             Blocks.Add(b006);
             Blocks.Add(b008);
             Blocks.Add(bl302);
-            ((Option)b005.GetOptionGroup("Std").GetOption("94")).Value = true;
-            ((Input)b001.GetInput("Pressure")).IsActive = false;
+            b005.GetOptionGroup("Std").GetOption("94").Value = true;
+            b001.GetInput("Pressure").IsActive = false;
             // The pressure input of each differential pressure block is excluded from activation
             // rather than just switched off, because this module supplies it from the shared
             // pressure value on every calculation.
             b002Lo.ExcludeActivation((IActivate)b002Lo.GetInput("Pressure"));
-            ((Input)b002Lo.GetInput("DiffPressure")).IsActive = false;
+            b002Lo.GetInput("DiffPressure").IsActive = false;
             b002Mid.ExcludeActivation((IActivate)b002Mid.GetInput("Pressure"));
-            ((Input)b002Mid.GetInput("DiffPressure")).IsActive = false;
+            b002Mid.GetInput("DiffPressure").IsActive = false;
             b002Hi.ExcludeActivation((IActivate)b002Hi.GetInput("Pressure"));
-            ((Input)b002Hi.GetInput("DiffPressure")).IsActive = false;
-            ((Input)b003.GetInput("Temperature")).IsActive = false;
+            b002Hi.GetInput("DiffPressure").IsActive = false;
+            b003.GetInput("Temperature").IsActive = false;
 
-            ((Input)b001.GetInput("KFactor")).IsActive = false;
-            ((Input)b002Lo.GetInput("KFactor")).IsActive = false;
-            ((Input)b002Mid.GetInput("KFactor")).IsActive = false;
-            ((Input)b002Hi.GetInput("KFactor")).IsActive = false;
-            ((Input)b003.GetInput("KFactor")).IsActive = false;
-            ((Input)b005.GetInput("KFactor")).IsActive = false;
-            ((Input)b006.GetInput("KFactor")).IsActive = false;
-            ((Input)b008.GetInput("KFactor")).IsActive = false;
-            ((Input)bl302.GetInput("KFactor")).IsActive = false;
+            b001.GetInput("KFactor").IsActive = false;
+            b002Lo.GetInput("KFactor").IsActive = false;
+            b002Mid.GetInput("KFactor").IsActive = false;
+            b002Hi.GetInput("KFactor").IsActive = false;
+            b003.GetInput("KFactor").IsActive = false;
+            b005.GetInput("KFactor").IsActive = false;
+            b006.GetInput("KFactor").IsActive = false;
+            b008.GetInput("KFactor").IsActive = false;
+            bl302.GetInput("KFactor").IsActive = false;
             // The inputs switched off in bl302 are all written from other blocks during
             // CalculateModule, so the user never edits them there directly.
             bl302.GetOptionGroup("CalVal").IsActive = false;
-            ((Input)bl302.GetInput("Pressure")).IsActive = false;
-            ((Input)bl302.GetInput("DiffPressure")).IsActive = false;
-            ((Input)bl302.GetInput("Temperature")).IsActive = false;
-            ((Input)bl302.GetInput("Density")).IsActive = false;
-            ((Input)bl302.GetInput("StdDensity")).IsActive = false;
-            ((Input)bl302.GetInput("CVvol")).IsActive = false;
-            ((Input)bl302.GetInput("CVmass")).IsActive = false;
-            ((Input)bl302.GetInput("UPress")).IsActive = false;
-            ((Input)bl302.GetInput("UDiffPress")).IsActive = false;
-            ((Input)bl302.GetInput("UTemp")).IsActive = false;
-            ((Input)bl302.GetInput("UDensity")).IsActive = false;
-            ((Input)bl302.GetInput("UStdDensity")).IsActive = false;
-            ((Input)bl302.GetInput("UVolCal")).IsActive = false;
-            ((Input)bl302.GetInput("UMassCal")).IsActive = false;
+            bl302.GetInput("Pressure").IsActive = false;
+            bl302.GetInput("DiffPressure").IsActive = false;
+            bl302.GetInput("Temperature").IsActive = false;
+            bl302.GetInput("Density").IsActive = false;
+            bl302.GetInput("StdDensity").IsActive = false;
+            bl302.GetInput("CVvol").IsActive = false;
+            bl302.GetInput("CVmass").IsActive = false;
+            bl302.GetInput("UPress").IsActive = false;
+            bl302.GetInput("UDiffPress").IsActive = false;
+            bl302.GetInput("UTemp").IsActive = false;
+            bl302.GetInput("UDensity").IsActive = false;
+            bl302.GetInput("UStdDensity").IsActive = false;
+            bl302.GetInput("UVolCal").IsActive = false;
+            bl302.GetInput("UMassCal").IsActive = false;
 
             // The Hi and Mid titles never change, while the Lo title is reset each time the
             // transmitter count changes.
             b002Hi.Title = "Differential Pressure (Hi)";
             b002Mid.Title = "Differential Pressure (Mid)";
 
-            ((Input)b004.GetInput("neo-Pentane")).PropertyChanged += delegate (object sender, PropertyChangedEventArgs e)
+            b004.GetInput("neo-Pentane").PropertyChanged += delegate (object sender, PropertyChangedEventArgs e)
             {
                 // The handler ignores changes to any property other than Value, such as units or
                 // activation, so only a new number is propagated.
@@ -231,58 +231,58 @@ namespace Mitevik.UncertaintyPlus.Library
             base.CalculateModule();
 
             // Tasks Required for Module BL-001
-            ((Input)b001.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b001.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
             b001.GetInput("Pressure").Units =aps.Units;
-            ((Input)b001.GetInput("Pressure")).Value = absolutePressureValue;
+            b001.GetInput("Pressure").Value = absolutePressureValue;
             b001.GetInput("GaugePressure").Units = gaugePressureInput.Units;
-            ((Input)b001.GetInput("GaugePressure")).Value = gaugePressureValue;
+            b001.GetInput("GaugePressure").Value = gaugePressureValue;
 
             // Tasks Required for Module BL-005
             b005.pressureUnit.Units = pressureUnit.Units;
 
             // Tasks Required for Module BL-002 (Differential Pressure)
-            ((Input)b002Lo.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b002Lo.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
             b002Lo.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            ((Input)b002Lo.GetInput("DiffPressure")).Value = ((Parameter<double, Input>)diffPressureInput).Value;
+            b002Lo.GetInput("DiffPressure").Value = ((Parameter<double, Input>)diffPressureInput).Value;
             b002Lo.GetInput("Pressure").Units = aps.Units;
-            ((Input)b002Lo.GetInput("Pressure")).Value = absolutePressureValue;
-            ((Input)b002Mid.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b002Lo.GetInput("Pressure").Value = absolutePressureValue;
+            b002Mid.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
             b002Mid.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            ((Input)b002Mid.GetInput("DiffPressure")).Value = ((Parameter<double, Input>)diffPressureInput).Value;
+            b002Mid.GetInput("DiffPressure").Value = ((Parameter<double, Input>)diffPressureInput).Value;
             b002Mid.GetInput("Pressure").Units = aps.Units;
-            ((Input)b002Mid.GetInput("Pressure")).Value = absolutePressureValue;
-            ((Input)b002Hi.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b002Mid.GetInput("Pressure").Value = absolutePressureValue;
+            b002Hi.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
             b002Hi.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            ((Input)b002Hi.GetInput("DiffPressure")).Value = ((Parameter<double, Input>)diffPressureInput).Value;
+            b002Hi.GetInput("DiffPressure").Value = ((Parameter<double, Input>)diffPressureInput).Value;
             b002Hi.GetInput("Pressure").Units = aps.Units;
-            ((Input)b002Hi.GetInput("Pressure")).Value = absolutePressureValue;
+            b002Hi.GetInput("Pressure").Value = absolutePressureValue;
 
             // Tasks Required for Module BL-003
-            ((Input)b003.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b003.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
             b003.GetInput("Temperature").Units = temperatureInput.Units;
-            ((Input)b003.GetInput("Temperature")).Value = ((Parameter<double, Input>)temperatureInput).Value;
+            b003.GetInput("Temperature").Value = ((Parameter<double, Input>)temperatureInput).Value;
 
             // Tasks Required for Module BL-005
-            ((Input)b005.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b005.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
             b005.GetInput("Pressure").Units = aps.Units;
-            ((Input)b005.GetInput("Pressure")).Value = absolutePressureValue;
+            b005.GetInput("Pressure").Value = absolutePressureValue;
 
             b005.pressureUnit.Units = pressureUnit.Units;
             // The pressure and temperature uncertainties passed to line density are the expanded
             // absolute outputs of b001 and b003, with their units carried along.
             b005.GetInput("UPress").Units = b001.GetOutput("ExpAbsUnc").Units;
-            ((Input)b005.GetInput("UPress")).Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
+            b005.GetInput("UPress").Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
             
             b005.GetInput("Temperature").Units = temperatureInput.Units;
-            ((Input)b005.GetInput("Temperature")).Value = ((Parameter<double, Input>)temperatureInput).Value;
+            b005.GetInput("Temperature").Value = ((Parameter<double, Input>)temperatureInput).Value;
             b005.GetInput("UTemp").Units = b003.GetOutput("ExpAbsUnc").Units;
-            ((Input)b005.GetInput("UTemp")).Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
+            b005.GetInput("UTemp").Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
             
-            ((Input)b006.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b006.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
 
             
             // Tasks required for Module BL-008
-            ((Input)b008.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b008.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
 
             // These arrays are indexed 0 to 21 in the fixed component order used below, from
             // methane to oxygen. They must hold at least 22 entries, and their order must match
@@ -295,160 +295,160 @@ namespace Mitevik.UncertaintyPlus.Library
             // to its contents is seen by the other two.
             b005.PDDivArray = coverageFactors;
             //Module BL005 inputs
-            ((Input)b005.GetInput("Methane")).Value = compositionInputs[0];
-            ((Input)b005.GetInput("Ethane")).Value = compositionInputs[1];
-            ((Input)b005.GetInput("Propane")).Value = compositionInputs[2];
-            ((Input)b005.GetInput("n-Butane")).Value = compositionInputs[3];
-            ((Input)b005.GetInput("i-Butane")).Value = compositionInputs[4];
-            ((Input)b005.GetInput("n-Pentane")).Value = compositionInputs[5];
-            ((Input)b005.GetInput("i-Pentane")).Value = compositionInputs[6];
-            ((Input)b005.GetInput("neo-Pentane")).Value = compositionInputs[7];
-            ((Input)b005.GetInput("n-Hexane")).Value = compositionInputs[8];
-            ((Input)b005.GetInput("n-Heptane")).Value = compositionInputs[9];
-            ((Input)b005.GetInput("n-Octane")).Value = compositionInputs[10];
-            ((Input)b005.GetInput("n-Nonane")).Value = compositionInputs[11];
-            ((Input)b005.GetInput("n-Decane")).Value = compositionInputs[12];
-            ((Input)b005.GetInput("Nitrogen")).Value = compositionInputs[13];
-            ((Input)b005.GetInput("CarbonDioxide")).Value = compositionInputs[14];
-            ((Input)b005.GetInput("Hydrogen")).Value = compositionInputs[15];
-            ((Input)b005.GetInput("Water")).Value = compositionInputs[16];
-            ((Input)b005.GetInput("HydrogenSulphide")).Value = compositionInputs[17];
-            ((Input)b005.GetInput("Helium")).Value = compositionInputs[18];
-            ((Input)b005.GetInput("Argon")).Value = compositionInputs[19];
-            ((Input)b005.GetInput("CarbonMonoxide")).Value = compositionInputs[20];
-            ((Input)b005.GetInput("Oxygen")).Value = compositionInputs[21];
+            b005.GetInput("Methane").Value = compositionInputs[0];
+            b005.GetInput("Ethane").Value = compositionInputs[1];
+            b005.GetInput("Propane").Value = compositionInputs[2];
+            b005.GetInput("n-Butane").Value = compositionInputs[3];
+            b005.GetInput("i-Butane").Value = compositionInputs[4];
+            b005.GetInput("n-Pentane").Value = compositionInputs[5];
+            b005.GetInput("i-Pentane").Value = compositionInputs[6];
+            b005.GetInput("neo-Pentane").Value = compositionInputs[7];
+            b005.GetInput("n-Hexane").Value = compositionInputs[8];
+            b005.GetInput("n-Heptane").Value = compositionInputs[9];
+            b005.GetInput("n-Octane").Value = compositionInputs[10];
+            b005.GetInput("n-Nonane").Value = compositionInputs[11];
+            b005.GetInput("n-Decane").Value = compositionInputs[12];
+            b005.GetInput("Nitrogen").Value = compositionInputs[13];
+            b005.GetInput("CarbonDioxide").Value = compositionInputs[14];
+            b005.GetInput("Hydrogen").Value = compositionInputs[15];
+            b005.GetInput("Water").Value = compositionInputs[16];
+            b005.GetInput("HydrogenSulphide").Value = compositionInputs[17];
+            b005.GetInput("Helium").Value = compositionInputs[18];
+            b005.GetInput("Argon").Value = compositionInputs[19];
+            b005.GetInput("CarbonMonoxide").Value = compositionInputs[20];
+            b005.GetInput("Oxygen").Value = compositionInputs[21];
             //Module BL005 input mole percents
-            ((Input)b005.GetInput("MolMethane")).Value = uncertaintyOutputs[0];
-            ((Input)b005.GetInput("MolEthane")).Value = uncertaintyOutputs[1];
-            ((Input)b005.GetInput("MolPropane")).Value = uncertaintyOutputs[2];
-            ((Input)b005.GetInput("Moln-Butane")).Value = uncertaintyOutputs[3];
-            ((Input)b005.GetInput("Moli-Butane")).Value = uncertaintyOutputs[4];
-            ((Input)b005.GetInput("Moln-Pentane")).Value = uncertaintyOutputs[5];
-            ((Input)b005.GetInput("Moli-Pentane")).Value = uncertaintyOutputs[6];
-            ((Input)b005.GetInput("Molneo-Pentane")).Value = uncertaintyOutputs[7];
-            ((Input)b005.GetInput("Moln-Hexane")).Value = uncertaintyOutputs[8];
-            ((Input)b005.GetInput("Moln-Heptane")).Value = uncertaintyOutputs[9];
-            ((Input)b005.GetInput("Moln-Octane")).Value = uncertaintyOutputs[10];
-            ((Input)b005.GetInput("Moln-Nonane")).Value = uncertaintyOutputs[11];
-            ((Input)b005.GetInput("Moln-Decane")).Value = uncertaintyOutputs[12];
-            ((Input)b005.GetInput("MolNitrogen")).Value = uncertaintyOutputs[13];
-            ((Input)b005.GetInput("MolCarbonDioxide")).Value = uncertaintyOutputs[14];
-            ((Input)b005.GetInput("MolHydrogen")).Value = uncertaintyOutputs[15];
-            ((Input)b005.GetInput("MolWater")).Value = uncertaintyOutputs[16];
-            ((Input)b005.GetInput("MolHydrogenSulphide")).Value = uncertaintyOutputs[17];
-            ((Input)b005.GetInput("MolHelium")).Value = uncertaintyOutputs[18];
-            ((Input)b005.GetInput("MolArgon")).Value = uncertaintyOutputs[19];
-            ((Input)b005.GetInput("MolCarbonMonoxide")).Value = uncertaintyOutputs[20];
-            ((Input)b005.GetInput("MolOxygen")).Value = uncertaintyOutputs[21];
+            b005.GetInput("MolMethane").Value = uncertaintyOutputs[0];
+            b005.GetInput("MolEthane").Value = uncertaintyOutputs[1];
+            b005.GetInput("MolPropane").Value = uncertaintyOutputs[2];
+            b005.GetInput("Moln-Butane").Value = uncertaintyOutputs[3];
+            b005.GetInput("Moli-Butane").Value = uncertaintyOutputs[4];
+            b005.GetInput("Moln-Pentane").Value = uncertaintyOutputs[5];
+            b005.GetInput("Moli-Pentane").Value = uncertaintyOutputs[6];
+            b005.GetInput("Molneo-Pentane").Value = uncertaintyOutputs[7];
+            b005.GetInput("Moln-Hexane").Value = uncertaintyOutputs[8];
+            b005.GetInput("Moln-Heptane").Value = uncertaintyOutputs[9];
+            b005.GetInput("Moln-Octane").Value = uncertaintyOutputs[10];
+            b005.GetInput("Moln-Nonane").Value = uncertaintyOutputs[11];
+            b005.GetInput("Moln-Decane").Value = uncertaintyOutputs[12];
+            b005.GetInput("MolNitrogen").Value = uncertaintyOutputs[13];
+            b005.GetInput("MolCarbonDioxide").Value = uncertaintyOutputs[14];
+            b005.GetInput("MolHydrogen").Value = uncertaintyOutputs[15];
+            b005.GetInput("MolWater").Value = uncertaintyOutputs[16];
+            b005.GetInput("MolHydrogenSulphide").Value = uncertaintyOutputs[17];
+            b005.GetInput("MolHelium").Value = uncertaintyOutputs[18];
+            b005.GetInput("MolArgon").Value = uncertaintyOutputs[19];
+            b005.GetInput("MolCarbonMonoxide").Value = uncertaintyOutputs[20];
+            b005.GetInput("MolOxygen").Value = uncertaintyOutputs[21];
 
 
             b006.PDDivArray = coverageFactors;
             //Module BL006 inputs
-            ((Input)b006.GetInput("Methane")).Value = compositionInputs[0];
-            ((Input)b006.GetInput("Ethane")).Value = compositionInputs[1];
-            ((Input)b006.GetInput("Propane")).Value = compositionInputs[2];
-            ((Input)b006.GetInput("n-Butane")).Value = compositionInputs[3];
-            ((Input)b006.GetInput("i-Butane")).Value = compositionInputs[4];
-            ((Input)b006.GetInput("n-Pentane")).Value = compositionInputs[5];
-            ((Input)b006.GetInput("i-Pentane")).Value = compositionInputs[6];
-            ((Input)b006.GetInput("neo-Pentane")).Value = compositionInputs[7];
-            ((Input)b006.GetInput("n-Hexane")).Value = compositionInputs[8];
-            ((Input)b006.GetInput("n-Heptane")).Value = compositionInputs[9];
-            ((Input)b006.GetInput("n-Octane")).Value = compositionInputs[10];
-            ((Input)b006.GetInput("n-Nonane")).Value = compositionInputs[11];
-            ((Input)b006.GetInput("n-Decane")).Value = compositionInputs[12];
-            ((Input)b006.GetInput("Nitrogen")).Value = compositionInputs[13];
-            ((Input)b006.GetInput("CarbonDioxide")).Value = compositionInputs[14];
-            ((Input)b006.GetInput("Hydrogen")).Value = compositionInputs[15];
-            ((Input)b006.GetInput("Water")).Value = compositionInputs[16];
-            ((Input)b006.GetInput("HydrogenSulphide")).Value = compositionInputs[17];
-            ((Input)b006.GetInput("Helium")).Value = compositionInputs[18];
-            ((Input)b006.GetInput("Argon")).Value = compositionInputs[19];
-            ((Input)b006.GetInput("CarbonMonoxide")).Value = compositionInputs[20];
-            ((Input)b006.GetInput("Oxygen")).Value = compositionInputs[21];
+            b006.GetInput("Methane").Value = compositionInputs[0];
+            b006.GetInput("Ethane").Value = compositionInputs[1];
+            b006.GetInput("Propane").Value = compositionInputs[2];
+            b006.GetInput("n-Butane").Value = compositionInputs[3];
+            b006.GetInput("i-Butane").Value = compositionInputs[4];
+            b006.GetInput("n-Pentane").Value = compositionInputs[5];
+            b006.GetInput("i-Pentane").Value = compositionInputs[6];
+            b006.GetInput("neo-Pentane").Value = compositionInputs[7];
+            b006.GetInput("n-Hexane").Value = compositionInputs[8];
+            b006.GetInput("n-Heptane").Value = compositionInputs[9];
+            b006.GetInput("n-Octane").Value = compositionInputs[10];
+            b006.GetInput("n-Nonane").Value = compositionInputs[11];
+            b006.GetInput("n-Decane").Value = compositionInputs[12];
+            b006.GetInput("Nitrogen").Value = compositionInputs[13];
+            b006.GetInput("CarbonDioxide").Value = compositionInputs[14];
+            b006.GetInput("Hydrogen").Value = compositionInputs[15];
+            b006.GetInput("Water").Value = compositionInputs[16];
+            b006.GetInput("HydrogenSulphide").Value = compositionInputs[17];
+            b006.GetInput("Helium").Value = compositionInputs[18];
+            b006.GetInput("Argon").Value = compositionInputs[19];
+            b006.GetInput("CarbonMonoxide").Value = compositionInputs[20];
+            b006.GetInput("Oxygen").Value = compositionInputs[21];
             //Module BL006 input mole percents
-            ((Input)b006.GetInput("MolMethane")).Value = uncertaintyOutputs[0];
-            ((Input)b006.GetInput("MolEthane")).Value = uncertaintyOutputs[1];
-            ((Input)b006.GetInput("MolPropane")).Value = uncertaintyOutputs[2];
-            ((Input)b006.GetInput("Moln-Butane")).Value = uncertaintyOutputs[3];
-            ((Input)b006.GetInput("Moli-Butane")).Value = uncertaintyOutputs[4];
-            ((Input)b006.GetInput("Moln-Pentane")).Value = uncertaintyOutputs[5];
-            ((Input)b006.GetInput("Moli-Pentane")).Value = uncertaintyOutputs[6];
-            ((Input)b006.GetInput("Molneo-Pentane")).Value = uncertaintyOutputs[7];
-            ((Input)b006.GetInput("Moln-Hexane")).Value = uncertaintyOutputs[8];
-            ((Input)b006.GetInput("Moln-Heptane")).Value = uncertaintyOutputs[9];
-            ((Input)b006.GetInput("Moln-Octane")).Value = uncertaintyOutputs[10];
-            ((Input)b006.GetInput("Moln-Nonane")).Value = uncertaintyOutputs[11];
-            ((Input)b006.GetInput("Moln-Decane")).Value = uncertaintyOutputs[12];
-            ((Input)b006.GetInput("MolNitrogen")).Value = uncertaintyOutputs[13];
-            ((Input)b006.GetInput("MolCarbonDioxide")).Value = uncertaintyOutputs[14];
-            ((Input)b006.GetInput("MolHydrogen")).Value = uncertaintyOutputs[15];
-            ((Input)b006.GetInput("MolWater")).Value = uncertaintyOutputs[16];
-            ((Input)b006.GetInput("MolHydrogenSulphide")).Value = uncertaintyOutputs[17];
-            ((Input)b006.GetInput("MolHelium")).Value = uncertaintyOutputs[18];
-            ((Input)b006.GetInput("MolArgon")).Value = uncertaintyOutputs[19];
-            ((Input)b006.GetInput("MolCarbonMonoxide")).Value = uncertaintyOutputs[20];
-            ((Input)b006.GetInput("MolOxygen")).Value = uncertaintyOutputs[21];
+            b006.GetInput("MolMethane").Value = uncertaintyOutputs[0];
+            b006.GetInput("MolEthane").Value = uncertaintyOutputs[1];
+            b006.GetInput("MolPropane").Value = uncertaintyOutputs[2];
+            b006.GetInput("Moln-Butane").Value = uncertaintyOutputs[3];
+            b006.GetInput("Moli-Butane").Value = uncertaintyOutputs[4];
+            b006.GetInput("Moln-Pentane").Value = uncertaintyOutputs[5];
+            b006.GetInput("Moli-Pentane").Value = uncertaintyOutputs[6];
+            b006.GetInput("Molneo-Pentane").Value = uncertaintyOutputs[7];
+            b006.GetInput("Moln-Hexane").Value = uncertaintyOutputs[8];
+            b006.GetInput("Moln-Heptane").Value = uncertaintyOutputs[9];
+            b006.GetInput("Moln-Octane").Value = uncertaintyOutputs[10];
+            b006.GetInput("Moln-Nonane").Value = uncertaintyOutputs[11];
+            b006.GetInput("Moln-Decane").Value = uncertaintyOutputs[12];
+            b006.GetInput("MolNitrogen").Value = uncertaintyOutputs[13];
+            b006.GetInput("MolCarbonDioxide").Value = uncertaintyOutputs[14];
+            b006.GetInput("MolHydrogen").Value = uncertaintyOutputs[15];
+            b006.GetInput("MolWater").Value = uncertaintyOutputs[16];
+            b006.GetInput("MolHydrogenSulphide").Value = uncertaintyOutputs[17];
+            b006.GetInput("MolHelium").Value = uncertaintyOutputs[18];
+            b006.GetInput("MolArgon").Value = uncertaintyOutputs[19];
+            b006.GetInput("MolCarbonMonoxide").Value = uncertaintyOutputs[20];
+            b006.GetInput("MolOxygen").Value = uncertaintyOutputs[21];
 
             
             b008.PDDivArray = coverageFactors;
             //Module BL008 inputs
-            ((Input)b008.GetInput("Methane")).Value = compositionInputs[0];
-            ((Input)b008.GetInput("Ethane")).Value = compositionInputs[1];
-            ((Input)b008.GetInput("Propane")).Value = compositionInputs[2];
-            ((Input)b008.GetInput("n-Butane")).Value = compositionInputs[3];
-            ((Input)b008.GetInput("i-Butane")).Value = compositionInputs[4];
-            ((Input)b008.GetInput("n-Pentane")).Value = compositionInputs[5];
-            ((Input)b008.GetInput("i-Pentane")).Value = compositionInputs[6];
-            ((Input)b008.GetInput("neo-Pentane")).Value = compositionInputs[7];
-            ((Input)b008.GetInput("n-Hexane")).Value = compositionInputs[8];
-            ((Input)b008.GetInput("n-Heptane")).Value = compositionInputs[9];
-            ((Input)b008.GetInput("n-Octane")).Value = compositionInputs[10];
-            ((Input)b008.GetInput("n-Nonane")).Value = compositionInputs[11];
-            ((Input)b008.GetInput("n-Decane")).Value = compositionInputs[12];
-            ((Input)b008.GetInput("Nitrogen")).Value = compositionInputs[13];
-            ((Input)b008.GetInput("CarbonDioxide")).Value = compositionInputs[14];
-            ((Input)b008.GetInput("Hydrogen")).Value = compositionInputs[15];
-            ((Input)b008.GetInput("Water")).Value = compositionInputs[16];
-            ((Input)b008.GetInput("HydrogenSulphide")).Value = compositionInputs[17];
-            ((Input)b008.GetInput("Helium")).Value = compositionInputs[18];
-            ((Input)b008.GetInput("Argon")).Value = compositionInputs[19];
-            ((Input)b008.GetInput("CarbonMonoxide")).Value = compositionInputs[20];
-            ((Input)b008.GetInput("Oxygen")).Value = compositionInputs[21];
+            b008.GetInput("Methane").Value = compositionInputs[0];
+            b008.GetInput("Ethane").Value = compositionInputs[1];
+            b008.GetInput("Propane").Value = compositionInputs[2];
+            b008.GetInput("n-Butane").Value = compositionInputs[3];
+            b008.GetInput("i-Butane").Value = compositionInputs[4];
+            b008.GetInput("n-Pentane").Value = compositionInputs[5];
+            b008.GetInput("i-Pentane").Value = compositionInputs[6];
+            b008.GetInput("neo-Pentane").Value = compositionInputs[7];
+            b008.GetInput("n-Hexane").Value = compositionInputs[8];
+            b008.GetInput("n-Heptane").Value = compositionInputs[9];
+            b008.GetInput("n-Octane").Value = compositionInputs[10];
+            b008.GetInput("n-Nonane").Value = compositionInputs[11];
+            b008.GetInput("n-Decane").Value = compositionInputs[12];
+            b008.GetInput("Nitrogen").Value = compositionInputs[13];
+            b008.GetInput("CarbonDioxide").Value = compositionInputs[14];
+            b008.GetInput("Hydrogen").Value = compositionInputs[15];
+            b008.GetInput("Water").Value = compositionInputs[16];
+            b008.GetInput("HydrogenSulphide").Value = compositionInputs[17];
+            b008.GetInput("Helium").Value = compositionInputs[18];
+            b008.GetInput("Argon").Value = compositionInputs[19];
+            b008.GetInput("CarbonMonoxide").Value = compositionInputs[20];
+            b008.GetInput("Oxygen").Value = compositionInputs[21];
             //Module BL008 input mole percents
-            ((Input)b008.GetInput("MolMethane")).Value = uncertaintyOutputs[0];
-            ((Input)b008.GetInput("MolEthane")).Value = uncertaintyOutputs[1];
-            ((Input)b008.GetInput("MolPropane")).Value = uncertaintyOutputs[2];
-            ((Input)b008.GetInput("Moln-Butane")).Value = uncertaintyOutputs[3];
-            ((Input)b008.GetInput("Moli-Butane")).Value = uncertaintyOutputs[4];
-            ((Input)b008.GetInput("Moln-Pentane")).Value = uncertaintyOutputs[5];
-            ((Input)b008.GetInput("Moli-Pentane")).Value = uncertaintyOutputs[6];
-            ((Input)b008.GetInput("Molneo-Pentane")).Value = uncertaintyOutputs[7];
-            ((Input)b008.GetInput("Moln-Hexane")).Value = uncertaintyOutputs[8];
-            ((Input)b008.GetInput("Moln-Heptane")).Value = uncertaintyOutputs[9];
-            ((Input)b008.GetInput("Moln-Octane")).Value = uncertaintyOutputs[10];
-            ((Input)b008.GetInput("Moln-Nonane")).Value = uncertaintyOutputs[11];
-            ((Input)b008.GetInput("Moln-Decane")).Value = uncertaintyOutputs[12];
-            ((Input)b008.GetInput("MolNitrogen")).Value = uncertaintyOutputs[13];
-            ((Input)b008.GetInput("MolCarbonDioxide")).Value = uncertaintyOutputs[14];
-            ((Input)b008.GetInput("MolHydrogen")).Value = uncertaintyOutputs[15];
-            ((Input)b008.GetInput("MolWater")).Value = uncertaintyOutputs[16];
-            ((Input)b008.GetInput("MolHydrogenSulphide")).Value = uncertaintyOutputs[17];
-            ((Input)b008.GetInput("MolHelium")).Value = uncertaintyOutputs[18];
-            ((Input)b008.GetInput("MolArgon")).Value = uncertaintyOutputs[19];
-            ((Input)b008.GetInput("MolCarbonMonoxide")).Value = uncertaintyOutputs[20];
-            ((Input)b008.GetInput("MolOxygen")).Value = uncertaintyOutputs[21];
+            b008.GetInput("MolMethane").Value = uncertaintyOutputs[0];
+            b008.GetInput("MolEthane").Value = uncertaintyOutputs[1];
+            b008.GetInput("MolPropane").Value = uncertaintyOutputs[2];
+            b008.GetInput("Moln-Butane").Value = uncertaintyOutputs[3];
+            b008.GetInput("Moli-Butane").Value = uncertaintyOutputs[4];
+            b008.GetInput("Moln-Pentane").Value = uncertaintyOutputs[5];
+            b008.GetInput("Moli-Pentane").Value = uncertaintyOutputs[6];
+            b008.GetInput("Molneo-Pentane").Value = uncertaintyOutputs[7];
+            b008.GetInput("Moln-Hexane").Value = uncertaintyOutputs[8];
+            b008.GetInput("Moln-Heptane").Value = uncertaintyOutputs[9];
+            b008.GetInput("Moln-Octane").Value = uncertaintyOutputs[10];
+            b008.GetInput("Moln-Nonane").Value = uncertaintyOutputs[11];
+            b008.GetInput("Moln-Decane").Value = uncertaintyOutputs[12];
+            b008.GetInput("MolNitrogen").Value = uncertaintyOutputs[13];
+            b008.GetInput("MolCarbonDioxide").Value = uncertaintyOutputs[14];
+            b008.GetInput("MolHydrogen").Value = uncertaintyOutputs[15];
+            b008.GetInput("MolWater").Value = uncertaintyOutputs[16];
+            b008.GetInput("MolHydrogenSulphide").Value = uncertaintyOutputs[17];
+            b008.GetInput("MolHelium").Value = uncertaintyOutputs[18];
+            b008.GetInput("MolArgon").Value = uncertaintyOutputs[19];
+            b008.GetInput("MolCarbonMonoxide").Value = uncertaintyOutputs[20];
+            b008.GetInput("MolOxygen").Value = uncertaintyOutputs[21];
 
 
             // Tasks required for Module BL-302
-            ((Input)bl302.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            bl302.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
             bl302.GetInput("Pressure").Units = aps.Units;
-            ((Input)bl302.GetInput("Pressure")).Value = absolutePressureValue;
+            bl302.GetInput("Pressure").Value = absolutePressureValue;
             bl302.GetInput("UPress").Units = b001.GetOutput("ExpAbsUnc").Units;
-            ((Input)bl302.GetInput("UPress")).Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
+            bl302.GetInput("UPress").Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
 
             bl302.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            ((Input)bl302.GetInput("DiffPressure")).Value = ((Parameter<double, Input>)diffPressureInput).Value;
+            bl302.GetInput("DiffPressure").Value = ((Parameter<double, Input>)diffPressureInput).Value;
             // Whatever the transmitter count, bl302 receives a single differential pressure
             // uncertainty, taken from the transmitter whose band contains the measured value.
             if (dpTransmitterOptionGroup.GetOption("1").BoolValue)
@@ -456,7 +456,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // Units are copied together with each value, so that bl302 reads the value in the
                 // unit of the block that produced it.
                 bl302.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                ((Input)bl302.GetInput("UDiffPress")).Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
+                bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
             }
             else if (dpTransmitterOptionGroup.GetOption("2").BoolValue)
             {
@@ -467,60 +467,60 @@ namespace Mitevik.UncertaintyPlus.Library
                 if (diffPressureInput.InputUnit < b002Lo.GetInput("Span").InputUnit * GetInput("DP_Threshold").InputUnit)
                 {
                     bl302.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                    ((Input)bl302.GetInput("UDiffPress")).Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
+                    bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
                 }
                 else
                 {
                     bl302.GetInput("UDiffPress").Units = b002Hi.GetOutput("ExpAbsUnc").Units;
-                    ((Input)bl302.GetInput("UDiffPress")).Value = ((Parameter<double, Output>)b002Hi.GetOutput("ExpAbsUnc")).Value;
+                    bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Hi.GetOutput("ExpAbsUnc")).Value;
                 }
             }
             else if (diffPressureInput.InputUnit < b002Lo.GetInput("Span").InputUnit * GetInput("DP_Threshold").InputUnit)
             {
                 bl302.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                ((Input)bl302.GetInput("UDiffPress")).Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
+                bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
             }
             else if (diffPressureInput.InputUnit >= b002Lo.GetInput("Span").InputUnit * GetInput("DP_Threshold").InputUnit && diffPressureInput.InputUnit <= b002Mid.GetInput("Span").InputUnit * GetInput("DP_Threshold").InputUnit)
             {
                 bl302.GetInput("UDiffPress").Units = b002Mid.GetOutput("ExpAbsUnc").Units;
-                ((Input)bl302.GetInput("UDiffPress")).Value = ((Parameter<double, Output>)b002Mid.GetOutput("ExpAbsUnc")).Value;
+                bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Mid.GetOutput("ExpAbsUnc")).Value;
             }
             else
             {
                 bl302.GetInput("UDiffPress").Units = b002Hi.GetOutput("ExpAbsUnc").Units;
-                ((Input)bl302.GetInput("UDiffPress")).Value = ((Parameter<double, Output>)b002Hi.GetOutput("ExpAbsUnc")).Value;
+                bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Hi.GetOutput("ExpAbsUnc")).Value;
             }
 
             bl302.GetInput("Temperature").Units = temperatureInput.Units;
-            ((Input)bl302.GetInput("Temperature")).Value = ((Parameter<double, Input>)temperatureInput).Value;
+            bl302.GetInput("Temperature").Value = ((Parameter<double, Input>)temperatureInput).Value;
             bl302.GetInput("UTemp").Units = b003.GetOutput("ExpAbsUnc").Units;
-            ((Input)bl302.GetInput("UTemp")).Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
+            bl302.GetInput("UTemp").Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
             
-            ((Input)bl302.GetInput("Density")).Value = ((Parameter<double, Output>)b005.GetOutput("LineDensity")).Value;
+            bl302.GetInput("Density").Value = ((Parameter<double, Output>)b005.GetOutput("LineDensity")).Value;
             bl302.GetInput("Density").Units = b005.GetOutput("LineDensity").Units;
-            ((Input)bl302.GetInput("UDensity")).Value = ((Parameter<double, Output>)b005.GetOutput("ExpAbsDensity")).Value;
+            bl302.GetInput("UDensity").Value = ((Parameter<double, Output>)b005.GetOutput("ExpAbsDensity")).Value;
             bl302.GetInput("UDensity").Units = b005.GetOutput("ExpAbsDensity").Units;
 
-            ((Input)bl302.GetInput("StdDensity")).Value = ((Parameter<double, Output>)b006.GetOutput("StdDensity")).Value;
+            bl302.GetInput("StdDensity").Value = ((Parameter<double, Output>)b006.GetOutput("StdDensity")).Value;
             bl302.GetInput("StdDensity").Units = b006.GetOutput("StdDensity").Units;
-            ((Input)bl302.GetInput("UStdDensity")).Value = ((Parameter<double, Output>)b006.GetOutput("ExpAbsStdDensity")).Value;
+            bl302.GetInput("UStdDensity").Value = ((Parameter<double, Output>)b006.GetOutput("ExpAbsStdDensity")).Value;
             bl302.GetInput("UStdDensity").Units = b006.GetOutput("ExpAbsStdDensity").Units;
 
-            ((Option)bl302.GetOptionGroup("CalVal").GetOption("Vol")).Value = b008.GetOptionGroup("CalVal").GetOption("Vol").BoolValue;
-            ((Option)bl302.GetOptionGroup("CalVal").GetOption("Mass")).Value = b008.GetOptionGroup("CalVal").GetOption("Mass").BoolValue;
+            bl302.GetOptionGroup("CalVal").GetOption("Vol").Value = b008.GetOptionGroup("CalVal").GetOption("Vol").BoolValue;
+            bl302.GetOptionGroup("CalVal").GetOption("Mass").Value = b008.GetOptionGroup("CalVal").GetOption("Mass").BoolValue;
             // The API calculation option forces the volumetric calorific value on. It has to run
             // after the two copies above, because otherwise they would overwrite it.
             if (b008.GetOptionGroup("Calc").GetOption("API").BoolValue)
             {
-                ((Option)bl302.GetOptionGroup("CalVal").GetOption("Vol")).Value = true;
+                bl302.GetOptionGroup("CalVal").GetOption("Vol").Value = true;
             }
-            ((Input)bl302.GetInput("CVvol")).Value = ((Parameter<double, Output>)b008.GetOutput("CVvol")).Value;
+            bl302.GetInput("CVvol").Value = ((Parameter<double, Output>)b008.GetOutput("CVvol")).Value;
             bl302.GetInput("CVvol").Units = b008.GetOutput("CVvol").Units;
-            ((Input)bl302.GetInput("CVmass")).Value = ((Parameter<double, Output>)b008.GetOutput("CVmass")).Value;
+            bl302.GetInput("CVmass").Value = ((Parameter<double, Output>)b008.GetOutput("CVmass")).Value;
             bl302.GetInput("CVmass").Units = b008.GetOutput("CVmass").Units;
-            ((Input)bl302.GetInput("UVolCal")).Value = ((Parameter<double, Output>)b008.GetOutput("ExpAbsCVvol")).Value;
+            bl302.GetInput("UVolCal").Value = ((Parameter<double, Output>)b008.GetOutput("ExpAbsCVvol")).Value;
             bl302.GetInput("UVolCal").Units = b008.GetOutput("ExpAbsCVvol").Units;
-            ((Input)bl302.GetInput("UMassCal")).Value = ((Parameter<double, Output>)b008.GetOutput("ExpAbsCVmass")).Value;
+            bl302.GetInput("UMassCal").Value = ((Parameter<double, Output>)b008.GetOutput("ExpAbsCVmass")).Value;
             bl302.GetInput("UMassCal").Units = b008.GetOutput("ExpAbsCVmass").Units;
         }
         #endregion
