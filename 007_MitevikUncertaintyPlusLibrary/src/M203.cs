@@ -48,18 +48,18 @@ namespace Mitevik.UncertaintyPlus.Library
 			base.Blocks.Add(b016);
 			base.Blocks.Add(b701);
 			base.Blocks.Add(b401);
-			((Parameter<double, Input>)b001.GetInput("Pressure")).IsActive = false;
-			((Parameter<double, Input>)b003.GetInput("Temperature")).IsActive = false;
-			((Parameter<double, Input>)b012.GetInput("Dens")).IsActive = false;
-			((Parameter<object, Option>)b016.GetOptionGroup("FRT").GetOption("Volume")).Value = true;
-			((Parameter<double, Input>)b016.GetInput("Pd")).IsActive = false;
-			((Parameter<double, Input>)b016.GetInput("Td")).IsActive = false;
-			((Parameter<double, Input>)b401.GetInput("qv")).IsActive = false;
-			((Parameter<double, Input>)b001.GetInput("KFactor")).IsActive = false;
-			((Parameter<double, Input>)b003.GetInput("KFactor")).IsActive = false;
-			((Parameter<double, Input>)b016.GetInput("KFactor")).IsActive = false;
-			((Parameter<double, Input>)b701.GetInput("KFactor")).IsActive = false;
-			((Parameter<double, Input>)b401.GetInput("KFactor")).IsActive = false;
+			b001.GetInput("Pressure").IsActive = false;
+			b003.GetInput("Temperature").IsActive = false;
+			b012.GetInput("Dens").IsActive = false;
+			b016.GetOptionGroup("FRT").GetOption("Volume").Value = true;
+			b016.GetInput("Pd").IsActive = false;
+			b016.GetInput("Td").IsActive = false;
+			b401.GetInput("qv").IsActive = false;
+			b001.GetInput("KFactor").IsActive = false;
+			b003.GetInput("KFactor").IsActive = false;
+			b016.GetInput("KFactor").IsActive = false;
+			b701.GetInput("KFactor").IsActive = false;
+			b401.GetInput("KFactor").IsActive = false;
 			// The block wiring runs through CalculateModule. It copies the inputs and upstream
 			// outputs into each block before that block is used.
 			CalculateModuleMethod = CalculateModule;
@@ -114,14 +114,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
 		private void CalculateModule()
 		{
-			((Parameter<double, Input>)b001.GetInput("KFactor")).Value = kfactor.Value;
+			b001.GetInput("KFactor").Value = kfactor.Value;
 			b001.GetInput("Pressure").Units = pressureInput.Units;
-			((Parameter<double, Input>)b001.GetInput("Pressure")).Value = pressureInput.Value;
-			((Parameter<double, Input>)b003.GetInput("KFactor")).Value = kfactor.Value;
+			b001.GetInput("Pressure").Value = pressureInput.Value;
+			b003.GetInput("KFactor").Value = kfactor.Value;
 			b003.GetInput("Temperature").Units = temperatureInput.Units;
-			((Parameter<double, Input>)b003.GetInput("Temperature")).Value = temperatureInput.Value;
+			b003.GetInput("Temperature").Value = temperatureInput.Value;
 			b012.GetInput("Dens").Units = densityInput.Units;
-			((Parameter<double, Input>)b012.GetInput("Dens")).Value = densityInput.Value;
+			b012.GetInput("Dens").Value = densityInput.Value;
 			// b016 is given the coverage factors that b001 and b003 used, read from their KFactor
 			// inputs, because it receives their expanded uncertainties. This must come after those
 			// blocks' KFactor values are set above.
@@ -130,50 +130,50 @@ namespace Mitevik.UncertaintyPlus.Library
 			// The measured density uncertainty from b012 is passed to b016 with a fixed coverage
 			// factor of 2, not the user's k, since b012's KFactor is never set here.
 			b016.MeasuredDensityKfactor = 2.0;
-			((Parameter<double, Input>)b016.GetInput("KFactor")).Value = kfactor.Value;
+			b016.GetInput("KFactor").Value = kfactor.Value;
 			// Each copy sets Units before Value, so the value is read in the unit the source block
 			// reported.
 			b016.GetInput("Pm").Units = b001.GetOutput("Pressure").Units;
-			((Parameter<double, Input>)b016.GetInput("Pm")).Value = ((Parameter<double, Output>)b001.GetOutput("Pressure")).Value;
+			b016.GetInput("Pm").Value = b001.GetOutput("Pressure").Value;
 			b016.GetInput("Tm").Units = b003.GetOutput("Temperature").Units;
-			((Parameter<double, Input>)b016.GetInput("Tm")).Value = ((Parameter<double, Output>)b003.GetOutput("Temperature")).Value;
+			b016.GetInput("Tm").Value = b003.GetOutput("Temperature").Value;
 			b016.GetInput("Pd").Units = densitometerPressureInput.Units;
-			((Parameter<double, Input>)b016.GetInput("Pd")).Value = densitometerPressureInput.Value;
+			b016.GetInput("Pd").Value = densitometerPressureInput.Value;
 			b016.GetInput("Td").Units = densitometerTempInput.Units;
-			((Parameter<double, Input>)b016.GetInput("Td")).Value = densitometerTempInput.Value;
+			b016.GetInput("Td").Value = densitometerTempInput.Value;
 			b016.GetInput("pd").Units = b012.GetOutput("Dens").Units;
-			((Parameter<double, Input>)b016.GetInput("pd")).Value = ((Parameter<double, Output>)b012.GetOutput("Dens")).Value;
+			b016.GetInput("pd").Value = b012.GetOutput("Dens").Value;
 			b016.GetInput("U_pressm").Units = b001.GetOutput("ExpAbsUnc").Units;
-			((Parameter<double, Input>)b016.GetInput("U_pressm")).Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
+			b016.GetInput("U_pressm").Value = b001.GetOutput("ExpAbsUnc").Value;
 			b016.GetInput("U_tempm").Units = b003.GetOutput("ExpAbsUnc").Units;
-			((Parameter<double, Input>)b016.GetInput("U_tempm")).Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
+			b016.GetInput("U_tempm").Value = b003.GetOutput("ExpAbsUnc").Value;
 			b016.GetInput("U_Mden").Units = b012.GetOutput("ExpAbsUnc").Units;
-			((Parameter<double, Input>)b016.GetInput("U_Mden")).Value = ((Parameter<double, Output>)b012.GetOutput("ExpAbsUnc")).Value;
+			b016.GetInput("U_Mden").Value = b012.GetOutput("ExpAbsUnc").Value;
 			// This repeats the U_tempm assignment above with the same source, so it has no further
 			// effect.
 			b016.GetInput("U_tempm").Units = b003.GetOutput("ExpAbsUnc").Units;
-			((Parameter<double, Input>)b016.GetInput("U_tempm")).Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
+			b016.GetInput("U_tempm").Value = b003.GetOutput("ExpAbsUnc").Value;
 			// The densitometer pressure and temperature uncertainties reuse the line pressure and
 			// temperature results from b001 and b003.
 			b016.GetInput("U_pressd").Units = b001.GetOutput("ExpAbsUnc").Units;
-			((Parameter<double, Input>)b016.GetInput("U_pressd")).Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
+			b016.GetInput("U_pressd").Value = b001.GetOutput("ExpAbsUnc").Value;
 			b016.GetInput("U_tempd").Units = b003.GetOutput("ExpAbsUnc").Units;
-			((Parameter<double, Input>)b016.GetInput("U_tempd")).Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
+			b016.GetInput("U_tempd").Value = b003.GetOutput("ExpAbsUnc").Value;
 			// b401 receives the coverage factor of the VCF and line density uncertainties from
 			// b016's KFactor input, which was set to the user's k above.
 			b401.VCFKfactor = (double)b016.GetInput("KFactor").InputUnit;
-			((Parameter<double, Input>)b701.GetInput("KFactor")).Value = kfactor.Value;
-			((Parameter<double, Input>)b401.GetInput("KFactor")).Value = kfactor.Value;
-			((Parameter<double, Input>)b401.GetInput("qv")).Value = volumeFlowRate.Value;
+			b701.GetInput("KFactor").Value = kfactor.Value;
+			b401.GetInput("KFactor").Value = kfactor.Value;
+			b401.GetInput("qv").Value = volumeFlowRate.Value;
 			// Here Value is written before Units, unlike the other pairs above.
 			b401.GetInput("qv").Units = volumeFlowRate.Units;
-			((Parameter<double, Input>)b401.GetInput("Density")).Value = ((Parameter<double, Output>)b016.GetOutput("LineDen")).Value;
+			b401.GetInput("Density").Value = b016.GetOutput("LineDen").Value;
 			b401.GetInput("Density").Units = b016.GetOutput("LineDen").Units;
-			((Parameter<double, Input>)b401.GetInput("U_Density")).Value = ((Parameter<double, Output>)b016.GetOutput("LineDenExpAbsUnc")).Value;
+			b401.GetInput("U_Density").Value = b016.GetOutput("LineDenExpAbsUnc").Value;
 			b401.GetInput("U_Density").Units = b016.GetOutput("LineDenExpAbsUnc").Units;
-			((Parameter<double, Input>)b401.GetInput("VCF")).Value = ((Parameter<double, Output>)b016.GetOutput("VCF")).Value;
+			b401.GetInput("VCF").Value = b016.GetOutput("VCF").Value;
 			b401.GetInput("VCF").Units = b016.GetOutput("VCF").Units;
-			((Parameter<double, Input>)b401.GetInput("U_VCF")).Value = ((Parameter<double, Output>)b016.GetOutput("VCFExpAbsUnc")).Value;
+			b401.GetInput("U_VCF").Value = b016.GetOutput("VCFExpAbsUnc").Value;
 			b401.GetInput("U_VCF").Units = b016.GetOutput("VCFExpAbsUnc").Units;
 			// The prover-uncertainty input depends on the prover type chosen in b701: a volumetric
 			// prover passes ProvExpAbsUnc, otherwise the master-meter result MMExpAbsUnc is used.
@@ -181,12 +181,12 @@ namespace Mitevik.UncertaintyPlus.Library
 			// must do the same.
 			if (b701.GetOptionGroup("Prov").GetOption("VolProv").BoolValue)
 			{
-				((Parameter<double, Input>)b401.GetInput("Cal")).Value = ((Parameter<double, Output>)b701.GetOutput("ProvExpAbsUnc")).Value;
+				b401.GetInput("Cal").Value = b701.GetOutput("ProvExpAbsUnc").Value;
 				b401.GetInput("Cal").Units = b701.GetOutput("ProvExpAbsUnc").Units;
 			}
 			else
 			{
-				((Parameter<double, Input>)b401.GetInput("Cal")).Value = ((Parameter<double, Output>)b701.GetOutput("MMExpAbsUnc")).Value;
+				b401.GetInput("Cal").Value = b701.GetOutput("MMExpAbsUnc").Value;
 				b401.GetInput("Cal").Units = b701.GetOutput("MMExpAbsUnc").Units;
 			}
 		}

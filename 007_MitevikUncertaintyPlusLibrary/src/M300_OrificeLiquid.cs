@@ -62,48 +62,48 @@ namespace Mitevik.UncertaintyPlus.Library
             Blocks.Add(b016);
             Blocks.Add(b303);
 
-            ((B001)b001).GetInput("Pressure").IsActive = false;
+            b001.GetInput("Pressure").IsActive = false;
 
 
-            ((B002)b002Lo).GetInput("Pressure").IsActive = false;
-            ((B002)b002Lo).GetInput("DiffPressure").IsActive = false;
-            ((B002)b002Lo).GetInput("Span").IsActive = false;
-            ((B002)b002Lo).GetIntermediate("Span").IsActive = true;
+            b002Lo.GetInput("Pressure").IsActive = false;
+            b002Lo.GetInput("DiffPressure").IsActive = false;
+            b002Lo.GetInput("Span").IsActive = false;
+            b002Lo.GetIntermediate("Span").IsActive = true;
 
-            ((B002)b002Mid).GetInput("Pressure").IsActive = false;
-            ((B002)b002Mid).GetInput("DiffPressure").IsActive = false;
-            ((B002)b002Mid).GetInput("Span").IsActive = false;
-            ((B002)b002Mid).GetIntermediate("Span").IsActive = true;
+            b002Mid.GetInput("Pressure").IsActive = false;
+            b002Mid.GetInput("DiffPressure").IsActive = false;
+            b002Mid.GetInput("Span").IsActive = false;
+            b002Mid.GetIntermediate("Span").IsActive = true;
 
-            ((B002)b002Hi).GetInput("Pressure").IsActive = false;
-            ((B002)b002Hi).GetInput("DiffPressure").IsActive = false;
-            ((B002)b002Hi).GetInput("Span").IsActive = false;
-            ((B002)b002Hi).GetIntermediate("Span").IsActive = true;
+            b002Hi.GetInput("Pressure").IsActive = false;
+            b002Hi.GetInput("DiffPressure").IsActive = false;
+            b002Hi.GetInput("Span").IsActive = false;
+            b002Hi.GetIntermediate("Span").IsActive = true;
 
-            ((B003)b003).GetInput("Temperature").IsActive = false;
-
-
-            ((B012)b012).GetInput("Dens").IsActive = false;
-
-            ((B016)b016).Title = "Calculated Density";
-
-            ((B016)b016).GetOptionGroup("FRT").GetOption("Mass").Value = true;
+            b003.GetInput("Temperature").IsActive = false;
 
 
-            ((B016)b016).GetInput("Pd").IsActive = false;
-            ((B016)b016).GetInput("Td").IsActive = false;
+            b012.GetInput("Dens").IsActive = false;
+
+            b016.Title = "Calculated Density";
+
+            b016.GetOptionGroup("FRT").GetOption("Mass").Value = true;
+
+
+            b016.GetInput("Pd").IsActive = false;
+            b016.GetInput("Td").IsActive = false;
 
             // Kfactor actively sets
-            ((B001)b001).GetInput("KFactor").IsActive = false;
-            ((B002)b002Lo).GetInput("KFactor").IsActive = false;
-            ((B002)b002Mid).GetInput("KFactor").IsActive = false;
-            ((B002)b002Hi).GetInput("KFactor").IsActive = false;
-            ((B003)b003).GetInput("KFactor").IsActive = false;
-            ((B016)b016).GetInput("KFactor").IsActive = false;
-            ((B303)b303).GetInput("KFactor").IsActive = false;
+            b001.GetInput("KFactor").IsActive = false;
+            b002Lo.GetInput("KFactor").IsActive = false;
+            b002Mid.GetInput("KFactor").IsActive = false;
+            b002Hi.GetInput("KFactor").IsActive = false;
+            b003.GetInput("KFactor").IsActive = false;
+            b016.GetInput("KFactor").IsActive = false;
+            b303.GetInput("KFactor").IsActive = false;
 
-            ((B002)b002Hi).Title = "Differential Pressure (Hi)";
-            ((B002)b002Mid).Title = "Differential Pressure (Mid)";
+            b002Hi.Title = "Differential Pressure (Hi)";
+            b002Mid.Title = "Differential Pressure (Mid)";
 
             // The framework calls CalculateModule, which copies module inputs into the blocks
             // before each calculation.
@@ -137,7 +137,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (dpTransmitterOptionGroup.GetOption("1").BoolValue)
             {
-                ((B002)b002Lo).Title = "Differential Pressure";
+                b002Lo.Title = "Differential Pressure";
                 GetInput("DP_Lo").Name = "DP Transmitter Span";
 
                 // After the removals, b001 and b003 sit at positions 0 and 1. Inserting from
@@ -146,7 +146,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else if (dpTransmitterOptionGroup.GetOption("2").BoolValue)
             {
-                ((B002)b002Lo).Title = "Differential Pressure (Lo)";
+                b002Lo.Title = "Differential Pressure (Lo)";
                 GetInput("DP_Lo").Name = "Low DP Transmitter Span";
 
                 Blocks.Insert(2, b002Lo);
@@ -154,7 +154,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                ((B002)b002Lo).Title = "Differential Pressure (Lo)";
+                b002Lo.Title = "Differential Pressure (Lo)";
                 GetInput("DP_Lo").Name = "Low DP Transmitter Span";
 
                 Blocks.Insert(2, b002Lo);
@@ -203,13 +203,13 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The B303 outputs are exposed directly, not copied, so they show whatever B303 last
             // calculated.
-            Output massFlowOutput = AddOutput(((B303)b303).GetOutput("MassFlowRate"), true);
-            Output stdFlowOutput = AddOutput(((B303)b303).GetOutput("StdFlowRate"), true);
+            Output massFlowOutput = AddOutput(b303.GetOutput("MassFlowRate"), true);
+            Output stdFlowOutput = AddOutput(b303.GetOutput("StdFlowRate"), true);
 
-            Output massAbsUnc = AddOutput(((B303)b303).GetOutput("MassExpAbsUnc"), true);
-            Output stdAbsUnc = AddOutput(((B303)b303).GetOutput("StdExpAbsUnc"), true);
-            Output massRelUnc = AddOutput(((B303)b303).GetOutput("MassExpRelUnc"), true);
-            Output stdRelUnc = AddOutput(((B303)b303).GetOutput("StdExpRelUnc"), true);
+            Output massAbsUnc = AddOutput(b303.GetOutput("MassExpAbsUnc"), true);
+            Output stdAbsUnc = AddOutput(b303.GetOutput("StdExpAbsUnc"), true);
+            Output massRelUnc = AddOutput(b303.GetOutput("MassExpRelUnc"), true);
+            Output stdRelUnc = AddOutput(b303.GetOutput("StdExpRelUnc"), true);
 
             // Pairs each flow result with its absolute and relative expanded uncertainty for
             // reporting.
@@ -242,88 +242,88 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void CalculateModule()
         {
-            ((B001)b001).GetInput("KFactor").Value = kfactor.Value;
-            ((B001)b001).GetInput("Pressure").Units = pressureInput.Units;
-            ((B001)b001).GetInput("Pressure").Value = pressureInput.Value;
+            b001.GetInput("KFactor").Value = kfactor.Value;
+            b001.GetInput("Pressure").Units = pressureInput.Units;
+            b001.GetInput("Pressure").Value = pressureInput.Value;
 
-            ((B002)b002Lo).GetInput("KFactor").Value = kfactor.Value;
-            ((B002)b002Lo).GetInput("DiffPressure").Units = diffPressureInput.Units;
-            ((B002)b002Lo).GetInput("DiffPressure").Value = diffPressureInput.Value;
-            ((B002)b002Lo).GetInput("Pressure").Units = pressureInput.Units;
-            ((B002)b002Lo).GetInput("Pressure").Value = pressureInput.Value;
-            ((B002)b002Lo).GetInput("Span").Units = GetInput("DP_Lo").Units;
-            ((B002)b002Lo).GetInput("Span").Value = GetInput("DP_Lo").Value;
+            b002Lo.GetInput("KFactor").Value = kfactor.Value;
+            b002Lo.GetInput("DiffPressure").Units = diffPressureInput.Units;
+            b002Lo.GetInput("DiffPressure").Value = diffPressureInput.Value;
+            b002Lo.GetInput("Pressure").Units = pressureInput.Units;
+            b002Lo.GetInput("Pressure").Value = pressureInput.Value;
+            b002Lo.GetInput("Span").Units = GetInput("DP_Lo").Units;
+            b002Lo.GetInput("Span").Value = GetInput("DP_Lo").Value;
 
-            ((B002)b002Mid).GetInput("KFactor").Value = kfactor.Value;
-            ((B002)b002Mid).GetInput("DiffPressure").Units = diffPressureInput.Units;
-            ((B002)b002Mid).GetInput("DiffPressure").Value = diffPressureInput.Value;
-            ((B002)b002Mid).GetInput("Pressure").Units = pressureInput.Units;
-            ((B002)b002Mid).GetInput("Pressure").Value = pressureInput.Value;
-            ((B002)b002Mid).GetInput("Span").Units = GetInput("DP_Mid").Units;
-            ((B002)b002Mid).GetInput("Span").Value = GetInput("DP_Mid").Value;
+            b002Mid.GetInput("KFactor").Value = kfactor.Value;
+            b002Mid.GetInput("DiffPressure").Units = diffPressureInput.Units;
+            b002Mid.GetInput("DiffPressure").Value = diffPressureInput.Value;
+            b002Mid.GetInput("Pressure").Units = pressureInput.Units;
+            b002Mid.GetInput("Pressure").Value = pressureInput.Value;
+            b002Mid.GetInput("Span").Units = GetInput("DP_Mid").Units;
+            b002Mid.GetInput("Span").Value = GetInput("DP_Mid").Value;
 
-            ((B002)b002Hi).GetInput("KFactor").Value = kfactor.Value;
-            ((B002)b002Hi).GetInput("DiffPressure").Units = diffPressureInput.Units;
-            ((B002)b002Hi).GetInput("DiffPressure").Value = diffPressureInput.Value;
-            ((B002)b002Hi).GetInput("Pressure").Units = pressureInput.Units;
-            ((B002)b002Hi).GetInput("Pressure").Value = pressureInput.Value;
-            ((B002)b002Hi).GetInput("Span").Units = GetInput("DP_Hi").Units;
-            ((B002)b002Hi).GetInput("Span").Value = GetInput("DP_Hi").Value;
+            b002Hi.GetInput("KFactor").Value = kfactor.Value;
+            b002Hi.GetInput("DiffPressure").Units = diffPressureInput.Units;
+            b002Hi.GetInput("DiffPressure").Value = diffPressureInput.Value;
+            b002Hi.GetInput("Pressure").Units = pressureInput.Units;
+            b002Hi.GetInput("Pressure").Value = pressureInput.Value;
+            b002Hi.GetInput("Span").Units = GetInput("DP_Hi").Units;
+            b002Hi.GetInput("Span").Value = GetInput("DP_Hi").Value;
 
-            ((B003)b003).GetInput("KFactor").Value = kfactor.Value;
-            ((B003)b003).GetInput("Temperature").Units = temperatureInput.Units;
-            ((B003)b003).GetInput("Temperature").Value = temperatureInput.Value;
+            b003.GetInput("KFactor").Value = kfactor.Value;
+            b003.GetInput("Temperature").Units = temperatureInput.Units;
+            b003.GetInput("Temperature").Value = temperatureInput.Value;
 
-            ((B012)b012).GetInput("Dens").Units = densityInput.Units;
-            ((B012)b012).GetInput("Dens").Value = densityInput.Value;
+            b012.GetInput("Dens").Units = densityInput.Units;
+            b012.GetInput("Dens").Value = densityInput.Value;
 
             // B016 gets the pressure and temperature coverage factors from the values just copied
             // into B001 and B003. The measured density factor is fixed at 2.
-            b016.PressureKfactor = (double)((B001)b001).GetInput("KFactor").InputUnit;
-            b016.TemperatureKfactor = (double)((B003)b003).GetInput("KFactor").InputUnit;
+            b016.PressureKfactor = (double)b001.GetInput("KFactor").InputUnit;
+            b016.TemperatureKfactor = (double)b003.GetInput("KFactor").InputUnit;
             b016.MeasuredDensityKfactor = 2;
 
-            ((B016)b016).GetInput("KFactor").Value = kfactor.Value;
-            ((B016)b016).GetInput("Pm").Units = ((B001)b001).GetOutput("Pressure").Units;
-            ((B016)b016).GetInput("Pm").Value = ((B001)b001).GetOutput("Pressure").Value;
-            ((B016)b016).GetInput("Tm").Units = ((B003)b003).GetOutput("Temperature").Units;
-            ((B016)b016).GetInput("Tm").Value = ((B003)b003).GetOutput("Temperature").Value;
+            b016.GetInput("KFactor").Value = kfactor.Value;
+            b016.GetInput("Pm").Units = b001.GetOutput("Pressure").Units;
+            b016.GetInput("Pm").Value = b001.GetOutput("Pressure").Value;
+            b016.GetInput("Tm").Units = b003.GetOutput("Temperature").Units;
+            b016.GetInput("Tm").Value = b003.GetOutput("Temperature").Value;
 
-            ((B016)b016).GetInput("Pd").Units = densitometerPressureInput.Units;
-            ((B016)b016).GetInput("Pd").Value = densitometerPressureInput.Value;
-            ((B016)b016).GetInput("Td").Units = densitometerTempInput.Units;
-            ((B016)b016).GetInput("Td").Value = densitometerTempInput.Value;
-            ((B016)b016).GetInput("pd").Units = ((B012)b012).GetOutput("Dens").Units;
-            ((B016)b016).GetInput("pd").Value = ((B012)b012).GetOutput("Dens").Value;
+            b016.GetInput("Pd").Units = densitometerPressureInput.Units;
+            b016.GetInput("Pd").Value = densitometerPressureInput.Value;
+            b016.GetInput("Td").Units = densitometerTempInput.Units;
+            b016.GetInput("Td").Value = densitometerTempInput.Value;
+            b016.GetInput("pd").Units = b012.GetOutput("Dens").Units;
+            b016.GetInput("pd").Value = b012.GetOutput("Dens").Value;
 
-            ((B016)b016).GetInput("U_pressm").Units = ((B001)b001).GetOutput("ExpAbsUnc").Units;
-            ((B016)b016).GetInput("U_pressm").Value = ((B001)b001).GetOutput("ExpAbsUnc").Value;
+            b016.GetInput("U_pressm").Units = b001.GetOutput("ExpAbsUnc").Units;
+            b016.GetInput("U_pressm").Value = b001.GetOutput("ExpAbsUnc").Value;
 
-            ((B016)b016).GetInput("U_tempm").Units = ((B003)b003).GetOutput("ExpAbsUnc").Units;
-            ((B016)b016).GetInput("U_tempm").Value = ((B003)b003).GetOutput("ExpAbsUnc").Value;
+            b016.GetInput("U_tempm").Units = b003.GetOutput("ExpAbsUnc").Units;
+            b016.GetInput("U_tempm").Value = b003.GetOutput("ExpAbsUnc").Value;
 
-            ((B016)b016).GetInput("U_Mden").Units = ((B012)b012).GetOutput("ExpAbsUnc").Units;
-            ((B016)b016).GetInput("U_Mden").Value = ((B012)b012).GetOutput("ExpAbsUnc").Value;
+            b016.GetInput("U_Mden").Units = b012.GetOutput("ExpAbsUnc").Units;
+            b016.GetInput("U_Mden").Value = b012.GetOutput("ExpAbsUnc").Value;
 
-            ((B016)b016).GetInput("U_tempm").Units = ((B003)b003).GetOutput("ExpAbsUnc").Units;
-            ((B016)b016).GetInput("U_tempm").Value = ((B003)b003).GetOutput("ExpAbsUnc").Value;
+            b016.GetInput("U_tempm").Units = b003.GetOutput("ExpAbsUnc").Units;
+            b016.GetInput("U_tempm").Value = b003.GetOutput("ExpAbsUnc").Value;
 
-            ((B016)b016).GetInput("U_pressd").Units = ((B001)b001).GetOutput("ExpAbsUnc").Units;
-            ((B016)b016).GetInput("U_pressd").Value = ((B001)b001).GetOutput("ExpAbsUnc").Value;
+            b016.GetInput("U_pressd").Units = b001.GetOutput("ExpAbsUnc").Units;
+            b016.GetInput("U_pressd").Value = b001.GetOutput("ExpAbsUnc").Value;
 
-            ((B016)b016).GetInput("U_tempd").Units = ((B003)b003).GetOutput("ExpAbsUnc").Units;
-            ((B016)b016).GetInput("U_tempd").Value = ((B003)b003).GetOutput("ExpAbsUnc").Value;
+            b016.GetInput("U_tempd").Units = b003.GetOutput("ExpAbsUnc").Units;
+            b016.GetInput("U_tempd").Value = b003.GetOutput("ExpAbsUnc").Value;
 
-            ((B303)b303).GetInput("KFactor").Value = kfactor.Value;
-            ((B303)b303).GetInput("DiffPressure").Units = diffPressureInput.Units;
-            ((B303)b303).GetInput("DiffPressure").Value = diffPressureInput.Value;
+            b303.GetInput("KFactor").Value = kfactor.Value;
+            b303.GetInput("DiffPressure").Units = diffPressureInput.Units;
+            b303.GetInput("DiffPressure").Value = diffPressureInput.Value;
 
             // Chooses which DP transmitter's expanded uncertainty goes into B303. The differential
             // pressure itself is always the single measured value.
             if (dpTransmitterOptionGroup.GetOption("1").BoolValue)
             {
-                ((B303)b303).GetInput("UDiffPress").Units = ((B002)b002Lo).GetOutput("ExpAbsUnc").Units;
-                ((B303)b303).GetInput("UDiffPress").Value = ((B002)b002Lo).GetOutput("ExpAbsUnc").Value;
+                b303.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
+                b303.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
             }
             else if (dpTransmitterOptionGroup.GetOption("2").BoolValue)
             {
@@ -334,13 +334,13 @@ namespace Mitevik.UncertaintyPlus.Library
                 // the spans must be in the same units.
                 if ((double)diffPressureInput.InputUnit < (double)GetInput("DP_Lo").InputUnit * (double)GetInput("DP_Threshold").InputUnit)
                 {
-                    ((B303)b303).GetInput("UDiffPress").Units = ((B002)b002Lo).GetOutput("ExpAbsUnc").Units;
-                    ((B303)b303).GetInput("UDiffPress").Value = ((B002)b002Lo).GetOutput("ExpAbsUnc").Value;
+                    b303.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
+                    b303.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
                 }
                 else
                 {
-                    ((B303)b303).GetInput("UDiffPress").Units = ((B002)b002Hi).GetOutput("ExpAbsUnc").Units;
-                    ((B303)b303).GetInput("UDiffPress").Value = ((B002)b002Hi).GetOutput("ExpAbsUnc").Value;
+                    b303.GetInput("UDiffPress").Units = b002Hi.GetOutput("ExpAbsUnc").Units;
+                    b303.GetInput("UDiffPress").Value = b002Hi.GetOutput("ExpAbsUnc").Value;
                 }
             }
             else
@@ -352,35 +352,35 @@ namespace Mitevik.UncertaintyPlus.Library
                 // goes to Mid here, whereas with two transmitters it goes to Hi.
                 if ((double)diffPressureInput.InputUnit < (double)GetInput("DP_Lo").InputUnit * (double)GetInput("DP_Threshold").InputUnit)
                 {
-                    ((B303)b303).GetInput("UDiffPress").Units = ((B002)b002Lo).GetOutput("ExpAbsUnc").Units;
-                    ((B303)b303).GetInput("UDiffPress").Value = ((B002)b002Lo).GetOutput("ExpAbsUnc").Value;
+                    b303.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
+                    b303.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
                 }
                 else if ((double)diffPressureInput.InputUnit >= (double)GetInput("DP_Lo").InputUnit * (double)GetInput("DP_Threshold").InputUnit && (double)diffPressureInput.InputUnit <= (double)GetInput("DP_Mid").InputUnit * (double)GetInput("DP_Threshold").InputUnit)
                 {
-                    ((B303)b303).GetInput("UDiffPress").Units = ((B002)b002Mid).GetOutput("ExpAbsUnc").Units;
-                    ((B303)b303).GetInput("UDiffPress").Value = ((B002)b002Mid).GetOutput("ExpAbsUnc").Value;
+                    b303.GetInput("UDiffPress").Units = b002Mid.GetOutput("ExpAbsUnc").Units;
+                    b303.GetInput("UDiffPress").Value = b002Mid.GetOutput("ExpAbsUnc").Value;
                 }
                 else
                 {
-                    ((B303)b303).GetInput("UDiffPress").Units = ((B002)b002Hi).GetOutput("ExpAbsUnc").Units;
-                    ((B303)b303).GetInput("UDiffPress").Value = ((B002)b002Hi).GetOutput("ExpAbsUnc").Value;
+                    b303.GetInput("UDiffPress").Units = b002Hi.GetOutput("ExpAbsUnc").Units;
+                    b303.GetInput("UDiffPress").Value = b002Hi.GetOutput("ExpAbsUnc").Value;
                 }
             }
 
-            ((B303)b303).GetInput("Temperature").Units = temperatureInput.Units;
-            ((B303)b303).GetInput("Temperature").Value = temperatureInput.Value;
-            ((B303)b303).GetInput("UTemp").Units = ((B003)b003).GetOutput("ExpAbsUnc").Units;
-            ((B303)b303).GetInput("UTemp").Value = ((B003)b003).GetOutput("ExpAbsUnc").Value;
+            b303.GetInput("Temperature").Units = temperatureInput.Units;
+            b303.GetInput("Temperature").Value = temperatureInput.Value;
+            b303.GetInput("UTemp").Units = b003.GetOutput("ExpAbsUnc").Units;
+            b303.GetInput("UTemp").Value = b003.GetOutput("ExpAbsUnc").Value;
 
-            ((B303)b303).GetInput("Density").Value = ((B016)b016).GetOutput("LineDen").Value;
-            ((B303)b303).GetInput("Density").Units = ((B016)b016).GetOutput("LineDen").Units;
-            ((B303)b303).GetInput("UDensity").Value = ((B016)b016).GetOutput("LineDenExpAbsUnc").Value;
-            ((B303)b303).GetInput("UDensity").Units = ((B016)b016).GetOutput("LineDenExpAbsUnc").Units;
+            b303.GetInput("Density").Value = b016.GetOutput("LineDen").Value;
+            b303.GetInput("Density").Units = b016.GetOutput("LineDen").Units;
+            b303.GetInput("UDensity").Value = b016.GetOutput("LineDenExpAbsUnc").Value;
+            b303.GetInput("UDensity").Units = b016.GetOutput("LineDenExpAbsUnc").Units;
 
-            ((B303)b303).GetInput("StdDensity").Value = ((B016)b016).GetOutput("StdDen").Value;
-            ((B303)b303).GetInput("StdDensity").Units = ((B016)b016).GetOutput("StdDen").Units;
-            ((B303)b303).GetInput("UStdDensity").Value = ((B016)b016).GetOutput("StdDenExpAbsUnc").Value;
-            ((B303)b303).GetInput("UStdDensity").Units = ((B016)b016).GetOutput("StdDenExpAbsUnc").Units;
+            b303.GetInput("StdDensity").Value = b016.GetOutput("StdDen").Value;
+            b303.GetInput("StdDensity").Units = b016.GetOutput("StdDen").Units;
+            b303.GetInput("UStdDensity").Value = b016.GetOutput("StdDenExpAbsUnc").Value;
+            b303.GetInput("UStdDensity").Units = b016.GetOutput("StdDenExpAbsUnc").Units;
         }
     }
 }

@@ -14,25 +14,24 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             this.Title = CalcTitle;
             // Each option value is set before its group is deactivated, so the group is locked
-            // holding the preset choice. Casting to Calculation assumes every member here is one;
-            // any other type fails at construction.
+            // holding the preset choice.
             this.UncertaintyRef = UncertaintyCalcRef;
-            ((Calculation)b005).GetOptionGroup("Calc").IsActive = false;
-            ((Calculation)b005).GetOptionGroup("Std").GetOption("94").Value = true;
-            ((Calculation)b005).GetOptionGroup("Std").IsActive = false;
+            b005.GetOptionGroup("Calc").IsActive = false;
+            b005.GetOptionGroup("Std").GetOption("94").Value = true;
+            b005.GetOptionGroup("Std").IsActive = false;
 
-            ((Calculation)b006).GetOptionGroup("Calc").GetOption("AGA").Value = true;
-            ((Calculation)b006).GetOptionGroup("Calc").IsActive = false;
-            ((Calculation)b006).GetOptionGroup("Std").GetOption("94").Value = true;
-            ((Calculation)b006).GetOptionGroup("Std").IsActive = false;
+            b006.GetOptionGroup("Calc").GetOption("AGA").Value = true;
+            b006.GetOptionGroup("Calc").IsActive = false;
+            b006.GetOptionGroup("Std").GetOption("94").Value = true;
+            b006.GetOptionGroup("Std").IsActive = false;
 
-            ((Calculation)b008).GetOptionGroup("Calc").GetOption("ISO").Value = true;
-            ((Calculation)b008).GetOptionGroup("Calc").IsActive = false;
-            ((Calculation)b008).GetOptionGroup("ISOStd").GetOption("95").Value = true;
-            ((Calculation)b008).GetOptionGroup("ISOStd").IsActive = false;
+            b008.GetOptionGroup("Calc").GetOption("ISO").Value = true;
+            b008.GetOptionGroup("Calc").IsActive = false;
+            b008.GetOptionGroup("ISOStd").GetOption("95").Value = true;
+            b008.GetOptionGroup("ISOStd").IsActive = false;
 
-            ((Calculation)b301).GetOptionGroup("5167Standard").GetOption("03").Value = true;
-            ((Calculation)b301).GetOptionGroup("5167Standard").IsActive = false;
+            b301.GetOptionGroup("5167Standard").GetOption("03").Value = true;
+            b301.GetOptionGroup("5167Standard").IsActive = false;
         }
     }
 }

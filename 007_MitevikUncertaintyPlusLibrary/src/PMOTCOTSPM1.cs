@@ -16,8 +16,8 @@ namespace Mitevik.UncertaintyPlus.Library
             // that choice.
             this.UncertaintyRef = UncertaintyCalcRef;
 
-            ((Calculation)b701).GetOptionGroup("Prov").GetOption("VolProv").Value = true;
-            ((Calculation)b701).GetOptionGroup("Prov").IsActive = false;
+            b701.GetOptionGroup("Prov").GetOption("VolProv").Value = true;
+            b701.GetOptionGroup("Prov").IsActive = false;
         }
     }    
 }

@@ -22,27 +22,27 @@ namespace Mitevik.UncertaintyPlus.Library
             UncertaintyRef = UncertaintyCalcRef;
             Blocks.Add(b101);
 
-            ((Parameter<double, Input>)b101.GetInput("KFactor")).IsActive = false;
+            b101.GetInput("KFactor").IsActive = false;
             // The calibration value option group is switched off as a whole, leaving the block's
             // calibration inputs unused by this basic mass-only module.
             b101.GetOptionGroup("CalVal").IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("qm")).IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("pb")).IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("U_ps")).IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("CVvol")).IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("CVmass")).IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("UVolCal")).IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("UMassCal")).IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("P")).IsActive = false;
-            ((Parameter<double, Input>)b101.GetInput("pl")).IsActive = false;
-            ((Parameter<double, Output>)b101.GetOutput("StdVolFlow")).IsActive = false;
-            ((Parameter<double, Output>)b101.GetOutput("StdVolStdAbsUnc")).IsActive = false;
-            ((Parameter<double, Output>)b101.GetOutput("StdVolExpAbsUnc")).IsActive = false;
-            ((Parameter<double, Output>)b101.GetOutput("StdVolExpRelUnc")).IsActive = false;
-            ((Parameter<double, Output>)b101.GetOutput("EnergyFlow")).IsActive = false;
-            ((Parameter<double, Output>)b101.GetOutput("EnergyStdAbsUnc")).IsActive = false;
-            ((Parameter<double, Output>)b101.GetOutput("EnergyExpAbsUnc")).IsActive = false;
-            ((Parameter<double, Output>)b101.GetOutput("EnergyExpRelUnc")).IsActive = false;
+            b101.GetInput("qm").IsActive = false;
+            b101.GetInput("pb").IsActive = false;
+            b101.GetInput("U_ps").IsActive = false;
+            b101.GetInput("CVvol").IsActive = false;
+            b101.GetInput("CVmass").IsActive = false;
+            b101.GetInput("UVolCal").IsActive = false;
+            b101.GetInput("UMassCal").IsActive = false;
+            b101.GetInput("P").IsActive = false;
+            b101.GetInput("pl").IsActive = false;
+            b101.GetOutput("StdVolFlow").IsActive = false;
+            b101.GetOutput("StdVolStdAbsUnc").IsActive = false;
+            b101.GetOutput("StdVolExpAbsUnc").IsActive = false;
+            b101.GetOutput("StdVolExpRelUnc").IsActive = false;
+            b101.GetOutput("EnergyFlow").IsActive = false;
+            b101.GetOutput("EnergyStdAbsUnc").IsActive = false;
+            b101.GetOutput("EnergyExpAbsUnc").IsActive = false;
+            b101.GetOutput("EnergyExpRelUnc").IsActive = false;
 
             // These flags hide the energy and standard volume results separately from the IsActive
             // switches on their outputs.
@@ -91,22 +91,22 @@ namespace Mitevik.UncertaintyPlus.Library
             // before it is copied into the block.
             base.CalculateModule();
 
-            ((Parameter<double, Input>)b101.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b101.GetInput("KFactor").Value = kfactor.Value;
 
             // P is deactivated on the block in the constructor yet still populated here from the
             // base module's pressure, so the block gets a value even though the user is never
             // asked for it directly.
             b101.GetInput("P").Units = aps.Units;
-            ((Parameter<double, Input>)b101.GetInput("P")).Value = absolutePressureValue;
+            b101.GetInput("P").Value = absolutePressureValue;
             b101.GetInput("Temp").Units = temperatureInput.Units;
-            ((Parameter<double, Input>)b101.GetInput("Temp")).Value = ((Parameter<double, Input>)temperatureInput).Value;
+            b101.GetInput("Temp").Value = temperatureInput.Value;
 
-            ((Parameter<double, Input>)b101.GetInput("pl")).Value = ((Parameter<double, Input>)lineDensityInput).Value;
+            b101.GetInput("pl").Value = lineDensityInput.Value;
             // Here Value is set before Units, the reverse of the other inputs; any conversion done
             // on a units change would then apply to the new value.
             b101.GetInput("pl").Units = lineDensityInput.Units;
 
-            ((Parameter<double, Input>)b101.GetInput("qm")).Value = ((Parameter<double, Input>)massFlowInput).Value;
+            b101.GetInput("qm").Value = massFlowInput.Value;
             b101.GetInput("qm").Units = massFlowInput.Units;
         }
     }

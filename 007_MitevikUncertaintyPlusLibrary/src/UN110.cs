@@ -19,11 +19,11 @@ namespace Mitevik.UncertaintyPlus.Library
             UncertaintyRef = UncertaintyCalcRef;
             Blocks.Add(b102);
 
-            ((Parameter<double, Input>)b102.GetInput("KFactor")).IsActive = false;
-            ((Parameter<double, Input>)b102.GetInput("qm")).IsActive = false;
-            ((Parameter<double, Input>)b102.GetInput("P")).IsActive = false;
-            ((Parameter<double, Input>)b102.GetInput("pb")).IsActive = false;
-            ((Parameter<double, Input>)b102.GetInput("U_ps")).IsActive = false;
+            b102.GetInput("KFactor").IsActive = false;
+            b102.GetInput("qm").IsActive = false;
+            b102.GetInput("P").IsActive = false;
+            b102.GetInput("pb").IsActive = false;
+            b102.GetInput("U_ps").IsActive = false;
 
             CalculateModuleMethod = CalculateModule;
         }
@@ -75,21 +75,21 @@ namespace Mitevik.UncertaintyPlus.Library
             // Base calculation runs before the copy so inputs maintained by the base class are
             // current.
             base.CalculateModule();
-            ((Parameter<double, Input>)b102.GetInput("KFactor")).Value = ((Parameter<double, Input>)kfactor).Value;
+            b102.GetInput("KFactor").Value = kfactor.Value;
             // Units are assigned before each value so the block interprets the copied number in
             // the unit the user chose.
             b102.GetInput("qm").Units = GetInput("qm").Units;
-            ((Parameter<double, Input>)b102.GetInput("qm")).Value = ((Parameter<double, Input>)GetInput("qm")).Value;
+            b102.GetInput("qm").Value = GetInput("qm").Value;
             // Pressure is taken directly from the base class parameter value and units, not from a
             // derived absolute pressure field.
             b102.GetInput("P").Units = aps.Units;
-            ((Parameter<double, Input>)b102.GetInput("P")).Value = ((Parameter<double, Input>)aps).Value;
+            b102.GetInput("P").Value = aps.Value;
             b102.GetInput("Temp").Units = GetInput("Temperature").Units;
-            ((Parameter<double, Input>)b102.GetInput("Temp")).Value = ((Parameter<double, Input>)GetInput("Temperature")).Value;
+            b102.GetInput("Temp").Value = GetInput("Temperature").Value;
             b102.GetInput("pb").Units = GetInput("pb").Units;
-            ((Parameter<double, Input>)b102.GetInput("pb")).Value = ((Parameter<double, Input>)GetInput("pb")).Value;
+            b102.GetInput("pb").Value = GetInput("pb").Value;
             b102.GetInput("U_ps").Units = GetInput("U_ps").Units;
-            ((Parameter<double, Input>)b102.GetInput("U_ps")).Value = ((Parameter<double, Input>)GetInput("U_ps")).Value;
+            b102.GetInput("U_ps").Value = GetInput("U_ps").Value;
         }
     }
 }

@@ -39,20 +39,20 @@ namespace Mitevik.UncertaintyPlus.Library
             Blocks.Add(bl701);
             Blocks.Add(b105);
 
-            ((Parameter<double, Input>)b001.GetInput("Pressure")).IsActive = false;
-            ((Parameter<double, Input>)b001.GetInput("KFactor")).IsActive = false;
-            ((Parameter<double, Input>)b003.GetInput("Temperature")).IsActive = false;
-            ((Parameter<double, Input>)b003.GetInput("KFactor")).IsActive = false;
-            ((Parameter<double, Input>)b008.GetInput("KFactor")).IsActive = false;
+            b001.GetInput("Pressure").IsActive = false;
+            b001.GetInput("KFactor").IsActive = false;
+            b003.GetInput("Temperature").IsActive = false;
+            b003.GetInput("KFactor").IsActive = false;
+            b008.GetInput("KFactor").IsActive = false;
 
-            ((Parameter<object, Option>)b008.GetOptionGroup("CalVal").GetOption("Mass")).Value = true;
+            b008.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
             // Mass is forced as the calibration basis because b105 consumes the mass calorific
             // value. Excluding the group from activation stops the user switching it to another
             // basis.
             b008.ExcludeActivation(b008.GetOptionGroup("CalVal"));
 
-            ((Parameter<double, Input>)b105.GetInput("qm")).IsActive = false;
-            ((Parameter<double, Input>)b105.GetInput("KFactor")).IsActive = false;
+            b105.GetInput("qm").IsActive = false;
+            b105.GetInput("KFactor").IsActive = false;
 
             // Points the module's calculation hook at this class's override. It therefore runs the
             // base calculation first and then wires the blocks.
@@ -131,31 +131,31 @@ namespace Mitevik.UncertaintyPlus.Library
             // and pushes them into the blocks on every calculation. The matching block inputs are
             // deactivated in the constructor, so they cannot drift from these values.
             b001.GetInput("Pressure").Units = aps.Units;
-            ((Parameter<double, Input>)b001.GetInput("Pressure")).Value = absolutePressureValue;
+            b001.GetInput("Pressure").Value = absolutePressureValue;
             b001.GetInput("GaugePressure").Units = gaugePressureInput.Units;
-            ((Parameter<double, Input>)b001.GetInput("GaugePressure")).Value = gaugePressureValue;
-            ((Parameter<double, Input>)b001.GetInput("KFactor")).Value = kfactor.Value;
+            b001.GetInput("GaugePressure").Value = gaugePressureValue;
+            b001.GetInput("KFactor").Value = kfactor.Value;
             // The absolute/gauge choice is mirrored into b001 so it interprets the two pressure
             // values the same way.
             b001.pressureUnit.Units = this.pressureUnit.Units;
 
-            ((Parameter<double, Input>)b003.GetInput("KFactor")).Value = kfactor.Value;
+            b003.GetInput("KFactor").Value = kfactor.Value;
             b003.GetInput("Temperature").Units = temperatureInput.Units;
-            ((Parameter<double, Input>)b003.GetInput("Temperature")).Value = temperatureInput.Value;
+            b003.GetInput("Temperature").Value = temperatureInput.Value;
 
             // Reads outputs that b001 and b003 have already computed. This assumes the blocks are
             // evaluated before this method runs, since it only copies values and never calls a
             // block's calculation.
             bl021.GetInput("P").Units = b001.GetOutput("Pressure").Units;
-            ((Parameter<double, Input>)bl021.GetInput("P")).Value = ((Parameter<double, Output>)b001.GetOutput("Pressure")).Value;
+            bl021.GetInput("P").Value = b001.GetOutput("Pressure").Value;
             bl021.GetInput("U_Press").Units = b001.GetOutput("ExpAbsUnc").Units;
-            ((Parameter<double, Input>)bl021.GetInput("U_Press")).Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
+            bl021.GetInput("U_Press").Value = b001.GetOutput("ExpAbsUnc").Value;
             bl021.GetInput("T").Units = b003.GetOutput("Temperature").Units;
-            ((Parameter<double, Input>)bl021.GetInput("T")).Value = ((Parameter<double, Output>)b003.GetOutput("Temperature")).Value;
+            bl021.GetInput("T").Value = b003.GetOutput("Temperature").Value;
             bl021.GetInput("U_Temp").Units = b003.GetOutput("ExpAbsUnc").Units;
-            ((Parameter<double, Input>)bl021.GetInput("U_Temp")).Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
+            bl021.GetInput("U_Temp").Value = b003.GetOutput("ExpAbsUnc").Value;
 
-            ((Parameter<double, Input>)b008.GetInput("KFactor")).Value = kfactor.Value;
+            b008.GetInput("KFactor").Value = kfactor.Value;
 
             // The coverage factors, compositions and mole uncertainties are read from b004 by
             // position, and the 22 assignments below rely on that component order, methane first
@@ -166,64 +166,64 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] moleUncert = b004.GetUncertaintyOutputs();
             b008.PDDivArray = kArray;
 
-            ((Parameter<double, Input>)b008.GetInput("Methane")).Value = comp[0];
-            ((Parameter<double, Input>)b008.GetInput("Ethane")).Value = comp[1];
-            ((Parameter<double, Input>)b008.GetInput("Propane")).Value = comp[2];
-            ((Parameter<double, Input>)b008.GetInput("n-Butane")).Value = comp[3];
-            ((Parameter<double, Input>)b008.GetInput("i-Butane")).Value = comp[4];
-            ((Parameter<double, Input>)b008.GetInput("n-Pentane")).Value = comp[5];
-            ((Parameter<double, Input>)b008.GetInput("i-Pentane")).Value = comp[6];
-            ((Parameter<double, Input>)b008.GetInput("neo-Pentane")).Value = comp[7];
-            ((Parameter<double, Input>)b008.GetInput("n-Hexane")).Value = comp[8];
-            ((Parameter<double, Input>)b008.GetInput("n-Heptane")).Value = comp[9];
-            ((Parameter<double, Input>)b008.GetInput("n-Octane")).Value = comp[10];
-            ((Parameter<double, Input>)b008.GetInput("n-Nonane")).Value = comp[11];
-            ((Parameter<double, Input>)b008.GetInput("n-Decane")).Value = comp[12];
-            ((Parameter<double, Input>)b008.GetInput("Nitrogen")).Value = comp[13];
-            ((Parameter<double, Input>)b008.GetInput("CarbonDioxide")).Value = comp[14];
-            ((Parameter<double, Input>)b008.GetInput("Hydrogen")).Value = comp[15];
-            ((Parameter<double, Input>)b008.GetInput("Water")).Value = comp[16];
-            ((Parameter<double, Input>)b008.GetInput("HydrogenSulphide")).Value = comp[17];
-            ((Parameter<double, Input>)b008.GetInput("Helium")).Value = comp[18];
-            ((Parameter<double, Input>)b008.GetInput("Argon")).Value = comp[19];
-            ((Parameter<double, Input>)b008.GetInput("CarbonMonoxide")).Value = comp[20];
-            ((Parameter<double, Input>)b008.GetInput("Oxygen")).Value = comp[21];
+            b008.GetInput("Methane").Value = comp[0];
+            b008.GetInput("Ethane").Value = comp[1];
+            b008.GetInput("Propane").Value = comp[2];
+            b008.GetInput("n-Butane").Value = comp[3];
+            b008.GetInput("i-Butane").Value = comp[4];
+            b008.GetInput("n-Pentane").Value = comp[5];
+            b008.GetInput("i-Pentane").Value = comp[6];
+            b008.GetInput("neo-Pentane").Value = comp[7];
+            b008.GetInput("n-Hexane").Value = comp[8];
+            b008.GetInput("n-Heptane").Value = comp[9];
+            b008.GetInput("n-Octane").Value = comp[10];
+            b008.GetInput("n-Nonane").Value = comp[11];
+            b008.GetInput("n-Decane").Value = comp[12];
+            b008.GetInput("Nitrogen").Value = comp[13];
+            b008.GetInput("CarbonDioxide").Value = comp[14];
+            b008.GetInput("Hydrogen").Value = comp[15];
+            b008.GetInput("Water").Value = comp[16];
+            b008.GetInput("HydrogenSulphide").Value = comp[17];
+            b008.GetInput("Helium").Value = comp[18];
+            b008.GetInput("Argon").Value = comp[19];
+            b008.GetInput("CarbonMonoxide").Value = comp[20];
+            b008.GetInput("Oxygen").Value = comp[21];
 
-            ((Parameter<double, Input>)b008.GetInput("MolMethane")).Value = moleUncert[0];
-            ((Parameter<double, Input>)b008.GetInput("MolEthane")).Value = moleUncert[1];
-            ((Parameter<double, Input>)b008.GetInput("MolPropane")).Value = moleUncert[2];
-            ((Parameter<double, Input>)b008.GetInput("Moln-Butane")).Value = moleUncert[3];
-            ((Parameter<double, Input>)b008.GetInput("Moli-Butane")).Value = moleUncert[4];
-            ((Parameter<double, Input>)b008.GetInput("Moln-Pentane")).Value = moleUncert[5];
-            ((Parameter<double, Input>)b008.GetInput("Moli-Pentane")).Value = moleUncert[6];
-            ((Parameter<double, Input>)b008.GetInput("Molneo-Pentane")).Value = moleUncert[7];
-            ((Parameter<double, Input>)b008.GetInput("Moln-Hexane")).Value = moleUncert[8];
-            ((Parameter<double, Input>)b008.GetInput("Moln-Heptane")).Value = moleUncert[9];
-            ((Parameter<double, Input>)b008.GetInput("Moln-Octane")).Value = moleUncert[10];
-            ((Parameter<double, Input>)b008.GetInput("Moln-Nonane")).Value = moleUncert[11];
-            ((Parameter<double, Input>)b008.GetInput("Moln-Decane")).Value = moleUncert[12];
-            ((Parameter<double, Input>)b008.GetInput("MolNitrogen")).Value = moleUncert[13];
-            ((Parameter<double, Input>)b008.GetInput("MolCarbonDioxide")).Value = moleUncert[14];
-            ((Parameter<double, Input>)b008.GetInput("MolHydrogen")).Value = moleUncert[15];
-            ((Parameter<double, Input>)b008.GetInput("MolWater")).Value = moleUncert[16];
-            ((Parameter<double, Input>)b008.GetInput("MolHydrogenSulphide")).Value = moleUncert[17];
-            ((Parameter<double, Input>)b008.GetInput("MolHelium")).Value = moleUncert[18];
-            ((Parameter<double, Input>)b008.GetInput("MolArgon")).Value = moleUncert[19];
-            ((Parameter<double, Input>)b008.GetInput("MolCarbonMonoxide")).Value = moleUncert[20];
-            ((Parameter<double, Input>)b008.GetInput("MolOxygen")).Value = moleUncert[21];
+            b008.GetInput("MolMethane").Value = moleUncert[0];
+            b008.GetInput("MolEthane").Value = moleUncert[1];
+            b008.GetInput("MolPropane").Value = moleUncert[2];
+            b008.GetInput("Moln-Butane").Value = moleUncert[3];
+            b008.GetInput("Moli-Butane").Value = moleUncert[4];
+            b008.GetInput("Moln-Pentane").Value = moleUncert[5];
+            b008.GetInput("Moli-Pentane").Value = moleUncert[6];
+            b008.GetInput("Molneo-Pentane").Value = moleUncert[7];
+            b008.GetInput("Moln-Hexane").Value = moleUncert[8];
+            b008.GetInput("Moln-Heptane").Value = moleUncert[9];
+            b008.GetInput("Moln-Octane").Value = moleUncert[10];
+            b008.GetInput("Moln-Nonane").Value = moleUncert[11];
+            b008.GetInput("Moln-Decane").Value = moleUncert[12];
+            b008.GetInput("MolNitrogen").Value = moleUncert[13];
+            b008.GetInput("MolCarbonDioxide").Value = moleUncert[14];
+            b008.GetInput("MolHydrogen").Value = moleUncert[15];
+            b008.GetInput("MolWater").Value = moleUncert[16];
+            b008.GetInput("MolHydrogenSulphide").Value = moleUncert[17];
+            b008.GetInput("MolHelium").Value = moleUncert[18];
+            b008.GetInput("MolArgon").Value = moleUncert[19];
+            b008.GetInput("MolCarbonMonoxide").Value = moleUncert[20];
+            b008.GetInput("MolOxygen").Value = moleUncert[21];
 
-            ((Parameter<double, Input>)b105.GetInput("StdDensity")).Value = ((Parameter<double, Input>)bl021.GetInput("StdDensity")).Value;
+            b105.GetInput("StdDensity").Value = bl021.GetInput("StdDensity").Value;
             // Units are copied next to each value, so b105 reads every number in the units of the
             // block that produced it, with no conversion here.
             b105.GetInput("StdDensity").Units = bl021.GetInput("StdDensity").Units;
-            ((Parameter<double, Input>)b105.GetInput("U_StdDensity")).Value = ((Parameter<double, Output>)bl021.GetOutput("ExpAbsStdDensity")).Value;
+            b105.GetInput("U_StdDensity").Value = bl021.GetOutput("ExpAbsStdDensity").Value;
             b105.GetInput("U_StdDensity").Units = bl021.GetOutput("ExpAbsStdDensity").Units;
-            ((Parameter<double, Input>)b105.GetInput("qm")).Value = ((Parameter<double, Input>)massFlowInput).Value;
+            b105.GetInput("qm").Value = massFlowInput.Value;
             b105.GetInput("qm").Units = massFlowInput.Units;
-            ((Parameter<double, Input>)b105.GetInput("KFactor")).Value = kfactor.Value;
-            ((Parameter<double, Input>)b105.GetInput("CVmass")).Value = ((Parameter<double, Output>)b008.GetOutput("CVmass")).Value;
+            b105.GetInput("KFactor").Value = kfactor.Value;
+            b105.GetInput("CVmass").Value = b008.GetOutput("CVmass").Value;
             b105.GetInput("CVmass").Units = b008.GetOutput("CVmass").Units;
-            ((Parameter<double, Input>)b105.GetInput("UMassCal")).Value = ((Parameter<double, Output>)b008.GetOutput("ExpAbsCVmass")).Value;
+            b105.GetInput("UMassCal").Value = b008.GetOutput("ExpAbsCVmass").Value;
             b105.GetInput("UMassCal").Units = b008.GetOutput("ExpAbsCVmass").Units;
             // b105's table or row is always included in the results for this module.
             b105.ExcludeTableOrRow = false;
@@ -231,12 +231,12 @@ namespace Mitevik.UncertaintyPlus.Library
             // mass-meter calibration uncertainty.
             if (bl701.GetOptionGroup("Prov").GetOption("VolProv").BoolValue == true)
             {
-                ((Parameter<double, Input>)b105.GetInput("Cal")).Value = ((Parameter<double, Output>)bl701.GetOutput("ProvExpAbsUnc")).Value;
+                b105.GetInput("Cal").Value = bl701.GetOutput("ProvExpAbsUnc").Value;
                 b105.GetInput("Cal").Units = bl701.GetOutput("ProvExpAbsUnc").Units;
             }
             else
             {
-                ((Parameter<double, Input>)b105.GetInput("Cal")).Value = ((Parameter<double, Output>)bl701.GetOutput("MMExpAbsUnc")).Value;
+                b105.GetInput("Cal").Value = bl701.GetOutput("MMExpAbsUnc").Value;
                 b105.GetInput("Cal").Units = bl701.GetOutput("MMExpAbsUnc").Units;
             }
 
