@@ -53,11 +53,11 @@ namespace Mitevik.UncertaintyPlus.Library
             // The pressure input of each differential pressure block is excluded from activation
             // rather than just switched off, because this module supplies it from the shared
             // pressure value on every calculation.
-            b002Lo.ExcludeActivation((IActivate)b002Lo.GetInput("Pressure"));
+            b002Lo.ExcludeActivation(b002Lo.GetInput("Pressure"));
             b002Lo.GetInput("DiffPressure").IsActive = false;
-            b002Mid.ExcludeActivation((IActivate)b002Mid.GetInput("Pressure"));
+            b002Mid.ExcludeActivation(b002Mid.GetInput("Pressure"));
             b002Mid.GetInput("DiffPressure").IsActive = false;
-            b002Hi.ExcludeActivation((IActivate)b002Hi.GetInput("Pressure"));
+            b002Hi.ExcludeActivation(b002Hi.GetInput("Pressure"));
             b002Hi.GetInput("DiffPressure").IsActive = false;
             b003.GetInput("Temperature").IsActive = false;
 
@@ -231,7 +231,7 @@ namespace Mitevik.UncertaintyPlus.Library
             base.CalculateModule();
 
             // Tasks Required for Module BL-001
-            b001.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            b001.GetInput("KFactor").Value = kfactor.Value;
             b001.GetInput("Pressure").Units =aps.Units;
             b001.GetInput("Pressure").Value = absolutePressureValue;
             b001.GetInput("GaugePressure").Units = gaugePressureInput.Units;
@@ -241,29 +241,29 @@ namespace Mitevik.UncertaintyPlus.Library
             b005.pressureUnit.Units = pressureUnit.Units;
 
             // Tasks Required for Module BL-002 (Differential Pressure)
-            b002Lo.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            b002Lo.GetInput("KFactor").Value = kfactor.Value;
             b002Lo.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            b002Lo.GetInput("DiffPressure").Value = ((Parameter<double, Input>)diffPressureInput).Value;
+            b002Lo.GetInput("DiffPressure").Value = diffPressureInput.Value;
             b002Lo.GetInput("Pressure").Units = aps.Units;
             b002Lo.GetInput("Pressure").Value = absolutePressureValue;
-            b002Mid.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            b002Mid.GetInput("KFactor").Value = kfactor.Value;
             b002Mid.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            b002Mid.GetInput("DiffPressure").Value = ((Parameter<double, Input>)diffPressureInput).Value;
+            b002Mid.GetInput("DiffPressure").Value = diffPressureInput.Value;
             b002Mid.GetInput("Pressure").Units = aps.Units;
             b002Mid.GetInput("Pressure").Value = absolutePressureValue;
-            b002Hi.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            b002Hi.GetInput("KFactor").Value = kfactor.Value;
             b002Hi.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            b002Hi.GetInput("DiffPressure").Value = ((Parameter<double, Input>)diffPressureInput).Value;
+            b002Hi.GetInput("DiffPressure").Value = diffPressureInput.Value;
             b002Hi.GetInput("Pressure").Units = aps.Units;
             b002Hi.GetInput("Pressure").Value = absolutePressureValue;
 
             // Tasks Required for Module BL-003
-            b003.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            b003.GetInput("KFactor").Value = kfactor.Value;
             b003.GetInput("Temperature").Units = temperatureInput.Units;
-            b003.GetInput("Temperature").Value = ((Parameter<double, Input>)temperatureInput).Value;
+            b003.GetInput("Temperature").Value = temperatureInput.Value;
 
             // Tasks Required for Module BL-005
-            b005.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            b005.GetInput("KFactor").Value = kfactor.Value;
             b005.GetInput("Pressure").Units = aps.Units;
             b005.GetInput("Pressure").Value = absolutePressureValue;
 
@@ -271,18 +271,18 @@ namespace Mitevik.UncertaintyPlus.Library
             // The pressure and temperature uncertainties passed to line density are the expanded
             // absolute outputs of b001 and b003, with their units carried along.
             b005.GetInput("UPress").Units = b001.GetOutput("ExpAbsUnc").Units;
-            b005.GetInput("UPress").Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
+            b005.GetInput("UPress").Value = b001.GetOutput("ExpAbsUnc").Value;
             
             b005.GetInput("Temperature").Units = temperatureInput.Units;
-            b005.GetInput("Temperature").Value = ((Parameter<double, Input>)temperatureInput).Value;
+            b005.GetInput("Temperature").Value = temperatureInput.Value;
             b005.GetInput("UTemp").Units = b003.GetOutput("ExpAbsUnc").Units;
-            b005.GetInput("UTemp").Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
+            b005.GetInput("UTemp").Value = b003.GetOutput("ExpAbsUnc").Value;
             
-            b006.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            b006.GetInput("KFactor").Value = kfactor.Value;
 
             
             // Tasks required for Module BL-008
-            b008.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            b008.GetInput("KFactor").Value = kfactor.Value;
 
             // These arrays are indexed 0 to 21 in the fixed component order used below, from
             // methane to oxygen. They must hold at least 22 entries, and their order must match
@@ -441,14 +441,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
             // Tasks required for Module BL-302
-            bl302.GetInput("KFactor").Value = ((Parameter<double, Input>)kfactor).Value;
+            bl302.GetInput("KFactor").Value = kfactor.Value;
             bl302.GetInput("Pressure").Units = aps.Units;
             bl302.GetInput("Pressure").Value = absolutePressureValue;
             bl302.GetInput("UPress").Units = b001.GetOutput("ExpAbsUnc").Units;
-            bl302.GetInput("UPress").Value = ((Parameter<double, Output>)b001.GetOutput("ExpAbsUnc")).Value;
+            bl302.GetInput("UPress").Value = b001.GetOutput("ExpAbsUnc").Value;
 
             bl302.GetInput("DiffPressure").Units = diffPressureInput.Units;
-            bl302.GetInput("DiffPressure").Value = ((Parameter<double, Input>)diffPressureInput).Value;
+            bl302.GetInput("DiffPressure").Value = diffPressureInput.Value;
             // Whatever the transmitter count, bl302 receives a single differential pressure
             // uncertainty, taken from the transmitter whose band contains the measured value.
             if (dpTransmitterOptionGroup.GetOption("1").BoolValue)
@@ -456,7 +456,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // Units are copied together with each value, so that bl302 reads the value in the
                 // unit of the block that produced it.
                 bl302.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
+                bl302.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
             }
             else if (dpTransmitterOptionGroup.GetOption("2").BoolValue)
             {
@@ -467,43 +467,43 @@ namespace Mitevik.UncertaintyPlus.Library
                 if (diffPressureInput.InputUnit < b002Lo.GetInput("Span").InputUnit * GetInput("DP_Threshold").InputUnit)
                 {
                     bl302.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                    bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
+                    bl302.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
                 }
                 else
                 {
                     bl302.GetInput("UDiffPress").Units = b002Hi.GetOutput("ExpAbsUnc").Units;
-                    bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Hi.GetOutput("ExpAbsUnc")).Value;
+                    bl302.GetInput("UDiffPress").Value = b002Hi.GetOutput("ExpAbsUnc").Value;
                 }
             }
             else if (diffPressureInput.InputUnit < b002Lo.GetInput("Span").InputUnit * GetInput("DP_Threshold").InputUnit)
             {
                 bl302.GetInput("UDiffPress").Units = b002Lo.GetOutput("ExpAbsUnc").Units;
-                bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Lo.GetOutput("ExpAbsUnc")).Value;
+                bl302.GetInput("UDiffPress").Value = b002Lo.GetOutput("ExpAbsUnc").Value;
             }
             else if (diffPressureInput.InputUnit >= b002Lo.GetInput("Span").InputUnit * GetInput("DP_Threshold").InputUnit && diffPressureInput.InputUnit <= b002Mid.GetInput("Span").InputUnit * GetInput("DP_Threshold").InputUnit)
             {
                 bl302.GetInput("UDiffPress").Units = b002Mid.GetOutput("ExpAbsUnc").Units;
-                bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Mid.GetOutput("ExpAbsUnc")).Value;
+                bl302.GetInput("UDiffPress").Value = b002Mid.GetOutput("ExpAbsUnc").Value;
             }
             else
             {
                 bl302.GetInput("UDiffPress").Units = b002Hi.GetOutput("ExpAbsUnc").Units;
-                bl302.GetInput("UDiffPress").Value = ((Parameter<double, Output>)b002Hi.GetOutput("ExpAbsUnc")).Value;
+                bl302.GetInput("UDiffPress").Value = b002Hi.GetOutput("ExpAbsUnc").Value;
             }
 
             bl302.GetInput("Temperature").Units = temperatureInput.Units;
-            bl302.GetInput("Temperature").Value = ((Parameter<double, Input>)temperatureInput).Value;
+            bl302.GetInput("Temperature").Value = temperatureInput.Value;
             bl302.GetInput("UTemp").Units = b003.GetOutput("ExpAbsUnc").Units;
-            bl302.GetInput("UTemp").Value = ((Parameter<double, Output>)b003.GetOutput("ExpAbsUnc")).Value;
+            bl302.GetInput("UTemp").Value = b003.GetOutput("ExpAbsUnc").Value;
             
-            bl302.GetInput("Density").Value = ((Parameter<double, Output>)b005.GetOutput("LineDensity")).Value;
+            bl302.GetInput("Density").Value = b005.GetOutput("LineDensity").Value;
             bl302.GetInput("Density").Units = b005.GetOutput("LineDensity").Units;
-            bl302.GetInput("UDensity").Value = ((Parameter<double, Output>)b005.GetOutput("ExpAbsDensity")).Value;
+            bl302.GetInput("UDensity").Value = b005.GetOutput("ExpAbsDensity").Value;
             bl302.GetInput("UDensity").Units = b005.GetOutput("ExpAbsDensity").Units;
 
-            bl302.GetInput("StdDensity").Value = ((Parameter<double, Output>)b006.GetOutput("StdDensity")).Value;
+            bl302.GetInput("StdDensity").Value = b006.GetOutput("StdDensity").Value;
             bl302.GetInput("StdDensity").Units = b006.GetOutput("StdDensity").Units;
-            bl302.GetInput("UStdDensity").Value = ((Parameter<double, Output>)b006.GetOutput("ExpAbsStdDensity")).Value;
+            bl302.GetInput("UStdDensity").Value = b006.GetOutput("ExpAbsStdDensity").Value;
             bl302.GetInput("UStdDensity").Units = b006.GetOutput("ExpAbsStdDensity").Units;
 
             bl302.GetOptionGroup("CalVal").GetOption("Vol").Value = b008.GetOptionGroup("CalVal").GetOption("Vol").BoolValue;
@@ -514,13 +514,13 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 bl302.GetOptionGroup("CalVal").GetOption("Vol").Value = true;
             }
-            bl302.GetInput("CVvol").Value = ((Parameter<double, Output>)b008.GetOutput("CVvol")).Value;
+            bl302.GetInput("CVvol").Value = b008.GetOutput("CVvol").Value;
             bl302.GetInput("CVvol").Units = b008.GetOutput("CVvol").Units;
-            bl302.GetInput("CVmass").Value = ((Parameter<double, Output>)b008.GetOutput("CVmass")).Value;
+            bl302.GetInput("CVmass").Value = b008.GetOutput("CVmass").Value;
             bl302.GetInput("CVmass").Units = b008.GetOutput("CVmass").Units;
-            bl302.GetInput("UVolCal").Value = ((Parameter<double, Output>)b008.GetOutput("ExpAbsCVvol")).Value;
+            bl302.GetInput("UVolCal").Value = b008.GetOutput("ExpAbsCVvol").Value;
             bl302.GetInput("UVolCal").Units = b008.GetOutput("ExpAbsCVvol").Units;
-            bl302.GetInput("UMassCal").Value = ((Parameter<double, Output>)b008.GetOutput("ExpAbsCVmass")).Value;
+            bl302.GetInput("UMassCal").Value = b008.GetOutput("ExpAbsCVmass").Value;
             bl302.GetInput("UMassCal").Units = b008.GetOutput("ExpAbsCVmass").Units;
         }
         #endregion
