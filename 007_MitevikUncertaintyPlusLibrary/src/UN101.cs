@@ -348,13 +348,13 @@ namespace Mitevik.UncertaintyPlus.Library
             b101.GetInput("Temp").Units = temperatureInput.Units;
             b101.GetInput("Temp").Value = temperatureInput.Value;
             //Act_05
-            b101.GetInput("pl").Value = (double)b005.GetOutput("LineDensity").Value;
+            b101.GetInput("pl").Value = b005.GetOutput("LineDensity").Value;
             b101.GetInput("pl").Units = b005.GetOutput("LineDensity").Units;
             //Act_06
-            b101.GetInput("pb").Value = (double)b006.GetOutput("StdDensity").Value;
+            b101.GetInput("pb").Value = b006.GetOutput("StdDensity").Value;
             b101.GetInput("pb").Units = b006.GetOutput("StdDensity").Units;
             //Act_07
-            b101.GetInput("U_ps").Value = (double)b006.GetOutput("ExpAbsStdDensity").Value;
+            b101.GetInput("U_ps").Value = b006.GetOutput("ExpAbsStdDensity").Value;
             b101.GetInput("U_ps").Units = b006.GetOutput("ExpAbsStdDensity").Units;
             //Prioritize Volume over Mass over Energy
             b101.GetOptionGroup("CalVal").GetOption("Vol").Value = b008.GetOptionGroup("CalVal").GetOption("Vol").BoolValue;
@@ -364,17 +364,17 @@ namespace Mitevik.UncertaintyPlus.Library
                 b101.GetOptionGroup("CalVal").GetOption("Vol").Value = true;
             }
             // The flow input is passed as given; BL101 receives its units alongside it.
-            b101.GetInput("qm").Value = (double)massFlowInput.Value;
+            b101.GetInput("qm").Value = massFlowInput.Value;
             b101.GetInput("qm").Units = massFlowInput.Units;
             // Both volume-based and mass-based calorific values, with their uncertainties, are
             // always passed, regardless of which CalVal option is chosen.
-            b101.GetInput("CVvol").Value = (double)b008.GetOutput("CVvol").Value;
+            b101.GetInput("CVvol").Value = b008.GetOutput("CVvol").Value;
             b101.GetInput("CVvol").Units = b008.GetOutput("CVvol").Units;
-            b101.GetInput("CVmass").Value = (double)b008.GetOutput("CVmass").Value;
+            b101.GetInput("CVmass").Value = b008.GetOutput("CVmass").Value;
             b101.GetInput("CVmass").Units = b008.GetOutput("CVmass").Units;
-            b101.GetInput("UVolCal").Value = (double)b008.GetOutput("ExpAbsCVvol").Value;
+            b101.GetInput("UVolCal").Value = b008.GetOutput("ExpAbsCVvol").Value;
             b101.GetInput("UVolCal").Units = b008.GetOutput("ExpAbsCVvol").Units;
-            b101.GetInput("UMassCal").Value = (double)b008.GetOutput("ExpAbsCVmass").Value;
+            b101.GetInput("UMassCal").Value = b008.GetOutput("ExpAbsCVmass").Value;
             b101.GetInput("UMassCal").Units = b008.GetOutput("ExpAbsCVmass").Units;
         }
     }
