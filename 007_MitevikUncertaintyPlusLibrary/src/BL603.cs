@@ -329,26 +329,26 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitActivations()
         {
-            var garge1 = GetOptionGroup("o_v_CdOptnGp").GetOption("UserEntOptn");
-            garge1.Activates(GetInput("Cd"));
-            garge1.Activates(GetInput("U_Cdin"));
+            var o_v_CdOptnGp_UserEntOptn = GetOptionGroup("o_v_CdOptnGp").GetOption("UserEntOptn");
+            o_v_CdOptnGp_UserEntOptn.Activates(GetInput("Cd"));
+            o_v_CdOptnGp_UserEntOptn.Activates(GetInput("U_Cdin"));
 
             var multipleMeterOption = GetOptionGroup("StationUnc").GetOption("ParallelStreams");
             multipleMeterOption.Activates(GetOptionGroup("CorrelationCoeff"));
 
-            var garge2 = GetOptionGroup("CorrelationCoeff").GetOption("UserEntered");
-            garge2.Activates(GetInput("UdisCoeff"));
-            garge2.Activates(GetInput("UorificeTD"));
-            garge2.Activates(GetInput("Udiameter"));
-            garge2.Activates(GetInput("Upressure"));
-            garge2.Activates(GetInput("Udensity"));
-            garge2.Activates(GetInput("Udrift"));
-            garge2.Activates(GetInput("Ucomp"));
+            var o_v_CorrelationCoeff_UserEntered = GetOptionGroup("CorrelationCoeff").GetOption("UserEntered");
+            o_v_CorrelationCoeff_UserEntered.Activates(GetInput("UdisCoeff"));
+            o_v_CorrelationCoeff_UserEntered.Activates(GetInput("UorificeTD"));
+            o_v_CorrelationCoeff_UserEntered.Activates(GetInput("Udiameter"));
+            o_v_CorrelationCoeff_UserEntered.Activates(GetInput("Upressure"));
+            o_v_CorrelationCoeff_UserEntered.Activates(GetInput("Udensity"));
+            o_v_CorrelationCoeff_UserEntered.Activates(GetInput("Udrift"));
+            o_v_CorrelationCoeff_UserEntered.Activates(GetInput("Ucomp"));
 
-            var garge3 = GetOptionGroup("PipeDiaUncO_UD").GetOption("UserEntered");
-            garge3.Activates(GetInput("PipeU_Du"));
-            var garge4 = GetOptionGroup("PipeDiaUncO_Ud").GetOption("UserEntered");
-            garge4.Activates(GetInput("PipeUdu"));
+            var o_v_PipeDiaUncO_UD_UserEntered = GetOptionGroup("PipeDiaUncO_UD").GetOption("UserEntered");
+            o_v_PipeDiaUncO_UD_UserEntered.Activates(GetInput("PipeU_Du"));
+            var o_v_PipeDiaUncO_Ud_UserEntered = GetOptionGroup("PipeDiaUncO_Ud").GetOption("UserEntered");
+            o_v_PipeDiaUncO_Ud_UserEntered.Activates(GetInput("PipeUdu"));
         }
 
         #endregion override Methods
