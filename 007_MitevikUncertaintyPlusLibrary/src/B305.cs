@@ -1639,7 +1639,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = $"{(double) GetOutput("MassNetOilFlowRate").OutputUnit[qm.Units]} {massUnit}";
             row[3] = $"{(double) GetOutput("MassNetOilStdAbsUnc").OutputUnit[qm.Units]} {massUnit}";
             row[4] = "Normal";
-            row[5] = (double) (double) kfactor.InputUnit;
+            row[5] = (double) kfactor.InputUnit;
             row[6] = $"{(double) GetOutput("MassNetOilExpAbsUnc").OutputUnit[qm.Units]} {massUnit}";
             row[7] = ((double) GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             resultsTable.Rows.Add(row);
@@ -1650,7 +1650,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = $"{(double) GetOutput("MassWaterFlowRate").OutputUnit[qm.Units]} {massUnit}";
             row[3] = $"{(double) GetOutput("MassWaterStdAbsUnc").OutputUnit[qm.Units]} {massUnit}";
             row[4] = "Normal";
-            row[5] = (double) (double) kfactor.InputUnit;
+            row[5] = (double) kfactor.InputUnit;
             row[6] = $"{(double) GetOutput("MassWaterExpAbsUnc").OutputUnit[qm.Units]} {massUnit}";
             row[7] = ((double) GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             resultsTable.Rows.Add(row);
@@ -1663,7 +1663,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = $"{(double) GetOutput("StdNetOilFlowRate").OutputUnit} {stdVolumeUnit}";
             row[3] = $"{(double) GetOutput("StdNetOilStdAbsUnc").OutputUnit} {stdVolumeUnit}";
             row[4] = "Normal";
-            row[5] = (double) (double) kfactor.InputUnit;
+            row[5] = (double) kfactor.InputUnit;
             row[6] = $"{(double) GetOutput("StdNetOilExpAbsUnc").OutputUnit} {stdVolumeUnit}";
             row[7] = ((double) GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             resultsTable.Rows.Add(row);
@@ -1674,7 +1674,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = $"{(double)GetOutput("StdWaterFlowRate").OutputUnit} {stdVolumeUnit}";
             row[3] = $"{(double)GetOutput("StdWaterStdAbsUnc").OutputUnit} {stdVolumeUnit}";
             row[4] = "Normal";
-            row[5] = (double)(double)kfactor.InputUnit;
+            row[5] = (double)kfactor.InputUnit;
             row[6] = $"{(double)GetOutput("StdWaterExpAbsUnc").OutputUnit} {stdVolumeUnit}";
             row[7] = ((double) GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             resultsTable.Rows.Add(row);

@@ -197,12 +197,12 @@ namespace Mitevik.UncertaintyPlus.Library
 			 var row = table.NewRow();
 			 row[0] = "u_stden";
 			 row[1] = "API Gravity at 60°F";
-			 row[2] = $"{(double)(double)GetOutput("U_API60std").OutputUnit} {""}";
-			 row[3] = $"{(double)(double)GetOutput("U_API60").OutputUnit} {""}";
+			 row[2] = $"{(double)GetOutput("U_API60std").OutputUnit} {""}";
+			 row[3] = $"{(double)GetOutput("U_API60").OutputUnit} {""}";
 			 row[4] = "Normal";
 			 // The coverage factor is shown as a plain number, with no unit.
-			 row[5] = (double)(double)kfactor.InputUnit;
-			 row[6] = $"{(double)(double)GetOutput("U_stden").OutputUnit} {unit}";
+			 row[5] = (double)kfactor.InputUnit;
+			 row[6] = $"{(double)GetOutput("U_stden").OutputUnit} {unit}";
 			 row[7] = $"{((double)GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent]).ToString()} %";
 			 table.Rows.Add(row);
 			 OutputTable = table;

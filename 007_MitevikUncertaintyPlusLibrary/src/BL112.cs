@@ -1324,7 +1324,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = string.Format("{0} {1}", (double)GetOutput("MassNetOilFlowRate").OutputUnit[unit.Units], unitType);
             row[3] = string.Format("{0} {1}", (double) GetOutput("MassNetOilStdAbsUnc").OutputUnit[unit.Units], unitType);
             row[4] = "Normal";
-            row[5] = (double)(double) kfactor.InputUnit;
+            row[5] = (double) kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[unit.Units], unitType);
             row[7] = (((double) GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString()) + " %";
             table.Rows.Add(row);
@@ -1335,7 +1335,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = string.Format("{0} {1}", (double)GetOutput("MassWaterFlowRate").OutputUnit[unit.Units], unitType);
             row[3] = string.Format("{0} {1}", (double) GetOutput("MassWaterStdAbsUnc").OutputUnit[unit.Units], unitType);
             row[4] = "Normal";
-            row[5] =(double)(double) kfactor.InputUnit;
+            row[5] =(double) kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[unit.Units], unitType);
             row[7] = (((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString()) + " %";
             table.Rows.Add(row);
@@ -1347,7 +1347,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = string.Format("{0} {1}", (double)GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
             row[3] = string.Format("{0} {1}", (double)GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
             row[4] = "Normal";
-            row[5] = (double)(double)kfactor.InputUnit;
+            row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
             row[7] = (((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString()) + " %";
             table.Rows.Add(row);
@@ -1358,7 +1358,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = string.Format("{0} {1}", (double)GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
             row[3] = string.Format("{0} {1}", (double)GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
             row[4] = "Normal";
-            row[5] = (double)(double)kfactor.InputUnit;
+            row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double) GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitType);
             row[7] = (((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString()) + " %";
             table.Rows.Add(row);

@@ -277,7 +277,7 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Lab_Mass[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_Mass[3] = "Normal"; //distribution
             jrowRho_Std_Lab_Mass[4] = 2; //divisor
-            jrowRho_Std_Lab_Mass[5] = ((double)(double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_Mass[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Lab_Mass[6] = GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
             jrowRho_Std_Lab_Mass[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Mass.Rows.Add(jrowRho_Std_Lab_Mass);
@@ -385,7 +385,7 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Lab_Mass_Water[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_Mass_Water[3] = "Normal"; //distribution
             jrowRho_Std_Lab_Mass_Water[4] = 2; //divisor
-            jrowRho_Std_Lab_Mass_Water[5] = ((double)(double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_Mass_Water[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Lab_Mass_Water[6] = GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
             jrowRho_Std_Lab_Mass_Water[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Water_Mass.Rows.Add(jrowRho_Std_Lab_Mass_Water);

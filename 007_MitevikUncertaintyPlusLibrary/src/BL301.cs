@@ -1387,7 +1387,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = $"{ (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {unit1}";
             row[3] = $"{ (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {unit1}";
             row[4] = "Normal";
-			row[5] = (double)(double)kfactor.InputUnit;
+			row[5] = (double)kfactor.InputUnit;
 			row[6] = $"{ (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] } {unit1}";
             row[7] = (((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 			table.Rows.Add(row);
@@ -1399,7 +1399,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = $"{ (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
             row[3] = $"{ (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
             row[4] = "Normal";
-			row[5] = (double)(double)kfactor.InputUnit;
+			row[5] = (double)kfactor.InputUnit;
             row[6] = $"{ (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
             row[7] = (((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 			table.Rows.Add(row);
@@ -1414,7 +1414,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[2] = $"{ (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
                 row[3] = $"{ (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
                 row[4] = "Normal";
-				row[5] = (double)(double)kfactor.InputUnit;
+				row[5] = (double)kfactor.InputUnit;
                 row[6] = $"{ (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
                 row[7] = (((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
 				table.Rows.Add(row);

@@ -480,12 +480,12 @@ namespace Mitevik.UncertaintyPlus.Library
             var row = qTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
-            row[2] = string.Format("{0} {1}", (double)(double)this.GetOutput("VolFlowRate").OutputUnit, unit);
-            row[3] = string.Format("{0} {1}", (double)(double)this.GetOutput("VolStdAbsUnc").OutputUnit, unit);
+            row[2] = string.Format("{0} {1}", (double)this.GetOutput("VolFlowRate").OutputUnit, unit);
+            row[3] = string.Format("{0} {1}", (double)this.GetOutput("VolStdAbsUnc").OutputUnit, unit);
             row[4] = "Normal";
             // The same user coverage factor is reported for all three outputs.
             row[5] = (double)this.kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)(double)this.GetOutput("VolExpAbsUnc").OutputUnit, unit);
+            row[6] = string.Format("{0} {1}", (double)this.GetOutput("VolExpAbsUnc").OutputUnit, unit);
             row[7] = ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             qTable.Rows.Add(row);
 
@@ -495,11 +495,11 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = qTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
-                row[2] = string.Format("{0} {1}", (double)(double)this.GetOutput("StdFlowRate").OutputUnit, unit);
-                row[3] = string.Format("{0} {1}", (double)(double)this.GetOutput("StdStdAbsUnc").OutputUnit, unit);
+                row[2] = string.Format("{0} {1}", (double)this.GetOutput("StdFlowRate").OutputUnit, unit);
+                row[3] = string.Format("{0} {1}", (double)this.GetOutput("StdStdAbsUnc").OutputUnit, unit);
                 row[4] = "Normal";
                 row[5] = (double)this.kfactor.InputUnit;
-                row[6] = string.Format("{0} {1}", (double)(double)this.GetOutput("StdExpAbsUnc").OutputUnit, unit);
+                row[6] = string.Format("{0} {1}", (double)this.GetOutput("StdExpAbsUnc").OutputUnit, unit);
                 row[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 qTable.Rows.Add(row);
             }
@@ -510,11 +510,11 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = qTable.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";
-                row[2] = string.Format("{0} {1}", (double)(double)this.GetOutput("MassFlowRate").OutputUnit, unit);
-                row[3] = string.Format("{0} {1}", (double)(double)this.GetOutput("MassStdAbsUnc").OutputUnit, unit);
+                row[2] = string.Format("{0} {1}", (double)this.GetOutput("MassFlowRate").OutputUnit, unit);
+                row[3] = string.Format("{0} {1}", (double)this.GetOutput("MassStdAbsUnc").OutputUnit, unit);
                 row[4] = "Normal";
                 row[5] = (double)this.kfactor.InputUnit;
-                row[6] = string.Format("{0} {1}", (double)(double)this.GetOutput("MassExpAbsUnc").OutputUnit, unit);
+                row[6] = string.Format("{0} {1}", (double)this.GetOutput("MassExpAbsUnc").OutputUnit, unit);
                 row[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 qTable.Rows.Add(row);
             }

@@ -463,11 +463,11 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Volume flow rate";
             // The absolute values are printed in whatever unit OutputUnit converts to, with the
             // unit label taken from the declared output unit.
-            row[2] = $"{(double)(double)GetOutput("VolFlowRate").OutputUnit} {_string}";
-            row[3] = $"{(double)(double)GetOutput("VolStdAbsUnc").OutputUnit} {_string}";
+            row[2] = $"{(double)GetOutput("VolFlowRate").OutputUnit} {_string}";
+            row[3] = $"{(double)GetOutput("VolStdAbsUnc").OutputUnit} {_string}";
             row[4] = "Normal";
-            row[5] = (double)(double)kfactor.InputUnit;
-            row[6] = $"{(double)(double)GetOutput("VolExpAbsUnc").OutputUnit} {_string}";
+            row[5] = (double)kfactor.InputUnit;
+            row[6] = $"{(double)GetOutput("VolExpAbsUnc").OutputUnit} {_string}";
             // The relative uncertainty is read explicitly in percent, so the "%" suffix matches
             // the number.
             row[7] = ($"{(((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
@@ -478,11 +478,11 @@ namespace Mitevik.UncertaintyPlus.Library
             row = opFlow.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";
-            row[2] = $"{(double)(double)GetOutput("MassFlowRate").OutputUnit} {_string}";
-            row[3] = $"{(double)(double)GetOutput("MassStdAbsUnc").OutputUnit} {_string}";
+            row[2] = $"{(double)GetOutput("MassFlowRate").OutputUnit} {_string}";
+            row[3] = $"{(double)GetOutput("MassStdAbsUnc").OutputUnit} {_string}";
             row[4] = "Normal";
-            row[5] = (double)(double)kfactor.InputUnit;
-            row[6] = $"{(double)(double)GetOutput("MassExpAbsUnc").OutputUnit} {_string}";
+            row[5] = (double)kfactor.InputUnit;
+            row[6] = $"{(double)GetOutput("MassExpAbsUnc").OutputUnit} {_string}";
             row[7] = ($"{(((double) GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
             opFlow.Rows.Add(row);
 
@@ -490,11 +490,11 @@ namespace Mitevik.UncertaintyPlus.Library
             row = opFlow.NewRow();
             row[0] = "qs";
             row[1] = "Standard volume flow rate";
-            row[2] = $"{(double)(double)GetOutput("StdFlowRate").OutputUnit} {_string}";
-            row[3] = $"{(double)(double)GetOutput("StdStdAbsUnc").OutputUnit} {_string}";
+            row[2] = $"{(double)GetOutput("StdFlowRate").OutputUnit} {_string}";
+            row[3] = $"{(double)GetOutput("StdStdAbsUnc").OutputUnit} {_string}";
             row[4] = "Normal";
-            row[5] = (double)(double)kfactor.InputUnit;
-            row[6] = $"{(double)(double)GetOutput("StdExpAbsUnc").OutputUnit} {_string}";
+            row[5] = (double)kfactor.InputUnit;
+            row[6] = $"{(double)GetOutput("StdExpAbsUnc").OutputUnit} {_string}";
             row[7] = ($"{(((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
 
             opFlow.Rows.Add(row);

@@ -565,7 +565,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             // The same coverage factor k is reported for all four rows, because every block
             // expands with kfactor.
-            row[5] = (double)(double)this.kfactor.InputUnit;
+            row[5] = (double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("VolExpAbsUnc").OutputUnit), unitDesc);
             row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             olsAndDds.Rows.Add(row);
@@ -577,7 +577,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = string.Format("{0} {1}", (double)((double)this.GetOutput("StdFlowRate").OutputUnit), unitDesc);
             row[3] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("StdStdAbsUnc").OutputUnit), unitDesc);
             row[4] = "Normal";
-            row[5] = (double)(double)this.kfactor.InputUnit;
+            row[5] = (double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("StdExpAbsUnc").OutputUnit), unitDesc);
             row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             olsAndDds.Rows.Add(row);
@@ -589,7 +589,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[2] = string.Format("{0} {1}", (double)((double)this.GetOutput("MassFlowRate").OutputUnit), unitDesc);
             row[3] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("MassStdAbsUnc").OutputUnit), unitDesc);
             row[4] = "Normal";
-            row[5] = (double)(double)this.kfactor.InputUnit;
+            row[5] = (double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("MassExpAbsUnc").OutputUnit), unitDesc);
             row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             olsAndDds.Rows.Add(row);
@@ -604,7 +604,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[3] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format(
                 "{0} {1}", (double)this.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
             row[4] = "Normal";
-            row[5] = (double)(double)this.kfactor.InputUnit;
+            row[5] = (double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format(
                 "{0} {1}", (double)this.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
             row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
