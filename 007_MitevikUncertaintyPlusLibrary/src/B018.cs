@@ -97,7 +97,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private double[][] M_854_XTG = new[]
 				{
 						new[]
-						{	(double)0.4, 0, (double)0.1, 0, (double)0.1, 0, 0, 0, 0, 0, 0	},
+						{	0.4, 0, 0.1, 0, 0.1, 0, 0, 0, 0, 0, 0	},
 				};
 
         /// <summary>
