@@ -1565,7 +1565,7 @@ namespace Mitevik.UncertaintyPlus.Library
                             .GetInput(gasComponentId);
                     // Keep the raw stored value so it can be written back unchanged after both
                     // evaluations.
-                    var midGas = (double) gasComponentToCalc.Value;
+                    var midGas = gasComponentToCalc.Value;
                     // The perturbed values are fractions, so the input is switched to fraction
                     // format before they are written. It is switched back further down.
                     gasComponentToCalc.Units = FactorUnits.PerCent;
@@ -1585,7 +1585,7 @@ namespace Mitevik.UncertaintyPlus.Library
                         0); /* 0 indicates it's referring to AGA8, 1 indicates C263 and 2 indicates C111 */
                     var lineGasComponentToCalc =
                         agaCalcToUse.GetInput(gasComponentId);
-                    var oldLineGasComponent = (double) lineGasComponentToCalc.Value;
+                    var oldLineGasComponent = lineGasComponentToCalc.Value;
                     lineGasComponentToCalc.Units = FactorUnits.PerCent;
                     // When AGA 8 also supplies the standard density, this is the same input as
                     // above. Setting it again to the same value leaves the result unchanged.
@@ -1624,7 +1624,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     }
 
                     // Saved so the line input can be restored after the two evaluations.
-                    var current = (double) lpar1.Value;
+                    var current = lpar1.Value;
 
                     // The step is again the standard uncertainty, using the pressure or
                     // temperature divisor that also appears in the budget.

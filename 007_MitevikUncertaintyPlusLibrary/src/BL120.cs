@@ -57,19 +57,19 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow jrowWC_SVol = table_SVol.NewRow();
             jrowWC_SVol[0] = "U(WC)"; //label
             jrowWC_SVol[1] = "Water cut (mass basis)"; //description
-            jrowWC_SVol[2] = (double)GetInput("U_WC_mass").Value; //value
+            jrowWC_SVol[2] = GetInput("U_WC_mass").Value; //value
             jrowWC_SVol[3] = "Normal"; //distribution
             jrowWC_SVol[4] = 2; //divisor
             // The standard uncertainty is the entered value divided by the divisor of 2, matching
             // the divisor column.
-            jrowWC_SVol[5] = ((double)GetInput("U_WC_mass").Value) / 2; //U_x
+            jrowWC_SVol[5] = GetInput("U_WC_mass").Value / 2; //U_x
             jrowWC_SVol[6] = GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]; //base our prediction of outputs on inputs and sensitivities like this
             // The contribution ci·ui goes in column 7. Its square is added to sum_numbers below.
-            jrowWC_SVol[7] = ((double)GetInput("U_WC_mass").Value) / 2 * ((double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowWC_SVol[7] = GetInput("U_WC_mass").Value / 2 * ((double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_SVol.Rows.Add(jrowWC_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * (double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_SVol = table_SVol.NewRow();
@@ -152,16 +152,16 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow jrowWC_Water_SVol = table_Water_SVol.NewRow();
             jrowWC_Water_SVol[0] = "U(WC)"; //label
             jrowWC_Water_SVol[1] = "Water cut (mass basis)"; //description
-            jrowWC_Water_SVol[2] = (double)GetInput("U_WC_mass").Value; //value
+            jrowWC_Water_SVol[2] = GetInput("U_WC_mass").Value; //value
             jrowWC_Water_SVol[3] = "Normal"; //distribution
             jrowWC_Water_SVol[4] = 2; //divisor
-            jrowWC_Water_SVol[5] = ((double)GetInput("U_WC_mass").Value) / 2; //U_x
+            jrowWC_Water_SVol[5] = GetInput("U_WC_mass").Value / 2; //U_x
             jrowWC_Water_SVol[6] = GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Water_SVol[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowWC_Water_SVol[7] = GetInput("U_WC_mass").Value / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]);
             table_Water_SVol.Rows.Add(jrowWC_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * (double)GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Water_SVol = table_Water_SVol.NewRow();
@@ -259,16 +259,16 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow jrowWC_Mass = table_Mass.NewRow();
             jrowWC_Mass[0] = "U(WC)"; //label
             jrowWC_Mass[1] = "Water cut (mass basis)"; //description
-            jrowWC_Mass[2] = (double)GetInput("U_WC_mass").Value; //value
+            jrowWC_Mass[2] = GetInput("U_WC_mass").Value; //value
             jrowWC_Mass[3] = "Normal"; //distribution
             jrowWC_Mass[4] = 2; //divisor
-            jrowWC_Mass[5] = ((double)GetInput("U_WC_mass").Value) / 2; //U_x
+            jrowWC_Mass[5] = GetInput("U_WC_mass").Value / 2; //U_x
             jrowWC_Mass[6] = GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Mass[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowWC_Mass[7] = GetInput("U_WC_mass").Value / 2 * Convert.ToDouble(GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Mass.Rows.Add(jrowWC_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * (double)GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Mass = table_Mass.NewRow();
@@ -367,16 +367,16 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow jrowWC_Water_Mass = table_Water_Mass.NewRow();
             jrowWC_Water_Mass[0] = "U(WC)"; //label
             jrowWC_Water_Mass[1] = "Water cut (mass basis)"; //description
-            jrowWC_Water_Mass[2] = (double)GetInput("U_WC_mass").Value; //value
+            jrowWC_Water_Mass[2] = GetInput("U_WC_mass").Value; //value
             jrowWC_Water_Mass[3] = "Normal"; //distribution
             jrowWC_Water_Mass[4] = 2; //divisor
-            jrowWC_Water_Mass[5] = ((double)GetInput("U_WC_mass").Value) / 2; //U_x
+            jrowWC_Water_Mass[5] = GetInput("U_WC_mass").Value / 2; //U_x
             jrowWC_Water_Mass[6] = GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Water_Mass[7] = ((double)GetInput("U_WC_mass").Value) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowWC_Water_Mass[7] = GetInput("U_WC_mass").Value / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]);
             table_Water_Mass.Rows.Add(jrowWC_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_WC_mass").Value) / 2 * (double)GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * (double)GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Mass_Water = table_Water_Mass.NewRow();

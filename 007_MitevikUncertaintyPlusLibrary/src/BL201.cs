@@ -1097,7 +1097,7 @@ namespace Mitevik.UncertaintyPlus.Library
             ((Parameter<object, Option>)c125.GetOptionGroup("InterpOn2").GetOption(option.Id)).Value = true;
 
             //Inputs
-            c125.GetInput("VelOrVol").Value = (double)GetInput("VelOrVol").Value;
+            c125.GetInput("VelOrVol").Value = GetInput("VelOrVol").Value;
             var optionvalue = Inputs.Count(x => x.Id.StartsWith("CalValue"));
 
             var c125optionvalue = c125.Inputs.Count(x => x.Id.StartsWith("CalValue"));
