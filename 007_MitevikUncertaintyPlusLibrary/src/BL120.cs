@@ -80,11 +80,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Lab_SVol[4] = 2; //divisor
             jrowRho_Std_Lab_SVol[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Lab_SVol[6] = GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowRho_Std_Lab_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowRho_Std_Lab_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowRho_Std_Lab_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_SVol = table_SVol.NewRow();
@@ -95,11 +95,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Water_SVol[4] = 2; //divisor
             jrowRho_Std_Water_SVol[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Water_SVol[6] = GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowRho_Std_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowRho_Std_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowRho_Std_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_SVol = table_SVol.NewRow();
@@ -110,11 +110,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowSal_SVol[4] = 2; //divisor
             jrowSal_SVol[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowSal_SVol[6] = GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowSal_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowSal_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowSal_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
@@ -126,11 +126,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowSVol_SVol[4] = 2; //divisor
             jrowSVol_SVol[5] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2; //U_x
             jrowSVol_SVol[6] = GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowSVol_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowSVol_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowSVol_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_SVol = table_SVol.NewRow();
@@ -157,7 +157,7 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowWC_Water_SVol[4] = 2; //divisor
             jrowWC_Water_SVol[5] = GetInput("U_WC_mass").Value / 2; //U_x
             jrowWC_Water_SVol[6] = GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Water_SVol[7] = GetInput("U_WC_mass").Value / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowWC_Water_SVol[7] = GetInput("U_WC_mass").Value / 2 * GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowWC_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
@@ -172,11 +172,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Lab_Water_SVol[4] = 2; //divisor
             jrowRho_Std_Lab_Water_SVol[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Lab_Water_SVol[6] = GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowRho_Std_Lab_Water_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowRho_Std_Lab_Water_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowRho_Std_Lab_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Water_SVol = table_Water_SVol.NewRow();
@@ -187,11 +187,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Water_Water_SVol[4] = 2; //divisor
             jrowRho_Std_Water_Water_SVol[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Water_Water_SVol[6] = GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowRho_Std_Water_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowRho_Std_Water_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowRho_Std_Water_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Water_SVol = table_Water_SVol.NewRow();
@@ -202,11 +202,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowSal_Water_SVol[4] = 2; //divisor
             jrowSal_Water_SVol[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowSal_Water_SVol[6] = GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowSal_Water_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowSal_Water_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowSal_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
@@ -218,11 +218,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowSVol_Water_SVol[4] = 2; //divisor
             jrowSVol_Water_SVol[5] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2; //U_x
             jrowSVol_Water_SVol[6] = GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowSVol_Water_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowSVol_Water_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowSVol_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Water_SVol = table_Water_SVol.NewRow();
@@ -249,11 +249,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowMass_Mass[4] = 2; //divisor
             jrowMass_Mass[5] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2; //U_x
             jrowMass_Mass[6] = GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowMass_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowMass_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowMass_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //WC is U_in_Stack 0
             DataRow jrowWC_Mass = table_Mass.NewRow();
@@ -264,7 +264,7 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowWC_Mass[4] = 2; //divisor
             jrowWC_Mass[5] = GetInput("U_WC_mass").Value / 2; //U_x
             jrowWC_Mass[6] = GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Mass[7] = GetInput("U_WC_mass").Value / 2 * Convert.ToDouble(GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowWC_Mass[7] = GetInput("U_WC_mass").Value / 2 * GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowWC_Mass);
 
             //We need to square these values for the sum of uncertainties
@@ -279,11 +279,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Lab_Mass[4] = 2; //divisor
             jrowRho_Std_Lab_Mass[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Lab_Mass[6] = GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowRho_Std_Lab_Mass[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowRho_Std_Lab_Mass[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowRho_Std_Lab_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Mass = table_Mass.NewRow();
@@ -294,11 +294,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Water_Mass[4] = 2; //divisor
             jrowRho_Std_Water_Mass[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Water_Mass[6] = GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowRho_Std_Water_Mass[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowRho_Std_Water_Mass[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowRho_Std_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Mass = table_Mass.NewRow();
@@ -311,11 +311,11 @@ namespace Mitevik.UncertaintyPlus.Library
             // The output key here differs in spelling from the others and must match the name
             // registered in InitOutputs.
             jrowSal_Mass[6] = GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowSal_Mass[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowSal_Mass[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowSal_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
@@ -327,11 +327,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowSVol_Mass[4] = 2; //divisor
             jrowSVol_Mass[5] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2; //U_x
             jrowSVol_Mass[6] = GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowSVol_Mass[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowSVol_Mass[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowSVol_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Mass = table_Mass.NewRow();
             jrowSVol_Mass[6] = "√Σ(ci·ui)²"; //label
@@ -357,11 +357,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowMass_Water_Mass[5] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2; //U_x
             // This key with a double underscore must match the one registered in InitOutputs.
             jrowMass_Water_Mass[6] = GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowMass_Water_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowMass_Water_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowMass_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //WC is U_in_Stack 0
             DataRow jrowWC_Water_Mass = table_Water_Mass.NewRow();
@@ -372,7 +372,7 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowWC_Water_Mass[4] = 2; //divisor
             jrowWC_Water_Mass[5] = GetInput("U_WC_mass").Value / 2; //U_x
             jrowWC_Water_Mass[6] = GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]; //base our prediction of outputs on inputs and sensitivities like this
-            jrowWC_Water_Mass[7] = GetInput("U_WC_mass").Value / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowWC_Water_Mass[7] = GetInput("U_WC_mass").Value / 2 * GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowWC_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
@@ -387,11 +387,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Lab_Mass_Water[4] = 2; //divisor
             jrowRho_Std_Lab_Mass_Water[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Lab_Mass_Water[6] = GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowRho_Std_Lab_Mass_Water[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowRho_Std_Lab_Mass_Water[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowRho_Std_Lab_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Mass_Water = table_Water_Mass.NewRow();
@@ -402,11 +402,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowRho_Std_Water_Mass_Water[4] = 2; //divisor
             jrowRho_Std_Water_Mass_Water[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowRho_Std_Water_Mass_Water[6] = GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowRho_Std_Water_Mass_Water[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowRho_Std_Water_Mass_Water[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowRho_Std_Water_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Mass_Water = table_Water_Mass.NewRow();
@@ -417,11 +417,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowSal_Mass_Water[4] = 2; //divisor
             jrowSal_Mass_Water[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
             jrowSal_Mass_Water[6] = GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowSal_Mass_Water[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowSal_Mass_Water[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowSal_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * Convert.ToDouble(GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
@@ -433,11 +433,11 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowSVol_Mass_Water[4] = 2; //divisor
             jrowSVol_Mass_Water[5] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2; //U_x
             jrowSVol_Mass_Water[6] = GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowSVol_Mass_Water[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr]);
+            jrowSVol_Mass_Water[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowSVol_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * Convert.ToDouble(GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr]), 2);
+            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Mass_Water = table_Water_Mass.NewRow();
             jrowSVol_Mass_Water[6] = "√Σ(ci·ui)²"; //label
