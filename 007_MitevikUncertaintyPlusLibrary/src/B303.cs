@@ -562,53 +562,53 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void ConfigureC266AndC285()
         {
-            ((Calculation)c266).GetOptionGroup("Fluid").GetOption("Liquid").Value = true;
-            ((Calculation)c266).GetOptionGroup("SolveFor").GetOption("Flow").Value = true;
-            ((Calculation)c266).GetOptionGroup("Pressure").GetOption("P1").Value = true;
-            ((Calculation)c266).GetOptionGroup("SolMeth").GetOption("Newton").Value = true;
-            ((Calculation)c266).GetOptionGroup("CalcFor").GetOption("Mass").Value = true;
-            ((Calculation)c266).GetOptionGroup("CalcFor").GetOption("Observed").Value = false;
-            ((Calculation)c266).GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
-            ((Calculation)c266).GetOptionGroup("CalcFor").GetOption("Normal").Value = false;
-            ((Calculation)c266).GetOptionGroup("CalcFor").GetOption("Energy").Value = false;
-            ((Calculation)c266).GetOptionGroup("StdDenOptnGp").GetOption("User").Value = true;
+            c266.GetOptionGroup("Fluid").GetOption("Liquid").Value = true;
+            c266.GetOptionGroup("SolveFor").GetOption("Flow").Value = true;
+            c266.GetOptionGroup("Pressure").GetOption("P1").Value = true;
+            c266.GetOptionGroup("SolMeth").GetOption("Newton").Value = true;
+            c266.GetOptionGroup("CalcFor").GetOption("Mass").Value = true;
+            c266.GetOptionGroup("CalcFor").GetOption("Observed").Value = false;
+            c266.GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
+            c266.GetOptionGroup("CalcFor").GetOption("Normal").Value = false;
+            c266.GetOptionGroup("CalcFor").GetOption("Energy").Value = false;
+            c266.GetOptionGroup("StdDenOptnGp").GetOption("User").Value = true;
 
 
-            ((Calculation)c285).GetOptionGroup("Fluid").GetOption("Liquid").Value = true;
-            ((Calculation)c285).GetOptionGroup("SolveFor").GetOption("Flow").Value = true;
-            ((Calculation)c285).GetOptionGroup("Pressure").GetOption("P1").Value = true;
-            ((Calculation)c285).GetOptionGroup("SolMeth").GetOption("Newton").Value = true;
-            ((Calculation)c285).GetOptionGroup("CalcFor").GetOption("Mass").Value = true;
-            ((Calculation)c285).GetOptionGroup("CalcFor").GetOption("Observed").Value = false;
-            ((Calculation)c285).GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
-            ((Calculation)c285).GetOptionGroup("CalcFor").GetOption("Normal").Value = false;
-            ((Calculation)c285).GetOptionGroup("CalcFor").GetOption("Energy").Value = false;
-            ((Calculation)c285).GetOptionGroup("StdDenOptnGp").GetOption("User").Value = true;
+            c285.GetOptionGroup("Fluid").GetOption("Liquid").Value = true;
+            c285.GetOptionGroup("SolveFor").GetOption("Flow").Value = true;
+            c285.GetOptionGroup("Pressure").GetOption("P1").Value = true;
+            c285.GetOptionGroup("SolMeth").GetOption("Newton").Value = true;
+            c285.GetOptionGroup("CalcFor").GetOption("Mass").Value = true;
+            c285.GetOptionGroup("CalcFor").GetOption("Observed").Value = false;
+            c285.GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
+            c285.GetOptionGroup("CalcFor").GetOption("Normal").Value = false;
+            c285.GetOptionGroup("CalcFor").GetOption("Energy").Value = false;
+            c285.GetOptionGroup("StdDenOptnGp").GetOption("User").Value = true;
 
             
-            ((Calculation)c266).GetInput("Dr").Value = (double)GetInput("PipeDia").InputUnit;
-            ((Calculation)c266).GetInput("Td").Value = (double)GetInput("PipeCalTemp").InputUnit;
-            ((Calculation)c266).GetInput("Omega2").Value = (double)GetInput("PipeTempCo").InputUnit;
-            ((Calculation)c266).GetInput("dr").Value = (double)GetInput("OrificeDia").InputUnit;
-            ((Calculation)c266).GetInput("td").Value = (double)GetInput("OrificeCalTemp").InputUnit;
-            ((Calculation)c266).GetInput("Omega1").Value = (double)GetInput("OrificeTempCo").InputUnit;
-            ((Calculation)c266).GetInput("u").Value = (double)GetInput("Viscosity").InputUnit;
-            ((Calculation)c266).GetInput("deltaP").Value = (double)diffPressureInput.InputUnit;
-            ((Calculation)c266).GetInput("Tf").Value = (double)temperatureInput.InputUnit;
-            ((Calculation)c266).GetInput("Ptlp").Value = (double)densityInput.InputUnit;
-            ((Calculation)c266).GetInput("Rhob").Value = (double)standardDensityInput.InputUnit;
+            c266.GetInput("Dr").Value = (double)GetInput("PipeDia").InputUnit;
+            c266.GetInput("Td").Value = (double)GetInput("PipeCalTemp").InputUnit;
+            c266.GetInput("Omega2").Value = (double)GetInput("PipeTempCo").InputUnit;
+            c266.GetInput("dr").Value = (double)GetInput("OrificeDia").InputUnit;
+            c266.GetInput("td").Value = (double)GetInput("OrificeCalTemp").InputUnit;
+            c266.GetInput("Omega1").Value = (double)GetInput("OrificeTempCo").InputUnit;
+            c266.GetInput("u").Value = (double)GetInput("Viscosity").InputUnit;
+            c266.GetInput("deltaP").Value = (double)diffPressureInput.InputUnit;
+            c266.GetInput("Tf").Value = (double)temperatureInput.InputUnit;
+            c266.GetInput("Ptlp").Value = (double)densityInput.InputUnit;
+            c266.GetInput("Rhob").Value = (double)standardDensityInput.InputUnit;
 
-            ((Calculation)c285).GetInput("Dr").Value = (double)GetInput("PipeDia").InputUnit;
-            ((Calculation)c285).GetInput("Td").Value = (double)GetInput("PipeCalTemp").InputUnit;
-            ((Calculation)c285).GetInput("Omega2").Value = (double)GetInput("PipeTempCo").InputUnit;
-            ((Calculation)c285).GetInput("dr").Value = (double)GetInput("OrificeDia").InputUnit;
-            ((Calculation)c285).GetInput("td").Value = (double)GetInput("OrificeCalTemp").InputUnit;
-            ((Calculation)c285).GetInput("Omega1").Value = (double)GetInput("OrificeTempCo").InputUnit;
-            ((Calculation)c285).GetInput("u").Value = (double)GetInput("Viscosity").InputUnit;
-            ((Calculation)c285).GetInput("deltaP").Value = (double)diffPressureInput.InputUnit;
-            ((Calculation)c285).GetInput("Tf").Value = (double)temperatureInput.InputUnit;
-            ((Calculation)c285).GetInput("Ptlp").Value = (double)densityInput.InputUnit;
-            ((Calculation)c285).GetInput("Rhob").Value = (double)standardDensityInput.InputUnit;
+            c285.GetInput("Dr").Value = (double)GetInput("PipeDia").InputUnit;
+            c285.GetInput("Td").Value = (double)GetInput("PipeCalTemp").InputUnit;
+            c285.GetInput("Omega2").Value = (double)GetInput("PipeTempCo").InputUnit;
+            c285.GetInput("dr").Value = (double)GetInput("OrificeDia").InputUnit;
+            c285.GetInput("td").Value = (double)GetInput("OrificeCalTemp").InputUnit;
+            c285.GetInput("Omega1").Value = (double)GetInput("OrificeTempCo").InputUnit;
+            c285.GetInput("u").Value = (double)GetInput("Viscosity").InputUnit;
+            c285.GetInput("deltaP").Value = (double)diffPressureInput.InputUnit;
+            c285.GetInput("Tf").Value = (double)temperatureInput.InputUnit;
+            c285.GetInput("Ptlp").Value = (double)densityInput.InputUnit;
+            c285.GetInput("Rhob").Value = (double)standardDensityInput.InputUnit;
         }
 
         /// <summary>
@@ -617,68 +617,68 @@ namespace Mitevik.UncertaintyPlus.Library
         /// </summary>
         private void ConfigureC280()
         {
-            ((Calculation)c280).GetOptionGroup("SolveFor").GetOption("Flow").Value = true;
-            ((Calculation)c280).GetOptionGroup("o_flOptnGp").GetOption("LiquidOptn").Value = true;
-            ((Calculation)c280).GetOptionGroup("CalcFor").GetOption("Mass").Value = true;
-            ((Calculation)c280).GetOptionGroup("CalcFor").GetOption("Observed").Value = false;
-            ((Calculation)c280).GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
-            ((Calculation)c280).GetOptionGroup("CalcFor").GetOption("Normal").Value = false;
-            ((Calculation)c280).GetOptionGroup("CalcFor").GetOption("Energy").Value = false;
-            ((Calculation)c280).GetOptionGroup("StdDenOptnGp").GetOption("User").Value = true;
-            ((Calculation)c280).GetOptionGroup("LineDen").GetOption("User").Value = true;
+            c280.GetOptionGroup("SolveFor").GetOption("Flow").Value = true;
+            c280.GetOptionGroup("o_flOptnGp").GetOption("LiquidOptn").Value = true;
+            c280.GetOptionGroup("CalcFor").GetOption("Mass").Value = true;
+            c280.GetOptionGroup("CalcFor").GetOption("Observed").Value = false;
+            c280.GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
+            c280.GetOptionGroup("CalcFor").GetOption("Normal").Value = false;
+            c280.GetOptionGroup("CalcFor").GetOption("Energy").Value = false;
+            c280.GetOptionGroup("StdDenOptnGp").GetOption("User").Value = true;
+            c280.GetOptionGroup("LineDen").GetOption("User").Value = true;
 
             // Any tapping that is neither Flange nor D/D2 is treated as Corner.
             if (GetOptionGroup("Tapp").GetOption("Flange").BoolValue)
             {
-                ((Calculation)c280).GetOptionGroup("o_tappOptnGp").GetOption("FlangeOptn").Value = true;
+                c280.GetOptionGroup("o_tappOptnGp").GetOption("FlangeOptn").Value = true;
             }
             else if (GetOptionGroup("Tapp").GetOption("DD2").BoolValue)
             {
-                ((Calculation)c280).GetOptionGroup("o_tappOptnGp").GetOption("D_D2Optn").Value = true;
+                c280.GetOptionGroup("o_tappOptnGp").GetOption("D_D2Optn").Value = true;
             }
             else
             {
-                ((Calculation)c280).GetOptionGroup("o_tappOptnGp").GetOption("CornerOptn").Value = true;
+                c280.GetOptionGroup("o_tappOptnGp").GetOption("CornerOptn").Value = true;
             }
 
             // Any drain setting other than None selects the BS 1042 drain option in C280.
             if (GetOptionGroup("Drain").GetOption("None").BoolValue)
             {
-                ((Calculation)c280).GetOptionGroup("o_drainOptnGp").GetOption("NoneOptn").Value = true;
+                c280.GetOptionGroup("o_drainOptnGp").GetOption("NoneOptn").Value = true;
             }
             else
             {
-                ((Calculation)c280).GetOptionGroup("o_drainOptnGp").GetOption("BS1042Optn").Value = true;
+                c280.GetOptionGroup("o_drainOptnGp").GetOption("BS1042Optn").Value = true;
             }
 
             // Any version other than 1991 or 1998 selects 2003, which is the default option.
             if (GetOptionGroup("5167Standard").GetOption("91").BoolValue)
             {
-                ((Calculation)c280).GetOptionGroup("o_StdOptnGp").GetOption("1991Optn").Value = true;
+                c280.GetOptionGroup("o_StdOptnGp").GetOption("1991Optn").Value = true;
             }
             else if (GetOptionGroup("5167Standard").GetOption("98").BoolValue)
             {
-                ((Calculation)c280).GetOptionGroup("o_StdOptnGp").GetOption("1998Optn").Value = true;
+                c280.GetOptionGroup("o_StdOptnGp").GetOption("1998Optn").Value = true;
             }
             else
             {
-                ((Calculation)c280).GetOptionGroup("o_StdOptnGp").GetOption("2003Optn").Value = true;
+                c280.GetOptionGroup("o_StdOptnGp").GetOption("2003Optn").Value = true;
             }
                       
             
-            ((Calculation)c280).GetInput("DuInput").Value = (double)GetInput("PipeDia").InputUnit;
-            ((Calculation)c280).GetInput("alphaDInput").Value = (double)GetInput("PipeTempCo").InputUnit;
-            ((Calculation)c280).GetInput("TDcInput").Value = (double)GetInput("PipeCalTemp").InputUnit;
-            ((Calculation)c280).GetInput("duInput").Value = (double)GetInput("OrificeDia").InputUnit;
-            ((Calculation)c280).GetInput("alphadInput").Value = (double)GetInput("OrificeTempCo").InputUnit;
-            ((Calculation)c280).GetInput("TdcInput").Value = (double)GetInput("OrificeCalTemp").InputUnit;
-            ((Calculation)c280).GetInput("drInput").Value = (double)GetInput("DrainHole").InputUnit;
-            ((Calculation)c280).GetInput("u1Input").Value = (double)GetInput("Viscosity").InputUnit;
-            ((Calculation)c280).GetInput("deltaPInput").Value = (double)diffPressureInput.InputUnit;
-            ((Calculation)c280).GetInput("T1Input").Value = (double)temperatureInput.InputUnit;
-            ((Calculation)c280).GetInput("T3Input").Value = (double)temperatureInput.InputUnit;
-            ((Calculation)c280).GetInput("rhoInput").Value = (double)densityInput.InputUnit;
-            ((Calculation)c280).GetInput("StandardDen").Value = (double)standardDensityInput.InputUnit;
+            c280.GetInput("DuInput").Value = (double)GetInput("PipeDia").InputUnit;
+            c280.GetInput("alphaDInput").Value = (double)GetInput("PipeTempCo").InputUnit;
+            c280.GetInput("TDcInput").Value = (double)GetInput("PipeCalTemp").InputUnit;
+            c280.GetInput("duInput").Value = (double)GetInput("OrificeDia").InputUnit;
+            c280.GetInput("alphadInput").Value = (double)GetInput("OrificeTempCo").InputUnit;
+            c280.GetInput("TdcInput").Value = (double)GetInput("OrificeCalTemp").InputUnit;
+            c280.GetInput("drInput").Value = (double)GetInput("DrainHole").InputUnit;
+            c280.GetInput("u1Input").Value = (double)GetInput("Viscosity").InputUnit;
+            c280.GetInput("deltaPInput").Value = (double)diffPressureInput.InputUnit;
+            c280.GetInput("T1Input").Value = (double)temperatureInput.InputUnit;
+            c280.GetInput("T3Input").Value = (double)temperatureInput.InputUnit;
+            c280.GetInput("rhoInput").Value = (double)densityInput.InputUnit;
+            c280.GetInput("StandardDen").Value = (double)standardDensityInput.InputUnit;
         }
 
         /// <summary>

@@ -507,360 +507,360 @@ namespace Mitevik.UncertaintyPlus.Library
                 // the same option Ids. If no option in the group is selected, FirstOrDefault gives
                 // null and the Id access throws.
                 IOption commGroup = this.GetOptionGroup("ComGroup").Options.Where(x => x.BoolValue).FirstOrDefault(); 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetOptionGroup("ComGroup").GetOption(commGroup.Id)).Value = true;
+                c251.GetOptionGroup("ComGroup").GetOption(commGroup.Id).Value = true;
                 commGroup = this.GetOptionGroup("StdTemp2").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetOptionGroup("StdTemp").GetOption(commGroup.Id)).Value = true;
+                c251.GetOptionGroup("StdTemp").GetOption(commGroup.Id).Value = true;
 
-                ((Mitevik.Pelrevo.Calculation.Calculation)c251).AllInputsToSiUnit();
+                c251.AllInputsToSiUnit();
 
                 // With a given standard density, the sub-calculation solves line density directly.
                 // standardDensityOutput then stays 0, and callers in this mode use only element 1.
                 if (standardDensity != null)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetOptionGroup("Solve").GetOption("DenFromStd")).Value = true;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("StdDensity")).Value = (double)standardDensity;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("Pressure")).Value = (double)this.GetInput("Pm").InputUnit;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("Temp")).Value = (double)this.GetInput("Tm").InputUnit;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("Vapour")).Value = (double)this.GetInput("Pe").InputUnit;
-                    densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetOutput("Density").OutputUnit;
+                    c251.GetOptionGroup("Solve").GetOption("DenFromStd").Value = true;
+                    c251.GetInput("StdDensity").Value = (double)standardDensity;
+                    c251.GetInput("Pressure").Value = (double)this.GetInput("Pm").InputUnit;
+                    c251.GetInput("Temp").Value = (double)this.GetInput("Tm").InputUnit;
+                    c251.GetInput("Vapour").Value = (double)this.GetInput("Pe").InputUnit;
+                    densityOutput = (double)c251.GetOutput("Density").OutputUnit;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetOptionGroup("Solve").GetOption("DenFromAltDen")).Value = true;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("AltPressure")).Value =
+                    c251.GetOptionGroup("Solve").GetOption("DenFromAltDen").Value = true;
+                    c251.GetInput("AltPressure").Value =
                         densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("AltTemp")).Value =
+                    c251.GetInput("AltTemp").Value =
                         densTemp != null ? (double)densTemp : (double)this.GetInput("Td").InputUnit;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("AltDensity")).Value =
+                    c251.GetInput("AltDensity").Value =
                         measuredDensity != null ? (double)measuredDensity : (double)this.GetInput("pd").InputUnit;
 
 
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("Pressure")).Value =
+                    c251.GetInput("Pressure").Value =
                         linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("Temp")).Value =
+                    c251.GetInput("Temp").Value =
                         lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
 
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("Vapour")).Value = (double)this.GetInput("Pe").InputUnit;
-                    ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetInput("Thermal")).Value = (double)this.GetInput("Omega").InputUnit;
+                    c251.GetInput("Vapour").Value = (double)this.GetInput("Pe").InputUnit;
+                    c251.GetInput("Thermal").Value = (double)this.GetInput("Omega").InputUnit;
                     
                     // The standard density is read as an intermediate of the same solve that
                     // yields the line density, so one configuration produces both values.
-                    standardDensityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetIntermediate("StdDen").OutputUnit;
-                    densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c251).GetOutput("Density").OutputUnit;
+                    standardDensityOutput = (double)c251.GetIntermediate("StdDen").OutputUnit;
+                    densityOutput = (double)c251.GetOutput("Density").OutputUnit;
                 }
             }
             else if (calculationReference.GetOption("API1980").BoolValue)
             {
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("Density Range").GetOption("Auto")).Value = true;
+                c023.GetOptionGroup("Density Range").GetOption("Auto").Value = true;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("Solve For").GetOption("StdDen")).Value = true;
+                c023.GetOptionGroup("Solve For").GetOption("StdDen").Value = true;
 
                 // ProductGroup, StdTemp and Precision are matched to the sub-calculation by option
                 // Id, as are VapPress2 and StdTemp2 further down.
                 IOption commGroup = this.GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("ProductGroup").GetOption(commGroup.Id)).Value = true;
+                c023.GetOptionGroup("ProductGroup").GetOption(commGroup.Id).Value = true;
                 commGroup = this.GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("StdTemp").GetOption(commGroup.Id)).Value = true;
+                c023.GetOptionGroup("StdTemp").GetOption(commGroup.Id).Value = true;
                 commGroup = this.GetOptionGroup("Precision").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("Precision").GetOption(commGroup.Id)).Value = true;
+                c023.GetOptionGroup("Precision").GetOption(commGroup.Id).Value = true;
 
                 if (this.GetOptionGroup("VapPress").GetOption("VapPress").BoolValue)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("Vapour Pressure").GetOption("Include")).Value = true;
+                    c023.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = true;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("Vapour Pressure").GetOption("Include")).Value = false;
+                    c023.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = false;
                 }
 
-                ((Mitevik.Pelrevo.Calculation.Calculation)c023).AllInputsToSiUnit();
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("Pressure")).Value =
+                c023.AllInputsToSiUnit();
+                c023.GetInput("Pressure").Value =
                     densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("T")).Value =
+                c023.GetInput("T").Value =
                     densTemp != null ? (double)densTemp : (double)this.GetInput("Td").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("Density")).Value =
+                c023.GetInput("Density").Value =
                     measuredDensity != null ? (double)measuredDensity : (double)this.GetInput("pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("Equilibrium Pressure")).Value = (double)this.GetInput("Pe").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("K0")).Value = (double)this.GetInput("K0").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("K1")).Value = (double)this.GetInput("K1").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("K2")).Value = (double)this.GetInput("K2").InputUnit;
+                c023.GetInput("Equilibrium Pressure").Value = (double)this.GetInput("Pe").InputUnit;
+                c023.GetInput("K0").Value = (double)this.GetInput("K0").InputUnit;
+                c023.GetInput("K1").Value = (double)this.GetInput("K1").InputUnit;
+                c023.GetInput("K2").Value = (double)this.GetInput("K2").InputUnit;
 
                 // The same object is used for two solves in turn. The standard density must be
                 // read here, before Solve For is switched to Den below; after the switch this
                 // output is no longer what was asked for.
-                standardDensityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOutput("Standard Density").OutputUnit;
+                standardDensityOutput = (double)c023.GetOutput("Standard Density").OutputUnit;
                 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOptionGroup("Solve For").GetOption("Den")).Value = true;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("Standard Density")).Value =
+                c023.GetOptionGroup("Solve For").GetOption("Den").Value = true;
+                c023.GetInput("Standard Density").Value =
                     standardDensity != null ? (double)standardDensity : standardDensityOutput;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("Pressure")).Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetInput("T")).Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
+                c023.GetInput("Pressure").Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
+                c023.GetInput("T").Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
 
                 // Second solve: the standard density is carried to line pressure and temperature.
-                densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c023).GetOutput("Density").OutputUnit;
+                densityOutput = (double)c023.GetOutput("Density").OutputUnit;
             }
             else if (calculationReference.GetOption("Table24").BoolValue)
             {
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOptionGroup("DenIn").GetOption("Density")).Value = true;
+                c303.GetOptionGroup("DenIn").GetOption("Density").Value = true;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOptionGroup("Solve").GetOption("StdDensity")).Value = true;
+                c303.GetOptionGroup("Solve").GetOption("StdDensity").Value = true;
 
                 if (this.GetOptionGroup("VapPress").GetOption("VapPress").BoolValue)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOptionGroup("VapPress").GetOption("Include")).Value = true;
+                    c303.GetOptionGroup("VapPress").GetOption("Include").Value = true;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOptionGroup("VapPress").GetOption("Include")).Value = false;
+                    c303.GetOptionGroup("VapPress").GetOption("Include").Value = false;
                 }
                 if (this.GetOptionGroup("Precision").GetOption("Full").BoolValue)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOptionGroup("Rnd").GetOption("Full")).Value = true;
+                    c303.GetOptionGroup("Rnd").GetOption("Full").Value = true;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOptionGroup("Rnd").GetOption("Rounding")).Value = true;
+                    c303.GetOptionGroup("Rnd").GetOption("Rounding").Value = true;
                 }
 
-                ((Mitevik.Pelrevo.Calculation.Calculation)c303).AllInputsToSiUnit();
+                c303.AllInputsToSiUnit();
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetInput("DummyEqPress")).Value = 101325.0;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetInput("Temp")).Value =
+                c303.GetInput("DummyEqPress").Value = 101325.0;
+                c303.GetInput("Temp").Value =
                     densTemp != null ? (double)densTemp : (double)this.GetInput("Td").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetInput("Pressure")).Value =
+                c303.GetInput("Pressure").Value =
                     densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetInput("LineDen")).Value =
+                c303.GetInput("LineDen").Value =
                     measuredDensity != null ? (double)measuredDensity : (double)this.GetInput("pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetInput("EqPress")).Value = (double)this.GetInput("Pe").InputUnit;
+                c303.GetInput("EqPress").Value = (double)this.GetInput("Pe").InputUnit;
 
                 // Read before Solve is switched to Density, for the same reason as in the API1980
                 // branch.
-                standardDensityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOutput("StdDensity").OutputUnit;
+                standardDensityOutput = (double)c303.GetOutput("StdDensity").OutputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOptionGroup("Solve").GetOption("Density")).Value = true;
+                c303.GetOptionGroup("Solve").GetOption("Density").Value = true;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetInput("Temp")).Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetInput("Pressure")).Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetInput("StdDen")).Value =
+                c303.GetInput("Temp").Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
+                c303.GetInput("Pressure").Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
+                c303.GetInput("StdDen").Value =
                     standardDensity != null ? (double)standardDensity : standardDensityOutput;
 
-                densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c303).GetOutput("Density").OutputUnit;
+                densityOutput = (double)c303.GetOutput("Density").OutputUnit;
             }
             else if (calculationReference.GetOption("Table54API").BoolValue)
             {
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetOptionGroup("Density Range").GetOption("Auto")).Value = true;
+                c012.GetOptionGroup("Density Range").GetOption("Auto").Value = true;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetOptionGroup("Solve For").GetOption("StdDen")).Value = true;
+                c012.GetOptionGroup("Solve For").GetOption("StdDen").Value = true;
 
                 if (this.GetOptionGroup("VapPress").GetOption("VapPress").BoolValue)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetOptionGroup("Vapour Pressure").GetOption("Include")).Value = true;
+                    c012.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = true;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetOptionGroup("Vapour Pressure").GetOption("Include")).Value = false;
+                    c012.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = false;
                 }
                 IOption commGroup = this.GetOptionGroup("Precision").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetOptionGroup("Precision").GetOption(commGroup.Id)).Value = true;
-                ((Mitevik.Pelrevo.Calculation.Calculation)c012).AllInputsToSiUnit();
+                c012.GetOptionGroup("Precision").GetOption(commGroup.Id).Value = true;
+                c012.AllInputsToSiUnit();
 
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetInput("Pressure")).Value =
+                c012.GetInput("Pressure").Value =
                     densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetInput("T")).Value =
+                c012.GetInput("T").Value =
                     densTemp != null ? (double)densTemp : (double)this.GetInput("Td").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetInput("Density")).Value =
+                c012.GetInput("Density").Value =
                     measuredDensity != null ? (double)measuredDensity : (double)this.GetInput("pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetInput("Equilibrium Pressure")).Value =
+                c012.GetInput("Equilibrium Pressure").Value =
                     (double)this.GetInput("Pe").InputUnit;
 
                 // Read before Solve For is switched to Den; the line density is then solved from
                 // this value.
-                standardDensityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetOutput("Standard Density").OutputUnit;
+                standardDensityOutput = (double)c012.GetOutput("Standard Density").OutputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetOptionGroup("Solve For").GetOption("Den")).Value = true;
+                c012.GetOptionGroup("Solve For").GetOption("Den").Value = true;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetInput("Standard Density")).Value =
+                c012.GetInput("Standard Density").Value =
                     standardDensity != null ? (double)standardDensity : standardDensityOutput;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetInput("Pressure")).Value =
+                c012.GetInput("Pressure").Value =
                     linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetInput("T")).Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
+                c012.GetInput("T").Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
 
-                densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c012).GetOutput("Density").OutputUnit;
+                densityOutput = (double)c012.GetOutput("Density").OutputUnit;
             }
             else if (calculationReference.GetOption("Table54IP").BoolValue)
             {
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetOptionGroup("Solve For").GetOption("StdDen")).Value = true;
+                c019.GetOptionGroup("Solve For").GetOption("StdDen").Value = true;
 
                 if (this.GetOptionGroup("VapPress").GetOption("VapPress").BoolValue)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetOptionGroup("Vapour Pressure").GetOption("Include")).Value = true;
+                    c019.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = true;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetOptionGroup("Vapour Pressure").GetOption("Include")).Value = false;
+                    c019.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = false;
                 }
                 IOption commGroup = this.GetOptionGroup("Precision").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetOptionGroup("Precision").GetOption(commGroup.Id)).Value = true;
-                ((Mitevik.Pelrevo.Calculation.Calculation)c019).AllInputsToSiUnit();
+                c019.GetOptionGroup("Precision").GetOption(commGroup.Id).Value = true;
+                c019.AllInputsToSiUnit();
 
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetInput("Pressure")).Value =
+                c019.GetInput("Pressure").Value =
                     densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetInput("T")).Value =
+                c019.GetInput("T").Value =
                     densTemp != null ? (double)densTemp : (double)this.GetInput("Td").InputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetInput("Density")).Value =
+                c019.GetInput("Density").Value =
                     measuredDensity != null ? (double)measuredDensity : (double)this.GetInput("pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetInput("Equilibrium Pressure")).Value =
+                c019.GetInput("Equilibrium Pressure").Value =
                     (double)this.GetInput("Pe").InputUnit;
 
                 // Read before Solve For is switched to Den.
-                standardDensityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetOutput("Standard Density").OutputUnit;
+                standardDensityOutput = (double)c019.GetOutput("Standard Density").OutputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetOptionGroup("Solve For").GetOption("Den")).Value = true;
+                c019.GetOptionGroup("Solve For").GetOption("Den").Value = true;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetInput("Standard Density")).Value =
+                c019.GetInput("Standard Density").Value =
                     standardDensity != null ? (double)standardDensity : standardDensityOutput;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetInput("Pressure")).Value =
+                c019.GetInput("Pressure").Value =
                     linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetInput("T")).Value =
+                c019.GetInput("T").Value =
                     lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
 
-                densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c019).GetOutput("Density").OutputUnit;
+                densityOutput = (double)c019.GetOutput("Density").OutputUnit;
             }
             else if (calculationReference.GetOption("IP").BoolValue)
             {
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("Solve For").GetOption("StdDen")).Value = true;
+                c022.GetOptionGroup("Solve For").GetOption("StdDen").Value = true;
 
                 if (this.GetOptionGroup("VapPress").GetOption("VapPress").BoolValue)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("Vapour Pressure").GetOption("Include")).Value = true;
+                    c022.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = true;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("Vapour Pressure").GetOption("Include")).Value = false;
+                    c022.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = false;
                 }
                 IOption commGroup = this.GetOptionGroup("Precision").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("Precision").GetOption(commGroup.Id)).Value = true;
+                c022.GetOptionGroup("Precision").GetOption(commGroup.Id).Value = true;
 
                 commGroup = this.GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("ProductGroup").GetOption(commGroup.Id)).Value = true;
+                c022.GetOptionGroup("ProductGroup").GetOption(commGroup.Id).Value = true;
 
                 commGroup = this.GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("StdTemp").GetOption(commGroup.Id)).Value = true;
+                c022.GetOptionGroup("StdTemp").GetOption(commGroup.Id).Value = true;
 
-                ((Mitevik.Pelrevo.Calculation.Calculation)c022).AllInputsToSiUnit();
+                c022.AllInputsToSiUnit();
                 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("Pressure")).Value =
+                c022.GetInput("Pressure").Value =
                     densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("T")).Value =
+                c022.GetInput("T").Value =
                     densTemp != null ? (double)densTemp : (double)this.GetInput("Td").InputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("Density")).Value =
+                c022.GetInput("Density").Value =
                     measuredDensity != null ? (double)measuredDensity : (double)this.GetInput("pd").InputUnit;
 
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("Equilibrium Pressure")).Value =
+                c022.GetInput("Equilibrium Pressure").Value =
                     (double)this.GetInput("Pe").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("K0")).Value =
+                c022.GetInput("K0").Value =
                     (double)this.GetInput("K0").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("K1")).Value =
+                c022.GetInput("K1").Value =
                     (double)this.GetInput("K1").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("K2")).Value =
+                c022.GetInput("K2").Value =
                     (double)this.GetInput("K2").InputUnit;
 
                 // Read before Solve For is switched to Den.
-                standardDensityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOutput("Standard Density").OutputUnit;
+                standardDensityOutput = (double)c022.GetOutput("Standard Density").OutputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOptionGroup("Solve For").GetOption("Den")).Value = true;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("Standard Density")).Value =
+                c022.GetOptionGroup("Solve For").GetOption("Den").Value = true;
+                c022.GetInput("Standard Density").Value =
                     standardDensity != null ? (double)standardDensity : standardDensityOutput;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("Pressure")).Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetInput("T")).Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
+                c022.GetInput("Pressure").Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
+                c022.GetInput("T").Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
 
-                densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c022).GetOutput("Density").OutputUnit;
+                densityOutput = (double)c022.GetOutput("Density").OutputUnit;
             }
             else if (calculationReference.GetOption("TP25").BoolValue)
             {
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetOptionGroup("SolveFor").GetOption("StdDensity")).Value = true;
+                c295.GetOptionGroup("SolveFor").GetOption("StdDensity").Value = true;
 
                 IOption commGroup = this.GetOptionGroup("VapPress2").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetOptionGroup("VapPress").GetOption(commGroup.Id)).Value = true;
+                c295.GetOptionGroup("VapPress").GetOption(commGroup.Id).Value = true;
                 commGroup = this.GetOptionGroup("StdTemp2").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetOptionGroup("StdTemp").GetOption(commGroup.Id)).Value = true;
+                c295.GetOptionGroup("StdTemp").GetOption(commGroup.Id).Value = true;
 
                 if (this.GetOptionGroup("Precision").GetOption("Full").BoolValue)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetOptionGroup("Precision").GetOption("FullPrec")).Value = true;
+                    c295.GetOptionGroup("Precision").GetOption("FullPrec").Value = true;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetOptionGroup("Precision").GetOption("FullRound")).Value = true;
+                    c295.GetOptionGroup("Precision").GetOption("FullRound").Value = true;
                 }
 
-                ((Mitevik.Pelrevo.Calculation.Calculation)c295).AllInputsToSiUnit();
+                c295.AllInputsToSiUnit();
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetInput("Temp")).Value =
+                c295.GetInput("Temp").Value =
                     densTemp != null ? (double)densTemp : (double)this.GetInput("Td").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetInput("Pressure")).Value =
+                c295.GetInput("Pressure").Value =
                     densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetInput("Density")).Value =
+                c295.GetInput("Density").Value =
                     measuredDensity != null ? (double)measuredDensity : (double)this.GetInput("pd").InputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetInput("VapPress")).Value = (double)this.GetInput("Pe").InputUnit;
+                c295.GetInput("VapPress").Value = (double)this.GetInput("Pe").InputUnit;
 
                 // Read before SolveFor is switched to Density.
-                standardDensityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetOutput("StdDensity").OutputUnit;
+                standardDensityOutput = (double)c295.GetOutput("StdDensity").OutputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetOptionGroup("SolveFor").GetOption("Density")).Value = true;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetInput("DensityCon")).Value =
+                c295.GetOptionGroup("SolveFor").GetOption("Density").Value = true;
+                c295.GetInput("DensityCon").Value =
                     standardDensity != null ? (double)standardDensity : standardDensityOutput;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetInput("Temp")).Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetInput("Pressure")).Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
+                c295.GetInput("Temp").Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
+                c295.GetInput("Pressure").Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
 
-                densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c295).GetOutput("Density").OutputUnit;
+                densityOutput = (double)c295.GetOutput("Density").OutputUnit;
             }
             else if (calculationReference.GetOption("TP27").BoolValue)
             {
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetOptionGroup("SolveFor").GetOption("StdDensity")).Value = true;
+                c296.GetOptionGroup("SolveFor").GetOption("StdDensity").Value = true;
 
                 IOption commGroup = this.GetOptionGroup("VapPress2").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetOptionGroup("VapPress").GetOption(commGroup.Id)).Value = true;
+                c296.GetOptionGroup("VapPress").GetOption(commGroup.Id).Value = true;
                 commGroup = this.GetOptionGroup("StdTemp2").Options.Where(x => x.BoolValue).FirstOrDefault();
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetOptionGroup("StdTemp").GetOption(commGroup.Id)).Value = true;
+                c296.GetOptionGroup("StdTemp").GetOption(commGroup.Id).Value = true;
 
                 if (this.GetOptionGroup("Precision").GetOption("Full").BoolValue)
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetOptionGroup("Precision").GetOption("FullPrec")).Value = true;
+                    c296.GetOptionGroup("Precision").GetOption("FullPrec").Value = true;
                 }
                 else
                 {
-                    ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetOptionGroup("Precision").GetOption("FullRound")).Value = true;
+                    c296.GetOptionGroup("Precision").GetOption("FullRound").Value = true;
                 }
 
-                ((Mitevik.Pelrevo.Calculation.Calculation)c296).AllInputsToSiUnit();
+                c296.AllInputsToSiUnit();
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetInput("Temp")).Value =
+                c296.GetInput("Temp").Value =
                     densTemp != null ? (double)densTemp : (double)this.GetInput("Td").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetInput("Pressure")).Value =
+                c296.GetInput("Pressure").Value =
                     densPressure != null ? (double)densPressure : (double)this.GetInput("Pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetInput("Density")).Value =
+                c296.GetInput("Density").Value =
                     measuredDensity != null ? (double)measuredDensity : (double)this.GetInput("pd").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetInput("VapPress")).Value = (double)this.GetInput("Pe").InputUnit;
+                c296.GetInput("VapPress").Value = (double)this.GetInput("Pe").InputUnit;
 
                 // Read before SolveFor is switched to Density.
-                standardDensityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetOutput("StdDensity").OutputUnit;
+                standardDensityOutput = (double)c296.GetOutput("StdDensity").OutputUnit;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<object, Mitevik.Pelrevo.Calculation.Option>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetOptionGroup("SolveFor").GetOption("Density")).Value = true;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetInput("DensityCon")).Value =
+                c296.GetOptionGroup("SolveFor").GetOption("Density").Value = true;
+                c296.GetInput("DensityCon").Value =
                     standardDensity != null ? (double)standardDensity : standardDensityOutput;
 
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetInput("Temp")).Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
-                ((Mitevik.Pelrevo.Calculation.Parameter<double, Mitevik.Pelrevo.Calculation.Input>)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetInput("Pressure")).Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
+                c296.GetInput("Temp").Value = lineTemperature != null ? (double)lineTemperature : (double)this.GetInput("Tm").InputUnit;
+                c296.GetInput("Pressure").Value = linePressure != null ? (double)linePressure : (double)this.GetInput("Pm").InputUnit;
 
-                densityOutput = (double)((Mitevik.Pelrevo.Calculation.Calculation)c296).GetOutput("Density").OutputUnit;
+                densityOutput = (double)c296.GetOutput("Density").OutputUnit;
             }
 
 

@@ -211,7 +211,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		 private double[][] BlockCalculations()
 		 {
 			var API60 = (double)GetInput("API60").InputUnit;
-			var Rho_w60 = ((Parameter<double, Output>)GetConstant("Rhow")).Value;
+			var Rho_w60 = GetConstant("Rhow").Value;
 			var Omega = (double)GetInput("Omega").InputUnit;
 
 			var RD60 = RD60_Func(API60);
@@ -275,7 +275,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				// 0 selects full-precision formulas and 1 selects rounded ones, as C222 and C220
 				// expect.
 				int rnd = GetOptionGroup("Precision").GetOption("Full").BoolValue ? 0 : 1; //full 0; rnd: 1
-				return PELREVO_C023_rho(rho60, T, 0, 0, rnd, ((Parameter<double, Output>)GetConstant("T60")).Value, 0)[0, 0];
+				return PELREVO_C023_rho(rho60, T, 0, 0, rnd, GetConstant("T60").Value, 0)[0, 0];
 			}
 		 }
 

@@ -102,16 +102,16 @@ namespace Mitevik.UncertaintyPlus.Library
             Revision = CalcRevision;
             LastModified = DateTime.Parse(CalcLastModified, new CultureInfo("en-GB", false));
 
-            ((Option)c125.GetOptionGroup("CalUnits").GetOption("Volume")).Value = true;
-            ((Option)c125.GetOptionGroup("FlowVelocity").GetOption("User")).Value = true;
-            ((Option)c125.GetOptionGroup("Correction").GetOption("CFact")).Value = false;
-            ((Option)c125.GetOptionGroup("CalculateFor").GetOption("ObVol")).Value = true;
-            ((Option)c125.GetOptionGroup("CalculateFor").GetOption("Mass")).Value = true;
-            ((Option)c125.GetOptionGroup("CalculateFor").GetOption("StdVol")).Value = false;
-            ((Option)c125.GetOptionGroup("CalculateFor").GetOption("NormVol")).Value = false;
-            ((Option)c125.GetOptionGroup("CalculateFor").GetOption("Energy")).Value = false;
-            ((Option)c125.GetOptionGroup("Method").GetOption("Density")).Value = true;
-            ((Option)c125.GetOptionGroup("CalLimits").GetOption("Limits")).Value = true;
+            c125.GetOptionGroup("CalUnits").GetOption("Volume").Value = true;
+            c125.GetOptionGroup("FlowVelocity").GetOption("User").Value = true;
+            c125.GetOptionGroup("Correction").GetOption("CFact").Value = false;
+            c125.GetOptionGroup("CalculateFor").GetOption("ObVol").Value = true;
+            c125.GetOptionGroup("CalculateFor").GetOption("Mass").Value = true;
+            c125.GetOptionGroup("CalculateFor").GetOption("StdVol").Value = false;
+            c125.GetOptionGroup("CalculateFor").GetOption("NormVol").Value = false;
+            c125.GetOptionGroup("CalculateFor").GetOption("Energy").Value = false;
+            c125.GetOptionGroup("Method").GetOption("Density").Value = true;
+            c125.GetOptionGroup("CalLimits").GetOption("Limits").Value = true;
 
             // From here on, C125 inputs hold SI values. GetC125Outputs writes SI values into them,
             // so the two must stay in the same units.
@@ -565,7 +565,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double velolrvol = 0;
             double velOrFlowrate;
-            if (((Parameter<double, Input>)GetInput("VelOrVol")).Value == 0)
+            if (GetInput("VelOrVol").Value == 0)
             {
                 velolrvol = 0;
                 velOrFlowrate = (double)GetInput("v").InputUnit;
@@ -1088,13 +1088,13 @@ namespace Mitevik.UncertaintyPlus.Library
             // Each exclusive group must have one selected option; with none, option is null and
             // option.Id throws.
             var option = GetOptionGroup("CorrType").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Parameter<object, Option>)c125.GetOptionGroup("CorrType").GetOption(option.Id)).Value = true;
+            c125.GetOptionGroup("CorrType").GetOption(option.Id).Value = true;
 
             option = GetOptionGroup("InterpOn").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Parameter<object, Option>)c125.GetOptionGroup("InterpOn").GetOption(option.Id)).Value = true;
+            c125.GetOptionGroup("InterpOn").GetOption(option.Id).Value = true;
 
             option = GetOptionGroup("InterpOn2").Options.Where(x => x.BoolValue).FirstOrDefault();
-            ((Parameter<object, Option>)c125.GetOptionGroup("InterpOn2").GetOption(option.Id)).Value = true;
+            c125.GetOptionGroup("InterpOn2").GetOption(option.Id).Value = true;
 
             //Inputs
             c125.GetInput("VelOrVol").Value = GetInput("VelOrVol").Value;
@@ -1108,22 +1108,22 @@ namespace Mitevik.UncertaintyPlus.Library
                 {
                     var temp = pos + 1;
                     c125.GetInput("CalValue" + temp).Units = GetInput("CalValue" + temp).GetSiUnit();
-                    ((Parameter<double, Input>)c125.GetInput("CalValue" + temp)).Value = (double)GetInput("CalValue" + temp).InputUnit;
+                    c125.GetInput("CalValue" + temp).Value = (double)GetInput("CalValue" + temp).InputUnit;
 
                     c125.GetInput("CorrFactor" + temp).Units = GetInput("CorrFactor" + temp).GetSiUnit();
-                    ((Parameter<double, Input>)c125.GetInput("CorrFactor" + temp)).Value = (double)GetInput("CorrFactor" + temp).InputUnit;
+                    c125.GetInput("CorrFactor" + temp).Value = (double)GetInput("CorrFactor" + temp).InputUnit;
 
                     c125.GetInput("CorrValue" + temp).Units = GetInput("CorrValue" + temp).GetSiUnit();
-                    ((Parameter<double, Input>)c125.GetInput("CorrValue" + temp)).Value = (double)GetInput("CorrValue" + temp).InputUnit;
+                    c125.GetInput("CorrValue" + temp).Value = (double)GetInput("CorrValue" + temp).InputUnit;
 
                     c125.GetInput("ErrorValue" + temp).Units = GetInput("ErrorValue" + temp).GetSiUnit();
-                    ((Parameter<double, Input>)c125.GetInput("ErrorValue" + temp)).Value = (double)GetInput("ErrorValue" + temp).InputUnit;
+                    c125.GetInput("ErrorValue" + temp).Value = (double)GetInput("ErrorValue" + temp).InputUnit;
 
                     c125.GetInput("ActualError" + temp).Units = GetInput("ActualError" + temp).GetSiUnit();
-                    ((Parameter<double, Input>)c125.GetInput("ActualError" + temp)).Value = (double)GetInput("ActualError" + temp).InputUnit;
+                    c125.GetInput("ActualError" + temp).Value = (double)GetInput("ActualError" + temp).InputUnit;
 
                     c125.GetInput("ReadingError" + temp).Units = GetInput("ReadingError" + temp).GetSiUnit();
-                    ((Parameter<double, Input>)c125.GetInput("ReadingError" + temp)).Value = (double)GetInput("ReadingError" + temp).InputUnit;
+                    c125.GetInput("ReadingError" + temp).Value = (double)GetInput("ReadingError" + temp).InputUnit;
                 }
             }
         }

@@ -735,17 +735,16 @@ namespace Mitevik.UncertaintyPlus.Library
         }
 
         /// <summary>
-        /// Writes value to the option's Value through the Parameter cast. The cast throws if the
-        /// option is not that parameter type.
+        /// Writes value to the option's Value.
         /// </summary>
         private static void SetOption(Calculation calculation, string groupId, string optionId, bool value = true)
         {
-            ((Parameter<object, Option>)calculation.GetOptionGroup(groupId).GetOption(optionId)).Value = value;
+            calculation.GetOptionGroup(groupId).GetOption(optionId).Value = value;
         }
 
         private static void SetInput(Calculation calculation, string inputId, double value)
         {
-            ((Parameter<double, Input>)calculation.GetInput(inputId)).Value = value;
+            calculation.GetInput(inputId).Value = value;
         }
 
         private static double GetSubCalcOutput(Calculation calculation, string outputId)

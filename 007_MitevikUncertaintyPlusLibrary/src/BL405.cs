@@ -382,7 +382,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The standard-volume and mass tables are added only when the matching output is
             // active. The volume table is always added.
-            if (((Parameter<double, Output>)this.GetOutput("StdFlowRate")).IsActive)
+            if (this.GetOutput("StdFlowRate").IsActive)
             {
                 double sumStdFlowRate = 0;
                 uncertaintyParameters = blockValues[6];
@@ -424,7 +424,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 uncertaintyTables.Add(new UncertaintyTable() { Name = "Standard volume flow rate", Table = uQsTable });
             }
 
-            if (((Parameter<double, Output>)this.GetOutput("MassFlowRate")).IsActive)
+            if (this.GetOutput("MassFlowRate").IsActive)
             {
                 double sumMassFlowRate = 0;
                 uncertaintyParameters = blockValues[9];
@@ -489,7 +489,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[7] = ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             qTable.Rows.Add(row);
 
-            if (((Parameter<double, Output>)this.GetOutput("StdFlowRate")).IsActive)
+            if (this.GetOutput("StdFlowRate").IsActive)
             {
                 unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
                 row = qTable.NewRow();
@@ -504,7 +504,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 qTable.Rows.Add(row);
             }
 
-            if (((Parameter<double, Output>)this.GetOutput("MassFlowRate")).IsActive)
+            if (this.GetOutput("MassFlowRate").IsActive)
             {
                 unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
                 row = qTable.NewRow();

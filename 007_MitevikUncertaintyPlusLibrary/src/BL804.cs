@@ -445,7 +445,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The standard-volume and mass tables are only built for active outputs. sum is reset
             // so each table totals on its own.
-            if (((Parameter<double, Output>)GetOutput("StdFlowRate")).IsActive)
+            if (GetOutput("StdFlowRate").IsActive)
             {
                 sum = 0.0;
 
@@ -493,7 +493,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 uncertaintyTables.Add(new UncertaintyTable { Name = "Standard volume flow rate", Table = dt2 });
             }
 
-            if (((Parameter<double, Output>)GetOutput("MassFlowRate")).IsActive)
+            if (GetOutput("MassFlowRate").IsActive)
             {
                 sum = 0.0;
 
@@ -567,7 +567,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             dt.Rows.Add(dr);
 
-            if (((Parameter<double, Output>)GetOutput("StdFlowRate")).IsActive)
+            if (GetOutput("StdFlowRate").IsActive)
             {
                 unitQ = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 
@@ -587,7 +587,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dt.Rows.Add(dr);
             }
 
-            if (((Parameter<double, Output>)GetOutput("MassFlowRate")).IsActive)
+            if (GetOutput("MassFlowRate").IsActive)
             {
                 unitQ = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 
