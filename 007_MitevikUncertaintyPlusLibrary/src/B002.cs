@@ -2775,12 +2775,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = dt.NewRow();
             row[0] = "U(Δp)";
             row[1] = CalcTitle;
-            row[2] = $"{(double)GetOutput("DiffPressure").OutputUnit[orgUnit]} {unit}";
-            row[3] = $"{(double)GetOutput("StdAbsUnc").OutputUnit[orgUnit]} {unit}";
+            row[2] = $"{GetOutput("DiffPressure").OutputUnit[orgUnit]} {unit}";
+            row[3] = $"{GetOutput("StdAbsUnc").OutputUnit[orgUnit]} {unit}";
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = $"{(double)GetOutput("ExpAbsUnc").OutputUnit[orgUnit]} {unit}";
-            row[7] = $"{(double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            row[6] = $"{GetOutput("ExpAbsUnc").OutputUnit[orgUnit]} {unit}";
+            row[7] = $"{GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             dt.Rows.Add(row);
 
             OutputTable = dt;

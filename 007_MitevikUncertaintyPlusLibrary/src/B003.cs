@@ -1198,11 +1198,11 @@ namespace Mitevik.UncertaintyPlus.Library
 			row[0] = "U(t)";
 			row[1] = CalcTitle;
 			// Value in the temperature unit; the uncertainties use the matching difference unit.
-			row[2] = String.Format("{0} {1}", (double)GetOutput(CalcTitle).OutputUnit[temperatureUnit], temperatureUnitSymbol);
-			row[3] = String.Format("{0} {1}", (double)GetOutput("StdAbsUnc").OutputUnit[uct], uctSymbol);
+			row[2] = String.Format("{0} {1}", GetOutput(CalcTitle).OutputUnit[temperatureUnit], temperatureUnitSymbol);
+			row[3] = String.Format("{0} {1}", GetOutput("StdAbsUnc").OutputUnit[uct], uctSymbol);
 			row[4] = "Normal";
 			row[5] = (double)kfactor.InputUnit;
-			row[6] = String.Format("{0} {1}",  (double)GetOutput("ExpAbsUnc").OutputUnit[uct],uctSymbol);
+			row[6] = String.Format("{0} {1}",  GetOutput("ExpAbsUnc").OutputUnit[uct],uctSymbol);
 			OutputData.Rows.Add(row);
 			//Display output table
 			this.OutputTable = OutputData;

@@ -479,13 +479,13 @@ namespace Mitevik.UncertaintyPlus.Library
             row[0] = "ρ"; row[1] = "Line density";
             // Density and both absolute uncertainties are read in the LineDensity output's current
             // unit, so they share one suffix.
-            row[2] = (double)GetOutput("LineDensity").OutputUnit[unit] + " " + suffix;
-            row[3] = (double)GetOutput("StdAbsDensity").OutputUnit[unit] + " " + suffix;
+            row[2] = GetOutput("LineDensity").OutputUnit[unit] + " " + suffix;
+            row[3] = GetOutput("StdAbsDensity").OutputUnit[unit] + " " + suffix;
             row[4] = "Normal"; row[5] = (double)kfactor.InputUnit;
-            row[6] = (double)GetOutput("ExpAbsDensity").OutputUnit[unit] + " " + suffix;
+            row[6] = GetOutput("ExpAbsDensity").OutputUnit[unit] + " " + suffix;
             // The expanded relative uncertainty is always shown in percent, whatever unit the
             // density uses.
-            row[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " " + "%";
+            row[7] = GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent].ToString() + " " + "%";
             table.Rows.Add(row);
 
             OutputTable = table;

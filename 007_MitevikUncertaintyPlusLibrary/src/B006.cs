@@ -853,7 +853,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dataRow[4] = "Normal";
             dataRow[5] = (double)kfactor.InputUnit;
             dataRow[6] = (double)GetOutput("ExpAbsStdDensity").OutputUnit + eosRow;
-            dataRow[7] = (double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent] + " %";
+            dataRow[7] = GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent] + " %";
             dataTable.Rows.Add(dataRow);
 
             OutputTable = dataTable;

@@ -140,28 +140,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
         protected override void InitOutputs()
         {
-            AddOutput("Coefficients", "c0", () => { return CalculateSensitivity(0, (double)methaneInput.InputUnit[FactorUnits.PerCent], (double)methaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c1", () => { return CalculateSensitivity(1, (double)ethaneInput.InputUnit[FactorUnits.PerCent], (double)ethaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c2", () => { return CalculateSensitivity(2, (double)propaneInput.InputUnit[FactorUnits.PerCent], (double)propaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c3", () => { return CalculateSensitivity(3, (double)nButaneInput.InputUnit[FactorUnits.PerCent], (double)nButaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c4", () => { return CalculateSensitivity(4, (double)iButaneInput.InputUnit[FactorUnits.PerCent], (double)iButaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c5", () => { return CalculateSensitivity(5, (double)nPentaneInput.InputUnit[FactorUnits.PerCent], (double)nPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c6", () => { return CalculateSensitivity(6, (double)iPentaneInput.InputUnit[FactorUnits.PerCent], (double)iPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c7", () => { return CalculateSensitivity(7, (double)neoPentaneInput.InputUnit[FactorUnits.PerCent], (double)neoPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c8", () => { return CalculateSensitivity(8, (double)nHexaneInput.InputUnit[FactorUnits.PerCent], (double)nHexaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c9", () => { return CalculateSensitivity(9, (double)nHeptaneInput.InputUnit[FactorUnits.PerCent], (double)nHeptaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c10", () => { return CalculateSensitivity(10, (double)nOctaneInput.InputUnit[FactorUnits.PerCent], (double)nOctaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c11", () => { return CalculateSensitivity(11, (double)nNonaneInput.InputUnit[FactorUnits.PerCent], (double)nNonaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c12", () => { return CalculateSensitivity(12, (double)nDecaneInput.InputUnit[FactorUnits.PerCent], (double)nDecaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c13", () => { return CalculateSensitivity(13, (double)nitrogenInput.InputUnit[FactorUnits.PerCent], (double)nitrogenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c14", () => { return CalculateSensitivity(14, (double)carbonDioxideInput.InputUnit[FactorUnits.PerCent], (double)carbonDioxideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c15", () => { return CalculateSensitivity(15, (double)hydrogenInput.InputUnit[FactorUnits.PerCent], (double)hydrogenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c16", () => { return CalculateSensitivity(16, (double)waterInput.InputUnit[FactorUnits.PerCent], (double)waterMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c17", () => { return CalculateSensitivity(17, (double)hydrogenSulphideInput.InputUnit[FactorUnits.PerCent], (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c18", () => { return CalculateSensitivity(18, (double)heliumInput.InputUnit[FactorUnits.PerCent], (double)heliumMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c19", () => { return CalculateSensitivity(19, (double)argonInput.InputUnit[FactorUnits.PerCent], (double)argonMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c20", () => { return CalculateSensitivity(20, (double)carbonMonoxideInput.InputUnit[FactorUnits.PerCent], (double)carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
-            AddOutput("Coefficients", "c21", () => { return CalculateSensitivity(21, (double)oxygenInput.InputUnit[FactorUnits.PerCent], (double)oxygenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c0", () => { return CalculateSensitivity(0, methaneInput.InputUnit[FactorUnits.PerCent], methaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c1", () => { return CalculateSensitivity(1, ethaneInput.InputUnit[FactorUnits.PerCent], ethaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c2", () => { return CalculateSensitivity(2, propaneInput.InputUnit[FactorUnits.PerCent], propaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c3", () => { return CalculateSensitivity(3, nButaneInput.InputUnit[FactorUnits.PerCent], nButaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c4", () => { return CalculateSensitivity(4, iButaneInput.InputUnit[FactorUnits.PerCent], iButaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c5", () => { return CalculateSensitivity(5, nPentaneInput.InputUnit[FactorUnits.PerCent], nPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c6", () => { return CalculateSensitivity(6, iPentaneInput.InputUnit[FactorUnits.PerCent], iPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c7", () => { return CalculateSensitivity(7, neoPentaneInput.InputUnit[FactorUnits.PerCent], neoPentaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c8", () => { return CalculateSensitivity(8, nHexaneInput.InputUnit[FactorUnits.PerCent], nHexaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c9", () => { return CalculateSensitivity(9, nHeptaneInput.InputUnit[FactorUnits.PerCent], nHeptaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c10", () => { return CalculateSensitivity(10, nOctaneInput.InputUnit[FactorUnits.PerCent], nOctaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c11", () => { return CalculateSensitivity(11, nNonaneInput.InputUnit[FactorUnits.PerCent], nNonaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c12", () => { return CalculateSensitivity(12, nDecaneInput.InputUnit[FactorUnits.PerCent], nDecaneMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c13", () => { return CalculateSensitivity(13, nitrogenInput.InputUnit[FactorUnits.PerCent], nitrogenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c14", () => { return CalculateSensitivity(14, carbonDioxideInput.InputUnit[FactorUnits.PerCent], carbonDioxideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c15", () => { return CalculateSensitivity(15, hydrogenInput.InputUnit[FactorUnits.PerCent], hydrogenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c16", () => { return CalculateSensitivity(16, waterInput.InputUnit[FactorUnits.PerCent], waterMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c17", () => { return CalculateSensitivity(17, hydrogenSulphideInput.InputUnit[FactorUnits.PerCent], hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c18", () => { return CalculateSensitivity(18, heliumInput.InputUnit[FactorUnits.PerCent], heliumMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c19", () => { return CalculateSensitivity(19, argonInput.InputUnit[FactorUnits.PerCent], argonMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c20", () => { return CalculateSensitivity(20, carbonMonoxideInput.InputUnit[FactorUnits.PerCent], carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
+            AddOutput("Coefficients", "c21", () => { return CalculateSensitivity(21, oxygenInput.InputUnit[FactorUnits.PerCent], oxygenMolInput.InputUnit[FactorUnits.PerCent]); }, false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput("Coefficients", "c22", () => { return CalculateSensitivity(22, (double)GetInput("LinePress").InputUnit, (double)uncertaintyPressureInput.InputUnit); }, false, new UTScalar(), ScalarUnits.Scalar);
             AddOutput("Coefficients", "c23", () => { return CalculateSensitivity(23, (double)GetInput("LineTemp").InputUnit, (double)uncertaintyTemperatureInput.InputUnit); }, false, new UTScalar(), ScalarUnits.Scalar);
             // The equation-of-state term already carries VCF units, so its coefficient is fixed at
@@ -215,28 +215,28 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double[] inputs = new double[]
             {
-                (double)methaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)ethaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)propaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)nButaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)iButaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)nPentaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)iPentaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)nHexaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)nOctaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)nNonaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)nDecaneMolInput.InputUnit[FactorUnits.PerCent],
-                (double)nitrogenMolInput.InputUnit[FactorUnits.PerCent],
-                (double)carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
-                (double)hydrogenMolInput.InputUnit[FactorUnits.PerCent],
-                (double)waterMolInput.InputUnit[FactorUnits.PerCent],
-                (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
-                (double)heliumMolInput.InputUnit[FactorUnits.PerCent],
-                (double)argonMolInput.InputUnit[FactorUnits.PerCent],
-                (double)carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
-                (double)oxygenMolInput.InputUnit[FactorUnits.PerCent],
+                methaneMolInput.InputUnit[FactorUnits.PerCent],
+                ethaneMolInput.InputUnit[FactorUnits.PerCent],
+                propaneMolInput.InputUnit[FactorUnits.PerCent],
+                nButaneMolInput.InputUnit[FactorUnits.PerCent],
+                iButaneMolInput.InputUnit[FactorUnits.PerCent],
+                nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+                nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+                nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+                nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+                nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+                nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+                nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+                carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+                hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+                waterMolInput.InputUnit[FactorUnits.PerCent],
+                hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+                heliumMolInput.InputUnit[FactorUnits.PerCent],
+                argonMolInput.InputUnit[FactorUnits.PerCent],
+                carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+                oxygenMolInput.InputUnit[FactorUnits.PerCent],
                 (double)uncertaintyPressureInput.InputUnit,
                 (double)uncertaintyTemperatureInput.InputUnit,
                 ueoslpc
@@ -826,7 +826,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = coefficients[21];
             row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * coefficients[21]);
             table.Rows.Add(row);
-            basicUncertainty += Math.Pow((double)oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * coefficients[21], 2);
+            basicUncertainty += Math.Pow(oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * coefficients[21], 2);
 
             Enum linePressureUnits = GetInput("LinePress").Units;
             expandedUnit = string.Format(" {0}", EnumHelper.GetDescription(linePressureUnits));
@@ -900,7 +900,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = (double)GetOutput("ExpAbsVCF").OutputUnit;
-            row[7] = ((double)GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[7] = GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent] + " %";
             table.Rows.Add(row);
 
             OutputTable = table;

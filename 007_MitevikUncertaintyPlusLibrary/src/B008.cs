@@ -1045,7 +1045,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 row[0] = "U(CVv)";
                 row[1] = "Volumetric calorific value";
-                row[2] = (double)GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.KJperm3] + " " + enunits;
+                row[2] = GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.KJperm3] + " " + enunits;
                 row[3] = this.GetOutput("StdAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.KJperm3] + " " + enunits;
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
@@ -1061,12 +1061,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 row[0] = "U(CVm)";
                 row[1] = "Mass calorific value";
-                row[2] = (double)GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
-                row[3] = (double)GetOutput("StdAbsCVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
+                row[2] = GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
+                row[3] = GetOutput("StdAbsCVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = (double)GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
-                row[7] = (double)GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.PerCent] + " %";
+                row[6] = GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.KJperKg] + " " + enunits;
+                row[7] = GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.PerCent] + " %";
 
                 result.Rows.Add(row);
             }

@@ -1374,12 +1374,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = outputTable.NewRow();
             row[0] = CalcTitle;
             row[1] = CalcTitle;
-            row[2] = ((double)GetOutput(CalcTitle).OutputUnit[EnergyPerVolumeUnits.MJperm3]) + uncertaintyUnit;
-            row[3] = ((double)GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3]) + uncertaintyUnit;
+            row[2] = GetOutput(CalcTitle).OutputUnit[EnergyPerVolumeUnits.MJperm3] + uncertaintyUnit;
+            row[3] = GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3] + uncertaintyUnit;
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = ((double)GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3]) + uncertaintyUnit;
-            row[7] = ((double)GetOutput("RelAbsECF").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[6] = GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3] + uncertaintyUnit;
+            row[7] = GetOutput("RelAbsECF").OutputUnit[FactorUnits.PerCent] + " %";
             outputTable.Rows.Add(row);
             OutputTable = outputTable;
         }

@@ -709,7 +709,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The Unspecified row has only four elements and no fifth column. AlterRow leaves
                 // it untouched because Unspecified matches none of its branches. Accuracy is read
                 // explicitly in x_1 so that a user's unit choice does not rescale the percentage.
-                return new double[4] { (double)GetInput("Acc").InputUnit[FactorUnits.PerCent], (double)GetInput("T_eff").InputUnit, (double)GetInput("P_eff").InputUnit, 2 };
+                return new double[4] { GetInput("Acc").InputUnit[FactorUnits.PerCent], (double)GetInput("T_eff").InputUnit, (double)GetInput("P_eff").InputUnit, 2 };
             }
 
             double[][] rowValues = GetDataTable();
@@ -941,14 +941,14 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = outputTable.NewRow();
             row[0] = "ρ";
             row[1] = "Density";
-            row[2] = $"{(double)(GetOutput("Dens").OutputUnit[densityActiveUnit])} {densityUnits}";
-            row[3] = $"{(double)(GetOutput("StdAbsUnc").OutputUnit[densityActiveUnit])} {densityUnits}";
+            row[2] = $"{GetOutput("Dens").OutputUnit[densityActiveUnit]} {densityUnits}";
+            row[3] = $"{GetOutput("StdAbsUnc").OutputUnit[densityActiveUnit]} {densityUnits}";
             row[4] = ("Normal");
             row[5] = 2;
-            row[6] = $"{(double)(GetOutput("ExpAbsUnc").OutputUnit[densityActiveUnit])} {densityUnits}";
+            row[6] = $"{GetOutput("ExpAbsUnc").OutputUnit[densityActiveUnit]} {densityUnits}";
             // The relative output is read in x_1 and given a % suffix. This assumes the combining
             // function already returns it as a percentage.
-            row[7] = Convert.ToString((double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[7] = Convert.ToString(GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
             outputTable.Rows.Add(row);
             
             OutputTable = outputTable;

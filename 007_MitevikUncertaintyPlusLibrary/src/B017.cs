@@ -226,13 +226,13 @@ namespace Mitevik.UncertaintyPlus.Library
             expAbsDensityDR[0] = "ρl";
             expAbsDensityDR[1] = "Density";
             expAbsDensityDR[2] = String.Format("{0} {1}", (double)densityInput.InputUnit, unitLabel);
-            expAbsDensityDR[3] = String.Format("{0} {1}", (double)GetOutput("StdAbsDensity").OutputUnit[outputUnit], unitLabel);
+            expAbsDensityDR[3] = String.Format("{0} {1}", GetOutput("StdAbsDensity").OutputUnit[outputUnit], unitLabel);
             expAbsDensityDR[4] = "Normal";
             // Column 5 stores the coverage factor as a number, while the other value columns hold
             // formatted text.
             expAbsDensityDR[5] = (double)kfactor.InputUnit;
-            expAbsDensityDR[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsDensity").OutputUnit[outputUnit], unitLabel);
-            expAbsDensityDR[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            expAbsDensityDR[6] = String.Format("{0} {1}", GetOutput("ExpAbsDensity").OutputUnit[outputUnit], unitLabel);
+            expAbsDensityDR[7] = GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             expAbsDensityTable.Rows.Add(expAbsDensityDR);
 
@@ -245,11 +245,11 @@ namespace Mitevik.UncertaintyPlus.Library
             expAbsDensityDR[0] = "ρb";
             expAbsDensityDR[1] = "Standard density";
             expAbsDensityDR[2] = String.Format("{0} {1}", (double)standardDensityInput.InputUnit, unitLabel);
-            expAbsDensityDR[3] = String.Format("{0} {1}", (double)GetOutput("StdAbsStdDensity").OutputUnit[outputUnit], unitLabel);
+            expAbsDensityDR[3] = String.Format("{0} {1}", GetOutput("StdAbsStdDensity").OutputUnit[outputUnit], unitLabel);
             expAbsDensityDR[4] = "Normal";
             expAbsDensityDR[5] = (double)kfactor.InputUnit;
-            expAbsDensityDR[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsStdDensity").OutputUnit[outputUnit], unitLabel);
-            expAbsDensityDR[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            expAbsDensityDR[6] = String.Format("{0} {1}", GetOutput("ExpAbsStdDensity").OutputUnit[outputUnit], unitLabel);
+            expAbsDensityDR[7] = GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             expAbsDensityTable.Rows.Add(expAbsDensityDR);
 

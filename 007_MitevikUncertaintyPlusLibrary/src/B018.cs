@@ -1063,13 +1063,13 @@ namespace Mitevik.UncertaintyPlus.Library
             var r = t.NewRow();
             r[0] = "Lv";
             r[1] = "Level";
-            r[2] = string.Format("{0} {1}", (double)this.GetOutput("Level").OutputUnit[levelUnit], unit);
-            r[3] = string.Format("{0} {1}", (double)this.GetOutput("StdAbsLevel").OutputUnit[levelUnit], unit);
+            r[2] = string.Format("{0} {1}", this.GetOutput("Level").OutputUnit[levelUnit], unit);
+            r[3] = string.Format("{0} {1}", this.GetOutput("StdAbsLevel").OutputUnit[levelUnit], unit);
             r[4] = "Normal";
             // The reported k is fixed at 2, even though the calculation uses the KFactor input.
             r[5] = 2;// k factor always 2
-            r[6] = string.Format("{0} {1}", (double)this.GetOutput("ExpAbsLevel").OutputUnit[levelUnit], unit);
-            r[7] = ((double)this.GetOutput("ExpRelLevel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            r[6] = string.Format("{0} {1}", this.GetOutput("ExpAbsLevel").OutputUnit[levelUnit], unit);
+            r[7] = this.GetOutput("ExpRelLevel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             t.Rows.Add(r);
             this.OutputTable = t;
         }

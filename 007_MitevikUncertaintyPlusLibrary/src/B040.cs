@@ -280,12 +280,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Water Cut";
             // Both values are shown in percent through the OutputUnit indexer, not in the internal
             // factor unit.
-            row[2] = String.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
+            row[2] = String.Format("{0} {1}", GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
             row[4] = "Normal";
             // The coverage factor is shown as entered, and CalculateOutputs scales the expanded
             // uncertainty by it.
             row[5] = (double)kfactor.InputUnit;
-            row[7] = String.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
+            row[7] = String.Format("{0} {1}", GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
 
             table.Rows.Add(row);
             OutputTable = table;

@@ -1741,12 +1741,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Mass flow rate";
             // The outputs are evaluated lazily, and each GetOutput call runs the full calculation
             // again.
-            row[2] = string.Format("{0} {1}", (double)this.GetOutput("MassFlowRate").OutputUnit[qm.Units], unit);
-            row[3] = string.Format("{0} {1}", (double)this.GetOutput("MassStdAbsUnc").OutputUnit[qm.Units], unit);
+            row[2] = string.Format("{0} {1}", this.GetOutput("MassFlowRate").OutputUnit[qm.Units], unit);
+            row[3] = string.Format("{0} {1}", this.GetOutput("MassStdAbsUnc").OutputUnit[qm.Units], unit);
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)this.GetOutput("MassExpAbsUnc").OutputUnit[qm.Units], unit);
-            row[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[6] = string.Format("{0} {1}", this.GetOutput("MassExpAbsUnc").OutputUnit[qm.Units], unit);
+            row[7] = this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dtOutput.Rows.Add(row);
 
             if (this.GetOptionGroup("ShowStdVol").GetOption("Yes").BoolValue)
@@ -1760,7 +1760,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)this.kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)this.GetOutput("StdExpAbsUnc").OutputUnit, unit);
-                row[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[7] = this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 dtOutput.Rows.Add(row);
             }
             this.OutputTable = dtOutput;

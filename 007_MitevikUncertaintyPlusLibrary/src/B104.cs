@@ -407,7 +407,7 @@ namespace Mitevik.UncertaintyPlus.Library
             newRow[6] = String.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, units);
             // The relative uncertainty is read explicitly in percent so the " %" suffix stays
             // correct whatever unit the output holds.
-            newRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            newRow[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(newRow);
 
             units = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
@@ -419,7 +419,7 @@ namespace Mitevik.UncertaintyPlus.Library
             newRow[4] = "Normal";
             newRow[5] = (double)kfactor.InputUnit;
             newRow[6] = String.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, units);
-            newRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            newRow[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(newRow);
             
             OutputTable = outputTable;

@@ -1479,17 +1479,17 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[0] = "qmo";
             dr[1] = "Mass flow rate (Net Oil)";
             dr[2] = string.Format("{0} {1}",
-                                  (double)GetOutput("MassNetOilFlowRate").OutputUnit[massInput.Units],
+                                  GetOutput("MassNetOilFlowRate").OutputUnit[massInput.Units],
                                   uom);
             dr[3] = string.Format("{0} {1}",
-                                  (double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[massInput.Units],
+                                  GetOutput("MassNetOilStdAbsUnc").OutputUnit[massInput.Units],
                                   uom);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = string.Format("{0} {1}",
-                                  (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[massInput.Units],
+                                  GetOutput("MassNetOilExpAbsUnc").OutputUnit[massInput.Units],
                                   uom);
-            dr[7] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            dr[7] = GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 
             outputTable.Rows.Add(dr);
 
@@ -1498,17 +1498,17 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[0] = "qmw";
             dr[1] = "Mass flow rate (Water)";
             dr[2] = string.Format("{0} {1}",
-                                  (double)GetOutput("MassWaterFlowRate").OutputUnit[massInput.Units],
+                                  GetOutput("MassWaterFlowRate").OutputUnit[massInput.Units],
                                   uom);
             dr[3] = string.Format("{0} {1}",
-                                  (double)GetOutput("MassWaterStdAbsUnc").OutputUnit[massInput.Units],
+                                  GetOutput("MassWaterStdAbsUnc").OutputUnit[massInput.Units],
                                   uom);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = string.Format("{0} {1}",
-                                  (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[massInput.Units],
+                                  GetOutput("MassWaterExpAbsUnc").OutputUnit[massInput.Units],
                                   uom);
-            dr[7] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            dr[7] = GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 
             outputTable.Rows.Add(dr);
 
@@ -1529,7 +1529,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}",
                                   (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit,
                                   uom);
-            dr[7] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            dr[7] = GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 
             outputTable.Rows.Add(dr);
 
@@ -1548,7 +1548,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}",
                                   (double)GetOutput("StdWaterExpAbsUnc").OutputUnit,
                                   uom);
-            dr[7] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            dr[7] = GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 
             outputTable.Rows.Add(dr);
             #endregion Output uncertainty settings

@@ -719,13 +719,13 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = dt.NewRow();
             dr[0] = "qv";
             dr[1] = "Observed volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("VolumeFlow").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
-            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("ObVolStdAbs").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
+            dr[2] = string.Format("{0} {1}", this.GetOutput("VolumeFlow").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
+            dr[3] = string.Format("{0} {1}", this.GetOutput("ObVolStdAbs").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
             dr[4] = "Normal";
             // Shows the same k that Fun_Comb_Unc received for every flow.
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("ObVolExpAbs").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
-            dr[7] = ((double)this.GetOutput("ObVolExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", this.GetOutput("ObVolExpAbs").OutputUnit[VolumePerTimeUnits.m3perhr], unitName);
+            dr[7] = this.GetOutput("ObVolExpRel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             dt.Rows.Add(dr);
             //standard value
@@ -733,12 +733,12 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = dt.NewRow();
             dr[0] = "qs";
             dr[1] = "Standard volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
-            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("StdStdAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
+            dr[2] = string.Format("{0} {1}", this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
+            dr[3] = string.Format("{0} {1}", this.GetOutput("StdStdAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("StdExpAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
-            dr[7] = ((double)this.GetOutput("StdExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", this.GetOutput("StdExpAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitName);
+            dr[7] = this.GetOutput("StdExpRel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dt.Rows.Add(dr);
 
             //mass value
@@ -747,12 +747,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
             dr[0] = "qm";
             dr[1] = "Mass flow rate";
-            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
-            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("MassStdAbs").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
+            dr[2] = string.Format("{0} {1}", this.GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
+            dr[3] = string.Format("{0} {1}", this.GetOutput("MassStdAbs").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("MassExpAbs").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
-            dr[7] = ((double)this.GetOutput("MassExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", this.GetOutput("MassExpAbs").OutputUnit[MassPerTimeUnits.KgPerhr], unitName);
+            dr[7] = this.GetOutput("MassExpRel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dt.Rows.Add(dr);
 
             //Energy value
@@ -761,12 +761,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
             dr[0] = "qe";
             dr[1] = "Energy flow rate";
-            dr[2] = string.Format("{0} {1}", (double)this.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
-            dr[3] = string.Format("{0} {1}", (double)this.GetOutput("EnergyStdAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
+            dr[2] = string.Format("{0} {1}", this.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
+            dr[3] = string.Format("{0} {1}", this.GetOutput("EnergyStdAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)this.GetOutput("EnergyExpAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
-            dr[7] = ((double)this.GetOutput("EnergyExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", this.GetOutput("EnergyExpAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], unitName);
+            dr[7] = this.GetOutput("EnergyExpRel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dt.Rows.Add(dr);
 
             this.OutputTable = dt;

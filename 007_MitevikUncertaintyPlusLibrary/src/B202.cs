@@ -464,7 +464,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unitsTxt);
             // The relative value is read explicitly in percent so the " %" suffix is correct
             // whatever the output's display unit is.
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
             if (GetOutput("StdFlowRate").IsActive)
@@ -478,7 +478,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unitsTxt);
-                row[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 outputTable.Rows.Add(row);
             }
 
@@ -493,7 +493,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unitsTxt);
-                row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 outputTable.Rows.Add(row);
             }
             this.OutputTable = outputTable;

@@ -394,7 +394,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Y1 = (double)c280.GetIntermediate("C270E1").OutputUnit;
                 qm = (double)c280.GetOutput("C270qm").OutputUnit;
                 qsv = (double)c280.GetOutput("C261QsOutput").OutputUnit;
-                qe = (double)c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJperhr];
+                qe = c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJperhr];
             }
             else
             {
@@ -417,7 +417,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Y1 = (double)c.GetIntermediate("Y1").OutputUnit;
                 qm = (double)c.GetOutput("Qm").OutputUnit;
                 qsv = (double)c.GetOutput("C261QsOutput").OutputUnit;
-                qe = (double)c.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJperhr];
+                qe = c.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJperhr];
 
             }
 
@@ -722,7 +722,7 @@ namespace Mitevik.UncertaintyPlus.Library
             if (base.GetOptionGroup("Drain").GetOption("BS1042").BoolValue)
             {
                 Symbol = string.Format(" %");
-                U = (double)base.GetOutput("UDrain").OutputUnit[FactorUnits.PerCent];
+                U = base.GetOutput("UDrain").OutputUnit[FactorUnits.PerCent];
 
                 dr = DTqm.NewRow();
                 dr[0] = "U(drain)";
@@ -1047,7 +1047,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = string.Format("{0} {1}", (double)base.GetOutput("MassExpAbsUnc").OutputUnit, EnumHelper.GetDescription(base.GetOutput("MassStdAbsUnc").Units));
-            dr[7] = (((double)base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+            dr[7] = (base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
 
             DT.Rows.Add(dr);
 
@@ -1062,7 +1062,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = string.Format("{0} {1}", (double)base.GetOutput("StdExpAbsUnc").OutputUnit, Symbol);
 
-            dr[7] = (((double)base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+            dr[7] = (base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
 
             DT.Rows.Add(dr);
 
@@ -1071,12 +1071,12 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = DT.NewRow();
             dr[0] = "qe";
             dr[1] = "Energy flow rate";
-            dr[2] = string.Format("{0} {1}",(double)base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
-            dr[3] = string.Format("{0} {1}", (double)base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
+            dr[2] = string.Format("{0} {1}",base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
+            dr[3] = string.Format("{0} {1}", base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
-            dr[7] = (((double)base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() +" %");
+            dr[6] = string.Format("{0} {1}", base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], Symbol);
+            dr[7] = (base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() +" %");
 
             DT.Rows.Add(dr);
 

@@ -1636,23 +1636,23 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = resultsTable.NewRow();
             row[0] = "qmo";
             row[1] = "Mass flow rate (Net Oil)";
-            row[2] = $"{(double) GetOutput("MassNetOilFlowRate").OutputUnit[qm.Units]} {massUnit}";
-            row[3] = $"{(double) GetOutput("MassNetOilStdAbsUnc").OutputUnit[qm.Units]} {massUnit}";
+            row[2] = $"{GetOutput("MassNetOilFlowRate").OutputUnit[qm.Units]} {massUnit}";
+            row[3] = $"{GetOutput("MassNetOilStdAbsUnc").OutputUnit[qm.Units]} {massUnit}";
             row[4] = "Normal";
             row[5] = (double) kfactor.InputUnit;
-            row[6] = $"{(double) GetOutput("MassNetOilExpAbsUnc").OutputUnit[qm.Units]} {massUnit}";
-            row[7] = ((double) GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[6] = $"{GetOutput("MassNetOilExpAbsUnc").OutputUnit[qm.Units]} {massUnit}";
+            row[7] = GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             resultsTable.Rows.Add(row);
 
             row = resultsTable.NewRow();
             row[0] = "qmw";
             row[1] = "Mass flow rate (Water)";
-            row[2] = $"{(double) GetOutput("MassWaterFlowRate").OutputUnit[qm.Units]} {massUnit}";
-            row[3] = $"{(double) GetOutput("MassWaterStdAbsUnc").OutputUnit[qm.Units]} {massUnit}";
+            row[2] = $"{GetOutput("MassWaterFlowRate").OutputUnit[qm.Units]} {massUnit}";
+            row[3] = $"{GetOutput("MassWaterStdAbsUnc").OutputUnit[qm.Units]} {massUnit}";
             row[4] = "Normal";
             row[5] = (double) kfactor.InputUnit;
-            row[6] = $"{(double) GetOutput("MassWaterExpAbsUnc").OutputUnit[qm.Units]} {massUnit}";
-            row[7] = ((double) GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[6] = $"{GetOutput("MassWaterExpAbsUnc").OutputUnit[qm.Units]} {massUnit}";
+            row[7] = GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             resultsTable.Rows.Add(row);
 
             string stdVolumeUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
@@ -1665,7 +1665,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double) kfactor.InputUnit;
             row[6] = $"{(double) GetOutput("StdNetOilExpAbsUnc").OutputUnit} {stdVolumeUnit}";
-            row[7] = ((double) GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[7] = GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             resultsTable.Rows.Add(row);
 
             row = resultsTable.NewRow();
@@ -1676,7 +1676,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = $"{(double)GetOutput("StdWaterExpAbsUnc").OutputUnit} {stdVolumeUnit}";
-            row[7] = ((double) GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[7] = GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             resultsTable.Rows.Add(row);
 
             OutputTable = resultsTable;

@@ -346,25 +346,25 @@ namespace Mitevik.UncertaintyPlus.Library
             row = table.NewRow();
             row[0] = "qmo";
             row[1] = "Mass flow rate (Net Oil)";
-            row[2] = (((double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
-            row[3] = (((double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
+            row[2] = (GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPers]).ToString() + " " + mass_u_str;
+            row[3] = (GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]).ToString() + " " + mass_u_str;
             row[4] = "Normal";
             // The coverage factor shown is the same value passed to Fun_Comb_Unc for the expanded
             // uncertainty.
             row[5] = (double)kfactor.InputUnit;
-            row[6] = (((double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
-            row[7] = (((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+            row[6] = (GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]).ToString() + " " + mass_u_str;
+            row[7] = (GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "qmw";
             row[1] = "Mass flow rate (Water)";
-            row[2] = (((double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
-            row[3] = (((double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
+            row[2] = (GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPers]).ToString() + " " + mass_u_str;
+            row[3] = (GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]).ToString() + " " + mass_u_str;
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = (((double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers])).ToString() + " " + mass_u_str;
-            row[7] = (((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+            row[6] = (GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]).ToString() + " " + mass_u_str;
+            row[7] = (GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
 
             string vol_u_str = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
@@ -377,7 +377,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = (((double)GetOutput("StdNetOilExpAbsUnc").OutputUnit)).ToString() + " " + vol_u_str;
-            row[7] = (((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+            row[7] = (GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
 
             row = table.NewRow();
@@ -388,7 +388,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = (((double)GetOutput("StdWaterExpAbsUnc").OutputUnit)).ToString() + " " + vol_u_str;
-            row[7] = (((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+            row[7] = (GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
 
             OutputTable = table;

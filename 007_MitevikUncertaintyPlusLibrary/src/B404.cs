@@ -937,23 +937,23 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = oTable.NewRow();
             row[(int)OutputTableColumns.Symbol] = "qmo";
             row[(int)OutputTableColumns.Quantity] = "Mass flow rate (Net Oil)";
-            row[(int)OutputTableColumns.Output] = String.Format("{0} {1}", (double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
-            row[(int)OutputTableColumns.StndAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.Output] = String.Format("{0} {1}", GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.StndAbsUncertainty] = String.Format("{0} {1}", GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
             row[(int)OutputTableColumns.Distribution] = "Normal";
             row[(int)OutputTableColumns.Divisor] = (double)kfactor.InputUnit;
-            row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
-            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.ExpRelUncertainty] = GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             oTable.Rows.Add(row);
 
             row = oTable.NewRow();
             row[(int)OutputTableColumns.Symbol] = "qmw";
             row[(int)OutputTableColumns.Quantity] = "Mass flow rate (Water)";
-            row[(int)OutputTableColumns.Output] = String.Format("{0} {1}", (double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
-            row[(int)OutputTableColumns.StndAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.Output] = String.Format("{0} {1}", GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.StndAbsUncertainty] = String.Format("{0} {1}", GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
             row[(int)OutputTableColumns.Distribution] = "Normal";
             row[(int)OutputTableColumns.Divisor] = (double)kfactor.InputUnit;
-            row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
-            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], outputUnit);
+            row[(int)OutputTableColumns.ExpRelUncertainty] = GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             oTable.Rows.Add(row);
 
             outputUnit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
@@ -965,7 +965,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[(int)OutputTableColumns.Distribution] = "Normal";
             row[(int)OutputTableColumns.Divisor] = (double)kfactor.InputUnit;
             row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit, outputUnit);
-            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[(int)OutputTableColumns.ExpRelUncertainty] = GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             oTable.Rows.Add(row);
 
             row = oTable.NewRow();
@@ -976,7 +976,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[(int)OutputTableColumns.Distribution] = "Normal";
             row[(int)OutputTableColumns.Divisor] = (double)kfactor.InputUnit;
             row[(int)OutputTableColumns.ExpAbsUncertainty] = String.Format("{0} {1}", (double)GetOutput("StdWaterExpAbsUnc").OutputUnit, outputUnit);
-            row[(int)OutputTableColumns.ExpRelUncertainty] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            row[(int)OutputTableColumns.ExpRelUncertainty] = GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             oTable.Rows.Add(row);
 
             OutputTable = oTable;

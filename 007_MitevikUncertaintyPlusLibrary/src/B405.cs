@@ -536,7 +536,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, row);
             // The relative uncertainty is read explicitly in percent, whatever display unit the
             // output carries.
-            dr[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(dr);
 
             #region Standard Volume Outputs
@@ -553,7 +553,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, row);
-                dr[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                dr[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 table.Rows.Add(dr);
             }
 
@@ -574,7 +574,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, row);
-                dr[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                dr[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 table.Rows.Add(dr);
             }
 

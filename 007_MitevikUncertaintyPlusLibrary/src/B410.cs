@@ -405,7 +405,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = $"{(double)GetOutput("VolExpAbsUnc").OutputUnit} {unit}";
-            dr[7] = (double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+            dr[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             dt.Rows.Add(dr);
 
             unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
@@ -417,7 +417,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = $"{(double)GetOutput("MassExpAbsUnc").OutputUnit} {unit}";
-            dr[7] = (double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+            dr[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             dt.Rows.Add(dr);
 
             unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
@@ -429,7 +429,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
             dr[6] = $"{(double)GetOutput("StdExpAbsUnc").OutputUnit} {unit}";
-            dr[7] = (double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+            dr[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             dt.Rows.Add(dr);
 
             OutputTable = dt;

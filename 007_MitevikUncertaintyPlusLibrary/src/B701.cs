@@ -540,12 +540,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[1] = "Prover volume flow rate";
                 // The value is formatted as text with a percent sign, so this cell holds a string,
                 // not a number.
-                row[2] = ((double)GetOutput("ProvStdAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                row[2] = GetOutput("ProvStdAbsUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 row[3] = "Normal";
                 // The coverage factor comes straight from the input. This is the same k used to
                 // expand both combined results.
                 row[4] = (double)kfactor.InputUnit;
-                row[5] = ((double)GetOutput("ProvExpAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                row[5] = GetOutput("ProvExpAbsUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 fillTable.Rows.Add(row);
             }
             if (GetOptionGroup("Prov").GetOption("MM").BoolValue || GetOptionGroup("Prov").GetOption("VolProvMM").BoolValue)
@@ -553,10 +553,10 @@ namespace Mitevik.UncertaintyPlus.Library
                 var row = fillTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Master meter volume flow rate";
-                row[2] = ((double)GetOutput("MMStdAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                row[2] = GetOutput("MMStdAbsUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 row[3] = "Normal";
                 row[4] = (double)kfactor.InputUnit;
-                row[5] = ((double)GetOutput("MMExpAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                row[5] = GetOutput("MMExpAbsUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 fillTable.Rows.Add(row);
             }
 

@@ -192,11 +192,11 @@ namespace Mitevik.UncertaintyPlus.Library
                 
             // ECF is read explicitly in MJ/m³, so Qe is in MJ per unit of Q's time base until it
             // is scaled below.
-            Qe = (double)Q * (double)GetInput("ECF").InputUnit[EnergyPerVolumeUnits.MJperm3];
+            Qe = (double)Q * GetInput("ECF").InputUnit[EnergyPerVolumeUnits.MJperm3];
 
-            double[] ECF_uXi = new double[] { Vol_Result[0], (double)GetInput("U_ECF").InputUnit[EnergyPerVolumeUnits.MJperm3] };
+            double[] ECF_uXi = new double[] { Vol_Result[0], GetInput("U_ECF").InputUnit[EnergyPerVolumeUnits.MJperm3] };
             double[] ECF_cXi = new double[] { (double)kfactor.InputUnit, ecfKfactor };
-            double[] ECF_sXi = new double[] { (double)GetInput("ECF").InputUnit[EnergyPerVolumeUnits.MJperm3], Q };
+            double[] ECF_sXi = new double[] { GetInput("ECF").InputUnit[EnergyPerVolumeUnits.MJperm3], Q };
             var ECF_Result = CommonFunctions.Fun_Comb_Unc(ECF_uXi, ECF_cXi, ECF_sXi, Qe, (double)kfactor.InputUnit);
 
             // For energy, the absolute values are multiplied by 1E6 to turn MJ into J. The
@@ -496,7 +496,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // ECF are not shown here.
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = String.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unitString);
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
 
@@ -510,7 +510,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = String.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unitString);
-            row[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
 
@@ -524,7 +524,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = String.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unitString);
-            row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
 
@@ -535,12 +535,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row = outputTable.NewRow();
             row[0] = "qe";
             row[1] = "Energy flow rate";
-            row[2] = String.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
-            row[3] = String.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
+            row[2] = String.Format("{0} {1}", GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
+            row[3] = String.Format("{0} {1}", GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
-            row[6] = String.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
-            row[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[6] = String.Format("{0} {1}", GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.Jpers], unitString);
+            row[7] = GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
             this.OutputTable = outputTable;

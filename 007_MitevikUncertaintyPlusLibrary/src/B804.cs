@@ -429,7 +429,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, labelSuffix);
             // The relative uncertainty is read explicitly in percent before " %" is appended, so
             // the text matches the unit.
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
             // Standard volume and mass rows appear only for active outputs, in the same way as the
@@ -445,7 +445,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, labelSuffix);
-                row[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 outputTable.Rows.Add(row);
             }
 
@@ -460,7 +460,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, labelSuffix);
-                row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 outputTable.Rows.Add(row);
             }
 

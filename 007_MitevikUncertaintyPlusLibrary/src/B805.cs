@@ -353,7 +353,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, strunits);
             // Relative uncertainty is read explicitly in percent so that the " %" suffix stays
             // correct whatever unit the output holds.
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
             strunits = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
@@ -365,7 +365,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, strunits);
-            row[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
             OutputTable = outputTable;

@@ -176,12 +176,12 @@ public partial class BL001 : UncertaintyCalculation
 		row[0] = "U(p)";
 		row[1] = BL001.CalcTitle;
 		// Column 5 shows the coverage factor k used for the expanded uncertainty.
-		row[2] = string.Format("{0} {1}", (double)(GetOutput(BL001.CalcTitle).OutputUnit[unit]), theUnit);
-		row[3] = string.Format("{0} {1}", (double)(GetOutput("StdAbsUnc").OutputUnit[unit]), theUnit);
+		row[2] = string.Format("{0} {1}", GetOutput(BL001.CalcTitle).OutputUnit[unit], theUnit);
+		row[3] = string.Format("{0} {1}", GetOutput("StdAbsUnc").OutputUnit[unit], theUnit);
 		row[4] = "Normal";
 		row[5] = (double)kfactor.InputUnit;
-		row[6] = string.Format("{0} {1}", (double)(GetOutput("ExpAbsUnc").OutputUnit[unit]), theUnit);
-		row[7] = ((double)(GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+		row[6] = string.Format("{0} {1}", GetOutput("ExpAbsUnc").OutputUnit[unit], theUnit);
+		row[7] = GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
 		table.Rows.Add(row);
 

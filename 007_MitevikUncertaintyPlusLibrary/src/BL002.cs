@@ -2266,12 +2266,12 @@ namespace Mitevik.UncertaintyPlus.Library
             var row = table.NewRow();
             row[0] = "U(Δp)";
             row[1] = CalcTitle;
-            row[2] = string.Format("{0} {1}", (double)GetOutput("DiffPressure").OutputUnit[pressUnit], unitText);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("StdAbsUnc").OutputUnit[pressUnit], unitText);
+            row[2] = string.Format("{0} {1}", GetOutput("DiffPressure").OutputUnit[pressUnit], unitText);
+            row[3] = string.Format("{0} {1}", GetOutput("StdAbsUnc").OutputUnit[pressUnit], unitText);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("ExpAbsUnc").OutputUnit[pressUnit], unitText);
-            row[7] = ((double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[6] = string.Format("{0} {1}", GetOutput("ExpAbsUnc").OutputUnit[pressUnit], unitText);
+            row[7] = GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(row);
             OutputTable = table;
         }

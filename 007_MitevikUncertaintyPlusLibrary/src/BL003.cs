@@ -1439,13 +1439,13 @@ namespace Mitevik.UncertaintyPlus.Library
             tempRow[0] = "U(t)";
             tempRow[1] = CalcTitle;
             tempRow[2] = string.Format("{0} {1}",
-                (double)GetOutput(CalcTitle).OutputUnit[tempUnit], tempUnitDesc);
+                GetOutput(CalcTitle).OutputUnit[tempUnit], tempUnitDesc);
             tempRow[3] = string.Format("{0} {1}",
-                (double)GetOutput("StdAbsUnc").OutputUnit[tempDiffUnit], tempDiffUnitDesc);
+                GetOutput("StdAbsUnc").OutputUnit[tempDiffUnit], tempDiffUnitDesc);
             tempRow[4] = "Normal";
             tempRow[5] = (double)kfactor.InputUnit;
             tempRow[6] = string.Format("{0} {1}",
-                (double)GetOutput("ExpAbsUnc").OutputUnit[tempDiffUnit], tempDiffUnitDesc);
+                GetOutput("ExpAbsUnc").OutputUnit[tempDiffUnit], tempDiffUnitDesc);
 
             table.Rows.Add(tempRow);
 

@@ -1060,7 +1060,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("ExpAbsStdDensity").OutputUnit, stdDensityUnitShortName);
-            row[7] = (double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent] + " %";
+            row[7] = GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent] + " %";
             mTable.Rows.Add(row);
 
             OutputTable = mTable;

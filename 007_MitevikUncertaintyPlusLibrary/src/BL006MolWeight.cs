@@ -382,28 +382,28 @@ namespace Mitevik.UncertaintyPlus.Library
 			double eos = (double)this.ueosInput.InputUnit;
 			double[] fractions = new double[]
 			{
-				(double)this.methaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.ethaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.propaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.nButaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.iButaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.nPentaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.iPentaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.nHexaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.nOctaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.nNonaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.nDecaneMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.nitrogenMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.hydrogenMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.waterMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.heliumMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.argonMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
-				(double)this.oxygenMolInput.InputUnit[FactorUnits.PerCent],
+				this.methaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.ethaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.propaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.nButaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.iButaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+				this.nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+				this.carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+				this.hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+				this.waterMolInput.InputUnit[FactorUnits.PerCent],
+				this.hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+				this.heliumMolInput.InputUnit[FactorUnits.PerCent],
+				this.argonMolInput.InputUnit[FactorUnits.PerCent],
+				this.carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+				this.oxygenMolInput.InputUnit[FactorUnits.PerCent],
 				molWeight * eos
 			};
 
@@ -1120,7 +1120,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			newRow[5] = (double)this.kfactor.InputUnit;
 			newRow[6] = (double)this.GetOutput("ExpAbsMolWeight").OutputUnit + " " + unitString;
 			// The relative uncertainty is shown in percent through the NormMolPercent view.
-			newRow[7] = ((double)this.GetOutput("ExpRelMolWeight").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+			newRow[7] = this.GetOutput("ExpRelMolWeight").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 			dataTable.Rows.Add(newRow);
 			this.OutputTable = dataTable;
 		}

@@ -976,7 +976,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)GetOutput("ExpAbsRelDensity").OutputUnit, unitStr);
-            row[7] = (double)GetOutput("ExpRelRelDensity").OutputUnit[FactorUnits.PerCent] + " %";
+            row[7] = GetOutput("ExpRelRelDensity").OutputUnit[FactorUnits.PerCent] + " %";
 
             table.Rows.Add(row);
 

@@ -277,7 +277,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", GetOutput("ExpAbsWobbeIndex").Value, unitStr);
-            row[7] = (double)GetOutput("ExpRelWobbeIndex").OutputUnit[FactorUnits.PerCent] + " %";
+            row[7] = GetOutput("ExpRelWobbeIndex").OutputUnit[FactorUnits.PerCent] + " %";
             table.Rows.Add(row);
 
             OutputTable = table;

@@ -1491,7 +1491,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[5] = (double) kfactor.InputUnit; //Coverage
             row[6] = (double) GetOutput("ExpAbsVCF").OutputUnit; //Expanded
             // The relative uncertainty is shown in fraction format with a percent sign.
-            row[7] = ((double) GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent]) + " %"; //Relative
+            row[7] = GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent] + " %"; //Relative
             outputTable.Rows.Add(row);
 
             OutputTable = outputTable;

@@ -260,28 +260,28 @@ namespace Mitevik.UncertaintyPlus.Library
             // Component uncertainties are listed in percent, in the fixed component order, with
             // the equation-of-state term as the 23rd entry. For example, 0.1 % on a CV of 40 MJ/m³
             // gives 0.04 in the last slot.
-            double[] m = { (double)methaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)ethaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)propaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)nButaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)iButaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)nPentaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)iPentaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)nHexaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)nOctaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)nNonaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)nDecaneMolInput.InputUnit[FactorUnits.PerCent],
-            (double)nitrogenMolInput.InputUnit[FactorUnits.PerCent],
-            (double)carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
-            (double)hydrogenMolInput.InputUnit[FactorUnits.PerCent],
-            (double)waterMolInput.InputUnit[FactorUnits.PerCent],
-            (double)hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
-            (double)heliumMolInput.InputUnit[FactorUnits.PerCent],
-            (double)argonMolInput.InputUnit[FactorUnits.PerCent],
-            (double)carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
-            (double)oxygenMolInput.InputUnit[FactorUnits.PerCent],
+            double[] m = { methaneMolInput.InputUnit[FactorUnits.PerCent],
+            ethaneMolInput.InputUnit[FactorUnits.PerCent],
+            propaneMolInput.InputUnit[FactorUnits.PerCent],
+            nButaneMolInput.InputUnit[FactorUnits.PerCent],
+            iButaneMolInput.InputUnit[FactorUnits.PerCent],
+            nPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            iPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            neoPentaneMolInput.InputUnit[FactorUnits.PerCent],
+            nHexaneMolInput.InputUnit[FactorUnits.PerCent],
+            nHeptaneMolInput.InputUnit[FactorUnits.PerCent],
+            nOctaneMolInput.InputUnit[FactorUnits.PerCent],
+            nNonaneMolInput.InputUnit[FactorUnits.PerCent],
+            nDecaneMolInput.InputUnit[FactorUnits.PerCent],
+            nitrogenMolInput.InputUnit[FactorUnits.PerCent],
+            carbonDioxideMolInput.InputUnit[FactorUnits.PerCent],
+            hydrogenMolInput.InputUnit[FactorUnits.PerCent],
+            waterMolInput.InputUnit[FactorUnits.PerCent],
+            hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent],
+            heliumMolInput.InputUnit[FactorUnits.PerCent],
+            argonMolInput.InputUnit[FactorUnits.PerCent],
+            carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent],
+            oxygenMolInput.InputUnit[FactorUnits.PerCent],
             ueos * relativeness };
             // The sensitivities line up index for index with m. c22 is a constant 1 because the
             // equation-of-state term is already in calorific value units.
@@ -1016,12 +1016,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 row[0] = "U(CVv)";
                 row[1] = "Volumetric calorific value";
-                row[2] = $"{(double)GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
-                row[3] = $"{(double)GetOutput("StdAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
+                row[2] = $"{GetOutput("CVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
+                row[3] = $"{GetOutput("StdAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = $"{(double)GetOutput("ExpAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
-                row[7] = $"{(double)GetOutput("ExpRelCVvol").OutputUnit[FactorUnits.PerCent]}" + " %";
+                row[6] = $"{GetOutput("ExpAbsCVvol").OutputUnit[EnergyPerStandardVolumeUnits.MJperm3]} {unit}";
+                row[7] = $"{GetOutput("ExpRelCVvol").OutputUnit[FactorUnits.PerCent]}" + " %";
                 tbl.Rows.Add(row);
             }
             else
@@ -1031,12 +1031,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 row[0] = "U(CVm)";
                 row[1] = "Mass calorific value";
-                row[2] = $"{(double)GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
-                row[3] = $"{(double)GetOutput("StdAbsCVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
+                row[2] = $"{GetOutput("CVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
+                row[3] = $"{GetOutput("StdAbsCVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = $"{(double)GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
-                row[7] = $"{(double)GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.PerCent]}" + " %";
+                row[6] = $"{GetOutput("ExpAbsCVmass").OutputUnit[EnergyPerMassUnits.MJperKg]} {unit}";
+                row[7] = $"{GetOutput("RelAbsCVmass").OutputUnit[FactorUnits.PerCent]}" + " %";
                 tbl.Rows.Add(row);
             }
             return tbl;

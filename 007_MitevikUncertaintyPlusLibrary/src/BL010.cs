@@ -1832,12 +1832,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow r = t.NewRow();
             r[0] = CalcTitle;
             r[1] = CalcTitle;
-            r[2] = ((double)GetOutput(CalcTitle).OutputUnit[EnergyPerVolumeUnits.MJperm3]) + newUnitText;
-            r[3] = ((double)GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3]) + newUnitText;
+            r[2] = GetOutput(CalcTitle).OutputUnit[EnergyPerVolumeUnits.MJperm3] + newUnitText;
+            r[3] = GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3] + newUnitText;
             r[4] = "Normal";
             r[5] = (double)kfactor.InputUnit;
-            r[6] = ((double)GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3]) + newUnitText;
-            r[7] = ((double)GetOutput("RelAbsECF").OutputUnit[FactorUnits.PerCent]) + " %";
+            r[6] = GetOutput("ExpAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3] + newUnitText;
+            r[7] = GetOutput("RelAbsECF").OutputUnit[FactorUnits.PerCent] + " %";
             t.Rows.Add(r);
 
             OutputTable = t;

@@ -1062,12 +1062,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow dr = table.NewRow();
             dr[0] = "ρ";
             dr[1] = "Density";
-            dr[2] = $"{(double)GetOutput("Dens").OutputUnit[m]} {mu}";
-            dr[3] = $"{(double)GetOutput("StdAbsUnc").OutputUnit[m]} {mu}";
+            dr[2] = $"{GetOutput("Dens").OutputUnit[m]} {mu}";
+            dr[3] = $"{GetOutput("StdAbsUnc").OutputUnit[m]} {mu}";
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = $"{(double)GetOutput("ExpAbsUnc").OutputUnit[m]} {mu}";
-            dr[7] = $"{(double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            dr[6] = $"{GetOutput("ExpAbsUnc").OutputUnit[m]} {mu}";
+            dr[7] = $"{GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             table.Rows.Add(dr);
 
             OutputTable = table;

@@ -390,18 +390,18 @@ namespace Mitevik.UncertaintyPlus.Library
             rowOutput[6] = GetOutput("U_RD").Value;
             // Row values for RD are written as raw values, while the standard density row formats
             // numbers as strings with the kg/m³ unit appended.
-            rowOutput[7] = ((double)GetOutput("U_RD_Rel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            rowOutput[7] = GetOutput("U_RD_Rel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(rowOutput);
 
             rowOutput = outputTable.NewRow();
             rowOutput[0] = "ps";
             rowOutput[1] = "Standard density";
-            rowOutput[2] = ((double)GetOutput("StdDensity").OutputUnit[StandardDensityUnits.Kgperm3]).ToString() + pa;
-            rowOutput[3] = ((double)GetOutput("UpsStd").OutputUnit[StandardDensityUnits.Kgperm3]).ToString() + pa;
+            rowOutput[2] = GetOutput("StdDensity").OutputUnit[StandardDensityUnits.Kgperm3].ToString() + pa;
+            rowOutput[3] = GetOutput("UpsStd").OutputUnit[StandardDensityUnits.Kgperm3].ToString() + pa;
             rowOutput[4] = "Normal";
             rowOutput[5] = "2";
-            rowOutput[6] = ((double)GetOutput("Ups").OutputUnit[StandardDensityUnits.Kgperm3]).ToString() + pa;
-            rowOutput[7] = ((double)GetOutput("Upspc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            rowOutput[6] = GetOutput("Ups").OutputUnit[StandardDensityUnits.Kgperm3].ToString() + pa;
+            rowOutput[7] = GetOutput("Upspc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(rowOutput);
 
             OutputTable = outputTable;

@@ -468,18 +468,18 @@ namespace Mitevik.UncertaintyPlus.Library
 			row[0] = "ρ";
 			row[1] = "Line density";
 			row[2] = string.Format("{0} {1}",
-				(double)GetOutput("LineDensity").OutputUnit[densityEnum],
+				GetOutput("LineDensity").OutputUnit[densityEnum],
 				densityString);
 			row[3] = string.Format("{0} {1}",
-				(double)GetOutput("StdAbsDensity").OutputUnit[densityEnum],
+				GetOutput("StdAbsDensity").OutputUnit[densityEnum],
 				densityString);
 			row[4] = "Normal";
 			row[5] = KFACTOR;
 			row[6] = string.Format("{0} {1}",
-				(double)GetOutput("ExpAbsDensity").OutputUnit[densityEnum], 
+				GetOutput("ExpAbsDensity").OutputUnit[densityEnum], 
 				densityString);
 			// The Ratio6 value is formatted with a percent sign appended.
-			row[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+			row[7] = GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
 			table.Rows.Add(row);
 			OutputTable = table;

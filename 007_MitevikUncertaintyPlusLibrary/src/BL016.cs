@@ -1407,7 +1407,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)this.GetOutput("StdDenExpAbsUnc").OutputUnit, den_unit);
-                dr[7] = (double)this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+                dr[7] = this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 dt.Rows.Add(dr);
             }
             else
@@ -1418,7 +1418,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)this.GetOutput("LineDenExpAbsUnc").OutputUnit, den_unit);
-                dr[7] = (double)this.GetOutput("LineDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+                dr[7] = this.GetOutput("LineDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 dt.Rows.Add(dr);
 
                 if (this.GetOptionGroup("FRT").GetOption("Volume").BoolValue) // The output table has Volume Correction Factor
@@ -1431,7 +1431,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     dr[4] = "Normal";
                     dr[5] = (double)kfactor.InputUnit;
                     dr[6] = (double)this.GetOutput("VCFExpAbsUnc").OutputUnit;
-                    dr[7] = (double)this.GetOutput("VCFExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+                    dr[7] = this.GetOutput("VCFExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
                     dt.Rows.Add(dr);
                 }
                 else // The output table has standard density
@@ -1446,7 +1446,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     dr[4] = "Normal";
                     dr[5] = (double)kfactor.InputUnit;
                     dr[6] = string.Format("{0} {1}", (double)this.GetOutput("StdDenExpAbsUnc").OutputUnit, den_unit);
-                    dr[7] = (double)this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+                    dr[7] = this.GetOutput("StdDenExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
                     dt.Rows.Add(dr);
                 }
             }

@@ -187,11 +187,11 @@ namespace Mitevik.UncertaintyPlus.Library
             densityRow[2] = String.Format("{0} {1}", (double)densityInput.InputUnit, unitDesc);
             // Outputs are read in the input's selected unit so every column of the row shares one
             // unit label.
-            densityRow[3] = String.Format("{0} {1}", (double)GetOutput("StdAbsDensity").OutputUnit[densityUnit], unitDesc);
+            densityRow[3] = String.Format("{0} {1}", GetOutput("StdAbsDensity").OutputUnit[densityUnit], unitDesc);
             densityRow[4] = "Normal";
             densityRow[5] = (double)kfactor.InputUnit;
-            densityRow[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsDensity").OutputUnit[densityUnit], unitDesc);
-            densityRow[7] = ((double)GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            densityRow[6] = String.Format("{0} {1}", GetOutput("ExpAbsDensity").OutputUnit[densityUnit], unitDesc);
+            densityRow[7] = GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             DT.Rows.Add(densityRow);
 
@@ -206,11 +206,11 @@ namespace Mitevik.UncertaintyPlus.Library
             stdDensityRow[0] = "ρb";
             stdDensityRow[1] = "Standard density";
             stdDensityRow[2] = String.Format("{0} {1}", (double)standardDensityInput.InputUnit, unitDesc);
-            stdDensityRow[3] = String.Format("{0} {1}", (double)GetOutput("StdAbsStdDensity").OutputUnit[densityUnit], unitDesc);
+            stdDensityRow[3] = String.Format("{0} {1}", GetOutput("StdAbsStdDensity").OutputUnit[densityUnit], unitDesc);
             stdDensityRow[4] = "Normal";
             stdDensityRow[5] = (double)kfactor.InputUnit;
-            stdDensityRow[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsStdDensity").OutputUnit[densityUnit], unitDesc);
-            stdDensityRow[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            stdDensityRow[6] = String.Format("{0} {1}", GetOutput("ExpAbsStdDensity").OutputUnit[densityUnit], unitDesc);
+            stdDensityRow[7] = GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             DT.Rows.Add(stdDensityRow);
 

@@ -245,7 +245,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)GetInput("KFactor").InputUnit;
             row[6] = string.Format("{0}", (double)GetOutput("U_VCF").OutputUnit);
-            row[7] = ((double)GetOutput("U_VCFpc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("U_VCFpc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(row);
             OutputTable = table;
         }

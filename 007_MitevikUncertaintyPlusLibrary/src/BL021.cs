@@ -307,12 +307,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = table.NewRow();
             row[0] = "ρl";
             row[1] = DENSITY;
-            row[2] = $"{(double)GetInput(DENSITY).InputUnit[unit]} {symbol}";
-            row[3] = $"{(double)GetOutput(STANDARD_ABSOLUTE_DENSITY).OutputUnit[unit]} {symbol}";
+            row[2] = $"{GetInput(DENSITY).InputUnit[unit]} {symbol}";
+            row[3] = $"{GetOutput(STANDARD_ABSOLUTE_DENSITY).OutputUnit[unit]} {symbol}";
             row[4] = "Normal";
             row[5] = (double)GetInput(KFACTOR).InputUnit;
-            row[6] = $"{(double)GetOutput(EXPANDED_ABSOLUTE_DENSITY).OutputUnit[unit]} {symbol}"; ;
-            row[7] = ((double)GetOutput(EXPANDED_RELATIVE_DENSITY).OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[6] = $"{GetOutput(EXPANDED_ABSOLUTE_DENSITY).OutputUnit[unit]} {symbol}"; ;
+            row[7] = GetOutput(EXPANDED_RELATIVE_DENSITY).OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(row);
 
             // 2nd Row 
@@ -321,12 +321,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row = table.NewRow();
             row[0] = "ρb";
             row[1] = "Standard density";
-            row[2] = $"{(double)GetInput(STANDARD_DENSITY).InputUnit[unit]} {symbol}";
-            row[3] = $"{(double)GetOutput("StdAbsStdDensity").OutputUnit[unit]} {symbol}";
+            row[2] = $"{GetInput(STANDARD_DENSITY).InputUnit[unit]} {symbol}";
+            row[3] = $"{GetOutput("StdAbsStdDensity").OutputUnit[unit]} {symbol}";
             row[4] = "Normal";
             row[5] = (double)GetInput(KFACTOR).InputUnit;
-            row[6] = $"{(double)GetOutput("ExpAbsStdDensity").OutputUnit[unit]} {symbol}"; ;
-            row[7] = ((double)GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[6] = $"{GetOutput("ExpAbsStdDensity").OutputUnit[unit]} {symbol}"; ;
+            row[7] = GetOutput("ExpRelStdDensity").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(row);
 
             // End Blocks

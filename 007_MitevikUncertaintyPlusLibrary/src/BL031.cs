@@ -510,26 +510,26 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = dataTable.NewRow();
             row[0] = "ρ";
             row[1] = "Line Density";
-            row[2] = ((double)GetOutput("LineDensity").OutputUnit[UnitType]) + " " + outUnit;
-            row[3] = ((double)GetOutput("StdAbsLineDensity").OutputUnit[UnitType]) + " " + outUnit;
+            row[2] = GetOutput("LineDensity").OutputUnit[UnitType] + " " + outUnit;
+            row[3] = GetOutput("StdAbsLineDensity").OutputUnit[UnitType] + " " + outUnit;
             row[4] = "Normal";
             // The coverage factor column shows the k input. In user mode the standard values were
             // still derived with k = 2.
             row[5] = (double)kFactor.InputUnit;
-            row[6] = ((double)GetOutput("ExpAbsLineDensity").OutputUnit[UnitType]) + " " + outUnit;
+            row[6] = GetOutput("ExpAbsLineDensity").OutputUnit[UnitType] + " " + outUnit;
             // Relative uncertainties are shown in percent whatever unit the output has.
-            row[7] = ((double)GetOutput("ExpRelLineDensity").OutputUnit[FactorUnits.PerCent]) + " " + '%';
+            row[7] = GetOutput("ExpRelLineDensity").OutputUnit[FactorUnits.PerCent] + " " + '%';
 
             dataTable.Rows.Add(row);
             row = dataTable.NewRow();
             row[0] = "ρb";
             row[1] = "Standard Density";
-            row[2] = ((double)GetOutput("BaseDensity").OutputUnit[UnitType]) + " " + outUnit;
-            row[3] = ((double)GetOutput("StdAbsBaseDensity").OutputUnit[UnitType]) + " " + outUnit;
+            row[2] = GetOutput("BaseDensity").OutputUnit[UnitType] + " " + outUnit;
+            row[3] = GetOutput("StdAbsBaseDensity").OutputUnit[UnitType] + " " + outUnit;
             row[4] = "Normal";
             row[5] = (double)kFactor.InputUnit;
-            row[6] = ((double)GetOutput("ExpAbsBaseDensity").OutputUnit[UnitType]) + " " + outUnit;
-            row[7] = ((double)GetOutput("ExpRelBaseDensity").OutputUnit[FactorUnits.PerCent]) + " " + '%';
+            row[6] = GetOutput("ExpAbsBaseDensity").OutputUnit[UnitType] + " " + outUnit;
+            row[7] = GetOutput("ExpRelBaseDensity").OutputUnit[FactorUnits.PerCent] + " " + '%';
 
             dataTable.Rows.Add(row);
 

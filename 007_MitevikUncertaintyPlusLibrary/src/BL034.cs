@@ -523,11 +523,11 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = table.NewRow();
             row[0] = "ρ";
             row[1] = "Density";
-            row[2] = String.Format("{0} {1}", (double)GetOutput("LNGDensity").OutputUnit[densityUnits], unitDescription);
-            row[3] = String.Format("{0} {1}", (double)GetOutput("StdAbsDensity").OutputUnit[densityUnits], unitDescription);
+            row[2] = String.Format("{0} {1}", GetOutput("LNGDensity").OutputUnit[densityUnits], unitDescription);
+            row[3] = String.Format("{0} {1}", GetOutput("StdAbsDensity").OutputUnit[densityUnits], unitDescription);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = String.Format("{0} {1}", (double)GetOutput("ExpAbsDensity").OutputUnit[densityUnits], unitDescription);
+            row[6] = String.Format("{0} {1}", GetOutput("ExpAbsDensity").OutputUnit[densityUnits], unitDescription);
             row[7] = GetOutput("ExpRelDensity").OutputUnit[FactorUnits.PerCent] + " %";
             table.Rows.Add(row);
 

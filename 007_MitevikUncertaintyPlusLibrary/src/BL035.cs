@@ -1092,7 +1092,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[(int)CommonFunctions.OutputTableHeader.Distribution] = "Normal";
             row[(int)CommonFunctions.OutputTableHeader.CoverageFactor] = (double)this.kfactor.InputUnit;
             row[(int)CommonFunctions.OutputTableHeader.ExpandedUncertainty] = (double)this.GetOutput("ExpAbsVCF").OutputUnit;
-            row[(int)CommonFunctions.OutputTableHeader.ExpandedRelative] = ((double)this.GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[(int)CommonFunctions.OutputTableHeader.ExpandedRelative] = this.GetOutput("RelAbsVCF").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
             OutputTable = outputTable;
         }

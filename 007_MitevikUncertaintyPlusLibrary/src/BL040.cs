@@ -276,11 +276,11 @@ namespace Mitevik.UncertaintyPlus.Library
 			dr = dt.NewRow();
 			dr[0] = "U(WC)";
 			dr[1] = "Water Cut";
-			dr[2] = string.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
-			dr[3] = string.Format("{0} {1}", (double)GetOutput("StdAbsUnc").OutputUnit[FactorUnits.PerCent], "%");
+			dr[2] = string.Format("{0} {1}", GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
+			dr[3] = string.Format("{0} {1}", GetOutput("StdAbsUnc").OutputUnit[FactorUnits.PerCent], "%");
 			dr[4] = "Normal";
 			dr[5] = kfactor.InputUnit;
-			dr[6] = string.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
+			dr[6] = string.Format("{0} {1}", GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
 			
 			dt.Rows.Add(dr);
 

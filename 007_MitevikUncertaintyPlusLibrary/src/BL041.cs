@@ -272,13 +272,13 @@ namespace Mitevik.UncertaintyPlus.Library
 			dr[1] = "Water Cut";
 			// The values are shown in percent through the unit lookup, while CalculateOutputs
 			// works in input units.
-			dr[2] = string.Format("{0} {1}", (double)GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
-			dr[3] = string.Format("{0} {1}", (double)GetOutput("StdAbsUnc").OutputUnit[FactorUnits.PerCent], "%");
+			dr[2] = string.Format("{0} {1}", GetOutput("Water Cut").OutputUnit[FactorUnits.PerCent], "%");
+			dr[3] = string.Format("{0} {1}", GetOutput("StdAbsUnc").OutputUnit[FactorUnits.PerCent], "%");
 			dr[4] = "Normal";
 			// KFactor is displayed here; StdAbsUnc divides by its
 			// value.
 			dr[5] = kfactor.InputUnit;
-			dr[6] = string.Format("{0} {1}", (double)GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
+			dr[6] = string.Format("{0} {1}", GetOutput("ExpRelUnc").OutputUnit[FactorUnits.PerCent], "%");
 
 			dt.Rows.Add(dr);
 

@@ -203,7 +203,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			 // The coverage factor is shown as a plain number, with no unit.
 			 row[5] = (double)kfactor.InputUnit;
 			 row[6] = $"{(double)GetOutput("U_stden").OutputUnit} {unit}";
-			 row[7] = $"{((double)GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent]).ToString()} %";
+			 row[7] = $"{GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent].ToString()} %";
 			 table.Rows.Add(row);
 			 OutputTable = table;
 		 }

@@ -1305,12 +1305,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow qmRow = outputTable.NewRow();
             qmRow[0] = "qm";
             qmRow[1] = "Mass flow rate";
-            qmRow[2] = (string.Format("{0} {1}", (double)GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
-            qmRow[3] = (string.Format("{0} {1}", (double)GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
+            qmRow[2] = (string.Format("{0} {1}", GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
+            qmRow[3] = (string.Format("{0} {1}", GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
             qmRow[4] = "Normal";
             qmRow[5] = ((double)kfactor.InputUnit);
-            qmRow[6] = (string.Format("{0} {1}", (double)GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
-            qmRow[7] = ((double)GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
+            qmRow[6] = (string.Format("{0} {1}", GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit));
+            qmRow[7] = (GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
 
             outputTable.Rows.Add(qmRow);
 
@@ -1321,12 +1321,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 DataRow qsRow = outputTable.NewRow();
                 qsRow[0] = "qs";
                 qsRow[1] = "Gas standard volume flow rate";
-                qsRow[2] = (string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
-                qsRow[3] = (string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
+                qsRow[2] = (string.Format("{0} {1}", GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
+                qsRow[3] = (string.Format("{0} {1}", GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
                 qsRow[4] = "Normal";
                 qsRow[5] = ((double)kfactor.InputUnit);
-                qsRow[6] = (string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
-                qsRow[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
+                qsRow[6] = (string.Format("{0} {1}", GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers], unit));
+                qsRow[7] = (GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
 
                 outputTable.Rows.Add(qsRow);
             }
@@ -1338,12 +1338,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 DataRow qeRow = outputTable.NewRow();
                 qeRow[0] = "qe";
                 qeRow[1] = "Energy flow rate";
-                qeRow[2] = (string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
-                qeRow[3] = (string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
+                qeRow[2] = (string.Format("{0} {1}", GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
+                qeRow[3] = (string.Format("{0} {1}", GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
                 qeRow[4] = "Normal";
                 qeRow[5] = ((double)kfactor.InputUnit);
-                qeRow[6] = (string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
-                qeRow[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
+                qeRow[6] = (string.Format("{0} {1}", GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], unit));
+                qeRow[7] = (GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
 
                 outputTable.Rows.Add(qeRow);
             }

@@ -1861,12 +1861,12 @@ namespace Mitevik.UncertaintyPlus.Library
 			DataRow tempRow = table.NewRow();
 			tempRow[0] = "qm";
 			tempRow[1] = "Mass flow rate";
-			tempRow[2] = (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
-			tempRow[3] = (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
+			tempRow[2] = GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
+			tempRow[3] = GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
 			tempRow[4] = "Normal";
 			tempRow[5] = (double)kfactor.InputUnit;
-			tempRow[6] = (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
-			tempRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+			tempRow[6] = GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] + " " + unit;
+			tempRow[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 			table.Rows.Add(tempRow);
 
 			if (GetOptionGroup("ShowStdVol").GetOption("Yes").BoolValue)
@@ -1875,12 +1875,12 @@ namespace Mitevik.UncertaintyPlus.Library
 				tempRow = table.NewRow();
 				tempRow[0] = "qs";
 				tempRow[1] = "Standard volume flow rate";
-				tempRow[2] = (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
-				tempRow[3] = (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
+				tempRow[2] = GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
+				tempRow[3] = GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
 				tempRow[4] = "Normal";
 				tempRow[5] = (double)kfactor.InputUnit;
-				tempRow[6] = (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
-				tempRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+				tempRow[6] = GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr] + " " + unit;
+				tempRow[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 				table.Rows.Add(tempRow);
 			}
 			OutputTable = table;

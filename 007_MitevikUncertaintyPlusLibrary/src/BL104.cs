@@ -419,7 +419,7 @@ namespace Mitevik.UncertaintyPlus.Library
             newrow[1] = "Mass flow rate";
             newrow[2] = string.Format(
                 "{0} {1}",
-                (double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers],
+                this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
             // In the summary table the UNCERTAINTY column carries the standard absolute
             // uncertainty, STD_UNC the expanded absolute one and SENSITIVITY_COEFFICIENT the
@@ -427,16 +427,16 @@ namespace Mitevik.UncertaintyPlus.Library
             // placement.
             newrow[3] = string.Format(
                 "{0} {1}",
-                (double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers],
+                this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
             newrow[4] = "Normal";
             // U_STATED shows the coverage factor that was applied to the expanded values.
             newrow[5] = (double)kfactor.InputUnit;
             newrow[6] = string.Format(
                 "{0} {1}",
-                (double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers],
+                this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers],
                 unit_string);
-            newrow[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            newrow[7] = this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             uncertaintyTable.Rows.Add(newrow);
 
             // The standard volume row is written only when the block is not excluding it, which
@@ -449,19 +449,19 @@ namespace Mitevik.UncertaintyPlus.Library
                 newrow[1] = "Standard volume flow rate";
                 newrow[2] = string.Format(
                     "{0} {1}",
-                    (double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3pers],
+                    this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
                 newrow[3] = string.Format(
                     "{0} {1}",
-                    (double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers],
+                    this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
                 newrow[4] = "Normal";
                 newrow[5] = (double)kfactor.InputUnit;
                 newrow[6] = string.Format(
                     "{0} {1}",
-                    (double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers],
+                    this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers],
                     unit_string);
-                newrow[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                newrow[7] = this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 uncertaintyTable.Rows.Add(newrow);
             }
 

@@ -100,7 +100,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // This relies on the base calculation's MassExpAbsUnc output, so the mass-flow
             // uncertainty must be computable before the energy result is.
             double uncMassFlowRateAbs = (double)GetOutput("MassExpAbsUnc").OutputUnit;
-            double t95_mass = (double)GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg];
+            double t95_mass = GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg];
             _uncertainties = new double[] { uncMassFlowRateAbs, t95_mass };
             // Both sources use the coverage factor k as their divisor, so each expanded input is
             // reduced to a standard uncertainty before combining.
@@ -196,36 +196,36 @@ namespace Mitevik.UncertaintyPlus.Library
             _tempDataRow = _outputTable.NewRow();
             _tempDataRow[0] = "qm";
             _tempDataRow[1] = "Mass flow rate";
-            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
-            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
+            _tempDataRow[2] = string.Format("{0} {1}", GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
+            _tempDataRow[3] = string.Format("{0} {1}", GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
             _tempDataRow[4] = "Normal";
             _tempDataRow[5] = (double)kfactor.InputUnit;
-            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
-            _tempDataRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            _tempDataRow[6] = string.Format("{0} {1}", GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], _unit);
+            _tempDataRow[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             _outputTable.Rows.Add(_tempDataRow);
 
             _unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             _tempDataRow = _outputTable.NewRow();
             _tempDataRow[0] = "qs";
             _tempDataRow[1] = "Standard volume flow rate";
-            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
-            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[2] = string.Format("{0} {1}", GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[3] = string.Format("{0} {1}", GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
             _tempDataRow[4] = "Normal";
             _tempDataRow[5] = (double)kfactor.InputUnit;
-            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
-            _tempDataRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            _tempDataRow[6] = string.Format("{0} {1}", GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             _outputTable.Rows.Add(_tempDataRow);
 
             _unit = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
             _tempDataRow = _outputTable.NewRow();
             _tempDataRow[0] = "qe";
             _tempDataRow[1] = "Energy flow rate";
-            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
-            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
+            _tempDataRow[2] = string.Format("{0} {1}", GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
+            _tempDataRow[3] = string.Format("{0} {1}", GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
             _tempDataRow[4] = "Normal";
             _tempDataRow[5] = (double)kfactor.InputUnit;
-            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
-            _tempDataRow[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            _tempDataRow[6] = string.Format("{0} {1}", GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], _unit);
+            _tempDataRow[7] = GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             _outputTable.Rows.Add(_tempDataRow);
 
             OutputTable = _outputTable;
@@ -542,12 +542,12 @@ namespace Mitevik.UncertaintyPlus.Library
             _tempDataRow = _outputTable.NewRow();
             _tempDataRow[0] = "qv";
             _tempDataRow[1] = "Volume flow rate";
-            _tempDataRow[2] = string.Format("{0} {1}", (double)GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
-            _tempDataRow[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[2] = string.Format("{0} {1}", GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[3] = string.Format("{0} {1}", GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
             _tempDataRow[4] = "Normal";
             _tempDataRow[5] = (double)kfactor.InputUnit;
-            _tempDataRow[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
-            _tempDataRow[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            _tempDataRow[6] = string.Format("{0} {1}", GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], _unit);
+            _tempDataRow[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             _outputTable.Rows.Add(_tempDataRow);
 
             OutputTable = _outputTable;

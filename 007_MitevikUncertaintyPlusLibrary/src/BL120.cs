@@ -65,72 +65,72 @@ namespace Mitevik.UncertaintyPlus.Library
             jrowWC_SVol[5] = GetInput("U_WC_mass").Value / 2; //U_x
             jrowWC_SVol[6] = GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]; //base our prediction of outputs on inputs and sensitivities like this
             // The contribution ci·ui goes in column 7. Its square is added to sum_numbers below.
-            jrowWC_SVol[7] = GetInput("U_WC_mass").Value / 2 * ((double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr]);
+            jrowWC_SVol[7] = GetInput("U_WC_mass").Value / 2 * GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowWC_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * (double)GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * GetOutput("c_net_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_SVol = table_SVol.NewRow();
             jrowRho_Std_Lab_SVol[0] = "U(Rhos)"; //label
             jrowRho_Std_Lab_SVol[1] = "Wet oil std density (lab result)"; //description
-            jrowRho_Std_Lab_SVol[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowRho_Std_Lab_SVol[2] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_SVol[3] = "Normal"; //distribution
             jrowRho_Std_Lab_SVol[4] = 2; //divisor
-            jrowRho_Std_Lab_SVol[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_SVol[5] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowRho_Std_Lab_SVol[6] = GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowRho_Std_Lab_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowRho_Std_Lab_SVol[7] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowRho_Std_Lab_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_SVol = table_SVol.NewRow();
             jrowRho_Std_Water_SVol[0] = "U(Wat)"; //label
             jrowRho_Std_Water_SVol[1] = "Water std density"; //description
-            jrowRho_Std_Water_SVol[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowRho_Std_Water_SVol[2] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Water_SVol[3] = "Normal"; //distribution
             jrowRho_Std_Water_SVol[4] = 2; //divisor
-            jrowRho_Std_Water_SVol[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Water_SVol[5] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowRho_Std_Water_SVol[6] = GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowRho_Std_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowRho_Std_Water_SVol[7] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowRho_Std_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_SVol = table_SVol.NewRow();
             jrowSal_SVol[0] = "U(Sal)"; //label
             jrowSal_SVol[1] = "Water salinity correction"; //description
-            jrowSal_SVol[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowSal_SVol[2] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
             jrowSal_SVol[3] = "Normal"; //distribution
             jrowSal_SVol[4] = 2; //divisor
-            jrowSal_SVol[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowSal_SVol[5] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowSal_SVol[6] = GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowSal_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowSal_SVol[7] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowSal_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
             DataRow jrowSVol_SVol = table_SVol.NewRow();
             jrowSVol_SVol[0] = "U(Svol)"; //label
             jrowSVol_SVol[1] = "Std volume flowrate"; //description
-            jrowSVol_SVol[2] = (double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]; //value
+            jrowSVol_SVol[2] = GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]; //value
             jrowSVol_SVol[3] = "Normal"; //distribution
             jrowSVol_SVol[4] = 2; //divisor
-            jrowSVol_SVol[5] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2; //U_x
+            jrowSVol_SVol[5] = GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr] / 2; //U_x
             jrowSVol_SVol[6] = GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowSVol_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowSVol_SVol[7] = GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr] / 2 * GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_SVol.Rows.Add(jrowSVol_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr] / 2 * GetOutput("c_net_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_SVol = table_SVol.NewRow();
@@ -161,68 +161,68 @@ namespace Mitevik.UncertaintyPlus.Library
             table_Water_SVol.Rows.Add(jrowWC_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * (double)GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * GetOutput("c_net_water_svol_all_0").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Water_SVol = table_Water_SVol.NewRow();
             jrowRho_Std_Lab_Water_SVol[0] = "U(Rhos)"; //label
             jrowRho_Std_Lab_Water_SVol[1] = "Wet oil std density (lab result)"; //description
-            jrowRho_Std_Lab_Water_SVol[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowRho_Std_Lab_Water_SVol[2] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_Water_SVol[3] = "Normal"; //distribution
             jrowRho_Std_Lab_Water_SVol[4] = 2; //divisor
-            jrowRho_Std_Lab_Water_SVol[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_Water_SVol[5] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowRho_Std_Lab_Water_SVol[6] = GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowRho_Std_Lab_Water_SVol[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowRho_Std_Lab_Water_SVol[7] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowRho_Std_Lab_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_water_svol_all_1").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Water_SVol = table_Water_SVol.NewRow();
             jrowRho_Std_Water_Water_SVol[0] = "U(Wat)"; //label
             jrowRho_Std_Water_Water_SVol[1] = "Water std density"; //description
-            jrowRho_Std_Water_Water_SVol[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowRho_Std_Water_Water_SVol[2] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Water_Water_SVol[3] = "Normal"; //distribution
             jrowRho_Std_Water_Water_SVol[4] = 2; //divisor
-            jrowRho_Std_Water_Water_SVol[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Water_Water_SVol[5] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowRho_Std_Water_Water_SVol[6] = GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowRho_Std_Water_Water_SVol[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowRho_Std_Water_Water_SVol[7] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowRho_Std_Water_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_water_svol_all_2").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Water_SVol = table_Water_SVol.NewRow();
             jrowSal_Water_SVol[0] = "U(Sal)"; //label
             jrowSal_Water_SVol[1] = "Water salinity correction"; //description
-            jrowSal_Water_SVol[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowSal_Water_SVol[2] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
             jrowSal_Water_SVol[3] = "Normal"; //distribution
             jrowSal_Water_SVol[4] = 2; //divisor
-            jrowSal_Water_SVol[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowSal_Water_SVol[5] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowSal_Water_SVol[6] = GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowSal_Water_SVol[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowSal_Water_SVol[7] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowSal_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_net_water_svol_all_3").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
             DataRow jrowSVol_Water_SVol = table_Water_SVol.NewRow();
             jrowSVol_Water_SVol[0] = "U(Svol)"; //label
             jrowSVol_Water_SVol[1] = "Std volume flowrate"; //description
-            jrowSVol_Water_SVol[2] = (double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]; //value
+            jrowSVol_Water_SVol[2] = GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]; //value
             jrowSVol_Water_SVol[3] = "Normal"; //distribution
             jrowSVol_Water_SVol[4] = 2; //divisor
-            jrowSVol_Water_SVol[5] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2; //U_x
+            jrowSVol_Water_SVol[5] = GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr] / 2; //U_x
             jrowSVol_Water_SVol[6] = GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
-            jrowSVol_Water_SVol[7] = ((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
+            jrowSVol_Water_SVol[7] = GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr] / 2 * GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr];
             table_Water_SVol.Rows.Add(jrowSVol_Water_SVol);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_q_svol").InputUnit[VolumePerTimeUnits.m3perhr] / 2 * GetOutput("c_net_water_svol_all_4").OutputUnit[VolumePerTimeUnits.m3perhr], 2);
 
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Water_SVol = table_Water_SVol.NewRow();
@@ -244,16 +244,16 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow jrowMass_Mass = table_Mass.NewRow();
             jrowMass_Mass[0] = "U(Mass)"; //label
             jrowMass_Mass[1] = "Gross Mass Flow rate"; //description
-            jrowMass_Mass[2] = (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]; //value
+            jrowMass_Mass[2] = GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]; //value
             jrowMass_Mass[3] = "Normal"; //distribution
             jrowMass_Mass[4] = 2; //divisor
-            jrowMass_Mass[5] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2; //U_x
+            jrowMass_Mass[5] = GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr] / 2; //U_x
             jrowMass_Mass[6] = GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowMass_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowMass_Mass[7] = GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr] / 2 * GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowMass_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr] / 2 * GetOutput("c_mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //WC is U_in_Stack 0
             DataRow jrowWC_Mass = table_Mass.NewRow();
@@ -268,70 +268,70 @@ namespace Mitevik.UncertaintyPlus.Library
             table_Mass.Rows.Add(jrowWC_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * (double)GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * GetOutput("c_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Mass = table_Mass.NewRow();
             jrowRho_Std_Lab_Mass[0] = "U(Rhos)"; //label
             jrowRho_Std_Lab_Mass[1] = "Wet oil std density (lab result)"; //description
-            jrowRho_Std_Lab_Mass[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowRho_Std_Lab_Mass[2] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_Mass[3] = "Normal"; //distribution
             jrowRho_Std_Lab_Mass[4] = 2; //divisor
-            jrowRho_Std_Lab_Mass[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_Mass[5] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowRho_Std_Lab_Mass[6] = GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowRho_Std_Lab_Mass[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowRho_Std_Lab_Mass[7] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowRho_Std_Lab_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Mass = table_Mass.NewRow();
             jrowRho_Std_Water_Mass[0] = "U(Wat)"; //label
             jrowRho_Std_Water_Mass[1] = "Water std density"; //description
-            jrowRho_Std_Water_Mass[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowRho_Std_Water_Mass[2] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Water_Mass[3] = "Normal"; //distribution
             jrowRho_Std_Water_Mass[4] = 2; //divisor
-            jrowRho_Std_Water_Mass[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Water_Mass[5] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowRho_Std_Water_Mass[6] = GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowRho_Std_Water_Mass[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowRho_Std_Water_Mass[7] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowRho_Std_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Mass = table_Mass.NewRow();
             jrowSal_Mass[0] = "U(Sal)"; //label
             jrowSal_Mass[1] = "Water salinity correction"; //description
-            jrowSal_Mass[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowSal_Mass[2] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
             jrowSal_Mass[3] = "Normal"; //distribution
             jrowSal_Mass[4] = 2; //divisor
-            jrowSal_Mass[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowSal_Mass[5] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             // The output key here differs in spelling from the others and must match the name
             // registered in InitOutputs.
             jrowSal_Mass[6] = GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowSal_Mass[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowSal_Mass[7] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowSal_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("cmass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
             DataRow jrowSVol_Mass = table_Mass.NewRow();
             jrowSVol_Mass[0] = "U(Svol)"; //label
             jrowSVol_Mass[1] = "Std volume flowrate"; //description
-            jrowSVol_Mass[2] = (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]; //value
+            jrowSVol_Mass[2] = GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]; //value
             jrowSVol_Mass[3] = "Normal"; //distribution
             jrowSVol_Mass[4] = 2; //divisor
-            jrowSVol_Mass[5] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2; //U_x
+            jrowSVol_Mass[5] = GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] / 2; //U_x
             jrowSVol_Mass[6] = GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowSVol_Mass[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowSVol_Mass[7] = GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] / 2 * GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Mass.Rows.Add(jrowSVol_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] / 2 * GetOutput("c_mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Mass = table_Mass.NewRow();
             jrowSVol_Mass[6] = "√Σ(ci·ui)²"; //label
@@ -351,17 +351,17 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow jrowMass_Water_Mass = table_Water_Mass.NewRow();
             jrowMass_Water_Mass[0] = "U(Mass)"; //label
             jrowMass_Water_Mass[1] = "Gross Mass Flow rate"; //description
-            jrowMass_Water_Mass[2] = (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]; //value
+            jrowMass_Water_Mass[2] = GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]; //value
             jrowMass_Water_Mass[3] = "Normal"; //distribution
             jrowMass_Water_Mass[4] = 2; //divisor
-            jrowMass_Water_Mass[5] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2; //U_x
+            jrowMass_Water_Mass[5] = GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr] / 2; //U_x
             // This key with a double underscore must match the one registered in InitOutputs.
             jrowMass_Water_Mass[6] = GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowMass_Water_Mass[7] = ((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowMass_Water_Mass[7] = GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr] / 2 * GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowMass_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr]) / 2 * GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr] / 2 * GetOutput("cwater__mass_all_5").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //WC is U_in_Stack 0
             DataRow jrowWC_Water_Mass = table_Water_Mass.NewRow();
@@ -376,68 +376,68 @@ namespace Mitevik.UncertaintyPlus.Library
             table_Water_Mass.Rows.Add(jrowWC_Water_Mass);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * (double)GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_WC_mass").Value / 2 * GetOutput("c_water_mass_all_0").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Lab Data is U_in_Stack 1
             DataRow jrowRho_Std_Lab_Mass_Water = table_Water_Mass.NewRow();
             jrowRho_Std_Lab_Mass_Water[0] = "U(Rhos)"; //label
             jrowRho_Std_Lab_Mass_Water[1] = "Wet oil std density (lab result)"; //description
-            jrowRho_Std_Lab_Mass_Water[2] = (double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowRho_Std_Lab_Mass_Water[2] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Lab_Mass_Water[3] = "Normal"; //distribution
             jrowRho_Std_Lab_Mass_Water[4] = 2; //divisor
-            jrowRho_Std_Lab_Mass_Water[5] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Lab_Mass_Water[5] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowRho_Std_Lab_Mass_Water[6] = GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowRho_Std_Lab_Mass_Water[7] = ((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowRho_Std_Lab_Mass_Water[7] = GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowRho_Std_Lab_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Rho_std_lab").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_water_mass_all_1").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Rho Std Water is U_in_Stack 2
             DataRow jrowRho_Std_Water_Mass_Water = table_Water_Mass.NewRow();
             jrowRho_Std_Water_Mass_Water[0] = "U(Wat)"; //label
             jrowRho_Std_Water_Mass_Water[1] = "Water std density"; //description
-            jrowRho_Std_Water_Mass_Water[2] = (double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowRho_Std_Water_Mass_Water[2] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]; //value
             jrowRho_Std_Water_Mass_Water[3] = "Normal"; //distribution
             jrowRho_Std_Water_Mass_Water[4] = 2; //divisor
-            jrowRho_Std_Water_Mass_Water[5] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowRho_Std_Water_Mass_Water[5] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowRho_Std_Water_Mass_Water[6] = GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowRho_Std_Water_Mass_Water[7] = ((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowRho_Std_Water_Mass_Water[7] = GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowRho_Std_Water_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Rho_std_water").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("c_water_mass_all_2").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
             //Salt is U_in_Stack 3
             DataRow jrowSal_Mass_Water = table_Water_Mass.NewRow();
             jrowSal_Mass_Water[0] = "U(Sal)"; //label
             jrowSal_Mass_Water[1] = "Water salinity correction"; //description
-            jrowSal_Mass_Water[2] = (double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
+            jrowSal_Mass_Water[2] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]; //value
             jrowSal_Mass_Water[3] = "Normal"; //distribution
             jrowSal_Mass_Water[4] = 2; //divisor
-            jrowSal_Mass_Water[5] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2; //U_x
+            jrowSal_Mass_Water[5] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2; //U_x
             jrowSal_Mass_Water[6] = GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowSal_Mass_Water[7] = ((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowSal_Mass_Water[7] = GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowSal_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3]) / 2 * GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_Sal").InputUnit[DensityUnits.Kgperm3] / 2 * GetOutput("cwater_mass_all_3").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
 
 
             //Uncertainity value of Standard volume Flowrate is U_in_Stack 4
             DataRow jrowSVol_Mass_Water = table_Water_Mass.NewRow();
             jrowSVol_Mass_Water[0] = "U(Svol)"; //label
             jrowSVol_Mass_Water[1] = "Std volume flowrate"; //description
-            jrowSVol_Mass_Water[2] = (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]; //value
+            jrowSVol_Mass_Water[2] = GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]; //value
             jrowSVol_Mass_Water[3] = "Normal"; //distribution
             jrowSVol_Mass_Water[4] = 2; //divisor
-            jrowSVol_Mass_Water[5] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2; //U_x
+            jrowSVol_Mass_Water[5] = GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] / 2; //U_x
             jrowSVol_Mass_Water[6] = GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
-            jrowSVol_Mass_Water[7] = ((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
+            jrowSVol_Mass_Water[7] = GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] / 2 * GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr];
             table_Water_Mass.Rows.Add(jrowSVol_Mass_Water);
 
             //We need to square these values for the sum of uncertainties
-            sum_numbers = sum_numbers + Math.Pow(((double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr]) / 2 * GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
+            sum_numbers = sum_numbers + Math.Pow(GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] / 2 * GetOutput("cwater__mass_all_4").OutputUnit[MassPerTimeUnits.KgPerhr], 2);
             //At the end of the table perform a sum of squared then squareroot
             jrowSVol_Mass_Water = table_Water_Mass.NewRow();
             jrowSVol_Mass_Water[6] = "√Σ(ci·ui)²"; //label
@@ -482,51 +482,51 @@ namespace Mitevik.UncertaintyPlus.Library
             rowExpectedNetSVol[0] = "qso"; ;
             rowExpectedNetSVol[1] = "Standard volume flow rate (net oil)"; //description
             // The value and the unit description are joined by a space for display.
-            rowExpectedNetSVol[2] = string.Format("{0} {1}", (double)GetOutput("yNetSVol").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected); //add the unit names
+            rowExpectedNetSVol[2] = string.Format("{0} {1}", GetOutput("yNetSVol").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected); //add the unit names
 
             //We add an SVol divide both Sm3/hr with this host of formatting to add the " " between values.
-            rowExpectedNetSVol[3] = string.Format("{0} {1}", (double)GetOutput("U_q_svol_net_abs_std").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected); ;
+            rowExpectedNetSVol[3] = string.Format("{0} {1}", GetOutput("U_q_svol_net_abs_std").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected); ;
 
             rowExpectedNetSVol[4] = "Normal"; //distribution
             rowExpectedNetSVol[5] = k; //coverage factor
             //Now report the expanded absolute uncertainty value (at the chosen coverage factor level)
-            rowExpectedNetSVol[6] = string.Format("{0} {1}", (double)GetOutput("U_q_svol_net_abs_exp").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
+            rowExpectedNetSVol[6] = string.Format("{0} {1}", GetOutput("U_q_svol_net_abs_exp").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
             // The relative value is concatenated with " %" rather than formatted with a unit
             // description.
-            rowExpectedNetSVol[7] = ((double)GetOutput("U_q_svol_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
+            rowExpectedNetSVol[7] = (GetOutput("U_q_svol_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
             outputDataTable.Rows.Add(rowExpectedNetSVol);
 
             DataRow rowExpectedWaterSVol = outputDataTable.NewRow();
             rowExpectedWaterSVol[0] = "qsw";
             rowExpectedWaterSVol[1] = "Standard volume flow rate (water)"; //description
-            rowExpectedWaterSVol[2] = string.Format("{0} {1}", (double)GetOutput("yWaterSVol").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
-            rowExpectedWaterSVol[3] = string.Format("{0} {1}", (double)GetOutput("U_q_water_svol_net_abs_std").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
+            rowExpectedWaterSVol[2] = string.Format("{0} {1}", GetOutput("yWaterSVol").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
+            rowExpectedWaterSVol[3] = string.Format("{0} {1}", GetOutput("U_q_water_svol_net_abs_std").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
             rowExpectedWaterSVol[4] = "Normal"; //distribution
             rowExpectedWaterSVol[5] = k; //coverage factor
-            rowExpectedWaterSVol[6] = string.Format("{0} {1}", (double)GetOutput("U_q_water_svol_net_abs_exp").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
-            rowExpectedWaterSVol[7] = ((double)GetOutput("U_q_water_svol_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
+            rowExpectedWaterSVol[6] = string.Format("{0} {1}", GetOutput("U_q_water_svol_net_abs_exp").OutputUnit[StandardVolumePerTimeUnits.m3perhr], voluemUnitNameExpected);
+            rowExpectedWaterSVol[7] = (GetOutput("U_q_water_svol_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
             outputDataTable.Rows.Add(rowExpectedWaterSVol);
 
             DataRow rowExpectedMass = outputDataTable.NewRow();
             rowExpectedMass[0] = "qmo";
             rowExpectedMass[1] = "Mass flow rate (net oil)"; //description
-            rowExpectedMass[2] = string.Format("{0} {1}", (double)GetOutput("yMass").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
-            rowExpectedMass[3] = string.Format("{0} {1}", (double)GetOutput("U_q_mass_net_abs_std").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedMass[2] = string.Format("{0} {1}", GetOutput("yMass").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedMass[3] = string.Format("{0} {1}", GetOutput("U_q_mass_net_abs_std").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
             rowExpectedMass[4] = "Normal"; //distribution
             rowExpectedMass[5] = k; //coverage factor
-            rowExpectedMass[6] = string.Format("{0} {1}", (double)GetOutput("U_q_mass_net_abs_exp").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
-            rowExpectedMass[7] = ((double)GetOutput("U_q_mass_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
+            rowExpectedMass[6] = string.Format("{0} {1}", GetOutput("U_q_mass_net_abs_exp").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedMass[7] = (GetOutput("U_q_mass_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
             outputDataTable.Rows.Add(rowExpectedMass);
 
             DataRow rowExpectedWaterMass = outputDataTable.NewRow();
             rowExpectedWaterMass[0] = "qmw"; ;
             rowExpectedWaterMass[1] = "Mass flow rate (water)"; //description
-            rowExpectedWaterMass[2] = string.Format("{0} {1}", (double)GetOutput("yWaterMass").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
-            rowExpectedWaterMass[3] = string.Format("{0} {1}", (double)GetOutput("U_q_water_mass_net_abs_std").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedWaterMass[2] = string.Format("{0} {1}", GetOutput("yWaterMass").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedWaterMass[3] = string.Format("{0} {1}", GetOutput("U_q_water_mass_net_abs_std").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
             rowExpectedWaterMass[4] = "Normal"; //distribution
             rowExpectedWaterMass[5] = k; //coverage factor
-            rowExpectedWaterMass[6] = string.Format("{0} {1}", (double)GetOutput("U_q_water_mass_net_abs_exp").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
-            rowExpectedWaterMass[7] = ((double)GetOutput("U_q_water_mass_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
+            rowExpectedWaterMass[6] = string.Format("{0} {1}", GetOutput("U_q_water_mass_net_abs_exp").OutputUnit[MassPerTimeUnits.KgPerhr], standardMassType_LaTex_Name_Expected);
+            rowExpectedWaterMass[7] = (GetOutput("U_q_water_mass_net_rel_exp").OutputUnit[FactorUnits.PerCent] + " %");
             outputDataTable.Rows.Add(rowExpectedWaterMass);
 
             //Update the output table that the client will display
@@ -777,12 +777,12 @@ namespace Mitevik.UncertaintyPlus.Library
             // The positions must match the indices that Dry_SVol, Dry_Mass and the others read: 0
             // is WC, 1 is lab density, 2 is water density, 3 is salinity, 4 is mass flow, and 5 is
             // std volume flow.
-            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
             // The uncertainties are aligned index for index with _inputs, since C_calc perturbs
             // each input by the entry at the same position.
-            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
-            double[] CommonInputVarNames = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] CommonInputVarNames = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
             //Make coverage factors = to div_2, do this for each input variable
             double[] covCommonInputVarNames = new double[] { 2, 2, 2, 2, 2 };
@@ -816,10 +816,10 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <returns>return the Absolute uncertainity, expended uncertainty and the relative uncertainity values</returns>
         private double[] WaterSVolBlockCalculations()
         {
-            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
-            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
-            double[] CommonInputVarNames = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] CommonInputVarNames = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
             //Make coverage factors = to div_2, do this for each input variable
             double[] covCommonInputVarNames = new double[] { 2, 2, 2, 2, 2 };
@@ -845,10 +845,10 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <returns>return the Absolute uncertainity, expended uncertainty and the relative uncertainity values</returns>
         private double[] NetMassBlockCalculations()
         {
-            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
-            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
-            double[] CommonInputVarNames = new double[] { (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] CommonInputVarNames = new double[] { GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
             //Make coverage factors = to div_2, do this for each input variable
             double[] covCommonInputVarNames = new double[] { 2, 2, 2, 2, 2, 2 };
@@ -877,10 +877,10 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <returns>return the Absolute uncertainity, expended uncertainty and the relative uncertainity values</returns>
         private double[] WaterMassBlockCalculations()
         {
-            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, (double)GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
-            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _inputs = new double[] { (double)GetInput("WC_mass").InputUnit, (double)GetInput("Rho_std_lab").InputUnit, (double)GetInput("Rho_std_water").InputUnit, (double)GetInput("Sal").InputUnit, GetInput("q_m").InputUnit[MassPerTimeUnits.KgPerhr], GetInput("q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] _Uncertainities = new double[] { (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
-            double[] CommonInputVarNames = new double[] { (double)GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, (double)GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
+            double[] CommonInputVarNames = new double[] { GetInput("U_q_m").InputUnit[MassPerTimeUnits.KgPerhr], (double)GetInput("U_WC_mass").InputUnit, (double)GetInput("U_Rho_std_lab").InputUnit, (double)GetInput("U_Rho_std_water").InputUnit, (double)GetInput("U_Sal").InputUnit, GetInput("U_q_svol").InputUnit[StandardVolumePerTimeUnits.m3perhr] };
 
             //Make coverage factors = to div_2, do this for each input variable
             double[] covCommonInputVarNames = new double[] { 2, 2, 2, 2, 2, 2 };

@@ -1919,12 +1919,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow dr = dt.NewRow();
             dr[0] = "qv";
             dr[1] = "Observed volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("VolumeFlow").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("ObVolStdAbs").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
+            dr[2] = string.Format("{0} {1}", GetOutput("VolumeFlow").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
+            dr[3] = string.Format("{0} {1}", GetOutput("ObVolStdAbs").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("ObVolExpAbs").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
-            dr[7] = ((double)GetOutput("ObVolExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", GetOutput("ObVolExpAbs").OutputUnit[VolumePerTimeUnits.m3pers], u_qv);
+            dr[7] = GetOutput("ObVolExpRel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dt.Rows.Add(dr);
 
             var u_qs = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
@@ -1932,12 +1932,12 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = dt.NewRow();
             dr[0] = "qs";
             dr[1] = "Standard volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("StdStdAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
+            dr[2] = string.Format("{0} {1}", GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
+            dr[3] = string.Format("{0} {1}", GetOutput("StdStdAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
-            dr[7] = ((double)GetOutput("StdExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", GetOutput("StdExpAbs").OutputUnit[StandardVolumePerTimeUnits.m3perhr], u_qs);
+            dr[7] = GetOutput("StdExpRel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dt.Rows.Add(dr);
 
             var u_qm = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
@@ -1945,12 +1945,12 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = dt.NewRow();
             dr[0] = "qm";
             dr[1] = "Mass flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbs").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
+            dr[2] = string.Format("{0} {1}", GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
+            dr[3] = string.Format("{0} {1}", GetOutput("MassStdAbs").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbs").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
-            dr[7] = ((double)GetOutput("MassExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", GetOutput("MassExpAbs").OutputUnit[MassPerTimeUnits.KgPerhr], u_qm);
+            dr[7] = GetOutput("MassExpRel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dt.Rows.Add(dr);
 
             if (DisplayEnergy)
@@ -1960,12 +1960,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr = dt.NewRow();
                 dr[0] = "qe";
                 dr[1] = "Energy flow rate";
-                dr[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
-                dr[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
+                dr[2] = string.Format("{0} {1}", GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
+                dr[3] = string.Format("{0} {1}", GetOutput("EnergyStdAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
-                dr[7] = ((double)GetOutput("EnergyExpRel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                dr[6] = string.Format("{0} {1}", GetOutput("EnergyExpAbs").OutputUnit[EnergyPerTimeUnits.MJperhr], u_qe);
+                dr[7] = GetOutput("EnergyExpRel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 dt.Rows.Add(dr);
             }
 

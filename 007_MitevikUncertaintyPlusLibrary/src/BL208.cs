@@ -718,35 +718,35 @@ namespace Mitevik.UncertaintyPlus.Library
             var resultsRow = resultsTable.NewRow();
             resultsRow[(int)OutputTableColumn.SymbolIndex] = "U(Gvol)";
             resultsRow[(int)OutputTableColumn.VariableNameIndex] = "Gross volume flow rate";
-            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
-            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol_u_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
+            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", GetOutput("Gvol").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
+            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", GetOutput("Gvol_u_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
             resultsRow[(int)OutputTableColumn.DistributionIndex] = "Normal";
             // The coverage factor matches the k = 2 passed to Fun_Comb_Unc.
             resultsRow[(int)OutputTableColumn.DistributionCoverageIndex] = 2;
-            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Gvol_U_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
-            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Gvol_U_rel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", GetOutput("Gvol_U_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitVolumePerTime);
+            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = GetOutput("Gvol_U_rel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             resultsTable.Rows.Add(resultsRow);
 
             resultsRow = resultsTable.NewRow();
             resultsRow[(int)OutputTableColumn.SymbolIndex] = "U(Svol)";
             resultsRow[(int)OutputTableColumn.VariableNameIndex] = "Standard Volume Flowrate";
-            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Svol").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
-            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Svol_u_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
+            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", GetOutput("Svol").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
+            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", GetOutput("Svol_u_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
             resultsRow[(int)OutputTableColumn.DistributionIndex] = "Normal";
             resultsRow[(int)OutputTableColumn.DistributionCoverageIndex] = 2;
-            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Svol_U_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
-            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Svol_U_rel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", GetOutput("Svol_U_abs").OutputUnit[VolumePerTimeUnits.m3pers], unitStandardVolumePerTime);
+            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = GetOutput("Svol_U_rel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             resultsTable.Rows.Add(resultsRow);
 
             resultsRow = resultsTable.NewRow();
             resultsRow[(int)OutputTableColumn.SymbolIndex] = "U(Mass)";
             resultsRow[(int)OutputTableColumn.VariableNameIndex] = "Mass Flowrate";
-            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", (double)GetOutput("Mass").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
-            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Mass_u_abs").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
+            resultsRow[(int)OutputTableColumn.OutputValueIndex] = string.Format("{0} {1}", GetOutput("Mass").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
+            resultsRow[(int)OutputTableColumn.StandardUncertaintyIndex] = string.Format("{0} {1}", GetOutput("Mass_u_abs").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
             resultsRow[(int)OutputTableColumn.DistributionIndex] = "Normal";
             resultsRow[(int)OutputTableColumn.DistributionCoverageIndex] = 2;
-            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", (double)GetOutput("Mass_U_abs").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
-            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = ((double)GetOutput("Mass_U_rel").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            resultsRow[(int)OutputTableColumn.ExpandedUncertaintyIndex] = string.Format("{0} {1}", GetOutput("Mass_U_abs").OutputUnit[MassPerTimeUnits.KgPerhr], unitMassPerTime);
+            resultsRow[(int)OutputTableColumn.PercentageUncertaintyIndex] = GetOutput("Mass_U_rel").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             resultsTable.Rows.Add(resultsRow);
 
             OutputTable = resultsTable;

@@ -936,13 +936,13 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Volume flow rate";
             // The indexer reads each output in the fixed display unit, so the shown units do not
             // depend on any unit the user selected.
-            row[2] = string.Format("{0} {1}", (double)GetOutput("VolFlow").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
+            row[2] = string.Format("{0} {1}", GetOutput("VolFlow").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
+            row[3] = string.Format("{0} {1}", GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
+            row[6] = string.Format("{0} {1}", GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3perhr], unitqv);
             // Relative uncertainty is shown as a percentage with a " %" suffix appended by hand.
-            row[7] = (string)((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = (string)(GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             tempOutputTable.Rows.Add(row);
            
@@ -950,12 +950,12 @@ namespace Mitevik.UncertaintyPlus.Library
             row = tempOutputTable.NewRow();
             row[0] = "qs";
             row[1] = "Standard volume flow rate";
-            row[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
+            row[2] = string.Format("{0} {1}", GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
+            row[3] = string.Format("{0} {1}", GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
-            row[7] = (string)((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[6] = string.Format("{0} {1}", GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unitqs);
+            row[7] = (string)(GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
             tempOutputTable.Rows.Add(row);
 
@@ -967,12 +967,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = tempOutputTable.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";
-                row[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
-                row[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
+                row[2] = string.Format("{0} {1}", GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
+                row[3] = string.Format("{0} {1}", GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
-                row[7] = (string)((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[6] = string.Format("{0} {1}", GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unitqm);
+                row[7] = (string)(GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
                 tempOutputTable.Rows.Add(row);
             }
@@ -983,12 +983,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = tempOutputTable.NewRow();
                 row[0] = "qe";
                 row[1] = "Energy flow rate";
-                row[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
-                row[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
+                row[2] = string.Format("{0} {1}", GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
+                row[3] = string.Format("{0} {1}", GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
-                row[7] = (string)((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[6] = string.Format("{0} {1}", GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitqe);
+                row[7] = (string)(GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
 
                 tempOutputTable.Rows.Add(row);
             }

@@ -455,7 +455,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				Y1 = (double)c280.GetIntermediate("C270E1").OutputUnit;
 				qm = (double)c280.GetOutput("C270qm").OutputUnit;
 				qs = (double)c280.GetOutput("C261QsOutput").OutputUnit;
-				qe = (double)c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJpers]; 
+				qe = c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJpers]; 
 			}
 			else
 			{
@@ -1021,7 +1021,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 //------------------------------------------
                 var unit22 = $" mm";
 
-                double u_du = (double)GetOutput("UOrifice").OutputUnit[LengthUnits.mm];
+                double u_du = GetOutput("UOrifice").OutputUnit[LengthUnits.mm];
                 // The coefficient is per metre. Converting it as if it were mm to m divides it by
                 // 1000, giving a per-mm coefficient to pair with the mm uncertainty. For example,
                 // 50 per m becomes 0.05 per mm.
@@ -1038,7 +1038,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				t1.Rows.Add(row);
 				Sum = Sum + Math.Pow((u_du / 2) * _[4][0], 2);
                 //-------------------------------------------------------
-                double u_Du = (double)GetOutput("UPipe").OutputUnit[LengthUnits.mm];
+                double u_Du = GetOutput("UPipe").OutputUnit[LengthUnits.mm];
 				_[4][1] = new UTLength().Convert(_[4][1], LengthUnits.mm, LengthUnits.m);
 				row = t1.NewRow();
 				row[0] = "U(D)";
@@ -1054,7 +1054,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				//------------------------------------------
 				var unit3 = $" mbar";
 
-				double u_deltaP = (double)uncertaintyDiffPressureInput.InputUnit[PressureUUnits.mbar];
+				double u_deltaP = uncertaintyDiffPressureInput.InputUnit[PressureUUnits.mbar];
 				// The coefficient is per Pa. Treating it as mbar to Pa multiplies it by 100,
 				// making it per mbar to match the mbar uncertainty.
 				_[4][2] = new UTPressureU().Convert(_[4][2], PressureUUnits.mbar, PressureUUnits.Pa);
@@ -1154,7 +1154,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				//------------------------------------------
 				var unitMm = $" mm";
 
-				double U_orifice_td = (double)GetOutput("UOrifice").OutputUnit[LengthUnits.mm];
+				double U_orifice_td = GetOutput("UOrifice").OutputUnit[LengthUnits.mm];
 				// Same per-mm rescaling of the coefficient as in the single-stream table. It is
 				// done on the local result copy only.
 				_[4][0] = new UTLength().Convert(_[4][0], LengthUnits.mm, LengthUnits.m);
@@ -1171,7 +1171,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				t1.Rows.Add(row);
 				Sum = Sum + Math.Pow((U_orifice_td / 2) * _[4][0], 2);
 				//-------------------------------------------------------
-				double U_pipe_d = (double)GetOutput("UPipe").OutputUnit[LengthUnits.mm];
+				double U_pipe_d = GetOutput("UPipe").OutputUnit[LengthUnits.mm];
 				_[4][1] = new UTLength().Convert(_[4][1], LengthUnits.mm, LengthUnits.m);
 				row = t1.NewRow();
 				row[0] = "U(D)";
@@ -1188,7 +1188,7 @@ namespace Mitevik.UncertaintyPlus.Library
 				//------------------------------------------
 				var unit222 = $" mbar";
 				// ***** Uncertainty in differential pressure to use in Table 3.1
-				Double u_deltaP = (double)uncertaintyDiffPressureInput.InputUnit[PressureUUnits.mbar];
+				Double u_deltaP = uncertaintyDiffPressureInput.InputUnit[PressureUUnits.mbar];
 				// Same per-mbar rescaling of the Δp coefficient as in the single-stream table.
 				_[4][2] = new UTPressureU().Convert(_[4][2], PressureUUnits.mbar, PressureUUnits.Pa);
 				row = t1.NewRow();
@@ -1384,24 +1384,24 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			row[0] = "qm";
 			row[1] = "Mass flow rate";
-            row[2] = $"{ (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {unit1}";
-            row[3] = $"{ (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {unit1}";
+            row[2] = $"{ GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {unit1}";
+            row[3] = $"{ GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {unit1}";
             row[4] = "Normal";
 			row[5] = (double)kfactor.InputUnit;
-			row[6] = $"{ (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] } {unit1}";
-            row[7] = (((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+			row[6] = $"{ GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] } {unit1}";
+            row[7] = (GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
 			table.Rows.Add(row);
             
             unit1 = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             row = table.NewRow();
 			row[0] = "qs";
 			row[1] = "Standard volume flow rate";
-            row[2] = $"{ (double)GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
-            row[3] = $"{ (double)GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
+            row[2] = $"{ GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
+            row[3] = $"{ GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
             row[4] = "Normal";
 			row[5] = (double)kfactor.InputUnit;
-            row[6] = $"{ (double)GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
-            row[7] = (((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+            row[6] = $"{ GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {unit1}";
+            row[7] = (GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
 			table.Rows.Add(row);
 
 			// The energy row is omitted under the same flag that drops the energy budget table.
@@ -1411,12 +1411,12 @@ namespace Mitevik.UncertaintyPlus.Library
 				row = table.NewRow();
                 row[0] = "qe";
 				row[1] = "Energy flow rate";
-                row[2] = $"{ (double)GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
-                row[3] = $"{ (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
+                row[2] = $"{ GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
+                row[3] = $"{ GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
                 row[4] = "Normal";
 				row[5] = (double)kfactor.InputUnit;
-                row[6] = $"{ (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
-                row[7] = (((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                row[6] = $"{ GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr] } {unit1}";
+                row[7] = (GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
 				table.Rows.Add(row);
 			}
 			OutputTable = table;

@@ -400,18 +400,18 @@ namespace Mitevik.UncertaintyPlus.Library
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
             {
                 qe = qs * (double)GetInput("CVvol").InputUnit;
-                flowcl = new double[] { (double)GetOutput("StdVolExpAbsUnc").OutputUnit, (double)GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJperm3] };
+                flowcl = new double[] { (double)GetOutput("StdVolExpAbsUnc").OutputUnit, GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJperm3] };
                 // The flow term is already an expanded value at the user's k, so it is divided by
                 // kf. The calorific value term is divided by 2.
                 pdDcl = new double[] { kf, 2 };
-                dqecd_o = CommonFunctions.Sens_qe(qs, (double)GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3]);
+                dqecd_o = CommonFunctions.Sens_qe(qs, GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3]);
             }
             else
             {
                 qe = qm * (double)GetInput("CVmass").InputUnit;
-                flowcl = new double[] { (double)GetOutput("CorrMassExpAbsUnc").OutputUnit, (double)GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
+                flowcl = new double[] { (double)GetOutput("CorrMassExpAbsUnc").OutputUnit, GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
                 pdDcl = new double[] { kf, 2 };
-                dqecd_o = CommonFunctions.Sens_qe(qm, (double)GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
+                dqecd_o = CommonFunctions.Sens_qe(qm, GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
             }
             // Combination runs on qe / 1000, and the results are scaled back by 1e6 for absolute
             // values and 1000 for relative values. Changing one scale without the others shifts
@@ -1076,24 +1076,24 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 dr[0] = "qm uncorr";
                 dr[1] = "Uncorrected gas mass flow rate";
-                dr[2] = $"{(double)GetOutput("UncorrMassFlow").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
-                dr[3] = $"{(double)GetOutput("UnCorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[2] = $"{GetOutput("UncorrMassFlow").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[3] = $"{GetOutput("UnCorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = $"{(double)GetOutput("UnCorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
-                dr[7] = (((double)GetOutput("UnCorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+                dr[6] = $"{GetOutput("UnCorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[7] = (GetOutput("UnCorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 bl302OutputTable.Rows.Add(dr);
             }
             dr = bl302OutputTable.NewRow();
             {
                 dr[0] = "qm";
                 dr[1] = "Corrected gas mass flow rate";
-                dr[2] = $"{(double)GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
-                dr[3] = $"{(double)GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[2] = $"{GetOutput("CorrMassFlow").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[3] = $"{GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = $"{(double)GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
-                dr[7] = (((double)GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+                dr[6] = $"{GetOutput("CorrMassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers]} {unitDesc}";
+                dr[7] = (GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 bl302OutputTable.Rows.Add(dr);
             }
             unitDesc = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
@@ -1101,12 +1101,12 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 dr[0] = "qs";
                 dr[1] = "Gas standard volume flow rate";
-                dr[2] = $"{(double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
-                dr[3] = $"{(double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
+                dr[2] = $"{GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
+                dr[3] = $"{GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = $"{(double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
-                dr[7] = (((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+                dr[6] = $"{GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3pers]} {unitDesc}";
+                dr[7] = (GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 bl302OutputTable.Rows.Add(dr);
             }  
             unitDesc = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
@@ -1114,12 +1114,12 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 dr[0] = "qe";
                 dr[1] = "Energy flow rate";
-                dr[2] = $"{(double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
-                dr[3] = $"{(double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
+                dr[2] = $"{GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
+                dr[3] = $"{GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
-                dr[6] = $"{(double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
-                dr[7] = (((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent])).ToString() + " %";
+                dr[6] = $"{GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers]} {unitDesc}";
+                dr[7] = (GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
                 bl302OutputTable.Rows.Add(dr);
             }
 

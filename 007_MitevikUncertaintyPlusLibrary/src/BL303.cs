@@ -918,12 +918,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow row = tableOutput.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";
-            row[2] = $"{(double)this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPers]} {str}";
-            row[3] = $"{(double)this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
+            row[2] = $"{this.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.gPers]} {str}";
+            row[3] = $"{this.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = $"{(double)this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
-            row[7] = $"{(double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            row[6] = $"{this.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.gPers]} {str}";
+            row[7] = $"{this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             tableOutput.Rows.Add(row);
 
             // Outputs - Std Volume Flow Rate
@@ -934,12 +934,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = tableOutput.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
-                row[2] = $"{(double)this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
-                row[3] = $"{(double)this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
+                row[2] = $"{this.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
+                row[3] = $"{this.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = $"{(double)this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
-                row[7] = $"{(double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+                row[6] = $"{this.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpers]} {str}";
+                row[7] = $"{this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
                 tableOutput.Rows.Add(row);
             }
 

@@ -1838,23 +1838,23 @@ namespace Mitevik.UncertaintyPlus.Library
 			var dataRow = dataTable.NewRow();
 			dataRow[0] = "qmo";
 			dataRow[1] = "Mass flow rate (Net Oil)";
-			dataRow[2] = String.Format("{0} {1}", (double)GetOutput("MassNetOilFlowRate").OutputUnit[massIn.Units], units);
-			dataRow[3] = String.Format("{0} {1}", (double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[massIn.Units], units);
+			dataRow[2] = String.Format("{0} {1}", GetOutput("MassNetOilFlowRate").OutputUnit[massIn.Units], units);
+			dataRow[3] = String.Format("{0} {1}", GetOutput("MassNetOilStdAbsUnc").OutputUnit[massIn.Units], units);
 			dataRow[4] = "Normal";
 			dataRow[5] = (double)kfactor.InputUnit;
-			dataRow[6] = String.Format("{0} {1}", (double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[massIn.Units], units);
-			dataRow[7] = (double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+			dataRow[6] = String.Format("{0} {1}", GetOutput("MassNetOilExpAbsUnc").OutputUnit[massIn.Units], units);
+			dataRow[7] = GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 			dataTable.Rows.Add(dataRow);
 
 			dataRow = dataTable.NewRow();
 			dataRow[0] = "qmw";
 			dataRow[1] = "Mass flow rate (Water)";
-			dataRow[2] = String.Format("{0} {1}", (double)GetOutput("MassWaterFlowRate").OutputUnit[massIn.Units], units);
-			dataRow[3] = String.Format("{0} {1}", (double)GetOutput("MassWaterStdAbsUnc").OutputUnit[massIn.Units], units);
+			dataRow[2] = String.Format("{0} {1}", GetOutput("MassWaterFlowRate").OutputUnit[massIn.Units], units);
+			dataRow[3] = String.Format("{0} {1}", GetOutput("MassWaterStdAbsUnc").OutputUnit[massIn.Units], units);
 			dataRow[4] = "Normal";
 			dataRow[5] = (double)kfactor.InputUnit;
-			dataRow[6] = String.Format("{0} {1}", (double)GetOutput("MassWaterExpAbsUnc").OutputUnit[massIn.Units], units);
-			dataRow[7] = (double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+			dataRow[6] = String.Format("{0} {1}", GetOutput("MassWaterExpAbsUnc").OutputUnit[massIn.Units], units);
+			dataRow[7] = GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 			dataTable.Rows.Add(dataRow);
 
 			units = EnumHelper.GetDescription(default(StandardVolumePerTimeUnits));
@@ -1866,7 +1866,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			dataRow[4] = "Normal";
 			dataRow[5] = (double)kfactor.InputUnit;
 			dataRow[6] = String.Format("{0} {1}", (double)GetOutput("StdNetOilExpAbsUnc").OutputUnit, units);
-			dataRow[7] = (double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+			dataRow[7] = GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 			dataTable.Rows.Add(dataRow);
 
 			dataRow = dataTable.NewRow();
@@ -1877,7 +1877,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			dataRow[4] = "Normal";
 			dataRow[5] = (double)kfactor.InputUnit;
 			dataRow[6] = String.Format("{0} {1}", (double)GetOutput("StdWaterExpAbsUnc").OutputUnit, units);
-			dataRow[7] = (double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
+			dataRow[7] = GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 			dataTable.Rows.Add(dataRow);
 
 			OutputTable = dataTable;

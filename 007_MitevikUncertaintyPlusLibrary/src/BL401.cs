@@ -573,7 +573,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unit);
             // The relative value is read explicitly in percent, so the column stays in % whatever
             // the display unit of the output.
-            dr[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             dt.Rows.Add(dr);
 
@@ -589,7 +589,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unit);
-                dr[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                dr[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
                 dt.Rows.Add(dr);
             }
@@ -606,7 +606,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[4] = "Normal";
                 dr[5] = (double)kfactor.InputUnit;
                 dr[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unit);
-                dr[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                dr[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
                 dt.Rows.Add(dr);
             }

@@ -269,13 +269,13 @@ namespace Mitevik.UncertaintyPlus.Library
             // uncertainties.
             row[5] = (double)kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", expandedUncertainty, unitText);
-            row[7] = ((double)GetOutput(relativeUncertaintyId).OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput(relativeUncertaintyId).OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(row);
         }
 
         private double GetMassOutputValue(string outputId)
         {
-            return (double)GetOutput(outputId).OutputUnit[MassPerTimeUnits.KgPerhr];
+            return GetOutput(outputId).OutputUnit[MassPerTimeUnits.KgPerhr];
         }
 
         private double GetOutputValue(string outputId)

@@ -1071,23 +1071,23 @@ namespace Mitevik.UncertaintyPlus.Library
             var outputRow = outputTable.NewRow();
             outputRow[0] = "qmo";
             outputRow[1] = "Mass flow rate (Net Oil)";
-            outputRow[2] = $"{(double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
-            outputRow[3] = $"{(double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[2] = $"{GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[3] = $"{GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
-            outputRow[6] = $"{(double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
-            outputRow[7] = $"{(double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            outputRow[6] = $"{GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[7] = $"{GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             outputRow = outputTable.NewRow();
             outputRow[0] = "qmw";
             outputRow[1] = "Mass flow rate (Water)";
-            outputRow[2] = $"{(double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
-            outputRow[3] = $"{(double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[2] = $"{GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[3] = $"{GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
-            outputRow[6] = $"{(double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
-            outputRow[7] = $"{(double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            outputRow[6] = $"{GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} {massPerTime}";
+            outputRow[7] = $"{GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             // The variable is reused for the standard volume unit label in the two remaining rows.
@@ -1095,23 +1095,23 @@ namespace Mitevik.UncertaintyPlus.Library
             outputRow = outputTable.NewRow();
             outputRow[0] = "qso";
             outputRow[1] = "Standard volume flow rate (Net Oil)";
-            outputRow[2] = $"{(double)GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
-            outputRow[3] = $"{(double)GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
+            outputRow[2] = $"{GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
+            outputRow[3] = $"{GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
-            outputRow[6] = $"{(double)GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
-            outputRow[7] = $"{(double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            outputRow[6] = $"{GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
+            outputRow[7] = $"{GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             outputRow = outputTable.NewRow();
             outputRow[0] = "qsw";
             outputRow[1] = "Standard volume flow rate (Water)";
-            outputRow[2] = $"{(double)GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
-            outputRow[3] = $"{(double)GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
+            outputRow[2] = $"{GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
+            outputRow[3] = $"{GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
             outputRow[4] = "Normal"; // Hard-coded value!
             outputRow[5] = (double)kfactor.InputUnit;
-            outputRow[6] = $"{(double)GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
-            outputRow[7] = $"{(double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
+            outputRow[6] = $"{GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} {massPerTime}";
+            outputRow[7] = $"{GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]} %";
             outputTable.Rows.Add(outputRow);
 
             OutputTable = outputTable;

@@ -486,7 +486,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The same user coverage factor is reported for all three outputs.
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = string.Format("{0} {1}", (double)this.GetOutput("VolExpAbsUnc").OutputUnit, unit);
-            row[7] = ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             qTable.Rows.Add(row);
 
             if (this.GetOutput("StdFlowRate").IsActive)
@@ -500,7 +500,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)this.kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)this.GetOutput("StdExpAbsUnc").OutputUnit, unit);
-                row[7] = ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[7] = this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 qTable.Rows.Add(row);
             }
 
@@ -515,7 +515,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[4] = "Normal";
                 row[5] = (double)this.kfactor.InputUnit;
                 row[6] = string.Format("{0} {1}", (double)this.GetOutput("MassExpAbsUnc").OutputUnit, unit);
-                row[7] = ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                row[7] = this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 qTable.Rows.Add(row);
             }
 

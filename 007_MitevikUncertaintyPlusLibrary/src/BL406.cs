@@ -1315,12 +1315,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow m_newRow = OutputTable1.NewRow();
             m_newRow[0] = "qmo";
             m_newRow[1] = "Mass flow rate (Net Oil)";
-            m_newRow[2] = ((double)GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
-            m_newRow[3] = ((double)GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
+            m_newRow[2] = GetOutput("MassNetOilFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr].ToString() + " " + m_massflowrateunits;
+            m_newRow[3] = GetOutput("MassNetOilStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr].ToString() + " " + m_massflowrateunits;
             m_newRow[4] = "Normal";
             m_newRow[5] = (double)kfactor.InputUnit;
-            m_newRow[6] = ((double)GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
-            m_newRow[7] = ((double)GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            m_newRow[6] = GetOutput("MassNetOilExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr].ToString() + " " + m_massflowrateunits;
+            m_newRow[7] = GetOutput("MassNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             OutputTable1.Rows.Add(m_newRow);
 
@@ -1328,12 +1328,12 @@ namespace Mitevik.UncertaintyPlus.Library
             m_newRow = OutputTable1.NewRow();
             m_newRow[0] = "qmw";
             m_newRow[1] = "Mass flow rate (Water)";
-            m_newRow[2] = ((double)GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
-            m_newRow[3] = ((double)GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
+            m_newRow[2] = GetOutput("MassWaterFlowRate").OutputUnit[MassPerTimeUnits.KgPerhr].ToString() + " " + m_massflowrateunits;
+            m_newRow[3] = GetOutput("MassWaterStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr].ToString() + " " + m_massflowrateunits;
             m_newRow[4] = "Normal";
             m_newRow[5] = (double)kfactor.InputUnit;
-            m_newRow[6] = ((double)GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]).ToString() + " " + m_massflowrateunits;
-            m_newRow[7] = ((double)GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            m_newRow[6] = GetOutput("MassWaterExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr].ToString() + " " + m_massflowrateunits;
+            m_newRow[7] = GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             OutputTable1.Rows.Add(m_newRow);
 
@@ -1341,12 +1341,12 @@ namespace Mitevik.UncertaintyPlus.Library
             m_newRow = OutputTable1.NewRow();
             m_newRow[0] = "qso";
             m_newRow[1] = "Standard volume flow rate (Net Oil)";
-            m_newRow[2] = ((double)GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
-            m_newRow[3] = ((double)GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
+            m_newRow[2] = GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr].ToString() + " " + m_volflowrateunits;
+            m_newRow[3] = GetOutput("StdNetOilStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr].ToString() + " " + m_volflowrateunits;
             m_newRow[4] = "Normal";
             m_newRow[5] = (double)kfactor.InputUnit;
-            m_newRow[6] = ((double)GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
-            m_newRow[7] = ((double)GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            m_newRow[6] = GetOutput("StdNetOilExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr].ToString() + " " + m_volflowrateunits;
+            m_newRow[7] = GetOutput("StdNetOilExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             OutputTable1.Rows.Add(m_newRow);
 
@@ -1354,12 +1354,12 @@ namespace Mitevik.UncertaintyPlus.Library
             m_newRow = OutputTable1.NewRow();
             m_newRow[0] = "qsw";
             m_newRow[1] = "Standard volume flow rate (Water)";
-            m_newRow[2] = ((double)GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
-            m_newRow[3] = ((double)GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
+            m_newRow[2] = GetOutput("StdWaterFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr].ToString() + " " + m_volflowrateunits;
+            m_newRow[3] = GetOutput("StdWaterStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr].ToString() + " " + m_volflowrateunits;
             m_newRow[4] = "Normal";
             m_newRow[5] = (double)kfactor.InputUnit;
-            m_newRow[6] = ((double)GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr]).ToString() + " " + m_volflowrateunits;
-            m_newRow[7] = ((double)GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            m_newRow[6] = GetOutput("StdWaterExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr].ToString() + " " + m_volflowrateunits;
+            m_newRow[7] = GetOutput("StdWaterExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
 
             OutputTable1.Rows.Add(m_newRow);
 

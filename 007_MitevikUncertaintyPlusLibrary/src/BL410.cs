@@ -470,7 +470,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[6] = $"{(double)GetOutput("VolExpAbsUnc").OutputUnit} {_string}";
             // The relative uncertainty is read explicitly in percent, so the "%" suffix matches
             // the number.
-            row[7] = ($"{(((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
+            row[7] = ($"{(GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent])} %");
             opFlow.Rows.Add(row);
 
 
@@ -483,7 +483,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = $"{(double)GetOutput("MassExpAbsUnc").OutputUnit} {_string}";
-            row[7] = ($"{(((double) GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
+            row[7] = ($"{(GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent])} %");
             opFlow.Rows.Add(row);
 
             _string = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
@@ -495,7 +495,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = $"{(double)GetOutput("StdExpAbsUnc").OutputUnit} {_string}";
-            row[7] = ($"{(((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]))} %");
+            row[7] = ($"{(GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent])} %");
 
             opFlow.Rows.Add(row);
 

@@ -573,7 +573,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dataRow[5] = (double)kfactor.InputUnit;
             dataRow[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit, unitString);
             // The relative uncertainty is shown in percent regardless of the output's own unit.
-            dataRow[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+            dataRow[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 
             dataTable.Rows.Add(dataRow);
 
@@ -591,7 +591,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dataRow[4] = "Normal";
                 dataRow[5] = (double)kfactor.InputUnit;
                 dataRow[6] = string.Format("{0} {1}", (double)GetOutput("StdExpAbsUnc").OutputUnit, unitString); ;
-                dataRow[7] = ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                dataRow[7] = GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 
                 dataTable.Rows.Add(dataRow);
 
@@ -612,7 +612,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dataRow[4] = "Normal";
                 dataRow[5] = (double)kfactor.InputUnit;
                 dataRow[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit, unitString); ;
-                dataRow[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                dataRow[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
 
                 dataTable.Rows.Add(dataRow);
 

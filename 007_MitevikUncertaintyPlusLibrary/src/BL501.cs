@@ -287,9 +287,9 @@ namespace Mitevik.UncertaintyPlus.Library
             double Beta =     (double)c288.GetIntermediate("C276beta").OutputUnit;
             // The expansibility uncertainty needs absolute pressure, so atmospheric pressure is
             // added to the gauge pressure, both in pascals.
-            double pF1 = (double)pressureInput.InputUnit[PressureUnits.Pa] + 
-                    (double)AtmosphericPressure.InputUnit[PressureUnits.Pa];
-            double p1F1 = (double) diffPressureInput.InputUnit[PressureUnits.Pa];
+            double pF1 = pressureInput.InputUnit[PressureUnits.Pa] + 
+                    AtmosphericPressure.InputUnit[PressureUnits.Pa];
+            double p1F1 = diffPressureInput.InputUnit[PressureUnits.Pa];
             // For a liquid, IsentropicExponent is 0, so Fun_U_e returns 0 and the expansibility
             // term adds nothing to the mass budget.
             double U_e = Fun_U_e(pF1, p1F1, Epsilon, IsentropicExponent);
@@ -304,7 +304,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                UCone = (double) base.GetInput("PipeUncConeDia").InputUnit[LengthUnits.mm];
+                UCone = base.GetInput("PipeUncConeDia").InputUnit[LengthUnits.mm];
             }
 
             // Drift and computation percentages are scaled by the mass flow to give absolute
@@ -322,7 +322,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             else
             {
-                U_D = (double) base.GetInput("PipeUncDia").InputUnit[LengthUnits.mm];
+                U_D = base.GetInput("PipeUncDia").InputUnit[LengthUnits.mm];
             }
 
             //Calculate
@@ -346,7 +346,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // munc.
             double[] c_Udqm = Fun_Sens_Qm(mUnc,
                         p1F1,
-                        (double)base.GetInput("Density").InputUnit[DensityUnits.Kgperm3], 
+                        base.GetInput("Density").InputUnit[DensityUnits.Kgperm3], 
                         DeviceDiameter / 1000,
                         (double)coneD / 1000,
                         Beta,
@@ -377,7 +377,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                             (double) base.GetInput("K006").InputUnit
                                          };
             double[] c_Den = Sens_qs(mUnc,
-                                     (double) base.GetInput("StdDensity").InputUnit[DensityUnits.Kgperm3]);
+                                     base.GetInput("StdDensity").InputUnit[DensityUnits.Kgperm3]);
             
             // Sens_qs divides by standard density, so a standard density of 0 (the input default)
             // makes these sensitivities infinite.
@@ -389,7 +389,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // This value is the energy flow rate itself, not an uncertainty: standard volume flow
             // × volumetric CV, or mass flow × mass CV, in MJ/s. It is chosen by the same CalVal
             // option as the branch below.
-            double qmUnc_rel = base.GetOptionGroup("CalVal").GetOption("Vol").BoolValue?qsUnc * (double)base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]: mUnc * (double)base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg];
+            double qmUnc_rel = base.GetOptionGroup("CalVal").GetOption("Vol").BoolValue?qsUnc * base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]: mUnc * base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg];
 
             double[] puncs2;
             double[] pdiv2;
@@ -401,7 +401,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // volumetric CV uncertainty.
                 puncs2 = new double[]  {
                                         comb_uncs_qs[0],
-                                        (double) base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]
+                                        base.GetInput("UVolCal").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]
                                        };
 
                 pdiv2 = new double[] {
@@ -409,7 +409,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                         (double) base.GetInput("K008").InputUnit
                                      };
 
-                c_qe =  Sens_qe(qsUnc, (double) base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]);
+                c_qe =  Sens_qe(qsUnc, base.GetInput("CVvol").InputUnit[EnergyPerStandardVolumeUnits.MJperm3]);
                 comb_uncs_qe = Fun_Comb_Unc((double)kfactor.InputUnit, puncs2, pdiv2, c_qe, qmUnc_rel);
             }
             else
@@ -418,7 +418,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // uncertainty.
                 puncs2 = new double[]   {
                                             comb_uncs_qm[0],
-                                            (double)base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg],
+                                            base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg],
                                         };
 
                 pdiv2 = new double[] {
@@ -426,7 +426,7 @@ namespace Mitevik.UncertaintyPlus.Library
                                         (double) base.GetInput("K008").InputUnit
                                      };
 
-                c_qe =  Sens_qe(mUnc, (double) base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
+                c_qe =  Sens_qe(mUnc, base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
                 comb_uncs_qe = Fun_Comb_Unc((double)kfactor.InputUnit, puncs2, pdiv2, c_qe, qmUnc_rel);
             }
             

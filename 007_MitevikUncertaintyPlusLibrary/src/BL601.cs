@@ -905,12 +905,12 @@ namespace Mitevik.UncertaintyPlus.Library
             DataRow dr = table.NewRow();
             dr[0] = "qm";
             dr[1] = "Mass flow rate";
-            dr[2] = string.Format("{0} {1}", (double) GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
-            dr[3] = string.Format("{0} {1}", (double) GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
+            dr[2] = string.Format("{0} {1}", GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
+            dr[3] = string.Format("{0} {1}", GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
             dr[4] = "Normal";
             dr[5] = (double) kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double) GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
-            dr[7] = ((double) GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], DisplayUnit);
+            dr[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(dr);
 
 
@@ -918,24 +918,24 @@ namespace Mitevik.UncertaintyPlus.Library
             dr = table.NewRow();
             dr[0] = "qs";
             dr[1] = "Standard volume flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
+            dr[2] = string.Format("{0} {1}", GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
+            dr[3] = string.Format("{0} {1}", GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
-            dr[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], DisplayUnit);
+            dr[7] = GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(dr);
 
             DisplayUnit = EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
             dr = table.NewRow();
             dr[0] = "qe";
             dr[1] = "Energy flow rate";
-            dr[2] = string.Format("{0} {1}", (double)GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
-            dr[3] = string.Format("{0} {1}", (double)GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
+            dr[2] = string.Format("{0} {1}", GetOutput("EnergyFlow").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
+            dr[3] = string.Format("{0} {1}", GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
             dr[4] = "Normal";
             dr[5] = (double)kfactor.InputUnit;
-            dr[6] = string.Format("{0} {1}", (double)GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
-            dr[7] = ((double)GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            dr[6] = string.Format("{0} {1}", GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], DisplayUnit);
+            dr[7] = GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(dr);
 
             OutputTable = table;

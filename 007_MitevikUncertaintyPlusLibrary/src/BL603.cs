@@ -815,24 +815,24 @@ namespace Mitevik.UncertaintyPlus.Library
             var newData = table.NewRow();
             newData[0] = "qm";
             newData[1] = "Mass flow rate";
-            newData[2] = string.Format("{0} {1}", (double)GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
-            newData[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
+            newData[2] = string.Format("{0} {1}", GetOutput("MassFlow").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
+            newData[3] = string.Format("{0} {1}", GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
             newData[4] = "Normal";
             newData[5] = (double)kfactor.InputUnit;
-            newData[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
-            newData[7] = ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            newData[6] = string.Format("{0} {1}", GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr], unit);
+            newData[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(newData);
 
             unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
             newData = table.NewRow();
             newData[0] = "qs";
             newData[1] = "Standard volume flow rate";
-            newData[2] = string.Format("{0} {1}", (double)GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
-            newData[3] = string.Format("{0} {1}", (double)GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
+            newData[2] = string.Format("{0} {1}", GetOutput("StdVolFlow").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
+            newData[3] = string.Format("{0} {1}", GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
             newData[4] = "Normal";
             newData[5] = (double)kfactor.InputUnit;
-            newData[6] = string.Format("{0} {1}", (double)GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
-            newData[7] = ((double)GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            newData[6] = string.Format("{0} {1}", GetOutput("StdVolExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], unit);
+            newData[7] = GetOutput("StdVolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             table.Rows.Add(newData);
 
             OutputTable = table;

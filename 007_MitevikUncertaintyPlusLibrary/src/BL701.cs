@@ -526,12 +526,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 row[1] = "Prover volume flow rate";
                 // Indexes here are after the two columns were removed, so 2 is the standard
                 // uncertainty and 5 the expanded one in this reduced layout.
-                row[2] = ((double) this.GetOutput("ProvStdAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                row[2] = this.GetOutput("ProvStdAbsUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 row[3] = "Normal";
                 // The expanded value shown beside it was computed with this same coverage factor
                 // in BlockCalculations.
                 row[4] = (double) this.kfactor.InputUnit;
-                row[5] = ((double) this.GetOutput("ProvExpAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                row[5] = this.GetOutput("ProvExpAbsUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 outputTable.Rows.Add(row);
             }
 
@@ -540,10 +540,10 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = outputTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Master meter volume flow rate";
-                row[2] = ((double) this.GetOutput("MMStdAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                row[2] = this.GetOutput("MMStdAbsUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 row[3] = "Normal";
                 row[4] = (double) this.kfactor.InputUnit;
-                row[5] = ((double) this.GetOutput("MMExpAbsUnc").OutputUnit[FactorUnits.PerCent]) + " %";
+                row[5] = this.GetOutput("MMExpAbsUnc").OutputUnit[FactorUnits.PerCent] + " %";
                 outputTable.Rows.Add(row);
             }
             this.OutputTable = outputTable;

@@ -318,19 +318,19 @@ namespace Mitevik.UncertaintyPlus.Library
             row[1] = "Prover Base Volume";
             // The standard percentage is shown as the expanded relative value / 2 with a fixed
             // divisor of 2, whatever kfactor is set to.
-            row[2] = ((double)GetOutput("U_Pr_Volprc").OutputUnit[FactorUnits.PerCent] / 2).ToString() + " %";
+            row[2] = (GetOutput("U_Pr_Volprc").OutputUnit[FactorUnits.PerCent] / 2).ToString() + " %";
             row[3] = "Normal";
             row[4] = 2;
-            row[5] = ((double)GetOutput("U_Pr_Volprc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[5] = GetOutput("U_Pr_Volprc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             OutputTable1.Rows.Add(row);
 
             DataRow row2 = OutputTable1.NewRow();
             row2[0] = "U(Mass)";
             row2[1] = "Prover Mass";
-            row2[2] = ((double)GetOutput("U_Pr_Massprc").OutputUnit[FactorUnits.PerCent] / 2).ToString() + " %";
+            row2[2] = (GetOutput("U_Pr_Massprc").OutputUnit[FactorUnits.PerCent] / 2).ToString() + " %";
             row2[3] = "Normal";
             row2[4] = 2;
-            row2[5] = ((double)GetOutput("U_Pr_Massprc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row2[5] = GetOutput("U_Pr_Massprc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             OutputTable1.Rows.Add(row2);
 
 

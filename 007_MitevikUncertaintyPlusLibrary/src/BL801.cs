@@ -918,7 +918,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     // example, at 300 kg/min any U_acc above 15 kg/min is replaced by 15.
                     if (range == "SR2X")
                     {
-                        double Min_SR2X_accuracy = 0.05 * (double)qm.InputUnit[MassPerTimeUnits.KgPermin];
+                        double Min_SR2X_accuracy = 0.05 * qm.InputUnit[MassPerTimeUnits.KgPermin];
                         if (Min_SR2X_accuracy < U_acc.Value)
                         {
                             U_acc.Value = Min_SR2X_accuracy;
@@ -1094,7 +1094,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // Otherwise the zeroed results set above are kept.
                 if (!double.IsNaN(qevol.InputUnit[EnergyPerTimeUnits.KJpers]))
                 {
-                    Resultqevol = Func_Comb_Unc(kfactor.Value, UqevSEmtpy, UqevmSEmtpy, SensVSEm, (double)qevol.InputUnit[EnergyPerTimeUnits.KJpers]);
+                    Resultqevol = Func_Comb_Unc(kfactor.Value, UqevSEmtpy, UqevmSEmtpy, SensVSEm, qevol.InputUnit[EnergyPerTimeUnits.KJpers]);
                     this.U_qevolstd.Value = Resultqevol[2];
                     this.U_qevol.Value = Resultqevol[0];
                     this.U_qevolpc.Value = Resultqevol[1];
@@ -1110,7 +1110,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 UqemSE[1] = U_CVm.InputUnit[EnergyPerMassUnits.MJperKg];
 
                 SensVSE = Sens_qe(qm.InputUnit[MassPerTimeUnits.KgPermin], GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
-                Resultqevmass = Func_Comb_Unc(kfactor.Value, UqemSE, UqemDiv, SensVSE, (double)qemass.InputUnit[EnergyPerTimeUnits.KJpers]);
+                Resultqevmass = Func_Comb_Unc(kfactor.Value, UqemSE, UqemDiv, SensVSE, qemass.InputUnit[EnergyPerTimeUnits.KJpers]);
                 this.U_qevmasstd.Value = Resultqevmass[2];
                 this.U_qemas.Value = Resultqevmass[0];
                 this.U_qemaspc.Value = Resultqevmass[1];
@@ -1551,14 +1551,14 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = datatableOut.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";
-                row[2] = String.Format("{0} {1}", (double)base.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPermin], si);
-                row[3] = String.Format("{0} {1}", (double)base.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
+                row[2] = String.Format("{0} {1}", base.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPermin], si);
+                row[3] = String.Format("{0} {1}", base.GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
                 row[4] = "Normal";
                 // The k column shows the coverage factor input that is also passed to every
                 // combined-uncertainty call.
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = String.Format("{0} {1}", (double)base.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
-                row[7] = (((double)base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                row[6] = String.Format("{0} {1}", base.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPermin], si);
+                row[7] = (base.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
 
                 datatableOut.Rows.Add(row);
 
@@ -1567,12 +1567,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 row = datatableOut.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
-                row[2] = String.Format("{0} {1}", (double)base.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
-                row[3] = String.Format("{0} {1}", (double)base.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
+                row[2] = String.Format("{0} {1}", base.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
+                row[3] = String.Format("{0} {1}", base.GetOutput("StdStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
                 row[4] = "Normal";
                 row[5] = (double)kfactor.InputUnit;
-                row[6] = String.Format("{0} {1}", (double)base.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
-                row[7] = (((double)base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                row[6] = String.Format("{0} {1}", base.GetOutput("StdExpAbsUnc").OutputUnit[StandardVolumePerTimeUnits.lpermin], Stdvol);
+                row[7] = (base.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
                 datatableOut.Rows.Add(row);
 
 
@@ -1584,12 +1584,12 @@ namespace Mitevik.UncertaintyPlus.Library
                 {
                     row[0] = "qe";
                     row[1] = "Energy flow rate";
-                    row[2] = String.Format("{0} {1}", (double)base.GetOutput("VolFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row[3] = String.Format("{0} {1}", (double)base.GetOutput("VolStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[2] = String.Format("{0} {1}", base.GetOutput("VolFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[3] = String.Format("{0} {1}", base.GetOutput("VolStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
                     row[4] = "Normal";
                     row[5] = (double)kfactor.InputUnit;
-                    row[6] = String.Format("{0} {1}", (double)base.GetOutput("VolExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row[7] = (((double)base.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                    row[6] = String.Format("{0} {1}", base.GetOutput("VolExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[7] = (base.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
 
                     datatableOut.Rows.Add(row);
                 }
@@ -1598,12 +1598,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     row[0] = "qe";
                     row[1] = "Energy flow rate";
-                    row[2] = String.Format("{0} {1}", (double)base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row[3] = String.Format("{0} {1}", (double)base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[2] = String.Format("{0} {1}", base.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[3] = String.Format("{0} {1}", base.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
                     row[4] = "Normal";
                     row[5] = (double)kfactor.InputUnit;
-                    row[6] = String.Format("{0} {1}", (double)base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
-                    row[7] = (((double)base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %");
+                    row[6] = String.Format("{0} {1}", base.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.KJpers], kw);
+                    row[7] = (base.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %");
 
                     datatableOut.Rows.Add(row);
                 }

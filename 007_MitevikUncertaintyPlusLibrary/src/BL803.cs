@@ -554,7 +554,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Checking only the volume outputs is enough: the NaN from the accuracy term reaches
             // every block through the volume uncertainty.
             bool hasReynoldsIssue = double.IsNaN((double)this.GetOutput("VolStdAbsUnc").OutputUnit) || double.IsNaN((double)this.GetOutput("VolExpAbsUnc").OutputUnit)
-                                    || double.IsNaN((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]);
+                                    || double.IsNaN(this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]);
             DataRow row = olsAndDds.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -567,7 +567,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // expands with kfactor.
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("VolExpAbsUnc").OutputUnit), unitDesc);
-            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             olsAndDds.Rows.Add(row);
 
             unitDesc = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
@@ -579,7 +579,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("StdExpAbsUnc").OutputUnit), unitDesc);
-            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             olsAndDds.Rows.Add(row);
 
             unitDesc = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
@@ -591,7 +591,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format("{0} {1}", (double)((double)this.GetOutput("MassExpAbsUnc").OutputUnit), unitDesc);
-            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : this.GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             olsAndDds.Rows.Add(row);
 
             // The unit text is taken from the output's own Units, but the value is read in MJ/h.
@@ -600,14 +600,14 @@ namespace Mitevik.UncertaintyPlus.Library
             row = olsAndDds.NewRow();
             row[0] = "qe";
             row[1] = "Energy flow rate";
-            row[2] = string.Format("{0} {1}", (double)this.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
+            row[2] = string.Format("{0} {1}", this.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
             row[3] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format(
-                "{0} {1}", (double)this.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
+                "{0} {1}", this.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
             row[4] = "Normal";
             row[5] = (double)this.kfactor.InputUnit;
             row[6] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : string.Format(
-                "{0} {1}", (double)this.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
-            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : ((double)this.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                "{0} {1}", this.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], unitDesc);
+            row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : this.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             olsAndDds.Rows.Add(row);
 
             this.OutputTable = olsAndDds;

@@ -564,7 +564,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[(int)OutputTableHeader.ExpandedAbsoluteUncertainty] = string.Format("{0} {1}",
                 (double)GetOutput("VolExpAbsUnc").OutputUnit, unitQ);
             dr[(int)OutputTableHeader.ExpandedPercentageUncertainty] =
-                ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             dt.Rows.Add(dr);
 
             if (GetOutput("StdFlowRate").IsActive)
@@ -583,7 +583,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[(int)OutputTableHeader.ExpandedAbsoluteUncertainty] = string.Format("{0} {1}",
                     (double)GetOutput("StdExpAbsUnc").OutputUnit, unitQ);
                 dr[(int)OutputTableHeader.ExpandedPercentageUncertainty] =
-                    ((double)GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                    GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 dt.Rows.Add(dr);
             }
 
@@ -603,7 +603,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[(int)OutputTableHeader.ExpandedAbsoluteUncertainty] = string.Format("{0} {1}",
                     (double)GetOutput("MassExpAbsUnc").OutputUnit, unitQ);
                 dr[(int)OutputTableHeader.ExpandedPercentageUncertainty] =
-                    ((double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+                    GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
                 dt.Rows.Add(dr);
             }
             OutputTable = dt;

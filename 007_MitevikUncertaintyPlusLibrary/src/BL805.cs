@@ -175,12 +175,12 @@ namespace Mitevik.UncertaintyPlus.Library
             // The steps that follow must stay in this order. The diameter is read in metres,
             // scaled by 1e-6 and then converted from m to mm, so din ends up as the metre value
             // times 1e-3.
-            double din = (double)GetInput("Din").InputUnit[LengthUnits.m];
+            double din = GetInput("Din").InputUnit[LengthUnits.m];
             din *= Math.Pow(10.0, -6.0);
             din = new UTLength().Convert(din, LengthUnits.m, LengthUnits.mm);
             // The diameter sensitivity has the form (π/2)·v·D, the derivative of π·D²·v/4 with
             // respect to D, in m³/s per mm like the other flow terms.
-            vvol[0] = (Math.PI / 2.0) * (double)GetInput("Velocity").InputUnit[VelocityUnits.MetresPerSec] * (double)din;
+            vvol[0] = (Math.PI / 2.0) * GetInput("Velocity").InputUnit[VelocityUnits.MetresPerSec] * (double)din;
 
             // comb[0] and comb[2] are read later as flow values in m³/s, and
             // comb[1] is passed through unchanged as the relative uncertainty. That fits comb[0]
@@ -433,26 +433,26 @@ namespace Mitevik.UncertaintyPlus.Library
             row = tab.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
-            row[2] = string.Format("{0} {1}", (double)GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
+            row[2] = string.Format("{0} {1}", GetOutput("VolFlowRate").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
+            row[3] = string.Format("{0} {1}", GetOutput("VolStdAbsUnc").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
+            row[6] = string.Format("{0} {1}", GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3pers], unitlabel);
             // The relative uncertainty is stored as a decimal fraction and shown here as a
             // percentage.
-            row[7] = string.Format("{0}", (double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
+            row[7] = string.Format("{0}", GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
             tab.Rows.Add(row);
 
             unitlabel = MassPerTimeUnits.KgPers.GetDescription();
             row = tab.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";
-            row[2] = string.Format("{0} {1}", (double)GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
-            row[3] = string.Format("{0} {1}", (double)GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
+            row[2] = string.Format("{0} {1}", GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
+            row[3] = string.Format("{0} {1}", GetOutput("MassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
-            row[6] = string.Format("{0} {1}", (double)GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
-            row[7] = string.Format("{0}", (double)GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
+            row[6] = string.Format("{0} {1}", GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers], unitlabel);
+            row[7] = string.Format("{0}", GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %");
             tab.Rows.Add(row);
 
             OutputTable = tab;

@@ -293,7 +293,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = "Normal";
             row[5] = (double)kfactor.InputUnit;
             row[6] = (double)GetOutput("VolExpAbsUnc").OutputUnit + " " + temp;
-            row[7] = ((double)GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
+            row[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
             OutputTable = outputTable;
         }
