@@ -865,8 +865,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
             // Order {standard, line} is relied on by BlockCalculations and CalculateSensitivity.
-            var retArr = new double[] { standardDensityOutput, densityOutput };
-            return retArr;
+            return new double[] { standardDensityOutput, densityOutput };
         }
 
 
@@ -1639,7 +1638,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             // Element 0 holds the sensitivities the caller uses. The remaining elements are the
             // working arrays, and elements 4 and 6 are the same array object.
-            var retArr = new double[][] 
+            return new double[][] 
             { 
                 sens0, 
                 min0, 
@@ -1651,7 +1650,6 @@ namespace Mitevik.UncertaintyPlus.Library
                 plus_h, 
                 minus_h 
             };
-            return retArr;
         }
     }
 }

@@ -502,8 +502,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             if (GetOptionGroup("UncCalCorrection").GetOption("VariableWithFR").BoolValue)
             {
-                var temp = CommonFunctions.m_linterp(calvalues.ToArray(), uncal_values.ToArray(), qv) * qv;
-                return temp;
+                return CommonFunctions.m_linterp(calvalues.ToArray(), uncal_values.ToArray(), qv) * qv;
             }
             else
             {

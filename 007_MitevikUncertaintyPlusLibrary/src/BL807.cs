@@ -274,8 +274,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var returni = CommonFunctions.Fun_Comb_Unc(m_unc1, PD_Div1, c1, S, (double)kfactor.InputUnit);
             // Row 0 holds the three values returned by Fun_Comb_Unc, with S appended as the fourth
             // value. Rows 1 to 3 hold the per-term uncertainty, divisor and sensitivity arrays.
-            double[][] result = new double[][] { new double[] { returni[0], returni[1], returni[2], S }, m_unc1, PD_Div1, c1 };
-            return result;
+            return new double[][] { new double[] { returni[0], returni[1], returni[2], S }, m_unc1, PD_Div1, c1 };
         }
 
         private void UpdateOutputTable()

@@ -124,8 +124,7 @@ namespace Mitevik.UncertaintyPlus.Library.Models
         {
             try
             {
-                int i = int.Parse(Value);
-                return i;
+                return int.Parse(Value);
             }
             catch (Exception ex)
             {
@@ -139,8 +138,7 @@ namespace Mitevik.UncertaintyPlus.Library.Models
             {
                 // Lower-casing first makes a null Value throw inside the try, so it also yields
                 // null.
-                bool i = Boolean.Parse(Value.ToLower());
-                return i;
+                return Boolean.Parse(Value.ToLower());
             }
             catch (Exception ex)
             {
