@@ -585,7 +585,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 {
                     // The PRT limit is given in °C and shifted to kelvin to match the unit this
                     // intermediate stores.
-                    return 850.0 + 273.15;
+                    return PRTTemperatureLimit + 273.15;
                 }
 
                 return AlteredRow()[0] + 273.15;
@@ -1115,7 +1115,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // The drift input is a temperature held in kelvin, so 273.15 is removed to get a
                 // °C/year figure. It is then multiplied by 5 to match the 60-month drift column.
                 // The URL column is fixed at the PRT limit of 850.
-                return new double[] { 850, 0, 0, 5 * (GetInput("PRTDrift").InputUnit - 273.15), 0, 0, 0 };
+                return new double[] { PRTTemperatureLimit, 0, 0, 5 * (GetInput("PRTDrift").InputUnit - 273.15), 0, 0, 0 };
             }
 
             if (UnspecifiedOption.BoolValue)
