@@ -68,6 +68,7 @@ namespace Mitevik.Flocalc
                     var workbook = new Workbook();
                     workbook.ApplicationModel = this;
                     workbook.FromPoco(poco);
+                    workbook.IsDirty = false;
                     viewModel = workbook;
                 }
                 else
@@ -85,7 +86,6 @@ namespace Mitevik.Flocalc
             }
             viewModel.Id = path;
             viewModel.CanSave = true;
-            viewModel.IsDirty = false;
             return viewModel;
         }
 
