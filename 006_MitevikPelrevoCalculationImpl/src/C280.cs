@@ -1204,6 +1204,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 				c262.GetOptionGroup("Calculate").GetOption("Standard").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
 				c262.GetOptionGroup("Calculate").GetOption("Normal").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
 				c262.GetOptionGroup("Calculate").GetOption("Energy").Value = GetOptionGroup("CalcFor").GetOption("Energy").Value;
+				c262.GetOptionGroup("Calculate").GetOption("Mass in air").Value = GetOptionGroup("CalcFor").GetOption("Mass in air").Value;
 
 				if (GetOptionGroup("o_flOptnGp").GetOption("LiquidOptn").BoolValue)
 				{
