@@ -1244,6 +1244,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 				c262.GetOptionGroup("Calculate").GetOption("Standard").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
 				c262.GetOptionGroup("Calculate").GetOption("Normal").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
 				c262.GetOptionGroup("Calculate").GetOption("Energy").Value = GetOptionGroup("CalcFor").GetOption("Energy").Value;
+				c262.GetOptionGroup("Calculate").GetOption("Mass in air").Value = GetOptionGroup("CalcFor").GetOption("Mass in air").Value;
 				// In flow mode the mass is the known quantity, because C271 produced it, so the
 				// source is always Mass.
 				c262.GetOptionGroup("From").GetOption("Mass").Value = true;
