@@ -1563,6 +1563,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 c262.GetOptionGroup("Calculate").GetOption("Standard").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
                 c262.GetOptionGroup("Calculate").GetOption("Normal").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
                 c262.GetOptionGroup("Calculate").GetOption("Energy").Value = GetOptionGroup("CalcFor").GetOption("Energy").Value;
+                c262.GetOptionGroup("Calculate").GetOption("Mass in air").Value = GetOptionGroup("CalcFor").GetOption("Mass in air").Value;
 
                 // In flow mode mass is always the starting quantity, because C272 produces mass.
                 c262.GetOptionGroup("From").GetOption("Mass").Value = true;
