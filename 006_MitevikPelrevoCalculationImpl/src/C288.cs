@@ -1096,6 +1096,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
                 c262.GetOptionGroup("Calculate").GetOption("Standard").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
                 c262.GetOptionGroup("Calculate").GetOption("Normal").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
                 c262.GetOptionGroup("Calculate").GetOption("Energy").Value = GetOptionGroup("CalcFor").GetOption("Energy").Value;
+                c262.GetOptionGroup("Calculate").GetOption("Mass in air").Value = GetOptionGroup("CalcFor").GetOption("Mass in air").Value;
                 c262.GetOptionGroup("From").GetOption("Mass").Value = true;
             } else {
                 op = GetOptionGroup("From").Options.Where(x => x.BoolValue == true).FirstOrDefault();
@@ -1351,6 +1352,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
                 c262.GetOptionGroup("Calculate").GetOption("Standard").Value = GetOptionGroup("CalcFor").GetOption("Standard").Value;
                 c262.GetOptionGroup("Calculate").GetOption("Normal").Value = GetOptionGroup("CalcFor").GetOption("Normal").Value;
                 c262.GetOptionGroup("Calculate").GetOption("Energy").Value = GetOptionGroup("CalcFor").GetOption("Energy").Value;
+                c262.GetOptionGroup("Calculate").GetOption("Mass in air").Value = GetOptionGroup("CalcFor").GetOption("Mass in air").Value;
                 c262.GetOptionGroup("From").GetOption("Mass").Value = true;
             } else {
                 op = GetOptionGroup("From").Options.Where(x => x.BoolValue == true).FirstOrDefault();
