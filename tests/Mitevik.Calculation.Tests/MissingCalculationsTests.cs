@@ -164,15 +164,17 @@ namespace StackTests
 
         /// <summary>
         /// The same through the orifice calculation (C266): its mass in air uses the calculated
-        /// standard density of the referral above.
+        /// standard density of the referral above, whether or not the standard volume is also asked for.
         /// </summary>
-        [Fact]
-        public void OrificeLiquidMassInAirWithCalculatedStandardDensity()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void OrificeLiquidMassInAirWithCalculatedStandardDensity(bool standardVolume)
         {
             var calculation = Pick("F074");
             Select(calculation, "Fluid", "Liquid");
             Select(calculation, "SolveFor", "Flow");
-            calculation.GetOptionGroup("CalcFor").GetOption("Standard").Value = true;
+            calculation.GetOptionGroup("CalcFor").GetOption("Standard").Value = standardVolume;
             calculation.GetOptionGroup("CalcFor").GetOption("Mass in air").Value = true;
             Select(calculation, "StdDen", "Calculated");
             Select(calculation, "DenCal", "APIDenRef04");
