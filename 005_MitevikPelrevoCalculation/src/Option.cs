@@ -46,9 +46,9 @@ namespace Mitevik.Pelrevo.Calculation
         /// <param name="value">The required value of the dependent option.</param>
         public void SetsOption(Option option, object value)
         {
-            if(option.ParentGroup.Type == OptionGroupType.Boolean || option.ParentGroup.Type == OptionGroupType.Flow)
+            if(option.ParentGroup.Type == OptionGroupType.Boolean || option.ParentGroup.Type == OptionGroupType.Flow || option.ParentGroup.Type == OptionGroupType.Radio)
             {
-                // A boolean or flow dependent only accepts a bool, and the first value recorded
+                // A boolean, flow or radio dependent only accepts a bool, and the first value recorded
                 // for an option wins; other types are silently ignored.
                 if (!this.setOptions.Keys.Contains(option) && value.GetType().Equals(typeof(bool)))
                 {

@@ -1097,7 +1097,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             option.Activates(GetOptionGroup("RefTemp").GetOption("15_15"));
             // GPA 2145-00 offers only 15/15, so it also selects it.
-            option.PropertyChanged += (sender, e) => { if (((Option)sender).BoolValue) GetOptionGroup("RefTemp").GetOption("15_15").Value = true; };
+            option.SetsOption(GetOptionGroup("RefTemp").GetOption("15_15"), true);
             option.Activates(GetOptionGroup("MWCalc"));
 
             option.Activates(GetOutput("IdealCVSkg"));
@@ -1137,7 +1137,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             option.Activates(GetOptionGroup("RefTemp").GetOption("15_15"));
             // GPA 2145-03 offers only 15/15, so it also selects it.
-            option.PropertyChanged += (sender, e) => { if (((Option)sender).BoolValue) GetOptionGroup("RefTemp").GetOption("15_15").Value = true; };
+            option.SetsOption(GetOptionGroup("RefTemp").GetOption("15_15"), true);
             option.Activates(GetOptionGroup("MWCalc"));
 
             option.Activates(GetOutput("IdealCVSkg"));
