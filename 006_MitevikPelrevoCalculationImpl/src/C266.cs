@@ -499,7 +499,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // and the result is used only by Qm_air.
             return StdDensityForAir() * 1.000149926 - 1.199407795;
         }
-        private double StdDensityForAir()
+        protected double StdDensityForAir()
         {
             if (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue)
                 return GetIntermediate("C262StdDensity").OutputUnit;

@@ -236,7 +236,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 		private double Qm_airTotal()
 		{
 			return (double)this.GetOutput("TotalMass").OutputUnit
-					* rhos_air() / (this.GetOptionGroup("StdDen").GetOption("Calculated").BoolValue ? (double)this.GetIntermediate("C262StdDensity").OutputUnit : (double)this.GetInput("Rhob").InputUnit);
+					* rhos_air() / StdDensityForAir();
 		}
 	}
 }

@@ -732,7 +732,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			return StdDensityForAir() * 1.000149926 - 1.199407795;
 		}
 
-		private double StdDensityForAir()
+		protected double StdDensityForAir()
 		{
 			if (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue)
 				return (double)GetIntermediate("C262StdDensity").OutputUnit;

@@ -705,7 +705,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			return trhos_air;
 		}
 
-		private double StdDensityForAir()
+		protected double StdDensityForAir()
 		{
 			if (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue)
 				return (double)GetIntermediate("C262StdDensity").OutputUnit;

@@ -262,7 +262,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// </summary>
         private double Qm_airTotal()
         {
-            return (double)GetOutput("TotalMass").OutputUnit * rhos_air() / (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue ? (double)GetIntermediate("C262StdDensity").OutputUnit : (double)GetInput("StandardDen").InputUnit);
+            return (double)GetOutput("TotalMass").OutputUnit * rhos_air() / StdDensityForAir();
         }
     }
 }

@@ -284,7 +284,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             // TotalMass is read through GetOutput, so this depends on that output being registered
             // before this one is evaluated.
             return (double)GetOutput("TotalMass").OutputUnit
-                * rhos_air() / (GetOptionGroup("StdDen").GetOption("Calculated").BoolValue ? (double)GetIntermediate("C262StdDensity").OutputUnit : (double)GetInput("StandardDen").InputUnit);
+                * rhos_air() / StdDensityForAir();
         }
 
         #endregion
