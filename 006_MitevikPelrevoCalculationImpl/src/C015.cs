@@ -347,7 +347,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         private static double Calc_Eqms(double Cc2, double B, double K2, double K3, double Theta1)
         {
             // Theta1 is in radians from Atan, which keeps the pi-based constant consistent.
-            return (1.0 / (1.0 - (Math.Pow(Cc2, 2) * Math.Pow(B, 4)))) * ((K2 + ((Math.PI * K3) / Cc2))) * (Theta1);
+            return (1.0 / (1.0 - (Math.Pow(Cc2, 2) * Math.Pow(B, 4)))) * ((K2 + (Math.PI * K3)) / Cc2) * (Theta1);
         }
         /// <summary>
         /// The parameter named E here is the plate thickness t, not Young's modulus. The 0.434β

@@ -131,6 +131,22 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Orifice plate buckling, static error on mass flow at β = 0.5 with D1/D′ = 0.01: the whole
+        /// slope K2 + πK3 is relative to Cc2, (K2 + πK3)/Cc2 · θ′/(1 − Cc2²β⁴) = −0.11174 %
+        /// (not −0.0882 % with only πK3 over Cc2).
+        /// </summary>
+        [Fact]
+        public void OrificeBucklingStaticErrorDividesTheWholeSlopeByCc()
+        {
+            var calculation = Pick("F015");
+            Select(calculation, "Calculate", "Eqms");
+            calculation.GetInput("Beta").Value = 0.5;
+            calculation.GetInput("Ds").Value = 100;
+            calculation.GetInput("D1").Value = 1;
+            Assert.Equal(-0.11174, calculation.GetOutput("Eqms").Value, 5);
+        }
+
+        /// <summary>
         /// Pulse-output liquid meter, mass in air from a calculated standard density (API MPMS
         /// 11.1:2004, crude, 850 kg/m³ at 30 °C): qm·(1.000149926·ρs − 1.199407795)/ρs.
         /// </summary>
