@@ -333,9 +333,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 {
                     double critLimit = GetIntermediate("Critcal Limit").OutputUnit;
                     // In metric units, a temperature above the critical limit leaves F as NaN, and
-                    // Cpl then also comes out as NaN. In US units this check is not made here;
-                    // Calc_A_US returns NaN instead when R exceeds the same kind of limit.
-                    if (tempF > critLimit)
+                    // Cpl then also comes out as NaN. The limit is in °R, so the kelvin temperature
+                    // is multiplied by 1.8 before the comparison. In US units this check is not
+                    // made here; Calc_A_US returns NaN instead when R exceeds the same kind of limit.
+                    if (1.8 * tempF > critLimit)
                     {
                         return F;
                     }

@@ -327,6 +327,25 @@ namespace StackTests
         }
 
         /// <summary>
+        /// API compressibility (C220, as C108 and C294 embed it) of a light product (350–637 kg/m³,
+        /// metric): at 400 kg/m³ the critical limit is 547.04 °R (30.8 °C), so at 60 °C F and Cpl
+        /// are NaN; at 20 °C they are not.
+        /// </summary>
+        [Fact]
+        public void LightProductCompressibilityIsNaNAboveTheCriticalTemperature()
+        {
+            var calculation = new C220();
+            calculation.GetInput("Standard Density").Value = 400;
+            calculation.GetInput("Pressure").Value = 2;
+            calculation.GetInput("Temperature").Value = 20;
+            Assert.False(double.IsNaN(calculation.GetOutput("Cpl").Value));
+
+            calculation.GetInput("Temperature").Value = 60;
+            Assert.True(double.IsNaN(calculation.GetOutput("F").Value));
+            Assert.True(double.IsNaN(calculation.GetOutput("Cpl").Value));
+        }
+
+        /// <summary>
         /// Reynolds number of one flow stated six ways: D = 200 mm, ρ = 800 kg/m³,
         /// μ = 0.002 Pa·s (ν = 2.5 cSt), qm = 100 kg/s, qv = 0.125 m³/s, v = qv / (π D² / 4).
         /// Re = 4 qm / (π μ D) = 318 309.886.
