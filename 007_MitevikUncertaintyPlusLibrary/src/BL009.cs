@@ -762,7 +762,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     var initialValue = input.Value;
 
                     // Switches the perturbed input to Unit so the raw value and dx are read in the
-                    // same units. It is set back to Percentage at the end of this branch.
+                    // same units. It is set back to a fraction at the end of this branch.
                     input.Units = FactorUnits.PerCent;
                     // The half-step is the standard uncertainty, the uncertainty divided by its
                     // distribution divisor. For example, 0.2 with divisor 2 gives dx = 0.1, so the
@@ -890,12 +890,12 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     // Reset inputs
                     input.Value = initialValue;
-                    input.Units = FactorUnits.PerCent;
+                    input.Units = FactorUnits.Decimal;
 
                     stdDensityInput.Value = stdDensityInitialValue;
-                    stdDensityInput.Units = FactorUnits.PerCent;
+                    stdDensityInput.Units = FactorUnits.Decimal;
                     densityInput.Value = initialDensityValue;
-                    densityInput.Units = FactorUnits.PerCent;
+                    densityInput.Units = FactorUnits.Decimal;
                 }
                 else if (index == 22 || index == 23)
                 {

@@ -915,7 +915,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     var subInput = subCalc.GetInput(subId);
                     double prevInput = subInput.Value;
                     // The unit is switched to mol percent so that the perturbed value is in the
-                    // same unit as inputValue. It is set back to percent after the calculation.
+                    // same unit as inputValue. It is set back to a fraction after the calculation.
                     subInput.Units = FactorUnits.PerCent;
                     // The half-step is the standard uncertainty. For example, u = 0.2 and a
                     // divisor of 2 give diff = 0.1, so the input is evaluated at x − 0.1 and x +
@@ -988,15 +988,15 @@ namespace Mitevik.UncertaintyPlus.Library
                     // 1.0.
                     sensitivity = (H1 - H2) / (2 * diff);
 
-                    // Every perturbed input is put back to its prior value and set to percent.
+                    // Every perturbed input is put back to its prior value and set to a fraction.
                     // Without this, the shared calculations would keep the last perturbed
                     // composition for later outputs.
                     subInput.Value = prevInput;
-                    subInput.Units = FactorUnits.PerCent;
+                    subInput.Units = FactorUnits.Decimal;
                     subInputs.Value = prevInputs;
-                    subInputs.Units = FactorUnits.PerCent;
+                    subInputs.Units = FactorUnits.Decimal;
                     subInput2.Value = prevInput2;
-                    subInput2.Units = FactorUnits.PerCent;
+                    subInput2.Units = FactorUnits.Decimal;
                 }
                 else if (index == 22 || index == 23) //Pressure or Temperature
                 {
