@@ -1035,8 +1035,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                     // The final else branch covers User entered, and also any state where no
                     // earlier commodity option reads as true.
                     calc.GetOptionGroup("ComGroup").GetOption("User").Value = true;
-                    // The unit is assigned on the C251 input before the value is written to it.
-                    calc.GetInput("Thermal").Units = PerTemperatureUnits.Fahrenheit;
+                    // The unit is assigned on the C251 input before the value is written to it:
+                    // InputUnit gives the coefficient per kelvin, so the input takes it per kelvin.
+                    calc.GetInput("Thermal").Units = PerTemperatureUnits.Kelvin;
                     calc.GetInput("Thermal").Value = (double) GetInput("Thermal").InputUnit;
                 }
             }

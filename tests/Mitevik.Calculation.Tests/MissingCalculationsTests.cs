@@ -71,6 +71,34 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The liquid density referral (C252) by the 2004 method with a user-entered thermal
+        /// expansion coefficient of 0.0005 /°C gives the standard density that C251 gives for it.
+        /// </summary>
+        [Fact]
+        public void Api2004ReferralPassesTheUserEnteredThermalExpansionCoefficientOn()
+        {
+            var referral = Pick("C252");
+            Select(referral, "DenCal", "APIDenRef04");
+            Select(referral, "ComGroup", "User");
+            Select(referral, "Solve", "StdDenFromDen");
+            referral.GetInput("Temp").Value = 30;
+            referral.GetInput("Pressure").Value = 101.325;
+            referral.GetInput("EqPress").Value = 101.325;
+            referral.GetInput("Den").Value = 850;
+            referral.GetInput("Thermal").Value = 0.0005;
+
+            var calculation = Pick("C251");
+            Select(calculation, "ComGroup", "User");
+            Select(calculation, "StdTemp", "15");
+            Select(calculation, "Solve", "StdFromDen");
+            calculation.GetInput("Temp").Value = 30;
+            calculation.GetInput("Density").Value = 850;
+            calculation.GetInput("Thermal").Value = 0.0005;
+
+            Assert.Equal(calculation.GetOutput("StdDensity").Value, referral.GetOutput("StdDensity").Value, 9);
+        }
+
+        /// <summary>
         /// AGA 3 orifice flow of a liquid (C266), standard volume through the embedded density
         /// referral (C262, C252, API MPMS 11.1:2004): 850 kg/m³ at 30 °C and 0 kPa g is 860.7433
         /// kg/m³ at 15 °C, so the standard volume flow is the mass flow over that density.
