@@ -615,9 +615,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double m = 0;
             double headZero = 0;
             double g1 = LocalGravityDefaultValue;
-            // In the Kn branch gc is always read from the input. It stays 0 only on paths that
-            // never use it.
-            double gc = 0;
+            double gc = LocalGravityDefaultValue;
             double p = GetInput("Pressure").InputUnit;
             double rp = ResidualPressureDefaultValue;
             double lambda = 0;
@@ -680,22 +678,19 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             else if (GetOptionGroup("RefStd").GetOption("DWT - 'Kn' method").BoolValue) // DWTKnMethod
             {
                 var kn = GetInput("Pressure ratio").InputUnit;
-                // Calibration gravity is read whether or not the gravity correction is on. Local
-                // gravity keeps its 9.80665 default unless the gravity or head correction enables
-                // it.
-                gc = GetInput("Calibration gravity").InputUnit;
 
                 if (co.GetOption("Gravity").BoolValue)
                 {
                     g1 = GetInput("Local gravity").InputUnit;
+                    gc = GetInput("Calibration gravity").InputUnit;
                 }
 
                 if (co.GetOption("Head").BoolValue & head0)
                 {
-                    g1 = GetInput("Local gravity").InputUnit;
+                    double g = GetInput("Local gravity").InputUnit;
                     double rho = GetInput("Fluid density").InputUnit;
                     double h = GetInput("Height above instrument").InputUnit;
-                    headZero = rho * g1 * h;
+                    headZero = rho * g * h;
                 }
 
                 if (GetOptionGroup("Pressure mode").GetOption("Absolute").BoolValue)

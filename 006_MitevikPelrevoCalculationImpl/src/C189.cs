@@ -617,7 +617,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             }
             else if (GetOptionGroup("RefStd").GetOption("DWT - 'Kn' method").BoolValue)
             {
-                double gc = (double)GetInput("Calibration gravity").InputUnit;
+                double gc = LocalGravityDefaultValue;
                 // In this method the "Pressure ratio" input is used as kn, while alpha comes from
                 // "Pressure coefficient".
                 double kn = (double)GetInput("Pressure ratio").InputUnit;
@@ -625,16 +625,14 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 if(correctForOptionGroup.GetOption("Gravity").BoolValue)
                 {
                     g = (double)GetInput("Local gravity").InputUnit;
+                    gc = (double)GetInput("Calibration gravity").InputUnit;
                 }
                 if (correctForOptionGroup.GetOption("Head").BoolValue)
                 {
-                    // The head correction overrides g with local gravity even when the gravity
-                    // correction is off, so ticking Head alone changes the gravity ratio in
-                    // Fn_Mkn.
-                    g = (double)GetInput("Local gravity").InputUnit;
+                    double g1 = (double)GetInput("Local gravity").InputUnit;
                     double pf = (double)GetInput("Fluid density").InputUnit;
                     double h = (double)GetInput("Height above instrument").InputUnit;
-                    headInstr = pf * g * h;
+                    headInstr = pf * g1 * h;
                 }
                 if (GetOptionGroup("Pressure mode").GetOption("Absolute").BoolValue)
                 {

@@ -474,5 +474,32 @@ namespace StackTests
             calculation.GetInput("Components 1 Net heating value").Value = 30;
             Assert.Equal(15, calculation.GetOutput("Net heating value of flare vent gas").Value, 9);
         }
+
+        /// <summary>
+        /// Deadweight tester (C189 and C186), Kn method, head corrected without gravity correction:
+        /// the mass solved for a pressure gives that pressure back, although local and calibration
+        /// gravity were entered while the gravity correction was on.
+        /// </summary>
+        [Fact]
+        public void DeadweightKnMassGivesItsPressureBackWithHeadButNoGravityCorrection()
+        {
+            foreach (var reference in new[] { "F026", "K200" })
+            {
+                var calculation = Pick(reference);
+                Select(calculation, "RefStd", "DWT - 'Kn' method");
+                Select(calculation, "Correct for", "Gravity");
+                calculation.GetInput("Local gravity").Value = 9.81;
+                calculation.GetInput("Calibration gravity").Value = 9.79;
+                calculation.GetOptionGroup("Correct for").GetOption("Gravity").Value = false;
+                Select(calculation, "Correct for", "Head");
+                Select(calculation, "Solve for", "Mass");
+                calculation.GetInput("Pressure").Value = 50;
+                double mass = calculation.GetOutput("Mass").Value;
+
+                Select(calculation, "Solve for", "Pressure");
+                calculation.GetInput("Mass").Value = mass;
+                Assert.Equal(50, calculation.GetOutput("Pressure").Value, 6);
+            }
+        }
     }
 }
