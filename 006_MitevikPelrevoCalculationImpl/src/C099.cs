@@ -147,7 +147,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl {
             AddIntermediate(interName, interTitle, "SR", "Settling rate", () => SettlingRate(), true, new UTVelocity(), VelocityUnits.MetresPerSec);
             AddIntermediate(interName, interTitle, "d", "Droplet diameter", () => DropletDiameter(), true, new UTLength(), LengthUnits.mm);
             AddIntermediate(interName, interTitle, "v", "Flow velocity", () => FlowVelocity(), true, new UTVelocity(), VelocityUnits.MetresPerSec);
-            AddIntermediate(interName, interTitle, "vJ", "Flow velocity at nozzle exit", () => FlowVelocityAtNozzleExit(), false, new UTVolumePerTime(), VolumePerTimeUnits.m3pers);
+            AddIntermediate(interName, interTitle, "vJ", "Flow velocity at nozzle exit", () => FlowVelocityAtNozzleExit(), false, new UTVelocity(), VelocityUnits.MetresPerSec);
         }
 
         protected override void InitOutputs() {

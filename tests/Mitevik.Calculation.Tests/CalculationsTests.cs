@@ -147,6 +147,23 @@ namespace StackTests
         }
 
         /// <summary>
+        /// ISO 3171 Annex A method B, flow nozzle: 0.01 m³/s through a 0.1 m nozzle leaves it at
+        /// 0.01/(π·0.05²) = 1.27324 m/s = 4.17730 ft/s.
+        /// </summary>
+        [Fact]
+        public void WaterInOilDispersionShowsTheNozzleExitVelocityAsAVelocity()
+        {
+            var calculation = Pick("F095");
+            Select(calculation, "MethOptnGp", "MethodBOptn");
+            Select(calculation, "ElementBOptnGp", "FlowNozzleOptn");
+            calculation.GetInput("qVInput").Value = 0.01;
+            calculation.GetInput("phiInput").Value = 0.1;
+            var exitVelocity = calculation.GetIntermediate("vJ");
+            exitVelocity.Units = Mitevik.UnitConverter.VelocityUnits.FeetPerSec;
+            Assert.Equal(4.17730, exitVelocity.Value, 5);
+        }
+
+        /// <summary>
         /// Pulse-output liquid meter, mass in air from a calculated standard density (API MPMS
         /// 11.1:2004, crude, 850 kg/m³ at 30 °C): qm·(1.000149926·ρs − 1.199407795)/ρs.
         /// </summary>
