@@ -505,10 +505,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // The bands are checked in order, so the narrowest band wins where ranges overlap.
             // Example: 725 psi at 59 °F returns 0.001, which is 0.1 %. The first band includes 17
-            // °F and 143 °F, so the later bands start strictly outside them.
+            // °F and 143 °F; each later band holds the points of the bands before it that it
+            // encloses, as BL005's band sets do.
             if (P > 0 && P <= 1750) if (T >= 17 && T <= 143) return 0.001;
-            if (P > 0 && P <= 2500) if ((T >= -80 && T < 17) || (T > 143 && T <= 250)) return 0.003;
-            if (P > 0 && P <= 10000) if ((T >= -200 && T < -80) || (T > 250 && T <= 400)) return 0.003;
+            if (P > 0 && P <= 2500) if (T >= -80 && T <= 250) return 0.003;
+            if (P > 0 && P <= 10000) if (T >= -200 && T <= 400) return 0.005;
             if (P > 10000 && P <= 20000) if (T >= -200 && T <= 400) return 0.01;
 
             // Any case not covered returns 1, which is 100 %. This includes zero or negative

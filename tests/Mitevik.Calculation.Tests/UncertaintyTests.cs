@@ -250,6 +250,19 @@ namespace StackTests
         }
 
         /// <summary>
+        /// AGA 8 equation-of-state uncertainty: 0.3 % up to 2500 psi and 0.5 % up to 10000 psi
+        /// within their temperature ranges, also where they enclose the narrower band.
+        /// </summary>
+        [Theory]
+        [InlineData(13.8e6, 288.15, 0.003)]
+        [InlineData(5e6, 400, 0.005)]
+        [InlineData(20e6, 288.15, 0.005)]
+        public void Aga8EquationOfStateUncertaintyBands(double pressure, double temperature, double expected)
+        {
+            Assert.Equal(expected, B005.Calc_U_EOS(pressure, temperature));
+        }
+
+        /// <summary>
         /// The net oil summary row shows the standard volume flow in the Sm³/hr its label names.
         /// </summary>
         [Fact]
