@@ -658,7 +658,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
          // The conversions run after rounding, so rounding applies to the US customary values and
          // not to the converted ones.
          airDensity = new UTDensity().Convert(airDensity, DensityUnits.lbperUSgallon, DensityUnits.Kgperm3);
-         standardVolume = new UTVolume().Convert(standardVolume, VolumeUnits.galUS, VolumeUnits.l);
+         standardVolume = new UTVolume().Convert(standardVolume, VolumeUnits.galUS, VolumeUnits.m3);
          weightVacuo = new UTMass().Convert(weightVacuo, MassUnits.lb, MassUnits.Kg);
          weightAir = new UTMass().Convert(weightAir, MassUnits.lb, MassUnits.Kg);
          double[,] result = new double[,]

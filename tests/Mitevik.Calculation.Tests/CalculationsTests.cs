@@ -363,6 +363,21 @@ namespace StackTests
         }
 
         /// <summary>
+        /// ASTM D1555, benzene: at 60 °F the VCF to 60 °F is 1, so the volume at 60 °F is the
+        /// entered 1 m³ (264.17 US gal), as the 15 °C path gives its volume at 15 °C.
+        /// </summary>
+        [Fact]
+        public void AstmD1555VolumeAt60FIsTheEnteredVolumeAt60F()
+        {
+            var calculation = Pick("K236");
+            Select(calculation, "StdTemp", "60");
+            calculation.GetInput("T").Value = 288.705556;
+            calculation.GetInput("V").Value = 1;
+
+            Assert.Equal(1.0, (double)calculation.GetOutput("vs60").OutputUnit, 5);
+        }
+
+        /// <summary>
         /// Reynolds number of one flow stated six ways: D = 200 mm, ρ = 800 kg/m³,
         /// μ = 0.002 Pa·s (ν = 2.5 cSt), qm = 100 kg/s, qv = 0.125 m³/s, v = qv / (π D² / 4).
         /// Re = 4 qm / (π μ D) = 318 309.886.
