@@ -244,9 +244,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double D = CorrectedDiameter(Du, alphaD, t1, TDC);
             double d = CorrectedDiameter(du, alphad, t1, TDCd);
             double beta = d / D;
-            // Expansibility is always computed from kappa here, even when the Epsilon option is
-            // set to user-entered. Dividing by eps00 = 1 leaves the pressures unchanged.
-            double epsilon = ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
+            // Expansibility is the user-entered value, or computed from kappa when the Epsilon
+            // option is Calculated. Dividing by eps00 = 1 leaves the pressures unchanged.
+            double epsilon = GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
             int Iter = 0;
 
             //Coefficients
@@ -343,7 +343,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double D = CorrectedDiameter(Du, alphaD, t1, TDC);
             double d = CorrectedDiameter(du, alphad, t1, TDCd);
             double beta = d / D;
-            double epsilon = ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
+            double epsilon = GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
             int Iter = 0;
 
             //Coefficients
@@ -420,7 +420,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double d = CorrectedDiameter(du, alphad, t1, TDCd);
             double D = CorrectedDiameter(Du, alphaD, t1, TDC);
             double beta = d / D;
-            double epsilon = ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
+            double epsilon = GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
             int Iter = 0;
 
             //Coefficients
@@ -489,7 +489,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double d = CorrectedDiameter(du, alphad, t1, TDCd);
 
             double beta = d / D;
-            double epsilon = ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
+            double epsilon = GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
 
             int Iter = 0;
 

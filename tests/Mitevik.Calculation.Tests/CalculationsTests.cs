@@ -406,6 +406,31 @@ namespace StackTests
         }
 
         /// <summary>
+        /// ISO/TR 11583 wet gas venturi (defaults: β = 0.6, Δp = 500 mbar, p1 = 60 bar, κ = 1.3):
+        /// a user-entered expansibility equal to the calculated one gives the calculated gas flow,
+        /// and a smaller one a smaller flow, in each of the four solvers.
+        /// </summary>
+        [Theory]
+        [InlineData("CalculateFromMassRatio", "GasMassFraction", "CalculateFromGasMassRatio_qm_g")]
+        [InlineData("CalculateFromMassRatio", "LiquidMassFlowRate", "CalculateFromLiquidMassFlowRateRatio_qm_g")]
+        [InlineData("CalculateFromMassRatio", "TotalMassFlowRate", "CalculateFromTotalMassFlowRateRatio_qm_g")]
+        [InlineData("CalculateFromPressureRatio", "GasMassFraction", "CalculateFromPressureRatio_qm_g")]
+        public void WetGasVenturiUsesTheUserEnteredExpansibility(string mode, string massInput, string gasFlow)
+        {
+            var calculation = Pick("K244");
+            Select(calculation, "xLM", mode);
+            Select(calculation, "xMass", massInput);
+            Select(calculation, "Epsilon", "Calculated");
+            double calculated = calculation.GetOutput(gasFlow).Value;
+
+            Select(calculation, "Epsilon", "UserEntered");
+            calculation.GetInput("epsilon").Value = ISO5167Functions.Calc_Ev(1.3, 50000, 60e5, 0.6);
+            Assert.Equal(calculated, calculation.GetOutput(gasFlow).Value, 9);
+            calculation.GetInput("epsilon").Value = 0.9;
+            Assert.True(calculation.GetOutput(gasFlow).Value < calculated);
+        }
+
+        /// <summary>
         /// Sampler interval: 1000 m³ exported, 1 l increments, 10 l required, at 100 m³/h gives
         /// 1000 × 0.001 / (0.01 × 100 / 3600) = 3600 s. A zero flowrate warns of the division by zero
         /// on both divisor inputs.
