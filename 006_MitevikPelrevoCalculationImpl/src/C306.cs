@@ -132,9 +132,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddConstant("Constants", "Constants", "Mair", "Molar mass of air ",
                 () => new UTMassPerMole().Convert(28.9625, MassPerMoleUnits.KgPerKMole, MassPerMoleUnits.gPerMole),
                 active: true, unit: new UTMassPerMole(), units: MassPerMoleUnits.KgPerKMole);
-            // Converted to Rankine because F_Wet uses it as an absolute temperature in R·Tb/Pb.
+            // Held in kelvin because F_Wet uses it as an absolute temperature in R·Tb/Pb.
             AddConstant("Constants", "Constants", "Tb", "Standard temperature",
-                () => new UTTemperature().Convert(60.0, TemperatureUnits.Fahrenheit, TemperatureUnits.Rankine),
+                () => new UTTemperature().Convert(60.0, TemperatureUnits.Fahrenheit, TemperatureUnits.Kelvin),
                 false, new UTTemperature(), units: TemperatureUnits.Fahrenheit);
         }
 
@@ -483,12 +483,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             }
             else //Attaches to both sat and part
             {
-                double Tb = GetConstant("Tb").Value;
+                double Tb = (double)GetConstant("Tb").OutputUnit;
                 double Pw_sat = GetConstant("Pwsat").Value;
                 double R = GetConstant("R").Value;
-                // InputUnit is cast directly to double here, so Wmeas is taken in whatever unit
-                // the input holds.
-                double Wmeas = (double)GetInput("Wmeas").InputUnit;
+                // Wmeas is read in lb/MMscf, the unit the measured-water formula takes.
+                double Wmeas = GetInput("Wmeas").InputUnit[DensityUnits.lbperMMft3];
                 ReturnY = F_Wet(Tb, Pb, Pw_sat, R, S, Wmeas, tab1);
             }
             return ReturnY;

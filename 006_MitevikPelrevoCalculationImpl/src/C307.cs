@@ -153,8 +153,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			// Both the dry and wet paths receive it, but only Saturated mode uses it in Wcalc.
 			AddConstant("Constants", "Constants", "Pwsat", "Vapour pressure of water", () => new UTPerPressure().Convert(0.2564d, 0, PerPressureUnits.psia), true, new UTPressure(), PressureUnits.kPa);
 			AddConstant("Constants", "Constants", "Mair", "Molar mass of air ", () => new UTMassPerMole().Convert(28.9625, MassPerMoleUnits.KgPerKMole, MassPerMoleUnits.KgPerKMole), true, new UTMassPerMole(), MassPerMoleUnits.KgPerKMole);
-			// 60 F is converted to Celsius before use as Tb in the measured-water formula.
-			AddConstant("Constants", "Constants", "Tb", "Standard temperature", () => new UTTemperature().Convert(60, TemperatureUnits.Fahrenheit, TemperatureUnits.Celcius), false, new UTTemperature(), TemperatureUnits.Fahrenheit);
+			// 60 F is held in kelvin, the absolute temperature that R*Tb/Pb in the measured-water formula takes.
+			AddConstant("Constants", "Constants", "Tb", "Standard temperature", () => new UTTemperature().Convert(60, TemperatureUnits.Fahrenheit, TemperatureUnits.Kelvin), false, new UTTemperature(), TemperatureUnits.Fahrenheit);
       #endregion
 		}
 	
@@ -576,11 +576,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
           return F_Dry(Pb, GetConstant("Pwsat").Value, S, Tab);
         }
         else{ 
-          var Tb = GetConstant("Tb").Value;
+          var Tb = (double)GetConstant("Tb").OutputUnit;
           var Pw_sat = GetConstant("Pwsat").Value;
-          var R = GetConstant("R").Value;
-          // Wmeas is used as entered, in its input unit of lb/MMscf.
-          var Wmeas = (double)GetInput("Wmeas").InputUnit;
+          var R = (double)GetConstant("R").OutputUnit;
+          // Wmeas is read in lb/MMscf, the unit the measured-water formula takes.
+          var Wmeas = GetInput("Wmeas").InputUnit[DensityUnits.lbperMMft3];
 
           return F_Wet(Tb, Pb, Pw_sat, R, S, Wmeas, Tab);
         }

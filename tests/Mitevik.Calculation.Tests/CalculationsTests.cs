@@ -107,6 +107,26 @@ namespace StackTests
         }
 
         /// <summary>
+        /// GPA 2172, methane at 14.696 psia with 768 lb/MMscf of water measured: at the ideal molar
+        /// volume R·Tb/Pb of 379.49 ft³/lbmol (Tb = 60 °F) the water mole fraction is
+        /// 768 / 18.0153 × 379.49 / 10⁶ ≈ 1.618 %.
+        /// </summary>
+        [Theory]
+        [InlineData("K249")]
+        [InlineData("F108")]
+        public void Gpa2172PartiallySaturatedWaterContentFromTheMeasuredWater(string reference)
+        {
+            var calculation = Pick(reference);
+            calculation.GetInput("Methane").Value = 1.0;
+            Select(calculation, "BasePress", "14696");
+            Select(calculation, "Analysis", "PartiallySaturated");
+            calculation.GetInput("Wmeas").Units = Mitevik.UnitConverter.DensityUnits.lbperMMft3;
+            calculation.GetInput("Wmeas").Value = 768;
+
+            Assert.Equal(768 / 18.0153 * 379.49 / 1e6 * 100, calculation.GetOutput("Wet_WaterContent").Value, 3);
+        }
+
+        /// <summary>
         /// ISO 5167 orifice plate check: a plate thicker than 3.2 mm in a 60 mm meter tube fails the
         /// thickness check (code 2), so the plate fails whatever the other checks give.
         /// </summary>
