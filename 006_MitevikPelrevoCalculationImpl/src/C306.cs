@@ -122,10 +122,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         {
             AddConstant("Constants", "Constants", "R", "Gas constant", () => 8.314472,
                 active: true, unit: new UTEnergyPerMolePerTemperature(), units: EnergyPerMolePerTemperatureUnits.JpermolperK);
-            // The vapour pressure of water is created with a per-pressure conversion but labelled
-            // in psia. The Saturated path divides it by Pb.
+            // The vapour pressure of water, 0.2564 psia, shown in psia. The Saturated path divides
+            // it by Pb.
             AddConstant("Constants", "Constants", "Pwsat", "Vapour pressure of water",
-                () => new UTPerPressure().Convert(0.2564, PerPressureUnits.millibar, PerPressureUnits.psia),
+                () => new UTPressure().Convert(0.2564, PressureUnits.psia, PressureUnits.Pa),
                 active: true, unit: new UTPressure(), units: PressureUnits.psia);
             // Stored as the molar mass of air. F_Dry divides the AGA molar mass by this value to
             // get the ideal relative density.

@@ -577,7 +577,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         }
         else{ 
           var Tb = (double)GetConstant("Tb").OutputUnit;
-          var Pw_sat = GetConstant("Pwsat").Value;
+          var Pw_sat = GetConstant("Pwsat").OutputUnit[PressureUnits.psia];
           var R = (double)GetConstant("R").OutputUnit;
           // Wmeas is read in lb/MMscf, the unit the measured-water formula takes.
           var Wmeas = GetInput("Wmeas").InputUnit[DensityUnits.lbperMMft3];

@@ -127,6 +127,23 @@ namespace StackTests
         }
 
         /// <summary>
+        /// GPA 2172, saturated analysis: the water mole fraction is the vapour pressure of water at
+        /// 60 °F over the base pressure, 0.2564 / 14.696 psia ≈ 1.745 %.
+        /// </summary>
+        [Theory]
+        [InlineData("K249")]
+        [InlineData("F108")]
+        public void Gpa2172SaturatedWaterContentIsTheVapourPressureOverTheBasePressure(string reference)
+        {
+            var calculation = Pick(reference);
+            calculation.GetInput("Methane").Value = 1.0;
+            Select(calculation, "BasePress", "14696");
+            Select(calculation, "Analysis", "Saturated");
+
+            Assert.Equal(0.2564 / 14.696 * 100, calculation.GetOutput("Wet_WaterContent").Value, 9);
+        }
+
+        /// <summary>
         /// ISO 5167 orifice plate check: a plate thicker than 3.2 mm in a 60 mm meter tube fails the
         /// thickness check (code 2), so the plate fails whatever the other checks give.
         /// </summary>
