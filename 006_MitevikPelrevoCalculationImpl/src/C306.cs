@@ -310,11 +310,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Dry_CompressibilityOfGas", "Compressibility of gas", () => Calculate()[2, 0].Value,
                 false, new UTScalar(), units: ScalarUnits.Scalar);
-            // The heating-value column is read from the tables and converted. Its label and unit
-            // arguments follow the conversion as written.
-            AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+            // The heating-value column is read from the tables in BTU/ft3 and converted to J/m3,
+            // the SI unit an output's value is held in.
+            AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3),
                 false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
-            AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+            AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3),
                 false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
             AddOutput("TheoreticaliquidContent", "Theoretical Liquid Content", "Dry_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[1, 2].Value,
                 false, new UTScalar(), units: ScalarUnits.Scalar);
@@ -342,13 +342,13 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 false, new UTScalar(), units: ScalarUnits.Scalar);
             AddOutput("Compressibility", "Wet_CompressibilityOfAir_Saturated", "Compressibility of air (saturated)", () => Calculate()[2, 3].Value,
                 false, new UTScalar(), units: ScalarUnits.Scalar);
-            AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+            AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 1].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3),
                 false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
-            AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 3].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+            AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 3].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3),
                 false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
-            AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 2].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+            AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 2].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3),
                 false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
-            AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.KJperm3, EnergyPerStandardVolumeUnits.Btuperft3),
+            AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0, 0].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3),
                 false, new UTEnergyPerStandardVolume(), units: EnergyPerStandardVolumeUnits.KJperm3);
         }
 

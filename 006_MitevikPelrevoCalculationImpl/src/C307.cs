@@ -479,10 +479,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddOutput("Compressibility", "Dry_CompressibilityOfGas", "Compressibility of gas", () => Calculate()[2,0].Value, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - HeatingValue
-			// Convert is called with BTU/ft3 then kJ/m3 as the unit arguments, while the declared
-			// output unit is BTU/ft3. Both heating-value outputs follow this same pattern.
-			AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,1].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
-			AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,0].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			// The tabulated BTU/ft3 is converted to J/m3, the SI unit an output's value is held in,
+			// and shown in BTU/ft3. Both heating-value outputs follow this same pattern.
+			AddOutput("HeatingValue", "Heating Value", "Dry_IdealGasHeatingValue", "Ideal gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,1].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Heating Value", "Dry_RealGasHeatingValue", "Real gas heating value", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,0].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
 			#endregion
 			#region Output Group - TheoreticaliquidContent
 			AddOutput("TheoreticaliquidContent", "Theoretical Liquid Content", "Dry_TheoreticalLiquidContentGPM", "Theoretical liquid content (GPM)", () => Calculate()[1,2].Value, false, new UTScalar(), ScalarUnits.Scalar);
@@ -509,10 +509,10 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddOutput("Compressibility", "Wet_CompressibilityOfAir_Saturated", "Compressibility of air (saturated)", () => Calculate()[2,3].Value, false, new UTScalar(), ScalarUnits.Scalar);
 			#endregion
 			#region Output Group - HeatingValue
-			AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,1].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
-			AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,3].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
-			AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,2].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
-			AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,0].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.KJperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Heating Value", "Wet_IdealGasHeatingValue_Dry", "Ideal gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,1].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Dry", "Real gas heating value (dry)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,3].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Wet_IdealGasHeatingValue_Saturated", "Ideal gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,2].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
+			AddOutput("HeatingValue", "Wet_RealGasHeatingValue_Saturated", "Real gas heating value (saturated)", () => new UTEnergyPerStandardVolume().Convert(Calculate()[0,0].Value, EnergyPerStandardVolumeUnits.Btuperft3, EnergyPerStandardVolumeUnits.Jperm3), false, new UTEnergyPerStandardVolume(), EnergyPerStandardVolumeUnits.Btuperft3);
 			#endregion
 		}
 	#endregion

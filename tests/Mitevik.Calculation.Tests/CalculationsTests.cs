@@ -144,6 +144,22 @@ namespace StackTests
         }
 
         /// <summary>
+        /// GPA 2172 with GPA 2145-89 data, dry methane at 14.696 psia: the ideal gross heating value
+        /// is methane's 1010 Btu/ft³.
+        /// </summary>
+        [Theory]
+        [InlineData("K249")]
+        [InlineData("F108")]
+        public void Gpa2172IdealHeatingValueOfMethaneIsItsTabulatedValue(string reference)
+        {
+            var calculation = Pick(reference);
+            calculation.GetInput("Methane").Value = 1.0;
+            Select(calculation, "BasePress", "14696");
+
+            Assert.Equal(1010, calculation.GetOutput("Dry_IdealGasHeatingValue").OutputUnit[Mitevik.UnitConverter.EnergyPerStandardVolumeUnits.Btuperft3], 6);
+        }
+
+        /// <summary>
         /// ISO 5167 orifice plate check: a plate thicker than 3.2 mm in a 60 mm meter tube fails the
         /// thickness check (code 2), so the plate fails whatever the other checks give.
         /// </summary>
