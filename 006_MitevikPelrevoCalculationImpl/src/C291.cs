@@ -276,8 +276,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         }
 
         /// <summary>
-        /// Scales the mass total by air density over standard density. For example, 1000 kg with
-        /// air density 1.2 and standard density 800 gives 1000 * 1.2 / 800 = 1.5.
+        /// Scales the mass total by the mass-in-air density over the standard density. For example,
+        /// 1000 kg at a standard density of 850 gives 1000 × 848.928 / 850 ≈ 998.739 kg.
         /// </summary>
         double Qm_airTotal()
         {
