@@ -399,7 +399,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] xix2 = vals[9];
                 double[] kxix2 = vals[10];
                 double[] cxix2 = vals[11];
-                unitsString = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                unitsString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 row = pmTable.NewRow();
                 row[0] = "Qv";

@@ -307,7 +307,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			vi = blockCalcArray[11];
 			ci = blockCalcArray[12];
 			
-			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
+			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 			dr = table3.NewRow();
 			dr[0] = "Qv"; dr[1] = "Volume flow rate"; dr[2] = ui[0].ToString() + unit;
 			dr[3] = "Normal"; dr[4] = vi[0];

@@ -460,9 +460,9 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] vcMass = ScreenCaclulations[10];
                 double[] sMass = ScreenCaclulations[11];
 
-                // The mass table appends the mass flow unit to the volume flow entry and the
+                // The mass table appends the volume flow unit to the volume flow entry and the
                 // density unit to the density entry.
-                row = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                row = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 dr = mass.NewRow();
                 dr[0] = "Qv";

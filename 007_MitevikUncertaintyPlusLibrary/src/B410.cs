@@ -302,7 +302,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             // This unit text is appended to turn the cell into a string. Only the quoted and
             // standard uncertainty columns get it, while the product column stays numeric.
-            formatting = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
+            formatting = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             dr = massBudget.NewRow();
             dr[0] = "Qv";
             dr[1] = "Volume flow rate";

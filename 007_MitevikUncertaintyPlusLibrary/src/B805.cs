@@ -293,7 +293,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 // This label is added to the volume-flow uncertainty and its standard value in the
                 // mass table.
-                string strunits = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                string strunits = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
                 DataRow row = inputTableM.NewRow();
                 row[0] = "Qv";
                 row[1] = "Volume flow rate";

@@ -500,7 +500,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 double[] mDivisors          = bc[10];
                 double[] mCoefficients      = bc[11];
 
-                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
                 dr = massTable.NewRow();
 
@@ -517,7 +517,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 sum += Math.Pow(mComponents[0] / mDivisors[0] * mCoefficients[0], 2);
 
                 // The unit is switched to density before the density row, because the first mass
-                // row used the mass flow unit.
+                // row used the volume flow unit.
                 unit = " " + EnumHelper.GetDescription(DensityUnits.Kgperm3);
 
                 dr = massTable.NewRow();

@@ -430,7 +430,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 uncertaintyParameters = blockValues[9];
                 uncertaintyKFactors = blockValues[10];
                 uncertaintySensitivityFactors = blockValues[11];
-                unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
                 row = uQmTable.NewRow();
                 row[0] = "Qv";
                 row[1] = "Volume flow rate";

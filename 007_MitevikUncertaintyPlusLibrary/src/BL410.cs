@@ -366,7 +366,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var coeffArray2 = tempArray[8];
             // The unit text is appended to the value cells, so those columns hold strings rather
             // than doubles in this table.
-            var string1 = string.Format(" {0}", EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
+            var string1 = string.Format(" {0}", EnumHelper.GetDescription(VolumePerTimeUnits.m3pers));
             row = ipFlowMass.NewRow();
             row[0] = "Qv";
             row[1] = "Volume flow rate";

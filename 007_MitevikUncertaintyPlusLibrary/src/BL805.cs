@@ -366,8 +366,6 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] avof = _calc[7];
             DataTable tab2 = CommonFunctions.CreateInputTableAndColumns();
 
-            unitlabel1 = string.Format(" {0}", MassPerTimeUnits.KgPers.GetDescription());
-
             row = tab2.NewRow();
             row[0] = "Qv";
             row[1] = "Volume flow rate";
@@ -376,6 +374,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = acof[0];
             row[5] = (combrunc[0] / acof[0]).ToString() + unitlabel1;
             row[6] = avof[0];
+            unitlabel1 = string.Format(" {0}", MassPerTimeUnits.KgPers.GetDescription());
             row[7] = (combrunc[0] / acof[0] * avof[0]).ToString() + unitlabel1;
             tab2.Rows.Add(row);
             _combvolbudget += Math.Pow((combrunc[0] / acof[0] * avof[0]), 2.0);

@@ -263,6 +263,21 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The mass budget of the liquid ultrasonic meter carries the volume flow's expanded
+        /// uncertainty, in m³/s, the unit it is computed in.
+        /// </summary>
+        [Fact]
+        public void UltrasonicMassBudgetShowsTheVolumeFlowUncertaintyInAVolumeFlowUnit()
+        {
+            var block = new B202();
+            block.GetOutput("MassFlowRate").IsActive = true;
+            block.GetInput("Density").Value = 800; // kg/m³
+
+            var row = block.InputTables.Single(t => t.Name == "Mass flow rate").Table.Rows[0];
+            Assert.Equal($"{block.GetOutput("VolExpAbsUnc").OutputUnit[VolumePerTimeUnits.m3pers]} m³/s", row[2]);
+        }
+
+        /// <summary>
         /// The net oil summary row shows the standard volume flow in the Sm³/hr its label names.
         /// </summary>
         [Fact]
