@@ -1098,8 +1098,8 @@ namespace Mitevik.UncertaintyPlus.Library
                 // these bands the base Cd uncertainty is 0.
                 if (B >= 0.1 && B < 0.2)
                 {
-                    // For example, β = 0.15 gives 0.1·Cd·0.55 = 0.055·Cd.
-                    U_cd = 0.1 * Cd * (0.7 - B);
+                    // For example, β = 0.15 gives 0.01·Cd·0.55 = 0.0055·Cd.
+                    U_cd = 0.01 * Cd * (0.7 - B);
                 }
                 else if (B >= 0.2 && B <= 0.6)
                 {

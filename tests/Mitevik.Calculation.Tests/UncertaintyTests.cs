@@ -263,6 +263,16 @@ namespace StackTests
         }
 
         /// <summary>
+        /// ISO 5167 orifice for 0.1 ≤ β &lt; 0.2: U(Cd) = (0.7 − β) % of Cd, here at β = 0.15 in a
+        /// 300 mm pipe at a high Reynolds number (no small-pipe or low-Reynolds terms).
+        /// </summary>
+        [Fact]
+        public void IsoDischargeCoefficientUncertaintyAtSmallBetaIsAPercentageOfCd()
+        {
+            Assert.Equal(0.01 * 0.6 * (0.7 - 0.15), B301.Fun_U_Cd(0.3, 0.15, 0.6, 0, 1e8, 0), 12);
+        }
+
+        /// <summary>
         /// The mass budget of the liquid ultrasonic meter carries the volume flow's expanded
         /// uncertainty, in m³/s, the unit it is computed in.
         /// </summary>
