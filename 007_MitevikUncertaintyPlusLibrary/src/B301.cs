@@ -1134,9 +1134,9 @@ namespace Mitevik.UncertaintyPlus.Library
             //dependent of D
             if (D < 0.07112 && standard == 0)
             {
-                // Inside this term D is divided by 25.4, while the condition compares D in metres
-                // against 0.07112.
-                U_cd += 0.009 * (0.75 - B) * (2.8 - (D / 25.4));
+                // D is in metres, as in the condition, so D / 0.0254 is the diameter in inches
+                // (the standard's D in mm over 25.4).
+                U_cd += 0.009 * (0.75 - B) * (2.8 - (D / 0.0254));
             }
 
             // An extra 0.005 is added whenever β > 0.5 and Re < 10000, under both standards.
