@@ -394,7 +394,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
             
-            string units = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            string units = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             DataRow newRow = outputTable.NewRow();
             newRow[0] = "qs";
             newRow[1] = "Standard volume flow rate";

@@ -1512,8 +1512,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             outputTable.Rows.Add(dr);
 
-            // Volume rows print OutputUnit directly, labelled m3/h.
-            uom = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            // Volume rows print OutputUnit directly, in its SI unit, labelled Sm³/s.
+            uom = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             dr = outputTable.NewRow();
 
             dr[0] = "qso";

@@ -469,7 +469,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (GetOutput("StdFlowRate").IsActive)
             {
-                unitsTxt = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+                unitsTxt = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
                 row = outputTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
@@ -484,7 +484,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (GetOutput("MassFlowRate").IsActive)
             {
-                unitsTxt = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                unitsTxt = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
                 row = outputTable.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";

@@ -367,7 +367,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[7] = (GetOutput("MassWaterExpRelUnc").OutputUnit[FactorUnits.PerCent]).ToString() + " %";
             table.Rows.Add(row);
 
-            string vol_u_str = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            string vol_u_str = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 
             row = table.NewRow();
             row[0] = "qso";

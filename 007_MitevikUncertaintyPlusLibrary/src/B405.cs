@@ -542,8 +542,8 @@ namespace Mitevik.UncertaintyPlus.Library
             #region Standard Volume Outputs
             if (GetOutput("StdFlowRate").IsActive)
             {
-                // Standard volume outputs are in standard m³/h, so the label changes with them.
-                row = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+                // Standard volume values are printed in SI, standard m³/s, so the label changes with them.
+                row = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
 
                 dr = table.NewRow();
                 dr[0] = "qs";
@@ -563,8 +563,8 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (GetOutput("MassFlowRate").IsActive)
             {
-                // Mass outputs are in kg/h.
-                row = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                // Mass values are printed in SI, kg/s.
+                row = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
 
                 dr = table.NewRow();
                 dr[0] = "qm";

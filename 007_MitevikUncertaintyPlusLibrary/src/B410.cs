@@ -420,7 +420,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dr[7] = GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent] + " %";
             dt.Rows.Add(dr);
 
-            unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             dr = dt.NewRow();
             dr[0] = "qs";
             dr[1] = "Standard volume flow rate";

@@ -485,7 +485,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             DataRow row = outputTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -501,7 +501,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
 
-            unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             row = outputTable.NewRow();
             row[0] = "qs";
             row[1] = "Standard volume flow rate";
@@ -515,7 +515,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
 
-            unitString = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            unitString = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             row = outputTable.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";

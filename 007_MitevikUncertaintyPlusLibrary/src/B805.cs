@@ -342,7 +342,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataTable outputTable = CommonFunctions.CreateOutputTableAndColumns();
 
-            string strunits = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            string strunits = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             DataRow row = outputTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -356,7 +356,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[7] = GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             outputTable.Rows.Add(row);
 
-            strunits = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            strunits = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             row = outputTable.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";

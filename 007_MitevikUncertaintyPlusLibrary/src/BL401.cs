@@ -579,7 +579,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (GetOutput("StdFlowRate").IsActive)
             {
-                unit    = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+                unit    = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
                 dr      = dt.NewRow();
 
                 dr[0] = "qs";
@@ -596,7 +596,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (GetOutput("MassFlowRate").IsActive)
             {
-                unit    = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                unit    = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
                 dr      = dt.NewRow();
 
                 dr[0] = "qm";

@@ -476,7 +476,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             DataTable qTable = CommonFunctions.CreateOutputTableAndColumns();
-            string unit = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            string unit = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             var row = qTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -491,7 +491,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (this.GetOutput("StdFlowRate").IsActive)
             {
-                unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+                unit = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
                 row = qTable.NewRow();
                 row[0] = "qs";
                 row[1] = "Standard volume flow rate";
@@ -506,7 +506,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (this.GetOutput("MassFlowRate").IsActive)
             {
-                unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                unit = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
                 row = qTable.NewRow();
                 row[0] = "qm";
                 row[1] = "Mass flow rate";

@@ -457,12 +457,12 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             var opFlow = CommonFunctions.CreateOutputTableAndColumns();
 
-            var _string = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            var _string = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             var row = opFlow.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
-            // The absolute values are printed in whatever unit OutputUnit converts to, with the
-            // unit label taken from the declared output unit.
+            // The absolute values are printed in the SI unit OutputUnit holds, and labelled with
+            // that unit.
             row[2] = $"{(double)GetOutput("VolFlowRate").OutputUnit} {_string}";
             row[3] = $"{(double)GetOutput("VolStdAbsUnc").OutputUnit} {_string}";
             row[4] = "Normal";
@@ -486,7 +486,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[7] = ($"{(GetOutput("MassExpRelUnc").OutputUnit[FactorUnits.PerCent])} %");
             opFlow.Rows.Add(row);
 
-            _string = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            _string = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             row = opFlow.NewRow();
             row[0] = "qs";
             row[1] = "Standard volume flow rate";

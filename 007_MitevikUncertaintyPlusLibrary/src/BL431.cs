@@ -560,7 +560,7 @@ namespace Mitevik.UncertaintyPlus.Library
             DataTable dataTable = CommonFunctions.CreateOutputTableAndColumns();
 
 
-            string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            string unitString = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
             DataRow dataRow;
 
@@ -582,7 +582,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             if (this.GetOutput("StdFlowRate").IsActive)
             {
-                unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+                unitString = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
                 dataRow = dataTable.NewRow();
                 dataRow[0] = "qs";
                 dataRow[1] = "Standard volume flow rate";

@@ -549,7 +549,7 @@ namespace Mitevik.UncertaintyPlus.Library
         private void UpdateOutputTable()
         {
             System.Data.DataTable olsAndDds = CommonFunctions.CreateOutputTableAndColumns();
-            string unitDesc = EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            string unitDesc = EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
             // Checking only the volume outputs is enough: the NaN from the accuracy term reaches
             // every block through the volume uncertainty.
@@ -570,7 +570,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : this.GetOutput("VolExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             olsAndDds.Rows.Add(row);
 
-            unitDesc = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+            unitDesc = EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
             row = olsAndDds.NewRow();
             row[0] = "qs";
             row[1] = "Standard volume flow rate";
@@ -582,7 +582,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[7] = hasReynoldsIssue ? REYNOLD_RANGE_ISSUE : this.GetOutput("StdExpRelUnc").OutputUnit[FactorUnits.PerCent].ToString() + " %";
             olsAndDds.Rows.Add(row);
 
-            unitDesc = EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            unitDesc = EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             row = olsAndDds.NewRow();
             row[0] = "qm";
             row[1] = "Mass flow rate";

@@ -308,5 +308,20 @@ namespace StackTests
             var row = block.OutputTable.Rows.Cast<System.Data.DataRow>().Single(r => (string)r[0] == "qso");
             Assert.Equal($"{block.GetOutput("StdNetOilFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3perhr]} Sm³/hr", row[2]);
         }
+
+        /// <summary>
+        /// The water turbine summary row shows the standard volume flow in the unit its label
+        /// names.
+        /// </summary>
+        [Fact]
+        public void WaterTurbineSummaryShowsTheStandardVolumeFlowInTheUnitOfItsLabel()
+        {
+            var block = new B410();
+            block.GetInput("Density").Value = 998; // kg/m³
+            block.GetInput("StdDensity").Value = 999;
+
+            var row = block.OutputTable.Rows.Cast<System.Data.DataRow>().Single(r => (string)r[0] == "qs");
+            Assert.Equal($"{block.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3pers]} Sm³/s", row[2]);
+        }
     }
 }
