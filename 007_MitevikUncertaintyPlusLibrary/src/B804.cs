@@ -178,9 +178,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
         private int ReynoldsNumberValid()
         {
-            // With the defaults, Re = 799.9·30·0.1/0.41 ≈ 5853. That is below Remin (20000), so
-            // the default inputs already trigger the below-minimum warning and the NaN accuracy
-            // term.
+            // With the defaults, Re = 799.9·30·0.1/0.00041 ≈ 5.85e6 (0.41 cP). That is above Remax
+            // (2e6), so the default inputs already trigger the above-maximum warning and the NaN
+            // accuracy term.
             double re = (double)GetIntermediate("Re").OutputUnit;
             if (re < (double)GetInput("Remin").InputUnit)
                 return 1;
