@@ -1136,13 +1136,13 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 // D is in metres, as in the condition, so D / 0.0254 is the diameter in inches
                 // (the standard's D in mm over 25.4).
-                U_cd += 0.009 * (0.75 - B) * (2.8 - (D / 0.0254));
+                U_cd += 0.009 * Cd * (0.75 - B) * (2.8 - (D / 0.0254));
             }
 
-            // An extra 0.005 is added whenever β > 0.5 and Re < 10000, under both standards.
+            // An extra 0.5 % of Cd is added whenever β > 0.5 and Re < 10000, under both standards.
             if (B > 0.5 && ReD < 10000)
             {
-                U_cd += 0.005;
+                U_cd += 0.005 * Cd;
             }
 
             // U(Cdadd)

@@ -347,11 +347,11 @@ namespace Mitevik.UncertaintyPlus.Library
             // The small-pipe term uses D in metres against 2.8 inches (2.8*0.0254 m).
             if (D < 2.8 * 0.0254 && standard == 0)
             {
-                U_Cd += 0.009 * (0.75 - B) * ((2.8) - D / 0.0254);
+                U_Cd += 0.009 * Cd * (0.75 - B) * ((2.8) - D / 0.0254);
             }
             if (B > 0.5 && ReD < 10000.0)
             {
-                U_Cd += 0.005;
+                U_Cd += 0.005 * Cd;
             }
             U_Cd += Cd * U_Cdadd;
             return U_Cd;

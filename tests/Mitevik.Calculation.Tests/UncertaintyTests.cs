@@ -273,13 +273,15 @@ namespace StackTests
         }
 
         /// <summary>
-        /// ISO 5167 orifice in a pipe under 71.12 mm adds 0.9·(0.75 − β)·(2.8 − D/25.4 mm) %: in a
-        /// 50 mm pipe at β = 0.5, on top of the 0.5 % (Cd = 1).
+        /// ISO 5167 orifice in a pipe under 71.12 mm adds 0.9·(0.75 − β)·(2.8 − D/25.4 mm) % of Cd:
+        /// in a 50 mm pipe at β = 0.5, on top of the 0.5 %; below Re = 10000 at β > 0.5 another
+        /// 0.5 % of Cd.
         /// </summary>
         [Fact]
         public void IsoDischargeCoefficientUncertaintyInASmallPipeAddsTheTermOfItsDiameterInInches()
         {
-            Assert.Equal(0.005 + 0.009 * (0.75 - 0.5) * (2.8 - 50 / 25.4), B301.Fun_U_Cd(0.05, 0.5, 1, 0, 1e8, 0), 12);
+            Assert.Equal(0.6 * (0.005 + 0.009 * (0.75 - 0.5) * (2.8 - 50 / 25.4)), B301.Fun_U_Cd(0.05, 0.5, 0.6, 0, 1e8, 0), 12);
+            Assert.Equal(0.6 * (0.005 + 0.005), CommonFunctions.Fun_U_Cd(0.3, 0.55, 0.6, 0, 5000, 0, 1), 12);
         }
 
         /// <summary>
