@@ -868,14 +868,14 @@ namespace Mitevik.UncertaintyPlus.Library
             var pd11 = values[8];
             var pd01 = values[9];
 
-            var uom = " " + EnumHelper.GetDescription(PressureUUnits.bar);
+            var uom = " " + EnumHelper.GetDescription(PressureUUnits.Pa);
             var nr = dtablecls.NewRow();
             nr[0] = "Pm";
             nr[1] = "Coriolis meter pressure";
             nr[2] = x[0] + uom;
             nr[3] = "Normal";
             nr[4] = PD_Div[0];
-            // Standard uncertainty, e.g. 0.2463 bar / 2 ≈ 0.1231 bar.
+            // Standard uncertainty, e.g. 24627 Pa / 2 ≈ 12314 Pa.
             nr[5] = (x[0] / PD_Div[0]) + uom;
             nr[6] = pd00[0];
             nr[7] = (x[0] / PD_Div[0]) * pd00[0];
@@ -913,7 +913,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[2] / PD_Div[2]) * pd00[2], 2);
 
-            uom = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            uom = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             nr = dtablecls.NewRow();
             nr[0] = "Qm,mix,m";
             nr[1] = "Coriolis meter mass flowrate";
@@ -1020,7 +1020,7 @@ namespace Mitevik.UncertaintyPlus.Library
             #region input uncertainty settings for mass flow rate (water)
             uncSum2 = 0;
 
-            uom = " " + EnumHelper.GetDescription(PressureUUnits.bar);
+            uom = " " + EnumHelper.GetDescription(PressureUUnits.Pa);
             nr = dtablemas.NewRow();
             nr[0] = "Pm";
             nr[1] = "Coriolis meter pressure";
@@ -1062,7 +1062,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             uncSum2 += Math.Pow((x[2] / PD_Div[2]) * pd10[2], 2);
 
-            uom = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            uom = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             nr = dtablemas.NewRow();
             nr[0] = "Qm,mix,m";
             nr[1] = "Coriolis meter mass flowrate";

@@ -572,7 +572,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var m_Excl_Unc2 = calculations[10];
             var DefDivisor2 = calculations[11];
             var val_excl2 = calculations[12];
-            string unitName = String.Concat(" ", EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr));
+            string unitName = String.Concat(" ", EnumHelper.GetDescription(VolumePerTimeUnits.m3pers));
 
             dr = dt1.NewRow();
             dr[0] = "Qv";
@@ -676,7 +676,7 @@ namespace Mitevik.UncertaintyPlus.Library
             dt3.Rows.Add(dr);
             Sum += Math.Pow(((m_Excl_Unc4[0] / DefDivisor4[0]) * val_excl4[0]), 2);
 
-            string energyUnitName = String.Concat(" ", EnumHelper.GetDescription(EnergyPerVolumeUnits.MMBtuperft3));
+            string energyUnitName = String.Concat(" ", EnumHelper.GetDescription(EnergyPerVolumeUnits.MJperm3));
             dr = dt3.NewRow();
             dr[0] = "ECF";
             dr[1] = "Energy correction factor";

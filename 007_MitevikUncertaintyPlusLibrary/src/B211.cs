@@ -336,9 +336,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			vi = blockCalcArray[14];
 			ci = blockCalcArray[15];
 
-			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(EnergyPerTimeUnits.KJpers);
+			unit = " " + Mitevik.UnitConverter.EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 			dr = table4.NewRow();
-			dr[0] = "Qe"; dr[1] = "Energy flow rate"; dr[2] = ui[0].ToString() + unit;
+			dr[0] = "Qv"; dr[1] = "Volume flow rate"; dr[2] = ui[0].ToString() + unit;
 			dr[3] = "Normal"; dr[4] = vi[0];
 			dr[5] = (ui[0] / vi[0]).ToString() + unit; dr[6] = ci[0]; dr[7] = ui[0] / vi[0] * ci[0];
 			table4.Rows.Add(dr);

@@ -346,7 +346,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // Columns 2 and 5 of the derived tables hold the value formatted with its unit as
             // text, while the other value columns hold raw doubles. The table columns must
             // therefore accept both types.
-            string unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            string unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
             DataRow UDinRow2 = StdInputTable.NewRow();
             UDinRow2[0] = "qv";
@@ -386,9 +386,9 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] MassFlow_cXi = results[11];
             double[] MassFlow_sXi = results[12];
 
-            // The volume uncertainty in the mass table is labelled in m³/h, the same as in the
+            // The volume uncertainty in the mass table is labelled in m³/s, the same as in the
             // standard-volume table.
-            unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
             DataRow UDinRow5 = MassInputTable.NewRow();
             UDinRow5[0] = "qv";
@@ -430,11 +430,11 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] EnergyFlow_cXi = results[14];
             double[] EnergyFlow_sXi = results[15];
 
-            unitString = " " + EnumHelper.GetDescription(EnergyPerTimeUnits.Jpers);
+            unitString = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
 
             DataRow UDinRow7 = EnergyInputTable.NewRow();
-            UDinRow7[0] = "qe";
-            UDinRow7[1] = "Energy flow rate";
+            UDinRow7[0] = "qv";
+            UDinRow7[1] = "Volume flow rate";
             UDinRow7[2] = EnergyFlow_uXi[0] + unitString;
             UDinRow7[3] = "Normal";
             UDinRow7[4] = EnergyFlow_cXi[0];

@@ -134,7 +134,7 @@ namespace Mitevik.UncertaintyPlus.Library
             string _massSymbol = "U(Qm)";
             string _unit_mass = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
             _uncMass = GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr];
-            string _unit_energy = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers));
+            string _unit_energy = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr));
 
             _tempDataRow = _inputTable.NewRow();
             _tempDataRow[0] = _massSymbol;

@@ -1186,14 +1186,14 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             DataRow dr;
             var block = BlockCalculations();
-            string lenUnit = Environment.NewLine + EnumHelper.GetDescription(LengthUnits.mm);
-            string presUnit = Environment.NewLine + EnumHelper.GetDescription(PressureUUnits.bar);
+            string lenUnit = Environment.NewLine + EnumHelper.GetDescription(LengthUnits.m);
+            string presUnit = Environment.NewLine + EnumHelper.GetDescription(PressureUUnits.Pa);
             string perTempUnit = Environment.NewLine + EnumHelper.GetDescription(PerTemperatureUnits.Celcius);
             string tempUnit = Environment.NewLine + EnumHelper.GetDescription(TemperatureUnits.Celcius);
-            string qvUnit = Environment.NewLine + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
-            string qsUnit = Environment.NewLine + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
-            string qmUnit = Environment.NewLine + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
-            string qeUnit = Environment.NewLine + EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr);
+            string qvUnit = Environment.NewLine + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
+            string qsUnit = Environment.NewLine + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
+            string qmUnit = Environment.NewLine + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
+            string qeUnit = Environment.NewLine + EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers);
             string velUnit = Environment.NewLine + EnumHelper.GetDescription(VelocityUnits.MetresPerSec);
 
             double temp = 0;
@@ -1629,7 +1629,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
             //unc bkanker
             DataTable qv_dt = CommonFunctions.CreateInputTableAndColumns();
-            //Correction units for this table (m3/h)
+            //Correction units for this table (m3/s)
             temp = 0;
             // Indices 7–9 are the mass-flow budget. The table is stored as qv_dt and shown under
             // "Mass flow rate".
@@ -1674,7 +1674,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // if started
             if (GetOptionGroup("Module").GetOption("CalculatedDensity").BoolValue)
             {
-                //'Correction units for this table (m3/h)
+                //'Correction units for this table (m3/s)
                 DataTable qs_dt = CommonFunctions.CreateInputTableAndColumns();
                 temp = 0;
                 var m_unc_Qs = block[10];
@@ -1713,7 +1713,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 dr[7] = (Math.Sqrt(temp)).ToString() + qsUnit;
                 qs_dt.Rows.Add(dr);
 
-                //'Correction units for this table (m3/h)
+                //'Correction units for this table (m3/s)
                 DataTable qe_dt = CommonFunctions.CreateInputTableAndColumns();
                 temp = 0;
                 var m_unc_Qe = block[13];
@@ -1831,14 +1831,14 @@ namespace Mitevik.UncertaintyPlus.Library
                     qeq3_lbl = Environment.NewLine + EnumHelper.GetDescription(EnergyPerStandardVolumeUnits.MJperm3);
                     vq_lbl = "Standard volume flow rate";
                     q3_lbl = "U(Qsv)";
-                    q3_unit = Environment.NewLine + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
+                    q3_unit = Environment.NewLine + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
                 }
                 else
                 {
                     qeq3_lbl = Environment.NewLine + EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg);
                     vq_lbl = "Mass flow rate";
                     q3_lbl = "U(Qm)";
-                    q3_unit = Environment.NewLine + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+                    q3_unit = Environment.NewLine + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
                 }
 
                 DataTable qe_dt = CommonFunctions.CreateInputTableAndColumns();

@@ -590,7 +590,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             var err = 0.0d;
 
-            unitDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            unitDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             string exponent = $" %";
             double[][] blockResult = BlockCalculations1();
             double[] blockInputUncertaintyStandard = blockResult[1];
@@ -964,10 +964,10 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] blockSensitivity3 = blockResult3[3];
 
             double err3 = 0.0d;
-            exponent = $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr)}";
-            // Table 3 switches units: contributions are in Stdm3/h while the inputs are in kg/h
+            exponent = $" {EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)}";
+            // Table 3 switches units: contributions are in Stdm3/s while the inputs are in kg/s
             // and kg/Stdm3.
-            unitDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            unitDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             dr = bl302Input3Table.NewRow();
             {
                 dr[0] = "U(QMcorr)";
@@ -1013,11 +1013,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double err4 = 0.0d;
 
-            exponent = $" {EnumHelper.GetDescription(EnergyPerTimeUnits.KJpers)}";
+            exponent = $" {EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers)}";
             // The unit labels of the first table 4 row follow the CalVal option, matching the
             // branch taken in BlockCalculations4.
-            unitDesc = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr) :
-                                                        EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr));
+            unitDesc = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers) :
+                                                        EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
             dr = bl302Input4Table.NewRow();
             {
                 dr[0] = GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? "U(qs)" : "U(QMcorr)";

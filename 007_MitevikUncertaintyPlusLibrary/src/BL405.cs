@@ -247,7 +247,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] uncertaintyParameters = blockValues[3];
             double[] uncertaintyKFactors = blockValues[4];
             double[] uncertaintySensitivityFactors = blockValues[5];
-            unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+            unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
             var row = qvTable.NewRow();
             row[0] = "U(cal)";
             row[1] = "Calibration";
@@ -388,7 +388,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 uncertaintyParameters = blockValues[6];
                 uncertaintyKFactors = blockValues[7];
                 uncertaintySensitivityFactors = blockValues[8];
-                unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr);
+                unit = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers);
                 row = uQsTable.NewRow();
                 row[0] = "Qv";
                 row[1] = "Volume flow rate";

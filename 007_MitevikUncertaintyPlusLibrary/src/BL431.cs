@@ -375,7 +375,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double[][] varrArr = BlockCalculations();
 
-            string unit_qv = string.Format(" {0}", EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr));
+            string unit_qv = string.Format(" {0}", EnumHelper.GetDescription(VolumePerTimeUnits.m3pers));
             double sum_qv = 0;
             double[] Uqv = varrArr[3];
             double[] Kqv = varrArr[4];
@@ -436,7 +436,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The standard-volume and mass tables are added only when their outputs are active.
             if (this.GetOutput("StdFlowRate").IsActive)
             {
-                unitString = string.Format(" {0}", EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr));
+                unitString = string.Format(" {0}", EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers));
 
                 double sum_qs = 0;
 

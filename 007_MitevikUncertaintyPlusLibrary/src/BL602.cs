@@ -440,7 +440,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var sensitivity = calc[6];
             double qmUncorr = 0;
 
-            var MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            var MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             
             //Uncertainty in measured discharge coefficient
             DataRow R = VarUCorrG.NewRow();
@@ -521,7 +521,7 @@ namespace Mitevik.UncertaintyPlus.Library
             VarUCorrG.Rows.Add(R);
             qmUncorr = qmUncorr + Math.Pow((uncertainty[5] / coefficients[5] * sensitivity[5]), 2);
 
-            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             //Uncertainty in computation
             R = VarUCorrG.NewRow();
             R[0] = "U(Comp)";
@@ -745,7 +745,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
 
             //Wet gas correction factor
-            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             R = VarUCorr.NewRow();
             R[0] = "U(ϕ)";
             R[1] = "Correction factor";
@@ -776,8 +776,8 @@ namespace Mitevik.UncertaintyPlus.Library
             double qs_sum = 0;
 
             //Uncertainty in measured mass flow rate
-            var SVolFUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
-            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
+            var SVolFUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers);
+            MassUnit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers);
             R = VarUStdQg.NewRow();
             R[0] = "U(QMcorr)";
             R[1] = "Mass flow rate";
@@ -822,11 +822,11 @@ namespace Mitevik.UncertaintyPlus.Library
             double qe_sum = 0;
 
             //Uncertainty in measured standard volume flow rate
-            var kW = GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnergyPerTimeUnits.KJpers : EnergyPerTimeUnits.KJpers;
+            var kW = GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? EnergyPerTimeUnits.MJpers : EnergyPerTimeUnits.MJpers;
             var CVUnit = " " + EnumHelper.GetDescription(kW);
             SVolFUnit = " " + (GetOptionGroup("CalVal").GetOption("Vol").BoolValue
-                ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr)
-                : EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr));
+                ? EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers)
+                : EnumHelper.GetDescription(MassPerTimeUnits.KgPers));
 
             R = VarUStdQe.NewRow();
             R[0] = GetOptionGroup("CalVal").GetOption("Vol").BoolValue ? "U(qs)" : "U(QMcorr)";

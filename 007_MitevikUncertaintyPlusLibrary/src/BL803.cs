@@ -304,9 +304,9 @@ namespace Mitevik.UncertaintyPlus.Library
             double[][] outputArr = this.BlockCalculations();
 
             string lengthDesc = " " + EnumHelper.GetDescription(LengthUnits.m); // Meter
-            string volumePerTimeDesc = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3perhr); // m³/h
-            string standardVolumePerTimeDesc = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr); // m³/h
-            string massPerTimeDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr); // kg/h
+            string volumePerTimeDesc = " " + EnumHelper.GetDescription(VolumePerTimeUnits.m3pers); // m³/s
+            string standardVolumePerTimeDesc = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3pers); // Sm³/s
+            string massPerTimeDesc = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPers); // kg/s
             string energyPerTimeDesc = " " + EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr); // MJ/h
 
             // This running sum of squared contributions is recomputed here only for the
