@@ -504,6 +504,8 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] kValues2 = outputArr[14];
             double[] dYi2 = outputArr[15];
 
+            // The contributions are in kW·h/s (m³/s times kW·h/m³); 3.6 MJ a kW·h and 3600 s an
+            // hour give the MJ/h of their label.
             row = energyFlowRateBlockTable.NewRow();
             row[0] = "qv";
             row[1] = "Volume flow rate";
@@ -512,7 +514,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = kValues2[0];
             row[5] = reynoldIssue ? REYNOLD_RANGE_ISSUE : (ui3[0] / kValues2[0]) + volumePerTimeDesc;
             row[6] = dYi2[0];
-            row[7] = reynoldIssue ? REYNOLD_RANGE_ISSUE : (ui3[0] / kValues2[0] * dYi2[0]) + energyPerTimeDesc;
+            row[7] = reynoldIssue ? REYNOLD_RANGE_ISSUE : (ui3[0] / kValues2[0] * dYi2[0] * 3.6 * 3600) + energyPerTimeDesc;
             energyFlowRateBlockTable.Rows.Add(row);
             uncertaintyOutput = uncertaintyOutput + Math.Pow(ui3[0] / kValues2[0] * dYi2[0], 2);
 
@@ -525,7 +527,7 @@ namespace Mitevik.UncertaintyPlus.Library
             row[4] = kValues2[1];
             row[5] = ui3[1] / kValues2[1] + energyDesc;
             row[6] = dYi2[1];
-            row[7] = (ui3[1] / kValues2[1] * dYi2[1]) + energyPerTimeDesc;
+            row[7] = (ui3[1] / kValues2[1] * dYi2[1] * 3.6 * 3600) + energyPerTimeDesc;
             energyFlowRateBlockTable.Rows.Add(row);
             uncertaintyOutput = uncertaintyOutput + Math.Pow(ui3[1] / kValues2[1] * dYi2[1], 2);
 
@@ -534,7 +536,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             row = energyFlowRateBlockTable.NewRow();
             row[6] = "√Σ(ci·ui)²";
-            row[7] = reynoldIssue ? REYNOLD_RANGE_ISSUE : Math.Sqrt(uncertaintyOutput) + energyPerTimeDesc;
+            row[7] = reynoldIssue ? REYNOLD_RANGE_ISSUE : Math.Sqrt(uncertaintyOutput) * 3.6 * 3600 + energyPerTimeDesc;
             energyFlowRateBlockTable.Rows.Add(row);
 
             this.InputTables = new List<UncertaintyTable>

@@ -325,5 +325,20 @@ namespace StackTests
             var row = block.OutputTable.Rows.Cast<System.Data.DataRow>().Single(r => (string)r[0] == "qs");
             Assert.Equal($"{block.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3pers]} Sm³/s", row[2]);
         }
+
+        /// <summary>
+        /// The gas flow rate energy budget closes on the energy flow's standard uncertainty in the
+        /// MJ/hr its label names.
+        /// </summary>
+        [Fact]
+        public void FlowRateEnergyBudgetTotalIsTheEnergyUncertaintyInItsLabel()
+        {
+            var block = new BL803();
+
+            var rows = block.InputTables.Single(t => t.Name == "Energy flow rate").Table.Rows;
+            var total = ((string)rows[rows.Count - 1][7]).Split(' ');
+            Assert.Equal("MJ/hr", total[1]);
+            Assert.Equal(block.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], double.Parse(total[0]), 6);
+        }
     }
 }
