@@ -343,7 +343,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double u_E = temp[4][1];
             double u_du = temp[4][2];
             double u_Du = temp[4][3];
-            double qmg_corr_uncor = qm[1];
+            double qmg_corr_uncor = qm[0];
 
             //prerequisite
             double[] inpcl = { Cd, E, dp, X, n, rho1, an, pi_liq, pw, phcl, WLMR1, u_WG };

@@ -340,5 +340,20 @@ namespace StackTests
             Assert.Equal("MJ/hr", total[1]);
             Assert.Equal(block.GetOutput("EnergyStdAbsUnc").OutputUnit[EnergyPerTimeUnits.MJperhr], double.Parse(total[0]), 6);
         }
+
+        /// <summary>
+        /// The wet gas orifice gives the corrected gas mass flow's relative uncertainty as its
+        /// expanded uncertainty over the flow, in the same units.
+        /// </summary>
+        [Fact]
+        public void WetGasOrificeCorrectedMassRelativeUncertaintyIsTheExpandedOverTheFlow()
+        {
+            var block = new BL302();
+            block.GetInput("Pressure").Value = 50; // bar
+            block.GetInput("DiffPressure").Value = 200; // mbar
+
+            double expected = block.GetOutput("CorrMassExpAbsUnc").OutputUnit / block.GetOutput("CorrMassFlow").OutputUnit;
+            Assert.Equal(expected, block.GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.Decimal], 9);
+        }
     }
 }
