@@ -1799,8 +1799,9 @@ namespace Mitevik.UncertaintyPlus.Library
 				double[] Tab_Core_vol = values[7];
 				string volUnit = " " + EnumHelper.GetDescription(StandardVolumePerTimeUnits.m3perhr);
 				// Only the first entry (the mass flow's expanded uncertainty, kg/s) is converted, to
-				// kg/h as the sensitivities are. The density term keeps its own units.
+				// kg/h as the sensitivities are, and labelled so. The density term keeps its own units.
 				Sens_std_vol[0] = new UTMassPerTime().Convert(Sens_std_vol[0], MassPerTimeUnits.KgPers, MassPerTimeUnits.KgPerhr);
+				unit = " " + EnumHelper.GetDescription(MassPerTimeUnits.KgPerhr);
 				
 				tempRow = stdvolumeflowrate_table.NewRow();
 				tempRow[0] = "qm";

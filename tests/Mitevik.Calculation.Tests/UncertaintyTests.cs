@@ -355,5 +355,21 @@ namespace StackTests
             double expected = block.GetOutput("CorrMassExpAbsUnc").OutputUnit / block.GetOutput("CorrMassFlow").OutputUnit;
             Assert.Equal(expected, block.GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.Decimal], 9);
         }
+
+        /// <summary>
+        /// The coriolis standard volume budget shows the mass flow's uncertainty in the kg/hr it
+        /// is converted to, whatever unit the mass flow is entered in.
+        /// </summary>
+        [Fact]
+        public void CoriolisStandardVolumeBudgetShowsTheMassUncertaintyInTheUnitOfItsLabel()
+        {
+            var block = new BL102();
+            block.GetOptionGroup("ShowStdVol").GetOption("Yes").Value = true;
+            block.GetInput("qm").Units = MassPerTimeUnits.tonnePerhr;
+            block.GetInput("qm").Value = 5;
+
+            var row = block.InputTables.Single(t => t.Name == "Standard volume flow rate").Table.Rows[0];
+            Assert.Equal($"{block.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} kg/hr", row[2]);
+        }
     }
 }
