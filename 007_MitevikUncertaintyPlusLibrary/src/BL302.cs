@@ -161,7 +161,7 @@ namespace Mitevik.UncertaintyPlus.Library
             AddOutput("Outputs", "CorrMassFlow", "Corrected gass mass flow rate", () => { return GetC311Data()[0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr);
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties()
             {
-                Value = AddOutput("Outputs", "CorrMassFlowConverted", "Corrected gass mass flow rate", () => { return GetC311Data()[1]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
+                Value = AddOutput("Outputs", "CorrMassFlowConverted", "Corrected gass mass flow rate", () => { return GetC311Data()[0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
                 AbsoluteUncertaintyStandard = AddOutput("Outputs", "CorrMassStdAbsUnc", "Mass", () => { return BlockCalculations2()[0][2]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
                 AbsoluteUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpAbsUnc", "Mass", () => { return BlockCalculations2()[0][0]; }, true, UnitTypeBase.UTMassPerTime, MassPerTimeUnits.KgPerhr),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "CorrMassExpRelUnc", "Mass", () => { return BlockCalculations2()[0][1]; }, true, UnitTypeBase.UTFactor, FactorUnits.PerCent)

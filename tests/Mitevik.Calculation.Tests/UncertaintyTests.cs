@@ -343,7 +343,7 @@ namespace StackTests
 
         /// <summary>
         /// The wet gas orifice gives the corrected gas mass flow's relative uncertainty as its
-        /// expanded uncertainty over the flow, in the same units.
+        /// expanded uncertainty over the flow they are shown with, in the same units.
         /// </summary>
         [Fact]
         public void WetGasOrificeCorrectedMassRelativeUncertaintyIsTheExpandedOverTheFlow()
@@ -352,7 +352,8 @@ namespace StackTests
             block.GetInput("Pressure").Value = 50; // bar
             block.GetInput("DiffPressure").Value = 200; // mbar
 
-            double expected = block.GetOutput("CorrMassExpAbsUnc").OutputUnit / block.GetOutput("CorrMassFlow").OutputUnit;
+            Assert.Equal(block.GetOutput("CorrMassFlow").OutputUnit, block.GetOutput("CorrMassFlowConverted").OutputUnit, 9);
+            double expected = block.GetOutput("CorrMassExpAbsUnc").OutputUnit / block.GetOutput("CorrMassFlowConverted").OutputUnit;
             Assert.Equal(expected, block.GetOutput("CorrMassExpRelUnc").OutputUnit[FactorUnits.Decimal], 9);
         }
 
