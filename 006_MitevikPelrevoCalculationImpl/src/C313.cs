@@ -190,6 +190,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             AddOutput("Output", "CalculateFromTotalMassFlowRateRatio_qm_g", "Gas mass flow rate", () => Calc_CRHG_qm_tot()[0, 2], false, new UTMassPerTime(), MassPerTimeUnits.KgPers);
         }
 
+        /// <summary>
+        /// The user-entered expansibility factor, or the one computed from kappa when the Epsilon
+        /// option is Calculated.
+        /// </summary>
+        private double Expansibility(double kappa, double deltaP, double p1, double beta)
+        {
+            return GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP, p1, beta);
+        }
+
         private double CorrectedDiameter(double du, double alphad, double t1, double tdc)
         {
             // This is linear thermal expansion from the calibration temperature. For example, 0.06
@@ -244,9 +253,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double D = CorrectedDiameter(Du, alphaD, t1, TDC);
             double d = CorrectedDiameter(du, alphad, t1, TDCd);
             double beta = d / D;
-            // Expansibility is the user-entered value, or computed from kappa when the Epsilon
-            // option is Calculated. Dividing by eps00 = 1 leaves the pressures unchanged.
-            double epsilon = GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
+            // Dividing by eps00 = 1 leaves the pressures unchanged.
+            double epsilon = Expansibility(kappa, deltaP / eps00, p1 / eps00, beta);
             int Iter = 0;
 
             //Coefficients
@@ -343,7 +351,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double D = CorrectedDiameter(Du, alphaD, t1, TDC);
             double d = CorrectedDiameter(du, alphad, t1, TDCd);
             double beta = d / D;
-            double epsilon = GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
+            double epsilon = Expansibility(kappa, deltaP / eps00, p1 / eps00, beta);
             int Iter = 0;
 
             //Coefficients
@@ -420,7 +428,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double d = CorrectedDiameter(du, alphad, t1, TDCd);
             double D = CorrectedDiameter(Du, alphaD, t1, TDC);
             double beta = d / D;
-            double epsilon = GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
+            double epsilon = Expansibility(kappa, deltaP / eps00, p1 / eps00, beta);
             int Iter = 0;
 
             //Coefficients
@@ -489,7 +497,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             double d = CorrectedDiameter(du, alphad, t1, TDCd);
 
             double beta = d / D;
-            double epsilon = GetOptionGroup("Epsilon").GetOption("UserEntered").BoolValue ? (double)GetInput("epsilon").InputUnit : ISO5167Functions.Calc_Ev(kappa, deltaP / eps00, p1 / eps00, beta);
+            double epsilon = Expansibility(kappa, deltaP / eps00, p1 / eps00, beta);
 
             int Iter = 0;
 
