@@ -59,18 +59,16 @@ namespace Mitevik.UnitConverter
                     intermediateValue = value / 3600.0;
                     break;
                 case TemperaturePerTimeUnits.DegFpers:
-                    // The Fahrenheit cases go through UTTemperature, which applies the absolute
-                    // 459.67 and 273.15 offsets to a rate. A Fahrenheit rate of 0 therefore does
-                    // not become a Celsius rate of 0.
-                    intermediateValue = new UTTemperature().Convert(value, TemperatureUnits.Fahrenheit, TemperatureUnits.Celcius);
+                    // A rate takes the degree size alone: a Fahrenheit degree is 1/1.8 of a Celsius degree.
+                    intermediateValue = value / 1.8;
                     break;
                 case TemperaturePerTimeUnits.DegFperm:
                     intermediateValue = value / 60.0;
-                    intermediateValue = new UTTemperature().Convert(intermediateValue, TemperatureUnits.Fahrenheit, TemperatureUnits.Celcius);
+                    intermediateValue = intermediateValue / 1.8;
                     break;
                 case TemperaturePerTimeUnits.DegFperhr:
                     intermediateValue = value / 3600.0;
-                    intermediateValue = new UTTemperature().Convert(intermediateValue, TemperatureUnits.Fahrenheit, TemperatureUnits.Celcius);
+                    intermediateValue = intermediateValue / 1.8;
                     break;
 
             }
@@ -88,17 +86,15 @@ namespace Mitevik.UnitConverter
                     resultValue =  intermediateValue*3600.0;
                     break;
                 case TemperaturePerTimeUnits.DegFpers:
-                    resultValue = new UTTemperature().Convert(intermediateValue, TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit);
+                    resultValue = intermediateValue * 1.8;
                     break;
                 case TemperaturePerTimeUnits.DegFperm:
-                    // These two Fahrenheit targets start from the original input value, not
-                    // intermediateValue, so the from-unit conversion is not used on this path.
-                    resultValue = value / 60.0;
-                    resultValue = new UTTemperature().Convert(resultValue, TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit);
+                    resultValue = intermediateValue * 60.0;
+                    resultValue = resultValue * 1.8;
                     break;
                 case TemperaturePerTimeUnits.DegFperhr:
-                    resultValue = value / 3600.0;
-                    resultValue = new UTTemperature().Convert(resultValue, TemperatureUnits.Celcius, TemperatureUnits.Fahrenheit);
+                    resultValue = intermediateValue * 3600.0;
+                    resultValue = resultValue * 1.8;
                     break;
 
             }
