@@ -16,8 +16,7 @@ namespace Mitevik.UnitConverter
 
 		public override double Convert(double value, NoneUnits from, NoneUnits to)
 		{
-			// The result comes from the cast of this instance, not from the value argument.
-			return (double)this;
+			return value;
 		}
 	}
 }

@@ -31,8 +31,6 @@ namespace Mitevik.UnitConverter
 			}
 			set
 			{
-				// Stored first, as UTNone converts by reading this instance.
-				InternalValue = value;
 				InternalValue = ConvertUnits(value, units, SiUnit);
 			}
 		}
