@@ -1,18 +1,17 @@
 namespace Mitevik.UnitConverter
 {
 	/// <summary>
-	/// These labels have no ppm/ prefix and so match the temperature labels exactly; display alone
-	/// cannot tell the two enums apart.
+	/// Each label is prefixed with ppm/, so the member name alone shows only the temperature part.
 	/// </summary>
 	public enum PPMPerTemperatureUnits
 	{
-		[EnumDescription( "K" ) ]
+		[EnumDescription( "ppm/K" ) ]
 		Kelvin,
-		[EnumDescription( "°C" ) ]
+		[EnumDescription( "ppm/°C" ) ]
 		Celcius,
-		[EnumDescription( "°F" ) ]
+		[EnumDescription( "ppm/°F" ) ]
 		Fahrenheit,
-		[EnumDescription( "R" ) ]
+		[EnumDescription( "ppm/R" ) ]
 		Rankine
 	}
 }
