@@ -99,7 +99,7 @@ namespace StackTests
             Assert.Equal(50.0, unit[DistancePerTemperatureUnits.mmperCelcius], 9);
         }
 
-        // UTNone converts by reading its own value, so a stored value must come back unchanged.
+        // A unitless value is stored and converted unchanged.
         [Fact]
         public void UnitlessTypeKeepsTheStoredValue()
         {
@@ -107,6 +107,7 @@ namespace StackTests
             none[NoneUnits.None] = 7.5;
             Assert.Equal(7.5, none[NoneUnits.None]);
             Assert.Equal(7.5, (double)none);
+            Assert.Equal(3.0, new UTNone().Convert(3, NoneUnits.None, NoneUnits.None));
         }
 
         [Fact]
@@ -202,8 +203,18 @@ namespace StackTests
             }
         }
 
-        // The units added for 006 are listed under their label and convert by their kind.
+        // A temperature rate takes the degree size alone: 3600 °C/hr is 1 °C/s, 108 °F/min.
+        [Fact]
+        public void TemperatureRateConvertsByTheDegreeSize()
+        {
+            var converter = new UTTemperaturePerTime();
+            Assert.Equal(108.0, converter.Convert(3600, TemperaturePerTimeUnits.DegCperhr, TemperaturePerTimeUnits.DegFperm), 9);
+            Assert.Equal(1.0, converter.Convert(1.8, TemperaturePerTimeUnits.DegFpers, TemperaturePerTimeUnits.DegCpers), 12);
+        }
+
+        // A unit is listed under its label and converts by its kind.
         [Theory]
+        [InlineData("UTPPMPerTemperature", "Fahrenheit", "ppm/°F", "Kelvin", 1.0, 1.8)]
         [InlineData("UTTemperaturePerPressure", "KperMPa", "K/MPa", "KperPa", 1.0, 1e-6)]
         [InlineData("UTTemperaturePerPressure", "KperkPa", "K/kPa", "KperMPa", 1.0, 1000.0)]
         [InlineData("UTTemperaturePerPressure", "CpermmHg", "°C/mmHg", "KperBar", 1.0, 750.0615050434)]
