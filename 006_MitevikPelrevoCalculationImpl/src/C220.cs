@@ -108,7 +108,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
         /// <summary>
         /// This is the Pe used when the Vapour Pressure option is off. It is 101325 Pa, which
-        /// matches the 1.01325 MPa default of the Equilibrium Pressure input.
+        /// matches the 0.101325 MPa default of the Equilibrium Pressure input.
         /// </summary>
         private const double VapourPressureDefaultValue = 101325d;
 
@@ -124,7 +124,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             inDensity.ValidRange = new Range(DensityUnits.Kgperm3, 350, 1074);
 
             AddInput("Pressure", 0d, true, new UTPressure(), PressureUnits.MPa);
-            AddInput("Equilibrium Pressure", 1.01325d, false, new UTPressure(), PressureUnits.MPa);
+            AddInput("Equilibrium Pressure", 0.101325d, false, new UTPressure(), PressureUnits.MPa);
         }
 
         #endregion
@@ -354,7 +354,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 // For the light-product range, F = 1 / (A + (P - Pe)·B). IntermediateA is in
                 // pressure units and IntermediateB is a scalar, so the result comes out as
                 // 1/pressure. If the Vapour Pressure option is not included, Pe is 101325, the
-                // same atmospheric value as the 1.01325 MPa input default.
+                // same atmospheric value as the 0.101325 MPa input default.
                 F = 1 / (intA + (pressPa - vapourPressure) * intB);
             }
             return F;

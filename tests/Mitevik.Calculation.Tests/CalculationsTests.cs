@@ -416,6 +416,23 @@ namespace StackTests
         }
 
         /// <summary>
+        /// C220 with Vapour Pressure included and the default equilibrium pressure (atmospheric,
+        /// 101325 Pa) gives the same Cpl as with the option off, where Pe is 101325 Pa.
+        /// </summary>
+        [Fact]
+        public void ApiCompressibilityDefaultEquilibriumPressureIsAtmospheric()
+        {
+            var calculation = new C220();
+            calculation.GetInput("Standard Density").Value = 800;
+            calculation.GetInput("Pressure").Value = 5;
+            calculation.GetInput("Temperature").Value = 20;
+            var cplWithout = calculation.GetOutput("Cpl").Value;
+
+            calculation.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = true;
+            Assert.Equal(cplWithout, calculation.GetOutput("Cpl").Value, 9);
+        }
+
+        /// <summary>
         /// ASTM D1555, benzene: at 60 °F the VCF to 60 °F is 1, so the volume at 60 °F is the
         /// entered 1 m³ (264.17 US gal), as the 15 °C path gives its volume at 15 °C.
         /// </summary>
