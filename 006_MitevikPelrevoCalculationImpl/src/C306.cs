@@ -908,16 +908,15 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         }
 
         /// <summary>
-        /// Copies the components before the tail and appends the last two inerts, nitrogen and
-        /// carbon dioxide. The tail fraction multiplied by the split fractions is summed into
-        /// PCSum, but PCSum is not added to the result.
+        /// Expands a tailed analysis into the 14-slot NoTail layout: the components before the
+        /// tail, then the tail fraction multiplied by each split, then nitrogen and carbon dioxide.
         /// </summary>
         private double[] Fun_S(double[] Sc, double[] Splits)
         {
             int i = 0;
             int count = Sc.Length - 1;
             // s1 holds Sc.Length - 2 elements, but the loop fills only count - 2 = Sc.Length - 3
-            // of them. The final slot stays zero.
+            // of them. The final slot stays zero and is not copied onward.
             double[] s1 = new double[Sc.Length - 2];
             while (i < count - 2)
             {
@@ -936,11 +935,12 @@ namespace Mitevik.Pelrevo.Calculation.Impl
             Double PCSum = pCSum1.Sum();
             var NewList = new System.Collections.Generic.List<double>();
             i = 0;
-            while (i < s1.Length)
+            while (i < s1.Length - 1)
             {
                 NewList.Add(s1[i]);
                 i++;
             }
+            NewList.AddRange(pCSum1);
             NewList.Add(Sc[count - 1]);
             NewList.Add(Sc[count]);
             return NewList.ToArray();

@@ -370,5 +370,35 @@ namespace StackTests
 
             Assert.Equal(0.9978296, calculation.GetOutput("Dry_CompressibilityOfGas").Value, 7);
         }
+
+        /// <summary>
+        /// GPA 2172 with a C6 tail: C6+ 1 % split 0.6 hexane / 0.4 heptane is the same gas as
+        /// 0.6 % n-hexane and 0.4 % n-heptane entered without a tail.
+        /// </summary>
+        [Fact]
+        public void Gpa2172C6TailSplitsThePlusFractionIntoItsComponents()
+        {
+            var noTail = Pick("F108");
+            Select(noTail, "Tab_Source", "09");
+            noTail.GetInput("Methane").Value = 0.90;
+            noTail.GetInput("Ethane").Value = 0.05;
+            noTail.GetInput("n-Hexane").Value = 0.006;
+            noTail.GetInput("n-Heptane").Value = 0.004;
+            noTail.GetInput("Nitrogen").Value = 0.03;
+            noTail.GetInput("Carbon dioxide").Value = 0.01;
+
+            var tail = Pick("F108");
+            Select(tail, "Tab_Source", "09");
+            Select(tail, "Tail", "C6Tail");
+            tail.GetInput("Methane").Value = 0.90;
+            tail.GetInput("Ethane").Value = 0.05;
+            tail.GetInput("C6+").Value = 0.01;
+            tail.GetInput("C6").Value = 0.6;
+            tail.GetInput("C7").Value = 0.4;
+            tail.GetInput("Nitrogen").Value = 0.03;
+            tail.GetInput("Carbon dioxide").Value = 0.01;
+
+            Assert.Equal(noTail.GetOutput("Dry_CompressibilityOfGas").Value, tail.GetOutput("Dry_CompressibilityOfGas").Value, 9);
+        }
     }
 }
