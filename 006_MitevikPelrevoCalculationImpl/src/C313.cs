@@ -356,6 +356,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             //Coefficients
             double err = 1.0, Frg1 = 1.0, eps0 = 1.0, Xviscd = 1.0;
+            double C_Beta = BL == 1 ? 1.35 : 1.0;
             double qmg = eps0 / Math.Sqrt(1.0 - Math.Pow(beta, 4.0)) * epsilon * (Math.PI / 4.0) * Math.Pow(D, 2.0) * Math.Pow(beta, 2.0) * (Math.Sqrt(2.0 * deltaP * rhog) / Frg1);
 
             double C = 0.0;
@@ -371,9 +372,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 tmp_Frg1 = 4.0 * qmg / (rhog * Math.PI * Math.Pow(D, 2.0) * Math.Sqrt(g * D)) * Math.Sqrt(rhog / (rhol - rhog));
                 tmp_Frg2 = tmp_Frg1 / Math.Pow(beta, 2.5);
                 eps0 = 1.0 - 0.0463 * Math.Pow(Math.E, (-0.05 * tmp_Frg2)) * Math.Min(1.0, Math.Sqrt(Xviscd / 0.016));
-                // In this solver the Froude term is not divided by the water factor, so the liquid
-                // type does not affect n.
-                tmp_n = Math.Max(0.583 - 0.18 * Math.Pow(beta, 2.0) - 0.578 * Math.Pow(Math.E, (-0.8 * tmp_Frg1)), 0.392 - 0.18 * Math.Pow(beta, 2.0));
+                tmp_n = Math.Max(0.583 - 0.18 * Math.Pow(beta, 2.0) - 0.578 * Math.Pow(Math.E, (-0.8 * tmp_Frg1 / C_Beta)), 0.392 - 0.18 * Math.Pow(beta, 2.0));
                 Xviscd = qm_l / qmg * Math.Sqrt(rhog / rhol);
                 C = Math.Pow(rhol / rhog, tmp_n) + Math.Pow(rhog / rhol, tmp_n);
                 Frg1 = Math.Sqrt(1.0 + C * Xviscd + Math.Pow(Xviscd, 2.0));
@@ -433,6 +432,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 
             //Coefficients
             double err = 1.0, Frg1 = 1.0, eps0 = 1.0;
+            double C_Beta = BL == 1 ? 1.35 : 1.0;
             // X is fixed by chi before the loop. For example, chi = 0.6667 and densities 50 / 1000
             // give 0.5 * sqrt(0.05) ≈ 0.1118. chi = 0 divides by zero.
             double Xviscd = (1.0 - chi) / chi * Math.Sqrt(rhog / rhol);
@@ -451,7 +451,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
                 tmp_Frg1 = 4.0 * qmg / (rhog * Math.PI * Math.Pow(D, 2.0) * Math.Sqrt(g * D)) * Math.Sqrt(rhog / (rhol - rhog));
                 tmp_Frg2 = tmp_Frg1 / Math.Pow(beta, 2.5);
                 eps0 = 1.0 - 0.0463 * Math.Pow(Math.E, (-0.05 * tmp_Frg2)) * Math.Min(1.0, Math.Sqrt(Xviscd / 0.016));
-                tmp_n = Math.Max(0.583 - 0.18 * Math.Pow(beta, 2.0) - 0.578 * Math.Pow(Math.E, (-0.8 * tmp_Frg1)), 0.392 - 0.18 * Math.Pow(beta, 2.0));
+                tmp_n = Math.Max(0.583 - 0.18 * Math.Pow(beta, 2.0) - 0.578 * Math.Pow(Math.E, (-0.8 * tmp_Frg1 / C_Beta)), 0.392 - 0.18 * Math.Pow(beta, 2.0));
 
                 C = Math.Pow(rhol / rhog, tmp_n) + Math.Pow(rhog / rhol, tmp_n);
                 Frg1 = Math.Sqrt(1.0 + C * Xviscd + Math.Pow(Xviscd, 2.0));

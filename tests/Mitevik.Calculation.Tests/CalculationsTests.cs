@@ -501,6 +501,28 @@ namespace StackTests
         }
 
         /// <summary>
+        /// ISO/TR 11583 wet gas venturi with water (defaults, 7 kg/s in total): the liquid flow and
+        /// the gas mass fraction that the total-flow solver finds give the same gas flow in the
+        /// liquid-flow and gas-mass-fraction solvers, which apply the same water factor to n.
+        /// </summary>
+        [Fact]
+        public void WetGasVenturiWithWaterGivesOneGasFlowWhicheverMassInputIsGiven()
+        {
+            var calculation = Pick("K244");
+            Select(calculation, "Liq_type", "Water");
+            Select(calculation, "xMass", "TotalMassFlowRate");
+            double gas = calculation.GetOutput("CalculateFromTotalMassFlowRateRatio_qm_g").Value;
+
+            Select(calculation, "xMass", "LiquidMassFlowRate");
+            calculation.GetInput("qm_l").Value = 7 - gas;
+            Assert.Equal(gas, calculation.GetOutput("CalculateFromLiquidMassFlowRateRatio_qm_g").Value, 6);
+
+            Select(calculation, "xMass", "GasMassFraction");
+            calculation.GetInput("chi").Value = gas / 7;
+            Assert.Equal(gas, calculation.GetOutput("CalculateFromGasMassRatio_qm_g").Value, 6);
+        }
+
+        /// <summary>
         /// Sampler interval: 1000 m³ exported, 1 l increments, 10 l required, at 100 m³/h gives
         /// 1000 × 0.001 / (0.01 × 100 / 3600) = 3600 s. A zero flowrate warns of the division by zero
         /// on both divisor inputs.
