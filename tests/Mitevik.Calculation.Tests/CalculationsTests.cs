@@ -416,6 +416,23 @@ namespace StackTests
         }
 
         /// <summary>
+        /// C220 with Vapour Pressure included and the default equilibrium pressure (atmospheric,
+        /// 101325 Pa) gives the same Cpl as with the option off, where Pe is 101325 Pa.
+        /// </summary>
+        [Fact]
+        public void ApiCompressibilityDefaultEquilibriumPressureIsAtmospheric()
+        {
+            var calculation = new C220();
+            calculation.GetInput("Standard Density").Value = 800;
+            calculation.GetInput("Pressure").Value = 5;
+            calculation.GetInput("Temperature").Value = 20;
+            var cplWithout = calculation.GetOutput("Cpl").Value;
+
+            calculation.GetOptionGroup("Vapour Pressure").GetOption("Include").Value = true;
+            Assert.Equal(cplWithout, calculation.GetOutput("Cpl").Value, 9);
+        }
+
+        /// <summary>
         /// ASTM D1555, benzene: at 60 °F the VCF to 60 °F is 1, so the volume at 60 °F is the
         /// entered 1 m³ (264.17 US gal), as the 15 °C path gives its volume at 15 °C.
         /// </summary>
@@ -481,6 +498,28 @@ namespace StackTests
             Assert.Equal(calculated, calculation.GetOutput(gasFlow).Value, 9);
             calculation.GetInput("epsilon").Value = 0.9;
             Assert.True(calculation.GetOutput(gasFlow).Value < calculated);
+        }
+
+        /// <summary>
+        /// ISO/TR 11583 wet gas venturi with water (defaults, 7 kg/s in total): the liquid flow and
+        /// the gas mass fraction that the total-flow solver finds give the same gas flow in the
+        /// liquid-flow and gas-mass-fraction solvers, which apply the same water factor to n.
+        /// </summary>
+        [Fact]
+        public void WetGasVenturiWithWaterGivesOneGasFlowWhicheverMassInputIsGiven()
+        {
+            var calculation = Pick("K244");
+            Select(calculation, "Liq_type", "Water");
+            Select(calculation, "xMass", "TotalMassFlowRate");
+            double gas = calculation.GetOutput("CalculateFromTotalMassFlowRateRatio_qm_g").Value;
+
+            Select(calculation, "xMass", "LiquidMassFlowRate");
+            calculation.GetInput("qm_l").Value = 7 - gas;
+            Assert.Equal(gas, calculation.GetOutput("CalculateFromLiquidMassFlowRateRatio_qm_g").Value, 6);
+
+            Select(calculation, "xMass", "GasMassFraction");
+            calculation.GetInput("chi").Value = gas / 7;
+            Assert.Equal(gas, calculation.GetOutput("CalculateFromGasMassRatio_qm_g").Value, 6);
         }
 
         /// <summary>
