@@ -95,7 +95,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             AddIntermediate("Calculation Parameters", "Calculation Parameters", "Re",
                                "Reynold's number", ReynoldsNumber, true, new UTScalar(), ScalarUnits.Scalar,ReynoldsNumberWarning);
-            AddIntermediate("Calculation Parameters", "Calculation Parameters", "Re",
+            AddIntermediate("Calculation Parameters", "Calculation Parameters", "Acc",
                               "Accuracy", () => U_Acc_percent(), true, new UTScalar(), ScalarUnits.Scalar, ReynoldsNumberWarning);
 
         }

@@ -372,5 +372,19 @@ namespace StackTests
             var row = block.InputTables.Single(t => t.Name == "Standard volume flow rate").Table.Rows[0];
             Assert.Equal($"{block.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} kg/hr", row[2]);
         }
+
+        /// <summary>
+        /// The water vortex block shows its Reynolds number and its accuracy each under its own
+        /// id: at the defaults (1000 kg/m³, 100 m/s, 100 mm, 1 cP) Re is 1e7 and the 8800D's
+        /// digital accuracy 0.65 %.
+        /// </summary>
+        [Fact]
+        public void WaterVortexBlockGivesItsAccuracyUnderItsOwnId()
+        {
+            var block = new BL807();
+
+            Assert.Equal(1e7, block.GetIntermediate("Re").Value, 3);
+            Assert.Equal(0.65, block.GetIntermediate("Acc").Value, 9);
+        }
     }
 }
