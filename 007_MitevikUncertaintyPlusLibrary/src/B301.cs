@@ -168,7 +168,7 @@ namespace Mitevik.UncertaintyPlus.Library
             Input drainHoleDia = base.AddInput("Orifice data", "DrainHole",
                    "Drain hole diameter", 2, false,
             new UTLength(),
-            LengthUnits.m);
+            LengthUnits.mm);
 
             // Dynamic viscosity
             Input viscosity = base.AddInput("Process data", "Viscosity",

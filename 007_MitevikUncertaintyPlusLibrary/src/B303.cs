@@ -114,7 +114,7 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("Orifice data", "OrificeDia", "Orifice diameter (d)", 180.0, true, new UTLength(), LengthUnits.mm);
             AddInput("Orifice data", "OrificeTempCo", "Orifice temperature coefficient", 0.000016, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20.0, true, new UTTemperature(), TemperatureUnits.Celcius);
-            AddInput("Orifice data", "DrainHole", "Drain hole diameter", 2.0, false, new UTLength(), default(LengthUnits));
+            AddInput("Orifice data", "DrainHole", "Drain hole diameter", 2.0, false, new UTLength(), LengthUnits.mm);
             AddInput("Process data", "Viscosity", "Dynamic viscosity", 0.012, true, new UTViscosity(), ViscosityUnits.cP);
             AddInput("Uncertainty parameters", "Drift", 0.1, true, new UTFactor(), FactorUnits.PerCent);
             AddInput("Uncertainty parameters", "Computation", 0.01, true, new UTFactor(), FactorUnits.PerCent);

@@ -185,7 +185,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20, true,
 				new UTTemperature(), TemperatureUnits.Celcius);
 			AddInput("Orifice data", "DrainHole", "Drain hole diameter", 2, false,
-				new UTLength(), LengthUnits.m);
+				new UTLength(), LengthUnits.mm);
 			AddInput("Orifice data", "PipeUncOrificeDia", "Uncertainty in measured orifice diameter", 0.1, false,
 				new UTLength(), LengthUnits.mm);
 

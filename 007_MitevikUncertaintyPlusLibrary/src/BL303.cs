@@ -213,11 +213,10 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("Orifice data", "OrificeCalTemp", "Orifice calibration temperature", 20, true,
                 new UTTemperature(), TemperatureUnits.Celcius);
 
-            // The drain hole input is the only diameter input here that defaults to metres.
-            // BlockCalculations divides it by OrificeDia, which relies on both InputUnit values
-            // being in the same unit.
+            // BlockCalculations divides the drain hole by OrificeDia, which relies on both
+            // InputUnit values being in the same unit.
             AddInput("Orifice data", "DrainHole", "Drain hole diameter", 2, false,
-                new UTLength(), LengthUnits.m);
+                new UTLength(), LengthUnits.mm);
 
             AddInput("Orifice data", "PipeUncOrificeDia", "Uncertainty in measured orifice diameter", 0.1, false,
                 new UTLength(), LengthUnits.mm);

@@ -372,5 +372,18 @@ namespace StackTests
             var row = block.InputTables.Single(t => t.Name == "Standard volume flow rate").Table.Rows[0];
             Assert.Equal($"{block.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr]} kg/hr", row[2]);
         }
+
+        /// <summary>
+        /// The liquid orifice's BS 1042 drain hole term takes the default drain hole of 2 mm
+        /// against the 180 mm orifice.
+        /// </summary>
+        [Fact]
+        public void LiquidOrificeDrainHoleTermTakesTheDefaultDrainHoleInMillimetres()
+        {
+            var block = new BL303();
+            block.GetOptionGroup("Drain").GetOption("BS1042").Value = true;
+
+            Assert.Equal(0.55 * System.Math.Pow(2.0 / 180, 2), block.GetOutput("UDrain").OutputUnit[FactorUnits.Decimal], 12);
+        }
     }
 }
