@@ -669,7 +669,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 activeOption = GetOptionGroup("ProductGroup").Options.Where(x => x.BoolValue).FirstOrDefault();
                 c022.GetOptionGroup("ProductGroup").GetOption(activeOption.Id).Value = true;
                 activeOption = GetOptionGroup("StdTemp").Options.Where(x => x.BoolValue).FirstOrDefault();
-                c023.GetOptionGroup("StdTemp").GetOption(activeOption.Id).Value = true;
+                c022.GetOptionGroup("StdTemp").GetOption(activeOption.Id).Value = true;
                 c022.AllInputsToSiUnit();
                 c022.GetInput("Pressure").Value = pressure;
                 c022.GetInput("T").Value = temperature;

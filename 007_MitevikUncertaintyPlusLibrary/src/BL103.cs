@@ -1322,7 +1322,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 c022.GetOptionGroup("ProductGroup").GetOption(ProductGroup.Id).Value = true;
 
                 var stdTemp = GetOptionGroup("StdTemp").Options.Where(o => o.BoolValue).FirstOrDefault();
-                c023.GetOptionGroup("StdTemp").GetOption(stdTemp.Id).Value = true;
+                c022.GetOptionGroup("StdTemp").GetOption(stdTemp.Id).Value = true;
 
                 //Precision
                 var precision = GetOptionGroup("Precision").Options.Where(o => o.BoolValue).FirstOrDefault();

@@ -385,5 +385,20 @@ namespace StackTests
 
             Assert.Equal(0.55 * System.Math.Pow(2.0 / 180, 2), block.GetOutput("UDrain").OutputUnit[FactorUnits.Decimal], 12);
         }
+
+        /// <summary>
+        /// The coriolis net oil block's IP Paper 2 oil density takes the standard temperature the
+        /// user chose.
+        /// </summary>
+        [Fact]
+        public void CoriolisNetOilIpPaper2DensityFollowsTheStandardTemperature()
+        {
+            var block = new BL103();
+            block.GetOptionGroup("Calc").GetOption("IPPaper2").Value = true;
+            double at15 = block.GetIntermediate("p0_m").OutputUnit;
+            block.GetOptionGroup("StdTemp").GetOption("60").Value = true;
+
+            Assert.NotEqual(at15, block.GetIntermediate("p0_m").OutputUnit, 6);
+        }
     }
 }
