@@ -1029,22 +1029,22 @@ namespace Mitevik.UncertaintyPlus.Library
             //#second calculation (qs) starts here
 
 
-            qs.Units = VolumePerTimeUnits.lpermin;
-            // Standard volume flow is mass flow divided by standard density. For example, 300
-            // kg/min / 0.8415 kg/m³ ≈ 356.5.
-            qs.Value = qm.InputUnit[MassPerTimeUnits.KgPermin] / ps.InputUnit[MassPerVolumeUnits.Kgperm3];
+            qs.Units = VolumePerTimeUnits.m3pers;
+            // Standard volume flow is mass flow divided by standard density. For example, 5
+            // kg/s / 0.8415 kg/m³ ≈ 5.94 m³/s.
+            qs.Value = qm.InputUnit[MassPerTimeUnits.KgPers] / ps.InputUnit[MassPerVolumeUnits.Kgperm3];
 
             double[] Resultqs;
-            double[] mUncqs = { U_qm.InputUnit[MassPerTimeUnits.KgPermin], U_ps.InputUnit[MassPerVolumeUnits.Kgperm3] };
+            double[] mUncqs = { U_qm.InputUnit[MassPerTimeUnits.KgPers], U_ps.InputUnit[MassPerVolumeUnits.Kgperm3] };
             double[] PDCoefqs = { 2, 2 };
             // The sensitivities are ∂qs/∂qm = 1/ps and the magnitude of ∂qs/∂ps = qm/ps². For
-            // example, with qm 300 and ps 0.8415 they are about 1.19 and 423.7.
-            double[] Sensqs = Sens_qs(qm.InputUnit[MassPerTimeUnits.KgPermin], ps.InputUnit[MassPerVolumeUnits.Kgperm3]);
-            Resultqs = Func_Comb_Unc(kfactor.Value, mUncqs, PDCoefqs, Sensqs, qs.InputUnit[VolumePerTimeUnits.lpermin]);
+            // example, with qm 5 and ps 0.8415 they are about 1.19 and 7.06.
+            double[] Sensqs = Sens_qs(qm.InputUnit[MassPerTimeUnits.KgPers], ps.InputUnit[MassPerVolumeUnits.Kgperm3]);
+            Resultqs = Func_Comb_Unc(kfactor.Value, mUncqs, PDCoefqs, Sensqs, qs.InputUnit[VolumePerTimeUnits.m3pers]);
 
             // # ---------- assigned to outputs -----------
-            this.U_qsstd.Units = VolumePerTimeUnits.lpermin;
-            this.U_qs.Units = VolumePerTimeUnits.lpermin;
+            this.U_qsstd.Units = VolumePerTimeUnits.m3pers;
+            this.U_qs.Units = VolumePerTimeUnits.m3pers;
             this.U_qspc.Units = ScalarUnits.Scalar;
             this.U_qsstd.Value = Resultqs[2];
             this.U_qs.Value = Resultqs[0];
@@ -1081,14 +1081,14 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] Resultqevmass, Resultqevol;
             if (GetOptionGroup("CalVal").GetOption("Vol").BoolValue == true)
             {
-                qevol.Value = qs.Value * GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3];
+                qevol.Value = qs.Value * GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.KJperm3];
                 // In the volume branch this array holds the divisors, both 2, despite its name.
                 // The array declared above it holds the component uncertainties.
                 UqevmSEmtpy = new double[] { 2, 2 };
                 UqevSEmtpy[0] = U_qs.Value;
-                UqevSEmtpy[1] = U_CVv.InputUnit[EnergyPerVolumeUnits.MJperm3];
+                UqevSEmtpy[1] = U_CVv.InputUnit[EnergyPerVolumeUnits.KJperm3];
 
-                SensVSEm = Sens_qe(qs.InputUnit[VolumePerTimeUnits.lpermin], GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.MJperm3]);
+                SensVSEm = Sens_qe(qs.InputUnit[VolumePerTimeUnits.m3pers], GetInput("CVvol").InputUnit[EnergyPerVolumeUnits.KJperm3]);
 
                 // The combined uncertainty is computed only when the energy value is a number.
                 // Otherwise the zeroed results set above are kept.
@@ -1104,12 +1104,12 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 // The mass-based energy flow is mass flow times the mass calorific value, with the
                 // divisors set to 2 for both components.
-                qemass.Value = qm.InputUnit[MassPerTimeUnits.KgPermin] * GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg];
+                qemass.Value = qm.InputUnit[MassPerTimeUnits.KgPers] * GetInput("CVmass").InputUnit[EnergyPerMassUnits.KJperKg];
                 UqemDiv = new double[] { 2, 2 };
-                UqemSE[0] = U_qm.InputUnit[MassPerTimeUnits.KgPermin];
-                UqemSE[1] = U_CVm.InputUnit[EnergyPerMassUnits.MJperKg];
+                UqemSE[0] = U_qm.InputUnit[MassPerTimeUnits.KgPers];
+                UqemSE[1] = U_CVm.InputUnit[EnergyPerMassUnits.KJperKg];
 
-                SensVSE = Sens_qe(qm.InputUnit[MassPerTimeUnits.KgPermin], GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg]);
+                SensVSE = Sens_qe(qm.InputUnit[MassPerTimeUnits.KgPers], GetInput("CVmass").InputUnit[EnergyPerMassUnits.KJperKg]);
                 Resultqevmass = Func_Comb_Unc(kfactor.Value, UqemSE, UqemDiv, SensVSE, qemass.InputUnit[EnergyPerTimeUnits.KJpers]);
                 this.U_qevmasstd.Value = Resultqevmass[2];
                 this.U_qemas.Value = Resultqevmass[0];
@@ -1152,7 +1152,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 return new double[][]
                 {
                     new double[] {  ValueInSiunitfor(U_qevol), ValueInSiunitfor(U_qevolpc), ValueInSiunitfor(U_qevolstd), ValueInSiunitfor(qevol) },
-                    new double[] { U_qs.InputUnit[VolumePerTimeUnits.lpers], U_qspc.InputUnit[ScalarUnits.Scalar], U_qsstd.InputUnit[VolumePerTimeUnits.lpers], qs.InputUnit[VolumePerTimeUnits.lpers] },
+                    new double[] { U_qs.InputUnit[VolumePerTimeUnits.m3pers], U_qspc.InputUnit[ScalarUnits.Scalar], U_qsstd.InputUnit[VolumePerTimeUnits.m3pers], qs.InputUnit[VolumePerTimeUnits.m3pers] },
                     new double[] {  ValueInSiunitfor(U_qevol), ValueInSiunitfor(U_qevolpc), ValueInSiunitfor(U_qevolstd), ValueInSiunitfor(qevol) },
                     new double[] { U_qm.InputUnit[MassPerTimeUnits.KgPers], U_qmpc.InputUnit[ScalarUnits.Scalar], U_qmstd.InputUnit[MassPerTimeUnits.KgPers], qm.InputUnit[MassPerTimeUnits.KgPers]  },
                     UqevSEmtpy,
@@ -1177,7 +1177,7 @@ namespace Mitevik.UncertaintyPlus.Library
             return new double[][]
             {
                 new double[] {  ValueInSiunitfor(U_qevol), ValueInSiunitfor(U_qevolpc), ValueInSiunitfor(U_qevolstd), ValueInSiunitfor(qevol) },
-                new double[] { U_qs.InputUnit[VolumePerTimeUnits.lpers], U_qspc.InputUnit[ScalarUnits.Scalar], U_qsstd.InputUnit[VolumePerTimeUnits.lpers], qs.InputUnit[VolumePerTimeUnits.lpers] },
+                new double[] { U_qs.InputUnit[VolumePerTimeUnits.m3pers], U_qspc.InputUnit[ScalarUnits.Scalar], U_qsstd.InputUnit[VolumePerTimeUnits.m3pers], qs.InputUnit[VolumePerTimeUnits.m3pers] },
                 new double[] {  ValueInSiunitfor(U_qemas), ValueInSiunitfor(U_qemaspc), ValueInSiunitfor(U_qevmasstd), ValueInSiunitfor(qemass) },
                 new double[] { U_qm.InputUnit[MassPerTimeUnits.KgPers], U_qmpc.InputUnit[ScalarUnits.Scalar], U_qmstd.InputUnit[MassPerTimeUnits.KgPers], qm.InputUnit[MassPerTimeUnits.KgPers] },
                 UqevSEmtpy,
@@ -1241,7 +1241,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     // table.
                     string deg = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.LengthUnits.m);
                     string si = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.VolumePerTimeUnits.lpermin);
-                    string stdvol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.StandardVolumePerTimeUnits.lpermin);
+                    string stdvol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.StandardVolumePerTimeUnits.m3pers);
                     string vol = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.MassPerTimeUnits.KgPermin);
                     string stdvolmass = UnitConverter.EnumHelper.GetDescription(Mitevik.UnitConverter.EnergyPerTimeUnits.KJpers);
 

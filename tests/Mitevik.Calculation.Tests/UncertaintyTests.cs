@@ -400,5 +400,24 @@ namespace StackTests
 
             Assert.NotEqual(at15, block.GetIntermediate("p0_m").OutputUnit, 6);
         }
+
+        /// <summary>
+        /// The thermal mass meter gives the energy flow as the standard volume flow times the
+        /// volumetric calorific value, or the mass flow times the mass calorific value.
+        /// </summary>
+        [Fact]
+        public void ThermalMassMeterEnergyFlowIsTheFlowTimesTheCalorificValue()
+        {
+            var block = new BL801();
+            block.GetInput("qm").Value = 5; // kg/s
+            block.GetInput("CVvol").Value = 40; // MJ/m³
+            block.GetInput("CVmass").Value = 50; // MJ/kg
+
+            double qs = 5 / block.GetInput("ps").InputUnit[DensityUnits.Kgperm3];
+            Assert.Equal(qs, block.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3pers], 6);
+            Assert.Equal(qs * 40, block.GetOutput("VolFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
+            block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
+            Assert.Equal(250, block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
+        }
     }
 }
