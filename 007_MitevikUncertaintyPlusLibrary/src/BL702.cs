@@ -76,7 +76,7 @@ namespace Mitevik.UncertaintyPlus.Library
         /// <summary>
         /// Recomputes every contribution from the current inputs on each call, and every output
         /// lambda calls it again, so results always match the latest inputs. Rows 0-5 are the
-        /// volume and mass budget arrays and rows 6-7 are {value, expanded, standard, relative} as
+        /// volume and mass budget arrays and rows 6-7 are {value, standard, expanded, relative} as
         /// laid out below.
         /// </summary>
         double[][] BlockCalculations()
@@ -108,17 +108,18 @@ namespace Mitevik.UncertaintyPlus.Library
 
             //Combine the uncertainties in volume
             double[] result1 = CommonFunctions.Fun_Comb_Unc(U_m, C_m, A_m, GetInput("Prover_BV").InputUnit[VolumeUnits.m3], kfactor.InputUnit);
-            // The result1 indices are read as [0] standard, [1] relative and [2] expanded, which
-            // differs from the order they are returned in below.
+            // Fun_Comb_Unc returns [0] expanded, [1] relative and [2] standard, so U_Pr_Vol holds
+            // the standard and U_Pr_Volstd the expanded uncertainty, returned below in the output
+            // order value, standard, expanded, relative.
             var U_Pr_Vol = result1[2];
             var U_Pr_Volstd = result1[0];
             var U_Pr_Volprc = result1[1];
 
 
 
-            // The base-volume term is the standard uncertainty yet is divided by 2 again, as a
-            // normal contribution. Its sensitivity is the line density, while density's
-            // sensitivity is the volume, following m = V·ρ.
+            // The base-volume term is the expanded uncertainty divided by 2, as a normal
+            // contribution. Its sensitivity is the line density, while density's sensitivity is
+            // the volume, following m = V·ρ.
             double[] U_mass = { GetInput("rho_Pr").InputUnit[DensityUnits.Kgperm3], U_Pr_Volstd }; // values of uncertainty
             double[] C_mass = { 2.0, 2.0 }; // values of divisors
             // Each sensitivity coefficient is the partial derivative of the other factor, so 0.4
