@@ -386,5 +386,52 @@ namespace StackTests
             Assert.Equal(1e7, block.GetIntermediate("Re").Value, 3);
             Assert.Equal(0.65, block.GetIntermediate("Acc").Value, 9);
         }
+
+        /// <summary>
+        /// The liquid orifice's BS 1042 drain hole term takes the default drain hole of 2 mm
+        /// against the 180 mm orifice.
+        /// </summary>
+        [Fact]
+        public void LiquidOrificeDrainHoleTermTakesTheDefaultDrainHoleInMillimetres()
+        {
+            var block = new BL303();
+            block.GetOptionGroup("Drain").GetOption("BS1042").Value = true;
+
+            Assert.Equal(0.55 * System.Math.Pow(2.0 / 180, 2), block.GetOutput("UDrain").OutputUnit[FactorUnits.Decimal], 12);
+        }
+
+        /// <summary>
+        /// The coriolis net oil block's IP Paper 2 oil density takes the standard temperature the
+        /// user chose.
+        /// </summary>
+        [Fact]
+        public void CoriolisNetOilIpPaper2DensityFollowsTheStandardTemperature()
+        {
+            var block = new BL103();
+            block.GetOptionGroup("Calc").GetOption("IPPaper2").Value = true;
+            double at15 = block.GetIntermediate("p0_m").OutputUnit;
+            block.GetOptionGroup("StdTemp").GetOption("60").Value = true;
+
+            Assert.NotEqual(at15, block.GetIntermediate("p0_m").OutputUnit, 6);
+        }
+
+        /// <summary>
+        /// The thermal mass meter gives the energy flow as the standard volume flow times the
+        /// volumetric calorific value, or the mass flow times the mass calorific value.
+        /// </summary>
+        [Fact]
+        public void ThermalMassMeterEnergyFlowIsTheFlowTimesTheCalorificValue()
+        {
+            var block = new BL801();
+            block.GetInput("qm").Value = 5; // kg/s
+            block.GetInput("CVvol").Value = 40; // MJ/m³
+            block.GetInput("CVmass").Value = 50; // MJ/kg
+
+            double qs = 5 / block.GetInput("ps").InputUnit[DensityUnits.Kgperm3];
+            Assert.Equal(qs, block.GetOutput("StdFlowRate").OutputUnit[StandardVolumePerTimeUnits.m3pers], 6);
+            Assert.Equal(qs * 40, block.GetOutput("VolFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
+            block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
+            Assert.Equal(250, block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
+        }
     }
 }
