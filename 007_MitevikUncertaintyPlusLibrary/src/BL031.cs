@@ -87,7 +87,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 false, new UTPressureU(), PressureUUnits.bar);
             AddInput("Inputs Uncertainty", "UTemp",
                 "Combined expanded uncertainty in temperature", 0.40522743,
-                false, new UTTemperature(), TemperatureUnits.Celcius);
+                false, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             // Entered as a percent of MW and turned into an absolute value in BlockCalculations.
             AddInput("Inputs Uncertainty", "U_MW",
                 "Expanded uncertainty in molecular weight (k = 2)",
@@ -208,7 +208,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
                 //expanded uncertainties values
 
-                double[] quantValsLng = { GetInput("UPress").Unit[PressureUUnits.bar], GetInput("UTemp").Unit[TemperatureUnits.Kelvin] - 273.15,
+                double[] quantValsLng = { GetInput("UPress").Unit[PressureUUnits.bar], GetInput("UTemp").Unit[TemperatureDifferenceUnits.Kelvin],
                     (double)GetInput("U_MW").InputUnit * (double)GetInput("MW").InputUnit, 
                     (double)GetConstant("U_R").Unit, (double)GetInput("U_Z").InputUnit * (double)GetInput("Z").InputUnit};
 

@@ -358,6 +358,20 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Gas density from molecular weight takes the temperature uncertainty as a difference,
+        /// the way the gas modules pass BL003's result to it: 0.4 K is 0.4 °C.
+        /// </summary>
+        [Fact]
+        public void GasDensityFromMolecularWeightReadsTheTemperatureUncertaintyInKelvinAsInCelsius()
+        {
+            var block = new BL031();
+            double inCelsius = block.GetOutput("ExpAbsLineDensity").Value;
+
+            block.GetInput("UTemp").Units = TemperatureDifferenceUnits.Kelvin;
+            Assert.Equal(inCelsius, block.GetOutput("ExpAbsLineDensity").Value, 9);
+        }
+
+        /// <summary>
         /// The coriolis standard volume budget shows the mass flow's uncertainty in the kg/hr it
         /// is converted to, whatever unit the mass flow is entered in.
         /// </summary>
