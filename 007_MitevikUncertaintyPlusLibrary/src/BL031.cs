@@ -203,7 +203,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 // Pressure goes in as pascals, but the pressure coefficient carries a factor that
                 // rescales it to per bar, matching UPress below.
                 double[] sensCoffCalc = Fun_sens_MWL(GetInput("P").Unit[PressureUUnits.Pa], GetInput("T").Unit[TemperatureUnits.Kelvin],
-                    GetInput("MW").Unit[MassPerMoleUnits.KgPerMole],GetConstant("R").Unit[EnergyPerMolePerTemperatureUnits.JperKmolperK],
+                    GetInput("MW").Unit[MassPerMoleUnits.KgPerMole],GetConstant("R").Unit[EnergyPerMolePerTemperatureUnits.JpermolperK],
                     (double)GetInput("Z").InputUnit);
 
                 //expanded uncertainties values

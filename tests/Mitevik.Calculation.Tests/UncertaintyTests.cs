@@ -358,6 +358,18 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Gas density from molecular weight at its default 11 bar ± 0.3 bar: the pressure alone
+        /// gives the line density some 2.7 % (k = 2).
+        /// </summary>
+        [Fact]
+        public void GasDensityFromMolecularWeightCarriesThePressureUncertaintyIntoTheLineDensity()
+        {
+            var block = new BL031();
+
+            Assert.InRange(block.GetOutput("ExpRelLineDensity").OutputUnit[FactorUnits.PerCent], 2.5, 3.5);
+        }
+
+        /// <summary>
         /// Gas density from molecular weight takes the temperature uncertainty as a difference,
         /// the way the gas modules pass BL003's result to it: 0.4 K is 0.4 °C.
         /// </summary>
