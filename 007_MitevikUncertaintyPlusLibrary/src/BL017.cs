@@ -106,7 +106,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             _outputValuesWithUncertainties.Add(new OutputValuesWithUncertainties() {
                 Value = AddOutput("Outputs", "StdAbsStdDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[3]; }, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
-                AbsoluteUncertaintyStandard = AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[4]; }, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
+                AbsoluteUncertaintyExpanded = AddOutput("Outputs", "ExpAbsStdDensity", "Absolute uncertainty in density", () => { return BlockCalculations()[4]; }, true, new UTStandardDensity(), StandardDensityUnits.Kgperm3),
                 RelativeUncertaintyExpanded = AddOutput("Outputs", "ExpRelStdDensity", "Relative uncertainty in density", () => { return BlockCalculations()[5]; }, true, new UTFactor(), FactorUnits.PerCent)
             });
         }
