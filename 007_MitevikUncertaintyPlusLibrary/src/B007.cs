@@ -994,11 +994,12 @@ namespace Mitevik.UncertaintyPlus.Library
                     // The original values are restored and the units are set back to fraction, so
                     // the next sensitivity or the main VCF calculation sees unperturbed inputs.
                     // The units are set to fraction rather than restored to what they were before,
-                    // so these inputs are assumed to be held in fraction.
-                    subcalcInput.Value = orignalValue;
-                    subcalcInput.Units = FactorUnits.Decimal;
+                    // so these inputs are assumed to be held in fraction. The C156 input goes back
+                    // first: under AGA 8 it is the same input, saved already perturbed.
                     realInput.Value = originalCaclValue;
                     realInput.Units = FactorUnits.Decimal;
+                    subcalcInput.Value = orignalValue;
+                    subcalcInput.Units = FactorUnits.Decimal;
                 }
                 else if (index == 22 || index == 23) // Line pressure or temperature
                 {

@@ -810,13 +810,14 @@ namespace Mitevik.UncertaintyPlus.Library
                     double denominator = activeCalcHV * activeCalcMDMinusUi;
                     nCsc = (numerator - denominator) / (2 * deltaHV);
 
-                    // Resetting the original values
+                    // Resetting the original values. The C156 input goes back first: under AGA 8 it
+                    // is the same input as composition, saved already perturbed.
                     compositionHV.Value = originalCompositionHV;
                     compositionHV.Units = FactorUnits.Decimal;
-                    composition.Value = originalComposition;
-                    composition.Units = FactorUnits.Decimal;
                     pressureMD.Value = originalPressureMD;
                     pressureMD.Units = FactorUnits.Decimal;
+                    composition.Value = originalComposition;
+                    composition.Units = FactorUnits.Decimal;
                 }
                 // For B010_c22 and B010_c23
                 else if (index == 22 || index == 23)

@@ -1602,11 +1602,12 @@ namespace Mitevik.UncertaintyPlus.Library
                            minusLineDensity) / (2 * divX);
 
                     // Restore value and units on both sub-calculations. Skipping this would leave
-                    // later outputs computed from a perturbed composition.
-                    gasComponentToCalc.Value = midGas;
-                    gasComponentToCalc.Units = FactorUnits.Decimal|FactorUnits.Decimal;
+                    // later outputs computed from a perturbed composition. The line input goes back
+                    // first: when it is the standard-density input, it was saved already perturbed.
                     lineGasComponentToCalc.Value = oldLineGasComponent;
                     lineGasComponentToCalc.Units = FactorUnits.Decimal|FactorUnits.Decimal;
+                    gasComponentToCalc.Value = midGas;
+                    gasComponentToCalc.Units = FactorUnits.Decimal|FactorUnits.Decimal;
                 }
                 else if (index == 22 || index == 23) //Pressure or Temperature
                 {

@@ -990,13 +990,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
                     // Every perturbed input is put back to its prior value and set to a fraction.
                     // Without this, the shared calculations would keep the last perturbed
-                    // composition for later outputs.
+                    // composition for later outputs. The line-density input goes back first: when
+                    // AGA 8 gives the standard density, it is the same input, saved perturbed.
                     subInput.Value = prevInput;
                     subInput.Units = FactorUnits.Decimal;
-                    subInputs.Value = prevInputs;
-                    subInputs.Units = FactorUnits.Decimal;
                     subInput2.Value = prevInput2;
                     subInput2.Units = FactorUnits.Decimal;
+                    subInputs.Value = prevInputs;
+                    subInputs.Units = FactorUnits.Decimal;
                 }
                 else if (index == 22 || index == 23) //Pressure or Temperature
                 {
