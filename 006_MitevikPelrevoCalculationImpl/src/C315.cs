@@ -311,11 +311,11 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			AddOutput("Volume and Mass Calculations", "CtplmSL", "Ctpl at Meter", () => (double)GetOutput("CtlmSL").OutputUnit * (double)GetOutput("CplmSL").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
 			AddOutput("Volume and Mass Calculations", "ρmSL", "Line density", () => pmSL(), false, new UTDensity(), DensityUnits.Kgperm3);
 			AddOutput("Volume and Mass Calculations", "GSVolSL", "Volume at 15 deg C", () => GSVolSL(), false, new UTVolume(), VolumeUnits.m3);
-			AddOutput("Volume and Mass Calculations", "CpowSL", "Correction factor for the effect of pressure on oil at WIO Analyser", () => (double)GetOutput("CpowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
-			AddOutput("Volume and Mass Calculations", "CtowSL", "Correction factor for the effect of temperature on oil at WIO Analyser", () => (double)GetOutput("CtowMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
-			AddOutput("Volume and Mass Calculations", "CtpowSL", "Correction factor for the effect of P&T on oil at WIO Analyser", () => (double)GetOutput("CtpowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddOutput("Volume and Mass Calculations", "CpowSL", "Correction factor for the effect of pressure on oil at WIO Analyser", () => (double)GetIntermediate("CpowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
+			AddOutput("Volume and Mass Calculations", "CtowSL", "Correction factor for the effect of temperature on oil at WIO Analyser", () => (double)GetIntermediate("CtowMS").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
+			AddOutput("Volume and Mass Calculations", "CtpowSL", "Correction factor for the effect of P&T on oil at WIO Analyser", () => (double)GetIntermediate("CtpowMS").OutputUnit, false, new UTFactor(), FactorUnits.Decimal);
 			AddOutput("Volume and Mass Calculations", "Cto_60SL", "Correction factor for the effect of temperature on oil at 15 deg C", () => (double)GetIntermediate("Cto60").OutputUnit, false, new UTScalar(), ScalarUnits.Scalar);
-			AddOutput("Volume and Mass Calculations", "rhoref_o_pure_2", "Pure oil reference density at 60 deg F", () => (double)GetOutput("rhoref_o_pure").OutputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
+			AddOutput("Volume and Mass Calculations", "rhoref_o_pure_2", "Pure oil reference density at 60 deg F", () => (double)GetIntermediate("rhoref_o_pure").OutputUnit, false, new UTDensity(), DensityUnits.Kgperm3);
 			AddOutput("Volume and Mass Calculations", "mo_netSL", "Net Oil Mass at Meter", () => mo_netSL(), false, new UTMass(), MassUnits.Kg);
 			AddOutput("Volume and Mass Calculations", "Vref_netSL", "Net Oil Standard Volume", () => (double)GetOutput("mo_netSL").OutputUnit / (double)GetIntermediate("rhoref_o_pure15_2").OutputUnit, false, new UTVolume(), VolumeUnits.m3);
 			AddOutput("Volume and Mass Calculations", "mwatLSL", "Water Mass at Meter", () => (double)GetInput("gUVol").InputUnit * (double)GetIntermediate("rhomix_lineSL").OutputUnit - (double)GetOutput("mo_netSL").OutputUnit, false, new UTMass(), MassUnits.Kg);

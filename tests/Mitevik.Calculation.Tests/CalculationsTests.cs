@@ -650,5 +650,21 @@ namespace StackTests
                 Assert.Equal(50, calculation.GetOutput("Pressure").Value, 6);
             }
         }
+
+        /// <summary>
+        /// C315 at its defaults (densitometer 681.0305 kg/m³ at 30 °C, WIO analyser at 15 °C): the
+        /// standard-to-line copies of the WIO analyser factors and of the pure oil reference
+        /// density read the measured-to-standard intermediates they repeat.
+        /// </summary>
+        [Fact]
+        public void WaterInOilStandardToLineFactorsRepeatTheMeasuredToStandardOnes()
+        {
+            var calculation = new C315();
+            Assert.Equal(calculation.GetIntermediate("CpowMS").Value, calculation.GetOutput("CpowSL").Value, 12);
+            Assert.Equal(calculation.GetIntermediate("CtowMS").Value, calculation.GetOutput("CtowSL").Value, 12);
+            Assert.Equal(calculation.GetIntermediate("CtpowMS").Value, calculation.GetOutput("CtpowSL").Value, 12);
+            Assert.Equal(calculation.GetIntermediate("rhoref_o_pure").Value, calculation.GetOutput("rhoref_o_pure_2").Value, 9);
+            Assert.False(double.IsNaN(calculation.GetOutput("rhoref_o_pure_2").Value));
+        }
     }
 }
