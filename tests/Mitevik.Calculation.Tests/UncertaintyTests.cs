@@ -459,5 +459,18 @@ namespace StackTests
             block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
             Assert.Equal(250, block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
         }
+
+        /// <summary>
+        /// A block field's value is set from its text in the caller's object, parsed to its type.
+        /// </summary>
+        [Fact]
+        public void BlockFieldValueIsSetFromItsTextInTheCallersObject()
+        {
+            object flag = false, number = 1.0, other = 3;
+            Mitevik.UncertaintyPlus.Library.Models.Util.setValueOfObject(ref flag, "True");
+            Mitevik.UncertaintyPlus.Library.Models.Util.setValueOfObject(ref number, "2.5");
+            Mitevik.UncertaintyPlus.Library.Models.Util.setValueOfObject(ref other, "x");
+            Assert.Equal(new object[] { true, 2.5, "x" }, new[] { flag, number, other });
+        }
     }
 }

@@ -45,10 +45,9 @@ namespace Mitevik.UncertaintyPlus.Library.Models
         }
 
         /// <summary>
-        /// Assigns only to the local parameter, so the caller's object keeps its value; the method
-        /// only shows whether parsing throws.
+        /// Sets the caller's object to the value, parsed to the object's type (bool, double or string).
         /// </summary>
-        public static void setValueOfObject(object o, string value)
+        public static void setValueOfObject(ref object o, string value)
         {
             if (o.GetType() == typeof(bool))
             {
@@ -80,8 +79,8 @@ namespace Mitevik.UncertaintyPlus.Library.Models
                
                 return;
             }
-            // Reached for any other type, where the cast throws InvalidCastException.
-            if((string)o!= value)
+            // Any other type is replaced by the string value.
+            if((o as string)!= value)
             {
                 o = value;
             }
