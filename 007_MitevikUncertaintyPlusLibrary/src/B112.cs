@@ -647,6 +647,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 this.c251.GetInput("Temp").Value = temperature;
                 this.c251.GetInput("Vapour").Value = vapourPressure;
                 this.c251.GetInput("Density").Value = density;
+                this.c251.GetInput("Thermal").Value = GetInput("Thermal").InputUnit;
                 retValue = c251.GetOutput("StdDensity").OutputUnit;
             }
 

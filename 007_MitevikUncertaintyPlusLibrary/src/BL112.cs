@@ -503,6 +503,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 c251.GetInput("Temp").Value = temperature;
                 c251.GetInput("Vapour").Value = vapourPressure;
                 c251.GetInput("Density").Value = density;
+                c251.GetInput("Thermal").Value = (double) GetInput("Thermal").InputUnit;
                 result = (double) c251.GetOutput("StdDensity").OutputUnit;
             }
             else if (option.GetOption("API1980").BoolValue)

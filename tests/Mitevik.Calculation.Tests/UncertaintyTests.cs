@@ -459,5 +459,25 @@ namespace StackTests
             block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
             Assert.Equal(250, block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
         }
+
+        /// <summary>
+        /// The net oil water cut blocks' API 2004 oil standard density takes the thermal expansion
+        /// coefficient the user enters for the User commodity group.
+        /// </summary>
+        [Fact]
+        public void NetOilWaterCutApi2004StandardDensityTakesTheUserThermalExpansionCoefficient()
+        {
+            var block = new BL112();
+            block.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            var sibling = new B112();
+            sibling.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            double at1669 = block.GetIntermediate("postd").OutputUnit;
+            double siblingAt1669 = sibling.GetIntermediate("postd").OutputUnit;
+            block.GetInput("Thermal").Value = 0.0009; // 1/K
+            sibling.GetInput("Thermal").Value = 0.0009;
+
+            Assert.NotEqual(at1669, block.GetIntermediate("postd").OutputUnit, 3);
+            Assert.NotEqual(siblingAt1669, sibling.GetIntermediate("postd").OutputUnit, 3);
+        }
     }
 }
