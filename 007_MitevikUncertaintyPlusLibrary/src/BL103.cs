@@ -1207,6 +1207,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     c251.GetInput("Temp").Value = temperature != null ? (double)temperature : GetInput("MeterTemperature").InputUnit;
                     c251.GetInput("StdDensity").Value = (double)oilStandardDensity;
                     c251.GetInput("Vapour").Value = GetInput("EquilibriumPressure").InputUnit;
+                    c251.GetInput("Thermal").Value = GetInput("ThermalExpansionCoefficient").InputUnit;
                     publicOutput = (double)c251.GetOutput("Density").OutputUnit;
                 }
 

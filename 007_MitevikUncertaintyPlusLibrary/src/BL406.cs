@@ -1677,6 +1677,7 @@ namespace Mitevik.UncertaintyPlus.Library
                     c251.GetInput("Temp").Value = temperature != null ? (double)temperature : (double)GetInput("Tm").InputUnit;
                     c251.GetInput("StdDensity").Value = (double)oilStandardDensity;
                     c251.GetInput("Vapour").Value = (double)GetInput("Pe").InputUnit;
+                    c251.GetInput("Thermal").Value = (double)GetInput("Thermal").InputUnit;
                     result = (double)c251.GetOutput("Density").OutputUnit;
                 }
             }

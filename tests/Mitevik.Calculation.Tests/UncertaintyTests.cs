@@ -479,5 +479,25 @@ namespace StackTests
             Assert.NotEqual(at1669, block.GetIntermediate("postd").OutputUnit, 3);
             Assert.NotEqual(siblingAt1669, sibling.GetIntermediate("postd").OutputUnit, 3);
         }
+
+        /// <summary>
+        /// The net oil blocks' API 2004 oil density at the meter takes the thermal expansion
+        /// coefficient the user enters for the User commodity group.
+        /// </summary>
+        [Fact]
+        public void NetOilApi2004OilDensityTakesTheUserThermalExpansionCoefficient()
+        {
+            var block = new BL406();
+            block.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            var coriolis = new BL103();
+            coriolis.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            double at1669 = block.GetIntermediate("Oil density at meter conditions").OutputUnit;
+            double coriolisAt1669 = coriolis.GetIntermediate("p0_m").OutputUnit;
+            block.GetInput("Thermal").Value = 0.0009; // 1/°C
+            coriolis.GetInput("ThermalExpansionCoefficient").Value = 0.0009;
+
+            Assert.NotEqual(at1669, block.GetIntermediate("Oil density at meter conditions").OutputUnit, 3);
+            Assert.NotEqual(coriolisAt1669, coriolis.GetIntermediate("p0_m").OutputUnit, 3);
+        }
     }
 }
