@@ -236,9 +236,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
             double _combvolbudget = 0;
 
-            // The diameter row takes its unit from the unit the user chose for Din. All other
-            // volume rows are labelled in m³/s.
-            string unitlabel = string.Format(" {0}", GetInput("Din").Units.GetDescription());
+            // The diameter row is labelled in mm, the unit BlockCalculations reads U_Din in. All
+            // other volume rows are labelled in m³/s.
+            string unitlabel = string.Format(" {0}", LengthUnits.mm.GetDescription());
             string unitlabel1 = string.Format(" {0}", VolumePerTimeUnits.m3pers.GetDescription());
 
             row = tab.NewRow();

@@ -499,5 +499,20 @@ namespace StackTests
             Assert.NotEqual(at1669, block.GetIntermediate("Oil density at meter conditions").OutputUnit, 3);
             Assert.NotEqual(coriolisAt1669, coriolis.GetIntermediate("p0_m").OutputUnit, 3);
         }
+
+        /// <summary>
+        /// The water meter volume budget shows the diameter uncertainty in the mm it is read in,
+        /// whatever unit the diameter is entered in.
+        /// </summary>
+        [Fact]
+        public void WaterMeterVolumeBudgetShowsTheDiameterUncertaintyInTheUnitOfItsLabel()
+        {
+            var block = new BL805();
+            block.GetInput("Din").Units = LengthUnits.m;
+            block.GetInput("Din").Value = 0.1;
+
+            var row = block.InputTables.Single(t => t.Name == "Volume flow rate").Table.Rows[0];
+            Assert.Equal($"{block.GetInput("U_Din").InputUnit[LengthUnits.mm]} mm", row[2]);
+        }
     }
 }
