@@ -353,10 +353,10 @@ namespace Mitevik.UncertaintyPlus.Library
             string pressUnit = pressureUnit.Units.GetDescription();
             //Temperature at line condition
             string tempUnit = GetInput("T").Units.GetDescription();
-            //Molecular weight unit
-            string mWunit = GetInput("MW").Units.GetDescription();
-            //Gas const R
-            string gunit = GetConstant("R").Units.GetDescription();
+            //Molecular weight unit (the MW uncertainty is worked in kg/mol)
+            string mWunit = MassPerMoleUnits.KgPerMole.GetDescription();
+            //Gas const R (its uncertainty is worked in J/(mol·K))
+            string gunit = EnergyPerMolePerTemperatureUnits.JpermolperK.GetDescription();
             //Line density
             string std_unc_units = GetOutput("LineDensity").Units.GetDescription();
             // Rows 2, 3 and 4 of ans are the line budget's expanded uncertainties, divisors and

@@ -514,5 +514,20 @@ namespace StackTests
             var row = block.InputTables.Single(t => t.Name == "Volume flow rate").Table.Rows[0];
             Assert.Equal($"{block.GetInput("U_Din").InputUnit[LengthUnits.mm]} mm", row[2]);
         }
+
+        /// <summary>
+        /// Gas density from molecular weight shows the molecular weight's and the gas constant's
+        /// uncertainties in the kg/mol and J/(mol·K) they are worked in: 0.3 % of 17.5591 kg/kmol
+        /// is 5.26773E-05 kg/mol.
+        /// </summary>
+        [Fact]
+        public void GasDensityFromMolecularWeightBudgetShowsTheMolecularWeightUncertaintyInTheUnitOfItsLabel()
+        {
+            var block = new BL031();
+
+            var rows = block.InputTables.Single(t => t.Name == "Line Density").Table.Rows;
+            Assert.Equal($"{0.003 * block.GetInput("MW").InputUnit[MassPerMoleUnits.KgPerMole]} kg/mol", rows[2][2]);
+            Assert.Equal($"{9.6e-6} J/mol.K", rows[3][2]);
+        }
     }
 }
