@@ -472,5 +472,75 @@ namespace StackTests
             Mitevik.UncertaintyPlus.Library.Models.Util.setValueOfObject(ref other, "x");
             Assert.Equal(new object[] { true, 2.5, "x" }, new[] { flag, number, other });
         }
+
+        /// <summary>
+        /// The net oil water cut blocks' API 2004 oil standard density takes the thermal expansion
+        /// coefficient the user enters for the User commodity group.
+        /// </summary>
+        [Fact]
+        public void NetOilWaterCutApi2004StandardDensityTakesTheUserThermalExpansionCoefficient()
+        {
+            var block = new BL112();
+            block.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            var sibling = new B112();
+            sibling.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            double at1669 = block.GetIntermediate("postd").OutputUnit;
+            double siblingAt1669 = sibling.GetIntermediate("postd").OutputUnit;
+            block.GetInput("Thermal").Value = 0.0009; // 1/K
+            sibling.GetInput("Thermal").Value = 0.0009;
+
+            Assert.NotEqual(at1669, block.GetIntermediate("postd").OutputUnit, 3);
+            Assert.NotEqual(siblingAt1669, sibling.GetIntermediate("postd").OutputUnit, 3);
+        }
+
+        /// <summary>
+        /// The net oil blocks' API 2004 oil density at the meter takes the thermal expansion
+        /// coefficient the user enters for the User commodity group.
+        /// </summary>
+        [Fact]
+        public void NetOilApi2004OilDensityTakesTheUserThermalExpansionCoefficient()
+        {
+            var block = new BL406();
+            block.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            var coriolis = new BL103();
+            coriolis.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            double at1669 = block.GetIntermediate("Oil density at meter conditions").OutputUnit;
+            double coriolisAt1669 = coriolis.GetIntermediate("p0_m").OutputUnit;
+            block.GetInput("Thermal").Value = 0.0009; // 1/°C
+            coriolis.GetInput("ThermalExpansionCoefficient").Value = 0.0009;
+
+            Assert.NotEqual(at1669, block.GetIntermediate("Oil density at meter conditions").OutputUnit, 3);
+            Assert.NotEqual(coriolisAt1669, coriolis.GetIntermediate("p0_m").OutputUnit, 3);
+        }
+
+        /// <summary>
+        /// The water meter volume budget shows the diameter uncertainty in the mm it is read in,
+        /// whatever unit the diameter is entered in.
+        /// </summary>
+        [Fact]
+        public void WaterMeterVolumeBudgetShowsTheDiameterUncertaintyInTheUnitOfItsLabel()
+        {
+            var block = new BL805();
+            block.GetInput("Din").Units = LengthUnits.m;
+            block.GetInput("Din").Value = 0.1;
+
+            var row = block.InputTables.Single(t => t.Name == "Volume flow rate").Table.Rows[0];
+            Assert.Equal($"{block.GetInput("U_Din").InputUnit[LengthUnits.mm]} mm", row[2]);
+        }
+
+        /// <summary>
+        /// Gas density from molecular weight shows the molecular weight's and the gas constant's
+        /// uncertainties in the kg/mol and J/(mol·K) they are worked in: 0.3 % of 17.5591 kg/kmol
+        /// is 5.26773E-05 kg/mol.
+        /// </summary>
+        [Fact]
+        public void GasDensityFromMolecularWeightBudgetShowsTheMolecularWeightUncertaintyInTheUnitOfItsLabel()
+        {
+            var block = new BL031();
+
+            var rows = block.InputTables.Single(t => t.Name == "Line Density").Table.Rows;
+            Assert.Equal($"{0.003 * block.GetInput("MW").InputUnit[MassPerMoleUnits.KgPerMole]} kg/mol", rows[2][2]);
+            Assert.Equal($"{9.6e-6} J/mol.K", rows[3][2]);
+        }
     }
 }
