@@ -372,7 +372,7 @@ namespace Mitevik.UncertaintyPlus.Library
             double den = (double)GetInput("StdDensity").InputUnit;
             double qs = qm_corr / den;
             var flowcl = new double[] { (double)GetOutput("CorrMassExpAbsUnc").OutputUnit, u_den };
-            var pdDcl = new double[] { 2, 2 };
+            var pdDcl = new double[] { kf, 2 };
             var dqswz_o = CommonFunctions.Sens_qs_md(qm_corr, den);
             var outcl_o = CommonFunctions.Fun_Comb_Unc(flowcl, pdDcl, dqswz_o, qs, kf);
             return new double[][]{

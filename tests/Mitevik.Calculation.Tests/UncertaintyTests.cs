@@ -358,6 +358,24 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The wet gas orifice takes the corrected mass flow's expanded uncertainty back to a
+        /// standard one with the user's coverage factor: at k = 3 and an exact standard density
+        /// the standard volume flow's standard uncertainty is the mass flow's over the density.
+        /// </summary>
+        [Fact]
+        public void WetGasOrificeStandardVolumeUncertaintyUsesTheCoverageFactorGiven()
+        {
+            var block = new BL302();
+            block.GetInput("Pressure").Value = 50; // bar
+            block.GetInput("DiffPressure").Value = 200; // mbar
+            block.GetInput("KFactor").Value = 3;
+            block.GetInput("UStdDensity").Value = 0;
+
+            double expected = block.GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] / block.GetInput("StdDensity").InputUnit[StandardDensityUnits.Kgperm3];
+            Assert.Equal(expected, block.GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], 9);
+        }
+
+        /// <summary>
         /// Gas density from molecular weight at its default 11 bar ± 0.3 bar: the pressure alone
         /// gives the line density some 2.7 % (k = 2).
         /// </summary>
