@@ -110,18 +110,19 @@ namespace Mitevik.UncertaintyPlus.Library
             double[] result1 = CommonFunctions.Fun_Comb_Unc(U_m, C_m, A_m, GetInput("Prover_BV").InputUnit[VolumeUnits.m3], kfactor.InputUnit);
             // Fun_Comb_Unc returns [0] expanded, [1] relative and [2] standard, so U_Pr_Vol holds
             // the standard and U_Pr_Volstd the expanded uncertainty, returned below in the output
-            // order value, standard, expanded, relative.
+            // order value, standard, expanded, relative. The mass result below is taken the
+            // same way.
             var U_Pr_Vol = result1[2];
             var U_Pr_Volstd = result1[0];
             var U_Pr_Volprc = result1[1];
 
 
 
-            // The base-volume term is the expanded uncertainty divided by 2, as a normal
-            // contribution. Its sensitivity is the line density, while density's sensitivity is
-            // the volume, following m = V·ρ.
+            // The base-volume term is the expanded uncertainty divided by the k it was expanded
+            // with, as a normal contribution. Its sensitivity is the line density, while
+            // density's sensitivity is the volume, following m = V·ρ.
             double[] U_mass = { GetInput("rho_Pr").InputUnit[DensityUnits.Kgperm3], U_Pr_Volstd }; // values of uncertainty
-            double[] C_mass = { 2.0, 2.0 }; // values of divisors
+            double[] C_mass = { 2.0, kfactor.InputUnit }; // values of divisors
             // Each sensitivity coefficient is the partial derivative of the other factor, so 0.4
             // kg/m³ / 2 × 2.0 m³ gives 0.4 kg.
             double[] A_mass = { GetInput("Prover_BV").InputUnit[VolumeUnits.m3], GetInput("rhol").InputUnit[DensityUnits.Kgperm3] };  //values of sensitivity coefficient

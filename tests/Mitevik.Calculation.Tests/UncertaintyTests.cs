@@ -376,6 +376,22 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The prover block takes the base volume's expanded uncertainty back to a standard one
+        /// with the coverage factor it was expanded with, so the prover mass's standard
+        /// uncertainty is the same at k = 3 as at k = 2 (0.4899 kg for 2 m³ at 800 kg/m³).
+        /// </summary>
+        [Fact]
+        public void ProverMassStandardUncertaintyIsTheSameAtAnyCoverageFactor()
+        {
+            var block = new BL702();
+            double atK2 = block.GetOutput("U_Pr_Massstd").OutputUnit[MassUnits.Kg];
+            block.GetInput("KFactor").Value = 3;
+
+            Assert.Equal(atK2, block.GetOutput("U_Pr_Massstd").OutputUnit[MassUnits.Kg], 9);
+            Assert.Equal(3 * atK2, block.GetOutput("U_Pr_Mass").OutputUnit[MassUnits.Kg], 9);
+        }
+
+        /// <summary>
         /// Gas density from molecular weight at its default 11 bar ± 0.3 bar: the pressure alone
         /// gives the line density some 2.7 % (k = 2).
         /// </summary>
