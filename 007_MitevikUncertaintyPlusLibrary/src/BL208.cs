@@ -278,8 +278,9 @@ namespace Mitevik.UncertaintyPlus.Library
 
             var sens_coef = sens_coefs.Concat(temp4).ToArray();
 
-            // The code takes element 0 as the standard uncertainty, element 1 as the relative and
-            // element 2 as the expanded uncertainty, with coverage factor 2.
+            // Fun_Comb_Unc returns [0] expanded, [1] relative and [2] standard, with coverage
+            // factor 2, so each _U_abs below holds the standard and each _u_abs the expanded
+            // uncertainty.
             var t1 = CommonFunctions.Fun_Comb_Unc(u_i, c_1, sens_coef, GvolT, 2);
             var Gvol_U_abs = t1[2];
             var Gvol_u_abs = t1[0];
@@ -343,7 +344,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var Stdmassflow_U_rel = t3[1];
 
             // Rows 0 to 8 feed the budget tables, and rows 9 to 11 feed the outputs. Each of rows
-            // 9 to 11 holds value, expanded, standard and relative, in that order. Callers index
+            // 9 to 11 holds value, standard, expanded and relative, in that order. Callers index
             // by position, so any reordering here must be mirrored in InitOutputs and
             // UpdateInputTable.
             var results = new[] { u_i, c_1, sens_coef, ti_u, ti_c, ti_m, ti_us, cis, i_sm, new[] { GvolT, Gvol_U_abs, Gvol_u_abs, Gvol_U_rel }, new[] { Massflow, Massflow_U_abs, Massflow_u_abs, Massflow_U_rel }, new[] { Stdmassflow, Stdmassflow_U_abs, Stdmassflow_u_abs, Stdmassflow_U_rel } };
