@@ -1011,10 +1011,10 @@ namespace Mitevik.UncertaintyPlus.Library
                     {
                         input = c.GetInput("LinePressure");
                         uncertaintyKfactor = pressureKfactor;
-                        // The line pressure is set in psi while it is perturbed and set back to
-                        // kPa at the end. The value restored is the one read after the unit
-                        // change.
-                        input.Units = PressureUnits.psia;
+                        // The line pressure is perturbed in kPa, the unit of the value passed
+                        // in, and left in kPa at the end. The value restored is the one read
+                        // after the unit change.
+                        input.Units = PressureUnits.kPa;
 
                     }
                     else
