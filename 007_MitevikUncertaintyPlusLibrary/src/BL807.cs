@@ -129,14 +129,14 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 // Analog output adds 0.025 % of the span value per unit of span on top of the
                 // digital figure. With a span of 1500 that is 1500 * 0.00025 = 0.375 percentage
-                // points, so 0.65 becomes 1.025 above Re 20000. In this branch Re of exactly 5000
-                // or below 5000 matches no band and leaves 0.
+                // points, so 0.65 becomes 1.025 above Re 20000. In this branch Re below 5000
+                // matches no band and leaves 0.
                 if (Re > 20000)
                     U_Acc = 0.650 + Seo * 0.00025;
                 else if (10000 < Re && Re <= 20000)
                     U_Acc = Unc_Digital_8800D + Seo * 0.00025;
-                else if (5000 < Re && Re <= 10000)
-                    U_Acc = 6 + Seo * 0.00025;
+                else if (5000 <= Re && Re <= 10000)
+                    U_Acc = Unc_Digital_8800DR + Seo * 0.00025;
             }
             else if (b == 0 && a == 1)
             {

@@ -448,6 +448,22 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The water vortex block's 8800D with analog output interpolates its accuracy between Re
+        /// 5000 and 10000 as the digital output does, then adds the span term: at Re 7500 and a
+        /// span of 1500 that is 4 + 0.375 %.
+        /// </summary>
+        [Fact]
+        public void WaterVortexAnalogAccuracyIsInterpolatedBetweenReynolds5000And10000()
+        {
+            var block = new BL807();
+            block.GetOptionGroup("Output_type").GetOption("Analog").Value = true;
+            block.GetInput("Velocity").Value = 0.075; // m/s, so Re = 7500
+
+            Assert.Equal(7500, block.GetIntermediate("Re").Value, 6);
+            Assert.Equal(4.375, block.GetIntermediate("Acc").Value, 9);
+        }
+
+        /// <summary>
         /// The liquid orifice's BS 1042 drain hole term takes the default drain hole of 2 mm
         /// against the 180 mm orifice.
         /// </summary>
