@@ -102,8 +102,8 @@ namespace Mitevik.UncertaintyPlus.Library
             b101.GetInput("Temp").Value = temperatureInput.Value;
 
             b101.GetInput("pl").Value = lineDensityInput.Value;
-            // Here Value is set before Units, the reverse of the other inputs; any conversion done
-            // on a units change would then apply to the new value.
+            // Here Value is set before Units, the reverse of the other inputs. Setting Units only
+            // relabels the value, so either order gives the same line density and mass flow.
             b101.GetInput("pl").Units = lineDensityInput.Units;
 
             b101.GetInput("qm").Value = massFlowInput.Value;
