@@ -358,6 +358,40 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The wet gas orifice takes the corrected mass flow's expanded uncertainty back to a
+        /// standard one with the user's coverage factor: at k = 3 and an exact standard density
+        /// the standard volume flow's standard uncertainty is the mass flow's over the density.
+        /// </summary>
+        [Fact]
+        public void WetGasOrificeStandardVolumeUncertaintyUsesTheCoverageFactorGiven()
+        {
+            var block = new BL302();
+            block.GetInput("Pressure").Value = 50; // bar
+            block.GetInput("DiffPressure").Value = 200; // mbar
+            block.GetInput("KFactor").Value = 3;
+            block.GetInput("UStdDensity").Value = 0;
+
+            double expected = block.GetOutput("CorrMassStdAbsUnc").OutputUnit[MassPerTimeUnits.KgPerhr] / block.GetInput("StdDensity").InputUnit[StandardDensityUnits.Kgperm3];
+            Assert.Equal(expected, block.GetOutput("StdVolStdAbsUnc").OutputUnit[StandardVolumePerTimeUnits.m3perhr], 9);
+        }
+
+        /// <summary>
+        /// The prover block takes the base volume's expanded uncertainty back to a standard one
+        /// with the coverage factor it was expanded with, so the prover mass's standard
+        /// uncertainty is the same at k = 3 as at k = 2 (0.4899 kg for 2 m³ at 800 kg/m³).
+        /// </summary>
+        [Fact]
+        public void ProverMassStandardUncertaintyIsTheSameAtAnyCoverageFactor()
+        {
+            var block = new BL702();
+            double atK2 = block.GetOutput("U_Pr_Massstd").OutputUnit[MassUnits.Kg];
+            block.GetInput("KFactor").Value = 3;
+
+            Assert.Equal(atK2, block.GetOutput("U_Pr_Massstd").OutputUnit[MassUnits.Kg], 9);
+            Assert.Equal(3 * atK2, block.GetOutput("U_Pr_Mass").OutputUnit[MassUnits.Kg], 9);
+        }
+
+        /// <summary>
         /// Gas density from molecular weight at its default 11 bar ± 0.3 bar: the pressure alone
         /// gives the line density some 2.7 % (k = 2).
         /// </summary>
@@ -411,6 +445,22 @@ namespace StackTests
 
             Assert.Equal(1e7, block.GetIntermediate("Re").Value, 3);
             Assert.Equal(0.65, block.GetIntermediate("Acc").Value, 9);
+        }
+
+        /// <summary>
+        /// The water vortex block's 8800D with analog output interpolates its accuracy between Re
+        /// 5000 and 10000 as the digital output does, then adds the span term: at Re 7500 and a
+        /// span of 1500 that is 4 + 0.375 %.
+        /// </summary>
+        [Fact]
+        public void WaterVortexAnalogAccuracyIsInterpolatedBetweenReynolds5000And10000()
+        {
+            var block = new BL807();
+            block.GetOptionGroup("Output_type").GetOption("Analog").Value = true;
+            block.GetInput("Velocity").Value = 0.075; // m/s, so Re = 7500
+
+            Assert.Equal(7500, block.GetIntermediate("Re").Value, 6);
+            Assert.Equal(4.375, block.GetIntermediate("Acc").Value, 9);
         }
 
         /// <summary>
