@@ -2514,10 +2514,10 @@ namespace Mitevik.UncertaintyPlus.Library
                                 0.0,
                                 GetInput("Amb_temp_eff_span").InputUnit[FactorUnits.PerCent]*28,
                                 0.0,
-                                GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PerCent]*0.01450377377302092,
+                                GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PerCent]/0.01450377377302092,
                                 1.0,
                                 0.0,
-                                GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PerCent]*0.01450377377302092,
+                                GetInput("Stat_P_eff_span").InputUnit[FactorUnits.PerCent]/0.01450377377302092,
 
                                 GetInput("Conf").InputUnit
                 };

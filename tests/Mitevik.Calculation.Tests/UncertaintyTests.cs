@@ -459,5 +459,24 @@ namespace StackTests
             block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
             Assert.Equal(250, block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
         }
+
+        /// <summary>
+        /// A DP transmitter of no listed maker takes its static pressure effect in % span per bar
+        /// and holds it, as the makers' tables do, per 1000 psi (68.95 bar): 0.075 % span/bar is
+        /// 5.171 % span per 1000 psi, in the DP and in the flow blocks alike.
+        /// </summary>
+        [Fact]
+        public void UnspecifiedDpTransmitterHoldsItsStaticPressureEffectPerThousandPsi()
+        {
+            double perThousandPsi = 0.075 * 1000 / 14.50377377302092;
+            foreach (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation block in new Mitevik.UncertaintyPlus.Model.UncertaintyCalculation[] { new B002(), new BL002() })
+            {
+                block.GetOptionGroup("Manufacturer").GetOption("Unspecified").Value = true;
+                block.GetInput("Stat_P_eff_span").Value = 0.075;
+
+                Assert.Equal(perThousandPsi, block.GetOutput("inuse[12]").Value, 9);
+                Assert.Equal(perThousandPsi, block.GetOutput("inuse[15]").Value, 9);
+            }
+        }
     }
 }
