@@ -284,133 +284,133 @@ namespace Mitevik.UncertaintyPlus.Library
             row = table.NewRow();
             row[0] = "CH₄"; row[1] = methaneInput.Name; row[2] = methaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[0]; row[5] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0]) + percentSuffix;
-            row[6] = (double)GetOutput("c1").OutputUnit; row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c1").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c1").OutputUnit; row[7] = (methaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[0] * (double)GetOutput("c1").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "C₂H₆"; row[1] = ethaneInput.Name; row[2] = ethaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[1]; row[5] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1]) + percentSuffix;
-            row[6] = (double)GetOutput("c2").OutputUnit; row[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c2").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c2").OutputUnit; row[7] = (ethaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[1] * (double)GetOutput("c2").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "C₃H₈"; row[1] = propaneInput.Name; row[2] = propaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[2]; row[5] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2]) + percentSuffix;
-            row[6] = (double)GetOutput("c3").OutputUnit; row[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c3").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c3").OutputUnit; row[7] = (propaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[2] * (double)GetOutput("c3").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "nC₄H₁₀"; row[1] = nButaneInput.Name; row[2] = nButaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[3]; row[5] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3]) + percentSuffix;
-            row[6] = (double)GetOutput("c4").OutputUnit; row[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c4").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c4").OutputUnit; row[7] = (nButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[3] * (double)GetOutput("c4").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "iC₄H₁₀"; row[1] = iButaneInput.Name; row[2] = iButaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[4]; row[5] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4]) + percentSuffix;
-            row[6] = (double)GetOutput("c5").OutputUnit; row[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c5").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c5").OutputUnit; row[7] = (iButaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[4] * (double)GetOutput("c5").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "nC₅H₁₂"; row[1] = nPentaneInput.Name; row[2] = nPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[5]; row[5] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5]) + percentSuffix;
-            row[6] = (double)GetOutput("c6").OutputUnit; row[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c6").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c6").OutputUnit; row[7] = (nPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[5] * (double)GetOutput("c6").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "iC₅H₁₂"; row[1] = iPentaneInput.Name; row[2] = iPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[6]; row[5] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6]) + percentSuffix;
-            row[6] = (double)GetOutput("c7").OutputUnit; row[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c7").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c7").OutputUnit; row[7] = (iPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[6] * (double)GetOutput("c7").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "neoC₅H₁₂"; row[1] = neoPentaneInput.Name; row[2] = neoPentaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[7]; row[5] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7]) + percentSuffix;
-            row[6] = (double)GetOutput("c8").OutputUnit; row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c8").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c8").OutputUnit; row[7] = (neoPentaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[7] * (double)GetOutput("c8").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "nC₆H₁₄"; row[1] = nHexaneInput.Name; row[2] = nHexaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[8]; row[5] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8]) + percentSuffix;
-            row[6] = (double)GetOutput("c9").OutputUnit; row[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c9").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c9").OutputUnit; row[7] = (nHexaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[8] * (double)GetOutput("c9").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "nC₇H₁₆"; row[1] = nHeptaneInput.Name; row[2] = nHeptaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[9]; row[5] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9]) + percentSuffix;
-            row[6] = (double)GetOutput("c10").OutputUnit; row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c10").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c10").OutputUnit; row[7] = (nHeptaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[9] * (double)GetOutput("c10").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "nC₈H₁₈"; row[1] = nOctaneInput.Name; row[2] = nOctaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[10]; row[5] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10]) + percentSuffix;
-            row[6] = (double)GetOutput("c11").OutputUnit; row[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c11").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c11").OutputUnit; row[7] = (nOctaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[10] * (double)GetOutput("c11").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "nC₉H₂₀"; row[1] = nNonaneInput.Name; row[2] = nNonaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[11]; row[5] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11]) + percentSuffix;
-            row[6] = (double)GetOutput("c12").OutputUnit; row[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c12").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c12").OutputUnit; row[7] = (nNonaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[11] * (double)GetOutput("c12").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "nC₁₀H₂₂"; row[1] = nDecaneInput.Name; row[2] = nDecaneMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[12]; row[5] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12]) + percentSuffix;
-            row[6] = (double)GetOutput("c13").OutputUnit; row[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c13").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c13").OutputUnit; row[7] = (nDecaneMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[12] * (double)GetOutput("c13").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "N₂"; row[1] = nitrogenInput.Name; row[2] = nitrogenMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[13]; row[5] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13]) + percentSuffix;
-            row[6] = (double)GetOutput("c14").OutputUnit; row[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c14").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c14").OutputUnit; row[7] = (nitrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[13] * (double)GetOutput("c14").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "CO₂"; row[1] = carbonDioxideInput.Name; row[2] = carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[14]; row[5] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14]) + percentSuffix;
-            row[6] = (double)GetOutput("c15").OutputUnit; row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c15").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c15").OutputUnit; row[7] = (carbonDioxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[14] * (double)GetOutput("c15").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "H₂"; row[1] = hydrogenInput.Name; row[2] = hydrogenMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[15]; row[5] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15]) + percentSuffix;
-            row[6] = (double)GetOutput("c16").OutputUnit; row[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c16").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c16").OutputUnit; row[7] = (hydrogenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[15] * (double)GetOutput("c16").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "H₂O"; row[1] = waterInput.Name; row[2] = waterMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[16]; row[5] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16]) + percentSuffix;
-            row[6] = (double)GetOutput("c17").OutputUnit; row[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c17").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c17").OutputUnit; row[7] = (waterMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[16] * (double)GetOutput("c17").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "H₂S"; row[1] = hydrogenSulphideInput.Name; row[2] = hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[17]; row[5] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17]) + percentSuffix;
-            row[6] = (double)GetOutput("c18").OutputUnit; row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c18").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c18").OutputUnit; row[7] = (hydrogenSulphideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[17] * (double)GetOutput("c18").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "He"; row[1] = heliumInput.Name; row[2] = heliumMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[18]; row[5] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18]) + percentSuffix;
-            row[6] = (double)GetOutput("c19").OutputUnit; row[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c19").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c19").OutputUnit; row[7] = (heliumMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[18] * (double)GetOutput("c19").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "Ar"; row[1] = argonInput.Name; row[2] = argonMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[19]; row[5] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19]) + percentSuffix;
-            row[6] = (double)GetOutput("c20").OutputUnit; row[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c20").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c20").OutputUnit; row[7] = (argonMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[19] * (double)GetOutput("c20").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "CO"; row[1] = carbonMonoxideInput.Name; row[2] = carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[20]; row[5] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20]) + percentSuffix;
-            row[6] = (double)GetOutput("c21").OutputUnit; row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c21").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c21").OutputUnit; row[7] = (carbonMonoxideMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[20] * (double)GetOutput("c21").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             row = table.NewRow();
             row[0] = "O₂"; row[1] = oxygenInput.Name; row[2] = oxygenMolInput.InputUnit[FactorUnits.PerCent] + percentSuffix; row[3] = "Normal";
             row[4] = PD_Div[21]; row[5] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) + percentSuffix;
-            row[6] = (double)GetOutput("c22").OutputUnit; row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] * (double)GetOutput("c22").OutputUnit) + t2Suffix;
+            row[6] = (double)GetOutput("c22").OutputUnit; row[7] = (oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21] * (double)GetOutput("c22").OutputUnit) + t2Suffix;
             table.Rows.Add(row);
 
             Enum unit = pressureInput.Units;

@@ -478,5 +478,27 @@ namespace StackTests
                 Assert.Equal(perThousandPsi, block.GetOutput("inuse[15]").Value, 9);
             }
         }
+
+        /// <summary>
+        /// The AGA 8 line density budget shows each component's contribution as its standard
+        /// uncertainty (the entered expanded one over its divisor of 2) times its coefficient,
+        /// as for pressure and temperature, so the rows combine to the standard total.
+        /// </summary>
+        [Fact]
+        public void LineDensityBudgetComponentRowsCombineToTheStandardUncertainty()
+        {
+            var block = new B005();
+            block.GetInput("Pressure").Units = PressureUUnits.bar;
+            block.GetInput("Pressure").Value = 50;
+            block.GetInput("Temperature").Value = 300; // K
+            block.GetInput("Methane").Value = 0.9;
+            block.GetInput("Ethane").Value = 0.1;
+            block.GetInput("MolMethane").Value = 0.002; // 0.2 % at k = 2
+
+            var rows = block.InputTables.Single().Table.Rows.Cast<System.Data.DataRow>().Select(r => r[7] as string).Where(c => !string.IsNullOrEmpty(c))
+                .Select(c => double.Parse(c.Split(' ')[0])).ToList();
+            Assert.Equal(block.GetOutput("StdAbsDensity").OutputUnit[DensityUnits.Kgperm3], rows.Last(), 9);
+            Assert.Equal(rows.Last(), System.Math.Sqrt(rows.Take(rows.Count - 1).Sum(u => u * u)), 9);
+        }
     }
 }
