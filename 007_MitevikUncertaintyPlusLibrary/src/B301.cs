@@ -484,8 +484,7 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 Double[] mnuncqem = { U_res_qm[0], base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg] };
                 double[] PDqem = { (double)kfactor.InputUnit, calorifcKfactor };
-                // The second sensitivity is qsv even in the mass-based branch.
-                SENSqem = new double[] { base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg], qsv };
+                SENSqem = new double[] { base.GetInput("CVmass").InputUnit[EnergyPerMassUnits.MJperKg], qm };
                 U_res_qe = CommonFunctions.Fun_Comb_Unc(mnuncqem, PDqem, SENSqem, qe, (double)kfactor.InputUnit);
             }
 
@@ -957,6 +956,7 @@ namespace Mitevik.UncertaintyPlus.Library
             DIQmSQrt = 0;
 
             U = (double)base.GetOutput("StdExpAbsUnc").OutputUnit;
+            string flowName = "U(Qsv)", flowTitle = "Standard volume flow rate";
             if (base.GetOptionGroup("CalVal").GetOption("Vol").BoolValue)
             {
                 Unc = base.GetInput("UVolCal").InputUnit[EnergyPerVolumeUnits.MJperm3];
@@ -966,6 +966,10 @@ namespace Mitevik.UncertaintyPlus.Library
             {
                 Unc = base.GetInput("UMassCal").InputUnit[EnergyPerMassUnits.MJperKg];
                 Units2 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerMassUnits.MJperKg));
+                U = (double)base.GetOutput("MassExpAbsUnc").OutputUnit;
+                Units3 = Units;
+                flowName = "U(Qm)";
+                flowTitle = "Mass flow rate";
             }
 
 
@@ -973,14 +977,14 @@ namespace Mitevik.UncertaintyPlus.Library
 
 
             dr = DTqe.NewRow();
-            dr[0] = "U(Qsv)";
-            dr[1] = "Standard volume flow rate";
+            dr[0] = flowName;
+            dr[1] = flowTitle;
             dr[2] = U.ToString() + Units3;
             dr[3] = "Normal";
             dr[4] = 2;
             dr[5] =(U / 2).ToString() + Units3; ;
-            // BC[6] holds the CV value and qsv, which are the sensitivities to the flow and to the
-            // calorific value.
+            // BC[6] holds the CV value and the flow (qsv, or qm on the mass basis), which are the
+            // sensitivities to the flow and to the calorific value.
             dr[6] = BC[6][0];
             dr[7] = (BC[6][0] * (U / 2)).ToString() + Units4;
 

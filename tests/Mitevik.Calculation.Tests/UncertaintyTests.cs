@@ -500,5 +500,37 @@ namespace StackTests
             Assert.Equal(block.GetOutput("StdAbsDensity").OutputUnit[DensityUnits.Kgperm3], rows.Last(), 9);
             Assert.Equal(rows.Last(), System.Math.Sqrt(rows.Take(rows.Count - 1).Sum(u => u * u)), 9);
         }
+
+        /// <summary>
+        /// The gas orifice block on the mass calorific value gives the energy flow's uncertainty
+        /// from qe = qm·CV: the mass flow's uncertainty times CV and the calorific value's
+        /// uncertainty times qm (both at k = 2), not times the standard volume flow.
+        /// </summary>
+        [Fact]
+        public void GasOrificeEnergyUncertaintyOnTheMassCalorificValueTakesTheMassFlow()
+        {
+            var block = new B301();
+            block.GetInput("Pressure").Units = PressureUUnits.bar;
+            block.GetInput("Pressure").Value = 50;
+            block.GetInput("DiffPressure").Value = 250; // mbar
+            block.GetInput("UDiffPress").Value = 1; // mbar
+            block.GetInput("Temperature").Value = 20; // °C
+            block.GetInput("Density").Value = 40; // kg/m³
+            block.GetInput("UDensity").Value = 0.1;
+            block.GetInput("StdDensity").Value = 0.8; // kg/m³
+            block.GetInput("UStdDensity").Value = 0.002;
+            block.GetInput("CVmass").Value = 50; // MJ/kg
+            block.GetInput("UMassCal").Value = 0.5;
+            block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
+
+            double qm = block.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers];
+            double uqm = block.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers];
+            Assert.Equal(System.Math.Sqrt(System.Math.Pow(50 * uqm, 2) + System.Math.Pow(qm * 0.5, 2)),
+                block.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
+
+            var rows = block.InputTables.Single(t => t.Name == "Energy flow rate").Table.Rows.Cast<System.Data.DataRow>();
+            Assert.Equal("U(Qm)", rows.First()[0]);
+            Assert.Equal(block.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] / 2, double.Parse(((string)rows.Last()[7]).Split(' ')[0]), 6);
+        }
     }
 }
