@@ -394,7 +394,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Y1 = (double)c280.GetIntermediate("C270E1").OutputUnit;
                 qm = (double)c280.GetOutput("C270qm").OutputUnit;
                 qsv = (double)c280.GetOutput("C261QsOutput").OutputUnit;
-                qe = c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJperhr];
+                qe = c280.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJpers];
             }
             else
             {
@@ -417,7 +417,7 @@ namespace Mitevik.UncertaintyPlus.Library
                 Y1 = (double)c.GetIntermediate("Y1").OutputUnit;
                 qm = (double)c.GetOutput("Qm").OutputUnit;
                 qsv = (double)c.GetOutput("C261QsOutput").OutputUnit;
-                qe = c.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJperhr];
+                qe = c.GetOutput("C261QeOutput").OutputUnit[EnergyPerTimeUnits.MJpers];
 
             }
 
@@ -973,7 +973,7 @@ namespace Mitevik.UncertaintyPlus.Library
             }
 
 
-            string Units4 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerTimeUnits.MJperhr));
+            string Units4 = string.Format(" {0}", EnumHelper.GetDescription(EnergyPerTimeUnits.MJpers));
 
 
             dr = DTqe.NewRow();

@@ -532,5 +532,29 @@ namespace StackTests
             Assert.Equal("U(Qm)", rows.First()[0]);
             Assert.Equal(block.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] / 2, double.Parse(((string)rows.Last()[7]).Split(' ')[0]), 6);
         }
+
+        /// <summary>
+        /// The gas orifice block gives the energy flow as the mass flow times the mass calorific
+        /// value, and its relative uncertainty as the expanded over that flow.
+        /// </summary>
+        [Fact]
+        public void GasOrificeEnergyFlowIsTheMassFlowTimesTheCalorificValue()
+        {
+            var block = new B301();
+            block.GetInput("Pressure").Units = PressureUUnits.bar;
+            block.GetInput("Pressure").Value = 50;
+            block.GetInput("DiffPressure").Value = 250; // mbar
+            block.GetInput("Temperature").Value = 20; // °C
+            block.GetInput("Density").Value = 40; // kg/m³
+            block.GetInput("StdDensity").Value = 0.8; // kg/m³
+            block.GetInput("CVmass").Value = 50; // MJ/kg
+            block.GetInput("UMassCal").Value = 0.5;
+            block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
+
+            double qe = block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers];
+            Assert.Equal(block.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers] * 50, qe, 6);
+            Assert.Equal(block.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] / qe * 100,
+                block.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent], 9);
+        }
     }
 }
