@@ -592,5 +592,102 @@ namespace StackTests
             Assert.Equal($"{0.003 * block.GetInput("MW").InputUnit[MassPerMoleUnits.KgPerMole]} kg/mol", rows[2][2]);
             Assert.Equal($"{9.6e-6} J/mol.K", rows[3][2]);
         }
+
+        /// <summary>
+        /// A DP transmitter of no listed maker takes its static pressure effect in % span per bar
+        /// and holds it, as the makers' tables do, per 1000 psi (68.95 bar): 0.075 % span/bar is
+        /// 5.171 % span per 1000 psi, in the DP and in the flow blocks alike.
+        /// </summary>
+        [Fact]
+        public void UnspecifiedDpTransmitterHoldsItsStaticPressureEffectPerThousandPsi()
+        {
+            double perThousandPsi = 0.075 * 1000 / 14.50377377302092;
+            foreach (Mitevik.UncertaintyPlus.Model.UncertaintyCalculation block in new Mitevik.UncertaintyPlus.Model.UncertaintyCalculation[] { new B002(), new BL002() })
+            {
+                block.GetOptionGroup("Manufacturer").GetOption("Unspecified").Value = true;
+                block.GetInput("Stat_P_eff_span").Value = 0.075;
+
+                Assert.Equal(perThousandPsi, block.GetOutput("inuse[12]").Value, 9);
+                Assert.Equal(perThousandPsi, block.GetOutput("inuse[15]").Value, 9);
+            }
+        }
+
+        /// <summary>
+        /// The AGA 8 line density budget shows each component's contribution as its standard
+        /// uncertainty (the entered expanded one over its divisor of 2) times its coefficient,
+        /// as for pressure and temperature, so the rows combine to the standard total.
+        /// </summary>
+        [Fact]
+        public void LineDensityBudgetComponentRowsCombineToTheStandardUncertainty()
+        {
+            var block = new B005();
+            block.GetInput("Pressure").Units = PressureUUnits.bar;
+            block.GetInput("Pressure").Value = 50;
+            block.GetInput("Temperature").Value = 300; // K
+            block.GetInput("Methane").Value = 0.9;
+            block.GetInput("Ethane").Value = 0.1;
+            block.GetInput("MolMethane").Value = 0.002; // 0.2 % at k = 2
+
+            var rows = block.InputTables.Single().Table.Rows.Cast<System.Data.DataRow>().Select(r => r[7] as string).Where(c => !string.IsNullOrEmpty(c))
+                .Select(c => double.Parse(c.Split(' ')[0])).ToList();
+            Assert.Equal(block.GetOutput("StdAbsDensity").OutputUnit[DensityUnits.Kgperm3], rows.Last(), 9);
+            Assert.Equal(rows.Last(), System.Math.Sqrt(rows.Take(rows.Count - 1).Sum(u => u * u)), 9);
+        }
+
+        /// <summary>
+        /// The gas orifice block on the mass calorific value gives the energy flow's uncertainty
+        /// from qe = qm·CV: the mass flow's uncertainty times CV and the calorific value's
+        /// uncertainty times qm (both at k = 2), not times the standard volume flow.
+        /// </summary>
+        [Fact]
+        public void GasOrificeEnergyUncertaintyOnTheMassCalorificValueTakesTheMassFlow()
+        {
+            var block = new B301();
+            block.GetInput("Pressure").Units = PressureUUnits.bar;
+            block.GetInput("Pressure").Value = 50;
+            block.GetInput("DiffPressure").Value = 250; // mbar
+            block.GetInput("UDiffPress").Value = 1; // mbar
+            block.GetInput("Temperature").Value = 20; // °C
+            block.GetInput("Density").Value = 40; // kg/m³
+            block.GetInput("UDensity").Value = 0.1;
+            block.GetInput("StdDensity").Value = 0.8; // kg/m³
+            block.GetInput("UStdDensity").Value = 0.002;
+            block.GetInput("CVmass").Value = 50; // MJ/kg
+            block.GetInput("UMassCal").Value = 0.5;
+            block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
+
+            double qm = block.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers];
+            double uqm = block.GetOutput("MassExpAbsUnc").OutputUnit[MassPerTimeUnits.KgPers];
+            Assert.Equal(System.Math.Sqrt(System.Math.Pow(50 * uqm, 2) + System.Math.Pow(qm * 0.5, 2)),
+                block.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers], 6);
+
+            var rows = block.InputTables.Single(t => t.Name == "Energy flow rate").Table.Rows.Cast<System.Data.DataRow>();
+            Assert.Equal("U(Qm)", rows.First()[0]);
+            Assert.Equal(block.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] / 2, double.Parse(((string)rows.Last()[7]).Split(' ')[0]), 6);
+        }
+
+        /// <summary>
+        /// The gas orifice block gives the energy flow as the mass flow times the mass calorific
+        /// value, and its relative uncertainty as the expanded over that flow.
+        /// </summary>
+        [Fact]
+        public void GasOrificeEnergyFlowIsTheMassFlowTimesTheCalorificValue()
+        {
+            var block = new B301();
+            block.GetInput("Pressure").Units = PressureUUnits.bar;
+            block.GetInput("Pressure").Value = 50;
+            block.GetInput("DiffPressure").Value = 250; // mbar
+            block.GetInput("Temperature").Value = 20; // °C
+            block.GetInput("Density").Value = 40; // kg/m³
+            block.GetInput("StdDensity").Value = 0.8; // kg/m³
+            block.GetInput("CVmass").Value = 50; // MJ/kg
+            block.GetInput("UMassCal").Value = 0.5;
+            block.GetOptionGroup("CalVal").GetOption("Mass").Value = true;
+
+            double qe = block.GetOutput("EnergyFlowRate").OutputUnit[EnergyPerTimeUnits.MJpers];
+            Assert.Equal(block.GetOutput("MassFlowRate").OutputUnit[MassPerTimeUnits.KgPers] * 50, qe, 6);
+            Assert.Equal(block.GetOutput("EnergyExpAbsUnc").OutputUnit[EnergyPerTimeUnits.MJpers] / qe * 100,
+                block.GetOutput("EnergyExpRelUnc").OutputUnit[FactorUnits.PerCent], 9);
+        }
     }
 }
