@@ -568,7 +568,7 @@ namespace StackTests
         }
 
         /// <summary>
-        /// Flare tip velocity: 9 MSCF over 1 ft² in a 900 s block is 0.01 ft/s.
+        /// Flare tip velocity: 9 MSCF (9000 scf) over 1 ft² in a 900 s block is 10 ft/s.
         /// </summary>
         [Fact]
         public void FlareTipVelocityFromCumulativeFlowAndArea()
@@ -576,7 +576,7 @@ namespace StackTests
             var calculation = Pick("F407");
             calculation.GetInput("Cumulative volumetric flow over 15-minute block average period").Value = 9;
             calculation.GetInput("Unobstructed area of the flare tip").Value = 1;
-            Assert.Equal(0.01, calculation.GetOutput("Flare tip velocity").Value, 12);
+            Assert.Equal(10, calculation.GetOutput("Flare tip velocity").Value, 9);
         }
 
         /// <summary>

@@ -72,9 +72,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                         return 0;
                     }
 
-                    // Example: Qcum 9 MSCF over an area of 1 ft² gives 9 / (1 × 900) = 0.01. The
-                    // value is taken in MSCF without being scaled to scf.
-                    double result = GetInput(CUMULATIVE_VOLUMETRIC_FLOW).InputUnit[StandardVolumeUnits.Kft3] / (area * CONVERSION_FACTOR_VALUE);
+                    // Example: Qcum 9 MSCF (9000 scf) over an area of 1 ft² gives 9000 / (1 × 900)
+                    // = 10 ft/s. The value is taken in scf.
+                    double result = GetInput(CUMULATIVE_VOLUMETRIC_FLOW).InputUnit[StandardVolumeUnits.ft3] / (area * CONVERSION_FACTOR_VALUE);
                     return velocity.Convert(result, VelocityUnits.FeetPerSec);
                 },
                 isActive: true,
