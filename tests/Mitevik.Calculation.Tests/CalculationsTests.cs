@@ -582,7 +582,7 @@ namespace StackTests
         /// <summary>
         /// Flare vent gas net heating value by composition (Σ xᵢ·NHVᵢ) with one input group per
         /// component: lowering the count removes the groups above it; by system monitoring it is
-        /// NHVmeasured + 938·xH2.
+        /// NHVmeasured + 938 Btu/ft³ (34.9489 MJ/m³)·xH2.
         /// </summary>
         [Fact]
         public void FlareNetHeatingValueFollowsComponentCountAndSource()
@@ -604,7 +604,7 @@ namespace StackTests
             Assert.DoesNotContain(calculation.CalculationInputGroups, g => g.Id.StartsWith("Components"));
             calculation.GetInput("System Concentration").Value = 0.1;
             calculation.GetInput("System Net heating value").Value = 20;
-            Assert.Equal(20 + 938 * 0.1, netHeatingValue.Value, 9);
+            Assert.Equal(20 + 938 * 1055.05585262 / 0.028316846592 / 1e6 * 0.1, netHeatingValue.Value, 9);
         }
 
         /// <summary>

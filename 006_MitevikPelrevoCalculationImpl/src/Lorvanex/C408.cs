@@ -29,8 +29,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
         const string NET_HEATING_VALUE = @"Net heating value of flare vent gas";
 
         /// <summary>
-        /// Hydrogen correction in MJ per normal cubic metre, multiplied by the hydrogen fraction.
-        /// Example: 20 measured with xH2 0.1 gives 20 + 938 × 0.1 = 113.8.
+        /// Hydrogen correction in Btu per cubic foot (34.95 MJ per cubic metre), multiplied by the
+        /// hydrogen fraction. Example: 20 measured with xH2 0.1 gives 20 + 34.95 × 0.1 = 23.495.
         /// </summary>
         const double NET_CORRECTION_VALUE = 938;
 
@@ -232,7 +232,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                     @"Default",
                     NET_CORRECTION,
                     NET_CORRECTION,
-                    () => energyPerVol.Convert(NET_CORRECTION_VALUE, EnergyPerVolumeUnits.MJperm3),
+                    () => energyPerVol.Convert(NET_CORRECTION_VALUE, EnergyPerVolumeUnits.Btuperft3),
                     IsSystem,
                     energyPerVol,
                     EnergyPerVolumeUnits.MJperm3);
@@ -306,7 +306,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                                    double concentration = GetInput(IdOf(COMPONENT_CONCENTRATION))
                                                                .InputUnit[ScalarUnits.Scalar];
 
-                                   result = netHeatingValue + NET_CORRECTION_VALUE * concentration;
+                                   result = netHeatingValue + energyPerVol.Convert(NET_CORRECTION_VALUE, EnergyPerVolumeUnits.Btuperft3, EnergyPerVolumeUnits.MJperm3) * concentration;
                                }
 
                                // The internal result is in MJ per normal cubic metre and is
