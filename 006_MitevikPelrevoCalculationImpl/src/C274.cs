@@ -570,9 +570,9 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 			else
 			{
 				// Venturi and cone keep separate coefficient groups with identical option names.
-				// Either group selecting Reynolds-variable switches to the table lookup.
-				if (GetOptionGroup("o_v_CdOptnGp").GetOption("ReynoldOptn").BoolValue ||
-					GetOptionGroup("o_c_CdOptnGp").GetOption("ReynoldOptn").BoolValue)
+				// Only the selected meter's group decides; the other keeps its hidden choice.
+				bool venturi = GetOptionGroup("o_MeterTypeOptnGp").GetOption("VenturiOptn").BoolValue;
+				if (GetOptionGroup(venturi ? "o_v_CdOptnGp" : "o_c_CdOptnGp").GetOption("ReynoldOptn").BoolValue)
 				{
 					// The calibration points are paired by index: the n-th R goes with the n-th C.
 					// The Reynolds number of the pipe, based on D at operating temperature, is
@@ -580,9 +580,8 @@ namespace Mitevik.Pelrevo.Calculation.Impl
 					// defaults to 5.
 					cdOutput = TransducerInterpolation.LinearInterpolation(r, c, reD);
 				}
-				// This test comes after the Reynolds interpolation, so the fixed uncalibrated
-				// value 0.82 wins if both options read as set.
-				if (GetOptionGroup("o_c_CdOptnGp").GetOption("UncalibrateOptn").BoolValue)
+				// Uncalibrated is a cone choice only, so a venturi never takes the fixed 0.82.
+				if (!venturi && GetOptionGroup("o_c_CdOptnGp").GetOption("UncalibrateOptn").BoolValue)
 				{
 					cdOutput = 0.82;
 				}

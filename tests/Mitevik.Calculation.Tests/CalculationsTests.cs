@@ -200,6 +200,40 @@ namespace StackTests
         }
 
         /// <summary>
+        /// ISO 5167 sizing (C274), 10 kg/s of gas (50 kg/m³, 0.011 cP, 50 bar(g), κ 1.3) at 500 mbar
+        /// in a 200 mm pipe: only the selected meter's discharge-coefficient choice counts. A V-Cone
+        /// with Cd 0.8 entered keeps it although the venturi's Reynolds-variable choice is still set
+        /// from before, and a venturi with Cd 0.99 entered keeps it although the cone's
+        /// uncalibrated choice is still set.
+        /// </summary>
+        [Fact]
+        public void SizingTakesTheDischargeCoefficientChoiceOfTheSelectedMeterOnly()
+        {
+            var calculation = new C274();
+            calculation.GetInput("DuInput").Value = 0.2;
+            calculation.GetInput("deltaPInput").Value = 50000;
+            calculation.GetInput("qmInput").Value = 10;
+            calculation.GetInput("rhoInput").Value = 50;
+            calculation.GetInput("u1Input").Value = 0.011;
+            calculation.GetInput("P1Input").Value = 5e6;
+            calculation.GetInput("kInput").Value = 1.3;
+
+            Select(calculation, "o_MeterTypeOptnGp", "VenturiOptn");
+            Select(calculation, "o_v_CdOptnGp", "ReynoldOptn");
+            Select(calculation, "o_MeterTypeOptnGp", "V-ConeOptn");
+            calculation.GetInput("CdInput").Value = 0.8;
+            Assert.Equal(0.8, calculation.GetIntermediate("Cd").Value, 12);
+            Assert.False(double.IsNaN(calculation.GetOutput("duC").Value));
+
+            Select(calculation, "o_MeterTypeOptnGp", "ConeISO51675Optn");
+            Select(calculation, "o_c_CdOptnGp", "UncalibrateOptn");
+            Select(calculation, "o_MeterTypeOptnGp", "VenturiOptn");
+            Select(calculation, "o_v_CdOptnGp", "UserEntOptn");
+            calculation.GetInput("CdInput").Value = 0.99;
+            Assert.Equal(0.99, calculation.GetIntermediate("Cd").Value, 12);
+        }
+
+        /// <summary>
         /// ISO 3171 Annex A method B, flow nozzle: 0.01 m³/s through a 0.1 m nozzle leaves it at
         /// 0.01/(π·0.05²) = 1.27324 m/s = 4.17730 ft/s.
         /// </summary>
