@@ -686,6 +686,21 @@ namespace StackTests
         }
 
         /// <summary>
+        /// C315 at its defaults (meter 25 °C, WIO analyser 15 °C, water 999.016 kg/m³ at 15 °C): the
+        /// water corrections take the ITS-90 temperatures in °C, so the analyser's water factor is 1
+        /// at 15 °C and water at the meter is about 997 kg/m³.
+        /// </summary>
+        [Fact]
+        public void WaterInOilWaterCorrectionsTakeTheTemperaturesInCelsius()
+        {
+            var calculation = new C315();
+            Assert.Equal(25, calculation.GetOutput("tmc90").Value, 9);
+            Assert.Equal(15, calculation.GetOutput("twioc90").Value, 9);
+            Assert.Equal(1, calculation.GetOutput("Ctww").Value, 12);
+            Assert.InRange(calculation.GetOutput("rhowatl").Value, 996.5, 997.1);
+        }
+
+        /// <summary>
         /// C315 at its defaults (densitometer 681.0305 kg/m³ at 30 °C, WIO analyser at 15 °C): the
         /// standard-to-line copies of the WIO analyser factors and of the pure oil reference
         /// density read the measured-to-standard intermediates they repeat.
