@@ -701,6 +701,25 @@ namespace StackTests
         }
 
         /// <summary>
+        /// C315 at 100 psig (6.894757 bar(g)) at the meter, densitometer and WIO analyser: the water
+        /// pressure corrections are 1 / (1 − Fw·p) with Fw, the water compressibility per bar, times
+        /// the gauge pressure in bar.
+        /// </summary>
+        [Fact]
+        public void WaterInOilWaterPressureCorrectionsTakeThePressureInBar()
+        {
+            var calculation = new C315();
+            foreach (var input in new[] { "pmi", "pdi", "panalyser" })
+            {
+                calculation.GetInput(input).Value = 100;
+            }
+            double bar = 100 * 0.0689475729;
+            Assert.Equal(1 / (1 - calculation.GetOutput("Fwm").Value * bar), calculation.GetOutput("Cpwl").Value, 12);
+            Assert.Equal(1 / (1 - calculation.GetOutput("Fwd").Value * bar), calculation.GetOutput("Cpwd").Value, 12);
+            Assert.Equal(1 / (1 - calculation.GetOutput("Fww").Value * bar), calculation.GetOutput("Cpww").Value, 12);
+        }
+
+        /// <summary>
         /// C315 at its defaults (densitometer 681.0305 kg/m³ at 30 °C, WIO analyser at 15 °C): the
         /// standard-to-line copies of the WIO analyser factors and of the pure oil reference
         /// density read the measured-to-standard intermediates they repeat.
