@@ -771,8 +771,13 @@ namespace Mitevik.UncertaintyPlus.Library
                         subCalcInputId = GetSubCalcId(index, 2);
                     }
                     // A component the density equation does not take also yields a coefficient of
-                    // 0.
-                    if (subCalcInputId == null) return 0;
+                    // 0; the heating-value input perturbed above is set back first.
+                    if (subCalcInputId == null)
+                    {
+                        compositionHV.Value = originalCompositionHV;
+                        compositionHV.Units = FactorUnits.Decimal;
+                        return 0;
+                    }
 
                     var composition = activeCalcMD.GetInput(subCalcInputId);
                     double originalComposition = composition.Value;

@@ -951,8 +951,12 @@ namespace Mitevik.UncertaintyPlus.Library
                         subId = GetSubCalcId(index, 2);
                     }
 
+                    // No input in the standard-density calculation: the heating-value input
+                    // perturbed above is set back before the coefficient of 0 is returned.
                     if (subId == null)
                     {
+                        subInput.Value = prevInput;
+                        subInput.Units = FactorUnits.Decimal;
                         return 0;
                     }
 

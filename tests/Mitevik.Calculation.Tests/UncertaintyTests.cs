@@ -226,6 +226,37 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The ECF block with ASTM D3588 standard density, which takes no hydrogen, gives hydrogen a
+        /// coefficient of 0 after moving it in AGA 5; the line pressure and temperature
+        /// coefficients read later are those of the entered gas, whatever hydrogen's uncertainty.
+        /// </summary>
+        [Fact]
+        public void EcfPressureAndTemperatureCoefficientsDoNotDependOnTheUncertaintyOfAComponentTheDensityLacks()
+        {
+            B010 Block(double hydrogenUncertainty)
+            {
+                var block = new B010();
+                block.GetOptionGroup("B010_StdTempOptnGp").GetOption("60FOptn").Value = true;
+                block.GetOptionGroup("CalcStdDensity").GetOption("ASTM").Value = true;
+                block.GetInput("LinePress").Value = 50; // bar
+                block.GetInput("LineTemp").Value = 20; // °C
+                block.GetInput("B010_U_press").Units = PressureUUnits.bar;
+                block.GetInput("B010_U_press").Value = 0.1;
+                block.GetInput("B010_U_temp").Value = 0.5; // K
+                block.GetInput("Methane").Value = 0.9;
+                block.GetInput("Ethane").Value = 0.05;
+                block.GetInput("Hydrogen").Value = 0.05;
+                block.GetInput("MolHydrogen").Value = hydrogenUncertainty;
+                return block;
+            }
+            B010 without = Block(0), with = Block(0.01); // 1 % (k = 2)
+
+            Assert.Equal(0, with.GetOutput("B010_c15").Value);
+            Assert.Equal(without.GetOutput("B010_c22").Value, with.GetOutput("B010_c22").Value, 12);
+            Assert.Equal(without.GetOutput("B010_c23").Value, with.GetOutput("B010_c23").Value, 12);
+        }
+
+        /// <summary>
         /// Vortex meter with its energy factor in kWh/m³: at 10 kWh/m³ (36 MJ/m³) the energy flow
         /// is the volume flow in m³/h times 36 MJ/h.
         /// </summary>
