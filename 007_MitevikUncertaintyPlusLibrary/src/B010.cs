@@ -1299,11 +1299,11 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable.Rows.Add(row);
             sumOfSquaresWithoutSquareRoot += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) * coefficients[21], 2);
 
-            // Pressure and temperature rows are shown in the units chosen for line pressure and
-            // temperature.
-            var measurementPressureInputUnit = GetInput("LinePress").Units;
+            // Pressure and temperature rows take the uncertainties the budget takes, in the kPa and
+            // K their coefficients are per.
+            var measurementPressureInputUnit = PressureUUnits.kPa;
             uncertaintyUnit = " " + EnumHelper.GetDescription(measurementPressureInputUnit);
-            double uncertaintyPressure = GetInput("UPress").InputUnit[measurementPressureInputUnit];
+            double uncertaintyPressure = GetInput("B010_U_press").InputUnit[measurementPressureInputUnit];
 
             row = inputTable.NewRow();
             row[0] = "P";
@@ -1317,11 +1317,9 @@ namespace Mitevik.UncertaintyPlus.Library
             inputTable.Rows.Add(row);
             sumOfSquaresWithoutSquareRoot += Math.Pow((uncertaintyPressure / pressureKfactor) * coefficients[22], 2);
 
-            // Temperature uncertainty is a difference, so the line temperature unit is mapped to
-            // its difference unit before reading.
-            var measurementTemperatureInputUnit = (TemperatureDifferenceUnits)CommonFunctions.TemperatureToTemperatureDifferenceUnits((TemperatureUnits)GetInput("LineTemp").Units);
+            var measurementTemperatureInputUnit = TemperatureDifferenceUnits.Kelvin;
             uncertaintyUnit = " " + EnumHelper.GetDescription(measurementTemperatureInputUnit);
-            double uncertaintyTemperature = GetInput("UTemp").InputUnit[measurementTemperatureInputUnit];
+            double uncertaintyTemperature = GetInput("B010_U_temp").InputUnit[measurementTemperatureInputUnit];
 
             row = inputTable.NewRow();
             row[0] = "T";

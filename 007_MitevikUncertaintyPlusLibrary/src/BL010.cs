@@ -1754,11 +1754,11 @@ namespace Mitevik.UncertaintyPlus.Library
             t.Rows.Add(r);
             sumSquared += Math.Pow((oxygenMolInput.InputUnit[FactorUnits.PerCent] / PD_Div[21]) * KFactor[21], 2);
 
-            Enum eUnit = pressureUnit.Units;
+            // The pressure and temperature rows take the uncertainties the budget takes, in the
+            // kPa and K their coefficients are per.
+            Enum eUnit = PressureUUnits.kPa;
             unitText = " " + CommonFunctions.GetJsonDescriptionAttribute(eUnit);
-            // This row uses the "UPress" input in the pressure display unit. The sensitivity row
-            // above used B010_U_press in kPa.
-            double InputPressure = GetInput("UPress").InputUnit[eUnit];
+            double InputPressure = GetInput("B010_U_press").InputUnit[eUnit];
             double PressureKFD = BUncertainCalcs[2][22];
 
             r = t.NewRow();
@@ -1774,11 +1774,9 @@ namespace Mitevik.UncertaintyPlus.Library
             t.Rows.Add(r);
             sumSquared += Math.Pow((InputPressure / pressureKfactor) * PressureKFD, 2);
 
-            // A temperature uncertainty is a difference, so the line temperature's units are
-            // converted to the matching difference units before the value is read.
-            Enum eUnit2 = CommonFunctions.TemperatureToTemperatureDifferenceUnits((TemperatureUnits)GetInput("LineTemp").Units);
+            Enum eUnit2 = TemperatureDifferenceUnits.Kelvin;
             unitText = " " + CommonFunctions.GetJsonDescriptionAttribute(eUnit2);
-            double InputTemperature = GetInput("UTemp").InputUnit[eUnit2];
+            double InputTemperature = GetInput("B010_U_temp").InputUnit[eUnit2];
             double TemperatureKFD = BUncertainCalcs[2][23];
 
             r = t.NewRow();

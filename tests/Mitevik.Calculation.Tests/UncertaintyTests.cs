@@ -257,6 +257,30 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The ECF budget table shows the pressure and temperature uncertainties the ECF is worked
+        /// from, in the kPa and K their coefficients are per, so its rows combine to the ECF's
+        /// standard uncertainty.
+        /// </summary>
+        [Fact]
+        public void EcfBudgetRowsCombineToTheStandardUncertainty()
+        {
+            var block = new B010();
+            block.GetOptionGroup("B010_StdTempOptnGp").GetOption("60FOptn").Value = true;
+            block.GetInput("LinePress").Value = 50; // bar
+            block.GetInput("LineTemp").Value = 20; // °C
+            block.GetInput("B010_U_press").Units = PressureUUnits.bar;
+            block.GetInput("B010_U_press").Value = 0.1;
+            block.GetInput("B010_U_temp").Value = 0.5; // K
+            block.GetInput("Methane").Value = 0.95;
+            block.GetInput("Ethane").Value = 0.05;
+            block.GetInput("MolMethane").Value = 0.002; // 0.2 % (k = 2)
+
+            var rows = block.InputTables.Single().Table.Rows.Cast<System.Data.DataRow>().ToList();
+            Assert.Equal("10 kPa", rows.Single(r => (r[0] as string) == "P")[2]);
+            Assert.Equal(block.GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3], System.Convert.ToDouble(rows.Last()[7]), 9);
+        }
+
+        /// <summary>
         /// Vortex meter with its energy factor in kWh/m³: at 10 kWh/m³ (36 MJ/m³) the energy flow
         /// is the volume flow in m³/h times 36 MJ/h.
         /// </summary>
