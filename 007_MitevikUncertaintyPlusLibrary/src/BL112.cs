@@ -689,7 +689,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // only its own block.
             MSUM_M += Math.Pow((((x_mi[0]/Uxi[0]))*Ci0[0]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Fahrenheit));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Celcius));
             row0 = table0.NewRow();
 
             row0[0] = "Tm";
@@ -847,7 +847,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[0]/Uxi[0]))*Ci1[0]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Fahrenheit));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Celcius));
             row1 = table1.NewRow();
 
             row1[0] = "Tm";
@@ -1006,7 +1006,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[0]/Uxi[0]))*vi[0]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Fahrenheit));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Celcius));
             row2 = table2.NewRow();
 
             row2[0] = "Tm";
@@ -1162,7 +1162,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
             MSUM_M += Math.Pow((((x_mi[0]/Uxi[0]))*Ci[0]), 2);
 
-            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Fahrenheit));
+            unitType = string.Format(" {0}", EnumHelper.GetDescription(TemperatureUnits.Celcius));
             row3 = table3.NewRow();
 
             row3[0] = "Tm";

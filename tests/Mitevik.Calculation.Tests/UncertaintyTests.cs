@@ -599,6 +599,19 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The net oil water cut block's budgets show the meter temperature's uncertainty, held
+        /// as a difference in K, under the °C its sibling uses, not °F: 0.4007 K is 0.4007 °C.
+        /// </summary>
+        [Fact]
+        public void NetOilWaterCutBudgetsShowTheTemperatureUncertaintyInTheUnitOfItsLabel()
+        {
+            var block = new BL112();
+            string expected = $"{block.GetInput("U_Tm").InputUnit[TemperatureDifferenceUnits.Celcius]} °C";
+
+            Assert.All(block.InputTables, t => Assert.Equal(expected, t.Table.Rows.Cast<System.Data.DataRow>().Single(r => (r[0] as string) == "Tm")[2]));
+        }
+
+        /// <summary>
         /// The net oil blocks' API 2004 oil density at the meter takes the thermal expansion
         /// coefficient the user enters for the User commodity group.
         /// </summary>
