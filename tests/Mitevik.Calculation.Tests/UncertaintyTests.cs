@@ -226,6 +226,61 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The ECF block with ASTM D3588 standard density, which takes no hydrogen, gives hydrogen a
+        /// coefficient of 0 after moving it in AGA 5; the line pressure and temperature
+        /// coefficients read later are those of the entered gas, whatever hydrogen's uncertainty.
+        /// </summary>
+        [Fact]
+        public void EcfPressureAndTemperatureCoefficientsDoNotDependOnTheUncertaintyOfAComponentTheDensityLacks()
+        {
+            B010 Block(double hydrogenUncertainty)
+            {
+                var block = new B010();
+                block.GetOptionGroup("B010_StdTempOptnGp").GetOption("60FOptn").Value = true;
+                block.GetOptionGroup("CalcStdDensity").GetOption("ASTM").Value = true;
+                block.GetInput("LinePress").Value = 50; // bar
+                block.GetInput("LineTemp").Value = 20; // °C
+                block.GetInput("B010_U_press").Units = PressureUUnits.bar;
+                block.GetInput("B010_U_press").Value = 0.1;
+                block.GetInput("B010_U_temp").Value = 0.5; // K
+                block.GetInput("Methane").Value = 0.9;
+                block.GetInput("Ethane").Value = 0.05;
+                block.GetInput("Hydrogen").Value = 0.05;
+                block.GetInput("MolHydrogen").Value = hydrogenUncertainty;
+                return block;
+            }
+            B010 without = Block(0), with = Block(0.01); // 1 % (k = 2)
+
+            Assert.Equal(0, with.GetOutput("B010_c15").Value);
+            Assert.Equal(without.GetOutput("B010_c22").Value, with.GetOutput("B010_c22").Value, 12);
+            Assert.Equal(without.GetOutput("B010_c23").Value, with.GetOutput("B010_c23").Value, 12);
+        }
+
+        /// <summary>
+        /// The ECF budget table shows the pressure and temperature uncertainties the ECF is worked
+        /// from, in the kPa and K their coefficients are per, so its rows combine to the ECF's
+        /// standard uncertainty.
+        /// </summary>
+        [Fact]
+        public void EcfBudgetRowsCombineToTheStandardUncertainty()
+        {
+            var block = new B010();
+            block.GetOptionGroup("B010_StdTempOptnGp").GetOption("60FOptn").Value = true;
+            block.GetInput("LinePress").Value = 50; // bar
+            block.GetInput("LineTemp").Value = 20; // °C
+            block.GetInput("B010_U_press").Units = PressureUUnits.bar;
+            block.GetInput("B010_U_press").Value = 0.1;
+            block.GetInput("B010_U_temp").Value = 0.5; // K
+            block.GetInput("Methane").Value = 0.95;
+            block.GetInput("Ethane").Value = 0.05;
+            block.GetInput("MolMethane").Value = 0.002; // 0.2 % (k = 2)
+
+            var rows = block.InputTables.Single().Table.Rows.Cast<System.Data.DataRow>().ToList();
+            Assert.Equal("10 kPa", rows.Single(r => (r[0] as string) == "P")[2]);
+            Assert.Equal(block.GetOutput("StdAbsECF").OutputUnit[EnergyPerVolumeUnits.MJperm3], System.Convert.ToDouble(rows.Last()[7]), 9);
+        }
+
+        /// <summary>
         /// Vortex meter with its energy factor in kWh/m³: at 10 kWh/m³ (36 MJ/m³) the energy flow
         /// is the volume flow in m³/h times 36 MJ/h.
         /// </summary>
@@ -541,6 +596,19 @@ namespace StackTests
 
             Assert.NotEqual(at1669, block.GetIntermediate("postd").OutputUnit, 3);
             Assert.NotEqual(siblingAt1669, sibling.GetIntermediate("postd").OutputUnit, 3);
+        }
+
+        /// <summary>
+        /// The net oil water cut block's budgets show the meter temperature's uncertainty, held
+        /// as a difference in K, under the °C its sibling uses, not °F: 0.4007 K is 0.4007 °C.
+        /// </summary>
+        [Fact]
+        public void NetOilWaterCutBudgetsShowTheTemperatureUncertaintyInTheUnitOfItsLabel()
+        {
+            var block = new BL112();
+            string expected = $"{block.GetInput("U_Tm").InputUnit[TemperatureDifferenceUnits.Celcius]} °C";
+
+            Assert.All(block.InputTables, t => Assert.Equal(expected, t.Table.Rows.Cast<System.Data.DataRow>().Single(r => (r[0] as string) == "Tm")[2]));
         }
 
         /// <summary>
