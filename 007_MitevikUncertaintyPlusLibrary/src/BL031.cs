@@ -266,7 +266,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // Coefficients come back in the order MW, R, compressibility, matching quantValsStd.
             double p = P / (Z * R * T);   //for MW   
-            double t = (-1 * P * MW) / (Z * T);  //for R   
+            double t = (-1 * P * MW) / (Z * R * R * T);  //for R   
             double m = (-1 * P * MW) / (R * Z * Z * T); //for compressibility 
 
             return new double[] { p, t, m };
@@ -281,7 +281,7 @@ namespace Mitevik.UncertaintyPlus.Library
             // The local names don't match the quantities. The return order is pressure,
             // temperature, MW, R, compressibility, and the // comments give the true meaning.
             double z = P / (Z * R * T);    //for MW   
-            double m = (-1 * P * MW) / (Z * T);  //for R   
+            double m = (-1 * P * MW) / (Z * R * R * T);  //for R   
             double r = (-1 * P * MW) / (Z * Z * R * T); //for compressibility   
 
             return new double[] { p, t, z, m, r };

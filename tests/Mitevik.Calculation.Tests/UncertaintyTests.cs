@@ -418,6 +418,23 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Gas density from molecular weight, ρ = P·MW/(Z·R·T), has d(ρ)/dR = −ρ/R in both
+        /// budgets: at its defaults −7.7527/8.3145 = −0.932 (line) and −0.7444/8.3145 = −0.0895
+        /// (base) per J/(mol·K).
+        /// </summary>
+        [Fact]
+        public void GasDensityFromMolecularWeightTakesTheGasConstantSensitivityAsMinusDensityOverR()
+        {
+            var block = new BL031();
+            double r = block.GetConstant("R").Unit[EnergyPerMolePerTemperatureUnits.JpermolperK];
+
+            var line = block.InputTables.Single(t => t.Name == "Line Density").Table.Rows;
+            var std = block.InputTables.Single(t => t.Name == "Standard Density").Table.Rows;
+            Assert.Equal(-block.GetOutput("LineDensity").Value / r, System.Convert.ToDouble(line[3][6]), 6);
+            Assert.Equal(-block.GetOutput("BaseDensity").Value / r, System.Convert.ToDouble(std[1][6]), 6);
+        }
+
+        /// <summary>
         /// The coriolis standard volume budget shows the mass flow's uncertainty in the kg/hr it
         /// is converted to, whatever unit the mass flow is entered in.
         /// </summary>
