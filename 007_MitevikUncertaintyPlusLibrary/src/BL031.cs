@@ -275,7 +275,7 @@ namespace Mitevik.UncertaintyPlus.Library
         {
             // The 100000 (pascals per bar) turns the per-pascal derivative into per bar, because
             // the pressure uncertainty is supplied in bar.
-            double p = (100000 * MW) / (R * T);   //for pressure     
+            double p = (100000 * MW) / (Z * R * T);   //for pressure     
 
             double t = (-1 * P * MW) / (Z * R * T * T);  //for temparature     
             // The local names don't match the quantities. The return order is pressure,

@@ -435,6 +435,19 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Gas density from molecular weight has d(ρ)/dP = MW/(Z·R·T) = ρ/P: at its defaults
+        /// 7.7527 kg/m³ at 11.01325 bar, 0.70395 kg/m³ per bar.
+        /// </summary>
+        [Fact]
+        public void GasDensityFromMolecularWeightTakesThePressureSensitivityAsDensityOverPressure()
+        {
+            var block = new BL031();
+
+            var line = block.InputTables.Single(t => t.Name == "Line Density").Table.Rows;
+            Assert.Equal(block.GetOutput("LineDensity").Value / 11.01325, System.Convert.ToDouble(line[0][6]), 6);
+        }
+
+        /// <summary>
         /// The coriolis standard volume budget shows the mass flow's uncertainty in the kg/hr it
         /// is converted to, whatever unit the mass flow is entered in.
         /// </summary>
