@@ -266,9 +266,10 @@ namespace Mitevik.UncertaintyPlus.Library
 		 {
 			if (GetOptionGroup("Calc").GetOption("API2004").BoolValue)
 			{
-				// P and Pe are 0 and the commodity group is fixed at 1. Rho60 goes in as the base
-				// density.
-				return PELREVO_251_rho(T, 0, 0, rho60, omega, 1)[0, 0];
+				// P and Pe are 0. Rho60 goes in as the base density, with the selected commodity
+				// group, whose options are in C251's order (0 crude oil ... 5 lubricating oil, 6 user).
+				OptionGroup comGroup = GetOptionGroup("ComGroup");
+				return PELREVO_251_rho(T, 0, 0, rho60, omega, (short)comGroup.Options.IndexOf(comGroup.SelectedOption))[0, 0];
 			}
 			else
 			{
@@ -400,8 +401,8 @@ namespace Mitevik.UncertaintyPlus.Library
 			double k2 = coeff[2];
 
 
-			// Only group 6 keeps the caller's alpha60. RhoS_Func passes group 1, so the Omega
-			// input is replaced by the value derived from k0..k2.
+			// Only group 6 (User) keeps the caller's alpha60, the Omega input. Any other group
+			// replaces it by the value derived from k0..k2.
 			if (ComGroup != 6)
 			{
 				var _alpha60 = C249.Calc_Density60(rhow60, k0, k1, k2);

@@ -594,6 +594,29 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 (API 2004) takes the density at 60 °F to 15 °C
+        /// with the expansion coefficient of the commodity group selected, or the one the user
+        /// enters for User, so its relative uncertainty (U over that density) follows them.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityTakesTheSelectedCommodityGroupAndTheUserThermalExpansionCoefficient()
+        {
+            var block = new BL042();
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            System.Func<short, double, double> ctl = (group, alphaUser) =>
+                Mitevik.Pelrevo.Calculation.Impl.C251.Calc_Ctl(288.15, Mitevik.Pelrevo.Calculation.Impl.C251.Alpha60(rho60, group, alphaUser));
+            double crude = block.GetOutput("U_stdenpc").Value;
+            block.GetOptionGroup("ComGroup").GetOption("Lube").Value = true;
+            double lube = block.GetOutput("U_stdenpc").Value;
+            block.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            block.GetInput("Omega").Value = 0.0009; // 1/K
+            double user = block.GetOutput("U_stdenpc").Value;
+
+            Assert.Equal(ctl(5, 0) / ctl(0, 0), crude / lube, 12);
+            Assert.Equal(ctl(6, 0.0009) / ctl(0, 0), crude / user, 12);
+        }
+
+        /// <summary>
         /// The water meter volume budget shows the diameter uncertainty in the mm it is read in,
         /// whatever unit the diameter is entered in.
         /// </summary>
