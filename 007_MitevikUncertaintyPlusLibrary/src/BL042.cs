@@ -235,8 +235,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			// Rhow*141.5/(API+131.5)^2. For API 39 that is 999.012*141.5/170.5^2, about 4.863
 			// kg/m3 per API degree, which scales the combined API uncertainty.
 			var Urho = Comb_Unc[0] * (Rho_w60 * 141.5 / Math.Pow((API60 + 131.5), 2));
-			// The percentage is taken against the temperature-corrected density RhoS, not Rho60.
-			var Urho_pc = Urho / RhoS * 100;
+			// The relative uncertainty (a fraction, as the output's SI value) is taken against the
+			// temperature-corrected density RhoS, not Rho60.
+			var Urho_pc = Urho / RhoS;
 			// The output lambdas and UpdateInputTable index this array by position: [0] combined
 			// uncertainty, [1] inputs, [2] divisors, [3] sensitivities, [4] {Urho, Urho_pc}.
 			// Reordering it changes what every output shows.

@@ -617,6 +617,21 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 gives its relative uncertainty as U over the
+        /// standard density: at API 39 ± 0.5745 (k = 2) 2.7934 kg/m³ of 829.50 kg/m³ at 15 °C,
+        /// 0.33676 %.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityGivesItsRelativeUncertaintyAsAPercentOfTheStandardDensity()
+        {
+            var block = new BL042();
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            double rhoS = rho60 * Mitevik.Pelrevo.Calculation.Impl.C251.Calc_Ctl(288.15, Mitevik.Pelrevo.Calculation.Impl.C251.Alpha60(rho60, 0, 0));
+
+            Assert.Equal(block.GetOutput("U_stden").Value / rhoS * 100, block.GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent], 9);
+        }
+
+        /// <summary>
         /// The water meter volume budget shows the diameter uncertainty in the mm it is read in,
         /// whatever unit the diameter is entered in.
         /// </summary>
