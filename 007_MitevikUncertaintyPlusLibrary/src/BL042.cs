@@ -52,7 +52,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
 			 og.AddOption("15", true, true, "15°C");
-			 og.AddOption("20", true, true, "20°C");
+			 og.AddOption("20", false, true, "20°C");
 			 og.AddOption("60", false, true, "60°F");
 
 			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "ProductGroup", "Product Group", false);

@@ -632,6 +632,22 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 (API 2004) opens at 15 °C alone, so choosing
+        /// 20 °C takes the standard density at 293.15 K.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityTakesTwentyDegreesWhenChosen()
+        {
+            var block = new BL042();
+            block.GetOptionGroup("StdTemp").GetOption("20").Value = true;
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            double rhoS = rho60 * Mitevik.Pelrevo.Calculation.Impl.C251.Calc_Ctl(293.15, Mitevik.Pelrevo.Calculation.Impl.C251.Alpha60(rho60, 0, 0));
+
+            Assert.Equal(block.GetOutput("U_stden").Value / rhoS * 100, block.GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent], 9);
+            Assert.False(block.GetOptionGroup("StdTemp").GetOption("15").BoolValue);
+        }
+
+        /// <summary>
         /// The water meter volume budget shows the diameter uncertainty in the mm it is read in,
         /// whatever unit the diameter is entered in.
         /// </summary>
