@@ -92,7 +92,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		 protected override void InitConstants()
 		 {
 			 // The constant is stored in kelvin, converted from 60°F.
-			 AddConstant("T60", () => (new UTTemperature()).Convert(60, TemperatureUnits.Kelvin, TemperatureUnits.Fahrenheit), true, new UTTemperature(), TemperatureUnits.Kelvin);
+			 AddConstant("T60", () => (new UTTemperature()).Convert(60, TemperatureUnits.Fahrenheit, TemperatureUnits.Kelvin), true, new UTTemperature(), TemperatureUnits.Kelvin);
 			 AddConstant("Rhow", () => 999.012, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
 		 }
 

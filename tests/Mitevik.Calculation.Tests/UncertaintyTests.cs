@@ -648,6 +648,21 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 (API 1980) takes the density at 60 °F
+        /// (288.71 K) to 15 °C: at API 39, 829.50 kg/m³, so U 2.7934 kg/m³ is 0.3368 %.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityByApi1980TakesTheDensityFromSixtyFahrenheit()
+        {
+            var block = new BL042();
+            block.GetOptionGroup("Calc").GetOption("API1980").Value = true;
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            double rhoS = rho60 * Mitevik.Pelrevo.Calculation.Impl.C222.Full_CalcCtlm(288.15, 288.70555555555552, rho60, 613.9723, 0, 0);
+
+            Assert.Equal(block.GetOutput("U_stden").Value / rhoS * 100, block.GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent], 6);
+        }
+
+        /// <summary>
         /// The water meter volume budget shows the diameter uncertainty in the mm it is read in,
         /// whatever unit the diameter is entered in.
         /// </summary>
