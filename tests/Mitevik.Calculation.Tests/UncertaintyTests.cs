@@ -663,6 +663,25 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 (API 1980) takes the density at 60 °F to
+        /// 15 °C with the K0..K2 of the product group selected, so its relative uncertainty (U
+        /// over that density) follows the group.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityByApi1980TakesTheSelectedProductGroup()
+        {
+            var block = new BL042();
+            block.GetOptionGroup("Calc").GetOption("API1980").Value = true;
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            double crude = block.GetOutput("U_stdenpc").Value;
+            block.GetOptionGroup("ProductGroup").GetOption("LubricatingOil").Value = true;
+            double lube = block.GetOutput("U_stdenpc").Value;
+
+            Assert.Equal(Mitevik.Pelrevo.Calculation.Impl.C222.Full_CalcCtlm(288.15, 288.70555555555552, rho60, 0, 0.6278, 0)
+                / Mitevik.Pelrevo.Calculation.Impl.C222.Full_CalcCtlm(288.15, 288.70555555555552, rho60, 613.9723, 0, 0), crude / lube, 12);
+        }
+
+        /// <summary>
         /// The water meter volume budget shows the diameter uncertainty in the mm it is read in,
         /// whatever unit the diameter is entered in.
         /// </summary>
