@@ -150,9 +150,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			 row[2] = xi[0] + undesrtandingKey;
 			 row[3] = "Normal";
 			 row[4] = Ui[0];
-			 // Ui holds the divisors (2), so column 7 is xi/2. A zero input makes column 5 0/0,
-			 // which is NaN.
-			 row[5] = (xi[0] / xi[0]) + undesrtandingKey;
+			 // Ui holds the divisors (2), so columns 5 and 7 are xi/2: the standard uncertainty, and
+			 // its contribution at sensitivity 1.
+			 row[5] = (xi[0] / Ui[0]) + undesrtandingKey;
 			 row[6] = 1;
 			 row[7] = (xi[0] / Ui[0]) + undesrtandingKey;
 
@@ -164,7 +164,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			 row[2] = xi[1] + undesrtandingKey;
 			 row[3] = "Normal";
 			 row[4] = Ui[1];
-			 row[5] = (xi[1] / xi[1]) + undesrtandingKey;
+			 row[5] = (xi[1] / Ui[1]) + undesrtandingKey;
 			 row[6] = 1;
 			 row[7] = (xi[1] / Ui[1]) + undesrtandingKey;
 
@@ -176,7 +176,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			 row[2] = xi[2] + undesrtandingKey;
 			 row[3] = "Normal";
 			 row[4] = Ui[2];
-			 row[5] = (xi[2] / xi[2]) + undesrtandingKey;
+			 row[5] = (xi[2] / Ui[2]) + undesrtandingKey;
 			 row[6] = 1;
 			 row[7] = (xi[2] / Ui[2]) + undesrtandingKey;
 

@@ -682,6 +682,20 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 shows in its budget each API gravity
+        /// uncertainty's standard value, the expanded one over its divisor: 0.2 / 2, 0.5 / 2 and
+        /// 0.2 / 2.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityBudgetShowsEachStandardUncertainty()
+        {
+            var block = new BL042();
+
+            var rows = block.InputTables.Single().Table.Rows;
+            Assert.Equal(new[] { 0.1, 0.25, 0.1 }, rows.Cast<System.Data.DataRow>().Select(r => System.Convert.ToDouble(r[5])));
+        }
+
+        /// <summary>
         /// The water meter volume budget shows the diameter uncertainty in the mm it is read in,
         /// whatever unit the diameter is entered in.
         /// </summary>
