@@ -52,7 +52,7 @@ namespace Mitevik.UncertaintyPlus.Library
 
 			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "StdTemp", "Standard Temperature", false);
 			 og.AddOption("15", true, true, "15°C");
-			 og.AddOption("20", true, true, "20°C");
+			 og.AddOption("20", false, true, "20°C");
 			 og.AddOption("60", false, true, "60°F");
 
 			 og = AddOptionGroup(Mitevik.Pelrevo.Calculation.OptionGroupType.Radio, "ProductGroup", "Product Group", false);
@@ -92,7 +92,7 @@ namespace Mitevik.UncertaintyPlus.Library
 		 protected override void InitConstants()
 		 {
 			 // The constant is stored in kelvin, converted from 60°F.
-			 AddConstant("T60", () => (new UTTemperature()).Convert(60, TemperatureUnits.Kelvin, TemperatureUnits.Fahrenheit), true, new UTTemperature(), TemperatureUnits.Kelvin);
+			 AddConstant("T60", () => (new UTTemperature()).Convert(60, TemperatureUnits.Fahrenheit, TemperatureUnits.Kelvin), true, new UTTemperature(), TemperatureUnits.Kelvin);
 			 AddConstant("Rhow", () => 999.012, true, new UTMassPerVolume(), MassPerVolumeUnits.Kgperm3);
 		 }
 
@@ -150,9 +150,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			 row[2] = xi[0] + undesrtandingKey;
 			 row[3] = "Normal";
 			 row[4] = Ui[0];
-			 // Ui holds the divisors (2), so column 7 is xi/2. A zero input makes column 5 0/0,
-			 // which is NaN.
-			 row[5] = (xi[0] / xi[0]) + undesrtandingKey;
+			 // Ui holds the divisors (2), so columns 5 and 7 are xi/2: the standard uncertainty, and
+			 // its contribution at sensitivity 1.
+			 row[5] = (xi[0] / Ui[0]) + undesrtandingKey;
 			 row[6] = 1;
 			 row[7] = (xi[0] / Ui[0]) + undesrtandingKey;
 
@@ -164,7 +164,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			 row[2] = xi[1] + undesrtandingKey;
 			 row[3] = "Normal";
 			 row[4] = Ui[1];
-			 row[5] = (xi[1] / xi[1]) + undesrtandingKey;
+			 row[5] = (xi[1] / Ui[1]) + undesrtandingKey;
 			 row[6] = 1;
 			 row[7] = (xi[1] / Ui[1]) + undesrtandingKey;
 
@@ -176,7 +176,7 @@ namespace Mitevik.UncertaintyPlus.Library
 			 row[2] = xi[2] + undesrtandingKey;
 			 row[3] = "Normal";
 			 row[4] = Ui[2];
-			 row[5] = (xi[2] / xi[2]) + undesrtandingKey;
+			 row[5] = (xi[2] / Ui[2]) + undesrtandingKey;
 			 row[6] = 1;
 			 row[7] = (xi[2] / Ui[2]) + undesrtandingKey;
 
@@ -235,8 +235,9 @@ namespace Mitevik.UncertaintyPlus.Library
 			// Rhow*141.5/(API+131.5)^2. For API 39 that is 999.012*141.5/170.5^2, about 4.863
 			// kg/m3 per API degree, which scales the combined API uncertainty.
 			var Urho = Comb_Unc[0] * (Rho_w60 * 141.5 / Math.Pow((API60 + 131.5), 2));
-			// The percentage is taken against the temperature-corrected density RhoS, not Rho60.
-			var Urho_pc = Urho / RhoS * 100;
+			// The relative uncertainty (a fraction, as the output's SI value) is taken against the
+			// temperature-corrected density RhoS, not Rho60.
+			var Urho_pc = Urho / RhoS;
 			// The output lambdas and UpdateInputTable index this array by position: [0] combined
 			// uncertainty, [1] inputs, [2] divisors, [3] sensitivities, [4] {Urho, Urho_pc}.
 			// Reordering it changes what every output shows.
@@ -266,9 +267,10 @@ namespace Mitevik.UncertaintyPlus.Library
 		 {
 			if (GetOptionGroup("Calc").GetOption("API2004").BoolValue)
 			{
-				// P and Pe are 0 and the commodity group is fixed at 1. Rho60 goes in as the base
-				// density.
-				return PELREVO_251_rho(T, 0, 0, rho60, omega, 1)[0, 0];
+				// P and Pe are 0. Rho60 goes in as the base density, with the selected commodity
+				// group, whose options are in C251's order (0 crude oil ... 5 lubricating oil, 6 user).
+				OptionGroup comGroup = GetOptionGroup("ComGroup");
+				return PELREVO_251_rho(T, 0, 0, rho60, omega, (short)comGroup.Options.IndexOf(comGroup.SelectedOption))[0, 0];
 			}
 			else
 			{
@@ -281,7 +283,11 @@ namespace Mitevik.UncertaintyPlus.Library
 
 		 private double[,] PELREVO_C023_rho(double rhos, double T, double P, double Pe, int Rnd, double Tb, short units)
 		 {
-			double Ctlm = calc_C222(T, Tb, rhos, (double)GetInput("K0").InputUnit, (double)GetInput("K1").InputUnit, (double)GetInput("K2").InputUnit, Rnd);
+			// The selected product group's K0..K2 from C222's metric table; "Other" takes the K inputs.
+			int group = Array.IndexOf(C222.ProductGroups, GetOptionGroup("ProductGroup").SelectedOption.Id);
+			double Ctlm = group < C222.MetricK.GetLength(0)
+				? calc_C222(T, Tb, rhos, C222.MetricK[group, 0], C222.MetricK[group, 1], C222.MetricK[group, 2], Rnd)
+				: calc_C222(T, Tb, rhos, (double)GetInput("K0").InputUnit, (double)GetInput("K1").InputUnit, (double)GetInput("K2").InputUnit, Rnd);
 			double Cpl = calc_C220(rhos, P, Pe, T, Rnd, units);
 			double density = rhos * ((Ctlm * Cpl));
 			double[,] Values = new double[3, 3];
@@ -400,8 +406,8 @@ namespace Mitevik.UncertaintyPlus.Library
 			double k2 = coeff[2];
 
 
-			// Only group 6 keeps the caller's alpha60. RhoS_Func passes group 1, so the Omega
-			// input is replaced by the value derived from k0..k2.
+			// Only group 6 (User) keeps the caller's alpha60, the Omega input. Any other group
+			// replaces it by the value derived from k0..k2.
 			if (ComGroup != 6)
 			{
 				var _alpha60 = C249.Calc_Density60(rhow60, k0, k1, k2);

@@ -473,6 +473,36 @@ namespace StackTests
         }
 
         /// <summary>
+        /// Gas density from molecular weight, ρ = P·MW/(Z·R·T), has d(ρ)/dR = −ρ/R in both
+        /// budgets: at its defaults −7.7527/8.3145 = −0.932 (line) and −0.7444/8.3145 = −0.0895
+        /// (base) per J/(mol·K).
+        /// </summary>
+        [Fact]
+        public void GasDensityFromMolecularWeightTakesTheGasConstantSensitivityAsMinusDensityOverR()
+        {
+            var block = new BL031();
+            double r = block.GetConstant("R").Unit[EnergyPerMolePerTemperatureUnits.JpermolperK];
+
+            var line = block.InputTables.Single(t => t.Name == "Line Density").Table.Rows;
+            var std = block.InputTables.Single(t => t.Name == "Standard Density").Table.Rows;
+            Assert.Equal(-block.GetOutput("LineDensity").Value / r, System.Convert.ToDouble(line[3][6]), 6);
+            Assert.Equal(-block.GetOutput("BaseDensity").Value / r, System.Convert.ToDouble(std[1][6]), 6);
+        }
+
+        /// <summary>
+        /// Gas density from molecular weight has d(ρ)/dP = MW/(Z·R·T) = ρ/P: at its defaults
+        /// 7.7527 kg/m³ at 11.01325 bar, 0.70395 kg/m³ per bar.
+        /// </summary>
+        [Fact]
+        public void GasDensityFromMolecularWeightTakesThePressureSensitivityAsDensityOverPressure()
+        {
+            var block = new BL031();
+
+            var line = block.InputTables.Single(t => t.Name == "Line Density").Table.Rows;
+            Assert.Equal(block.GetOutput("LineDensity").Value / 11.01325, System.Convert.ToDouble(line[0][6]), 6);
+        }
+
+        /// <summary>
         /// The coriolis standard volume budget shows the mass flow's uncertainty in the kg/hr it
         /// is converted to, whatever unit the mass flow is entered in.
         /// </summary>
@@ -629,6 +659,108 @@ namespace StackTests
 
             Assert.NotEqual(at1669, block.GetIntermediate("Oil density at meter conditions").OutputUnit, 3);
             Assert.NotEqual(coriolisAt1669, coriolis.GetIntermediate("p0_m").OutputUnit, 3);
+        }
+
+        /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 (API 2004) takes the density at 60 °F to 15 °C
+        /// with the expansion coefficient of the commodity group selected, or the one the user
+        /// enters for User, so its relative uncertainty (U over that density) follows them.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityTakesTheSelectedCommodityGroupAndTheUserThermalExpansionCoefficient()
+        {
+            var block = new BL042();
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            System.Func<short, double, double> ctl = (group, alphaUser) =>
+                Mitevik.Pelrevo.Calculation.Impl.C251.Calc_Ctl(288.15, Mitevik.Pelrevo.Calculation.Impl.C251.Alpha60(rho60, group, alphaUser));
+            double crude = block.GetOutput("U_stdenpc").Value;
+            block.GetOptionGroup("ComGroup").GetOption("Lube").Value = true;
+            double lube = block.GetOutput("U_stdenpc").Value;
+            block.GetOptionGroup("ComGroup").GetOption("User").Value = true;
+            block.GetInput("Omega").Value = 0.0009; // 1/K
+            double user = block.GetOutput("U_stdenpc").Value;
+
+            Assert.Equal(ctl(5, 0) / ctl(0, 0), crude / lube, 12);
+            Assert.Equal(ctl(6, 0.0009) / ctl(0, 0), crude / user, 12);
+        }
+
+        /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 gives its relative uncertainty as U over the
+        /// standard density: at API 39 ± 0.5745 (k = 2) 2.7934 kg/m³ of 829.50 kg/m³ at 15 °C,
+        /// 0.33676 %.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityGivesItsRelativeUncertaintyAsAPercentOfTheStandardDensity()
+        {
+            var block = new BL042();
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            double rhoS = rho60 * Mitevik.Pelrevo.Calculation.Impl.C251.Calc_Ctl(288.15, Mitevik.Pelrevo.Calculation.Impl.C251.Alpha60(rho60, 0, 0));
+
+            Assert.Equal(block.GetOutput("U_stden").Value / rhoS * 100, block.GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent], 9);
+        }
+
+        /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 (API 2004) opens at 15 °C alone, so choosing
+        /// 20 °C takes the standard density at 293.15 K.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityTakesTwentyDegreesWhenChosen()
+        {
+            var block = new BL042();
+            block.GetOptionGroup("StdTemp").GetOption("20").Value = true;
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            double rhoS = rho60 * Mitevik.Pelrevo.Calculation.Impl.C251.Calc_Ctl(293.15, Mitevik.Pelrevo.Calculation.Impl.C251.Alpha60(rho60, 0, 0));
+
+            Assert.Equal(block.GetOutput("U_stden").Value / rhoS * 100, block.GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent], 9);
+            Assert.False(block.GetOptionGroup("StdTemp").GetOption("15").BoolValue);
+        }
+
+        /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 (API 1980) takes the density at 60 °F
+        /// (288.71 K) to 15 °C: at API 39, 829.50 kg/m³, so U 2.7934 kg/m³ is 0.3368 %.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityByApi1980TakesTheDensityFromSixtyFahrenheit()
+        {
+            var block = new BL042();
+            block.GetOptionGroup("Calc").GetOption("API1980").Value = true;
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            double rhoS = rho60 * Mitevik.Pelrevo.Calculation.Impl.C222.Full_CalcCtlm(288.15, 288.70555555555552, rho60, 613.9723, 0, 0);
+
+            Assert.Equal(block.GetOutput("U_stden").Value / rhoS * 100, block.GetOutput("U_stdenpc").OutputUnit[FactorUnits.PerCent], 6);
+        }
+
+        /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 (API 1980) takes the density at 60 °F to
+        /// 15 °C with the K0..K2 of the product group selected, so its relative uncertainty (U
+        /// over that density) follows the group.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityByApi1980TakesTheSelectedProductGroup()
+        {
+            var block = new BL042();
+            block.GetOptionGroup("Calc").GetOption("API1980").Value = true;
+            double rho60 = 999.012 * 141.5 / (39 + 131.5);
+            double crude = block.GetOutput("U_stdenpc").Value;
+            block.GetOptionGroup("ProductGroup").GetOption("LubricatingOil").Value = true;
+            double lube = block.GetOutput("U_stdenpc").Value;
+
+            Assert.Equal(Mitevik.Pelrevo.Calculation.Impl.C222.Full_CalcCtlm(288.15, 288.70555555555552, rho60, 0, 0.6278, 0)
+                / Mitevik.Pelrevo.Calculation.Impl.C222.Full_CalcCtlm(288.15, 288.70555555555552, rho60, 613.9723, 0, 0), crude / lube, 12);
+        }
+
+        /// <summary>
+        /// Standard density by ASTM D1298 &amp; D1250 shows in its budget each API gravity
+        /// uncertainty's standard value, the expanded one over its divisor: 0.2 / 2, 0.5 / 2 and
+        /// 0.2 / 2.
+        /// </summary>
+        [Fact]
+        public void StandardDensityFromApiGravityBudgetShowsEachStandardUncertainty()
+        {
+            var block = new BL042();
+
+            var rows = block.InputTables.Single().Table.Rows;
+            Assert.Equal(new[] { 0.1, 0.25, 0.1 }, rows.Cast<System.Data.DataRow>().Select(r => System.Convert.ToDouble(r[5])));
         }
 
         /// <summary>
