@@ -125,7 +125,7 @@ namespace Mitevik.UncertaintyPlus.Library
             AddInput("MeterDataUncertainty", "Meter Data Uncertainty", "U_Din", "Internal diameter of USM", 3.9, true, new UTLength(), LengthUnits.mm);
             AddInput("MeterDataUncertainty", "U_Dex", "External diameter of USM", 4, true, new UTLength(), LengthUnits.mm);
             AddInput("MeterDataUncertainty", "U_Pcal", "Calibration pressure or USM", 0.15, true, new UTPressureU(), PressureUUnits.bar);
-            AddInput("MeterDataUncertainty", "U_Tcal", "Calibration temperature of USM", 0.20, true, new UTTemperature(), TemperatureUnits.Celcius);
+            AddInput("MeterDataUncertainty", "U_Tcal", "Calibration temperature of USM", 0.20, true, new UTTemperatureDifference(), TemperatureDifferenceUnits.Celcius);
             AddInput("MeterDataUncertainty", "U_TC", "Thermal coefficient of expansion for USM body", 1.093E-06, true, new UTPerTemperature(), PerTemperatureUnits.Celcius);
             AddInput("MeterDataUncertainty", "U_E", "Modulus of elasticity", 6.3, true, new UTPressureU(), PressureUUnits.GPa);
             AddInput("MeterDataUncertainty", "U_MF", "Uncertainty Meter Factor", 0.1, false, new UTFactor(), FactorUnits.PerCent);
@@ -249,7 +249,7 @@ namespace Mitevik.UncertaintyPlus.Library
             var ri = new[]
                 {
                     GetInput("U_TC").InputUnit[PerTemperatureUnits.Kelvin], GetInput("U_T").InputUnit[TemperatureDifferenceUnits.Kelvin],
-                    GetInput("U_Tcal").InputUnit[TemperatureUnits.Kelvin], GetInput("U_E").InputUnit[PressureUUnits.Pa],
+                    GetInput("U_Tcal").InputUnit[TemperatureDifferenceUnits.Kelvin], GetInput("U_E").InputUnit[PressureUUnits.Pa],
                     GetInput("U_Dex").InputUnit[LengthUnits.m], GetInput("U_Din").InputUnit[LengthUnits.m],
                     GetInput("U_P").InputUnit[PressureUUnits.Pa], GetInput("U_Pcal").InputUnit[PressureUUnits.Pa],
                     c4q, U_acc * GetInput("v").InputUnit[VelocityUnits.MetresPerSec], U_MF * MF

@@ -418,6 +418,26 @@ namespace StackTests
         }
 
         /// <summary>
+        /// The flare USM block takes its calibration temperature uncertainty as a difference: the
+        /// default 0.2 °C (normal, k = 2) adds 2·3·TC/Ctsm·Gvol·0.1 K to the gross volume's
+        /// expanded uncertainty in quadrature, about 0.0000274 m³/s on 4.18 m³/s.
+        /// </summary>
+        [Fact]
+        public void FlareUsmCalibrationTemperatureUncertaintyIsADifference()
+        {
+            var block = new BL208();
+            block.GetOptionGroup("M_Factor_Option").GetOption("No").Value = true;
+            double gvol = block.GetOutput("Gvol").OutputUnit[VolumePerTimeUnits.m3pers];
+            double withTcal = block.GetOutput("Gvol_U_abs").OutputUnit[VolumePerTimeUnits.m3pers];
+            block.GetInput("U_Tcal").Value = 0;
+            double withoutTcal = block.GetOutput("Gvol_U_abs").OutputUnit[VolumePerTimeUnits.m3pers];
+
+            double ctsm = 1 + 3 * 1.093E-5 * (20 - 15);
+            double expected = 2 * 3 * 1.093E-5 / ctsm * gvol * 0.1;
+            Assert.Equal(expected, System.Math.Sqrt((withTcal * withTcal) - (withoutTcal * withoutTcal)), 10);
+        }
+
+        /// <summary>
         /// The coriolis standard volume budget shows the mass flow's uncertainty in the kg/hr it
         /// is converted to, whatever unit the mass flow is entered in.
         /// </summary>
