@@ -128,7 +128,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl
         /// <summary>
         /// Index of the selected ProductGroup option in the K tables, or -1 for "Other".
         /// </summary>
-        internal static int SelectedGroup(Calculation calc)
+        public static int SelectedGroup(Calculation calc)
         {
             OptionGroup group = calc.GetOptionGroup("ProductGroup");
             for (int i = 0; i < ProductGroups.Length - 1; i++)

@@ -284,8 +284,8 @@ namespace Mitevik.UncertaintyPlus.Library
 		 private double[,] PELREVO_C023_rho(double rhos, double T, double P, double Pe, int Rnd, double Tb, short units)
 		 {
 			// The selected product group's K0..K2 from C222's metric table; "Other" takes the K inputs.
-			int group = Array.IndexOf(C222.ProductGroups, GetOptionGroup("ProductGroup").SelectedOption.Id);
-			double Ctlm = group < C222.MetricK.GetLength(0)
+			int group = C222.SelectedGroup(this);
+			double Ctlm = group >= 0
 				? calc_C222(T, Tb, rhos, C222.MetricK[group, 0], C222.MetricK[group, 1], C222.MetricK[group, 2], Rnd)
 				: calc_C222(T, Tb, rhos, (double)GetInput("K0").InputUnit, (double)GetInput("K1").InputUnit, (double)GetInput("K2").InputUnit, Rnd);
 			double Cpl = calc_C220(rhos, P, Pe, T, Rnd, units);

@@ -306,7 +306,7 @@ namespace Mitevik.Pelrevo.Calculation.Impl.Lorvanex
                                    double concentration = GetInput(IdOf(COMPONENT_CONCENTRATION))
                                                                .InputUnit[ScalarUnits.Scalar];
 
-                                   result = netHeatingValue + energyPerVol.Convert(NET_CORRECTION_VALUE, EnergyPerVolumeUnits.Btuperft3, EnergyPerVolumeUnits.MJperm3) * concentration;
+                                   result = netHeatingValue + GetConstant(NET_CORRECTION).OutputUnit[EnergyPerVolumeUnits.MJperm3] * concentration;
                                }
 
                                // The internal result is in MJ per normal cubic metre and is
